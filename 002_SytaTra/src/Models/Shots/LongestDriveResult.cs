@@ -1,0 +1,10 @@
+namespace SytaTra.Models.Shots
+{
+    /// <summary>
+    /// Identifier of the stored longest drive shot.
+    /// </summary>
+    public class LongestDriveResult
+    {
+        public string ShotId { get; set; }
+    }
+}

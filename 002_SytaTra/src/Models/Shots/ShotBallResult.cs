@@ -1,0 +1,10 @@
+namespace SytaTra.Models.Shots
+{
+    /// <summary>
+    /// Identifier of the stored ball data shot.
+    /// </summary>
+    public class ShotBallResult
+    {
+        public string ShotId { get; set; }
+    }
+}

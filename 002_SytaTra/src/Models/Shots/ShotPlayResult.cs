@@ -1,0 +1,11 @@
+namespace SytaTra.Models.Shots
+{
+    /// <summary>
+    /// Identifier of the stored play shot.
+    /// </summary>
+    public class ShotPlayResult
+    {
+        public string ShotId { get; set; }
+    }
+
+}

@@ -1,0 +1,39 @@
+using SytaTra.DataModels;
+using System;
+
+
+namespace Assets.Scripts.SaveDataModels
+{
+    public class InventoryClubModel
+    {
+        public string id;
+        public string brand;
+        public string type;
+        public string model;
+        public string loft;
+        public string shaft;
+        public string hand;
+        public string flex;
+
+        /// <summary>
+        /// Hash comes from the object reference while Equals compares fields, so two equal clubs
+        /// can hash differently in a dictionary or set.
+        /// </summary>
+        public override int GetHashCode() => base.GetHashCode();
+
+        /// <summary>
+        /// Equal only when the runtime types match exactly and all eight string fields match by
+        /// ordinal value; null fields compare equal to null.
+        /// </summary>
+        public override bool Equals(object item)
+        {
+            if (item == null || !GetType().Equals(item.GetType()))
+            {
+                return false;
+            }
+
+            InventoryClubModel club = (InventoryClubModel)item;
+            return id == club.id && brand == club.brand && type == club.type && model == club.model && loft == club.loft && shaft == club.shaft && hand == club.hand && flex == club.flex;
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using Assets.Scripts.Data.PerformanceFittingData;
+using System.Diagnostics.CodeAnalysis;
+
+namespace Assets.Scripts.Zenlanix.PerformanceFitting
+{
+    /// <summary>
+    /// DontKnow is 0, the value of an unassigned field of this type.
+    /// </summary>
+    public enum PerformanceFittingObjective
+    {
+        DontKnow,
+        Distance,
+        Accuracy,
+        Consistency
+    }
+}

@@ -1,0 +1,47 @@
+using Assets.Scripts.Zenlanix.Workflow.QuestionnaireWorkflow.QuestionnaireWorkflowStates;
+using DataSystem;
+using Zenlanix.CameraManagment;
+using Zenlanix.EventSystem;
+using Zenlanix.PerformanceFitting;
+using Zenlanix.UiManagment;
+using Zenlanix.UiManagment.Pages;
+using Zenlanix.UiManagment.UiData;
+
+namespace Assets.Scripts.Zenlanix.Workflow.QuestionnaireWorkflow
+{
+    /// <summary>
+    /// Final questionnaire step, which shows the results built from all earlier answers.
+    /// </summary>
+    public class PerformanceFitQuestionnaireResultsState : BaseSubWorkflowState
+    {
+        public PerformanceFitQuestionnaireResultsState(WorkflowStates.BaseSubStateController baseSubStateController, IUiManager uiManager, CamerasController camerasController, DataSystemFacade dataSystemFacade) : base(baseSubStateController, uiManager, camerasController, dataSystemFacade)
+        {
+        }
+
+        public override void SetUiData(IUiData data)
+        {
+            // The state's page is shown through PerformanceFittingPage, not opened as a standalone
+            // page.
+            EventManager.Instance.GetEvent<OnShowPageEvent>().ShowPage<PerformanceFittingPage>(data);
+        }
+
+        protected override void InitData()
+        {
+            // Must be set before InitUiData runs, since both the class type and the prefab name
+            // come from it.
+            _pageType = typeof(PerformanceFitDisplayResults);
+        }
+
+        protected override void InitUiData()
+        {
+            // The prefab name equals the page type name, so the prefab must carry exactly that
+            // name. Data is the shared questionnaire facade set by the controller.
+            _uiData = new QuestionnaireUiData()
+            {
+                ClassType = _pageType,
+                PrefabName = _pageType.Name,
+                Data = _data,
+            };
+        }
+    }
+}

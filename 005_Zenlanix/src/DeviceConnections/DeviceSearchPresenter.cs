@@ -1,0 +1,101 @@
+using PRIBEVIO;
+using Zenlanix.SDK.SDKDataModel;
+using System;
+
+namespace DeviceConnections
+{
+    /// <summary>
+    /// Presenter for the device search screen; it routes model results to the view and errors to
+    /// the handler.
+    /// </summary>
+    internal class DeviceSearchPresenter
+    {
+        private readonly IDeviceSearchModel _model;
+
+        private readonly IDeviceSearchView _view;
+        private readonly IInternalErrorHandler _errorHandler;
+
+        public DeviceSearchPresenter(IDeviceSearchModel model, IDeviceSearchView view, IInternalErrorHandler errorHandler)
+        {
+            _model = model;
+            _view = view;
+            _errorHandler = errorHandler;
+        }
+
+        public void OnStart()
+        {
+            RefreshAsync();
+        }
+
+        public void OnRefreshButtonPressed()
+        {
+            RefreshAsync();
+        }
+
+        /// <summary>
+        /// async void: exceptions are caught here because callers cannot await it.
+        /// </summary>
+        public async void OnConnectToDeviceAsync(DeviceItem device)
+        {
+            // Shown before the slot check, so a slot that is not free leaves the connecting text
+            // up.
+            _view.ShowConnecting();
+
+            try
+            {
+                if (_model.SlotAvailableToConnect())
+                {
+                    if (await _model.ConnectToDeviceAsync(device))
+                    {
+                        await _view?.ShowConnectedAsync();
+                    }
+                    else
+                    {
+                        _view?.ShowFailed();
+                    }
+                }
+                else
+                {
+                    Zenlanix.Tools.Logger.Log("p - OnConnectToDevice Slot not available");
+                }
+            }
+            catch (Exception e)
+            {
+                switch (e)
+                {
+                    // For these three the connecting text is cleared; other exceptions only go to
+                    // the handler.
+                    case DeviceSearchExceptions.AlreadyConnected ex:
+                        _errorHandler.OnException(ex);
+                        _view?.StopShowingConnecting();
+                        break;
+                    case DeviceSearchExceptions.AlreadyConnecting ex:
+                        _errorHandler.OnException(ex);
+                        _view?.StopShowingConnecting();
+                        break;
+                    case DeviceSearchExceptions.AlreadyDisconnecting ex:
+                        _errorHandler.OnException(ex);
+                        _view?.StopShowingConnecting();
+                        break;
+                    default:
+                        _errorHandler.OnException(e);
+                        break;
+                }
+            }
+        }
+
+        /// <summary>
+        /// async void with no catch, so a fetch failure, e.g. an unsupported connection type, skips
+        /// DisplayItems and HideRefreshing.
+        /// </summary>
+        private async void RefreshAsync()
+        {
+            _view.ShowRefreshing();
+            var devices = await _model.FetchDevicesAsync();
+
+            _view?.DisplayItems(devices);
+
+            _view?.HideRefreshing();
+        }
+    }
+}

@@ -1,0 +1,171 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Analytics;
+using Zenlanix.DataStructures.Player;
+using Zenlanix.DataStructures.Shot;
+using Zenlanix.EnvironmentControl;
+using Zenlanix.EventSystem;
+using Zenlanix.Repositories;
+using Zenlanix.Tools;
+using MathNet.Numerics.LinearAlgebra;
+using MathNet.Numerics.LinearAlgebra.Double;
+using Newtonsoft.Json;
+using UniRx;
+using UI.TopBar;
+using UI;
+using UnityEngine;
+using UnityEngine.UI;
+using Zenject;
+using Logger = Zenlanix.Tools.Logger;
+
+/// <summary>
+/// Shot-group renderer that listens for shot, spin and tracer-toggle events and holds the ellipse
+/// maths helpers used for dispersion display.
+/// </summary>
+public class EllipseRenderingSystem : RenderingSystem, IShotAnalysis, Zenlanix.Tools.IInitializable
+{
+    private struct RotatedRect
+    {
+        public Vector2 Mean;
+        public Vector2 Axis;
+        public float Angle;
+    }
+
+    [SerializeField]
+    private bool isPartOfScreenshotSystem;
+
+    /// <summary>
+    /// Set by the tracer toggle event; each change re-runs the comparison handler with the
+    /// comparison system's current groups.
+    /// </summary>
+    public bool _compareMode;
+
+    /// <summary>
+    /// True between a shot being taken and its spin being processed.
+    /// </summary>
+    private bool _waitingForSpin;
+
+    private IGenericSessionDataSource _sessionDataSource;
+
+    private const float SelectedStartAlpha = 0.7f;
+
+    private const float SelectedEndAlpha = 0.7f;
+
+    /// <summary>
+    /// Both keys hold the same alpha, so the selected gradient has a constant 0.7 opacity from
+    /// start to end.
+    /// </summary>
+    private GradientAlphaKey[] _selectedAlphaKeys = new GradientAlphaKey[2]
+    {
+        new GradientAlphaKey(0.7f, 0f),
+        new GradientAlphaKey(0.7f, 1f)
+    };
+
+    [Inject]
+    private void Constructor(IGenericSessionDataSource sessionDataSource)
+    {
+        _sessionDataSource = sessionDataSource;
+    }
+
+    /// <summary>
+    /// The screenshot copy skips the subscription so it does not react to live comparison updates;
+    /// the subscription is disposed with this object.
+    /// </summary>
+    public void InitializeAsync()
+    {
+        if (!isPartOfScreenshotSystem)
+        {
+            // Updates are marshalled to the main thread because Unity objects may only be touched
+            // there.
+            _sessionDataSource.OnShotGroupsForComparisonObservable.ObserveOnMainThread().Subscribe(delegate(ShotGroupDataModel.ShotGroupsForComparison comparison)
+            {
+                if (comparison?.ShotGroups != null)
+                {
+                    HandleComparisonOfShotGroups(comparison);
+                }
+            }).AddTo(this);
+        }
+    }
+
+    private void OnEnable()
+    {
+        OnShotTaken @event = EventManager.Instance.GetEvent<OnShotTaken>();
+        // Handlers are added here and removed in OnDisable, so a disabled component receives no
+        // events and re-enabling does not add duplicates.
+        @event.objectEvent = (Action<object>)Delegate.Combine(@event.objectEvent, new Action<object>(WaitForSpin));
+        OnShotSpinProcessed event2 = EventManager.Instance.GetEvent<OnShotSpinProcessed>();
+        event2.objectEvent = (Action<object>)Delegate.Combine(event2.objectEvent, new Action<object>(HandleSpin));
+        OnToggleTracersEvent event3 = EventManager.Instance.GetEvent<OnToggleTracersEvent>();
+        event3.boolEvent = (Action<bool>)Delegate.Combine(event3.boolEvent, new Action<bool>(HandleCompareMode));
+    }
+
+    private void HandleCompareMode(bool compareMode)
+    {
+        _compareMode = compareMode;
+        HandleComparisonOfShotGroups(ServiceLocator.Instance.ComparisonSystem.Current);
+    }
+
+    private void OnDisable()
+    {
+        OnShotTaken @event = EventManager.Instance.GetEvent<OnShotTaken>();
+        // Delegate.Remove matches by target and method, so a new delegate wrapping the same method
+        // removes the one added in OnEnable.
+        @event.objectEvent = (Action<object>)Delegate.Remove(@event.objectEvent, new Action<object>(WaitForSpin));
+        OnShotSpinProcessed event2 = EventManager.Instance.GetEvent<OnShotSpinProcessed>();
+        event2.objectEvent = (Action<object>)Delegate.Remove(event2.objectEvent, new Action<object>(HandleSpin));
+        OnToggleTracersEvent event3 = EventManager.Instance.GetEvent<OnToggleTracersEvent>();
+        event3.boolEvent = (Action<bool>)Delegate.Remove(event3.boolEvent, new Action<bool>(HandleCompareMode));
+    }
+
+    public override void HandleComparisonOfShotGroups(ShotGroupDataModel.ShotGroupsForComparison shotGroupsForComparison)
+    {
+    }
+
+    /// <summary>
+    /// Rows are samples and columns are variables. Each column is centred on its mean and the
+    /// result is (XᵀX)/(n-1). Example: rows (0,0) and (2,2) give column means 1 and 1, centred rows
+    /// (-1,-1) and (1,1), so every entry is 2/1 = 2.
+    /// </summary>
+    public static Matrix<double> GetCovarianceMatrix(Matrix<double> matrix)
+    {
+        Vector<double> vector = matrix.ColumnSums() / (double)matrix.RowCount;
+        DenseMatrix denseMatrix = DenseMatrix.OfColumnVectors(matrix.EnumerateColumns().Zip(vector, (Vector<double> col, double avg) => col - avg));
+        // With a single row the divisor becomes 1 instead of 0, so a lone sample yields a zero
+        // matrix rather than a division by zero.
+        int num = ((matrix.RowCount == 1) ? 1 : (matrix.RowCount - 1));
+        return denseMatrix.TransposeThisAndMultiply(denseMatrix) / (double)num;
+    }
+
+    private RotatedRect CalculateRotatedRect(float chiSquare, Vector2 mean, Matrix<double> covarianceMatrix)
+    {
+        Matrix<double> matrix = covarianceMatrix;
+        Matrix<double> matrix2 = covarianceMatrix;
+        double num = Mathf.Atan2((float)matrix2.At(0, 1), (float)matrix2.At(0, 0));
+        // Atan2 returns values in (-π, π]; adding 2π maps the angle into [0, 2π) before it is
+        // converted to degrees.
+        if (num < 0.0)
+        {
+            num += System.Math.PI * 2.0;
+        }
+        num = 180.0 * num / System.Math.PI;
+        float x = chiSquare * Mathf.Sqrt((float)matrix.At(0, 0));
+        float y = chiSquare * Mathf.Sqrt((float)matrix.At(1, 0));
+        RotatedRect result = default(RotatedRect);
+        result.Mean = mean;
+        result.Axis = new Vector2(x, y);
+        result.Angle = (float)num;
+        Logger.Log($"Mean{result.Mean}, Axis{result.Axis}, Angle{result.Angle}");
+        return result;
+    }
+
+    private void WaitForSpin(object shot)
+    {
+        _waitingForSpin = true;
+    }
+
+    private void HandleSpin(object shot)
+    {
+        _waitingForSpin = false;
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine.UI;
+
+// ReSharper disable once CheckNamespace
+
+public class FlightViewRawImage : RawImage
+{
+}

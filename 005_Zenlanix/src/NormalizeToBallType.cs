@@ -1,0 +1,9 @@
+/// <summary>
+/// None is 0, the value of an unassigned field of this type.
+/// </summary>
+public enum NormalizeToBallType
+{
+    None,
+    Premium,
+    Distance
+}

@@ -1,0 +1,9 @@
+namespace SegmentAnalytics
+{
+    /// <summary>
+    /// Declares no properties, so GetJSon always yields an empty object.
+    /// </summary>
+    public class AnalyticsTrackData : AnalyticsData
+    {
+    }
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace UI.Reports.ClubScreen{
+    /// <summary>
+    /// Serializable so these object references can be assigned in the inspector.
+    /// </summary>
+    [System.Serializable]
+    public class FaceView{
+        public GameObject vImpact;
+        public GameObject hImpact;
+        public GameObject lie;
+    }   
+}

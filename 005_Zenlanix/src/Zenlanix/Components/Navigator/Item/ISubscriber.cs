@@ -1,0 +1,10 @@
+namespace Zenlanix.Components.Navigator.Item
+{
+    public interface ISubscriber
+    {
+        /// <summary>
+        /// Takes no arguments and returns nothing.
+        /// </summary>
+        void Unsubscribe();
+    }
+}

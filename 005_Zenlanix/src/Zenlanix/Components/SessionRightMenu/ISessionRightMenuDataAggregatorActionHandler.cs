@@ -1,0 +1,13 @@
+using Zenlanix.CameraManagment.Cameras;
+
+namespace Zenlanix.Components.SessionRightMenu
+{
+    /// <summary>
+    /// Sets the isometric camera type from the right menu.
+    /// </summary>
+    public interface ISessionRightMenuDataAggregatorActionHandler
+    {
+        void SetupCameraType(IsometricViewType type);
+    }
+       
+}

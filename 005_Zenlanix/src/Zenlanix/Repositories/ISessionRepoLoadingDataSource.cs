@@ -1,0 +1,13 @@
+using System;
+
+namespace Zenlanix.Repositories
+{
+	/// <summary>
+	/// Session load and unload notifications.
+	/// </summary>
+	public interface ISessionRepoLoadingDataSource
+	{
+		IObservable<PerformanceSession> OnLoadSessionObservable { get; }
+		IObservable<PerformanceSession> OnUnLoadedSessionObservable { get; }
+	}
+}

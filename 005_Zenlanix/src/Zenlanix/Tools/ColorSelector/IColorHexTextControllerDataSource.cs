@@ -1,0 +1,13 @@
+using System;
+using UnityEngine;
+
+namespace Zenlanix.Tools.ColorSelector
+{
+    /// <summary>
+    /// Emits the committed colour.
+    /// </summary>
+    public interface IColorHexTextControllerDataSource
+    {
+        IObservable<Color> OnFinalColorChangeObservable { get; }
+    }
+}

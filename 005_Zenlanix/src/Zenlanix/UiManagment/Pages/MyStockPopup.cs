@@ -1,0 +1,14 @@
+using Zenlanix.UiManagment.Elements;
+using UnityEngine;
+
+namespace Zenlanix.UiManagment.Pages
+{
+    /// <summary>
+    /// Adds no behaviour beyond BasePage.
+    /// </summary>
+    public class MyStockPopup : BasePage
+    {
+        public MyStockPopup(IUiManager uiManager) : base(uiManager)
+        { }
+    }
+}

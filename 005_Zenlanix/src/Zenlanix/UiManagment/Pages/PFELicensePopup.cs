@@ -1,0 +1,12 @@
+namespace Zenlanix.UiManagment.Pages
+{
+    public class PFELicensePopup : BasePage
+    {
+        /// <summary>
+        /// The behaviour comes entirely from BasePage.
+        /// </summary>
+        public PFELicensePopup(IUiManager uiManager) : base(uiManager)
+        {
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+namespace Zenlanix.UiManagment.SubPages
+{
+    /// <summary>
+    /// Marker subpage for the club settings group; it adds no setup of its own.
+    /// </summary>
+    public class ClubViewAllSubpage : BaseSubpage , IClubSettingsSubpageType
+    {
+        public ClubViewAllSubpage(GameObject subpage) : base(subpage) { }
+        public override void InitializeAsync()
+        {
+           
+        }
+        
+    }   
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+namespace Zenlanix.UiManagment.SubPages
+{
+    /// <summary>
+    /// Marker subpage for the club settings group; it adds no setup of its own.
+    /// </summary>
+    public class ClubViewSideSubpage : BaseSubpage , IClubSettingsSubpageType
+    {
+        public ClubViewSideSubpage(GameObject subpage) : base(subpage) { }
+        public override void InitializeAsync()
+        {
+           
+        }
+    }    
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+namespace Zenlanix.UiManagment.SubPages
+{
+    /// <summary>
+    /// Marker subpage for the club settings group; it adds no setup of its own.
+    /// </summary>
+    public class ClubViewSpinSubpage : BaseSubpage , IClubSettingsSubpageType
+    {
+        public ClubViewSpinSubpage(GameObject subpage) : base(subpage) { }
+        public override void InitializeAsync()
+        {
+           
+        }
+    }   
+}

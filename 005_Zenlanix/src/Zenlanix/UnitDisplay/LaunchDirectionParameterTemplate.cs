@@ -1,0 +1,39 @@
+using Zenlanix.Repositories;
+
+namespace Zenlanix.UnitDisplay
+{
+    /// <summary>
+    /// Shows the launch direction in degrees, with no unit conversion.
+    /// </summary>
+    public class LaunchDirectionParameterTemplate : ParameterTemplate
+    {
+        public LaunchDirectionParameterTemplate(DisplayInfo displayInfo, INormalizationSessionDataSource normalizationSessionDataSource) : base(displayInfo, normalizationSessionDataSource)
+        {
+            _parameter = ShotParameter.Azimuth;
+        }
+
+        public override (float shotValue, bool isShotDataGood) GetShotValue(PerformanceShot shot)
+        {
+            if (shot == null)
+            {
+                throw new System.NullReferenceException("Shot was Null in " + ToString());
+            }
+
+            float shotValue = 0;
+            bool isShotDataGood = false;
+
+            bool normalizationModeOn = _normalizationSessionDataSource != null && _normalizationSessionDataSource.IsNormalizationModeOn;
+            // Normalized ball data is used only when normalization mode is on and the whole group
+            // is normalized; otherwise raw ball data is used.
+            var ballData = shot.ShotGroup.IsGroupNormalized() && normalizationModeOn ?  shot.BallNormalizationData : shot.BallData;
+            
+            if (ballData != null)
+            {
+                shotValue = ballData.Azimuth_DEG;
+                isShotDataGood = IsGoodData(shotValue);
+            }
+
+            return (shotValue, isShotDataGood);
+        }
+    }
+}

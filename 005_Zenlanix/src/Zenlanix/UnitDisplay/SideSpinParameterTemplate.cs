@@ -1,0 +1,46 @@
+using Zenlanix.Repositories;
+
+namespace Zenlanix.UnitDisplay
+{
+    /// <summary>
+    /// Shows the side spin in RPM without conversion. It is set to the free tier.
+    /// </summary>
+    public class SideSpinParameterTemplate : ParameterTemplate
+    {
+
+
+        public SideSpinParameterTemplate(DisplayInfo displayInfo, INormalizationSessionDataSource normalizationSessionDataSource) 
+            : base(displayInfo, normalizationSessionDataSource)
+        {
+            _lockLevel = PRIBEVIO.SubscriptionInfo.SubscriptionLevel.Free;
+            SetFeatureFromLockLevel();
+            _parameter = ShotParameter.SideSpin;
+        }
+
+        public override (float shotValue, bool isShotDataGood) GetShotValue(PerformanceShot shot)
+        {
+            if (shot == null)
+            {
+                throw new System.NullReferenceException("Shot was Null in " + ToString());
+            }
+
+            float shotValue = 0;
+            bool isShotDataGood = false;
+
+            bool normalizationModeOn = _normalizationSessionDataSource != null && _normalizationSessionDataSource.IsNormalizationModeOn;
+            // Normalized ball data is used only when normalization mode is on and the whole group
+            // is normalized; otherwise raw ball data is used.
+            var ballData = shot.ShotGroup.IsGroupNormalized() && normalizationModeOn ? shot.BallNormalizationData : shot.BallData;
+            
+            if (ballData != null)
+            {
+                shotValue = ballData.SideSpin_RPM;
+                // The value is good only after spin has been processed, so an early zero is not
+                // shown as a real reading.
+                isShotDataGood = shot.SpinProcessed && IsGoodData(shotValue);
+            }
+
+            return (shotValue, isShotDataGood);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Zenlanix.Workflows
+{
+    /// <summary>
+    /// Empty settings asset type.
+    /// </summary>
+    public class GeneralSettings : ScriptableObject
+    {
+    }
+}
