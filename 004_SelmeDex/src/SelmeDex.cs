@@ -11,12 +11,9 @@ using System.Threading;
 using System.Threading.Tasks;
 
 using SelmeDex.Apis;
-using SelmeDex.Apis.Admins;
 using SelmeDex.Apis.Zenlanix;
-using SelmeDex.Apis.SkillsChallenges;
-using SelmeDex.Files;
+using SelmeDex.Apis.SkillsChallenge;
 using SelmeDex.Models;
-using SelmeDex.Policy;
 using SelmeDex.Sync;
 using SQLite;
 using SelmeDex.Notification;
@@ -169,7 +166,7 @@ namespace SelmeDex
             {
                 try
                 {
-                    var activeplayer = _database.GetWithChildrenAsync<FsxLivePlayer<TSessionModel, TShotModel>>(selections[0].ID, true).Result;
+                    var activeplayer = _database.GetWithChildrenAsync<FsxLivePlayer<TSessionModel, TShotModel>>(selections[0].PlayerID, true).Result;
                     activeDataManager.ActivePlayer = activeplayer;
                 }
                 catch (Exception)

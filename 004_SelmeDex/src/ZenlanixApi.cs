@@ -33,7 +33,7 @@ namespace SelmeDex
         public static ZenlanixApi<TSessionModel, TShotModel> Test()
         {
             var api = new ZenlanixApi<TSessionModel, TShotModel>();
-            api.client.BaseUrl = new Uri(TEST_BASE_URL);
+            api.client.BaseUrl = new Uri(Environment.GetEnvironmentVariable("BACKEND_CLOUD_URL") ?? TEST_BASE_URL);
 			// The closure captures this api, so auth failures notify this instance's center and
 			// not another environment's.
 			api.errorHandler = new ZenlanixAPIErrorHandler((playerId) => {						//these methods notify authentication center
@@ -46,7 +46,7 @@ namespace SelmeDex
         public static ZenlanixApi<TSessionModel, TShotModel> Dev()
         {
             var api = new ZenlanixApi<TSessionModel, TShotModel>();
-            api.client.BaseUrl = new UriBuilder(DEV_BASE_URL).Uri;
+            api.client.BaseUrl = new UriBuilder(Environment.GetEnvironmentVariable("BACKEND_CLOUD_URL") ?? DEV_BASE_URL).Uri;
 			api.errorHandler = new ZenlanixAPIErrorHandler((playerId) => {						//these methods notify authentication center
 				api.authenticationCenter.NotifyPlayerNeedsAuth(playerId);
 			});
@@ -57,7 +57,7 @@ namespace SelmeDex
         public static ZenlanixApi<TSessionModel, TShotModel> Staging()
         {
             var api = new ZenlanixApi<TSessionModel, TShotModel>();
-            api.client.BaseUrl = new UriBuilder(STAGING_BASE_URL).Uri;
+            api.client.BaseUrl = new UriBuilder(Environment.GetEnvironmentVariable("BACKEND_CLOUD_URL") ?? STAGING_BASE_URL).Uri;
 			api.errorHandler = new ZenlanixAPIErrorHandler((playerId) => {						//these methods notify authentication center
 				api.authenticationCenter.NotifyPlayerNeedsAuth(playerId);
 			});
@@ -69,7 +69,7 @@ namespace SelmeDex
         public static ZenlanixApi<TSessionModel, TShotModel> Production()
         {
             var api = new ZenlanixApi<TSessionModel, TShotModel>();
-            api.client.BaseUrl = new Uri(PRODUCTION_BASE_URL);
+            api.client.BaseUrl = new Uri(Environment.GetEnvironmentVariable("BACKEND_CLOUD_URL") ?? PRODUCTION_BASE_URL);
 			api.errorHandler = new ZenlanixAPIErrorHandler((playerId) => {						//these methods notify authentication center
 				api.authenticationCenter.NotifyPlayerNeedsAuth(playerId);
 			});

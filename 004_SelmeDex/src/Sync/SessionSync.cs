@@ -3,7 +3,6 @@ using Newtonsoft.Json;
 using RestSharp;
 using System;
 using System.Collections.Generic;
-using System.Data.SQLite;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -483,9 +482,12 @@ namespace SelmeDex.Sync
                 var shot = await shotTask;
 
                 _loggerAction?.Invoke($"Sending Ball: {SendBallSyncCommand.ShotPrimaryKey} :FK {shot.SessionForeignKey}|sesh primary {SendBallSyncCommand.SessionPrimaryKey}  | GUid {guid}");
-                shot.ShotGuid = service.shotsApi.SendBallData(shot, guid, auth, SendBallSyncCommand.CallerApplication, CancellationToken.Token, (response) => {
+                // A skills-challenge shot goes to its own route through the skills challenge API.
+                shot.ShotGuid = (SendBallSyncCommand.type == ShotTypes.SKILLSCHALLENGE
+                    ? service.skillsChallengeApi.SendShotAsync(shot, guid, auth, SendBallSyncCommand.CallerApplication, CancellationToken.Token)
+                    : service.shotsApi.SendBallData(shot, guid, auth, SendBallSyncCommand.CallerApplication, CancellationToken.Token, (response) => {
                     service.NotificationCenterPropogation?.Invoke(SendBallSyncCommand.PlayerPrimaryKey, response);
-                }).Result;
+                })).Result;
 
 
                 // The returned shot guid is saved locally before the ball counts as sent. It is

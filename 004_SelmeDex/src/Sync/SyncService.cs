@@ -119,6 +119,9 @@ namespace SelmeDex.Sync
                 // Stored entries are linked to this service's master token so Cancel also stops
                 // them.
                 sync.RepopulateToken(masterTokenSource.Token);
+                // Observers are not stored with the queue: loaded entries report to this service's.
+                sync.syncPool = sessionSyncObservers;
+                sync.ballSyncs.ToList().ForEach(b => b.syncPool = shotSyncObservers);
             }
 
         }
