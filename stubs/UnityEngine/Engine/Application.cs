@@ -1,0 +1,197 @@
+// Stand-in for the Unity engine: Application (paths are folders on this machine), PlayerPrefs, SystemInfo.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum SystemLanguage { English = 10, German = 15, French = 14, Spanish = 34, Japanese = 22, Korean = 23, ChineseSimplified = 40, Unknown = 43 }
+    public enum ApplicationInstallMode { Unknown, Store, DeveloperBuild, Adhoc, Enterprise, Editor }
+    public enum DeviceType { Unknown, Handheld, Console, Desktop }
+
+    public static class Application
+    {
+        static string Setting(string name) { var v = Environment.GetEnvironmentVariable(name); return string.IsNullOrEmpty(v) ? null : v; }
+
+        static string Folder(string path) { Directory.CreateDirectory(path); return path.Replace('\\', '/'); }
+
+        public static string productName => Setting("UNITY_PRODUCT_NAME") ?? "App";
+        public static string companyName => Setting("UNITY_COMPANY_NAME") ?? "Company";
+        public static string identifier => "com." + companyName + "." + productName;
+        public static string version => Setting("UNITY_APP_VERSION") ?? "1.0.0";
+        public static string unityVersion => "2022.3.0f1";
+        public static string buildGUID => "00000000000000000000000000000000";
+
+        /// <summary>UNITY_PERSISTENT_DATA_PATH, else a per-user data folder.</summary>
+        public static string persistentDataPath => Folder(Setting("UNITY_PERSISTENT_DATA_PATH")
+            ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), companyName, productName));
+        /// <summary>UNITY_DATA_PATH, else a Data folder beside the program.</summary>
+        public static string dataPath => Folder(Setting("UNITY_DATA_PATH") ?? Path.Combine(AppContext.BaseDirectory, "Data"));
+        public static string streamingAssetsPath => Folder(Setting("UNITY_STREAMING_ASSETS_PATH") ?? Path.Combine(dataPath, "StreamingAssets"));
+        public static string temporaryCachePath => Folder(Setting("UNITY_TEMPORARY_CACHE_PATH") ?? Path.Combine(Path.GetTempPath(), companyName, productName));
+        public static string consoleLogPath => Path.Combine(persistentDataPath, "Player.log");
+        public static string absoluteURL => "";
+
+        public static RuntimePlatform platform =>
+            OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
+        public static bool isEditor => false;
+        public static bool isPlaying => true;
+        public static bool isMobilePlatform => false;
+        public static bool isConsolePlatform => false;
+        public static bool isBatchMode => true;
+        public static bool isFocused { get; internal set; } = true;
+        public static bool genuine => true;
+        public static bool genuineCheckAvailable => false;
+        public static ApplicationInstallMode installMode => ApplicationInstallMode.Unknown;
+        public static SystemLanguage systemLanguage => SystemLanguage.English;
+        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static int targetFrameRate { get; set; } = -1;
+        public static bool runInBackground { get; set; } = true;
+        public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.Normal;
+
+        public static bool isQuitting { get; private set; }
+
+        public static event Action quitting;
+        public static event Func<bool> wantsToQuit;
+        public static event Action<bool> focusChanged;
+        public static event Action lowMemory;
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+        public static event LogCallback logMessageReceived;
+        public static event LogCallback logMessageReceivedThreaded;
+
+        internal static void RaiseLog(string condition, string stackTrace, LogType type)
+        {
+            logMessageReceived?.Invoke(condition, stackTrace, type);
+            logMessageReceivedThreaded?.Invoke(condition, stackTrace, type);
+        }
+
+        /// <summary>For a host: the window gains or loses focus.</summary>
+        public static void SetFocus(bool focus) { isFocused = focus; focusChanged?.Invoke(focus); EngineLoop.Broadcast("OnApplicationFocus", focus); }
+
+        /// <summary>Asks to quit as the engine would: wantsToQuit may refuse; then quitting is raised and PlayerPrefs saved. The process is left to the host.</summary>
+        public static void Quit() => Quit(0);
+        public static void Quit(int exitCode)
+        {
+            if (isQuitting) return;
+            if (wantsToQuit != null)
+                foreach (Func<bool> f in wantsToQuit.GetInvocationList())
+                    if (!f()) return;
+            isQuitting = true;
+            Debug.Log("Application.Quit(" + exitCode + ")");
+            EngineLoop.Broadcast("OnApplicationQuit");
+            quitting?.Invoke();
+            PlayerPrefs.Save();
+        }
+
+        public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
+        public static bool CanStreamedLevelBeLoaded(string levelName) => true;
+        public static void Unload() => Quit();
+    }
+
+    public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
+
+    /// <summary>Keeps values in PlayerPrefs.json under Application.persistentDataPath.</summary>
+    public static class PlayerPrefs
+    {
+        static Dictionary<string, JsonElement> s_Values;
+        static bool s_Dirty;
+        static readonly object s_Lock = new object();
+
+        static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
+
+        static Dictionary<string, JsonElement> Values
+        {
+            get
+            {
+                if (s_Values != null) return s_Values;
+                s_Values = new Dictionary<string, JsonElement>();
+                try
+                {
+                    if (File.Exists(FilePath))
+                        s_Values = JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(FilePath)) ?? s_Values;
+                }
+                catch (Exception e) { Debug.LogWarning("PlayerPrefs: could not read " + FilePath + ": " + e.Message); }
+                AppDomain.CurrentDomain.ProcessExit += (s, a) => Save();
+                return s_Values;
+            }
+        }
+
+        static void Set(string key, object value)
+        {
+            lock (s_Lock) { Values[key] = JsonSerializer.SerializeToElement(value); s_Dirty = true; }
+        }
+
+        public static void SetInt(string key, int value) => Set(key, value);
+        public static void SetFloat(string key, float value) => Set(key, value);
+        public static void SetString(string key, string value) => Set(key, value ?? "");
+
+        public static int GetInt(string key) => GetInt(key, 0);
+        public static int GetInt(string key, int defaultValue)
+        {
+            lock (s_Lock) return Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number && v.TryGetInt32(out var i) ? i : defaultValue;
+        }
+
+        public static float GetFloat(string key) => GetFloat(key, 0f);
+        public static float GetFloat(string key, float defaultValue)
+        {
+            lock (s_Lock) return Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number ? v.GetSingle() : defaultValue;
+        }
+
+        public static string GetString(string key) => GetString(key, "");
+        public static string GetString(string key, string defaultValue)
+        {
+            lock (s_Lock) return Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.String ? v.GetString() : defaultValue;
+        }
+
+        public static bool HasKey(string key) { lock (s_Lock) return Values.ContainsKey(key); }
+        public static void DeleteKey(string key) { lock (s_Lock) { if (Values.Remove(key)) s_Dirty = true; } }
+        public static void DeleteAll() { lock (s_Lock) { Values.Clear(); s_Dirty = true; } }
+
+        public static void Save()
+        {
+            lock (s_Lock)
+            {
+                if (!s_Dirty || s_Values == null) return;
+                try
+                {
+                    File.WriteAllText(FilePath, JsonSerializer.Serialize(s_Values, new JsonSerializerOptions { WriteIndented = true }));
+                    s_Dirty = false;
+                }
+                catch (Exception e) { Debug.LogWarning("PlayerPrefs: could not write " + FilePath + ": " + e.Message); }
+            }
+        }
+    }
+
+    public enum OperatingSystemFamily { Other, MacOSX, Windows, Linux }
+
+    public static class SystemInfo
+    {
+        public const string unsupportedIdentifier = "n/a";
+        public static string deviceUniqueIdentifier => Environment.MachineName;
+        public static string deviceName => Environment.MachineName;
+        public static string deviceModel => "PC";
+        public static DeviceType deviceType => DeviceType.Desktop;
+        public static string operatingSystem => Environment.OSVersion.ToString();
+        public static OperatingSystemFamily operatingSystemFamily =>
+            OperatingSystem.IsWindows() ? OperatingSystemFamily.Windows : OperatingSystem.IsMacOS() ? OperatingSystemFamily.MacOSX : OperatingSystem.IsLinux() ? OperatingSystemFamily.Linux : OperatingSystemFamily.Other;
+        public static string processorType => Environment.GetEnvironmentVariable("PROCESSOR_IDENTIFIER") ?? System.Runtime.InteropServices.RuntimeInformation.ProcessArchitecture.ToString();
+        public static int processorCount => Environment.ProcessorCount;
+        public static int processorFrequency => 0;
+        public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024));
+        public static string graphicsDeviceName => "None";
+        public static string graphicsDeviceVendor => "None";
+        public static int graphicsDeviceID => 0;
+        public static int graphicsDeviceVendorID => 0;
+        public static Rendering.GraphicsDeviceType graphicsDeviceType => Rendering.GraphicsDeviceType.Null;
+        public static int graphicsMemorySize => 0;
+        public static int graphicsShaderLevel => 0;
+        public static string graphicsDeviceVersion => "None";
+        public static bool supportsComputeShaders => false;
+        public static int maxTextureSize => 16384;
+        public static bool SupportsRenderTextureFormat(RenderTextureFormat format) => true;
+        public static bool SupportsTextureFormat(TextureFormat format) => true;
+    }
+}

@@ -1,0 +1,190 @@
+// Stand-in for the Unity engine: UnityWebRequest, handing each request on to HttpClient; it completes on the frame loop.
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace UnityEngine.Networking
+{
+    public class DownloadHandler : IDisposable
+    {
+        internal byte[] m_Data;
+        public bool isDone { get; internal set; }
+        public byte[] data => m_Data;
+        public string text => m_Data == null ? null : Encoding.UTF8.GetString(m_Data);
+        public string error { get; internal set; }
+        public virtual void Dispose() { }
+    }
+
+    public sealed class DownloadHandlerBuffer : DownloadHandler
+    {
+        public static string GetContent(UnityWebRequest www) => www.downloadHandler?.text;
+    }
+
+    public sealed class DownloadHandlerTexture : DownloadHandler
+    {
+        public DownloadHandlerTexture() { }
+        public DownloadHandlerTexture(bool readable) { }
+        public Texture2D texture
+        {
+            get
+            {
+                var t = new Texture2D(2, 2);
+                if (m_Data != null) t.LoadImage(m_Data);
+                return t;
+            }
+        }
+        public static Texture2D GetContent(UnityWebRequest www) => (www.downloadHandler as DownloadHandlerTexture)?.texture;
+    }
+
+    public class UploadHandler : IDisposable
+    {
+        internal byte[] m_Data;
+        public byte[] data => m_Data;
+        public string contentType { get; set; }
+        public virtual void Dispose() { }
+    }
+
+    public sealed class UploadHandlerRaw : UploadHandler
+    {
+        public UploadHandlerRaw(byte[] data) { m_Data = data; }
+    }
+
+    public class UnityWebRequestAsyncOperation : AsyncOperation
+    {
+        public UnityWebRequest webRequest { get; internal set; }
+    }
+
+    public class UnityWebRequest : IDisposable
+    {
+        public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
+
+        public const string kHttpVerbGET = "GET";
+        public const string kHttpVerbHEAD = "HEAD";
+        public const string kHttpVerbPOST = "POST";
+        public const string kHttpVerbPUT = "PUT";
+        public const string kHttpVerbCREATE = "CREATE";
+        public const string kHttpVerbDELETE = "DELETE";
+
+        static readonly HttpClient s_Client = new HttpClient();
+
+        readonly Dictionary<string, string> m_Headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        Dictionary<string, string> m_ResponseHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        CancellationTokenSource m_Cancel;
+
+        public UnityWebRequest() { }
+        public UnityWebRequest(string url) { this.url = url; }
+        public UnityWebRequest(Uri uri) { url = uri.ToString(); }
+        public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
+        public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
+        { this.url = url; this.method = method; this.downloadHandler = downloadHandler; this.uploadHandler = uploadHandler; }
+
+        public string url { get; set; }
+        public Uri uri { get => new Uri(url); set => url = value.ToString(); }
+        public string method { get; set; } = kHttpVerbGET;
+        public DownloadHandler downloadHandler { get; set; }
+        public UploadHandler uploadHandler { get; set; }
+        public int timeout { get; set; }
+        public bool disposeDownloadHandlerOnDispose { get; set; } = true;
+        public bool disposeUploadHandlerOnDispose { get; set; } = true;
+        public bool useHttpContinue { get; set; }
+        public int redirectLimit { get; set; } = 32;
+        public long responseCode { get; private set; }
+        public Result result { get; private set; } = Result.InProgress;
+        public string error { get; private set; }
+        public bool isDone { get; private set; }
+        public bool isNetworkError => result == Result.ConnectionError;
+        public bool isHttpError => result == Result.ProtocolError;
+        public float downloadProgress => isDone ? 1f : 0f;
+        public float uploadProgress => isDone ? 1f : 0f;
+        public ulong downloadedBytes => (ulong)(downloadHandler?.data?.Length ?? 0);
+
+        public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
+        public static UnityWebRequest Get(Uri uri) => Get(uri.ToString());
+        public static UnityWebRequest Delete(string uri) => new UnityWebRequest(uri, kHttpVerbDELETE);
+        public static UnityWebRequest Head(string uri) => new UnityWebRequest(uri, kHttpVerbHEAD);
+        public static UnityWebRequest Put(string uri, byte[] bodyData) => new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData));
+        public static UnityWebRequest Put(string uri, string bodyData) => Put(uri, Encoding.UTF8.GetBytes(bodyData ?? ""));
+        public static UnityWebRequest Post(string uri, string postData)
+        {
+            var r = new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData ?? "")));
+            r.uploadHandler.contentType = "application/x-www-form-urlencoded";
+            return r;
+        }
+        public static UnityWebRequest Post(string uri, string postData, string contentType)
+        {
+            var r = new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData ?? "")));
+            r.uploadHandler.contentType = contentType;
+            return r;
+        }
+        public static UnityWebRequest PostWwwForm(string uri, string form) => Post(uri, form);
+
+        public void SetRequestHeader(string name, string value) => m_Headers[name] = value;
+        public string GetRequestHeader(string name) => m_Headers.TryGetValue(name, out var v) ? v : null;
+        public string GetResponseHeader(string name) => m_ResponseHeaders.TryGetValue(name, out var v) ? v : null;
+        public Dictionary<string, string> GetResponseHeaders() => new Dictionary<string, string>(m_ResponseHeaders);
+
+        public UnityWebRequestAsyncOperation SendWebRequest()
+        {
+            var op = new UnityWebRequestAsyncOperation { webRequest = this };
+            m_Cancel = timeout > 0 ? new CancellationTokenSource(TimeSpan.FromSeconds(timeout)) : new CancellationTokenSource();
+            var task = Run(m_Cancel.Token);
+            EngineLoop.CompleteWhenDone(op, task, () => isDone = true);
+            return op;
+        }
+
+        async Task Run(CancellationToken token)
+        {
+            try
+            {
+                using var request = new HttpRequestMessage(new HttpMethod(method), url);
+                if (uploadHandler?.data != null)
+                {
+                    request.Content = new ByteArrayContent(uploadHandler.data);
+                    var ct = uploadHandler.contentType ?? GetRequestHeader("Content-Type");
+                    if (ct != null) request.Content.Headers.TryAddWithoutValidation("Content-Type", ct);
+                }
+                foreach (var h in m_Headers)
+                    if (!request.Headers.TryAddWithoutValidation(h.Key, h.Value) && request.Content != null)
+                    {
+                        request.Content.Headers.Remove(h.Key);
+                        request.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
+                    }
+                using var response = await s_Client.SendAsync(request, token).ConfigureAwait(false);
+                responseCode = (long)response.StatusCode;
+                var headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+                foreach (var h in response.Headers) headers[h.Key] = string.Join(", ", h.Value);
+                foreach (var h in response.Content.Headers) headers[h.Key] = string.Join(", ", h.Value);
+                m_ResponseHeaders = headers;
+                var body = await response.Content.ReadAsByteArrayAsync(token).ConfigureAwait(false);
+                if (downloadHandler != null) { downloadHandler.m_Data = body; downloadHandler.isDone = true; }
+                if (response.IsSuccessStatusCode) result = Result.Success;
+                else { result = Result.ProtocolError; error = "HTTP/1.1 " + responseCode + " " + response.ReasonPhrase; }
+            }
+            catch (OperationCanceledException)
+            {
+                result = Result.ConnectionError;
+                error = timeout > 0 ? "Request timeout" : "Request aborted";
+            }
+            catch (Exception e)
+            {
+                result = Result.ConnectionError;
+                error = e.InnerException?.Message ?? e.Message;
+            }
+        }
+
+        public void Abort() => m_Cancel?.Cancel();
+
+        public void Dispose()
+        {
+            m_Cancel?.Dispose();
+            if (disposeDownloadHandlerOnDispose) downloadHandler?.Dispose();
+            if (disposeUploadHandlerOnDispose) uploadHandler?.Dispose();
+        }
+
+        public static string EscapeURL(string s) => Uri.EscapeDataString(s);
+        public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s);
+    }
+}

@@ -1,0 +1,170 @@
+// Stand-in for the Unity engine: Random, AnimationCurve, Keyframe, Gradient.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public static class Random
+    {
+        static System.Random s_Rng = new System.Random();
+
+        public struct State { internal int seed; internal int draws; }
+        static int s_Seed = Environment.TickCount, s_Draws;
+
+        static double Next() { s_Draws++; return s_Rng.NextDouble(); }
+
+        public static void InitState(int seed) { s_Seed = seed; s_Draws = 0; s_Rng = new System.Random(seed); }
+        public static State state
+        {
+            get => new State { seed = s_Seed, draws = s_Draws };
+            set { InitState(value.seed); for (int i = 0; i < value.draws; i++) Next(); }
+        }
+
+        public static float value => (float)Next();
+        /// <summary>min inclusive, max inclusive.</summary>
+        public static float Range(float minInclusive, float maxInclusive) => minInclusive + (float)Next() * (maxInclusive - minInclusive);
+        /// <summary>min inclusive, max exclusive (min when equal).</summary>
+        public static int Range(int minInclusive, int maxExclusive)
+        {
+            if (maxExclusive <= minInclusive) return minInclusive;
+            s_Draws++;
+            return s_Rng.Next(minInclusive, maxExclusive);
+        }
+        public static Vector2 insideUnitCircle { get { double a = Next() * Math.PI * 2, r = Math.Sqrt(Next()); return new Vector2((float)(Math.Cos(a) * r), (float)(Math.Sin(a) * r)); } }
+        public static Vector3 onUnitSphere { get { double z = Next() * 2 - 1, a = Next() * Math.PI * 2, r = Math.Sqrt(1 - z * z); return new Vector3((float)(r * Math.Cos(a)), (float)(r * Math.Sin(a)), (float)z); } }
+        public static Vector3 insideUnitSphere => onUnitSphere * (float)Math.Pow(Next(), 1.0 / 3.0);
+        public static Quaternion rotation => Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f));
+        public static Color ColorHSV() => ColorHSV(0f, 1f, 0f, 1f, 0f, 1f, 1f, 1f);
+        public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax, float valueMin, float valueMax, float alphaMin = 1f, float alphaMax = 1f)
+        {
+            var c = Color.HSVToRGB(Range(hueMin, hueMax), Range(saturationMin, saturationMax), Range(valueMin, valueMax), true);
+            c.a = Range(alphaMin, alphaMax);
+            return c;
+        }
+    }
+
+    public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
+
+    [Serializable]
+    public struct Keyframe
+    {
+        public float time, value, inTangent, outTangent, inWeight, outWeight;
+        public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
+        public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; inWeight = outWeight = 1f / 3f; }
+    }
+
+    [Serializable]
+    public class AnimationCurve
+    {
+        List<Keyframe> m_Keys;
+
+        public AnimationCurve() { m_Keys = new List<Keyframe>(); }
+        public AnimationCurve(params Keyframe[] keys) { m_Keys = keys.OrderBy(k => k.time).ToList(); }
+
+        public Keyframe[] keys { get => m_Keys.ToArray(); set => m_Keys = value.OrderBy(k => k.time).ToList(); }
+        public int length => m_Keys.Count;
+        public Keyframe this[int index] => m_Keys[index];
+        public WrapMode preWrapMode { get; set; }
+        public WrapMode postWrapMode { get; set; }
+
+        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
+        public int AddKey(Keyframe key)
+        {
+            if (m_Keys.Any(k => k.time == key.time)) return -1;
+            m_Keys.Add(key);
+            m_Keys.Sort((a, b) => a.time.CompareTo(b.time));
+            return m_Keys.IndexOf(key);
+        }
+        public void RemoveKey(int index) => m_Keys.RemoveAt(index);
+        public int MoveKey(int index, Keyframe key) { m_Keys.RemoveAt(index); return AddKey(key); }
+
+        public float Evaluate(float time)
+        {
+            if (m_Keys.Count == 0) return 0f;
+            if (m_Keys.Count == 1 || time <= m_Keys[0].time) return m_Keys[0].value;
+            if (time >= m_Keys[m_Keys.Count - 1].time) return m_Keys[m_Keys.Count - 1].value;
+            int i = 0;
+            while (time > m_Keys[i + 1].time) i++;
+            var a = m_Keys[i]; var b = m_Keys[i + 1];
+            float dt = b.time - a.time;
+            float t = (time - a.time) / dt;
+            // cubic Hermite
+            float t2 = t * t, t3 = t2 * t;
+            float h00 = 2 * t3 - 3 * t2 + 1, h10 = t3 - 2 * t2 + t, h01 = -2 * t3 + 3 * t2, h11 = t3 - t2;
+            float m0 = float.IsInfinity(a.outTangent) ? 0f : a.outTangent, m1 = float.IsInfinity(b.inTangent) ? 0f : b.inTangent;
+            if (float.IsInfinity(a.outTangent) || float.IsInfinity(b.inTangent)) return a.value;
+            return h00 * a.value + h10 * dt * m0 + h01 * b.value + h11 * dt * m1;
+        }
+
+        public void SmoothTangents(int index, float weight) { }
+
+        public static AnimationCurve Constant(float timeStart, float timeEnd, float value) => Linear(timeStart, value, timeEnd, value);
+        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+        {
+            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
+            float tangent = (valueEnd - valueStart) / (timeEnd - timeStart);
+            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
+        }
+        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
+            timeStart == timeEnd ? new AnimationCurve(new Keyframe(timeStart, valueStart)) : new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
+    }
+
+    public enum GradientMode { Blend, Fixed, PerceptualBlend }
+
+    [Serializable]
+    public struct GradientColorKey
+    {
+        public Color color; public float time;
+        public GradientColorKey(Color col, float time) { color = col; this.time = time; }
+    }
+
+    [Serializable]
+    public struct GradientAlphaKey
+    {
+        public float alpha; public float time;
+        public GradientAlphaKey(float alpha, float time) { this.alpha = alpha; this.time = time; }
+    }
+
+    [Serializable]
+    public class Gradient
+    {
+        GradientColorKey[] m_ColorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
+        GradientAlphaKey[] m_AlphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
+
+        public GradientColorKey[] colorKeys { get => m_ColorKeys; set => m_ColorKeys = value.OrderBy(k => k.time).ToArray(); }
+        public GradientAlphaKey[] alphaKeys { get => m_AlphaKeys; set => m_AlphaKeys = value.OrderBy(k => k.time).ToArray(); }
+        public GradientMode mode { get; set; }
+
+        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys) { this.colorKeys = colorKeys; this.alphaKeys = alphaKeys; }
+
+        public Color Evaluate(float time)
+        {
+            Color c = EvalColor(time);
+            c.a = EvalAlpha(time);
+            return c;
+        }
+
+        Color EvalColor(float t)
+        {
+            var k = m_ColorKeys;
+            if (k.Length == 0) return Color.white;
+            if (t <= k[0].time) return k[0].color;
+            for (int i = 0; i < k.Length - 1; i++)
+                if (t <= k[i + 1].time)
+                    return mode == GradientMode.Fixed ? k[i + 1].color : Color.Lerp(k[i].color, k[i + 1].color, Mathf.InverseLerp(k[i].time, k[i + 1].time, t));
+            return k[k.Length - 1].color;
+        }
+
+        float EvalAlpha(float t)
+        {
+            var k = m_AlphaKeys;
+            if (k.Length == 0) return 1f;
+            if (t <= k[0].time) return k[0].alpha;
+            for (int i = 0; i < k.Length - 1; i++)
+                if (t <= k[i + 1].time)
+                    return mode == GradientMode.Fixed ? k[i + 1].alpha : Mathf.Lerp(k[i].alpha, k[i + 1].alpha, Mathf.InverseLerp(k[i].time, k[i + 1].time, t));
+            return k[k.Length - 1].alpha;
+        }
+    }
+}
