@@ -312,17 +312,17 @@ namespace PRIBEVIO
 
             switch (device.DeviceType)
             {
-                case DeviceInfo.DeviceTypes.kDeviceTypeGC2_GCM_18_SW1:
-                case DeviceInfo.DeviceTypes.kDeviceTypeGC2_GCM_18_SW2:
+                case DeviceInfo.DeviceTypes.GCQuad:
+                case DeviceInfo.DeviceTypes.GCQuadRE:
                     return Model.GCQ;
-                case DeviceInfo.DeviceTypes.kDeviceTypeGC2_GCM_18_SW2F:
+                case DeviceInfo.DeviceTypes.GCHawk:
                     return Model.GCH;
-                case DeviceInfo.DeviceTypes.kDeviceTypeGC2_GCM_19:
+                case DeviceInfo.DeviceTypes.GC3:
                     return Model.GC3;
-                case DeviceInfo.DeviceTypes.kDeviceTypeGC2_GCM_19F:
+                case DeviceInfo.DeviceTypes.Falcon:
                     return Model.Falcon;
                 
-                case DeviceInfo.DeviceTypes.kDeviceTypeGC2:
+                case DeviceInfo.DeviceTypes.GC2:
                 default:
                     return Model.GC2;
             }
@@ -336,7 +336,7 @@ namespace PRIBEVIO
             if (device == null)
                 return true;
 
-            return (device.Hand == StatusData.ShotDirection.kRightHand);
+            return (device.Hand == StatusData.ShotDirection.RightHanded);
         }
 
         private void LegacyNewBallLaunch(Model model, bool rightHanded, BallLaunch launch)

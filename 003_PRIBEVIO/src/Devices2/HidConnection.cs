@@ -9,6 +9,7 @@ using PRIBEVIO;
 using static PRIBEVIO.DeviceAPI;
 using PRIBEVIO.Messaging;
 using MessageEventArgs = Devices.MessageEventArgs;
+using Device = PRIBEVIO.Device;
 using VersionResponse = DeviceMessages.VersionResponse;
 using GetDeviceInfoResponse2 = DeviceMessages2.GetDeviceInfoResponse2;
 

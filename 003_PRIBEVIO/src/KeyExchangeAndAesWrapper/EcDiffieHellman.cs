@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using LaunchMonitorSdk;
+using PRIBEVIO;
 using Localization;
 using Org.BouncyCastle.Asn1.Nist;
 using Org.BouncyCastle.Asn1.Sec;
@@ -35,6 +35,12 @@ namespace KeyExchangeAndAesWrapper
 
     internal static int instanceCounter;
     internal int sequenceNumber;
+
+    /// <summary>This side's public key, as GetPublicKeyBytes gives it.</summary>
+    internal byte[] pk => GetPublicKeyBytes();
+
+    /// <summary>Which key pair this is, for the log.</summary>
+    internal int pp => sequenceNumber;
 
     public EcDiffieHellman()
     {

@@ -1,4 +1,4 @@
-using LaunchMonitorSdk.Messaging;
+using PRIBEVIO.Messaging;
 using KeyExchangeAndAesWrapper;
 using Localization;
 using Newtonsoft.Json;
@@ -14,7 +14,7 @@ using System.Net;
 using System.Runtime.InteropServices;
 using System.Text;
 
-namespace LaunchMonitorSdk
+namespace PRIBEVIO // the renamed namespace of this assembly
 {
 	public class LicenseAPI
 	{

@@ -3,7 +3,7 @@ using System.Management;
 using Microsoft.Win32;
 using Localization;
 
-namespace LaunchMonitorSdk
+namespace PRIBEVIO // the renamed namespace of this assembly
 {
     public class SystemInfo
     {

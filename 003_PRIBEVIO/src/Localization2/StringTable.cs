@@ -1,4 +1,4 @@
-namespace Localization2
+namespace Localization // the tail of Localization.StringTable
 {
     internal partial class StringTable
     {

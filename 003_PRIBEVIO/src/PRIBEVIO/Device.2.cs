@@ -20,7 +20,7 @@ namespace PRIBEVIO
 		/// <summary>
 		/// Contains task completion source to resolve when message handle by name when message is received
 		/// </summary>
-		private Dictionary<Messages, TaskCompletionSource<object>> pendingResponses;
+		// pendingResponses: declared, with its initializer, in Device.cs
 
 		/// <summary>
 		/// Connect to the Device
@@ -82,14 +82,14 @@ namespace PRIBEVIO
 			{
 				DeviceAPI.WriteLog(StringTable.GetString290(), false, false, false, false, false);
 				var keyXchRes = Task.Run(() => ExchangeKeysAsync(hostPublicKeyBytes)).Result;
-				keyExchange = new DeviceKeyExchange(keyXchRes.NonceText(), keyXchRes.PublicKey(), keyXchRes.JsonText());
+				keyExchange = new DeviceKeyExchange(keyXchRes.NonceText, keyXchRes.PublicKey, keyXchRes.JsonText);
 				LicenseAPI licenseAPI = new LicenseAPI(StringTable.GetString287(), 815);
 				bool dkx = false;
 
 				try {
 					// data is filled by reference and later used both as the app key for
 					// SendRequestAsync and for PlmValidateDevice, so it must come from this call.
-					dkx = licenseAPI.DeviceKeyExchange(keyXchRes.NonceText(), keyXchRes.CertificateText(), keyXchRes.JsonText(), ref data);
+					dkx = licenseAPI.DeviceKeyExchange(keyXchRes.NonceText, keyXchRes.CertificateText, keyXchRes.JsonText, ref data);
 				} catch (Exception ex) {
 					dkx = false;
 					DeviceAPI.WriteLog(StringTable.GetString291() + ex, false, false, false, false, false);
@@ -313,13 +313,13 @@ namespace PRIBEVIO
                 DeviceAPI.WriteLog(StringTable.GetString290(), false, false, false, false, false);
 				var keyXchRes = await ExchangeKeysAsync(hostPublicKeyBytes);
 
-				keyExchange = new DeviceKeyExchange(keyXchRes.NonceText(), keyXchRes.PublicKey(), keyXchRes.JsonText());
+				keyExchange = new DeviceKeyExchange(keyXchRes.NonceText, keyXchRes.PublicKey, keyXchRes.JsonText);
 				LicenseAPI licenseAPI = new LicenseAPI(StringTable.GetString287(), 815);
 				bool dkx = false;
 
 				try
 				{
-					dkx = licenseAPI.DeviceKeyExchange(keyXchRes.NonceText(), keyXchRes.CertificateText(), keyXchRes.JsonText(), ref data);
+					dkx = licenseAPI.DeviceKeyExchange(keyXchRes.NonceText, keyXchRes.CertificateText, keyXchRes.JsonText, ref data);
 				}
 				catch (Exception ex)
 				{
@@ -916,7 +916,7 @@ namespace PRIBEVIO
 		/// <returns></returns>
 		public BallLaunch GetLatestShot()
 		{
-			return Task.Run(GetLastShotAsync).Result;
+			return Task.Run(GetLatestShotAsync).Result;
 		}
 
 		/// <summary>
@@ -1040,7 +1040,7 @@ namespace PRIBEVIO
 			// matches.
 			keyAgreement = new KeyExchangeAndAesWrapper.EcDiffieHellman();
 			var clientExchangeReq = new ClientExchangeRequest();
-			clientExchangeReq.Build((DeviceInfo.DeviceTypes)Info.Type, keyAgreement.GetPublicKeyBytes(publicKeyBytes));
+			clientExchangeReq.Build((DeviceInfo.DeviceTypes)Info.Type, keyAgreement.GetPublicKeyBytes());
 			await Transport.WriteAsync(clientExchangeReq.GetData());
 
 			// Returns a copy so callers cannot change the key held by keyAgreement.
@@ -1108,7 +1108,7 @@ namespace PRIBEVIO
 		/// <returns></returns>
 		public byte GetPuttingMode()
 		{
-			return Task.Run(GetResetResultAsync).Result;
+			return Task.Run(GetPuttingModeAsync2).Result;
 		}
 
 		/// <summary>
@@ -1127,7 +1127,7 @@ namespace PRIBEVIO
 		/// <returns></returns>
 		public bool ResetDevice()
 		{
-			return Task.Run(GetPuttingModeAsync2).Result;
+			return Task.Run(GetResetResultAsync).Result;
 		}
 
 		/// <summary>

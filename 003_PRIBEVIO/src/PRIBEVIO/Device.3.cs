@@ -43,6 +43,7 @@ namespace PRIBEVIO
 		internal void HandleMessage(Message msg, bool logIt)
 		{
 			var type = msg.TypeFromHeader();
+			OfferRawResponse(msg);
 
 			// PingResponse and StatusChangedMessage are frequent, so each is logged only when its
 			// own DeviceAPI flag is on. Every other type is always logged. The status case also
@@ -471,20 +472,20 @@ namespace PRIBEVIO
 				case Messages.SetTrackModeResponse:
 					{
 						SetTrackModeResponse2 settracking = new SetTrackModeResponse2(msg.Data());
-						refreshPending = settracking.TrackModeSucceeded();
+						refreshPending = settracking.TrackModeSucceeded;
 
 						ackReceived = true;
 
 						try
 						{
-							this.EmitActionResult(type, settracking.TrackModeResult());
+							this.EmitActionResult(type, settracking.TrackModeResult);
 						}
 						catch (Exception ex)
 						{
 							DeviceAPI.WriteLog(String.Format("Failed to EmitActionResult {0} message: {1}", Message.ToString(type), ex), false, false, false, false, false);
 						}
 
-						DeviceAPI.WriteLog(String.Format("SetTrackModeResponse: SET TRACK MODE {0} with {1}", settracking.TrackModeResult(), settracking.TrackModeSucceeded()), false, false, false, false, false);
+						DeviceAPI.WriteLog(String.Format("SetTrackModeResponse: SET TRACK MODE {0} with {1}", settracking.TrackModeResult, settracking.TrackModeSucceeded), false, false, false, false, false);
 					}
 					break;
 

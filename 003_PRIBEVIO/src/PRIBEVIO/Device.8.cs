@@ -20,7 +20,11 @@ namespace PRIBEVIO
             ReFindDevice,
             Reconnecting,
             Closing,
-            Closed
+            Closed,
+            // Names other parts give the same states.
+            Created = Initial,
+            InitialState = Initial,
+            Disconnected = Closed
         }
 
         protected enum Action
@@ -59,6 +63,9 @@ namespace PRIBEVIO
             NetworkInterfaceBT = 0x03,
         }
 
+#if DEVICE_OTHER_VERSION
+        // Another version of SetNetworkInfoAsync; the one built is in DeviceBase.cs (with its
+        // blocking SetNetworkInfo).
         /// <summary>
         /// Builds, encrypts and sends a network-settings request, then awaits the matching
         /// SetNetworkInfoResponse. Throws when encryption returns null, so nothing unencrypted is
@@ -95,6 +102,8 @@ namespace PRIBEVIO
                 DeviceAPI.WriteLog("end Dvc_SetNetworkInfoA", false, false, false, false, false); //dmtrc
             return response;
         }
+
+#endif
 
         #region Public methods
 
@@ -150,6 +159,10 @@ namespace PRIBEVIO
 
         #endregion Public methods
 
+#if DEVICE_OTHER_VERSION
+        // Other versions of HandleMessage and ExchangeKeysAsync; the ones built are in Device.3.cs
+        // (the full message switch) and Device.2.cs (the key exchange Connect uses). This
+        // version needs message classes of another protocol generation that are not here.
         /// <summary>
         /// Handles one incoming message: raises events for notifications, stamps the last-message
         /// time, then completes any waiting request of the same type. Returns false only for a null
@@ -315,5 +328,6 @@ namespace PRIBEVIO
 
 
 
+    #endif
     }
 }

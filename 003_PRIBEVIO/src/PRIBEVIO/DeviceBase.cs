@@ -49,7 +49,7 @@ namespace PRIBEVIO
                             }
                             else
                             {
-                                Logger.logr.Append(Localization.t.t().am() + ToString(false) + Localization.t.u().am() + resp + Localization.t.v().am());
+                                Logger.logr.Append(Localization.t.t_().am() + ToString(false) + Localization.t.u().am() + resp + Localization.t.v().am());
                             }
                         }
                         else
@@ -141,7 +141,7 @@ namespace PRIBEVIO
                         var message = new DeviceMessages.h(0, (byte)mode);
                         var msgtosend = EncryptMessage(message);
                         var resp = SendAndGetResponse(msgtosend, Messages.TrackModeMessageResponse, waitEvent);
-                        TrackModeResponse respResult = null;
+                        TrackModeResponse? respResult = null;
                         if (resp != null)
                         {
                             var msg = resp as DeviceMessages.i;

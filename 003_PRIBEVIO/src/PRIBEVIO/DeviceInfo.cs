@@ -161,6 +161,16 @@ namespace PRIBEVIO
         internal bool HasCapability(Capability capability) => HasCapability(DeviceType, capability);
 
         //Internal Implementation that looks up supported TourProtocol features.
+        /// <summary>The device type as its byte value.</summary>
+        internal byte Type => (byte)DeviceType;
+
+        /// <summary>The capability slots that say whether a device reports its tracking mode and its subscription.</summary>
+        internal enum DeviceInformation : byte
+        {
+            ModeDeviceInfo = Capability.Slot2,
+            SubscriptionDeviceInfo = Capability.Slot3
+        }
+
         internal static bool HasCapability(DeviceTypes deviceType, Capability capability) => CapabilityMatrix[(byte)deviceType, (byte)capability];
 
         //Equality override.

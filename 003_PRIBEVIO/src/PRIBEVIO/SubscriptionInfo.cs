@@ -311,6 +311,11 @@ namespace PRIBEVIO
 
         #region Public Instance Methods
         #region ToString
+        public string ToJSON()
+        {
+            return Newtonsoft.Json.JsonConvert.SerializeObject(this);
+        }
+
         public override string ToString()
         {
             string s = string.Format(Strings.subscriptionInfoToString, this.Subscription);

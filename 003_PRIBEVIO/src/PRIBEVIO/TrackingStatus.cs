@@ -4,6 +4,20 @@ namespace PRIBEVIO
 {
     public class TrackingStatus
     {
+        /// <summary>The tracking state flags a device reports with its track mode.</summary>
+        public class MessageData
+        {
+            public TrackingMode trackModeFromApi;
+            public TrackingMode trackModeFromHw;
+            public bool ftpActive;
+            public bool deviceReboot;
+            public bool mspTamper;
+            public bool cutTamper;
+            public bool podTamper;
+        }
+
+        public MessageData Data { get; set; }
+
         #region Public Instance Properties
         public List<TrialStatus> TrialStatuses
         {

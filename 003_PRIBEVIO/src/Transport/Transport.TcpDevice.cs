@@ -409,7 +409,7 @@ namespace Transport
 
             // instanceCount is incremented without synchronization, so instances created on
             // different threads could get the same id.
-            instanceId = instanceCount = instanceCount + 1;
+            uniqueId = instanceCount = instanceCount + 1;
 
             if (DeviceAPI.tcpLoggingFlag)
             {
@@ -428,7 +428,7 @@ namespace Transport
         /// <param name="timeout">Transmission Timeout</param>
         public TcpDevice(DeviceInfo info, int timeout = 5000) : base(info, timeout)
         {
-            instanceId = instanceCount = instanceCount + 1;
+            uniqueId = instanceCount = instanceCount + 1;
 
             if (DeviceAPI.tcpLoggingFlag)
             {

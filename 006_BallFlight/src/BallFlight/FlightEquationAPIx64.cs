@@ -434,16 +434,16 @@ namespace BallFlight
             // impactRotation tilts by impactAngle in the forward-up plane, and headingRotation
             // turns about vertical by heading. Velocity goes into that frame through impactInverse
             // and headingInverse, and back through combinedRotation.
-            Matrix3 impactRotation = new Matrix3(new Vector4(Math.Cos(impactAngle), Math.Sin(impactAngle), 0.0, 0.0), new Vector4(-Math.Sin(impactAngle), Math.Cos(impactAngle), 0.0, 0.0), new Vector4(0.0, 0.0, 1.0, 0.0), null);
-            Matrix3 headingRotation = new Matrix3(new Vector4(Math.Cos(heading), 0.0, Math.Sin(heading), 0.0), new Vector4(0.0, 1.0, 0.0, 0.0), new Vector4(-Math.Sin(heading), 0.0, Math.Cos(heading), 0.0), null);
-            Matrix3 impactInverse = impactRotation.a();
-            Matrix3 headingInverse = headingRotation.a();
+            Matrix4 impactRotation = new Matrix4(new Vector4(Math.Cos(impactAngle), Math.Sin(impactAngle), 0.0, 0.0), new Vector4(-Math.Sin(impactAngle), Math.Cos(impactAngle), 0.0, 0.0), new Vector4(0.0, 0.0, 1.0, 0.0), null);
+            Matrix4 headingRotation = new Matrix4(new Vector4(Math.Cos(heading), 0.0, Math.Sin(heading), 0.0), new Vector4(0.0, 1.0, 0.0, 0.0), new Vector4(-Math.Sin(heading), 0.0, Math.Cos(heading), 0.0), null);
+            Matrix4 impactInverse = impactRotation.Transpose();
+            Matrix4 headingInverse = headingRotation.Transpose();
             Vector4 localVelocity = impactInverse * headingInverse * velocity;
             // The tangential rebound uses 5/7 of the incoming surface-parallel speed and 2/7 of
             // r·ω, the solid-sphere weights that leave the ball rolling without slipping. Normal
             // velocity is reversed and scaled by restitution.
             Vector4 bouncedVelocity = new Vector4(-0.2857142857142857 * (base.D().Diameter / 2.0) * spin.A(2) + 0.7142857142857143 * localVelocity.A(0), -restitution * localVelocity.A(1), 0.0, 0.0);
-            Matrix3 combinedRotation = headingRotation * impactRotation;
+            Matrix4 combinedRotation = headingRotation * impactRotation;
             velocity = combinedRotation * bouncedVelocity;
             // After the bounce, spin is set to the rolling value -v/r so it matches the new
             // surface speed.

@@ -76,12 +76,12 @@ namespace BallFlight
                 // Each output component is the dot product of one stored vector with b, so the
                 // stored vectors act as rows despite the name Columns. The fourth one is never
                 // read here.
-                returnValue.x += ((a[0])[iter] * b[iter]);
-                returnValue.y += ((a[1])[iter] * b[iter]);
-                returnValue.z += ((a[2])[iter] * b[iter]);
+                returnValue.X += ((a[0])[iter] * b[iter]);
+                returnValue.Y += ((a[1])[iter] * b[iter]);
+                returnValue.Z += ((a[2])[iter] * b[iter]);
             }
             // w is passed through unchanged rather than transformed.
-            returnValue.w = b.w;
+            returnValue.W = b.W;
             return returnValue;
         }
 

@@ -180,6 +180,15 @@ namespace BallFlight
         {
             return v * (1.0 / divisor);
         }
+        /// <summary>Method form of the indexer, as the flight code calls it.</summary>
+        public double A(int index)
+        {
+            return this[index];
+        }
+        public void A(int index, double value)
+        {
+            this[index] = value;
+        }
         public double LengthSquared()
         {
             return X * X + Y * Y + Z * Z;

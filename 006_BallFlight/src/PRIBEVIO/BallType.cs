@@ -11,6 +11,14 @@ namespace PRIBEVIO
         SoccerBall3,
         SoccerBall4,
         SoccerBall5,
-        Unknown
+        Unknown,
+        // Named by FlightEquation.CreateModel; added after Unknown so the numbers above stay.
+        AmateurGradeGolfball,
+        CollegeGradeGolfball,
+        ProGradeGolfball,
+        TennisBall,
+        Baseball,
+        PingPongBall,
+        Football
     }
 }

@@ -378,6 +378,13 @@ namespace PRIBEVIO.Messaging
                 Buffer.SetByte(dst, i, 0);
             }
         }
+        /// <summary>
+        /// True when the buffer holds a whole header and exactly the body the header announces.
+        /// </summary>
+        public bool PacketValid()
+        {
+            return this.buffer != null && this.buffer.Length >= HeaderSize && SizeFromHeader() == (uint)(this.buffer.Length - HeaderSize);
+        }
         public bool IsEncrypted()
         {
             return IsEncrypted(TypeFromHeader());

@@ -50,6 +50,11 @@ namespace PRIBEVIO.Messaging
             set { spare3 = value; }
         }
         /// <summary>
+        /// The licence state (Device.LicenseTypes) that Device.GetVersionAsync checks; 0 is a
+        /// valid licence.
+        /// </summary>
+        public uint Type { get; set; }
+        /// <summary>
         /// The value is printed big-end first, one byte per part, e.g. 0x01020304 gives 1, 2, 3, 4
         /// joined by GetString700.
         /// </summary>

@@ -1,0 +1,18 @@
+// Gap filled from its caller (Device.HandleMessage -> DeviceAPI.EmitBallData): one ball launch
+// handed to the API-level ball data listeners.
+using System;
+
+namespace PRIBEVIO
+{
+    public class BallDataArgs : EventArgs
+    {
+        private BallLaunch _data;
+
+        public BallDataArgs(BallLaunch data)
+        {
+            this.Data = data;
+        }
+
+        public BallLaunch Data { get => _data; internal set => _data = value; }
+    }
+}

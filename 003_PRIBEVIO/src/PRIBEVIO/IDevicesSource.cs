@@ -1,0 +1,14 @@
+// Gap filled from its callers (DeviceAPI, DeviceAggregator) and implementers (DevicesProvider,
+// DeviceSource): a place devices are found.
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace PRIBEVIO
+{
+    public interface IDevicesSource
+    {
+        Task<List<Device>> GetDevicesAsync(int timeoutOrIndex);
+
+        void SetAppKey(string appKey);
+    }
+}
