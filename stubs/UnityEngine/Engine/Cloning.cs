@@ -64,15 +64,20 @@ namespace UnityEngine
             if (value is Object o) return map.TryGetValue(o, out var mapped) ? mapped : o;
             var type = value.GetType();
             if (type.IsPrimitive || type.IsEnum || value is string || type.IsValueType) return value;
+            // shared or cyclic references stay shared in the copy
+            if (map.TryGetValue(value, out var done)) return done;
             if (depth > 8 || value is Delegate) return Skip;
             if (type.Namespace == "UnityEngine.Events") return Skip;
             if (value is Array array)
             {
                 var copy = (Array)array.Clone();
+                var elementType = type.GetElementType();
+                if (elementType.IsValueType || elementType == typeof(string)) return copy;
+                map[value] = copy;
                 for (int i = 0; i < copy.Length; i++)
                 {
                     var e = Copy(array.GetValue(i), map, depth + 1);
-                    if (ReferenceEquals(e, Skip)) return Skip;
+                    if (ReferenceEquals(e, Skip)) { map.Remove(value); return Skip; }
                     copy.SetValue(e, i);
                 }
                 return copy;
@@ -80,10 +85,11 @@ namespace UnityEngine
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
             {
                 var copy = (IList)Activator.CreateInstance(type);
+                map[value] = copy;
                 foreach (var e in (IList)value)
                 {
                     var ce = Copy(e, map, depth + 1);
-                    if (ReferenceEquals(ce, Skip)) return Skip;
+                    if (ReferenceEquals(ce, Skip)) { map.Remove(value); return Skip; }
                     copy.Add(ce);
                 }
                 return copy;
@@ -92,6 +98,7 @@ namespace UnityEngine
             if (IsEngine(type) || type.IsDefined(typeof(SerializableAttribute), false))
             {
                 var copy = NewInstance(type);
+                map[value] = copy;
                 CopyFields(value, copy, map, depth + 1);
                 return copy;
             }

@@ -50,6 +50,7 @@ namespace UnityEngine
         {
             InstallSynchronizationContext();
             Time.Advance(deltaTime);
+            Input.BeginFrame();
 
             Action[] next;
             lock (s_NextFrame) { next = s_NextFrame.ToArray(); s_NextFrame.Clear(); }
@@ -83,7 +84,12 @@ namespace UnityEngine
         /// <summary>Sends a message to every enabled behaviour, as the engine does for OnApplicationQuit / OnApplicationFocus.</summary>
         internal static void Broadcast(string message, object arg = null)
         {
-            foreach (var b in Snapshot()) if (b && b.m_EnableCalled) MessageCache.Invoke(b, message, arg);
+            foreach (var b in Snapshot())
+                if (b && b.m_EnableCalled)
+                {
+                    if (arg == null) MessageCache.Invoke(b, message);
+                    else MessageCache.Invoke(b, message, arg);
+                }
         }
         static bool Runnable(Behaviour b) => b && b.m_EnableCalled && b.m_Started && !b.m_DestroyPending;
 
@@ -252,9 +258,14 @@ namespace UnityEngine
             }
         }
 
-        public static object Invoke(object target, string name, object arg = null)
+        /// <summary>Calls the parameterless message.</summary>
+        public static object Invoke(object target, string name) => Call(target, Find(target.GetType(), name, false), null);
+
+        /// <summary>Calls the message with one argument, or without it where the method takes none (SendMessage, OnApplicationFocus).</summary>
+        public static object Invoke(object target, string name, object arg) => Call(target, Find(target.GetType(), name, true) ?? Find(target.GetType(), name, false), arg);
+
+        static object Call(object target, MethodInfo m, object arg)
         {
-            var m = arg != null ? Find(target.GetType(), name, true) ?? Find(target.GetType(), name, false) : Find(target.GetType(), name, false) ?? Find(target.GetType(), name, true);
             if (m == null) return null;
             try
             {

@@ -22,7 +22,7 @@ namespace UnityEngine
         Transform m_Transform;
 
         // the thread that first makes a GameObject is the engine's main thread: async continuations come back to the frame loop
-        static GameObject() { if (System.Threading.SynchronizationContext.Current == null) EngineLoop.InstallSynchronizationContext(); }
+        static GameObject() { if (System.Threading.SynchronizationContext.Current == null && !System.Threading.Thread.CurrentThread.IsThreadPoolThread) EngineLoop.InstallSynchronizationContext(); }
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, Array.Empty<Type>()) { }
@@ -46,7 +46,22 @@ namespace UnityEngine
         public Transform transform => m_Transform;
         public GameObject gameObject => this;
         public bool activeSelf => m_ActiveSelf;
-        public bool activeInHierarchy => !m_Destroyed && m_ActiveSelf && (m_Transform.parent == null || m_Transform.parent.gameObject.activeInHierarchy);
+        public bool activeInHierarchy => !m_Destroyed && m_ActiveSelf && (m_Transform.parent == null ? !m_IsAsset : m_Transform.parent.gameObject.activeInHierarchy);
+
+        // active as far as the hierarchy goes, whether or not it is an asset (component searches use this)
+        bool ActiveChain => !m_Destroyed && m_ActiveSelf && (m_Transform.parent == null || m_Transform.parent.gameObject.ActiveChain);
+
+        // a prefab asset: outside every scene, so it never wakes; its copies do
+        internal bool m_IsAsset;
+
+        internal void MarkAsAsset()
+        {
+            if (m_Transform.parent != null || m_IsAsset) return;
+            bool was = activeInHierarchy;
+            if (was) DeactivateTree();
+            m_IsAsset = true;
+            foreach (var g in EnumerateChildren(true)) s_All.Remove(g);
+        }
         public bool isStatic { get; set; }
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
@@ -161,7 +176,7 @@ namespace UnityEngine
 
         internal IEnumerable<GameObject> EnumerateChildren(bool includeInactive)
         {
-            if (!includeInactive && !activeInHierarchy) yield break;
+            if (!includeInactive && !ActiveChain) yield break;
             yield return this;
             foreach (var child in m_Transform.m_Children.ToArray())
                 foreach (var g in child.gameObject.EnumerateChildren(includeInactive))
@@ -171,7 +186,7 @@ namespace UnityEngine
         IEnumerable<GameObject> EnumerateParents(bool includeInactive)
         {
             for (var t = m_Transform; t != null; t = t.parent)
-                if (includeInactive || t.gameObject.activeInHierarchy) yield return t.gameObject;
+                if (includeInactive || t.gameObject.ActiveChain) yield return t.gameObject;
         }
 
         public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);

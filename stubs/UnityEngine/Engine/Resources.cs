@@ -29,7 +29,7 @@ namespace UnityEngine
 
     /// <summary>
     /// The build's Resources folder: UNITY_RESOURCES_PATH, else Application.dataPath/Resources.
-    /// A file there loads as a TextAsset; no other asset kinds exist, so those load as null.
+    /// A file there loads as a TextAsset; objects a host registers load as themselves; anything else loads as null.
     /// </summary>
     public static class Resources
     {
@@ -46,9 +46,25 @@ namespace UnityEngine
 
         public static Object Load(string path) => Load(path, typeof(Object));
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
+        static readonly Dictionary<string, Object> s_Registered = new Dictionary<string, Object>(StringComparer.Ordinal);
+
+        /// <summary>For a host or an asset stand-in: makes an object built in code loadable at the path, as an asset in the build's Resources folder would be.</summary>
+        public static void Register(string path, Object asset)
+        {
+            (asset as GameObject)?.MarkAsAsset();
+            lock (s_Registered) s_Registered[path] = asset;
+        }
+
         public static Object Load(string path, Type systemTypeInstance)
         {
             if (string.IsNullOrEmpty(path)) return null;
+            lock (s_Registered)
+                if (s_Registered.TryGetValue(path, out var registered) && registered)
+                {
+                    if (systemTypeInstance.IsInstanceOfType(registered)) return registered;
+                    if (registered is GameObject go && typeof(Component).IsAssignableFrom(systemTypeInstance)) return go.GetComponent(systemTypeInstance);
+                    return null;
+                }
             if (!systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) return null;
             var file = FindFile(path);
             if (file == null) return null;

@@ -82,31 +82,32 @@ namespace UnityEngine
         public float radius { get; set; }
     }
 
-    /// <summary>Reads input that a host feeds with Set* calls; keys pressed this frame stay "down" until the next frame.</summary>
+    /// <summary>Reads input that a host feeds with Set* calls between frames; what was pressed shows as "down" during the next frame.</summary>
     public static class Input
     {
         static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
-        static readonly HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
-        static readonly HashSet<KeyCode> s_Up = new HashSet<KeyCode>();
-        static int s_EventFrame = -1;
+        static HashSet<KeyCode> s_Down = new HashSet<KeyCode>(), s_Up = new HashSet<KeyCode>();
+        static HashSet<KeyCode> s_PendingDown = new HashSet<KeyCode>(), s_PendingUp = new HashSet<KeyCode>();
+        static string s_PendingString = "";
         static readonly List<Touch> s_Touches = new List<Touch>();
 
-        static void Roll()
+        // called by EngineLoop at the start of each frame
+        internal static void BeginFrame()
         {
-            if (s_EventFrame == Time.frameCount) return;
-            s_EventFrame = Time.frameCount;
-            s_Down.Clear(); s_Up.Clear();
-            inputString = "";
+            (s_Down, s_PendingDown) = (s_PendingDown, s_Down);
+            (s_Up, s_PendingUp) = (s_PendingUp, s_Up);
+            s_PendingDown.Clear(); s_PendingUp.Clear();
+            inputString = s_PendingString;
+            s_PendingString = "";
         }
 
         public static void SetKey(KeyCode key, bool pressed)
         {
-            Roll();
-            if (pressed) { if (s_Held.Add(key)) s_Down.Add(key); }
-            else if (s_Held.Remove(key)) s_Up.Add(key);
+            if (pressed) { if (s_Held.Add(key)) s_PendingDown.Add(key); }
+            else if (s_Held.Remove(key)) s_PendingUp.Add(key);
         }
         public static void SetMousePosition(Vector3 position) => mousePosition = position;
-        public static void AddInputString(string text) { Roll(); inputString += text; }
+        public static void AddInputString(string text) => s_PendingString += text;
 
         public static Vector3 mousePosition { get; private set; }
         public static Vector2 mouseScrollDelta { get; set; }
@@ -126,10 +127,10 @@ namespace UnityEngine
         public static Vector3 acceleration => Vector3.zero;
 
         public static bool anyKey => s_Held.Count > 0;
-        public static bool anyKeyDown { get { Roll(); return s_Down.Count > 0; } }
+        public static bool anyKeyDown => s_Down.Count > 0;
         public static bool GetKey(KeyCode key) => s_Held.Contains(key);
-        public static bool GetKeyDown(KeyCode key) { Roll(); return s_Down.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { Roll(); return s_Up.Contains(key); }
+        public static bool GetKeyDown(KeyCode key) => s_Down.Contains(key);
+        public static bool GetKeyUp(KeyCode key) => s_Up.Contains(key);
         public static bool GetKey(string name) => Enum.TryParse(name, true, out KeyCode k) && GetKey(k);
         public static bool GetKeyDown(string name) => Enum.TryParse(name, true, out KeyCode k) && GetKeyDown(k);
         public static bool GetKeyUp(string name) => Enum.TryParse(name, true, out KeyCode k) && GetKeyUp(k);
@@ -174,7 +175,10 @@ namespace UnityEngine
         Mouse0 = 323, Mouse1, Mouse2, Mouse3, Mouse4, Mouse5, Mouse6,
     }
 
-    /// <summary>Layers by name: the engine's built-in ones, and more named by UNITY_LAYERS (comma list, from 8 on).</summary>
+    /// <summary>
+    /// Layers by name: the engine's built-in ones, then the project's (from 8 on): those UNITY_LAYERS names (comma list) in its order,
+    /// and any other name the code asks for gets the next free layer, as the project's layer settings (not shipped) would have given it one.
+    /// </summary>
     public struct LayerMask
     {
         static readonly string[] s_Names = BuildNames();
@@ -196,7 +200,17 @@ namespace UnityEngine
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
         public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
         public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? s_Names[layer] ?? "" : "";
-        public static int NameToLayer(string layerName) => Array.IndexOf(s_Names, layerName);
+        public static int NameToLayer(string layerName)
+        {
+            if (string.IsNullOrEmpty(layerName)) return -1;
+            lock (s_Names)
+            {
+                int i = Array.IndexOf(s_Names, layerName);
+                if (i >= 0) return i;
+                for (i = 8; i < 32; i++) if (s_Names[i] == null) { s_Names[i] = layerName; return i; }
+                return -1;
+            }
+        }
         public static int GetMask(params string[] layerNames) { int m = 0; foreach (var n in layerNames) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; } return m; }
     }
 }

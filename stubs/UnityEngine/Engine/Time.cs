@@ -31,7 +31,7 @@ namespace UnityEngine
             frameCount++;
             unscaledDeltaTime = dt;
             unscaledTime += dt;
-            deltaTime = dt * timeScale;
+            deltaTime = System.Math.Min(dt, maximumDeltaTime) * timeScale;
             time += deltaTime;
         }
 

@@ -37,7 +37,7 @@ namespace UnityEngine.EventSystems
     {
         public static EventSystem current { get; set; }
 
-        GameObject m_Selected;
+        [NonSerialized] GameObject m_Selected;
 
         public GameObject currentSelectedGameObject => m_Selected;
 

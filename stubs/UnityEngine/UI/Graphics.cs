@@ -34,6 +34,7 @@ namespace UnityEngine.UI
     public interface IMeshModifier { void ModifyMesh(VertexHelper verts); }
 
     /// <summary>Base of the UI's visible elements: color, material and the mesh built by OnPopulateMesh.</summary>
+    [RequireComponent(typeof(RectTransform)), RequireComponent(typeof(CanvasRenderer))]
     public abstract class Graphic : UIBehaviour
     {
         protected Material m_Material;
@@ -56,17 +57,16 @@ namespace UnityEngine.UI
 
         protected override void OnEnable() { base.OnEnable(); SetAllDirty(); }
 
-        // No tween runs: the end value is applied at once.
-        public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
-        {
-            var c = color;
-            c.a = alpha;
-            color = c;
-        }
+        CanvasRenderer canvasRenderer => GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>();
+
+        // The fades tint the canvas renderer and leave color alone. No tween runs: the end value is applied at once.
+        public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => canvasRenderer.SetAlpha(alpha);
 
         public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha)
         {
-            color = useAlpha ? targetColor : new Color(targetColor.r, targetColor.g, targetColor.b, color.a);
+            var renderer = canvasRenderer;
+            var current = renderer.GetColor();
+            renderer.SetColor(useAlpha ? targetColor : new Color(targetColor.r, targetColor.g, targetColor.b, current.a));
         }
     }
 
@@ -120,5 +120,6 @@ namespace UnityEngine.UI
 
     public class Outline : Shadow { }
 
+    [RequireComponent(typeof(RectTransform))]
     public class Mask : UIBehaviour { }
 }

@@ -5,6 +5,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
+    [RequireComponent(typeof(RectTransform))]
     public abstract class LayoutGroup : UIBehaviour
     {
         protected RectOffset m_Padding = new RectOffset();
@@ -29,6 +30,7 @@ namespace UnityEngine.UI
         public int constraintCount { get; set; } = 2;
     }
 
+    [RequireComponent(typeof(RectTransform))]
     public class LayoutElement : UIBehaviour
     {
         public virtual bool ignoreLayout { get; set; }
@@ -38,19 +40,23 @@ namespace UnityEngine.UI
         public virtual float preferredHeight { get; set; } = -1f;
     }
 
+    [RequireComponent(typeof(RectTransform))]
     public class ContentSizeFitter : UIBehaviour { }
 
+    [RequireComponent(typeof(RectTransform))]
     public class AspectRatioFitter : UIBehaviour
     {
         public float aspectRatio { get; set; } = 1f;
     }
 
+    [RequireComponent(typeof(Canvas))]
     public class CanvasScaler : UIBehaviour
     {
         public float scaleFactor { get; set; } = 1f;
         public Vector2 referenceResolution { get; set; } = new Vector2(800f, 600f);
     }
 
+    [RequireComponent(typeof(Canvas))]
     public class GraphicRaycaster : UIBehaviour { }
 
     public static class LayoutRebuilder

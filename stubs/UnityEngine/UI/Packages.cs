@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's UI packages: Cinemachine virtual cameras (values held, no camera is driven),
 // Vector Graphics' SVGImage (holds its sprite; nothing is drawn) and Unity Gaming Services analytics
-// (events are recorded in memory and logged; nothing is sent).
+// (events are recorded locally in the log; nothing is sent).
 using System;
 using System.Collections.Generic;
 using System.Linq;

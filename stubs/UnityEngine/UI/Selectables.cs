@@ -55,7 +55,7 @@ namespace UnityEngine.UI
         Navigation m_Navigation = Navigation.defaultNavigation;
         Graphic m_TargetGraphic;
 
-        bool m_PointerInside, m_PointerDown, m_HasSelection;
+        [NonSerialized] bool m_PointerInside, m_PointerDown, m_HasSelection;
 
         public bool interactable
         {
@@ -254,7 +254,7 @@ namespace UnityEngine.UI
     public class ToggleGroup : UIBehaviour
     {
         bool m_AllowSwitchOff;
-        protected List<Toggle> m_Toggles = new List<Toggle>();
+        [NonSerialized] protected List<Toggle> m_Toggles = new List<Toggle>();
 
         public bool allowSwitchOff { get => m_AllowSwitchOff; set => m_AllowSwitchOff = value; }
 
@@ -293,6 +293,7 @@ namespace UnityEngine.UI
         }
     }
 
+    [RequireComponent(typeof(RectTransform))]
     public class Slider : Selectable
     {
         [Serializable]
@@ -328,6 +329,7 @@ namespace UnityEngine.UI
         }
     }
 
+    [RequireComponent(typeof(RectTransform))]
     public class Scrollbar : Selectable
     {
         [Serializable]
@@ -356,6 +358,7 @@ namespace UnityEngine.UI
     }
 
     /// <summary>Scrolls its content: the normalized position is held and reported; no drag or inertia runs.</summary>
+    [RequireComponent(typeof(RectTransform))]
     public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IEndDragHandler, IDragHandler, IScrollHandler
     {
         [Serializable]

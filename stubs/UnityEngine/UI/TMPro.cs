@@ -110,8 +110,8 @@ namespace TMPro
         protected string m_Text = string.Empty;
         int m_CharacterLimit;
 
-        bool m_Focused;
-        int m_Caret;
+        [NonSerialized] bool m_Focused;
+        [NonSerialized] int m_Caret;
 
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
@@ -205,6 +205,7 @@ namespace TMPro
         }
     }
 
+    [RequireComponent(typeof(RectTransform))]
     public class TMP_Dropdown : Selectable, IPointerClickHandler
     {
         [Serializable]
@@ -225,7 +226,7 @@ namespace TMPro
         List<OptionData> m_Options = new List<OptionData>();
         DropdownEvent m_OnValueChanged = new DropdownEvent();
 
-        GameObject m_Dropdown;
+        [NonSerialized] GameObject m_Dropdown;
 
         public RectTransform template { get => m_Template; set => m_Template = value; }
         public List<OptionData> options { get => m_Options; set { m_Options = value; RefreshShownValue(); } }

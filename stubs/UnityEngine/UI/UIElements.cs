@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's UI packages: UI Toolkit visual trees (VisualElement with children, classes,
-// names, Q/Query, inline style, callbacks, panels and a plain layout from the inline sizes). Nothing is drawn.
+// names, Q, inline style, callbacks, panels and a plain layout from the inline sizes). Nothing is drawn.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -150,6 +150,12 @@ namespace UnityEngine.UIElements
             if (element == null) throw new ArgumentException("Cannot insert null element");
             var container = contentContainer;
             if (container != this) { container.Insert(index, element); return; }
+            HierarchyInsert(index, element);
+        }
+
+        /// <summary>Inserts into this element's own children, whatever its content container is.</summary>
+        internal void HierarchyInsert(int index, VisualElement element)
+        {
             if (element == this) throw new ArgumentException("Cannot insert element as its own child");
             if (element.parent == this)
             {
@@ -233,6 +239,13 @@ namespace UnityEngine.UIElements
 
         internal virtual float DefaultHeight(float parentHeight) =>
             parent is ScrollView.ContentContainer ? 0f : parentHeight;
+
+        // The inline height when it is set in pixels and shown, else 0 (no layout is asked for).
+        internal float PixelHeight =>
+            (m_Style.display.keyword == StyleKeyword.Undefined && m_Style.display.value == DisplayStyle.None)
+            || m_Style.height.keyword != StyleKeyword.Undefined || m_Style.height.value.unit != LengthUnit.Pixel
+                ? 0f
+                : m_Style.height.value.value;
 
         public Rect layout
         {
@@ -348,7 +361,7 @@ namespace UnityEngine.UIElements
         public int targetDisplay { get; set; }
         public float sortingOrder { get; set; }
 
-        internal readonly Panel m_Panel = new Panel();
+        [NonSerialized] internal readonly Panel m_Panel = new Panel();
     }
 
     /// <summary>Holds a panel's root element; its content comes from the visual tree asset (empty here).</summary>
@@ -357,8 +370,9 @@ namespace UnityEngine.UIElements
         PanelSettings m_PanelSettings;
         VisualTreeAsset sourceAsset;
 
-        VisualElement m_Root;
-        Panel m_OwnPanel;
+        // runtime state: a copy builds its own tree
+        [NonSerialized] VisualElement m_Root;
+        [NonSerialized] Panel m_OwnPanel;
 
         public PanelSettings panelSettings { get => m_PanelSettings; set => m_PanelSettings = value; }
 

@@ -114,8 +114,6 @@ namespace UnityEngine.UIElements
         public Toggle() : this(null) { }
         public Toggle(string label) : base(label) { }
 
-        public string text { get; set; }
-
         protected override void ExecuteDefaultAction(EventBase evt)
         {
             base.ExecuteDefaultAction(evt);
@@ -133,11 +131,10 @@ namespace UnityEngine.UIElements
 
         public Foldout()
         {
-            base.Insert(0, m_Container);
+            HierarchyInsert(0, m_Container);
         }
 
         public override VisualElement contentContainer => m_Container;
-        public string text { get; set; }
 
         public bool value
         {
@@ -281,14 +278,11 @@ namespace UnityEngine.UIElements
 
         internal sealed class ContentContainer : VisualElement
         {
+            // The content is as tall as its children's pixel heights together (a column).
             internal override float DefaultHeight(float parentHeight)
             {
                 var sum = 0f;
-                foreach (var child in HierarchyChildren)
-                {
-                    var h = child.layout.height;
-                    if (!float.IsNaN(h)) sum += h;
-                }
+                foreach (var child in HierarchyChildren) sum += child.PixelHeight;
                 return sum;
             }
         }
@@ -301,10 +295,10 @@ namespace UnityEngine.UIElements
 
         public ScrollView()
         {
-            m_Viewport.Insert(0, m_Content);
-            base.Insert(0, m_Viewport);
-            base.Insert(1, m_Vertical);
-            base.Insert(2, m_Horizontal);
+            m_Viewport.HierarchyInsert(0, m_Content);
+            HierarchyInsert(0, m_Viewport);
+            HierarchyInsert(1, m_Vertical);
+            HierarchyInsert(2, m_Horizontal);
         }
 
         public override VisualElement contentContainer => m_Content;
@@ -340,11 +334,7 @@ namespace UnityEngine.UIElements
         bool TryGetAttributeValue(string attributeName, out string value);
     }
 
-    public struct CreationContext
-    {
-        public VisualElement target { get; }
-        public VisualTreeAsset visualTreeAsset { get; }
-    }
+    public struct CreationContext { }
 
     public struct UxmlChildElementDescription
     {
