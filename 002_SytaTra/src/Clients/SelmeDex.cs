@@ -43,6 +43,8 @@ namespace SytaTra.Clients
                     CoreApiClient.BaseAddress = new Uri("https://coreapi.example");
                     break;
             }
+            // BACKEND_CLOUD_URL, when set, points both interfaces at that address instead.
+            if (Environment.GetEnvironmentVariable("BACKEND_CLOUD_URL") is string cloudUrl) { ClassicApiClient.BaseAddress = CoreApiClient.BaseAddress = new Uri(cloudUrl); }
         }
 
         // Makes it possible to use the FSX API locally (when debugging/developing)

@@ -165,7 +165,7 @@ namespace SytaTra.Services
 
         /// <summary>
         /// Maps comma-separated range labels to HandicapRange values, e.g. "0-10, 20+" gives
-        /// Range0_10 and Range20plus. Unknown labels are ignored; a null cell yields null, not an
+        /// _0to10 and _20plus. Unknown labels are ignored; a null cell yields null, not an
         /// empty list.
         /// </summary>
         private List<HandicapRange> ParseHandicapRange(object value)
@@ -182,16 +182,16 @@ namespace SytaTra.Services
                 switch (range.Trim())
                 {
                     case "0-10":
-                        resultList.Add(HandicapRange.Range0_10);
+                        resultList.Add(HandicapRange._0to10);
                         break;
                     case "11-15":
-                        resultList.Add(HandicapRange.Range11_15);
+                        resultList.Add(HandicapRange._11to15);
                         break;
                     case "16-20":
-                        resultList.Add(HandicapRange.Range16_20);
+                        resultList.Add(HandicapRange._16to20);
                         break;
                     case "20+":
-                        resultList.Add(HandicapRange.Range20plus);
+                        resultList.Add(HandicapRange._20plus);
                         break;
                 }
             }

@@ -40,8 +40,8 @@ internal sealed class LocalClubRecommendationDataService : IClubRecommendationDa
                                              {
                                                  ClubHeadReferenceId = x.Key,
                                                  Values = new AvgLaunchAngleSpinRate(
-                                                              launchAngleDegrees: x.Average(y => y.LaunchAngle_deg),
-                                                              debugSpinRpm: x.Average(y => y.TotalSpin_rpm)
+                                                              avgLaunchAngleDeg: x.Average(y => y.LaunchAngle_deg),
+                                                              avgSpinRateRpm: x.Average(y => y.TotalSpin_rpm)
                                                           )
                                              })
                                              .ToDictionary(x => x.ClubHeadReferenceId, x => x.Values);
@@ -53,7 +53,7 @@ internal sealed class LocalClubRecommendationDataService : IClubRecommendationDa
     {
         // Only clubs marked recommendable are considered.
         IEnumerable<SytaTra.Models.ClubRecommendation.Club> candidateClubs = _localClubDbReaderService.GetClubs()
-                                                                                    .Where(x => x.ClubClass == SytaTra.Models.ClubRecommendation.ClubClass.Recommendable);
+                                                                                    .Where(x => x.ClubClass == SytaTra.ClubClass.Recommendable);
         // Any other handedness value leaves the list unfiltered by hand.
         switch (gamerInput.Handedness)
         {

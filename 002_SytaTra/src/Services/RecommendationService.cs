@@ -1,6 +1,7 @@
 using ClubRecommendationAlgorithm.Models;
 using SytaTra.Clients;
 using SytaTra.Models.ClubRecommendation;
+using ClubModel = SytaTra.Models.ClubRecommendation.ClubModel;
 using SytaTra.Services.Interfaces;
 using Newtonsoft.Json;
 using System;

@@ -10,14 +10,16 @@ namespace HttpClientLibrary.Extensions
     /// </summary>
     public static class HttpClientExtensions
     {
-        public static void ResetRequestHeaders(this HttpClient httpClient)
+        public static HttpClient ResetRequestHeaders(this HttpClient httpClient)
         {
             httpClient.DefaultRequestHeaders.Clear();
+            return httpClient;
         }
 
-        public static void AddJsonRequestHeader(this HttpClient httpClient)
+        public static HttpClient AddJsonRequestHeader(this HttpClient httpClient)
         {
             httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+            return httpClient;
         }
 
         /// <summary>
@@ -37,9 +39,10 @@ namespace HttpClientLibrary.Extensions
             httpClient.DefaultRequestHeaders.Add("Authorization", $"FS-Authorization-Token {authorizationToken}");
         }
 
-        public static void AddFsTrackingRequestHeader(this HttpClient httpClient, string fsTracking)
+        public static HttpClient AddFsTrackingRequestHeader(this HttpClient httpClient, string fsTracking)
         {
             httpClient.DefaultRequestHeaders.Add("FS-Tracking", fsTracking);
+            return httpClient;
         }
     }
 }

@@ -1,0 +1,9 @@
+namespace ClubRecommendationAlgorithm
+{
+    public enum Gender
+    {
+        Male = 0,
+
+        Female = 1,
+    }
+}
