@@ -22,8 +22,6 @@ namespace UnityEngine
         public static string companyName => Setting("UNITY_COMPANY_NAME") ?? "Company";
         public static string identifier => "com." + companyName + "." + productName;
         public static string version => Setting("UNITY_APP_VERSION") ?? "1.0.0";
-        public static string unityVersion => "2022.3.0f1";
-        public static string buildGUID => "00000000000000000000000000000000";
 
         /// <summary>UNITY_PERSISTENT_DATA_PATH, else a per-user data folder.</summary>
         public static string persistentDataPath => Folder(Setting("UNITY_PERSISTENT_DATA_PATH")
@@ -31,33 +29,20 @@ namespace UnityEngine
         /// <summary>UNITY_DATA_PATH, else a Data folder beside the program.</summary>
         public static string dataPath => Folder(Setting("UNITY_DATA_PATH") ?? Path.Combine(AppContext.BaseDirectory, "Data"));
         public static string streamingAssetsPath => Folder(Setting("UNITY_STREAMING_ASSETS_PATH") ?? Path.Combine(dataPath, "StreamingAssets"));
-        public static string temporaryCachePath => Folder(Setting("UNITY_TEMPORARY_CACHE_PATH") ?? Path.Combine(Path.GetTempPath(), companyName, productName));
-        public static string consoleLogPath => Path.Combine(persistentDataPath, "Player.log");
-        public static string absoluteURL => "";
 
         public static RuntimePlatform platform =>
             OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
         public static bool isEditor => false;
         public static bool isPlaying => true;
-        public static bool isMobilePlatform => false;
-        public static bool isConsolePlatform => false;
-        public static bool isBatchMode => true;
         public static bool isFocused { get; internal set; } = true;
-        public static bool genuine => true;
-        public static bool genuineCheckAvailable => false;
-        public static ApplicationInstallMode installMode => ApplicationInstallMode.Unknown;
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
         public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; } = true;
-        public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.Normal;
 
         public static bool isQuitting { get; private set; }
 
         public static event Action quitting;
         public static event Func<bool> wantsToQuit;
         public static event Action<bool> focusChanged;
-        public static event Action lowMemory;
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         public static event LogCallback logMessageReceived;
         public static event LogCallback logMessageReceivedThreaded;
@@ -68,8 +53,6 @@ namespace UnityEngine
             logMessageReceivedThreaded?.Invoke(condition, stackTrace, type);
         }
 
-        /// <summary>For a host: the window gains or loses focus.</summary>
-        public static void SetFocus(bool focus) { isFocused = focus; focusChanged?.Invoke(focus); EngineLoop.Broadcast("OnApplicationFocus", focus); }
 
         /// <summary>Asks to quit as the engine would: wantsToQuit may refuse; then quitting is raised and PlayerPrefs saved. The process is left to the host.</summary>
         public static void Quit() => Quit(0);
@@ -87,7 +70,6 @@ namespace UnityEngine
         }
 
         public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
-        public static bool CanStreamedLevelBeLoaded(string levelName) => true;
         public static void Unload() => Quit();
     }
 
@@ -169,14 +151,11 @@ namespace UnityEngine
 
     public static class SystemInfo
     {
-        public const string unsupportedIdentifier = "n/a";
         public static string deviceUniqueIdentifier => Environment.MachineName;
         public static string deviceName => Environment.MachineName;
         public static string deviceModel => "PC";
         public static DeviceType deviceType => DeviceType.Desktop;
         public static string operatingSystem => Environment.OSVersion.ToString();
-        public static OperatingSystemFamily operatingSystemFamily =>
-            OperatingSystem.IsWindows() ? OperatingSystemFamily.Windows : OperatingSystem.IsMacOS() ? OperatingSystemFamily.MacOSX : OperatingSystem.IsLinux() ? OperatingSystemFamily.Linux : OperatingSystemFamily.Other;
         public static string processorType => Environment.GetEnvironmentVariable("PROCESSOR_IDENTIFIER") ?? System.Runtime.InteropServices.RuntimeInformation.ProcessArchitecture.ToString();
         public static int processorCount => Environment.ProcessorCount;
         public static int processorFrequency => 0;
@@ -188,10 +167,5 @@ namespace UnityEngine
         public static Rendering.GraphicsDeviceType graphicsDeviceType => Rendering.GraphicsDeviceType.Null;
         public static int graphicsMemorySize => 0;
         public static int graphicsShaderLevel => 0;
-        public static string graphicsDeviceVersion => "None";
-        public static bool supportsComputeShaders => false;
-        public static int maxTextureSize => 16384;
-        public static bool SupportsRenderTextureFormat(RenderTextureFormat format) => true;
-        public static bool SupportsTextureFormat(TextureFormat format) => true;
     }
 }

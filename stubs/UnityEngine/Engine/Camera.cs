@@ -19,7 +19,6 @@ namespace UnityEngine
         public static Camera main => s_Cameras.FirstOrDefault(c => c && c.isActiveAndEnabled && c.CompareTag("MainCamera")) ?? s_Cameras.FirstOrDefault(c => c && c.isActiveAndEnabled && c.gameObject.tag == "MainCamera");
         public static Camera current => main;
         public static Camera[] allCameras => s_Cameras.Where(c => c && c.isActiveAndEnabled).ToArray();
-        public static int allCamerasCount => allCameras.Length;
 
         void OnEnable() { if (!s_Cameras.Contains(this)) s_Cameras.Add(this); }
         void OnDisable() { s_Cameras.Remove(this); }
@@ -31,24 +30,16 @@ namespace UnityEngine
         public float orthographicSize { get; set; } = 5f;
         public float depth { get; set; }
         public int cullingMask { get; set; } = -1;
-        public int eventMask { get; set; } = -1;
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
         public RenderTexture targetTexture { get; set; }
         public int targetDisplay { get; set; }
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
-        public bool allowHDR { get; set; }
-        public bool allowMSAA { get; set; }
-        public bool useOcclusionCulling { get; set; } = true;
-        public DepthTextureMode depthTextureMode { get; set; }
         public Rect pixelRect { get => new Rect(rect.x * TargetWidth, rect.y * TargetHeight, rect.width * TargetWidth, rect.height * TargetHeight); set => rect = new Rect(value.x / TargetWidth, value.y / TargetHeight, value.width / TargetWidth, value.height / TargetHeight); }
         public int pixelWidth => (int)pixelRect.width;
         public int pixelHeight => (int)pixelRect.height;
-        public int scaledPixelWidth => pixelWidth;
-        public int scaledPixelHeight => pixelHeight;
         public float aspect { get => m_Aspect ?? (pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f); set => m_Aspect = value; }
         float? m_Aspect;
-        public void ResetAspect() => m_Aspect = null;
         float TargetWidth => targetTexture != null ? targetTexture.width : Screen.width;
         float TargetHeight => targetTexture != null ? targetTexture.height : Screen.height;
 
@@ -69,7 +60,6 @@ namespace UnityEngine
             set => m_Projection = value;
         }
         Matrix4x4? m_Projection;
-        public void ResetProjectionMatrix() => m_Projection = null;
 
         public Vector3 WorldToViewportPoint(Vector3 position)
         {
@@ -102,7 +92,6 @@ namespace UnityEngine
 
         public Vector3 ScreenToWorldPoint(Vector3 position) => ViewportToWorldPoint(ScreenToViewportPoint(position));
         public Vector3 ScreenToViewportPoint(Vector3 position) { var pr = pixelRect; return new Vector3((position.x - pr.x) / pr.width, (position.y - pr.y) / pr.height, position.z); }
-        public Vector3 ViewportToScreenPoint(Vector3 position) { var pr = pixelRect; return new Vector3(pr.x + position.x * pr.width, pr.y + position.y * pr.height, position.z); }
         public Ray ViewportPointToRay(Vector3 pos)
         {
             var a = ViewportToWorldPoint(new Vector3(pos.x, pos.y, nearClipPlane));
@@ -119,9 +108,6 @@ namespace UnityEngine
         }
 
         public void Render() { }
-        public void RenderWithShader(Shader shader, string replacementTag) { }
-        public void SetReplacementShader(Shader shader, string replacementTag) { }
-        public void ResetReplacementShader() { }
         public void CopyFrom(Camera other)
         {
             fieldOfView = other.fieldOfView; nearClipPlane = other.nearClipPlane; farClipPlane = other.farClipPlane; orthographic = other.orthographic;
@@ -134,14 +120,9 @@ namespace UnityEngine
     {
         public LightType type { get; set; } = LightType.Point;
         public Color color { get; set; } = Color.white;
-        public float intensity { get; set; } = 1f;
         public float range { get; set; } = 10f;
-        public float spotAngle { get; set; } = 30f;
-        public float shadowStrength { get; set; } = 1f;
         public LightShadows shadows { get; set; }
         public int cullingMask { get; set; } = -1;
-        public float colorTemperature { get; set; } = 6570f;
-        public float bounceIntensity { get; set; } = 1f;
     }
 
     /// <summary>A root canvas is the size of the screen.</summary>
@@ -153,23 +134,13 @@ namespace UnityEngine
 
         public RenderMode renderMode { get; set; }
         public Camera worldCamera { get; set; }
-        public float planeDistance { get; set; } = 100f;
         public int sortingOrder { get; set; }
-        public int sortingLayerID { get; set; }
         public string sortingLayerName { get; set; } = "Default";
         public bool overrideSorting { get; set; }
-        public bool overridePixelPerfect { get; set; }
-        public bool pixelPerfect { get; set; }
         public float scaleFactor { get; set; } = 1f;
-        public float referencePixelsPerUnit { get; set; } = 100f;
         public int targetDisplay { get; set; }
-        public AdditionalCanvasShaderChannels additionalShaderChannels { get; set; }
-        public float normalizedSortingGridSize { get; set; } = 0.1f;
-        public int renderOrder => sortingOrder;
-        public bool isRootCanvas => transform.parent == null || transform.parent.GetComponentInParent<Canvas>(true) == null;
         public Canvas rootCanvas { get { var c = this; for (var p = transform.parent; p != null; p = p.parent) { var pc = p.GetComponent<Canvas>(); if (pc != null) c = pc; } return c; } }
         public Rect pixelRect => new Rect(0f, 0f, Screen.width, Screen.height);
-        public Camera rootCamera => rootCanvas.worldCamera;
 
         internal override void OnAttached()
         {
@@ -177,14 +148,8 @@ namespace UnityEngine
             if (transform.parent == null) rt.sizeDelta = new Vector2(Screen.width, Screen.height);
         }
 
-        public static void ForceUpdateCanvases()
-        {
-            preWillRenderCanvases?.Invoke();
-            willRenderCanvases?.Invoke();
-        }
 
         public static Material GetDefaultCanvasMaterial() => new Material(Shader.Find("UI/Default"));
-        public static Material GetETC1SupportedCanvasMaterial() => GetDefaultCanvasMaterial();
     }
 
     public sealed class CanvasGroup : Behaviour
@@ -193,7 +158,6 @@ namespace UnityEngine
         public bool interactable { get; set; } = true;
         public bool blocksRaycasts { get; set; } = true;
         public bool ignoreParentGroups { get; set; }
-        public bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera) => blocksRaycasts;
     }
 
     public sealed class CanvasRenderer : Component
@@ -201,28 +165,16 @@ namespace UnityEngine
         Color m_Color = Color.white;
         float m_Alpha = 1f;
         readonly List<Material> m_Materials = new List<Material>();
-        public bool cull { get; set; }
-        public bool hasMoved => false;
-        public int absoluteDepth => 0;
-        public bool cullTransparentMesh { get; set; }
         public int materialCount { get => m_Materials.Count; set { while (m_Materials.Count < value) m_Materials.Add(null); while (m_Materials.Count > value) m_Materials.RemoveAt(m_Materials.Count - 1); } }
-        public int popMaterialCount { get; set; }
         public void SetColor(Color color) => m_Color = color;
         public Color GetColor() => m_Color;
         public void SetAlpha(float alpha) => m_Alpha = alpha;
-        public float GetAlpha() => m_Alpha;
-        public float GetInheritedAlpha() { float a = m_Alpha; foreach (var g in GetComponentsInParent<CanvasGroup>()) { a *= g.alpha; if (g.ignoreParentGroups) break; } return a; }
         public void SetMaterial(Material material, int index) { materialCount = Math.Max(materialCount, index + 1); m_Materials[index] = material; }
         public void SetMaterial(Material material, Texture texture) => SetMaterial(material, 0);
         public Material GetMaterial() => GetMaterial(0);
         public Material GetMaterial(int index) => index < m_Materials.Count ? m_Materials[index] : null;
-        public void SetPopMaterial(Material material, int index) { }
         public void SetTexture(Texture texture) { }
-        public void SetAlphaTexture(Texture texture) { }
-        public void SetMesh(Mesh mesh) { }
         public void Clear() { }
-        public void EnableRectClipping(Rect rect) { }
-        public void DisableRectClipping() { }
     }
 
     /// <summary>Screen/rectangle conversions for overlay canvases and cameras.</summary>
@@ -265,8 +217,6 @@ namespace UnityEngine
 
         public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint) => cam == null ? new Vector2(worldPoint.x, worldPoint.y) : (Vector2)cam.WorldToScreenPoint(worldPoint);
 
-        public static Vector2 PixelAdjustPoint(Vector2 point, Transform elementTransform, Canvas canvas) => point;
-        public static Rect PixelAdjustRect(RectTransform rectTransform, Canvas canvas) => rectTransform.rect;
 
         public static Bounds CalculateRelativeRectTransformBounds(Transform root, Transform child)
         {
@@ -287,7 +237,5 @@ namespace UnityEngine
         }
         public static Bounds CalculateRelativeRectTransformBounds(Transform trans) => CalculateRelativeRectTransformBounds(trans, trans);
 
-        public static void FlipLayoutOnAxis(RectTransform rect, int axis, bool keepPositioning, bool recursive) { }
-        public static void FlipLayoutAxes(RectTransform rect, bool keepPositioning, bool recursive) { }
     }
 }

@@ -219,9 +219,7 @@ namespace UnityEngine
             }
             return s_All.FirstOrDefault(g => g && g.activeInHierarchy && g.name == name);
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject FindGameObjectWithTag(string tag) => s_All.FirstOrDefault(g => g && g.activeInHierarchy && g.tag == tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => s_All.Where(g => g && g.activeInHierarchy && g.tag == tag).ToArray();
 
         public static GameObject CreatePrimitive(PrimitiveType type)
         {

@@ -58,11 +58,5 @@ namespace UnityEngine
             return ms.ToArray();
         }
 
-        public static byte[] EncodeToTGA(this Texture2D tex)
-        {
-            using var ms = new MemoryStream();
-            new ImageWriter().WriteTga(TopDownRgba(tex), tex.width, tex.height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, ms);
-            return ms.ToArray();
-        }
     }
 }

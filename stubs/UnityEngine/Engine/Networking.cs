@@ -20,7 +20,6 @@ namespace UnityEngine.Networking
 
     public sealed class DownloadHandlerBuffer : DownloadHandler
     {
-        public static string GetContent(UnityWebRequest www) => www.downloadHandler?.text;
     }
 
     public sealed class DownloadHandlerTexture : DownloadHandler
@@ -36,7 +35,6 @@ namespace UnityEngine.Networking
                 return t;
             }
         }
-        public static Texture2D GetContent(UnityWebRequest www) => (www.downloadHandler as DownloadHandlerTexture)?.texture;
     }
 
     public class UploadHandler : IDisposable
@@ -65,7 +63,6 @@ namespace UnityEngine.Networking
         public const string kHttpVerbHEAD = "HEAD";
         public const string kHttpVerbPOST = "POST";
         public const string kHttpVerbPUT = "PUT";
-        public const string kHttpVerbCREATE = "CREATE";
         public const string kHttpVerbDELETE = "DELETE";
 
         static readonly HttpClient s_Client = new HttpClient();
@@ -89,17 +86,12 @@ namespace UnityEngine.Networking
         public int timeout { get; set; }
         public bool disposeDownloadHandlerOnDispose { get; set; } = true;
         public bool disposeUploadHandlerOnDispose { get; set; } = true;
-        public bool useHttpContinue { get; set; }
-        public int redirectLimit { get; set; } = 32;
         public long responseCode { get; private set; }
         public Result result { get; private set; } = Result.InProgress;
         public string error { get; private set; }
         public bool isDone { get; private set; }
         public bool isNetworkError => result == Result.ConnectionError;
         public bool isHttpError => result == Result.ProtocolError;
-        public float downloadProgress => isDone ? 1f : 0f;
-        public float uploadProgress => isDone ? 1f : 0f;
-        public ulong downloadedBytes => (ulong)(downloadHandler?.data?.Length ?? 0);
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
         public static UnityWebRequest Get(Uri uri) => Get(uri.ToString());
@@ -119,12 +111,8 @@ namespace UnityEngine.Networking
             r.uploadHandler.contentType = contentType;
             return r;
         }
-        public static UnityWebRequest PostWwwForm(string uri, string form) => Post(uri, form);
 
-        public void SetRequestHeader(string name, string value) => m_Headers[name] = value;
         public string GetRequestHeader(string name) => m_Headers.TryGetValue(name, out var v) ? v : null;
-        public string GetResponseHeader(string name) => m_ResponseHeaders.TryGetValue(name, out var v) ? v : null;
-        public Dictionary<string, string> GetResponseHeaders() => new Dictionary<string, string>(m_ResponseHeaders);
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
@@ -175,7 +163,6 @@ namespace UnityEngine.Networking
             }
         }
 
-        public void Abort() => m_Cancel?.Cancel();
 
         public void Dispose()
         {
@@ -184,7 +171,5 @@ namespace UnityEngine.Networking
             if (disposeUploadHandlerOnDispose) uploadHandler?.Dispose();
         }
 
-        public static string EscapeURL(string s) => Uri.EscapeDataString(s);
-        public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s);
     }
 }

@@ -158,6 +158,5 @@ namespace UnityEngine
 
         internal void InvokeMessage(string message) => MessageCache.Invoke(this, message);
 
-        public void SetDirty() { }
     }
 }

@@ -12,7 +12,6 @@ namespace UnityEngine
     public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Shadowmap = 3, RGB565 = 4, ARGB4444 = 5, ARGB1555 = 6, Default = 7, ARGB2101010 = 8, DefaultHDR = 9, ARGBFloat = 11, RGFloat = 12, RGHalf = 13, RFloat = 14, RHalf = 15, R8 = 16, RG32 = 21 }
     public enum RenderTextureReadWrite { Default, Linear, sRGB }
     public enum SpriteMeshType { FullRect, Tight }
-    public enum SpriteAlignment { Center, TopLeft, TopCenter, TopRight, LeftCenter, RightCenter, BottomLeft, BottomCenter, BottomRight, Custom }
     public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
     public enum LineTextureMode { Stretch, Tile, DistributePerSegment, RepeatPerSegment }
     public enum LineAlignment { View, TransformZ }
@@ -23,14 +22,6 @@ namespace UnityEngine
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; }
-        public int anisoLevel { get; set; } = 1;
-        public float mipMapBias { get; set; }
-        public int mipmapCount => 1;
-        public Vector2 texelSize => new Vector2(width > 0 ? 1f / width : 0f, height > 0 ? 1f / height : 0f);
-        public IntPtr GetNativeTexturePtr() => IntPtr.Zero;
-        public void IncrementUpdateCount() { }
     }
 
     /// <summary>Keeps its pixels in memory; encodes and decodes none.</summary>
@@ -48,13 +39,7 @@ namespace UnityEngine
         public Texture2D(int width, int height, Experimental.Rendering.GraphicsFormat format, Experimental.Rendering.TextureCreationFlags flags) : this(width, height) { }
 
         public TextureFormat format { get; private set; }
-        public bool isReadable => true;
-        public bool alphaIsTransparency { get; set; }
 
-        public static Texture2D whiteTexture => Filled(Color.white);
-        public static Texture2D blackTexture => Filled(Color.black);
-        public static Texture2D grayTexture => Filled(Color.gray);
-        public static Texture2D normalTexture => Filled(new Color(0.5f, 0.5f, 1f, 1f));
         static Texture2D Filled(Color c) { var t = new Texture2D(4, 4); t.SetPixels(Enumerable.Repeat(c, 16).ToArray()); return t; }
 
         public Color GetPixel(int x, int y)
@@ -63,7 +48,6 @@ namespace UnityEngine
             x = Math.Max(0, Math.Min(width - 1, x)); y = Math.Max(0, Math.Min(height - 1, y));
             return m_Pixels[y * width + x];
         }
-        public Color GetPixelBilinear(float u, float v) => GetPixel((int)(u * width), (int)(v * height));
         public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) m_Pixels[y * width + x] = color; }
         public Color[] GetPixels() => (Color[])m_Pixels.Clone();
         public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
@@ -86,12 +70,6 @@ namespace UnityEngine
         public bool Resize(int width, int height) => Reinitialize(width, height);
         public void ReadPixels(Rect source, int destX, int destY) { }
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
-        public byte[] GetRawTextureData() => GetPixels32().SelectMany(c => new[] { c.r, c.g, c.b, c.a }).ToArray();
-        public void LoadRawTextureData(byte[] data)
-        {
-            for (int i = 0; i + 3 < data.Length && i / 4 < m_Pixels.Length; i += 4) m_Pixels[i / 4] = new Color32(data[i], data[i + 1], data[i + 2], data[i + 3]);
-        }
-        public void Compress(bool highQuality) { }
     }
 
     public class RenderTexture : Texture
@@ -105,21 +83,11 @@ namespace UnityEngine
         public int depth { get; set; }
         public RenderTextureFormat format { get; set; }
         public Experimental.Rendering.GraphicsFormat graphicsFormat { get; set; }
-        public int antiAliasing { get; set; } = 1;
-        public bool useMipMap { get; set; }
-        public bool autoGenerateMips { get; set; }
-        public bool enableRandomWrite { get; set; }
         public bool isCreated { get; private set; }
-        public RenderTextureDescriptor descriptor => new RenderTextureDescriptor(width, height, format, depth);
         public bool Create() { isCreated = true; return true; }
         public void Release() { isCreated = false; }
         public bool IsCreated() => isCreated;
         public void DiscardContents() { }
-        public static RenderTexture GetTemporary(int width, int height) => new RenderTexture(width, height, 0);
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer) => new RenderTexture(width, height, depthBuffer);
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format) => new RenderTexture(width, height, depthBuffer, format);
-        public static RenderTexture GetTemporary(RenderTextureDescriptor desc) => new RenderTexture(desc);
-        public static void ReleaseTemporary(RenderTexture temp) { }
     }
 
     public struct RenderTextureDescriptor
@@ -139,12 +107,10 @@ namespace UnityEngine
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Rect textureRect => rect;
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; } = 100f;
         public Vector4 border { get; private set; }
         public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f));
-        public bool packed => false;
         public Vector2[] uv => new[] { new Vector2(0, 0), new Vector2(0, 1), new Vector2(1, 1), new Vector2(1, 0) };
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f, 0u, SpriteMeshType.Tight, Vector4.zero);
@@ -164,16 +130,8 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, int> s_Ids = new Dictionary<string, int>();
         public static Shader Find(string name) => new Shader { name = name };
-        public static int PropertyToID(string name) { lock (s_Ids) { if (!s_Ids.TryGetValue(name, out int id)) s_Ids[name] = id = s_Ids.Count + 1; return id; } }
         internal static string NameOf(int id) { lock (s_Ids) return s_Ids.FirstOrDefault(p => p.Value == id).Key ?? id.ToString(); }
-        public bool isSupported => true;
         public int renderQueue { get; set; } = 2000;
-        public static void SetGlobalFloat(string name, float value) { }
-        public static void SetGlobalColor(string name, Color value) { }
-        public static void SetGlobalVector(string name, Vector4 value) { }
-        public static void SetGlobalTexture(string name, Texture value) { }
-        public static void EnableKeyword(string keyword) { }
-        public static void DisableKeyword(string keyword) { }
     }
 
     /// <summary>Keeps its shader properties by name.</summary>
@@ -192,13 +150,7 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
         public int renderQueue { get; set; } = 2000;
-        public int passCount => 1;
-        public bool enableInstancing { get; set; }
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
-        public Vector2 mainTextureOffset { get => GetTextureOffset("_MainTex"); set => SetTextureOffset("_MainTex", value); }
-        public Vector2 mainTextureScale { get => GetTextureScale("_MainTex"); set => SetTextureScale("_MainTex", value); }
-        public string[] shaderKeywords { get => m_Keywords.ToArray(); set { m_Keywords.Clear(); foreach (var k in value) m_Keywords.Add(k); } }
 
         T Get<T>(string name, T fallback) => m_Props.TryGetValue(name, out var v) && v is T t ? t : fallback;
         public bool HasProperty(string name) => m_Props.ContainsKey(name);
@@ -214,8 +166,6 @@ namespace UnityEngine
         public void SetInt(string name, int value) => m_Props[name] = (float)value;
         public void SetInt(int nameID, int value) => SetInt(Shader.NameOf(nameID), value);
         public int GetInt(string name) => (int)GetFloat(name);
-        public void SetInteger(string name, int value) => SetInt(name, value);
-        public int GetInteger(string name) => GetInt(name);
         public void SetVector(string name, Vector4 value) => m_Props[name] = value;
         public void SetVector(int nameID, Vector4 value) => SetVector(Shader.NameOf(nameID), value);
         public Vector4 GetVector(string name) => Get(name, Vector4.zero);
@@ -228,17 +178,8 @@ namespace UnityEngine
         public Vector2 GetTextureOffset(string name) => Get(name + "_ST_Offset", Vector2.zero);
         public void SetTextureScale(string name, Vector2 value) => m_Props[name + "_ST_Scale"] = value;
         public Vector2 GetTextureScale(string name) => Get(name + "_ST_Scale", Vector2.one);
-        public void SetMatrix(string name, Matrix4x4 value) => m_Props[name] = value;
         public void SetFloatArray(string name, float[] values) => m_Props[name] = values;
         public void SetFloatArray(string name, List<float> values) => m_Props[name] = values.ToArray();
-        public void SetVectorArray(string name, Vector4[] values) => m_Props[name] = values;
-        public void SetVectorArray(string name, List<Vector4> values) => m_Props[name] = values.ToArray();
-        public void SetColorArray(string name, Color[] values) => m_Props[name] = values;
-        public void SetBuffer(string name, ComputeBuffer value) => m_Props[name] = value;
-        public void EnableKeyword(string keyword) => m_Keywords.Add(keyword);
-        public void DisableKeyword(string keyword) => m_Keywords.Remove(keyword);
-        public bool IsKeywordEnabled(string keyword) => m_Keywords.Contains(keyword);
-        public void CopyPropertiesFromMaterial(Material mat) { foreach (var p in mat.m_Props) m_Props[p.Key] = p.Value; }
         public bool SetPass(int pass) => true;
     }
 
@@ -277,9 +218,7 @@ namespace UnityEngine
 
         public Mesh() { }
         public Vector3[] vertices { get => (Vector3[])m_Vertices.Clone(); set { m_Vertices = (Vector3[])(value ?? Array.Empty<Vector3>()).Clone(); RecalculateBounds(); } }
-        public int vertexCount => m_Vertices.Length;
         public Vector3[] normals { get; set; } = Array.Empty<Vector3>();
-        public Vector4[] tangents { get; set; } = Array.Empty<Vector4>();
         public Vector2[] uv { get; set; } = Array.Empty<Vector2>();
         public Vector2[] uv2 { get; set; } = Array.Empty<Vector2>();
         public Color[] colors { get; set; } = Array.Empty<Color>();
@@ -291,8 +230,6 @@ namespace UnityEngine
             set { while (m_SubMeshes.Count < value) m_SubMeshes.Add(Array.Empty<int>()); while (m_SubMeshes.Count > value && m_SubMeshes.Count > 1) m_SubMeshes.RemoveAt(m_SubMeshes.Count - 1); }
         }
         public Bounds bounds { get; set; }
-        public IndexFormat indexFormat { get; set; }
-        public bool isReadable => true;
 
         public void Clear() => Clear(true);
         public void Clear(bool keepVertexLayout)
@@ -300,24 +237,14 @@ namespace UnityEngine
             m_Vertices = Array.Empty<Vector3>(); normals = Array.Empty<Vector3>(); uv = Array.Empty<Vector2>(); colors = Array.Empty<Color>();
             m_SubMeshes.Clear(); m_SubMeshes.Add(Array.Empty<int>()); bounds = default;
         }
-        public void SetVertices(List<Vector3> inVertices) => vertices = inVertices.ToArray();
-        public void SetVertices(Vector3[] inVertices) => vertices = inVertices;
-        public void GetVertices(List<Vector3> result) { result.Clear(); result.AddRange(m_Vertices); }
-        public void SetNormals(List<Vector3> inNormals) => normals = inNormals.ToArray();
         public void SetColors(List<Color> inColors) => colors = inColors.ToArray();
         public void SetColors(List<Color32> inColors) => colors32 = inColors.ToArray();
         public void SetColors(Color[] inColors) => colors = inColors;
-        public void SetUVs(int channel, List<Vector2> uvs) { if (channel == 0) uv = uvs.ToArray(); else uv2 = uvs.ToArray(); }
-        public void SetUVs(int channel, Vector2[] uvs) { if (channel == 0) uv = uvs; else uv2 = uvs; }
         public void SetTriangles(int[] triangles, int submesh) => SetTriangles(triangles, submesh, true);
         public void SetTriangles(int[] triangles, int submesh, bool calculateBounds) { subMeshCount = Math.Max(subMeshCount, submesh + 1); m_SubMeshes[submesh] = (int[])(triangles ?? Array.Empty<int>()).Clone(); }
         public void SetTriangles(List<int> triangles, int submesh) => SetTriangles(triangles.ToArray(), submesh);
         public void SetTriangles(List<int> triangles, int submesh, bool calculateBounds) => SetTriangles(triangles.ToArray(), submesh);
         public int[] GetTriangles(int submesh) => (int[])m_SubMeshes[submesh].Clone();
-        public void SetIndices(int[] indices, MeshTopology topology, int submesh) => SetTriangles(indices, submesh);
-        public void SetIndices(int[] indices, MeshTopology topology, int submesh, bool calculateBounds) => SetTriangles(indices, submesh);
-        public void SetIndices(List<int> indices, MeshTopology topology, int submesh) => SetTriangles(indices.ToArray(), submesh);
-        public int[] GetIndices(int submesh) => GetTriangles(submesh);
         public void RecalculateBounds()
         {
             if (m_Vertices.Length == 0) { bounds = default; return; }
@@ -325,11 +252,6 @@ namespace UnityEngine
             foreach (var v in m_Vertices) b.Encapsulate(v);
             bounds = b;
         }
-        public void RecalculateNormals() => normals = Enumerable.Repeat(Vector3.up, m_Vertices.Length).ToArray();
-        public void RecalculateTangents() { }
-        public void Optimize() { }
-        public void MarkDynamic() { }
-        public void UploadMeshData(bool markNoLongerReadable) { }
         public void CombineMeshes(CombineInstance[] combine) => CombineMeshes(combine, true, true);
         public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices)
         {
@@ -366,32 +288,19 @@ namespace UnityEngine
         bool m_Instanced;
         public Material sharedMaterial { get => m_Materials.Length > 0 ? m_Materials[0] : null; set { if (m_Materials.Length == 0) m_Materials = new Material[1]; m_Materials[0] = value; } }
         public Material[] materials { get { _ = material; return (Material[])m_Materials.Clone(); } set => m_Materials = (Material[])value.Clone(); }
-        public Material[] sharedMaterials { get => (Material[])m_Materials.Clone(); set => m_Materials = (Material[])value.Clone(); }
         public Bounds bounds => new Bounds(transform.position, Vector3.zero);
-        public ShadowCastingMode shadowCastingMode { get; set; }
-        public bool receiveShadows { get; set; } = true;
         public int sortingOrder { get; set; }
-        public int sortingLayerID { get; set; }
         public string sortingLayerName { get; set; } = "Default";
-        public int rendererPriority { get; set; }
-        public uint renderingLayerMask { get; set; } = 1;
-        public bool forceRenderingOff { get; set; }
-        public void SetPropertyBlock(MaterialPropertyBlock properties) { }
-        public void GetPropertyBlock(MaterialPropertyBlock properties) { }
         internal override void OnCloned() { m_Instanced = false; }
     }
 
     public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh { get; set; } }
     public sealed class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
         public Vector2 size { get; set; }
     }
-    public sealed class TrailRenderer : Renderer { public float time { get; set; } = 5f; public void Clear() { } }
 
     public sealed class MeshFilter : Component
     {
@@ -405,28 +314,18 @@ namespace UnityEngine
     {
         Vector3[] m_Positions = Array.Empty<Vector3>();
         public int positionCount { get => m_Positions.Length; set => Array.Resize(ref m_Positions, Math.Max(0, value)); }
-        [Obsolete] public int numPositions { get => positionCount; set => positionCount = value; }
         public void SetPosition(int index, Vector3 position) { if (index < 0 || index >= m_Positions.Length) throw new IndexOutOfRangeException(); m_Positions[index] = position; }
         public Vector3 GetPosition(int index) => m_Positions[index];
         public void SetPositions(Vector3[] positions) { m_Positions = (Vector3[])positions.Clone(); }
-        public int GetPositions(Vector3[] positions) { int n = Math.Min(positions.Length, m_Positions.Length); Array.Copy(m_Positions, positions, n); return n; }
-        public void SetVertexCount(int count) => positionCount = count;
-        public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
         public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
-        public float widthMultiplier { get; set; } = 1f;
         public AnimationCurve widthCurve { get; set; } = AnimationCurve.Constant(0f, 1f, 1f);
         public Color startColor { get; set; } = Color.white;
         public Color endColor { get; set; } = Color.white;
         public Gradient colorGradient { get; set; } = new Gradient();
-        public bool useWorldSpace { get; set; } = true;
         public bool loop { get; set; }
-        public int numCapVertices { get; set; }
-        public int numCornerVertices { get; set; }
-        public LineTextureMode textureMode { get; set; }
         public LineAlignment alignment { get; set; }
-        public void Simplify(float tolerance) { }
         public void BakeMesh(Mesh mesh, bool useTransform = false) { mesh.vertices = m_Positions; }
         public void BakeMesh(Mesh mesh, Camera camera, bool useTransform = false) => BakeMesh(mesh, useTransform);
     }
@@ -440,12 +339,5 @@ namespace UnityEngine
         public string[] fontNames { get; set; } = Array.Empty<string>();
         public int fontSize { get; set; } = 16;
         public bool dynamic => true;
-        public int lineHeight => fontSize;
-        public static Font CreateDynamicFontFromOSFont(string fontname, int size) => new Font(fontname) { fontSize = size, fontNames = new[] { fontname } };
-        public static Font CreateDynamicFontFromOSFont(string[] fontnames, int size) => new Font(fontnames.FirstOrDefault()) { fontSize = size, fontNames = fontnames };
-        public static string[] GetOSInstalledFontNames() => Array.Empty<string>();
-        public static string[] GetPathsToOSFonts() => Array.Empty<string>();
-        public bool HasCharacter(char c) => true;
-        public void RequestCharactersInTexture(string characters, int size = 0, FontStyle style = FontStyle.Normal) { }
     }
 }

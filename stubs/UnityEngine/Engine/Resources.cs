@@ -18,7 +18,6 @@ namespace UnityEngine
         internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
         public string text => Encoding.UTF8.GetString(m_Bytes);
         public byte[] bytes => (byte[])m_Bytes.Clone();
-        public long dataSize => m_Bytes.Length;
         public override string ToString() => text;
     }
 
@@ -92,7 +91,6 @@ namespace UnityEngine
         }
 
         public static T[] FindObjectsOfTypeAll<T>() where T : Object => Object.FindObjectsOfType<T>(true);
-        public static void UnloadAsset(Object assetToUnload) { }
         public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
     }
 
@@ -158,13 +156,7 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
-        public static int vSyncCount { get; set; } = 1;
-        public static int antiAliasing { get; set; }
         public static string[] names => new[] { "Default" };
-        public static int GetQualityLevel() => 0;
-        public static void SetQualityLevel(int index) { }
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { }
-        public static int pixelLightCount { get; set; } = 4;
         public static ShadowQuality shadows { get; set; }
         public static Rendering.RenderPipelineAsset renderPipeline { get; set; }
     }

@@ -21,13 +21,11 @@ namespace UnityEngine.SceneManagement
         internal int m_Handle;
         internal Scene(int handle) { m_Handle = handle; }
         public int handle => m_Handle;
-        public bool IsValid() => SceneManager.Info(this) != null;
         public string name { get => SceneManager.Info(this)?.name; set { var i = SceneManager.Info(this); if (i != null) i.name = value; } }
         public string path => SceneManager.Info(this)?.path;
         public int buildIndex => SceneManager.Info(this)?.buildIndex ?? -1;
         public bool isLoaded => SceneManager.Info(this)?.loaded ?? false;
         public bool isDirty => false;
-        public int rootCount => GetRootGameObjects().Length;
         public GameObject[] GetRootGameObjects()
         {
             var h = m_Handle;
@@ -68,8 +66,6 @@ namespace UnityEngine.SceneManagement
         internal static SceneInfo Info(Scene s) => s_Loaded.FirstOrDefault(i => i.handle == s.m_Handle) ?? s_Pending.Select(p => p.scene).FirstOrDefault(i => i.handle == s.m_Handle);
 
         public static int sceneCount => s_Loaded.Count;
-        public static int loadedSceneCount => s_Loaded.Count(i => i.loaded);
-        public static int sceneCountInBuildSettings => BuildScenes.Length;
 
         public static Scene GetActiveScene() => new Scene(s_Active.handle);
         public static bool SetActiveScene(Scene scene)
@@ -83,14 +79,6 @@ namespace UnityEngine.SceneManagement
         }
         public static Scene GetSceneAt(int index) => new Scene(s_Loaded[index].handle);
         public static Scene GetSceneByName(string name) { var i = s_Loaded.FirstOrDefault(x => x.name == name || x.path == name); return new Scene(i?.handle ?? 0); }
-        public static Scene GetSceneByPath(string scenePath) => GetSceneByName(scenePath);
-        public static Scene GetSceneByBuildIndex(int buildIndex) { var i = s_Loaded.FirstOrDefault(x => x.buildIndex == buildIndex); return new Scene(i?.handle ?? 0); }
-        public static Scene CreateScene(string sceneName)
-        {
-            var i = new SceneInfo { handle = s_NextHandle++, name = sceneName, loaded = true };
-            s_Loaded.Add(i);
-            return new Scene(i.handle);
-        }
 
         static SceneInfo NewInfo(string name, int buildIndex)
         {
@@ -134,11 +122,6 @@ namespace UnityEngine.SceneManagement
             return op;
         }
 
-        public static void MoveGameObjectToScene(GameObject go, Scene scene)
-        {
-            if (go.transform.parent != null) throw new ArgumentException("Gameobject is not a root in a scene");
-            foreach (var g in go.EnumerateChildren(true)) g.m_Scene = scene;
-        }
 
         /// <summary>Carries out pending loads and unloads: called once a frame by EngineLoop.RunFrame.</summary>
         internal static void Tick()

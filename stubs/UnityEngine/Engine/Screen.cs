@@ -30,14 +30,8 @@ namespace UnityEngine
         public static bool fullScreen { get; set; }
         public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.Windowed;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-        public static int sleepTimeout { get; set; }
         public static float brightness { get; set; } = 1f;
-        public static bool autorotateToPortrait { get; set; }
-        public static bool autorotateToLandscapeLeft { get; set; } = true;
-        public static Rect safeArea => new Rect(0f, 0f, s_Width, s_Height);
         public static Resolution currentResolution => new Resolution { width = s_Width, height = s_Height, refreshRate = 60, refreshRateRatio = new RefreshRate { numerator = 60, denominator = 1 } };
-        public static Resolution[] resolutions => new[] { currentResolution };
-        public static Rect[] cutouts => Array.Empty<Rect>();
 
         public static void SetResolution(int width, int height, bool fullscreen) { s_Width = width; s_Height = height; fullScreen = fullscreen; }
         public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate) => SetResolution(width, height, fullscreen);
@@ -50,17 +44,10 @@ namespace UnityEngine
         public static Display[] displays { get; } = { new Display() };
         public static Display main => displays[0];
         public static event Action onDisplaysUpdated;
-        public static void RecreateDisplayList() => onDisplaysUpdated?.Invoke();
         public bool active { get; private set; } = true;
         public int systemWidth => Screen.width;
         public int systemHeight => Screen.height;
-        public int renderingWidth => Screen.width;
-        public int renderingHeight => Screen.height;
-        public void Activate() { active = true; }
-        public void Activate(int width, int height, int refreshRate) { active = true; }
         public void SetParams(int width, int height, int x, int y) { }
-        public void SetRenderingResolution(int w, int h) { }
-        public static Vector3 RelativeMouseAt(Vector3 inputMouseCoordinates) => inputMouseCoordinates;
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -70,15 +57,11 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 rawPosition { get; set; }
         public Vector2 deltaPosition { get; set; }
         public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
         public TouchType type { get; set; }
-        public float pressure { get; set; }
         public float radius { get; set; }
     }
 
@@ -107,26 +90,12 @@ namespace UnityEngine
             else if (s_Held.Remove(key)) s_PendingUp.Add(key);
         }
         public static void SetMousePosition(Vector3 position) => mousePosition = position;
-        public static void AddInputString(string text) => s_PendingString += text;
 
         public static Vector3 mousePosition { get; private set; }
         public static Vector2 mouseScrollDelta { get; set; }
-        public static bool mousePresent => true;
         public static string inputString { get; private set; } = "";
-        public static string compositionString => "";
-        public static Vector2 compositionCursorPos { get; set; }
-        public static IMECompositionMode imeCompositionMode { get; set; }
-        public static bool imeIsSelected => false;
-        public static bool touchSupported => false;
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool simulateMouseWithTouches { get; set; } = true;
-        public static int touchCount => s_Touches.Count;
         public static Touch[] touches => s_Touches.ToArray();
-        public static Touch GetTouch(int index) => s_Touches[index];
-        public static DeviceOrientation deviceOrientation => DeviceOrientation.Unknown;
-        public static Vector3 acceleration => Vector3.zero;
 
-        public static bool anyKey => s_Held.Count > 0;
         public static bool anyKeyDown => s_Down.Count > 0;
         public static bool GetKey(KeyCode key) => s_Held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => s_Down.Contains(key);
@@ -134,15 +103,10 @@ namespace UnityEngine
         public static bool GetKey(string name) => Enum.TryParse(name, true, out KeyCode k) && GetKey(k);
         public static bool GetKeyDown(string name) => Enum.TryParse(name, true, out KeyCode k) && GetKeyDown(k);
         public static bool GetKeyUp(string name) => Enum.TryParse(name, true, out KeyCode k) && GetKeyUp(k);
-        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
         public static float GetAxis(string axisName) => axisName == "Mouse ScrollWheel" ? mouseScrollDelta.y : 0f;
-        public static float GetAxisRaw(string axisName) => GetAxis(axisName);
         public static bool GetButton(string buttonName) => false;
-        public static bool GetButtonDown(string buttonName) => false;
-        public static bool GetButtonUp(string buttonName) => false;
-        public static void ResetInputAxes() { s_Held.Clear(); s_Down.Clear(); s_Up.Clear(); }
     }
 
     public enum CursorMode { Auto, ForceSoftware }
@@ -151,7 +115,6 @@ namespace UnityEngine
     public static class Cursor
     {
         public static bool visible { get; set; } = true;
-        public static CursorLockMode lockState { get; set; }
         public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { }
     }
 
@@ -199,7 +162,6 @@ namespace UnityEngine
         public int value { get => m_Mask; set => m_Mask = value; }
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
         public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? s_Names[layer] ?? "" : "";
         public static int NameToLayer(string layerName)
         {
             if (string.IsNullOrEmpty(layerName)) return -1;
@@ -211,6 +173,5 @@ namespace UnityEngine
                 return -1;
             }
         }
-        public static int GetMask(params string[] layerNames) { int m = 0; foreach (var n in layerNames) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; } return m; }
     }
 }

@@ -8,22 +8,16 @@ namespace UnityEngine
         static readonly Stopwatch s_Clock = Stopwatch.StartNew();
 
         public static float time { get; private set; }
-        public static double timeAsDouble => time;
         public static float deltaTime { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime => time;
-        public static float fixedUnscaledTime => unscaledTime;
-        public static float smoothDeltaTime => deltaTime;
         public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
-        public static float timeSinceLevelLoad => time - s_LevelLoadTime;
         /// <summary>Wall-clock time, but never behind the frames' unscaled time, so a host that runs frames faster than real time still sees real-time waits end.</summary>
         public static float realtimeSinceStartup => (float)realtimeSinceStartupAsDouble;
         public static double realtimeSinceStartupAsDouble => System.Math.Max(s_Clock.Elapsed.TotalSeconds, unscaledTime);
-        public static bool inFixedTimeStep => false;
         static float s_LevelLoadTime;
 
         internal static void Advance(float dt)
