@@ -6,11 +6,9 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum SystemLanguage { English = 10, German = 15, French = 14, Spanish = 34, Japanese = 22, Korean = 23, ChineseSimplified = 40, Unknown = 43 }
-    public enum ApplicationInstallMode { Unknown, Store, DeveloperBuild, Adhoc, Enterprise, Editor }
-    public enum DeviceType { Unknown, Handheld, Console, Desktop }
+    public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, Android = 11, LinuxPlayer = 13 }
+    public enum NetworkReachability { NotReachable = 0, ReachableViaLocalAreaNetwork = 2 }
+    public enum DeviceType { Unknown = 0, Console = 2, Desktop = 3 }
 
     public static class Application
     {
@@ -20,7 +18,6 @@ namespace UnityEngine
 
         public static string productName => Setting("UNITY_PRODUCT_NAME") ?? "App";
         public static string companyName => Setting("UNITY_COMPANY_NAME") ?? "Company";
-        public static string identifier => "com." + companyName + "." + productName;
         public static string version => Setting("UNITY_APP_VERSION") ?? "1.0.0";
 
         /// <summary>UNITY_PERSISTENT_DATA_PATH, else a per-user data folder.</summary>
@@ -34,46 +31,27 @@ namespace UnityEngine
             OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
         public static bool isEditor => false;
         public static bool isPlaying => true;
-        public static bool isFocused { get; internal set; } = true;
         public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
         public static int targetFrameRate { get; set; } = -1;
 
+        /// <summary>For a host: whether the program has asked to quit (the process is left to the host).</summary>
         public static bool isQuitting { get; private set; }
 
         public static event Action quitting;
-        public static event Func<bool> wantsToQuit;
-        public static event Action<bool> focusChanged;
-        public delegate void LogCallback(string condition, string stackTrace, LogType type);
-        public static event LogCallback logMessageReceived;
-        public static event LogCallback logMessageReceivedThreaded;
 
-        internal static void RaiseLog(string condition, string stackTrace, LogType type)
-        {
-            logMessageReceived?.Invoke(condition, stackTrace, type);
-            logMessageReceivedThreaded?.Invoke(condition, stackTrace, type);
-        }
-
-
-        /// <summary>Asks to quit as the engine would: wantsToQuit may refuse; then quitting is raised and PlayerPrefs saved. The process is left to the host.</summary>
-        public static void Quit() => Quit(0);
-        public static void Quit(int exitCode)
+        /// <summary>Quits as the engine would: OnApplicationQuit to the scripts, then quitting, and PlayerPrefs saved.</summary>
+        public static void Quit()
         {
             if (isQuitting) return;
-            if (wantsToQuit != null)
-                foreach (Func<bool> f in wantsToQuit.GetInvocationList())
-                    if (!f()) return;
             isQuitting = true;
-            Debug.Log("Application.Quit(" + exitCode + ")");
+            Debug.Log("Application.Quit()");
             EngineLoop.Broadcast("OnApplicationQuit");
             quitting?.Invoke();
             PlayerPrefs.Save();
         }
 
         public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
-        public static void Unload() => Quit();
     }
-
-    public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
 
     /// <summary>Keeps values in PlayerPrefs.json under Application.persistentDataPath.</summary>
     public static class PlayerPrefs
@@ -147,12 +125,9 @@ namespace UnityEngine
         }
     }
 
-    public enum OperatingSystemFamily { Other, MacOSX, Windows, Linux }
-
     public static class SystemInfo
     {
         public static string deviceUniqueIdentifier => Environment.MachineName;
-        public static string deviceName => Environment.MachineName;
         public static string deviceModel => "PC";
         public static DeviceType deviceType => DeviceType.Desktop;
         public static string operatingSystem => Environment.OSVersion.ToString();

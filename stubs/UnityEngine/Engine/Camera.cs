@@ -5,12 +5,9 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-    public enum LightType { Spot, Directional, Point, Area, Rectangle = 3, Disc = 4 }
-    public enum LightShadows { None, Hard, Soft }
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-    [Flags] public enum AdditionalCanvasShaderChannels { None = 0, TexCoord1 = 1, TexCoord2 = 2, TexCoord3 = 4, Normal = 8, Tangent = 16 }
-    [Flags] public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }
+    public enum CameraClearFlags { Skybox = 1, Color = 2, Nothing = 4 }
+    public enum LightType { Point = 2 }
+    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1 }
 
     public class Camera : Behaviour
     {
@@ -18,7 +15,6 @@ namespace UnityEngine
 
         public static Camera main => s_Cameras.FirstOrDefault(c => c && c.isActiveAndEnabled && c.CompareTag("MainCamera")) ?? s_Cameras.FirstOrDefault(c => c && c.isActiveAndEnabled && c.gameObject.tag == "MainCamera");
         public static Camera current => main;
-        public static Camera[] allCameras => s_Cameras.Where(c => c && c.isActiveAndEnabled).ToArray();
 
         void OnEnable() { if (!s_Cameras.Contains(this)) s_Cameras.Add(this); }
         void OnDisable() { s_Cameras.Remove(this); }
@@ -108,30 +104,17 @@ namespace UnityEngine
         }
 
         public void Render() { }
-        public void CopyFrom(Camera other)
-        {
-            fieldOfView = other.fieldOfView; nearClipPlane = other.nearClipPlane; farClipPlane = other.farClipPlane; orthographic = other.orthographic;
-            orthographicSize = other.orthographicSize; clearFlags = other.clearFlags; backgroundColor = other.backgroundColor; cullingMask = other.cullingMask; rect = other.rect;
-            transform.position = other.transform.position; transform.rotation = other.transform.rotation;
-        }
     }
 
     public sealed class Light : Behaviour
     {
         public LightType type { get; set; } = LightType.Point;
         public Color color { get; set; } = Color.white;
-        public float range { get; set; } = 10f;
-        public LightShadows shadows { get; set; }
-        public int cullingMask { get; set; } = -1;
     }
 
     /// <summary>A root canvas is the size of the screen.</summary>
     public sealed class Canvas : Behaviour
     {
-        public delegate void WillRenderCanvases();
-        public static event WillRenderCanvases willRenderCanvases;
-        public static event WillRenderCanvases preWillRenderCanvases;
-
         public RenderMode renderMode { get; set; }
         public Camera worldCamera { get; set; }
         public int sortingOrder { get; set; }
@@ -139,17 +122,12 @@ namespace UnityEngine
         public bool overrideSorting { get; set; }
         public float scaleFactor { get; set; } = 1f;
         public int targetDisplay { get; set; }
-        public Canvas rootCanvas { get { var c = this; for (var p = transform.parent; p != null; p = p.parent) { var pc = p.GetComponent<Canvas>(); if (pc != null) c = pc; } return c; } }
-        public Rect pixelRect => new Rect(0f, 0f, Screen.width, Screen.height);
 
         internal override void OnAttached()
         {
             var rt = gameObject.GetComponent<RectTransform>() ?? gameObject.AddComponent<RectTransform>();
             if (transform.parent == null) rt.sizeDelta = new Vector2(Screen.width, Screen.height);
         }
-
-
-        public static Material GetDefaultCanvasMaterial() => new Material(Shader.Find("UI/Default"));
     }
 
     public sealed class CanvasGroup : Behaviour
@@ -164,16 +142,9 @@ namespace UnityEngine
     {
         Color m_Color = Color.white;
         float m_Alpha = 1f;
-        readonly List<Material> m_Materials = new List<Material>();
-        public int materialCount { get => m_Materials.Count; set { while (m_Materials.Count < value) m_Materials.Add(null); while (m_Materials.Count > value) m_Materials.RemoveAt(m_Materials.Count - 1); } }
         public void SetColor(Color color) => m_Color = color;
         public Color GetColor() => m_Color;
         public void SetAlpha(float alpha) => m_Alpha = alpha;
-        public void SetMaterial(Material material, int index) { materialCount = Math.Max(materialCount, index + 1); m_Materials[index] = material; }
-        public void SetMaterial(Material material, Texture texture) => SetMaterial(material, 0);
-        public Material GetMaterial() => GetMaterial(0);
-        public Material GetMaterial(int index) => index < m_Materials.Count ? m_Materials[index] : null;
-        public void SetTexture(Texture texture) { }
         public void Clear() { }
     }
 
@@ -187,7 +158,6 @@ namespace UnityEngine
             if (!ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out var local)) return false;
             return rect.rect.Contains(local);
         }
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam, Vector4 offset) => RectangleContainsScreenPoint(rect, screenPoint, cam);
 
         public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
         {
@@ -214,28 +184,5 @@ namespace UnityEngine
 
         public static Ray ScreenPointToRay(Camera cam, Vector2 screenPos) =>
             cam != null ? cam.ScreenPointToRay(screenPos) : new Ray(new Vector3(screenPos.x, screenPos.y, -100f), Vector3.forward);
-
-        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint) => cam == null ? new Vector2(worldPoint.x, worldPoint.y) : (Vector2)cam.WorldToScreenPoint(worldPoint);
-
-
-        public static Bounds CalculateRelativeRectTransformBounds(Transform root, Transform child)
-        {
-            var corners = new Vector3[4];
-            var rts = child.GetComponentsInChildren<RectTransform>(false);
-            if (rts.Length == 0) return new Bounds(Vector3.zero, Vector3.zero);
-            var toLocal = root.worldToLocalMatrix;
-            var min = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
-            var max = new Vector3(float.MinValue, float.MinValue, float.MinValue);
-            foreach (var rt in rts)
-            {
-                rt.GetWorldCorners(corners);
-                foreach (var c in corners) { var p = toLocal.MultiplyPoint3x4(c); min = Vector3.Min(p, min); max = Vector3.Max(p, max); }
-            }
-            var b = new Bounds(min, Vector3.zero);
-            b.Encapsulate(max);
-            return b;
-        }
-        public static Bounds CalculateRelativeRectTransformBounds(Transform trans) => CalculateRelativeRectTransformBounds(trans, trans);
-
     }
 }

@@ -72,13 +72,6 @@ namespace UnityEngine
             FlushDestroys();
         }
 
-        /// <summary>Runs frames until the condition holds or the count is reached; gives whether it held.</summary>
-        public static bool RunFramesUntil(Func<bool> condition, int maxFrames, float deltaTime = 1f / 60f)
-        {
-            for (int i = 0; i < maxFrames; i++) { if (condition()) return true; RunFrame(deltaTime); }
-            return condition();
-        }
-
         static Behaviour[] Snapshot() => s_Active.ToArray();
 
         /// <summary>Sends a message to every enabled behaviour, as the engine does for OnApplicationQuit / OnApplicationFocus.</summary>

@@ -6,9 +6,7 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
-
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+    public enum PrimitiveType { Sphere = 0 }
 
     public sealed class GameObject : Object
     {
@@ -62,7 +60,6 @@ namespace UnityEngine
             m_IsAsset = true;
             foreach (var g in EnumerateChildren(true)) s_All.Remove(g);
         }
-        public bool isStatic { get; set; }
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
         public Scene scene => m_Scene;
@@ -128,8 +125,7 @@ namespace UnityEngine
                 return componentType.IsInstanceOfType(m_Transform) ? m_Transform : null;
             }
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (t != null && GetComponent(t) == null) AddComponent(t);
+                if (req.m_Type0 != null && GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             var c = (Component)Activator.CreateInstance(componentType, true);
             Attach(c);
             c.OnAttached();
@@ -151,7 +147,6 @@ namespace UnityEngine
         public bool TryGetComponent(Type type, out Component component) { component = GetComponent(type); return component; }
 
         public T[] GetComponents<T>() => GetComponents(typeof(T)).Cast<T>().ToArray();
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
         public Component[] GetComponents(Type type) => m_Components.Where(c => c && type.IsInstanceOfType(c)).ToArray();
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
@@ -168,11 +163,8 @@ namespace UnityEngine
 
         public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
         public T GetComponentInParent<T>(bool includeInactive) => (T)(object)GetComponentInParent(typeof(T), includeInactive);
-        public Component GetComponentInParent(Type type) => GetComponentInParent(type, false);
         public Component GetComponentInParent(Type type, bool includeInactive) => EnumerateParents(includeInactive).Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null);
-        public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
         public T[] GetComponentsInParent<T>(bool includeInactive) => EnumerateParents(includeInactive).SelectMany(g => g.GetComponents(typeof(T))).Cast<T>().ToArray();
-        public void GetComponentsInParent<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInParent<T>(includeInactive)); }
 
         internal IEnumerable<GameObject> EnumerateChildren(bool includeInactive)
         {
@@ -187,19 +179,6 @@ namespace UnityEngine
         {
             for (var t = m_Transform; t != null; t = t.parent)
                 if (includeInactive || t.gameObject.ActiveChain) yield return t.gameObject;
-        }
-
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            foreach (var c in m_Components.ToArray())
-                if (c is MonoBehaviour mb) MessageCache.Invoke(mb, methodName, value);
-        }
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var g in EnumerateChildren(false)) g.SendMessage(methodName, parameter, options);
         }
 
         // ---- static lookups ----
@@ -221,13 +200,8 @@ namespace UnityEngine
         }
         public static GameObject FindGameObjectWithTag(string tag) => s_All.FirstOrDefault(g => g && g.activeInHierarchy && g.tag == tag);
 
-        public static GameObject CreatePrimitive(PrimitiveType type)
-        {
-            var go = new GameObject(type.ToString());
-            go.AddComponent<MeshFilter>().mesh = new Mesh { name = type.ToString() };
-            go.AddComponent<MeshRenderer>();
-            return go;
-        }
+        /// <summary>A primitive shape: a GameObject with a mesh filter and renderer (nothing is drawn).</summary>
+        public static GameObject CreatePrimitive(PrimitiveType type) => new GameObject(type.ToString(), typeof(MeshFilter), typeof(MeshRenderer));
 
         // ---- destroy / clone ----
         internal override void DestroyNow()

@@ -57,6 +57,5 @@ namespace UnityEngine
             new ImageWriter().WriteJpg(TopDownRgba(tex), tex.width, tex.height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, ms, Math.Max(1, Math.Min(100, quality)));
             return ms.ToArray();
         }
-
     }
 }

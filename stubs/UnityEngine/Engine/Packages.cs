@@ -53,12 +53,11 @@ namespace UnityEngine.Rendering.Universal
             return data != null ? data : camera.gameObject.AddComponent<UniversalAdditionalCameraData>();
         }
     }
-
 }
 
 namespace Unity.Profiling
 {
-    [Flags] public enum ProfilerRecorderOptions { None = 0, StartImmediately = 1, SumAllSamplesInFrame = 16, WrapAroundWhenCapacityReached = 8, Default = 24 }
+    public enum ProfilerRecorderOptions { Default = 24 }
 
     public readonly struct ProfilerCategory
     {

@@ -31,18 +31,8 @@ namespace UnityEngine
             s_Draws++;
             return s_Rng.Next(minInclusive, maxExclusive);
         }
-        public static Vector3 onUnitSphere { get { double z = Next() * 2 - 1, a = Next() * Math.PI * 2, r = Math.Sqrt(1 - z * z); return new Vector3((float)(r * Math.Cos(a)), (float)(r * Math.Sin(a)), (float)z); } }
         public static Quaternion rotation => Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f));
-        public static Color ColorHSV() => ColorHSV(0f, 1f, 0f, 1f, 0f, 1f, 1f, 1f);
-        public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax, float valueMin, float valueMax, float alphaMin = 1f, float alphaMax = 1f)
-        {
-            var c = Color.HSVToRGB(Range(hueMin, hueMax), Range(saturationMin, saturationMax), Range(valueMin, valueMax), true);
-            c.a = Range(alphaMin, alphaMax);
-            return c;
-        }
     }
-
-    public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
 
     [Serializable]
     public struct Keyframe
@@ -61,8 +51,6 @@ namespace UnityEngine
         public AnimationCurve(params Keyframe[] keys) { m_Keys = keys.OrderBy(k => k.time).ToList(); }
 
         public Keyframe[] keys { get => m_Keys.ToArray(); set => m_Keys = value.OrderBy(k => k.time).ToList(); }
-        public int length => m_Keys.Count;
-        public Keyframe this[int index] => m_Keys[index];
 
         public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
         public int AddKey(Keyframe key)
@@ -91,7 +79,6 @@ namespace UnityEngine
             return h00 * a.value + h10 * dt * m0 + h01 * b.value + h11 * dt * m1;
         }
 
-
         public static AnimationCurve Constant(float timeStart, float timeEnd, float value) => Linear(timeStart, value, timeEnd, value);
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {
@@ -101,7 +88,7 @@ namespace UnityEngine
         }
     }
 
-    public enum GradientMode { Blend, Fixed, PerceptualBlend }
+    public enum GradientMode { Fixed = 1 }
 
     [Serializable]
     public struct GradientColorKey

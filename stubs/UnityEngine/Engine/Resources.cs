@@ -21,11 +21,6 @@ namespace UnityEngine
         public override string ToString() => text;
     }
 
-    public class ResourceRequest : AsyncOperation
-    {
-        public Object asset { get; internal set; }
-    }
-
     /// <summary>
     /// The build's Resources folder: UNITY_RESOURCES_PATH, else Application.dataPath/Resources.
     /// A file there loads as a TextAsset; objects a host registers load as themselves; anything else loads as null.
@@ -70,27 +65,6 @@ namespace UnityEngine
             return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileNameWithoutExtension(file) };
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
-        public static Object[] LoadAll(string path, Type systemTypeInstance)
-        {
-            if (!systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) return Array.Empty<Object>();
-            var dir = Path.Combine(Root, path ?? "");
-            if (!Directory.Exists(dir)) return Array.Empty<Object>();
-            return Directory.EnumerateFiles(dir, "*", SearchOption.AllDirectories).Where(f => !f.EndsWith(".meta")).OrderBy(f => f)
-                .Select(f => (Object)new TextAsset(File.ReadAllBytes(f)) { name = Path.GetFileNameWithoutExtension(f) }).ToArray();
-        }
-
-        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
-        public static ResourceRequest LoadAsync(string path, Type type)
-        {
-            var r = new ResourceRequest { asset = Load(path, type) };
-            r.Complete();
-            return r;
-        }
-
-        public static T[] FindObjectsOfTypeAll<T>() where T : Object => Object.FindObjectsOfType<T>(true);
         public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
     }
 
@@ -153,13 +127,4 @@ namespace UnityEngine
             JsonConvert.PopulateObject(json, objectToOverwrite, s_Settings);
         }
     }
-
-    public static class QualitySettings
-    {
-        public static string[] names => new[] { "Default" };
-        public static ShadowQuality shadows { get; set; }
-        public static Rendering.RenderPipelineAsset renderPipeline { get; set; }
-    }
-
-    public enum ShadowQuality { Disable, HardOnly, All }
 }

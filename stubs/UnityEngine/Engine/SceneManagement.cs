@@ -6,14 +6,6 @@ using System.Linq;
 namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode { Single, Additive }
-    public enum LocalPhysicsMode { None = 0, Physics2D = 1, Physics3D = 2 }
-
-    public struct LoadSceneParameters
-    {
-        public LoadSceneMode loadSceneMode { get; set; }
-        public LocalPhysicsMode localPhysicsMode { get; set; }
-        public LoadSceneParameters(LoadSceneMode mode) { loadSceneMode = mode; localPhysicsMode = LocalPhysicsMode.None; }
-    }
 
     /// <summary>A scene by name; no scene files exist, so a loaded scene starts empty.</summary>
     public struct Scene : IEquatable<Scene>
@@ -24,14 +16,11 @@ namespace UnityEngine.SceneManagement
         public string name { get => SceneManager.Info(this)?.name; set { var i = SceneManager.Info(this); if (i != null) i.name = value; } }
         public string path => SceneManager.Info(this)?.path;
         public int buildIndex => SceneManager.Info(this)?.buildIndex ?? -1;
-        public bool isLoaded => SceneManager.Info(this)?.loaded ?? false;
-        public bool isDirty => false;
         public GameObject[] GetRootGameObjects()
         {
             var h = m_Handle;
             return GameObject.s_All.Where(g => g && g.transform.parent == null && g.m_Scene.m_Handle == h).ToArray();
         }
-        public void GetRootGameObjects(List<GameObject> rootGameObjects) { rootGameObjects.Clear(); rootGameObjects.AddRange(GetRootGameObjects()); }
         public static bool operator ==(Scene a, Scene b) => a.m_Handle == b.m_Handle;
         public static bool operator !=(Scene a, Scene b) => a.m_Handle != b.m_Handle;
         public bool Equals(Scene other) => m_Handle == other.m_Handle;
@@ -89,17 +78,10 @@ namespace UnityEngine.SceneManagement
             return new SceneInfo { handle = s_NextHandle++, name = name, path = "Assets/Scenes/" + name + ".unity", buildIndex = buildIndex };
         }
 
-        public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
-        public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex, LoadSceneMode.Single);
-        public static Scene LoadScene(string sceneName, LoadSceneParameters parameters) { LoadScene(sceneName, parameters.loadSceneMode); return GetSceneByName(sceneName); }
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => QueueLoad(NewInfo(sceneName, -1), mode);
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => QueueLoad(NewInfo(null, sceneBuildIndex), mode);
-
         public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => QueueLoad(NewInfo(sceneName, -1), mode);
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) => QueueLoad(NewInfo(null, sceneBuildIndex), mode);
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneParameters parameters) => LoadSceneAsync(sceneName, parameters.loadSceneMode);
 
         static AsyncOperation QueueLoad(SceneInfo info, LoadSceneMode mode)
         {
@@ -110,9 +92,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public static AsyncOperation UnloadSceneAsync(string sceneName) => QueueUnload(s_Loaded.FirstOrDefault(x => x.name == sceneName));
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => QueueUnload(s_Loaded.FirstOrDefault(x => x.buildIndex == sceneBuildIndex));
-        public static AsyncOperation UnloadSceneAsync(Scene scene) => QueueUnload(s_Loaded.FirstOrDefault(x => x.handle == scene.m_Handle));
-        [Obsolete] public static bool UnloadScene(string sceneName) { var i = s_Loaded.FirstOrDefault(x => x.name == sceneName); if (i == null) return false; Unload(i); return true; }
 
         static AsyncOperation QueueUnload(SceneInfo info)
         {
@@ -121,7 +100,6 @@ namespace UnityEngine.SceneManagement
             s_Pending.Add((info, LoadSceneMode.Additive, op, true));
             return op;
         }
-
 
         /// <summary>Carries out pending loads and unloads: called once a frame by EngineLoop.RunFrame.</summary>
         internal static void Tick()
