@@ -24,7 +24,8 @@ namespace PRIBEVIO.Tests
         {
             Assert.ThrowsAny<Exception>(() => DeviceAPI.Initialize("too short"));
             Assert.ThrowsAny<Exception>(() => DeviceAPI.Initialize("0123456789ABCDEF", 3));
-            // A key of the right form is still refused: the licence service does not accept it.
+            // A key of the right form is still refused: without the table's data the licence exchange
+            // cannot start, and no key is made to pass it.
             Assert.ThrowsAny<Exception>(() => DeviceAPI.Initialize("0123456789ABCDEF"));
         }
 
