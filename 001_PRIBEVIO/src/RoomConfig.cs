@@ -16,6 +16,8 @@ namespace PRIBEVIO
         public DeviceRoomConfig GCHConfig { get; set; }
         public DeviceRoomConfig GC3Config { get; set; }
         public DeviceRoomConfig FalconConfig { get; set; }
+        // named by 005's room settings and impact display; a room file without it keeps the default layout
+        public DeviceRoomConfig LPiConfig { get; set; } = new DeviceRoomConfig();
     }
 
     /// <summary>Where one device model stands in the room, and how its angles are adjusted.</summary>

@@ -30,7 +30,12 @@ namespace PRIBEVIO
             /// <summary>
             /// Falcon launch monitor
             /// </summary>
-            Falcon
+            Falcon,
+            // models named by 005's camera and handedness code
+            Edge,
+            Strator,
+            Fsxcose,
+            Fsr30
         }
 
         protected virtual void ImpactReceived(ImpactArgs e)
@@ -115,6 +120,22 @@ namespace PRIBEVIO
         {
             DeviceAPI.LogAlways(S.ScreenAPI_ScreenAPI_create);
             Init();
+            _current = this;
+        }
+
+        // Named by 005's room settings: the room configuration of the screen made last (one is made
+        // when none is), and the write of that configuration to the room file.
+        private static ScreenAPI _current;
+
+        public static RoomConfig GetRoomConfigCurrent()
+        {
+            return (_current ?? new ScreenAPI()).GetRoomConfig();
+        }
+
+        public static void WriteRoomConfigFile()
+        {
+            var screen = _current ?? new ScreenAPI();
+            screen.WriteSiteConfig(screen.GetRoomConfig());
         }
 
         #region Configurations

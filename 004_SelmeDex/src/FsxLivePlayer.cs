@@ -44,6 +44,13 @@ namespace SelmeDex
         [Preserve]
         public string FSXLiveUsername { get; set; }
 
+        /// <summary>
+        /// Not stored: the app fills it from GetAllPlayersSessionCountAsync for lists that load
+        /// players without their sessions.
+        /// </summary>
+        [Ignore]
+        public int SessionsCount { get; set; }
+
         [PrimaryKey, AutoIncrement, Preserve]
         public int ID { get; set; }
 

@@ -17,6 +17,7 @@ using SelmeDex.Models;
 using SelmeDex.Sync;
 using SQLite;
 using SelmeDex.Notification;
+using Sessions.sessions.AdditionalModel;
 
 namespace SelmeDex
 {
@@ -366,7 +367,7 @@ namespace SelmeDex
             await localSessions.UpdateSession(session).ConfigureAwait(false);
 
             var player = activeDataManager.ActivePlayer;
-            if (player.IsOnlineAccount)
+            if (player.IsOnlineAccount && shotType != ShotTypes.NotFSXLive)
             {
                 // The shot observer is registered before AddBallSync so the GUID from the create
                 // lands on shot.ShotGuid.
@@ -477,6 +478,94 @@ namespace SelmeDex
         {
             var pData = localPlayers.GetPlayerByPrimaryKeyNonRecursive(player.ID);
             return await pData;
+        }
+
+        /// <summary>
+        /// Loads the player with its sessions and their children, or null when no player has this ID.
+        /// </summary>
+        public Task<FsxLivePlayer<TSessionModel, TShotModel>> FetchPlayerById(int playerId)
+        {
+            return _database.FindWithChildrenAsync<FsxLivePlayer<TSessionModel, TShotModel>>(playerId, true);
+        }
+
+        /// <summary>
+        /// The first player stored with this FSX Live username, loaded as FetchPlayerById loads it, or
+        /// null when there is none.
+        /// </summary>
+        public async Task<FsxLivePlayer<TSessionModel, TShotModel>> FetchPlayerByUsername(string username)
+        {
+            var found = await _database.Table<FsxLivePlayer<TSessionModel, TShotModel>>().Where(p => p.FSXLiveUsername == username).FirstOrDefaultAsync().ConfigureAwait(false);
+            return found == null ? null : await FetchPlayerById(found.ID).ConfigureAwait(false);
+        }
+
+        public Task<int> GetSessionsCountByPlayerId(int playerId)
+        {
+            return _database.Table<TSessionModel>().Where(s => s.PlayerForeignKey == playerId).CountAsync();
+        }
+
+        /// <summary>
+        /// One row per player that has sessions; players without sessions are not listed.
+        /// </summary>
+        public Task<List<SessionsCountAndId>> GetAllPlayersSessionCountAsync()
+        {
+            var sql = $"SELECT PlayerForeignKey AS PlayerId, COUNT(*) AS Count FROM \"{typeof(TSessionModel).Name}\" GROUP BY PlayerForeignKey;";
+            return _database.QueryAsync<SessionsCountAndId>(sql);
+        }
+
+        public Task<int> GetSessionsNeedToUploadCount()
+        {
+            return _database.Table<TSessionModel>().Where(s => s.NeedToUpload == true).CountAsync();
+        }
+
+        /// <summary>
+        /// The sessions marked for a later upload, each with its shots, so they can be sent as they are.
+        /// </summary>
+        public Task<List<TSessionModel>> GetSessionsNeedToUpload()
+        {
+            return _database.GetAllWithChildrenAsync<TSessionModel>(s => s.NeedToUpload == true, true);
+        }
+
+        /// <summary>
+        /// The rows the session history lists: one per shot group of each session (one with no
+        /// tags or club for a session without groups), with the owner's name. Created is read as
+        /// ticks (see ConvertSessionCreateDateTimeToTicksAsync). Shot groups are the app's
+        /// "ShotGroup" table, as UpdatePerformanceShotShotGroupForeignKey also assumes.
+        /// </summary>
+        public Task<List<HistorySessionData>> GetSessionsForHistorySessionAsync()
+        {
+            var sql = "SELECT s.Id AS Id, s.Created AS Created, s.ShotCount AS ShotCount, s.PlayerForeignKey AS PlayerId, " +
+                      "p.playerName AS PlayerName, s.Starred AS Starred, g.TagsJson AS TagsJson, g.ClubName AS ClubName " +
+                      $"FROM \"{typeof(TSessionModel).Name}\" s " +
+                      $"LEFT JOIN \"{typeof(FsxLivePlayer<TSessionModel, TShotModel>).Name}\" p ON p.ID = s.PlayerForeignKey " +
+                      "LEFT JOIN \"ShotGroup\" g ON g.SessionForeignKey = s.Id " +
+                      "ORDER BY s.Id, g.Id;";
+            return _database.QueryAsync<HistorySessionData>(sql);
+        }
+
+        public Task<int> UpdateStarredStatusAsync(int sessionId, bool isStarred)
+        {
+            var sql = $"UPDATE \"{typeof(TSessionModel).Name}\" SET Starred = ? WHERE Id = ?;";
+            return _database.ExecuteAsync(sql, isStarred, sessionId);
+        }
+
+        /// <summary>
+        /// Rewrites each Created that still holds a date text (as sessions stored before got it) as
+        /// that date's tick count, and returns how many rows changed. Tick counts and unreadable
+        /// values are left as they are.
+        /// </summary>
+        public async Task<int> ConvertSessionCreateDateTimeToTicksAsync(string sessionTableName)
+        {
+            var table = sessionTableName?.Replace("\"", "\"\"");
+            var rows = await _database.QueryAsync<TSessionModel>($"SELECT Id, Created FROM \"{table}\";").ConfigureAwait(false);
+            int changed = 0;
+            foreach (var row in rows)
+            {
+                if (row.Created != null && !long.TryParse(row.Created, out _) && DateTime.TryParse(row.Created, out var created))
+                {
+                    changed += await _database.ExecuteAsync($"UPDATE \"{table}\" SET Created = ? WHERE Id = ?;", created.Ticks.ToString(), row.Id).ConfigureAwait(false);
+                }
+            }
+            return changed;
         }
 
         /// <summary>
@@ -916,7 +1005,8 @@ namespace SelmeDex
                 session.SessionId = (maxSessionId + 1);
             }
 
-            session.Created = DateTime.Now.ToString();
+            // Created holds the tick count, which the app parses back with new DateTime(long).
+            session.Created = DateTime.Now.Ticks.ToString();
             session.PlayerID = player.ID.ToString();
 
             return session;

@@ -112,7 +112,7 @@ namespace SelmeDex
 
         }
 
-        internal async Task<TSessionModel> GetSessionByPrimaryKey(int id)
+        public async Task<TSessionModel> GetSessionByPrimaryKey(int id)
         {
             // Loads the session together with its Shots.
             var result = await _database.GetWithChildrenAsync<TSessionModel>(id, true).ConfigureAwait(false);
@@ -222,6 +222,15 @@ namespace SelmeDex
 
         [Preserve]
         public bool NeedToUpload { get; set; }
+
+        /// <summary>
+        /// Shots taken in the session, counted by the app as it adds them.
+        /// </summary>
+        [Preserve]
+        public int ShotCount { get; set; }
+
+        [Preserve]
+        public bool Starred { get; set; }
 
         public Session()
         {

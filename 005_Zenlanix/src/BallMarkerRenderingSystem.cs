@@ -4,14 +4,12 @@ using System.Linq;
 using Zenlanix.CameraManagment;
 using Zenlanix.CameraManagment.Cameras;
 using Zenlanix.DataStructures.Shot;
-using Zenlanix.ErrorHandling;
 using Zenlanix.EventSystem;
 using Zenlanix.Extensions;
 using Zenlanix.Flight;
 using Zenlanix.Pooling;
 using Zenlanix.Repositories;
 using Zenlanix.ShotProcessing;
-using Zenlanix.Util;
 using UniRx;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -49,7 +47,7 @@ public class BallMarkerRenderingSystem : RenderingSystem, IShotAnalysis, Zenlani
 
     #region Private Variables
 
-    private List<Zenlanix.Pooling.IPoolable> ballMarkerComponents = new List<Zenlanix.Pooling.IPoolable>(); //// Begin this as !null
+    private List<IPoolable> ballMarkerComponents = new List<IPoolable>(); //// Begin this as !null
     private CamerasController _camerasController;
     private IGenericSessionDataSource _sessionDataSource;
     private DataSystemFacade _dataSystemFacade;

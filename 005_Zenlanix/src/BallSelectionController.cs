@@ -5,6 +5,7 @@ using UniRx;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using Zenlanix.Components.ClubsAndTagsSelectionMenu;
 
 /// <summary>
 /// One ball button; buttons sharing a group list act as a single-choice set where picking one

@@ -1,4 +1,3 @@
-using DeviceAPIx64.DataModel;
 using Zenlanix.BallStatus;
 using Zenlanix.CameraManagment;
 using Zenlanix.CameraManagment.Cameras;

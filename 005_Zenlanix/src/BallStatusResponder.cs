@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Zenlanix.BallStatus;
 using Zenlanix.SDK;
-using Zenlanix.SDK.HitZoneDataProcessor;
+using static Zenlanix.SDK.HitZoneDataProcessor;
 using Zenlanix.SDK.SDKDataModel;
 using Zenlanix.Tools;
 using TMPro;
@@ -210,16 +210,16 @@ public class BallStatusResponder : MonoBehaviour
 
         switch (ballStatusManager.CurrentStatus)
         {
-            case PRIBEVIO.StatusData.BallStatus.DisconnectedFromDevice:
+            case PRIBEVIO.StatusData.BallStatus.BallLaunched:
                 SetNotReady();
                 break;
-            case PRIBEVIO.StatusData.BallStatus.ConnectedButBallNotPresent:
+            case PRIBEVIO.StatusData.BallStatus.NoBalls:
                 SetNotReady();
                 break;
-            case PRIBEVIO.StatusData.BallStatus.ReadyToCollect:
+            case PRIBEVIO.StatusData.BallStatus.LockedOnBall:
                 SetReady();
                 break;
-            case PRIBEVIO.StatusData.BallStatus.BallAlreadyDetected:
+            case PRIBEVIO.StatusData.BallStatus.OneOrMoreBalls:
                 SetNotReady();
                 break;
             default:

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Zenlanix.BallNormalization;
 using Zenlanix.Components.ClubsAndTagsSelectionMenu;
-using Zenlanix.Components.ClubsAndTagsSelectionMenu.Constants;
 using Zenlanix.Extensions;
 using Zenlanix.Global.Settings;
 using UniRx;

@@ -1,7 +1,6 @@
 using System;
 using Assets.Scripts;
 using Zenlanix.ColorChangeSystem;
-using Zenlanix.ColorChangeSystem.SetColors;
 using Zenlanix.PathTree;
 using Zenlanix.PathTree.ViewModel;
 using Zenlanix.DataStructures.Club;

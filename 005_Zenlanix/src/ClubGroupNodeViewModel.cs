@@ -1,6 +1,4 @@
 using UnityEngine;
-using Session.Tags;
-using Log = Zenlanix.ErrorHandling.Logger<ShotGroupNodeViewModel>;
 using Zenlanix.PathTree.ViewModel;
 using Zenlanix.DataStructures.Club;
 using Zenlanix;

@@ -5,6 +5,7 @@ using TMPro;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
+using Zenlanix.Components.ClubsAndTagsSelectionMenu;
 
 [RequireComponent(typeof(Toggle))]
 public class ClubItemComponent : MonoBehaviour

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Zenlanix.PathTree.ViewModel;
 using Zenlanix.DataStructures.Club;
-using Zenlanix.Unit;
 using Zenlanix;
 using Zenlanix.PathTree;
 

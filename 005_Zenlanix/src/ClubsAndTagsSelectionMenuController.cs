@@ -15,6 +15,7 @@ using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
+using Zenlanix.Utilities;
 
 /// <summary>
 /// Menu for one shot group with Clubs, Tags and Balls tabs. Setup and SetActionHandler must both

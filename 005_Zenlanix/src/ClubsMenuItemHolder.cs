@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Zenlanix.Global.Settings;
 using System;
+using Zenlanix.Components.ClubsAndTagsSelectionMenu;
 
 /// <summary>
 /// Theme targets for the shared frame of the clubs, tags and balls menu, including the tab toggles

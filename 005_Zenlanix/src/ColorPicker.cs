@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Zenlanix.EventSystem;
-using Zenlanix.MyShots;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -8,6 +8,7 @@ using DeviceConnections;
 using DataSystem;
 using SegmentAnalytics;
 using Zenject;
+using Zenlanix.EventSystem;
 
 /// <summary>
 /// Connector source backed by the shared device component, with auto-connect run on start.

@@ -7,8 +7,6 @@ using System;
 using Zenlanix.DataStructures.Shot;
 using Zenlanix.EventSystem;
 using Zenlanix.Extensions;
-using Zenlanix.MobileData.Models;
-using Zenlanix.MobileData.ViewModels;
 using Zenlanix.Repositories;
 using Zenlanix.Saving;
 using Zenlanix.Tools;

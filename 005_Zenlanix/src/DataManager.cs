@@ -1,5 +1,4 @@
 using Zenlanix;
-using Zenlanix.Analytics;
 using Zenlanix.BallNormalization;
 using Zenlanix.Components;
 using Zenlanix.Components.ClubsAndTagsSelectionMenu;
@@ -7,6 +6,7 @@ using Zenlanix.Components.LeftMenu.ShotGroups;
 using Zenlanix.Components.Popups;
 using DataSystem;
 using Zenlanix.DataStructures.Club;
+using Zenlanix.DataStructures.Shot;
 using Zenlanix.EventSystem;
 using Zenlanix.Repositories;
 using Zenlanix.ShotProcessing;
@@ -19,7 +19,6 @@ using System.Threading.Tasks;
 using UniRx;
 using UnityEngine;
 using DateTime = System.DateTime;
-using Version = Zenlanix.SDK.SDKDataModel.Version;
 using Club = Zenlanix.DataStructures.Club.Club;
 using NormalizationClub = Zenlanix.BallNormalization.Club;
 /// <summary>
@@ -427,7 +426,7 @@ public class DataManager
         // sessions it becomes "Session005".
         sesh.Name =
             _sessionLabel
-            + (1 + _facade.GetActivePlayer().Sessions.Count).ToString(
+            + (1 + _facade.GetActivePlayer().sessions.Count).ToString(
                 _textFormating
             );
         await _facade.AddSessionToDbAndCloud(sesh, true);

@@ -8,7 +8,7 @@ using Zenlanix.Extensions;
 using Zenlanix.PLM.Features;
 using Zenlanix.Tools;
 using Zenlanix.Saving;
-using PRIBEVIO.SubscriptionInfo;
+using static PRIBEVIO.SubscriptionInfo;
 using UnityEngine.UI;
 using System.Text.RegularExpressions;
 using System;

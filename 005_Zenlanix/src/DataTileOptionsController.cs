@@ -1,6 +1,5 @@
 using Zenlanix;
 using Zenlanix.EventSystem;
-using Zenlanix.LicensingAPIx64;
 using Zenlanix.Saving;
 using Zenlanix.Saving.Components;
 using Zenlanix.UnitDisplay;

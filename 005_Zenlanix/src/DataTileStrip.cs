@@ -6,7 +6,6 @@ using Zenlanix.Events;
 using Zenlanix.Extensions;
 using Zenlanix.Saving;
 using Zenlanix.UnitDisplay;
-using Zenlanix.Utilities.LocalizationUtil;
 using System;
 using System.Collections.Generic;
 using System.Linq;

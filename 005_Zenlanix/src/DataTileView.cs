@@ -1,6 +1,5 @@
 using DataSystem;
-using Zenlanix.DataManagement;
-using Zenlanix.DataStructures.Shot.ShotGroupDataModel;
+using static Zenlanix.DataStructures.Shot.ShotGroupDataModel;
 using Zenlanix.EventSystem;
 using Zenlanix.ShotProcessing;
 using Zenlanix.Tools;

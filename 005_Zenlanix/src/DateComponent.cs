@@ -1,6 +1,5 @@
 using DataSystem;
 using Zenlanix.Extensions;
-using Zenlanix.Utils;
 using System;
 using TMPro;
 using UnityEngine;

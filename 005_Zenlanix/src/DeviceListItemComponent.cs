@@ -1,5 +1,6 @@
 using Zenlanix.SDK.SDKDataModel;
 using PRIBEVIO;
+using ConnectionType = PRIBEVIO.ConnectionType;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -39,10 +40,10 @@ public class DeviceListItemComponent : MonoBehaviour
             case ConnectionType.Hotspot:
                 ConnectionImage.sprite = WifiImage;
                 break;
-            case ConnectionType.BTLE:
+            case ConnectionType.BLE:
                 ConnectionImage.sprite = BluetoothImage;
                 break;
-            case ConnectionType.None:
+            case ConnectionType.ConnectionUndefined:
             case ConnectionType.Unknown:
                 break;
             default:

@@ -181,9 +181,9 @@ public class DeviceResponderComponent : MonoBehaviour
 
         // Ball ready with no club detected shows the ball-only colours; any other ready state
         // shows locked; every other status falls back to the no-ball colours.
-        if (args.Status == PRIBEVIO.StatusData.BallStatus.Ball_Ready)
+        if (args.Status == PRIBEVIO.StatusData.BallStatus.LockedOnBall)
         {
-            if (args.BallClubMode == PRIBEVIO.StatusData.ClubMode.No_Club)
+            if (args.BallClubMode == PRIBEVIO.StatusData.ClubMode.BallOnly)
             {
                 SetDeviceBallOnly(_deviceModel);
             }
@@ -212,7 +212,7 @@ public class DeviceResponderComponent : MonoBehaviour
         // GC2 devices.
         if (IsActiveDevice(ballLockedArgs.deviceObject) && ballLockedArgs.deviceObject is PRIBEVIO.Device)
         {
-            if (ballLockedArgs.clubType == PRIBEVIO.StatusData.ClubMode.No_Club)
+            if (ballLockedArgs.clubType == PRIBEVIO.StatusData.ClubMode.BallOnly)
             {
                 SetDeviceBallOnly(_deviceModel);
             }

@@ -1,6 +1,5 @@
 using Zenlanix;
 using Zenlanix.Components.Popups;
-using Zenlanix.Constants;
 using QuickEye.UIToolkit;
 using UniRx;
 using UnityEngine;
@@ -8,6 +7,8 @@ using UnityEngine.UIElements;
 
 public class DeviceSelectorController : UITKComponentBase
 {
+    private CompositeDisposable OnDispose => bec;
+
     private AddDeviceSetupController _addDeviceSetupController;
     
     /// <summary>

@@ -1,13 +1,15 @@
-#if !UNITY_EDITOR && UNITY_STANDALONE_WIN
-
-public class DisplayHandler
+// Gap filled from its callers: the displays that a camera or canvas can be sent to (MobileCameraDisplayHandler, MobileCanvasDisplayHandler); each value is the display index it is cast to.
+public static class DisplayHandler
 {
     public enum Display
     {
-        DISPLAY1,
-        DISPLAY2,
-        DISPLAY3
+        Display1,
+        Display2,
+        Display3,
+        Display4,
+        Display5,
+        Display6,
+        Display7,
+        Display8
     }
 }
-
-#endif

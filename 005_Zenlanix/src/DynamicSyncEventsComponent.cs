@@ -1,4 +1,3 @@
-using Marketplace.Ids;
 using UnityEngine;
 
 public class DynamicSyncEventsComponent : MonoBehaviour

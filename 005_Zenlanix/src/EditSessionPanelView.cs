@@ -1,4 +1,3 @@
-using SytaTra.Analysis.DataStructures.Shots;
 using TMPro;
 using UnityEngine;
 using Zenject;

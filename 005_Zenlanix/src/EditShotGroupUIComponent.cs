@@ -1,7 +1,5 @@
 using DataSystem;
-using Zenlanix.Encord;
 using Zenlanix.EventSystem;
-using Zenlanix.https.github.com.zenlanixswinginanalyzer.ZenlanixSwingAnalyzer.master.Assets.__Project._Scripts.UI.Windows;
 using Zenlanix.Repositories;
 using Zenlanix.Tags;
 using Zenlanix.UiManagment;

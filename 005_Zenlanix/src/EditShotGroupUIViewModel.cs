@@ -1,5 +1,6 @@
 using System;
 using Zenlanix.Tags;
+using Zenlanix.DataStructures.Shot;
 using UnityEngine;
 
 [Serializable]
@@ -13,7 +14,7 @@ public class EditShotGroupUIViewModel
 
     public enum Step
     {
-        Setup,
+        CreationOrCopy,
         Editing,
         TargetMode
     }

@@ -1,4 +1,3 @@
-using DeviceAPI.Hardware.DeviceModelSerial;
 using Zenlanix.Base;
 using Zenlanix.Extensions;
 using Zenlanix.Networking;

@@ -4,6 +4,7 @@ using Zenlanix.Tools;
 using MathNet.Numerics.LinearAlgebra;
 using UnityEngine;
 using Logger = Zenlanix.Tools.Logger;
+using Zenlanix.Utilities.Geometry;
 
 /// <summary>
 /// Fits a covariance ellipse: the centre is the centroid, the angle comes from an eigenvector and

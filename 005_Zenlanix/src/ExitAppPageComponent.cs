@@ -2,8 +2,6 @@ using System;
 using Zenlanix;
 using Zenlanix.EventSystem;
 using Zenlanix.Events;
-using Zenlanix.Results.ResultsPackage;
-using Zenlanix.Results.ResultsPackage.Containers;
 using Zenlanix.UiManagment;
 using Zenlanix.UiManagment.Pages;
 using Zenlanix.UiManagment.UiData;

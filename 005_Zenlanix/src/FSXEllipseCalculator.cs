@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using Zenlanix.Tools;
 using FSXMath;
+using Zenlanix.Utilities.Geometry;
 
 /// <summary>
 /// Encloses every point. It estimates a primary direction, measures the largest extents along it
@@ -20,7 +21,7 @@ public class FSXEllipseCalculator : IEllipseCalculator
     {
         var ellipse = new Ellipse(default(Vector2), 0f);
 
-        var center = points.CenterPoint();
+        var center = PointDataMath.CenterPoint(points);
         var rotationUnit = Vector2.zero;
 
         // Calculate the major axis unit of all of the points by cumulatively averaging all of the points

@@ -1,6 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
+using Zenlanix.UI.Fades;
 
 /// <summary>
 /// This class is used on UI elements that need special transitional graphics ("dec stuff")

@@ -1,5 +1,6 @@
 using System.Collections;
 using UnityEngine;
+using Zenlanix.UI.Fades;
 
 /// <summary>
 /// This class is different from FadeOn that the aesthetic of the fade is different.

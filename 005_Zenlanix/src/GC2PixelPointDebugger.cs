@@ -1,4 +1,4 @@
-using Zenlanix.SDK.HitZoneDataProcessor;
+using static Zenlanix.SDK.HitZoneDataProcessor;
 using Zenlanix.Tools;
 using UnityEngine;
 

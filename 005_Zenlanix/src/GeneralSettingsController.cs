@@ -3,7 +3,6 @@ using Zenlanix.EventSystem;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenlanix.Saving;
-using Zenlanix.SceneLoader;
 using Zenlanix.Extensions;
 using Zenlanix.SDK.SDKDataModel;
 using Zenlanix.Tools;

@@ -5,6 +5,7 @@ using Zenlanix.SDK.SDKDataModel;
 using Zenlanix.Tools;
 using Zenlanix.UiManagment.Pages;
 using PRIBEVIO;
+using ConnectionType = PRIBEVIO.ConnectionType;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
@@ -155,14 +156,14 @@ public class GridItemComponent : MonoBehaviour
                     ConnectionType2.gameObject.SetActive(true);
                 ConnectionType2.sprite = WifiImage;
                 break;
-            case ConnectionType.BTLE:
+            case ConnectionType.BLE:
                 if (DeviceType.gameObject.activeSelf)
                     DeviceType.gameObject.SetActive(true);
                 if (ConnectionType2.gameObject.activeSelf)
                     ConnectionType2.gameObject.SetActive(false);
                 DeviceType.sprite = BTLEImage;
                 break;
-            case ConnectionType.None:
+            case ConnectionType.ConnectionUndefined:
             case ConnectionType.Unknown:
                 break;
             default:

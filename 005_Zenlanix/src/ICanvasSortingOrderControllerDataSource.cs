@@ -1,4 +1,3 @@
-using Assets.Scripts.Components.CanvasOrderComponent;
 using UnityEngine;
 using Logger = Zenlanix.Tools.Logger;
 

@@ -2,7 +2,6 @@ using Zenlanix.ColorChangeSystem;
 using Zenlanix.Extensions;
 using Zenlanix.Tools;
 using Zenlanix.ColorChangeSystem.ColorThemes;
-using Zenlanix.UI.Settings;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using DataSystem;
-using Zenlanix.Classes;
 using Zenlanix.Data.Encryption;
 using Zenlanix.EventSystem;
 using Zenlanix.FSXProLicensing;
 using Zenlanix.Networking;
-using Zenlanix.Networking.ZenlanixCatalogue;
 using Zenlanix.Tools;
 using Zenlanix.Workflows;
 using SelmeDex;
@@ -361,12 +359,12 @@ public class LicensingController {
             }
             targetPlayer.IsOnlineAccount = true;
             targetPlayer.FSXLiveUsername = username;
-            targetPlayer.PlayerName = username;
+            targetPlayer.playerName = username;
             targetPlayer.Info.FirstName = response.FirstName;
             targetPlayer.Info.LastName = response.LastName;
             targetPlayer.Info.Email = response.Email;
             targetPlayer.Info.PhoneNumber = "";
-            targetPlayer.AuthToken = authToken;
+            targetPlayer.authToken = authToken;
             targetPlayer.Info.Handedness = response.Handedness == ReponseRightHandedness || response.Handedness == null ? RightHandednessKey : LeftHandednessKey;
             targetPlayer.RightHanded = response.Handedness == ReponseRightHandedness || response.Handedness == null;
             targetPlayer.RememberMe = true;

@@ -134,7 +134,7 @@ public class LicensingNoLicensesPanel : MonoBehaviour
     private void HandleShowingPLMDeviceConnectionPage()
     {
         // Reaching this step through a device means the session is not a licence-key login.
-        ServiceLocator.Instance.SubscriptionManager.SetIsLoggedInWithLicenseKey(value: false);
+        ServiceLocator.Instance.SubscriptionManager.SetIsLoggedInWithLicenseKey(false);
         // With the first-time workflow, Basic, Silver or Gold subscribers go straight to the main
         // menu and others get the add-device popup.
         if (FeatureFlagController.UseFirstTimeUserWorkflow)

@@ -14,6 +14,7 @@ using UniRx;
 using System.Threading.Tasks;
 using System.Collections;
 using System;
+using LogColors = Zenlanix.Tools.LogColors;
 
 /// <summary>
 /// Sign-in page that decides which licensing view to show on enable: the main menu on a valid

@@ -9,8 +9,6 @@ using Zenlanix.PathTree.EventContainers;
 using Zenlanix.PathTree.ViewModel;
 using Zenlanix.Saving;
 using Zenlanix.Settings;
-using Zenlanix.Sessions;
-using Zenlanix.Sessions.Coordinator;
 using UnityEngine;
 using Zenject;
 

@@ -1,5 +1,5 @@
 using Zenlanix.EventSystem;
-using PRIBEVIO.SubscriptionInfo;
+using static PRIBEVIO.SubscriptionInfo;
 using Zenlanix.PLM.Features;
 using Zenlanix.PLM.Subscription;
 using UnityEngine;

@@ -1,13 +1,14 @@
 using Assets.Scripts.UiManagment.PageComponents;
 using Zenlanix.EventSystem;
 using Zenlanix.Extensions;
-using PRIBEVIO.SubscriptionInfo;
+using static PRIBEVIO.SubscriptionInfo;
 using Zenlanix.PLM.Features;
 using Zenlanix.PLM.Subscription;
 using Zenlanix.Tools;
 using Zenlanix.Workflows;
 using UnityEngine;
 using UnityEngine.UI;
+using Zenlanix.UI.Fades;
 
 /// <summary>
 /// Components for controls that should be locked if the user does not have silver, gold, or platinum permission.

@@ -1,7 +1,6 @@
 using DG.Tweening;
 using Zenlanix.EventSystem;
 using Zenlanix.Extensions;
-using Zenlanix.Workflow.Interfaces;
 using Assets.Scripts.Zenlanix.Workflow.WorkflowStates;
 using Sirenix.OdinInspector;
 using UnityEngine;

@@ -1,6 +1,7 @@
 using Zenlanix.EventSystem;
 using System.Collections.Generic;
 using UnityEngine;
+using Zenlanix.UI.Fades;
 
 /// <summary>
 /// Fades the four queued groups of objects in, one group after another, and then scales the buttons

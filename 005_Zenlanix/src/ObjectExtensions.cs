@@ -42,6 +42,15 @@ public static class ObjectExtensions
         Logger.Log(message);
     }
     /// <summary>
+    /// Marks a call site that is still to be done: logs its file, member and line as a TODO.
+    /// </summary>
+    public static void LogTODO(this object              obj, [CallerFilePath] string filePath = "", [CallerMemberName] string caller = null, [CallerLineNumber] int line = -1){
+        
+        filePath = Path.GetFileNameWithoutExtension (filePath);
+        filePath = $"{filePath}.{caller}";
+        Logger.Log($"{IsMainThread()}[{filePath.Yellow().Italic()}.line:{line.ToString().White().Italic()}]".AsTodo());
+    }
+    /// <summary>
     /// Leave the Caller* parameters unset; the compiler fills them with the call site's path,
     /// member and line.
     /// </summary>

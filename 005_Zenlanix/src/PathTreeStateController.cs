@@ -1,5 +1,4 @@
 using System;
-using Sessions.Coordinator;
 using UnityEngine;
 
 /// <summary>

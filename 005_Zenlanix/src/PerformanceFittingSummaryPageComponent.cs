@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Data.PerformanceFitting;
 using DataSystem;
-using FittingEngine.AllRecomendedShafts;
 using Zenlanix.BallStatus;
 using Zenlanix.EventSystem;
 using Zenlanix.Extensions;

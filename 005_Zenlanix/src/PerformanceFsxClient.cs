@@ -1,7 +1,6 @@
 using DataSystem;
 using SelmeDex;
-using SelmeDex.API;
-using SelmeDex.Data;
+using Apis = SelmeDex.Apis;
 
 /// <summary>
 /// Client bound to performance sessions and shots; the constructors differ only in caller details,

@@ -41,7 +41,7 @@ public class PerformanceSession : Session<PerformanceSession, PerformanceShot>, 
     public void SetNameToUser(DataSystemFacade dataSystemFacade)
     {
         var player = dataSystemFacade.GetActivePlayer();
-        var name = player.Info != null ? $"{player.Info.FirstName} {player.Info.LastName}" : player.PlayerName;
+        var name = player.Info != null ? $"{player.Info.FirstName} {player.Info.LastName}" : player.playerName;
         Name = name ?? "";
     }
 

@@ -1,6 +1,5 @@
 using Zenlanix.Extensions;
 using Zenlanix.Tools;
-using Zenlanix.Resources.LocalizedStrings.English.Settings;
 using Zenlanix.Coordinators;
 using UnityEngine.UI;
 using UniRx;

@@ -53,7 +53,7 @@ public class PlayerPanelComponent : MonoBehaviour
             }
             else
             {
-                playerNameText.SetText($"{player.PlayerName ?? ""}");
+                playerNameText.SetText($"{player.playerName ?? ""}");
             }
         }
         else

@@ -1,5 +1,4 @@
 using DataSystem;
-using DataSystem.Results;
 using Zenlanix.Tools;
 using UnityEngine;
 using Zenject;
@@ -16,7 +15,7 @@ public class PlayerSingleLoadingComponent : MonoBehaviour
 
     public void WaitForActivePlayerLoad()
     {
-        GetComponent<ViewComponent>().Show(immediate: false);
+        GetComponent<ViewComponent>().Show(isInstant: false);
 
         // The view stays shown until the first active change arrives; it then hides and
         // unsubscribes.
@@ -27,7 +26,7 @@ public class PlayerSingleLoadingComponent : MonoBehaviour
     {
         GetComponent<ViewComponent>();
 
-        GetComponent<ViewComponent>().Hide(immediate: false);
+        GetComponent<ViewComponent>().Hide(isInstant: false);
 
         _dataSystemFacade.UnsubscribeToActiveChanges(OnActiveChanged);
     }
@@ -44,7 +43,7 @@ public class PlayerSingleLoadingComponent : MonoBehaviour
     {
         GetComponent<ViewComponent>();
 
-        GetComponent<ViewComponent>().Hide(immediate: false);
+        GetComponent<ViewComponent>().Hide(isInstant: false);
 
         _dataSystemFacade.UnsubscribeToActiveChanges(OnActiveChanged);
     }

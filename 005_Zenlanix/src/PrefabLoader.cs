@@ -4,6 +4,7 @@ using System.Linq;
 using Zenlanix.Tools;
 using UniRx;
 using UnityEngine;
+using CanvasManagement = Zenlanix.Tools.CanvasManagement;
 using Logger = Zenlanix.Tools.Logger;
 
 /// <summary>

@@ -1,5 +1,6 @@
 using UniRx;
 using UnityEngine;
+using CanvasManagement = Zenlanix.Tools.CanvasManagement;
 
 
 /// <summary>

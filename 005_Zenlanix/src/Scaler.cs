@@ -1,4 +1,5 @@
 using UnityEngine;
+using Zenlanix.UI.Fades;
 
 public class Scaler : MonoBehaviour
 {

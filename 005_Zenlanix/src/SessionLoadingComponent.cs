@@ -1,29 +1,21 @@
 using System.Linq;
-using Zenlanix.Analytics;
 using Zenlanix.EnvironmentControl;
 using Zenlanix.EventSystem;
 using Zenlanix.Extensions;
 using SelmeDex;
-using Zenlanix.Lessons;
 using Zenlanix.PLM;
 using Zenlanix.PLM.Features;
 using Zenlanix.Tools;
 using Zenlanix.UiManagment;
 using Zenlanix.UiManagment.Pages;
 using Zenlanix.Workflow;
-using Zenlanix.Workflow.Scripts.Zenlanix.Workflow.WorkflowStates;
 using UnityEngine;
 using UnityEngine.UI;
-using Zenlanix.LicensingSystem;
-using Zenlanix.LicensingSystem.ProLicense;
 using SegmentAnalytics;
 using Zenject;
 using ActiveSessionState = Assets.Scripts.Zenlanix.Workflow.WorkflowStates.ActiveSessionState;
 using HistorySessionState = Assets.Scripts.Zenlanix.Workflow.WorkflowStates.HistorySessionState;
 using DataSystem;
-using Zenlanix.DrivingRange.RangeSelection;
-using Zenlanix.Services;
-using Zenlanix.UiManagment.Pages.DrivingRange;
 
 /// <summary>
 /// Drives the load button and continue button of the session browser and starts loading the

@@ -7,7 +7,6 @@ using Zenlanix.Saving;
 using Zenlanix.Tags;
 using Zenlanix.Tools;
 using Zenlanix.Workflow;
-using Zenlanix.Tuples;
 using UnityEngine;
 using Assets.Scripts.Zenlanix.Workflow.WorkflowStates;
 using DataSystem;

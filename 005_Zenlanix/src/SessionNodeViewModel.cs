@@ -1,6 +1,4 @@
 using UnityEngine;
-using Session.Tags;
-using Log = Zenlanix.ErrorHandling.Logger<SessionNodeViewModel>;
 using Zenlanix.PathTree.ViewModel;
 using Zenject;
 using Zenlanix.UnitDisplay;

@@ -65,9 +65,9 @@ public class SessionRecoverManager : Injectable
                 Logger.Log(1, "Session Recovery: FAILED-> player null");
                 yield break;
             }
-            if (player.Sessions.Count > 0)
+            if (player.sessions.Count > 0)
             {
-                if(player.Sessions.Last().ShotGroups.Any(group => group.Club == null))
+                if(player.sessions.Last().ShotGroups.Any(group => group.Club == null))
                 {
                     OnSessionStatusConfirmed?.Invoke(false);
                     Logger.Log(2, "Session Recovery: FAILED-> null club in session");
@@ -201,7 +201,7 @@ public class SessionRecoverManager : Injectable
     {
         // Returns null when the player has no sessions, which the routines treat as nothing to
         // recover.
-        return player.Sessions.LastOrDefault();
+        return player.sessions.LastOrDefault();
     }
 
     public async Task<PerformanceSession> CheckIfSessionExistsAsync()
@@ -209,7 +209,7 @@ public class SessionRecoverManager : Injectable
         var player = await _dataSystemFacade.GetMostRecentPlayerAsync(false);
         _dataSystemFacade.SetActivePlayer(player);
         // Throws on a player with no sessions, or if the player is null.
-        return player.Sessions[player.Sessions.Count - 1];
+        return player.sessions[player.sessions.Count - 1];
     }
 
     public void RecoverShotData(ShotGroup shotGroup, FsxLivePlayer<PerformanceSession, PerformanceShot> player)

@@ -1,5 +1,4 @@
 using Zenlanix.PathTree.ViewModel;
-using Zenlanix.Unit;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,11 +1,8 @@
 using UnityEngine;
-using Session.Tags;
-using Log = Zenlanix.ErrorHandling.Logger<ShotGroupNodeViewModel>;
 using Zenlanix.PathTree.ViewModel;
 using Zenject;
 using Zenlanix.UnitDisplay;
 using Zenlanix;
-using Schema;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,10 +1,9 @@
 using System;
 using DataSystem;
-using Zenlanix.EventSystem.Events.PathTree;
+using Zenlanix.EventSystem;
 using Zenlanix.Extensions;
 using Zenlanix.PathTree.EventContainers;
 using Zenlanix.PathTree.ViewModel;
-using Zenlanix.Shots;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Zenlanix.PathTree.ViewModel;
-using Log = Zenlanix.ErrorHandling.Logger<ShotNodeFactory>;
-using DataStructurePackage;
-using Zenlanix.Unit;
 using Zenlanix;
 
 /// <summary>

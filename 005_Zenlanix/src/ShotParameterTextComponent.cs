@@ -1,5 +1,4 @@
 using Zenlanix.EventSystem;
-using Zenlanix.Get_Ready_Go.ReadyPanel;
 using Zenlanix.Saving;
 using Zenlanix.Saving.Components;
 using Zenlanix.UnitDisplay;

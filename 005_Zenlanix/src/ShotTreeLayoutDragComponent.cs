@@ -8,6 +8,7 @@ using Zenlanix.UiManagment;
 using Zenlanix.UiManagment.Pages;
 using UniRx;
 using UnityEngine;
+using Zenlanix.Extensions;
 
 /// <summary>
 /// Shot list side panel that reports each expand or collapse through OnShotTreeResizeEvent and

@@ -9,6 +9,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using Zenject;
+using Zenlanix.Tools;
 
 /// <summary>
 /// The sign-out confirmation dialog. Both cancel and close dismiss it and return to the main menu.

@@ -1,6 +1,3 @@
-using Zenlanix.Accounting;
-using Zenlanix.Purchasing.Backend;
-using Zenlanix.UserProfile;
 
 [UnityEngine.RequireComponent(typeof(TMPro.TMP_Dropdown))]
 public class SkillLevelComponent : UnityEngine.MonoBehaviour

@@ -1,5 +1,4 @@
 using DeviceConnections;
-using Zenlanix.Services;
 using UnityEngine;
 using Zenject;
 

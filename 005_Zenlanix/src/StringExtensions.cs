@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
+using LogColors = Zenlanix.Tools.LogColors;
 
 /// <summary>
 /// Hex strings named by role and hue, used where a raw colour string is needed. Several values

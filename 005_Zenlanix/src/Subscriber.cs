@@ -2,6 +2,7 @@ using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using Zenlanix;
 using UnityEngine;
+using Zenlanix.ShotTree;
 
 /// <summary>
 /// Forwards collection changes to the given action; Subscribe must run before Unsubscribe, or

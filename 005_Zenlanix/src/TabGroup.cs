@@ -4,7 +4,6 @@ using System.Linq;
 using DG.Tweening;
 using Zenlanix.ColorChangeSystem;
 using Zenlanix.ColorChangeSystem.ColorThemes;
-using Zenlanix.FieldConditions;
 using Zenlanix.Tools;
 using Zenlanix.UiManagment;
 using Zenlanix.UiManagment.PageComponents;

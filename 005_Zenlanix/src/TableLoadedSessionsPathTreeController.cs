@@ -6,7 +6,6 @@ using DataSystem;
 using Zenlanix.EventSystem;
 using Zenlanix.PathTree.EventContainers;
 using Zenlanix.PathTree.ViewModel;
-using Zenlanix.Sessions;
 using Zenlanix.UnitDisplay;
 using MiveZa.UI.Reports.TableScreen;
 using UnityEngine;

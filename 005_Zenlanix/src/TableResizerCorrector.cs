@@ -1,8 +1,6 @@
 using Zenlanix.EventSystem;
 using Zenlanix.Extensions;
 using Zenlanix.Global;
-using Zenlanix.ScriptableObjects.Colors;
-using Zenlanix.Swings.Tables;
 using Zenlanix.UiManagment;
 using Zenlanix.UiManagment.Pages;
 using Zenlanix.UiManagment.PageComponents;

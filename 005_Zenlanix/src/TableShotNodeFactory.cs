@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Zenlanix.PathTree.ViewModel;
-using Zenlanix.Unit;
 using Zenlanix;
 
 

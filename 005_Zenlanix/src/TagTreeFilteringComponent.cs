@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using Component.Input;
 using Zenlanix.Extensions;
 using Zenlanix.PathTree.ViewModel;
 using TMPro;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
-using Zenlanix.Components.Cards;
-using Zenlanix.DataStructures.Shot.ShotGroupDataModel;
+using static Zenlanix.DataStructures.Shot.ShotGroupDataModel;
 using Zenlanix.PathTree.ViewModel;
 using Zenlanix.Tools;
 using UnityEngine;

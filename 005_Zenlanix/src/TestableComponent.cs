@@ -1,5 +1,4 @@
 using UnityEngine;
-using LoggingImpl = Zenlanix.Logging.Logging;
 
 /// <summary>
 /// Testable component, used for adding testable behaviour

@@ -1,6 +1,7 @@
 using System.Collections;
 using TMPro;
 using UnityEngine;
+using Zenlanix.UI.Fades;
 
 public class TextFade : MonoBehaviour, IFade
 {

@@ -3,7 +3,6 @@ using Zenlanix;
 using Zenlanix.ColorChangeSystem.ColorThemes;
 using Zenlanix.Extensions;
 using System;
-using Zenlanix.User;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;

@@ -1071,6 +1071,24 @@ public static class UIElementsExtensions
 
 
     /// <summary>
+    ///     The same fade for callers that keep no tweener; with quarterSecondDelay the fade starts after that
+    ///     many seconds.
+    /// </summary>
+    public static void FadeToAndSetInteractive(this VisualElement container, float alpha, bool isInteractive = true,
+        float duration = .5f, Ease easing = Ease.Linear, float quarterSecondDelay = 0f)
+    {
+        Tweener tweener = null;
+        if (quarterSecondDelay <= 0f)
+        {
+            container.FadeToAndSetInteractive(alpha, isInteractive, ref tweener, duration, easing);
+            return;
+        }
+
+        Observable.Timer(TimeSpan.FromSeconds(quarterSecondDelay)).ObserveOnMainThread()
+            .Subscribe(_ => container.FadeToAndSetInteractive(alpha, isInteractive, ref tweener, duration, easing));
+    }
+
+    /// <summary>
     ///     Adjusts the UIElement opacity over a configurable time frame and optional easing.
     /// </summary>
     /// <param name="container">Element to fade out.</param>

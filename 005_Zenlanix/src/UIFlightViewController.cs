@@ -1,7 +1,6 @@
 using System;
 using Zenlanix.Components.FlightView;
 using Zenlanix.EventSystem;
-using Zenlanix.GenericListener.EventArgs;
 using Zenlanix.Saving;
 using Zenlanix.Tools.Components.Base;
 using Zenlanix.Tools.DateTiles;
@@ -9,6 +8,7 @@ using SegmentAnalytics;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
+using Zenlanix.Extensions;
 
 /// <summary>
 /// Switches between side, top and split flight graphs and shrinks the graph area as the bottom tile

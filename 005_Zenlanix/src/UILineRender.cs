@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using FSXMath;
-using Zenlanix.Dispersion.Models;
 using Zenlanix.UnitDisplay;
 using UnityEngine;
 using UnityEngine.UI;

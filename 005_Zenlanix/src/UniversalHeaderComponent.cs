@@ -4,8 +4,6 @@ using Zenlanix.ColorChangeSystem.Components;
 using Zenlanix.EventSystem;
 using Zenlanix.Extensions;
 using Zenlanix.Global;
-using Zenlanix.Loading;
-using Zenlanix.SettingsController;
 using Zenlanix.Tools;
 using Zenlanix.UiManagment;
 using Zenlanix.UiManagment.Pages;
@@ -261,7 +259,7 @@ public class UniversalHeaderComponent : InjectableMonoBehaviour, IPageComponent
     /// Subscribers to OnHeaderChange are notified only after layout, colors and dropdown are
     /// applied.
     /// </summary>
-    public void UpdateHeaderComponents( HeaderLayoutType headerType, DropDownPanel.DropdownType dropdownType )
+    public void UpdateHeaderComponents( HeaderLayoutType headerType, DropDownPanel.DropdownType dropdownType = DropDownPanel.DropdownType.Default )
     {
         if( !_isInitialized )
         {

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.Events;
 using Zenlanix.UiManagment;
+using Zenlanix.UI;
 
 /// <summary>
 /// Shows and hides a view either through the UI manager or by setting CanvasGroup alpha,

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Zenlanix.EventSystem;
 
 /// <summary>
 /// Allows for the dynamic construction of togglable values

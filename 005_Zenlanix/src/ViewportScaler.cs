@@ -1,4 +1,3 @@
-using Zenlanix.Admin;
 using UnityEngine;
 using UnityEngine.UI;
 public class ViewportScaler : MonoBehaviour

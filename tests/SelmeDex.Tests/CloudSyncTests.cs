@@ -96,6 +96,21 @@ namespace SelmeDex.Tests
         }
 
         [Fact]
+        public async Task NotFSXLiveShotOfAnOnlinePlayerIsStoredButNotQueued()
+        {
+            using var db = new TempDatabase();
+            var dex = db.Open();
+            await SignIn(dex, "cy");
+            var session = await dex.AddSessionToActivePlayerAndSyncPool(new FsxMobileSession { Name = "Range" });
+
+            await dex.AddShotToSessionForActivePlayerAndSyncPool(session, Shot(60f), ShotTypes.NotFSXLive);
+
+            // only the session's start
+            Assert.Equal(1, dex.SyncService.QueueCount);
+            Assert.Single((await db.Reopen(dex)).activeDataManager.ActivePlayer.sessions[0].Shots);
+        }
+
+        [Fact]
         public async Task SkillsChallengeShotIsSentThroughTheSkillsChallengeApi()
         {
             using var db = new TempDatabase();

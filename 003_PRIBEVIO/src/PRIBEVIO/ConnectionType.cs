@@ -11,6 +11,10 @@ namespace PRIBEVIO
         Wifi,
         WifiDirect,
         // named by 005's device connection code
-        BLUETOOTH
+        BLUETOOTH,
+        Ethernet,
+        BLE,
+        Hotspot,
+        Unknown
     }
 }

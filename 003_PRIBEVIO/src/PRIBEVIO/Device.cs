@@ -153,9 +153,13 @@ namespace PRIBEVIO
 
         /// <summary>
         /// Subclasses implement Refresh. The 5000 ms default applies only when a caller passes no
-        /// timeout.
+        /// timeout. A device class without a transport of its own (005's test devices, written
+        /// against an SDK where this was not abstract) finds nothing.
         /// </summary>
-        abstract protected bool Refresh(int timeoutms = 5000);
+        virtual protected bool Refresh(int timeoutms = 5000)
+        {
+            return false;
+        }
 
         /// <summary>
         /// Connect, close and event work each use a separate lock object, so holding one does not

@@ -31,6 +31,10 @@ namespace PRIBEVIO
             /// sits at 0xff, outside the matrix.
             /// </summary>
             nDeviceTypes,
+            // named by 005's device list; outside the capability matrix, like Unknown
+            QuadMAX = 8,
+            GC3S = 9,
+            LPi = 10,
             Unknown = 0xff
         }
 

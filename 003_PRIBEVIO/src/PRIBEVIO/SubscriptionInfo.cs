@@ -90,7 +90,24 @@ namespace PRIBEVIO
             Basic = 1,
             Silver = 2,
             Gold = 3,
-            Unlocked = 4
+            Unlocked = 4,
+            // Named by 005's subscription managers and feature locks (another version's tiers).
+            // Unknown and INVALID rank below None, so a level that was not read locks everything;
+            // the other tiers rank above Unlocked, so none of them is reached without its own grant.
+            Unknown = -1,
+            INVALID = -2,
+            Starter = 5,
+            Plus,
+            Assistant,
+            STANDARD,
+            Enhanced,
+            Prem,
+            PRO,
+            SwingCapture,
+            Coach,
+            ZaldabexCoach,
+            LicenseHolder,
+            Platinum
         };
 
         /// <summary>

@@ -1,5 +1,4 @@
 using PRIBEVIO;
-using PRIBEVIO.HTTP;
 using Zenlanix;
 using Zenlanix.BallStatus;
 using Zenlanix.CameraManagment;
@@ -369,16 +368,16 @@ namespace Components
             {
                 Zenlanix.SDK.SDKDataModel.DeviceType deviceType = ServiceLocator.Instance.DeviceConnectionHandler.GetConnectedDevice().PRIBEVIODeviceType;
                 switch ( deviceType ) {
-                    case Zenlanix.SDK.SDKDataModel.DeviceType.DeviceType_LaunchMonitor_GC2:
+                    case Zenlanix.SDK.SDKDataModel.DeviceType.GC2:
                         return roomConfig.GC2Config.RightHandRoomOffset_m.Z;
-                    case Zenlanix.SDK.SDKDataModel.DeviceType.DeviceType_LaunchMonitor_GCQuad:
-                    case Zenlanix.SDK.SDKDataModel.DeviceType.DeviceType_LaunchMonitor_GCHawk:
+                    case Zenlanix.SDK.SDKDataModel.DeviceType.GCQuad:
+                    case Zenlanix.SDK.SDKDataModel.DeviceType.GCHawk:
                         return roomConfig.GCHConfig.RightHandRoomOffset_m.Z;
-                    case Zenlanix.SDK.SDKDataModel.DeviceType.DeviceType_LaunchMonitor_GC3:
-                    case Zenlanix.SDK.SDKDataModel.DeviceType.DeviceType_LaunchMonitor_GC3_E2:
-                    case Zenlanix.SDK.SDKDataModel.DeviceType.DeviceType_LaunchMonitor_GC3_E3:
+                    case Zenlanix.SDK.SDKDataModel.DeviceType.GC3:
+                    case Zenlanix.SDK.SDKDataModel.DeviceType.LaunchPro:
+                    case Zenlanix.SDK.SDKDataModel.DeviceType.GC3S:
                         return roomConfig.GC3Config.RightHandRoomOffset_m.Z;
-                    case Zenlanix.SDK.SDKDataModel.DeviceType.DeviceType_LaunchMonitor_LPi:
+                    case Zenlanix.SDK.SDKDataModel.DeviceType.LPi:
                         return roomConfig.LPiConfig.RightHandRoomOffset_m.Z;
                     default:
                         return roomConfig.GCQConfig.RightHandRoomOffset_m.Z;

@@ -1,16 +1,10 @@
-using EventSystem.Shot.Distance;
 using SelmeDex;
 using Newtonsoft.Json;
 using Zenlanix;
 using Zenlanix.EventSystem;
-using Zenlanix.Performance.Comparison;
-using Zenlanix.Popup;
 using Zenlanix.Repositories;
 using Zenlanix.Tags;
 using Zenlanix.Tools;
-using Zenlanix.ui.Fitting.FittingAnalysis.Singleton;
-using Zenlanix.Utils;
-using Zenlanix.Utils.VIAT;
 using Assets.Scripts.Zenlanix.Workflow.WorkflowStates;
 using Sessions.sessions.AdditionalModel;
 using System;
@@ -23,7 +17,6 @@ using UnityEngine;
 using Utils;
 using static Zenlanix.Tools.Logger;
 using Logger = Zenlanix.Tools.Logger;
-using ShotGroupConfiguration = Zenlanix.Performance.ShotGroupConfiguration;
 
 namespace DataSystem {
     /// <summary>
@@ -195,9 +188,9 @@ namespace DataSystem {
                 return;
 
             if (sub)
-                player.Sessions.CollectionChanged += SessionsCollectionChanged;
+                player.sessions.CollectionChanged += SessionsCollectionChanged;
             else
-                player.Sessions.CollectionChanged -= SessionsCollectionChanged;
+                player.sessions.CollectionChanged -= SessionsCollectionChanged;
         }
 
         public void UnsubscribeToActiveChanges(PerformanceActiveDataTargetManager.OnActiveChanged change) {
@@ -602,7 +595,7 @@ namespace DataSystem {
 
         public PerformanceSession GetSessionWithID(int sessionId) {
             if (ActiveManager.ActivePlayer != null) {
-                return ActiveManager.ActivePlayer.Sessions.FirstOrDefault(x => x.Id == sessionId);
+                return ActiveManager.ActivePlayer.sessions.FirstOrDefault(x => x.Id == sessionId);
             }
             else {
                 return null;
@@ -765,7 +758,7 @@ namespace DataSystem {
 
                 // With no ShotGroups, the player's last session is checked instead of the one
                 // passed in. This throws if the player has no sessions.
-                var current = ActiveManager.ActivePlayer.Sessions.Last();
+                var current = ActiveManager.ActivePlayer.sessions.Last();
 
                 if (current != null && current.Shots.Count == 0) {
                     DeleteSession(current);
@@ -794,7 +787,7 @@ namespace DataSystem {
         }
 
         public async Task UpdatePlayer(FsxLivePlayer<PerformanceSession, PerformanceShot> player) {
-            Log($"UpdatePlayer called: {player.Sessions.Count}".White().Bold().Size(16));
+            Log($"UpdatePlayer called: {player.sessions.Count}".White().Bold().Size(16));
             await ClientController.UpdatePlayer(player);
         }
 
@@ -893,7 +886,7 @@ namespace DataSystem {
 
         private void SessionsCollectionChanged(object sender, NotifyCollectionChangedEventArgs e) {
             var player = GetActivePlayer();
-            OnSessionsChanged?.Invoke(player.Sessions.ToList());
+            OnSessionsChanged?.Invoke(player.sessions.ToList());
         }
 
         private void RemoveShotsFromTheShotGroup(ShotGroup shotGroup) {
@@ -942,7 +935,7 @@ namespace DataSystem {
         public async Task TaskAsync() {
             // Adds a default session only for an active player with no sessions. A null active
             // player throws.
-            if (GetActivePlayer().Sessions.Count == 0) {
+            if (GetActivePlayer().sessions.Count == 0) {
                 try {
                     await AddTestSession().ConfigureAwait(false);
                 }

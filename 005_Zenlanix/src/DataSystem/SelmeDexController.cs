@@ -9,6 +9,7 @@ using Sessions.sessions.AdditionalModel;
 using SQLite;
 using UnityEngine;
 using Logger = Zenlanix.Tools.Logger;
+using LogColors = Zenlanix.Tools.LogColors;
 
 namespace DataSystem
 {
@@ -98,7 +99,7 @@ namespace DataSystem
         public async Task DeleteSessionByIdAsync(int id)
         {
             OpenDatabaseConnection();
-            await _client.DeleteSessionByIdAsync(id);
+            await _client.localSessions.DeleteSessionByIdAsync(id);
             await CloseDatabaseConnection();
         }
         
@@ -201,7 +202,7 @@ namespace DataSystem
             // This opens a connection without closing it, so the reference count stays raised by
             // one after each call.
             OpenDatabaseConnection();
-            return await _client.GetSessionsByIdAsync(id);
+            return await _client.localSessions.GetSessionByPrimaryKey(id);
         }
 
         public async Task<List<SessionResultItem>> FetchSessionsOfActivePlayerAsync()
@@ -287,7 +288,7 @@ namespace DataSystem
 
             var player = new FsxLivePlayer<PerformanceSession, PerformanceShot>
             {
-                PlayerName = name,
+                playerName = name,
                 FSXLiveUsername = name
             };
 
@@ -333,7 +334,7 @@ namespace DataSystem
             {
                 if (_connectionRefCount == 0)
                 {
-                    _client.Initialize(overrideTmpDb: false, DatabaseLocation, usePasswordLayer: false);
+                    _client.Initialize(generateUnencryptedDatabase: true, DatabaseLocation);
                     _isConnectionOpen = true;
                 }
 
@@ -393,7 +394,7 @@ namespace DataSystem
             }
             else
             {
-                _client.Initialize(overrideTmpDb: false, databasePath, usePasswordLayer: false);
+                _client.Initialize(generateUnencryptedDatabase: true, databasePath);
             }
 
             // CreateTableAsync adds missing tables or columns and keeps existing rows, so it is
@@ -414,7 +415,7 @@ namespace DataSystem
             System.IO.File.Move(databasePath, migrationDatabasePath);
 
             // Initialize the existing client using the old decrypted database
-            existingClient.Initialize(overrideTmpDb: true, migrationDatabasePath, usePasswordLayer: false);
+            existingClient.Initialize(generateUnencryptedDatabase: true, migrationDatabasePath);
             var existingDB = existingClient.Database;
 
             // Ensure all tables in old database are updated
@@ -422,7 +423,7 @@ namespace DataSystem
             await existingDB.CreateTableAsync<ClubGroup>().ConfigureAwait(false);
 
             // Now initialize our actual client with the new database
-            _client.Initialize(overrideTmpDb: false, databasePath, usePasswordLayer: false);
+            _client.Initialize(generateUnencryptedDatabase: true, databasePath);
             await _client.Database.CreateTableAsync<ShotGroup>().ConfigureAwait(false);
             await _client.Database.CreateTableAsync<ClubGroup>().ConfigureAwait(false);
 

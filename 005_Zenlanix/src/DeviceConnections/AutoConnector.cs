@@ -105,32 +105,32 @@ namespace DeviceConnections
 
             List<AutoConnectTarget> targetList = new List<AutoConnectTarget>();
 
-            if (HasSavedAutoConnectDevice(ConnectionType.LeftSlot))
+            if (HasSavedAutoConnectDevice(ConnectionType.Left))
             {
                 Logger("AutoConnector - HasSavedAutoConnectDevice - Left");
                 EventManager.Instance.GetEvent<OnAutoConnectEvent>().InvokeBool(true);
-                androidTarget = new AutoConnectTarget(_deviceAutoConnectSaver.GetSavedDevice(ConnectionType.LeftSlot),
-                             _slotManager.Left, ConnectionType.LeftSlot, Connector);
+                androidTarget = new AutoConnectTarget(_deviceAutoConnectSaver.GetSavedDevice(ConnectionType.Left),
+                             _slotManager.Left, ConnectionType.Left, Connector);
                 targetList.Add(androidTarget);
             }
 
-            if (HasSavedAutoConnectDevice(ConnectionType.RightSlot))
+            if (HasSavedAutoConnectDevice(ConnectionType.Right))
             {
                 Logger("AutoConnector - HasSavedAutoConnectDevice - Right");
                 EventManager.Instance.GetEvent<OnAutoConnectEvent>().InvokeBool(true);
-                otherTarget = new AutoConnectTarget(_deviceAutoConnectSaver.GetSavedDevice(ConnectionType.RightSlot),
-                             _slotManager.Right, ConnectionType.RightSlot, Connector);
+                otherTarget = new AutoConnectTarget(_deviceAutoConnectSaver.GetSavedDevice(ConnectionType.Right),
+                             _slotManager.Right, ConnectionType.Right, Connector);
                 targetList.Add(otherTarget);
             }
 
-            if (HasSavedAutoConnectDevice(ConnectionType.DualGo))
+            if (HasSavedAutoConnectDevice(ConnectionType.Dual))
             {
                 Logger("AutoConnector - HasSavedAutoConnectDevice - Dual");
                 EventManager.Instance.GetEvent<OnAutoConnectEvent>().InvokeBool(true);
                 // DualGo uses the right slot, the same as RightSlot. A saved DualGo target
                 // replaces any right target in otherTarget, though both stay in the list.
-                otherTarget = new AutoConnectTarget(_deviceAutoConnectSaver.GetSavedDevice(ConnectionType.DualGo),
-                             _slotManager.Right, ConnectionType.DualGo, Connector);
+                otherTarget = new AutoConnectTarget(_deviceAutoConnectSaver.GetSavedDevice(ConnectionType.Dual),
+                             _slotManager.Right, ConnectionType.Dual, Connector);
                 targetList.Add(otherTarget);
             }
 
@@ -197,13 +197,13 @@ namespace DeviceConnections
                 // A slot type outside these three cases leaves slot null.
                 switch (slotType)
                 {
-                    case ConnectionType.DualGo:
+                    case ConnectionType.Dual:
                         slot = _slotManager.Right;
                         break;
-                    case ConnectionType.LeftSlot:
+                    case ConnectionType.Left:
                         slot = _slotManager.Left;
                         break;
-                    case ConnectionType.RightSlot:
+                    case ConnectionType.Right:
                         slot = _slotManager.Right;
                         break;
                 }
@@ -225,24 +225,24 @@ namespace DeviceConnections
         {
             switch (ConnectionType)
             {
-                case ConnectionType.DualGo:
-                    DeleteFromAutoConnect(ConnectionType.LeftSlot);
-                    DeleteFromAutoConnect(ConnectionType.RightSlot);
+                case ConnectionType.Dual:
+                    DeleteFromAutoConnect(ConnectionType.Left);
+                    DeleteFromAutoConnect(ConnectionType.Right);
                     break;
-                case ConnectionType.LeftSlot:
-                    DeleteFromAutoConnect(ConnectionType.DualGo);
-                    string savedDeviceSerial = GetSavedAutoConnectDeviceSerial(ConnectionType.RightSlot);
+                case ConnectionType.Left:
+                    DeleteFromAutoConnect(ConnectionType.Dual);
+                    string savedDeviceSerial = GetSavedAutoConnectDeviceSerial(ConnectionType.Right);
                     if (savedDeviceSerial != null && savedDeviceSerial == deviceSerial)
                     {
-                        DeleteFromAutoConnect(ConnectionType.RightSlot);
+                        DeleteFromAutoConnect(ConnectionType.Right);
                     }
                     break;
-                case ConnectionType.RightSlot:
-                    DeleteFromAutoConnect(ConnectionType.DualGo);
-                    string savedDeviceSerialLeft = GetSavedAutoConnectDeviceSerial(ConnectionType.LeftSlot);
+                case ConnectionType.Right:
+                    DeleteFromAutoConnect(ConnectionType.Dual);
+                    string savedDeviceSerialLeft = GetSavedAutoConnectDeviceSerial(ConnectionType.Left);
                     if (savedDeviceSerialLeft != null && savedDeviceSerialLeft == deviceSerial)
                     {
-                        DeleteFromAutoConnect(ConnectionType.LeftSlot);
+                        DeleteFromAutoConnect(ConnectionType.Left);
                     }
                     break;
             }
@@ -333,7 +333,7 @@ namespace DeviceConnections
                         if (!_slotManager.Left.IsAutoConnecting && !_slotManager.Right.IsAutoConnecting)
                         {
                             Logger("AutoConnector - starting usb auto with right slot");
-                            ConnectionType newConnectionType = ConnectionType.RightSlot;
+                            ConnectionType newConnectionType = ConnectionType.Right;
 
                             // LaunchMonitor and LaunchMonitorGo devices take the DualGo slot type.
                             // Every other device type keeps RightSlot.
@@ -341,7 +341,7 @@ namespace DeviceConnections
                             {
                                 case Zenlanix.SDK.SDKDataModel.DeviceType.LaunchMonitor:
                                 case Zenlanix.SDK.SDKDataModel.DeviceType.LaunchMonitorGo:
-                                    newConnectionType = ConnectionType.DualGo;
+                                    newConnectionType = ConnectionType.Dual;
                                     break;
                             }
 

@@ -1,7 +1,6 @@
 using PRIBEVIO;
 using System;
 using System.Threading.Tasks;
-using DeviceConnections.DeviceTypes;
 using static Zenlanix.Tools.Logger;
 using Zenlanix.SDK.GC2;
 using Zenlanix.Tools;

@@ -6,7 +6,7 @@ using Zenlanix.SDK.SDKDataModel;
 using Zenlanix.Tools;
 using Zenlanix.UiManagment;
 using Zenlanix.UiManagment.Pages;
-using PRIBEVIO.StatusData;
+using static PRIBEVIO.StatusData;
 using MathNet.Numerics.Providers.LinearAlgebra;
 using SegmentAnalytics;
 using TMPro;
@@ -222,7 +222,7 @@ namespace DeviceConnections
                 _clubTrackingModeToggle.interactable = false;
                 try
                 {
-                    await SDKFacade.UpdateClubModeStatusAppToDeviceAsync(_clubTrackingModeToggle.isOn ? ClubMode.On : ClubMode.Off);
+                    await SDKFacade.UpdateClubModeStatusAppToDeviceAsync(_clubTrackingModeToggle.isOn ? ClubMode.BallAndClub : ClubMode.BallOnly);
                 }
                 catch (Exception e)
                 {

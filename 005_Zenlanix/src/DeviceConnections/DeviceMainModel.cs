@@ -4,6 +4,7 @@ using PRIBEVIO;
 using Zenlanix.Tools;
 using Zenlanix.SDK;
 using Zenlanix.SDK.SDKDataModel;
+using ConnectionType = Zenlanix.SDK.SDKDataModel.ConnectionType;
 using UnityEngine;
 using Logger = Zenlanix.Tools.Logger;
 
@@ -148,14 +149,14 @@ namespace DeviceConnections
                     var withNowConnectedSlot = SettingsState.Slots[0].SlotType;
                     switch (withNowConnectedSlot)
                     {
-                        case ConnectionType.Hawk:
+                        case ConnectionType.Left:
                             {
                                 var slot = new ViewSlot(SlotManager.Right);
                                 SettingsState.Add.Add(slot);
                                 SettingsState.Slots.Add(slot);
                                 break;
                             }
-                        case ConnectionType.Falcon:
+                        case ConnectionType.Right:
                             {
                                 var slot = new ViewSlot(SlotManager.Left);
                                 SettingsState.Add.Add(slot);
@@ -199,14 +200,14 @@ namespace DeviceConnections
                     var info = SettingsState.Slots[0].SlotType;
                     switch (info)
                     {
-                        case ConnectionType.Hawk:
+                        case ConnectionType.Left:
                             {
                                 var slot = new ViewSlot(SlotManager.Right);
                                 SettingsState.Add.Add(slot);
                                 SettingsState.Slots.Add(slot);
                                 break;
                             }
-                        case ConnectionType.Falcon:
+                        case ConnectionType.Right:
                             {
                                 var slot = new ViewSlot(SlotManager.Left);
                                 SettingsState.Add.Add(slot);
@@ -214,7 +215,7 @@ namespace DeviceConnections
 
                                 break;//Left
                             }
-                        case ConnectionType.Plm:
+                        case ConnectionType.Dual:
                             throw new Exception(
                                 "dual devices cannot be enabled if a dual device is already connected. this should be thrown to a higher level");
                         default:

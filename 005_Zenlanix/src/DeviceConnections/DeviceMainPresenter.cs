@@ -113,10 +113,10 @@ namespace DeviceConnections
             {
                 switch (state.Add[0].SlotType)
                 {
-                    case Zenlanix.SDK.SDKDataModel.ConnectionType.Hawk:
+                    case Zenlanix.SDK.SDKDataModel.ConnectionType.Left:
                         _view?.AddLeftDeviceSlot();
                         break;
-                    case Zenlanix.SDK.SDKDataModel.ConnectionType.Falcon:
+                    case Zenlanix.SDK.SDKDataModel.ConnectionType.Right:
                         {
                             // Reads index 1, so the state must hold two slots whenever a Falcon
                             // add is applied; the model inserts it at 0, which gives two.
@@ -135,7 +135,7 @@ namespace DeviceConnections
 
                             break;
                         }
-                    case Zenlanix.SDK.SDKDataModel.ConnectionType.Plm:
+                    case Zenlanix.SDK.SDKDataModel.ConnectionType.Dual:
                         _view?.RemoveLeftDeviceSlot();
                         break;
                     default:
@@ -148,15 +148,15 @@ namespace DeviceConnections
 
                 switch (state.Remove[0].SlotType)
                 {
-                    case Zenlanix.SDK.SDKDataModel.ConnectionType.Hawk:
+                    case Zenlanix.SDK.SDKDataModel.ConnectionType.Left:
                         _view?.HideRightDeviceTitle();
                         _view?.RemoveLeftDeviceSlot();
                         break;
-                    case Zenlanix.SDK.SDKDataModel.ConnectionType.Falcon:
+                    case Zenlanix.SDK.SDKDataModel.ConnectionType.Right:
                         _view?.HideLeftDeviceHandedness();
                         _view?.RemoveRightDeviceSlot();
                         break;
-                    case Zenlanix.SDK.SDKDataModel.ConnectionType.Plm:
+                    case Zenlanix.SDK.SDKDataModel.ConnectionType.Dual:
                         _view?.RemoveLeftDeviceSlot();
                         break;
                     default:

@@ -62,8 +62,8 @@ namespace DeviceConnections
                         var devConnType = ServiceLocator.Instance.DeviceConnectionHandler.GetDeviceHardwareConnectionType(info.DeviceObject);
                         switch (devConnType)
                         {
-                            case PRIBEVIO.ConnectionType.WIFI:
-                                connectionType = PRIBEVIO.ConnectionType.WIFI.ToString();// WIFI
+                            case PRIBEVIO.ConnectionType.Wifi:
+                                connectionType = PRIBEVIO.ConnectionType.Wifi.ToString();// WIFI
                                 break;
                             case PRIBEVIO.ConnectionType.USB:
                                 connectionType = PRIBEVIO.ConnectionType.USB.ToString();
@@ -75,8 +75,8 @@ namespace DeviceConnections
                                 // BLE is shown with the BLUETOOTH label.
                                 connectionType = PRIBEVIO.ConnectionType.BLUETOOTH.ToString();
                                 break;
-                            case PRIBEVIO.ConnectionType.ETHERNET:
-                                connectionType = PRIBEVIO.ConnectionType.ETHERNET.ToString();
+                            case PRIBEVIO.ConnectionType.Ethernet:
+                                connectionType = PRIBEVIO.ConnectionType.Ethernet.ToString();
                                 break;
                             default:
                                 // Any other hardware type makes the whole fetch fail, not just

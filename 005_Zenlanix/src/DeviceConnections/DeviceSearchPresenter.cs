@@ -1,6 +1,7 @@
 using PRIBEVIO;
 using Zenlanix.SDK.SDKDataModel;
 using System;
+using Zenlanix.Base;
 
 namespace DeviceConnections
 {

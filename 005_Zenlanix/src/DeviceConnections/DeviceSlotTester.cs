@@ -1,5 +1,4 @@
 using System;
-using PRIBEVIO.Unity3D;
 using Zenlanix.SDK.SDKDataModel;
 using UnityEngine;
 // ReSharper disable ConvertSwitchStatementToSwitchExpression

@@ -1,4 +1,3 @@
-using Zenlanix.SDK.Growth.Launch.Connection;
 using Zenlanix.SDK.SDKDataModel;
 using System.Threading.Tasks;
 

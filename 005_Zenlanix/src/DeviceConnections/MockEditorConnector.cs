@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Zenlanix.SDK.Interfaces;
 using Zenlanix.SDK.SDKDataModel;
+using DeviceType = Zenlanix.SDK.SDKDataModel.DeviceType;
 using Zenlanix.Tools;
 using UnityEngine;
 using Logger = Zenlanix.Tools.Logger;
@@ -65,7 +65,7 @@ namespace DeviceConnections
                     case ConnectionType.Right:
                         _right = pribevioDeviceInfo;
                         break;
-                    case ConnectionType.Single:
+                    case ConnectionType.Dual:
                         // Both slots hold the same device, and HasConnectedDevice reports Single
                         // only when the two DeviceObject references are equal.
                         _left = _right = pribevioDeviceInfo;
@@ -120,7 +120,7 @@ namespace DeviceConnections
                         case ConnectionType.Right:
                             _right = default;
                             break;
-                        case ConnectionType.Single:
+                        case ConnectionType.Dual:
                             _left = default;
                             _right = default;
                             break;
@@ -142,7 +142,7 @@ namespace DeviceConnections
                     return _left;
                 case ConnectionType.Right:
                     return _right;
-                case ConnectionType.Single:
+                case ConnectionType.Dual:
                     // Single stores the same device in both slots, so returning the left slot is
                     // enough.
                     return _left;
@@ -158,9 +158,9 @@ namespace DeviceConnections
 
             // Single and Left/Right never both appear, because Single means one object fills both
             // slots.
-            if (HasConnectedDevice(ConnectionType.Single))
+            if (HasConnectedDevice(ConnectionType.Dual))
             {
-                connectionTypes.Add(ConnectionType.Single);
+                connectionTypes.Add(ConnectionType.Dual);
             }
             else
             {
@@ -195,7 +195,7 @@ namespace DeviceConnections
                         _right.DeviceObject != null &&
                         _right.DeviceObject != _left.DeviceObject;
 
-                case ConnectionType.Single:
+                case ConnectionType.Dual:
                     return
                         _left.DeviceObject != null &&
                         _right.DeviceObject != null &&

@@ -6,7 +6,6 @@ using PRIBEVIO;
 using UnityEngine;
 using Zenlanix.Extensions;
 
-using Zenlanix.ScreenManagement;
 using UniRx;
 
 using System.Diagnostics;

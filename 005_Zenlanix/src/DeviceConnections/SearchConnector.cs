@@ -1,4 +1,5 @@
 using Zenlanix.SDK.SDKDataModel;
+using DeviceType = Zenlanix.SDK.SDKDataModel.DeviceType;
 using Zenlanix.Tools;
 using System;
 using System.Collections.Generic;
@@ -30,41 +31,41 @@ namespace DeviceConnections
             _autoConnectSaver = autoConnectSaver;
             _lastConnectedTypeSaver = lastConnectedTypeSaver;
 
-            IDeviceSlot left = new DeviceSlot(this, ConnectionType.BLUETOOTH);
-            IDeviceSlot right = new DeviceSlot(this, ConnectionType.USB);
+            IDeviceSlot left = new DeviceSlot(this, ConnectionType.Left);
+            IDeviceSlot right = new DeviceSlot(this, ConnectionType.Right);
             SlotManager = new SlotManager(left, right);
             AutoConnector = new AutoConnector(this, autoConnectSaver, SlotManager, connectionHandler);
 
         }
 
-        public async Task<(bool success, PRIBEVIODeviceInfo pribeVioDeviceInfo)> AttemptDeviceConnectionAsync(PRIBEVIODeviceInfo pribevioDeviceInfo, ConnectionType ConnectionType)
+        public async Task<(bool, PRIBEVIODeviceInfo)> AttemptDeviceConnectionAsync(PRIBEVIODeviceInfo pribevioDeviceInfo, ConnectionType ConnectionType)
         {
             Logger.Log($"AttemptDeviceConnection {ConnectionType.ToString()} - >>{pribevioDeviceInfo.DeviceSerial}<<");
             IDeviceSlot deviceSlot = null;
             // BOTH, like any type other than Bluetooth, shares the right-hand slot with USB.
             switch (ConnectionType)
             {
-                case ConnectionType.BLUETOOTH:
+                case ConnectionType.Left:
                     deviceSlot = SlotManager.Left;
                     break;
-                case ConnectionType.USB:
+                case ConnectionType.Right:
                 default:
                     deviceSlot = SlotManager.Right;
                     break;
             }
             List<ConnectionType> liveConnections = GetLiveConnectionTypes();
-            if (ConnectionType == ConnectionType.BOTH)
+            if (ConnectionType == ConnectionType.Dual)
             {
                 List<Task> disconnects = new List<Task>();
                 // A slot still auto-connecting to the same serial is left running, so a combined
                 // connect does not cancel the device it is about to take over.
                 if (SlotManager.Left.IsAutoConnecting && !AreTheSame(pribevioDeviceInfo, SlotManager.Left))
                 {
-                    disconnects.Add(AutoConnector.CancelAutoConnectAsync(ConnectionType.BLUETOOTH));
+                    disconnects.Add(AutoConnector.CancelAutoConnectAsync(ConnectionType.Left));
                 }
                 if (SlotManager.Right.IsAutoConnecting && !AreTheSame(pribevioDeviceInfo, SlotManager.Right))
                 {
-                    disconnects.Add(AutoConnector.CancelAutoConnectAsync(ConnectionType.USB));
+                    disconnects.Add(AutoConnector.CancelAutoConnectAsync(ConnectionType.Right));
                 }
 
                 // Queried again after the cancels are started, so every live link, including a
@@ -104,22 +105,22 @@ namespace DeviceConnections
                     {
                         // A new combined device replaces whatever was saved for either single
                         // connection type.
-                        if (ConnectionType == ConnectionType.BOTH) // Devices must be in agreement 
+                        if (ConnectionType == ConnectionType.Dual) // Devices must be in agreement 
                         {
                             Logger.Log(2, "AttemptDeviceConnection - 1");
 
-                            if (_autoConnectSaver.HasSavedDevice(ConnectionType.BLUETOOTH))
-                                _autoConnectSaver.RemoveDevice(ConnectionType.BLUETOOTH);
+                            if (_autoConnectSaver.HasSavedDevice(ConnectionType.Left))
+                                _autoConnectSaver.RemoveDevice(ConnectionType.Left);
 
-                            if (_autoConnectSaver.HasSavedDevice(ConnectionType.USB))
-                                _autoConnectSaver.RemoveDevice(ConnectionType.USB);
+                            if (_autoConnectSaver.HasSavedDevice(ConnectionType.Right))
+                                _autoConnectSaver.RemoveDevice(ConnectionType.Right);
                         }
                         else
                         {
                             // A new single device replaces both the saved device for its own type
                             // and any saved combined device.
                             _autoConnectSaver.RemoveDevice(ConnectionType);
-                            _autoConnectSaver.RemoveDevice(ConnectionType.BOTH);
+                            _autoConnectSaver.RemoveDevice(ConnectionType.Dual);
                         }
                     }
                     // Carries forward the info returned by the wrapped connector, so the device
@@ -172,14 +173,14 @@ namespace DeviceConnections
             List<ConnectionType> liveConnections = new List<ConnectionType>();
             // A combined link is reported alone; separate Bluetooth and USB entries are only
             // listed when there is no BOTH connection.
-            if (HasConnectedDevice(ConnectionType.BOTH))
-                liveConnections.Add(ConnectionType.BOTH);
+            if (HasConnectedDevice(ConnectionType.Dual))
+                liveConnections.Add(ConnectionType.Dual);
             else
             {
-                if (HasConnectedDevice(ConnectionType.BLUETOOTH))
-                    liveConnections.Add(ConnectionType.BLUETOOTH);
-                if (HasConnectedDevice(ConnectionType.USB))
-                    liveConnections.Add(ConnectionType.USB);
+                if (HasConnectedDevice(ConnectionType.Left))
+                    liveConnections.Add(ConnectionType.Left);
+                if (HasConnectedDevice(ConnectionType.Right))
+                    liveConnections.Add(ConnectionType.Right);
             }
 
             return liveConnections;

@@ -2,17 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using DeviceConnections.Common;
 using PRIBEVIO;
 using Zenlanix;
 using Zenlanix.Extensions;
 using Zenlanix.SDK.SDKDataModel;
+using DeviceType = Zenlanix.SDK.SDKDataModel.DeviceType;
 using Zenlanix.Tools;
-using Settings.UI.Navigation;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
+using Zenlanix.Base;
 
 namespace DeviceConnections
 {

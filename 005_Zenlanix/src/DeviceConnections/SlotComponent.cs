@@ -10,6 +10,7 @@ using UniRx;
 using Unity.VectorGraphics;
 using UnityEngine.Events;
 using Zenject;
+using Zenlanix.EventSystem;
 
 namespace DeviceConnections
 {

@@ -1,5 +1,6 @@
 using System;
 using Zenlanix.SDK.SDKDataModel;
+using DeviceType = Zenlanix.SDK.SDKDataModel.DeviceType;
 using Zenlanix.Tools;
 using UnityEngine;
 using UnityEngine.Events;

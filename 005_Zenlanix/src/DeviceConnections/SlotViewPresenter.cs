@@ -1,8 +1,8 @@
 using System;
 using PRIBEVIO;
-using PRIBEVIO.Unity3D;
 using Zenlanix.UiManagment;
 using SDK = Zenlanix.SDK;
+using Zenlanix.EventSystem;
 
 namespace DeviceConnections
 {
@@ -193,7 +193,7 @@ namespace DeviceConnections
         {
             switch (args.Description.DeviceModel)
             {
-                case SDK.SDKDataModel.DeviceType.GRAVITON2:
+                case SDK.SDKDataModel.DeviceType.GC2:
                     if (args.Description.HMTConnected)
                     {
                         _view.ShowGC2WithHmt();
@@ -203,20 +203,20 @@ namespace DeviceConnections
                         _view.ShowGC2NoHmt();
                     }
                     break;
-                case SDK.SDKDataModel.DeviceType.CHRONOQ:
+                case SDK.SDKDataModel.DeviceType.GCQuad:
                     _view.ShowGCQ();
                     break;
-                case SDK.SDKDataModel.DeviceType.QUADMAX:
+                case SDK.SDKDataModel.DeviceType.QuadMax:
                     _view.ShowQuadMax();
                     break;
-                case SDK.SDKDataModel.DeviceType.CHRONOH:
+                case SDK.SDKDataModel.DeviceType.GCHawk:
                     _view.ShowGCH();
                     break;
-                case SDK.SDKDataModel.DeviceType.FALCON:
+                case SDK.SDKDataModel.DeviceType.Falcon:
                     _view.ShowFalcon();
                     break;
-                case SDK.SDKDataModel.DeviceType.GRAVITON3:
-                case SDK.SDKDataModel.DeviceType.VERTEX:
+                case SDK.SDKDataModel.DeviceType.GC3:
+                case SDK.SDKDataModel.DeviceType.LaunchPro:
                     // GRAVITON3 and VERTEX share one branch; the variant text is lower-cased, so
                     // "LaunchPro" in any casing selects the LaunchPro view.
                     if(args.Description.ModelVariant.ToLower() == LaunchProText)
@@ -228,10 +228,10 @@ namespace DeviceConnections
                         _view.ShowGC3();
                     }
                     break;
-                case SDK.SDKDataModel.DeviceType.GRAVITON3P:
+                case SDK.SDKDataModel.DeviceType.GC3S:
                     _view.ShowGC3S();
                     break;
-                case SDK.SDKDataModel.DeviceType.LAUNCHPROi:
+                case SDK.SDKDataModel.DeviceType.LPi:
                     _view.ShowLPi();
                     break;
                 // Unknown device models fall back to the GC3 view instead of failing.
@@ -245,12 +245,12 @@ namespace DeviceConnections
                 case ConnectionType.USB:
                     _view.ShowUSB();
                     break;
-                case ConnectionType.ETH:
+                case ConnectionType.Ethernet:
                     _view.ShowEthernet();
                     break;
                 // Both Wi-Fi modes show the same icon.
-                case ConnectionType.WIFISOFTAP:
-                case ConnectionType.WIFIINFRASTRUCTURE:
+                case ConnectionType.Hotspot:
+                case ConnectionType.Wifi:
                     _view.ShowWifi();
                     break;
                 case ConnectionType.BLUETOOTH:
@@ -276,13 +276,13 @@ namespace DeviceConnections
             {
                 switch (slotType)
                 {
-                    case SDK.SDKDataModel.ConnectionType.SINGLELEFT:
+                    case SDK.SDKDataModel.ConnectionType.Left:
                         _view.ShowLeft();
                         break;
-                    case SDK.SDKDataModel.ConnectionType.SINGLERIGHT:
+                    case SDK.SDKDataModel.ConnectionType.Right:
                         _view.ShowRight();
                         break;
-                    case SDK.SDKDataModel.ConnectionType.DUAL:
+                    case SDK.SDKDataModel.ConnectionType.Dual:
                         _view.ShowDual();
                         break;
                     default:

@@ -1,5 +1,4 @@
 using System;
-using Zenlanix.DeviceConnection;
 using Zenlanix.SDK.SDKDataModel;
 using UnityEngine;
 

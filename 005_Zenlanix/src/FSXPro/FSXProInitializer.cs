@@ -30,8 +30,6 @@ using UniRx;
 using UnityEngine;
 using Assets.Scripts.Zenlanix.Workflow.WorkflowStates;
 using Components.Layout.Coordinators;
-using DataSystem.Models.GolfMechanics;
-using Debug = Zenlanix.Tools.Debug;
 
 namespace FSXPro
 {

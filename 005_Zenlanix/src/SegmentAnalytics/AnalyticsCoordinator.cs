@@ -10,6 +10,8 @@ using Assets.Scripts.Analytics.Segment;
 
 namespace SegmentAnalytics
 {
+    // Segment's Analytics type: the global namespace Analytics (UnityAnalyticsManager) would hide it here.
+    using Analytics = Segment.Analytics.Analytics;
     /// <summary>
     /// Owns one Segment Analytics instance and routes each TrackingMethod to the matching Segment
     /// call.

@@ -1,15 +1,10 @@
 using UnityEngine;
-using Zenlanix.LicenseManagement;
 using Zenlanix.Tools;
 using Zenlanix.UI;
 using Sirenix.OdinInspector;
-using static Zenlanix.UI.Popup;
-using FSX_License_Models;
 using Zenlanix.Networking;
 using SytaTra;
-using static Zenlanix.LicenseManagement.LicenseManager;
 using Zenlanix.Settings;
-using _ZenlanixSports_Common.Scripts.Global.Settings;
 
 namespace SegmentAnalytics
 {

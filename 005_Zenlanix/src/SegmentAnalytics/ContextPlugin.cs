@@ -8,6 +8,8 @@ using System.Linq;
 
 namespace SegmentAnalytics
 {
+    // Segment's Analytics type: the global namespace Analytics (UnityAnalyticsManager) would hide it here.
+    using Analytics = Segment.Analytics.Analytics;
     /// <summary>
     /// Replaces the library's built-in context plugin; AnalyticsCoordinator makes the swap. It runs
     /// in the Before stage.

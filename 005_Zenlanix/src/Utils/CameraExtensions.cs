@@ -17,7 +17,7 @@ namespace Utils
                     + $"AspectRatio: {camera.aspect}, ".AsMethod()
                     + $"OrthoSize: {camera.orthographicSize}, ".AsInt()
                     + $"Has renderTexture? {camera.targetTexture != null}, ".AsBool()
-                    + $"enabled? {camera.enabled}".AsBool().Check(3));
+                    + $"enabled? {camera.enabled}".AsBool().Check_0(3));
         }
     }
 }

@@ -4,6 +4,7 @@ using Castle.Core;
 using UniRx;
 using UnityEngine;
 using Object = UnityEngine.Object;
+using LogColors = Zenlanix.Tools.LogColors;
 
 namespace Utils
 {

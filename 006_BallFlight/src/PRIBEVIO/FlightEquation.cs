@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime;
 using System.Threading;
-using Resources;
+using PRIBEVIO.Resources;
 
 namespace PRIBEVIO
 {

@@ -1,5 +1,5 @@
 using System;
-using Resources;
+using PRIBEVIO.Resources;
 
 namespace PRIBEVIO
 {

@@ -1,7 +1,7 @@
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Text;
-namespace Resources
+namespace PRIBEVIO.Resources
 {
     /// <summary>
     /// Stores fixed text as masked UTF-8 bytes. The whole array is unmasked once when the type

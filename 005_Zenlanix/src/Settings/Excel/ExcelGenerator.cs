@@ -5,7 +5,7 @@ using System.IO;
 using System.Linq;
 using DataSystem;
 using SelmeDex;
-using Zenlanix.DataStructures.Shot.ShotGroupDataModel;
+using static Zenlanix.DataStructures.Shot.ShotGroupDataModel;
 using Zenlanix.Repositories;
 using Zenlanix.Reports.Modules.DataSources;
 using Zenlanix.Tags;

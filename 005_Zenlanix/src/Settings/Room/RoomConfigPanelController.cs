@@ -108,11 +108,11 @@ namespace Settings.Room
                         distanceToScreen = _roomConfig.GC2Config.RightHandRoomOffset_m.Z;
                         break;
                     case DeviceType.GC3:
-                    case DeviceType.GCC:
-                    case DeviceType.Radar:
+                    case DeviceType.GC3S:
+                    case DeviceType.LaunchPro:
                         distanceToScreen = _roomConfig.GC3Config.RightHandRoomOffset_m.Z;
                         break;
-                    case DeviceType.LaunchPilot:
+                    case DeviceType.LPi:
                         distanceToScreen = _roomConfig.LPiConfig.RightHandRoomOffset_m.Z;
                         break;
                     case DeviceType.GCQuad:
@@ -125,7 +125,7 @@ namespace Settings.Room
                         distanceToScreen = _roomConfig.FalconConfig.RightHandRoomOffset_m.Z;
                         break;
                     // Shares the GCQ config rather than having its own.
-                    case DeviceType.RapsodoMLM3:
+                    case DeviceType.QuadMax:
                         distanceToScreen = _roomConfig.GCQConfig.RightHandRoomOffset_m.Z;
                         break;
                     default:
@@ -245,11 +245,11 @@ namespace Settings.Room
                     _deviceType = deviceType;
                     _deviceToggles[(int)deviceType].isOn = true;
                     break;
-                case DeviceType.GCC:
+                case DeviceType.GC3S:
                     _deviceType = deviceType;
                     _deviceToggles[(int)deviceType].isOn = true;
                     break;
-                case DeviceType.LaunchPilot:
+                case DeviceType.LPi:
                     _deviceType = deviceType;
                     _deviceToggles[(int)deviceType].isOn = true;
                     break;
@@ -257,11 +257,11 @@ namespace Settings.Room
                     _deviceType = deviceType;
                     _deviceToggles[(int)deviceType].isOn = true;
                     break;
-                case DeviceType.Radar:
+                case DeviceType.LaunchPro:
                     _deviceType = deviceType;
                     _deviceToggles[(int)deviceType].isOn = true;
                     break;
-                case DeviceType.RapsodoMLM3:
+                case DeviceType.QuadMax:
                     _deviceType = deviceType;
                     _deviceToggles[(int)deviceType].isOn = true;
                     break;

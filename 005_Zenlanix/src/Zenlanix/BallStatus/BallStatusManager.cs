@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using PRIBEVIO;
-using FSX_Common;
 using Zenlanix.EventSystem;
 using Zenlanix.SDK;
-using Zenlanix.SDK.DataProcesses.HitZone;
 using Zenlanix.Tools;
 using UnityEngine;
 
@@ -76,10 +74,10 @@ namespace Zenlanix.BallStatus
             // throws before CurrentStatus is updated.
             Action<object, StatusData, HitZoneDataProcessor.ZoneType> processStatusFunc = ballStatus switch
             {
-                StatusData.BallStatus.BallStatusNone      => ProcessStatusNone,
-                StatusData.BallStatus.BallStatusInHitZone => ProcessStatusInHitZone,
-                StatusData.BallStatus.BallStatusLock      => ProcessStatusLock,
-                StatusData.BallStatus.BallStatusLaunched  => ProcessStatusLaunched,
+                StatusData.BallStatus.NoBalls      => ProcessStatusNone,
+                StatusData.BallStatus.OneOrMoreBalls => ProcessStatusInHitZone,
+                StatusData.BallStatus.LockedOnBall      => ProcessStatusLock,
+                StatusData.BallStatus.BallLaunched  => ProcessStatusLaunched,
                 _                                         => throw new ArgumentOutOfRangeException()
             };
 

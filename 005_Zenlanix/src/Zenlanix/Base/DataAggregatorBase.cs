@@ -9,6 +9,7 @@ namespace Zenlanix.Base
     public class DataAggregatorBase : IDisposable
     {
         protected CompositeDisposable _disposables = new();
+        protected CompositeDisposable Disposables => _disposables;
 
         public virtual void Cleanup()
         {

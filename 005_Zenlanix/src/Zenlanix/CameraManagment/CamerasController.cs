@@ -13,7 +13,6 @@ using Zenlanix.Repositories;
 using Zenlanix.ShotProcessing;
 using Zenlanix.Tools;
 using Zenlanix.UnitDisplay;
-using IUnit.DataSource.IUnitSettings;
 using Random = UnityEngine.Random;
 using UniRx;
 using UnityEngine;

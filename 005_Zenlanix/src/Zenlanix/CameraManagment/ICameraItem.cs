@@ -1,4 +1,4 @@
-using Zenlanix.DataStructures.Shot.ShotGroupDataModel;
+using static Zenlanix.DataStructures.Shot.ShotGroupDataModel;
 using UnityEngine;
 using UnityEngine.Events;
 using Zenlanix.UnitDisplay;

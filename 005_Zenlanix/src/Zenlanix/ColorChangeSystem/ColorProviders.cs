@@ -1,6 +1,5 @@
 using Zenlanix.ColorChangeSystem.ColorThemes;
 using Zenlanix.Global.Settings;
-using Zenlanix.RoomSetup;
 using Zenlanix.UiManagment;
 using System;
 using UnityEngine;

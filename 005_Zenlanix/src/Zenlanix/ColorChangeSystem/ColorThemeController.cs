@@ -112,10 +112,10 @@ namespace Zenlanix.ColorChangeSystem
             }
             
             ContentTypes type = component.GetContentType();
-            // Button types fall in the range from SelectableButton up to, but not including,
-            // Toggle; their highlighted and pressed colours are stored at offsets of +1000 and
-            // +2000.
-            if (type >= ContentTypes.SelectableButton && type < ContentTypes.Toggle)
+            // Button types fall in the range from the first button kind up to, but not including,
+            // the first hovered kind; their highlighted and pressed colours are stored at offsets of
+            // +1000 and +2000.
+            if (type >= ContentTypes.confirmButton && type < ContentTypes.confirmButtonHovered)
             {
                 var colorBlock = new ColorBlock();
                 

@@ -1,9 +1,7 @@
 using System;
 using Zenlanix.Base;
-using Zenlanix.DataStructures.Session;
 using Zenlanix.DataStructures.Shot;
 using Zenlanix.EventSystem;
-using Zenlanix.Feature;
 using Zenlanix.Repositories;
 using Zenlanix.Tools;
 using Zenlanix.UiManagment;

@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Collections.Generic;
-using FSX_Common;
 using Sirenix.OdinInspector;
 using TMPro;
 using UnityEngine;

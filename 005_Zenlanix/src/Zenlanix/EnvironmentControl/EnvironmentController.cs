@@ -1,7 +1,6 @@
 using Zenlanix.CameraManagment;
 using Zenlanix.CameraManagment.Cameras;
 using Zenlanix.EventSystem;
-using Zenlanix.EventSystem.EventDefinition;
 using Zenlanix.UiManagment;
 using Zenlanix.UiManagment.Pages;
 using UnityEngine;

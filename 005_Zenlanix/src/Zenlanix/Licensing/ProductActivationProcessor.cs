@@ -47,7 +47,7 @@ namespace Zenlanix.Licensing
             }
 
             string applicationKey = "";
-            string response = PRIBEVIO.LicenseAPI.ValidateLicense(applicationName, licenseKey, ref applicationKey);
+            string response = PRIBEVIO.LicenseAPI.ValidateLicense(applicationName, licenseKey, out applicationKey);
 
             if (response == success)
             {
@@ -115,7 +115,7 @@ namespace Zenlanix.Licensing
                                                              applicationName,
                                                              applicationVersion,
                                                              licenseKey,
-                                                             ref applicationKey);
+                                                             out applicationKey);
 
             if (response == success)
             {

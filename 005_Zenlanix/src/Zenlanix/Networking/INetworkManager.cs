@@ -4,7 +4,6 @@ using SytaTra.Models.Account;
 using SytaTra.Models.ClubRecommendation;
 using SytaTra.Models.Shots;
 using SytaTra.Models.Sessions;
-using SytaTra.Models.Sessions.Objects;
 using SytaTra.Models.Subscription;
 using System;
 using System.Collections;

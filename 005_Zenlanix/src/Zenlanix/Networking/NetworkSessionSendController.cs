@@ -9,6 +9,7 @@ using SytaTra.Models.Sessions;
 using SytaTra.Models.Subscription;
 using Zenlanix.Data.Encryption;
 using Zenlanix.Networking.Data;
+using NetworkingSessionModel = Zenlanix.Networking.Data.NetworkingSessionModel;
 using Zenlanix.Tools;
 using Zenlanix.UiManagment;
 using Zenlanix.UiManagment.Pages;
@@ -190,7 +191,7 @@ namespace Zenlanix.Networking
                     // the new token and the session is started.
                     UnityMainThreadDispatcher.Instance().Enqueue(() =>
                     {
-                        player.AuthToken = authToken;
+                        player.authToken = authToken;
                         _dataSystemFacade.UpdatePlayer(player);
                         ServiceLocator.Instance.NetworkManager.AddUserAsLoggedIn(player.FSXLiveUsername, authToken);
                         
@@ -222,7 +223,7 @@ namespace Zenlanix.Networking
                         Comment = "",
                         EventName = SessionCreationEventName,
                         Location = " ",
-                        AuthorizationToken = new Guid(player.AuthToken),
+                        AuthorizationToken = new Guid(player.authToken),
                         SubEventName = ""
                     },
                     async (startSessionResult) =>
@@ -259,7 +260,7 @@ namespace Zenlanix.Networking
                 {
                     var playShotModel = new PlayShotModel(shot, session.SessionGUID);
                     ServiceLocator.Instance.NetworkManager.ShotPlay(
-                        CopyShotPlay(playShotModel, player.AuthToken),
+                        CopyShotPlay(playShotModel, player.authToken),
                         shotPlayResult =>
                         {
                             UnityMainThreadDispatcher.Instance().Enqueue(() =>
@@ -352,7 +353,7 @@ namespace Zenlanix.Networking
             UnityMainThreadDispatcher.Instance().Enqueue(() =>
             {
                 ClubDataModel clubDataModel = new ClubDataModel(shot, session.SessionGUID, shotId);
-                ServiceLocator.Instance.NetworkManager.ClubData(CopyClubData(clubDataModel, player.AuthToken),
+                ServiceLocator.Instance.NetworkManager.ClubData(CopyClubData(clubDataModel, player.authToken),
                     () =>
                     {
                         int val;
@@ -419,7 +420,7 @@ namespace Zenlanix.Networking
             ServiceLocator.Instance.NetworkManager.EndSession(new EndSessionParams
             {
                 SessionID = new Guid(session.SessionGUID),
-                AuthorizationToken = new Guid(player.AuthToken)
+                AuthorizationToken = new Guid(player.authToken)
             }, () =>
             {
                 // The session is marked uploaded and saved before the success popup is shown. When
@@ -477,7 +478,7 @@ namespace Zenlanix.Networking
         {
             if (getSubscriptionDataModel.SubscriptionDetails.SubscriptionLevel == BasicSubscriptionLevel || getSubscriptionDataModel.SubscriptionDetails.SubscriptionLevel == SilverSubscriptionLevel)
             {
-                ServiceLocator.Instance.NetworkManager.GetUserSessions(new Guid(player.AuthToken),
+                ServiceLocator.Instance.NetworkManager.GetUserSessions(new Guid(player.authToken),
                     (getUserSessionsResult) =>
                     {
                         UnityMainThreadDispatcher.Instance().Enqueue(() =>
@@ -497,7 +498,7 @@ namespace Zenlanix.Networking
                                     loadAction = () => { SendStartSession(player, session); },
                                     cancelAction = () => { Logger.Log("Don't send session"); },
                                     isGoldSubscription = true,
-                                    authToken = player.AuthToken
+                                    authToken = player.authToken
                                 };
 
                                 // Created and Ended are cast from the server values, so a null
@@ -550,7 +551,7 @@ namespace Zenlanix.Networking
         {
             ServiceLocator.Instance.NetworkManager.GetSubscriptionType(new GetSubscriptionTypeParams
                 {
-                    AuthorizationToken = new Guid(player.AuthToken),
+                    AuthorizationToken = new Guid(player.authToken),
                     DeviceId = new Guid()
                 },
                 (subscriptionResponse) =>

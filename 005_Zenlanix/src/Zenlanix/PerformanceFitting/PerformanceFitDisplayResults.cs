@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Assets.Scripts.Zenlanix.LanguageManagement;
-using Assets.Scripts.Zenlanix.LanguageManagement.Languages;
 using Assets.Scripts.Zenlanix.PerformanceFitting;
 using Assets.Scripts.Zenlanix.Workflow.QuestionnaireWorkflow;
 using Zenlanix.EventSystem;

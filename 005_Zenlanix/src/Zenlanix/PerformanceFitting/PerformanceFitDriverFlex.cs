@@ -3,6 +3,7 @@ using Assets.Scripts.Zenlanix.PerformanceFitting;
 using Zenlanix.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
+using Zenlanix.EventSystem;
 
 namespace Zenlanix.PerformanceFitting
 {

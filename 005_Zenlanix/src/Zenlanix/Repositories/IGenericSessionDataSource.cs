@@ -1,5 +1,5 @@
 using System;
-using Zenlanix.DataStructures.Shot.ShotGroupDataModel;
+using static Zenlanix.DataStructures.Shot.ShotGroupDataModel;
 using Zenlanix.Tools.ShotTree.Models;
 using UniRx;
 

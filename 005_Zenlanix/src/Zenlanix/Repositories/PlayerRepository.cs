@@ -41,7 +41,7 @@ namespace Zenlanix.Repositories
         /// These accessors throw if TargetPlayer is unset. The Info-based ones also throw if Info
         /// is null, so use them only after login.
         /// </summary>
-        public string PlayerName => TargetPlayer.PlayerName;
+        public string PlayerName => TargetPlayer.playerName;
         public int PlayerId => TargetPlayer.ID;
         public string PlayerGuid => TargetPlayer.Info.UserGuid;
         public string PlayerEmail => TargetPlayer.Info.Email;
@@ -157,7 +157,7 @@ namespace Zenlanix.Repositories
 
                     TargetPlayer.IsOnlineAccount = true;
                     TargetPlayer.FSXLiveUsername = username;
-                    TargetPlayer.PlayerName = username;
+                    TargetPlayer.playerName = username;
 
                     TargetPlayer.Info.FirstName = response.FirstName;
                     TargetPlayer.Info.LastName = response.LastName;
@@ -166,7 +166,7 @@ namespace Zenlanix.Repositories
                     // supply it here.
                     TargetPlayer.Info.PhoneNumber = "";
 
-                    TargetPlayer.AuthToken = authToken;
+                    TargetPlayer.authToken = authToken;
 
                     // A missing handedness counts as right-handed. Any value other than "R" maps
                     // to "left", so "L" gives "left".

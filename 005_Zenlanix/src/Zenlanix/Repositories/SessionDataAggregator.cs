@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DataSystem;
 using Data.Session;
-using Data.Session.ShotTree;
 using Data.Session.UI;
-using DataSystem.DataObjects.Devices.Binary;
 using Zenlanix.Base;
 using Zenlanix.CameraManagment;
 using Zenlanix.CameraManagment.Cameras;
@@ -13,7 +11,6 @@ using Zenlanix.Components.LeftMenu.ShotGroups;
 using Zenlanix.Components.TargetPractice;
 using Zenlanix.DataStructures.Shot;
 using Zenlanix.EventSystem;
-using Zenlanix.FlightEquation;
 using Zenlanix.LanguageSystem;
 using Zenlanix.ProjectTemplate.Utils;
 using Zenlanix.ServiceManager.Generic;
@@ -25,7 +22,6 @@ using Zenlanix.Tools.ShotTree.Models;
 using Zenlanix.UiManagment;
 using Zenlanix.UiManagment.Pages;
 using Zenlanix.UiManagment.PageComponents;
-using Zenlanix.Users;
 using Zenlanix.UnitDisplay;
 using Zenlanix.Tags;
 using ShotTree;
@@ -35,7 +31,6 @@ using Sirenix.Utilities;
 using UniRx;
 using UniRx.Async;
 using Zenject;
-using Zenlanix.Workflow.Sessions.HistorySession;
 using Assets.Scripts.Zenlanix.Workflow.WorkflowStates;
 using Zenlanix.FSXData.Comparison;
 using FSXPro;
@@ -79,6 +74,7 @@ namespace Zenlanix.Repositories
         [Inject(Id = "flagObject")] protected GameObject _targetFlagObject;
 
         [Inject(Id = "greenObject")] protected GameObject _targetGreenObject;
+        private CompositeDisposable disposable => _disposables;
 
         private CamerasController _camerasController;
 
@@ -541,7 +537,7 @@ namespace Zenlanix.Repositories
                             
                             if (session != null) {
                                 
-                                this.Log("ShotGroup.Session was null, was able to find it in SDA".LawnGreen().Check(4));
+                                this.Log("ShotGroup.Session was null, was able to find it in SDA".LawnGreen().Check_0(4));
                                 
                                 
                                 GetOrCreateSubjectForSessionModel(session, false).Value.SetAsDirty();
@@ -1569,7 +1565,7 @@ namespace Zenlanix.Repositories
             int currentBallGroupId = shotGroup.CurrentBallGroupId.Value;
             int normalizationBallGroupId = shotGroup.NormalizeToBallGroupId.Value;
             string clubType = shotGroup.ClubName;
-            var shotGroupsLoaded = _shotGroupViewModelsById.Where(x =>
+            var shotGroupsLoaded = _shotGroupViewModelsById.Values.Where(x =>
                 x.Value.Value.IsTargetMode == isTargetModeEnabled
                 && x.Value.Value.CurrentBallId == currentBallId
                 && x.Value.Value.NormalizeToBallId == normalizationBallId
@@ -1608,7 +1604,7 @@ namespace Zenlanix.Repositories
             bool isTargetModeEnabled = shotGroup.IsTargetMode;
             string clubType = shotGroup.ClubName;
 
-            List<ShotGroup> shotGroupsLoaded = _shotGroupViewModelsById.Where(x =>
+            List<ShotGroup> shotGroupsLoaded = _shotGroupViewModelsById.Values.Where(x =>
                 x.Value.Value.IsTargetMode == isTargetModeEnabled
                 && x.Value.Value.TargetMinDistance == shotGroup.TargetMinDistance
                 && x.Value.Value.TargetMaxDistance == shotGroup.TargetMaxDistance

@@ -128,22 +128,22 @@ namespace Zenlanix.SDK
 
                 switch (pribevioDeviceInfo.PRIBEVIODeviceType)
                 {
-                    case SDKDataModel.DeviceType.Golf:
+                    case SDKDataModel.DeviceType.GC2:
                         {
-                            // Golf devices take the GC2 path, which returns only a bool, so the
+                            // GC2 devices take the GC2 path, which returns only a bool, so the
                             // caller's info is kept as it was. Other types may return updated
                             // device info.
                             var success = await Task.Run(connectAction);
                             wasConnectSuccessful = (success, pribevioDeviceInfo);
                             break;
                         }
-                    case SDKDataModel.DeviceType.G3_3:
-                    case SDKDataModel.DeviceType.G3_8:
-                    case SDKDataModel.DeviceType.Bombora:
-                    case SDKDataModel.DeviceType.SmartPutter9500:
-                    case SDKDataModel.DeviceType.SmartPutter8500:
-                    case SDKDataModel.DeviceType.SmartPutter9100:
-                    case SDKDataModel.DeviceType.SmartPutter8100:
+                    case SDKDataModel.DeviceType.GCQuad:
+                    case SDKDataModel.DeviceType.GCHawk:
+                    case SDKDataModel.DeviceType.GC3:
+                    case SDKDataModel.DeviceType.LaunchPro:
+                    case SDKDataModel.DeviceType.Falcon:
+                    case SDKDataModel.DeviceType.QuadMax:
+                    case SDKDataModel.DeviceType.GC3S:
                     case SDKDataModel.DeviceType.UnknownPRIBEVIOHardware:
                         {
                             var result = await Task.Run(connectFunc);
@@ -235,11 +235,11 @@ namespace Zenlanix.SDK
                     case Zenlanix.SDK.GC2.GC2Device.ConnectionType.SERIAL_PORT: // Bluetooth
                         return ConnectionType.BLUETOOTH;
                     case Zenlanix.SDK.GC2.GC2Device.ConnectionType.WIFI_DIRECT: // Wifi Direct
-                        return ConnectionType.WIFI;
+                        return ConnectionType.Wifi;
                     case Zenlanix.SDK.GC2.GC2Device.ConnectionType.REDIRECT:
-                        return ConnectionType.REDIRECT;
+                        return ConnectionType.Remote;
                     default:
-                        return ConnectionType.UNKNOWN;
+                        return ConnectionType.Unknown;
                 }
             }
 
@@ -388,10 +388,10 @@ namespace Zenlanix.SDK
 
                 switch (connectedDeviceType)
                 {
-                    // Every device type takes the default branch. Golf devices go through the GC2
+                    // Every device type takes the default branch. GC2 devices go through the GC2
                     // path and every other type through the general one.
                     default:
-                        if (connectedDeviceType == SDKDataModel.DeviceType.Golf)
+                        if (connectedDeviceType == SDKDataModel.DeviceType.GC2)
                         {
                             await Task.Run(() => { _sdkController.DisconnectDeviceGC2(connectedDevice); });
                         }
@@ -419,9 +419,9 @@ namespace Zenlanix.SDK
 
                 if (_sdkDataSource.LeftDevice.DeviceSerial == serial) _sdkDataSource.SetLeftDevice(connectedDevice);
                 if (_sdkDataSource.RightDevice.DeviceSerial == serial) _sdkDataSource.SetRightDevice(connectedDevice);
-                // Every type except G3_3 and UnknownPRIBEVIOHardware restores markerless golf tracking
+                // Every type except GCHawk and UnknownPRIBEVIOHardware restores markerless golf tracking
                 // after a disconnect.
-                if (connectedDeviceType != SDKDataModel.DeviceType.G3_3 &&
+                if (connectedDeviceType != SDKDataModel.DeviceType.GCHawk &&
                     connectedDeviceType != SDKDataModel.DeviceType.UnknownPRIBEVIOHardware)
                     RevertBackToGolf();
             }
@@ -432,9 +432,9 @@ namespace Zenlanix.SDK
         public bool IsValidConnectionType(SDKDataModel.DeviceType deviceType,
             SDKDataModel.ConnectionType ConnectionType)
         {
-            // Only G3_3 and UnknownPRIBEVIOHardware may use Dual, and they may use only Dual. Every
+            // Only GCHawk and UnknownPRIBEVIOHardware may use Dual, and they may use only Dual. Every
             // other type must use Left or Right.
-            bool isGC2Device = deviceType == SDKDataModel.DeviceType.G3_3 ||
+            bool isGC2Device = deviceType == SDKDataModel.DeviceType.GCHawk ||
                                deviceType == SDKDataModel.DeviceType.UnknownPRIBEVIOHardware;
             if (isGC2Device)
             {
@@ -549,7 +549,7 @@ namespace Zenlanix.SDK
                     else if (sender is Zenlanix.SDK.GC2.GC2Device gc2Device)
                     {
                         deviceInfo.DeviceSerial = gc2Device.Serial;
-                        deviceInfo.PRIBEVIODeviceType = SDKDataModel.DeviceType.Golf;
+                        deviceInfo.PRIBEVIODeviceType = SDKDataModel.DeviceType.GC2;
 
                         deviceSerial = gc2Device.Serial;
 
@@ -588,7 +588,7 @@ namespace Zenlanix.SDK
                     else if (sender is Zenlanix.SDK.GC2.GC2Device gc2Device)
                     {
                         deviceInfoForInterruptionObject.DeviceSerial = gc2Device.Serial;
-                        deviceInfoForInterruptionObject.PRIBEVIODeviceType = SDKDataModel.DeviceType.Golf;
+                        deviceInfoForInterruptionObject.PRIBEVIODeviceType = SDKDataModel.DeviceType.GC2;
                     }
 
                     try
@@ -644,7 +644,7 @@ namespace Zenlanix.SDK
         private void RevertBackToGolf()
         {
             _sdkDataSource.SetTrackingMode(PRIBEVIO.TrackingMode.Markerless);
-            _sdkDataSource.SetBallType(PRIBEVIO.BallType.Golf);
+            _sdkDataSource.SetBallType(PRIBEVIO.BallType.ConsumerGradeGolfball);
         }
 
         private SDKDataModel.ConnectionType GetDeviceConnectionType(string serial)
@@ -721,7 +721,7 @@ namespace Zenlanix.SDK
             {
                 pribevioDeviceInfo.DeviceObject = gc2Devices[i];
                 pribevioDeviceInfo.DeviceSerial = gc2Devices[i].Serial;
-                pribevioDeviceInfo.PRIBEVIODeviceType = SDKDataModel.DeviceType.Golf;
+                pribevioDeviceInfo.PRIBEVIODeviceType = SDKDataModel.DeviceType.GC2;
                 condensedContainers.Add(pribevioDeviceInfo);
             }
 

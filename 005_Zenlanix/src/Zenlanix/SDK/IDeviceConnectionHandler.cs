@@ -1,4 +1,4 @@
-using SDKDataModel;
+using Zenlanix.SDK.SDKDataModel;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Zenlanix.PlayerPrefUtils;
+using PlayerPrefUtils;
 using Zenlanix.UnitDisplay;
 using Newtonsoft.Json;
 using UnityEngine;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json;
 using UnityEngine;
+using Zenlanix.CameraManagment;
 
 namespace Zenlanix.Saving
 {

@@ -1,8 +1,6 @@
 using System.IO;
-using Zenlanix.PlayerPrefUtils;
 using Zenlanix.UnitDisplay;
 using Newtonsoft.Json;
-using MiveZa.UI.Reports.BallFlightScreen.CustomTile;
 using UnityEngine;
 
 namespace Zenlanix.Saving

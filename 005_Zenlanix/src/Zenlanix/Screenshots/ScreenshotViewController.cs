@@ -1,5 +1,4 @@
 using Zenlanix.EventSystem;
-using Zenlanix.EventSystem.ShootingRange;
 using Zenlanix.CameraManagment;
 using Zenlanix.CameraManagment.Cameras;
 using Zenlanix.Components.FlightView;

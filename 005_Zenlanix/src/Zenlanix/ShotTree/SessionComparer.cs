@@ -1,9 +1,6 @@
 using System.Collections.Generic;
-using ClubDefaultLibrary;
 using Zenlanix.Tools;
-using FSDTOs;
-using LocalizationSystem;
-using Shots;
+using Zenlanix.DataStructures.Model;
 using UnityEngine;
 namespace Zenlanix.ShotTree {
     public class SessionComparer : IEqualityComparer<PerformanceSession>, ISessionComparer {

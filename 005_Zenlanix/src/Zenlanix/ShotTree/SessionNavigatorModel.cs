@@ -1,16 +1,7 @@
-using CSVUtility;
 using DataSystem;
 using DG.Tweening;
-using Zenlanix.AppTools;
-using Zenlanix.ScreenUtilities;
-using Zenlanix.ScreenUtilities.ScreenView.SessionLibrary;
-using Zenlanix.ShotAnalysisPlayer;
-using Zenlanix.ShotAnalysisPlayer.ResultsOpeningOperation;
 using Zenlanix.ShotTree;
 using Zenlanix.Tools;
-using LocalizationSystem;
-using ResultAdapting;
-using StrokeDisplaying;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -133,7 +124,7 @@ namespace Zenlanix.ShotTree {
         /// supplied with the data.
         /// </summary>
         public async Task<Tuple<List<IGroupItem>, int>> FetchData() {
-            ObservableCollection<PerformanceSession> _sessions = Facade.GetActivePlayer().Sessions;
+            ObservableCollection<PerformanceSession> _sessions = Facade.GetActivePlayer().sessions;
             data = new List<PerformanceSession>(_sessions);
             Facade.GetActiveSession();
             viewItems.SetupRootList(_sessions.ToList());

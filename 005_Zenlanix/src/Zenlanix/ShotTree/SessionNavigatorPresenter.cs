@@ -1,15 +1,5 @@
 using DG.Tweening;
-using Zenlanix.AppToolBar;
-using Zenlanix.Idents;
-using Zenlanix.JsonLoading.PerformanceApp;
-using Zenlanix.ScreenUtilities;
-using Zenlanix.ScreenUtilities.ScreenView.SessionLibrary;
 using Zenlanix.Tools;
-using FSDTOs;
-using FSXCustomLabeling;
-using LocalizationSystem;
-using ResultAdapting;
-using Runtime.InternalHandling;
 using System;
 using System.Collections.Generic;
 namespace Zenlanix.ShotTree {

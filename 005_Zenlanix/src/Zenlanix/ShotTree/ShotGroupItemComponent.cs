@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 using Battlehub.UIControls;
-using Zenlanix.DataStructures.Shot.ShotGroupDataModel;
+using static Zenlanix.DataStructures.Shot.ShotGroupDataModel;
 using Zenlanix.UnitDisplay;
 using TMPro;
 using UnityEngine;

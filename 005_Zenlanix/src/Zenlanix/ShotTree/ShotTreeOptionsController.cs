@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Zenlanix.MonoBehaviours;
 using Zenlanix.ShotTree.Models;
 using Zenlanix.UnitDisplay;
 using TMPro;

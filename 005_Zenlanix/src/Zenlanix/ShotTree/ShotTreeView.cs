@@ -1,34 +1,18 @@
 namespace Zenlanix.ShotTree
 {
     using SelmeDex;
-    using SelmeDex.Segment;
     using Battlehub.UIControls;
     using DataSystem;
-    using ShotTreeParameters;
     using UnityEngine;
     using UnityEngine.EventSystems;
     using UnityEngine.Profiling;
     using UnityEngine.SceneManagement;
     using UnityEngine.UI;
     using Zenject;
-    using SelmeDex.Parser;
-    using Ball;
-    using FSX_Pro.Analytics;
-    using giift;
-    using ScreenFitter;
-    using ReadItAndWeep;
-    using PostSessionFlow;
     using DG.Tweening;
-    using Zenlanix.Club.Auto2D.Api;
-    using Zenlanix.Ball;
-    using Club = Zenlanix.Club.Api.Club;
-    using Clubs = Zenlanix.Club.Api.Clubs;
-    using Shots = Zenlanix.Club.Auto2D.Api.Shots;
     using System.Collections;
     using System.Collections.Generic;
     using VacuumShaders.TerrainToMesh;
-    using ProModal;
-    using ProgressBar;
     using DG.Tweening.Core;
     using static Battlehub.UIControls.VirtualizingTreeView;
 
@@ -137,7 +121,7 @@ namespace Zenlanix.ShotTree
                 {
                     if (args.InactivePlayer != null)
                     {
-                        _dataSystemFacade.SessionCollectionSubscribe(args.InactivePlayer);
+                        _dataSystemFacade.SessionCollectionSubscribe(args.InactivePlayer, false);
                     }
 
                     _dataSystemFacade.SessionCollectionSubscribe(args.ActivePlayer, true);

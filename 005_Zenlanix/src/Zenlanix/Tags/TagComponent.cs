@@ -9,6 +9,7 @@ using Zenject;
 using Zenlanix.UiManagment;
 using Zenlanix.UiManagment.Pages;
 using Zenlanix.UiManagment.PageComponents;
+using Zenlanix.EventSystem;
 
 namespace Zenlanix.Tags
 {

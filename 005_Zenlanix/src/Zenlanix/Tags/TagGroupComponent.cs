@@ -5,6 +5,7 @@ using UnityEngine.Events;
 using Zenlanix.ColorChangeSystem;
 using Zenlanix.Extensions;
 using Zenlanix.UiManagment.Pages;
+using Zenlanix.EventSystem;
 
 namespace Zenlanix.Tags
 {

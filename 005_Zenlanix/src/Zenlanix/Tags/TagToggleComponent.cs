@@ -5,11 +5,7 @@ using System;
 using Zenlanix.UiManagment.Pages;
 using UnityEngine.Networking;
 using System.Collections.Generic;
-using Zenlanix.UiManagment.Controllers;
-using Zenlanix.User;
 using Zenlanix.ColorChangeSystem;
-using Zenlanix.TagManagement;
-using Zenlanix.UiManagment.Modals;
 using Zenlanix.EventSystem;
 using Zenlanix.Extensions;
 

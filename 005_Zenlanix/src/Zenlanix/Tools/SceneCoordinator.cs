@@ -4,6 +4,7 @@ using Zenlanix.CameraManagment;
 using Zenlanix.Tools.Models;
 using UniRx;
 using UnityEngine.SceneManagement;
+using Scripts.Bootstrap;
 
 namespace Zenlanix.Tools
 {

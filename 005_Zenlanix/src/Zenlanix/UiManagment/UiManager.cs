@@ -110,6 +110,7 @@ namespace Zenlanix.UiManagment
             _pageFactory = pageFactory;
             _saveLibrary = saveLibrary;
             _uiElements = new List<IPage>();
+            Service.PagesController.Instance = this;
             var eventManager = EventManager.Instance;
             var onShowPageEvent = eventManager.GetEvent<OnShowPageEvent>();
             onShowPageEvent.showPageWithData += OnShowPageEventHandler;

@@ -1,8 +1,6 @@
 using System.Linq;
-using ClientServices;
 using Zenlanix.PLM.Features;
 using Zenlanix.Repositories;
-using Zenlanix.ThreeSixtyOne.DataSource.SpecDefinitions;
 using PRIBEVIO;
 
 namespace Zenlanix.UnitDisplay

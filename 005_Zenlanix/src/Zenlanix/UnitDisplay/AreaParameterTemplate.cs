@@ -2,7 +2,6 @@ using FSXMath;
 using Zenlanix.PLM.Features;
 using UnityEngine;
 using Zenlanix.Repositories;
-using Zenlanix.ThreeSixtyOne.DataSource.SpecDefinitions;
 using ClientServices;
 using TMPro;
 

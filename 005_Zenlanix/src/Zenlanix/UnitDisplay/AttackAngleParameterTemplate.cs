@@ -1,8 +1,6 @@
-using FSXBallNormalization.Models;
 using SelmeDex.Models;
 using Zenlanix.PLM.Features;
 using UnityEngine;
-using Zenlanix.ThreeSixtyOne.DataSource.SpecDefinitions;
 using PRIBEVIO;
 
 namespace Zenlanix.UnitDisplay
@@ -17,7 +15,7 @@ namespace Zenlanix.UnitDisplay
 
         public AttackAngleParameterTemplate( DisplayInfo displayInfo ) : base( displayInfo )
         {
-            _lockLevel = SubscriptionInfo.SubscriptionLevel.BASIC;
+            _lockLevel = SubscriptionInfo.SubscriptionLevel.Basic;
             SetFeatureFromLockLevel();
             _parameter = ShotParameter.AttackAngle;
         }
@@ -35,7 +33,7 @@ namespace Zenlanix.UnitDisplay
             float value = 0f;
             bool isDataGood = false;
 
-            ClubData clubData = shot.ClubData;
+            SelmeDex.Models.ClubData clubData = shot.ClubData;
             if ( clubData != null ) {
                 value = clubData.AngleOfAttack_DEG;
                 // Magnitudes of 1000 degrees or more are rejected as implausible.

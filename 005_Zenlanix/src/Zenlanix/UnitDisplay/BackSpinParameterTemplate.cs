@@ -1,6 +1,5 @@
 using Zenlanix.PLM.Features;
 using Zenlanix.Repositories;
-using Zenlanix.ThreeSixtyOne.DataSource.SpecDefinitions;
 using PRIBEVIO;
 
 namespace Zenlanix.UnitDisplay
@@ -14,7 +13,7 @@ namespace Zenlanix.UnitDisplay
         #region Constructors
 
         public BackSpinParameterTemplate( DisplayInfo displayInfo , INormalizationSessionDataSource normalizationSessionDataSource) : base( displayInfo , normalizationSessionDataSource ) {
-            _lockLevel = SubscriptionInfo.SubscriptionLevel.BASIC;
+            _lockLevel = SubscriptionInfo.SubscriptionLevel.Basic;
             SetFeatureFromLockLevel();
             _parameter = ShotParameter.BackSpin;
         }

@@ -1,6 +1,5 @@
 using Zenlanix.PLM.Features;
 using Zenlanix.Repositories;
-using Zenlanix.ThreeSixtyOne.DataSource.SpecDefinitions;
 
 namespace Zenlanix.UnitDisplay
 {

@@ -1,7 +1,6 @@
 using SelmeDex.Models;
 using Zenlanix.PLM.Features;
 using Zenlanix.Repositories;
-using Zenlanix.ThreeSixtyOne.DataSource.SpecDefinitions;
 
 namespace Zenlanix.UnitDisplay
 {

@@ -1,7 +1,5 @@
 using Zenlanix.PLM.Features;
 using UnityEngine;
-using Zenlanix.ThreeSixtyOne.DataSource.SpecDefinitions;
-using ClientServices;
 using PRIBEVIO;
 
 namespace Zenlanix.UnitDisplay

@@ -1,6 +1,5 @@
 using Zenlanix.PLM.Features;
 using UnityEngine;
-using Zenlanix.ThreeSixtyOne.DataSource.SpecDefinitions;
 using PRIBEVIO;
 
 namespace Zenlanix.UnitDisplay

@@ -1,5 +1,4 @@
 using Zenlanix.PLM.Features;
-using Zenlanix.ThreeSixtyOne.DataSource.SpecDefinitions;
 using PRIBEVIO;
 using UnityEngine;
 
@@ -13,7 +12,7 @@ namespace Zenlanix.UnitDisplay
     {
         #region Constructors
         public ClubPathParameterTemplate( DisplayInfo displayInfo ) : base( displayInfo ) {
-            _lockLevel = SubscriptionInfo.SubscriptionLevel.BASIC;
+            _lockLevel = SubscriptionInfo.SubscriptionLevel.Basic;
             SetFeatureFromLockLevel();
             _parameter = ShotParameter.ClubPath;
         }

@@ -1,5 +1,4 @@
 using Zenlanix.PLM.Features;
-using Zenlanix.ThreeSixtyOne.DataSource.SpecDefinitions;
 using UnityEngine;
 
 namespace Zenlanix.UnitDisplay

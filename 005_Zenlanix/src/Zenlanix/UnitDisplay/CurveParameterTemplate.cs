@@ -3,8 +3,6 @@ using System;
 using Zenlanix.PLM.Features;
 using Zenlanix.Repositories;
 using UnityEngine;
-using Zenlanix.ThreeSixtyOne.DataSource.SpecDefinitions;
-using ClientServices;
 
 namespace Zenlanix.UnitDisplay
 {

@@ -1,9 +1,7 @@
 using Zenlanix.PLM.Features;
 using Zenlanix.Repositories;
-using Zenlanix.ThreeSixtyOne.DataSource.SpecDefinitions;
 using System.Linq;
 using UnityEngine;
-using ClientServices;
 
 namespace Zenlanix.UnitDisplay
 {

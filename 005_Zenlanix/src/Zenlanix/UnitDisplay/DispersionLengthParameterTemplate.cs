@@ -1,8 +1,7 @@
 using System.Linq;
 using Zenlanix.Extensions;
-using Zenlanix.Logging.RemoteLoggingSystem;
 using Zenlanix.PLM.Features;
-using PRIBEVIO.SubscriptionInfo;
+using static PRIBEVIO.SubscriptionInfo;
 using SelmeDex.Models;
 using MiveZa.UI.Reports.ClubScreen;
 using Zenject;

@@ -1,7 +1,6 @@
 using System.Linq;
-using Zenlanix.Logging.RemoteLoggingSystem;
 using Zenlanix.PLM.Features;
-using PRIBEVIO.SubscriptionInfo;
+using static PRIBEVIO.SubscriptionInfo;
 using SelmeDex.Models;
 using MiveZa.UI.Reports.ClubScreen;
 using Zenject;

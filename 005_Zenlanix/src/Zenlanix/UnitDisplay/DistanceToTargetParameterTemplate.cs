@@ -2,10 +2,9 @@ using System;
 using System.Linq;
 using Zenlanix.Components.TargetPractice;
 using Zenlanix.Extensions;
-using Zenlanix.Logging.RemoteLoggingSystem;
 using Zenlanix.PLM.Features;
 using Zenlanix.Repositories;
-using PRIBEVIO.SubscriptionInfo;
+using static PRIBEVIO.SubscriptionInfo;
 using SelmeDex.Models;
 using UnityEngine;
 

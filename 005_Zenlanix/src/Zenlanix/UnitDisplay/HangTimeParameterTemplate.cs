@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Zenlanix.Extensions;
 using Zenlanix.PLM.Features;
 using Zenlanix.Repositories;
-using PRIBEVIO.SubscriptionInfo;
+using static PRIBEVIO.SubscriptionInfo;
 using SelmeDex.Models;
 using UnityEngine;
 

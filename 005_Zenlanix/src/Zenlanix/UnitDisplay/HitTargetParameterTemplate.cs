@@ -1,10 +1,8 @@
 using System;
 using System.Linq;
-using DataSystem.Interface;
 using Zenlanix.Extensions;
-using Zenlanix.Logging.RemoteLoggingSystem;
 using Zenlanix.PLM.Features;
-using PRIBEVIO.SubscriptionInfo;
+using static PRIBEVIO.SubscriptionInfo;
 using SelmeDex.Models;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
-using Zenlanix.Logging.RemoteLoggingSystem;
 using Zenlanix.PLM.Features;
-using PRIBEVIO.SubscriptionInfo;
+using static PRIBEVIO.SubscriptionInfo;
 using UnityEngine;
 
 namespace Zenlanix.UnitDisplay

@@ -1,10 +1,8 @@
 using FSXMath;
 using Zenlanix.PLM.Features;
 using System;
-using ClientServices;
 using Zenlanix.Coordinators;
 using Zenlanix.Repositories;
-using Zenlanix.ThreeSixtyOne.DataSource.SpecDefinitions;
 using PRIBEVIO;
 using UnityEngine;
 

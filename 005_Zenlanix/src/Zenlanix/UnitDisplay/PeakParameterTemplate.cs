@@ -1,6 +1,6 @@
 using Zenlanix.PLM.Features;
 using Zenlanix.Repositories;
-using PRIBEVIO.SubscriptionInfo;
+using static PRIBEVIO.SubscriptionInfo;
 
 namespace Zenlanix.UnitDisplay
 {

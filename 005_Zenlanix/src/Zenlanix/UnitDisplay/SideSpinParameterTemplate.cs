@@ -12,7 +12,7 @@ namespace Zenlanix.UnitDisplay
         public SideSpinParameterTemplate(DisplayInfo displayInfo, INormalizationSessionDataSource normalizationSessionDataSource) 
             : base(displayInfo, normalizationSessionDataSource)
         {
-            _lockLevel = PRIBEVIO.SubscriptionInfo.SubscriptionLevel.Free;
+            _lockLevel = PRIBEVIO.SubscriptionInfo.SubscriptionLevel.None;
             SetFeatureFromLockLevel();
             _parameter = ShotParameter.SideSpin;
         }

@@ -9,7 +9,7 @@ namespace Zenlanix.UnitDisplay
     {
         public SpinAxisParameterTemplate(DisplayInfo displayInfo, INormalizationSessionDataSource normalizationSessionDataSource) : base(displayInfo, normalizationSessionDataSource)
         {
-            _lockLevel = PRIBEVIO.SubscriptionInfo.SubscriptionLevel.Free;
+            _lockLevel = PRIBEVIO.SubscriptionInfo.SubscriptionLevel.None;
             SetFeatureFromLockLevel();
             _parameter = ShotParameter.SpinAxis;
         }

@@ -2,11 +2,9 @@ using Zenlanix.Tools;
 using System;
 using System.Collections.Generic;
 using UniRx;
-using FSXLib;
 using Zenlanix.Tools.Json;
 using Zenlanix.Repositories;
 using Zenlanix.Saving;
-using Zenlanix.Core.Analytics.SegmentAnalytics;
 using Zenlanix.Tools.Components.LeftMenu;
 
 namespace Zenlanix.UnitDisplay
@@ -56,7 +54,7 @@ namespace Zenlanix.UnitDisplay
             SettingsDataModel model = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2") as SettingsDataModel;
             // The handedness from the left menu is the default. The connected device overrides it
             // only when the player's own setting is turned off and a device is present.
-            bool rightHanded = _leftMenuDataAggregator.GetHandedness == PRIBEVIO.StatusData.ShotDirection.RH;
+            bool rightHanded = _leftMenuDataAggregator.GetHandedness == PRIBEVIO.StatusData.ShotDirection.RightHanded;
 
             if (!model.UsePlayerHandedness)
             {

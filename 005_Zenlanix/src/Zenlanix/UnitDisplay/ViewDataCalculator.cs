@@ -5,7 +5,6 @@ using FSXMath;
 using Zenlanix.Extensions;
 using Zenlanix.Repositories;
 using MiveZa.UI.Reports.ClubScreen;
-using TrajectoryTools.Scripts.TrajectoryCalculations;
 using UnityEngine;
 
 namespace Zenlanix.UnitDisplay

@@ -60,6 +60,19 @@ namespace Zenlanix.Workflows
         private PlayerSelectionScrollRectController.Player _player;
         public PlayerSelectionScrollRectController PlayerSelectionScrollRectController;
 
+        /// <summary>
+        /// The player this row shows; null until SetPlayerDetails.
+        /// </summary>
+        public SelmeDex.FsxLivePlayer<PerformanceSession, PerformanceShot> Player => _player.PlayerInfo;
+
+        /// <summary>
+        /// Selects this row as a click on its toggle would.
+        /// </summary>
+        public void SetToggleSelected()
+        {
+            _selectionToggle.isOn = true;
+        }
+
         private IUiManager _uiManager;
 
         private const float ButtonFadeValue = .25f;
@@ -112,7 +125,7 @@ namespace Zenlanix.Workflows
         {
             _player = player;
             _playerSelectionComponent = playerSelectionComponent;
-            _nameTMP.text = player.PlayerInfo.PlayerName;
+            _nameTMP.text = player.PlayerInfo.playerName;
             _sessionCountTMP.text = player.PlayerInfo.SessionsCount.ToString();
             _lastActiveTMP.text = PlayerSelectionScrollRectController.GetLastActiveStringFromPlayer(player.PlayerInfo);
         }
@@ -304,7 +317,7 @@ namespace Zenlanix.Workflows
             // The row matching the stored username, by name or online username, ignoring case,
             // cannot be deleted.
             string username = PlayerPrefs.GetString(PlayerPrefsKeys.UsernameKey);
-            if (string.Equals(username, _player.PlayerInfo.PlayerName, StringComparison.OrdinalIgnoreCase) ||
+            if (string.Equals(username, _player.PlayerInfo.playerName, StringComparison.OrdinalIgnoreCase) ||
                 string.Equals(username,
                     _player.PlayerInfo.FSXLiveUsername, StringComparison.OrdinalIgnoreCase))
             {

@@ -568,7 +568,7 @@ namespace Zenlanix.Workflows
                 
                 // The remote account is updated only when a login token is held for this username.
                 // Otherwise only the local data changes.
-                var token = ServiceLocator.Instance.NetworkManager.GetTokenOnLoggedInUser(player.PlayerName);
+                var token = ServiceLocator.Instance.NetworkManager.GetTokenOnLoggedInUser(player.playerName);
 
                 if (!string.IsNullOrEmpty(token))
                 {
@@ -578,7 +578,7 @@ namespace Zenlanix.Workflows
                         Email = player.Info.Email,
                         FirstName = player.Info.FirstName,
                         LastName = player.Info.LastName,
-                        Username = player.PlayerName,
+                        Username = player.playerName,
                         PhoneNumber = player.Info.PhoneNumber,
                         Handedness = player.RightHanded ? "R" : "L"
                     }, null, null);
@@ -658,7 +658,7 @@ namespace Zenlanix.Workflows
                 player.Info.Handicap = _handicapInputField.text;
             }
 
-            Zenlanix.Tools.Logger.Log("EDITING PLAYER " + player.PlayerName + " = " + player.Info?.FirstName + " " + player.Info?.LastName);
+            Zenlanix.Tools.Logger.Log("EDITING PLAYER " + player.playerName + " = " + player.Info?.FirstName + " " + player.Info?.LastName);
 
             try
             {

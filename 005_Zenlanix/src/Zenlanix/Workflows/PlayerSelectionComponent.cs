@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using DTT.UI.OSA;
-using Zenlanix.Analytics;
 using Zenlanix.DataStructures;
 using Zenlanix.DataStructures.Club;
 using Zenlanix.EventSystem;
@@ -156,7 +155,7 @@ namespace Zenlanix.Workflows
         {
             if (SelectedPlayer.IsOnlineAccount)
             {
-                if (!ServiceLocator.Instance.NetworkManager.CheckIsLoggedIn(SelectedPlayer.PlayerName))
+                if (!ServiceLocator.Instance.NetworkManager.CheckIsLoggedIn(SelectedPlayer.playerName))
                 {
                     if (SelectedPlayer.RememberMe)
                     {
@@ -288,7 +287,7 @@ namespace Zenlanix.Workflows
             }
             else
             {
-                Logger.Log("Selected player " + SelectedPlayer.PlayerName + " is already the active player!");
+                Logger.Log("Selected player " + SelectedPlayer.playerName + " is already the active player!");
                 _isLoading = false;
 
                 _eventManager.Invoke<OnHideLoadingCanvasEvent>();
@@ -421,7 +420,7 @@ namespace Zenlanix.Workflows
                     UnityMainThreadDispatcher.Instance().Enqueue(() =>
                     {
                         ServiceLocator.Instance.NetworkManager.AddUserAsLoggedIn(SelectedPlayer.FSXLiveUsername, authToken);
-                        SelectedPlayer.AuthToken = authToken;
+                        SelectedPlayer.authToken = authToken;
 
                         StartFlowAction();
 
@@ -523,7 +522,7 @@ namespace Zenlanix.Workflows
             }
 
             SetNextButtons(true);
-            Logger.Log("SetSelectedPlayer " + SelectedPlayer?.PlayerName);
+            Logger.Log("SetSelectedPlayer " + SelectedPlayer?.playerName);
         }
         #endregion
     }

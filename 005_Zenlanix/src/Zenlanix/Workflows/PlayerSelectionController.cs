@@ -5,7 +5,6 @@ using Zenlanix.Workflow;
 using Zenlanix.Saving;
 using Zenlanix.Global;
 using Zenlanix.Tools;
-using Zenlanix.Workflow.Workflows;
 using Debug = UnityEngine.Debug;
 using Zenject;
 using Zenlanix.UiManagment;
@@ -261,7 +260,7 @@ namespace Zenlanix.Workflows
             {
                 // Only the player name is upper-cased, so this matches only when the stored full
                 // name is itself upper case.
-                player = allExistingDbPlayers.Find(x => x.PlayerName?.ToUpper() == _ownerName);
+                player = allExistingDbPlayers.Find(x => x.playerName?.ToUpper() == _ownerName);
             }
 
             //If account selection is defaulting to the OS account name, searching here

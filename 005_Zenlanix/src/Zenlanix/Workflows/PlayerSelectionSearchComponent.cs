@@ -45,10 +45,10 @@ namespace Zenlanix.Workflows
 
             // A player matches on name, session count or last-active text, with case ignored in
             // the current culture. The result is the union of those matches.
-            filteredPlayersList = unfilteredPlayersList.FindAll(player => player.PlayerInfo.PlayerName.Contains(_keyword, CompareOptions.IgnoreCase, CultureInfo.CurrentCulture));
+            filteredPlayersList = unfilteredPlayersList.FindAll(player => player.PlayerInfo.playerName.Contains(_keyword, CompareOptions.IgnoreCase, CultureInfo.CurrentCulture));
 
             filteredPlayersList = filteredPlayersList.Union(unfilteredPlayersList.FindAll(player =>
-                player.PlayerInfo.Sessions.Count.ToString().Contains(_keyword, CompareOptions.IgnoreCase, CultureInfo.CurrentCulture))).Distinct().ToList();
+                player.PlayerInfo.sessions.Count.ToString().Contains(_keyword, CompareOptions.IgnoreCase, CultureInfo.CurrentCulture))).Distinct().ToList();
 
             filteredPlayersList = filteredPlayersList.Union(unfilteredPlayersList.FindAll(player =>
                 _playerSelectionScrollRectController.GetLastActiveStringFromPlayer(player.PlayerInfo).Contains(_keyword, CompareOptions.IgnoreCase, CultureInfo.CurrentCulture))).Distinct().ToList();

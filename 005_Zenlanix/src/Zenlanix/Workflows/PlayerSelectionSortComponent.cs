@@ -68,8 +68,8 @@ namespace Zenlanix.Workflows
 
         private int SortByName(PlayerSelectionScrollRectController.Player player1, PlayerSelectionScrollRectController.Player player2)
         {
-            string nameString1 = player1.PlayerInfo.PlayerName;
-            string nameString2 = player2.PlayerInfo.PlayerName;
+            string nameString1 = player1.PlayerInfo.playerName;
+            string nameString2 = player2.PlayerInfo.playerName;
 
             if (_isAscending)
             {
@@ -84,8 +84,8 @@ namespace Zenlanix.Workflows
         {
             // This sorts by the length of the Sessions list, not by SessionsCount, which is set
             // from the fetched counts.
-            int session1 = player1.PlayerInfo.Sessions.Count;
-            int session2 = player2.PlayerInfo.Sessions.Count;
+            int session1 = player1.PlayerInfo.sessions.Count;
+            int session2 = player2.PlayerInfo.sessions.Count;
 
             if (_isAscending)
             {

@@ -1,4 +1,3 @@
-using SytaTra.DataModels;
 using System;
 
 

@@ -8,6 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
 using Zenlanix.UiManagment;
+using Zenlanix.EventSystem;
 
 namespace Data.Session.UI
 {
@@ -48,7 +49,7 @@ namespace Data.Session.UI
             _player = data.Player;
             _uiManager = data.UiManager;
 
-            _name.text = data.Player.PlayerName;
+            _name.text = data.Player.playerName;
         }
         
         private void Awake()

@@ -1,7 +1,6 @@
 namespace Zenlanix.CameraManagment.Cameras
 {
     using System.Collections;
-    using Zenlanix.Components.LocationHeatmap;
     using Zenlanix.Tools;
     using UnityEngine;
     using Logger = Zenlanix.Tools.Logger;

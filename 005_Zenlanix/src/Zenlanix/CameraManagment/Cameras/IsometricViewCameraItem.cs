@@ -3,14 +3,11 @@ using System;
 using System.Collections;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Zenlanix.CameraManagment.ChaseCamera.SpecialEffects;
 using Zenlanix.CameraManagment.Data;
 using Zenlanix.EventSystem;
 using Zenlanix.EnvironmentControl;
 using Zenlanix.Extensions;
 using Zenlanix.Flight;
-using Zenlanix.LiveSessions.BLL;
-using Zenlanix.LiveSessions.UI;
 
 using Zenlanix.DataStructures.Shot;
 using Zenlanix.Saving;
@@ -18,9 +15,7 @@ using Zenlanix.UnitDisplay;
 using DG.Tweening;
 using DG.Tweening.Core;
 using DG.Tweening.Plugins.Options;
-using EVENTS;
 using Cinemachine;
-using Zenlanix.Mobile.SdkExtension;
 
 using Zenlanix.ShotProcessing;
 using DataSystem;

@@ -9,7 +9,7 @@ using Zenlanix.Saving;
 using Zenlanix.SDK;
 using Zenlanix.ShotProcessing;
 using Zenlanix.Tools;
-using PRIBEVIO.ScreenAPI;
+using static PRIBEVIO.ScreenAPI;
 using UniRx;
 using UnityEngine;
 

@@ -4,6 +4,7 @@ using UniRx;
 using System.Linq;
 using Zenlanix.Tags;
 using Zenlanix.DataStructures.Club;
+using Club = Zenlanix.DataStructures.Club.Club;
 using Zenlanix.Extensions;
 using Zenlanix.Tools.ColorSelector;
 using Zenlanix.Tools;
@@ -18,6 +19,7 @@ using DataSystem;
 using AOT;
 using System.Threading.Tasks;
 using Zenject;
+using Zenlanix.Utilities;
 
 namespace Zenlanix.Components.ClubsAndTagsSelectionMenu
 {

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Zenlanix.Workflow.WorkflowStates;
 using Zenlanix.ColorChangeSystem;
-using Zenlanix.Connectivity.Client;
-using Zenlanix.Connectivity.Client.Models;
 using Zenlanix.EventSystem;
 using Zenlanix.Extensions;
 using Zenlanix.Global;

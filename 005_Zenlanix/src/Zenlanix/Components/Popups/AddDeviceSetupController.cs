@@ -14,6 +14,7 @@ using UniRx;
 using PRIBEVIO;
 using Zenlanix.UiManagment;
 using Zenlanix.UiManagment.Pages;
+using Zenlanix.Base;
 
 namespace Zenlanix.Components.Popups
 {
@@ -541,7 +542,7 @@ namespace Zenlanix.Components.Popups
                     return _gc3Sprite;
                 case DeviceInfo.DeviceTypes.LaunchPro:
                     return _launchProSprite;
-                case DeviceInfo.DeviceTypes.GCFalcon:
+                case DeviceInfo.DeviceTypes.Falcon:
                     return _falconSprite;
                 case DeviceInfo.DeviceTypes.QuadMAX:
                     return _quadMaxSprite;
@@ -566,7 +567,7 @@ namespace Zenlanix.Components.Popups
             SubscriptionInfo subscriptionInfo = await device.GetSubscriptionInfoAsync();
             SubscriptionInfo.SubscriptionLevel level = CalculateBestSubscriptionLevel(subscriptionInfo);
             if (level == SubscriptionInfo.SubscriptionLevel.Basic
-                || level == SubscriptionInfo.SubscriptionLevel.Pro
+                || level == SubscriptionInfo.SubscriptionLevel.PRO
                 || level == SubscriptionInfo.SubscriptionLevel.SwingCapture)
             {
                 SuccessfulConnection();

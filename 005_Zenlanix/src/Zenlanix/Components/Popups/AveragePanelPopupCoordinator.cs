@@ -57,13 +57,13 @@ namespace Zenlanix.Components.Popups
                     _viewController.Container.OnInitialized().Subscribe(x =>
                     {
                         OnViewControllerInitialized();
-                    }).AddTo(this);
-                }).AddTo(this);
+                    }).AddTo(_disposables);
+                }).AddTo(_disposables);
 
             _viewController.OnCloseSelectedObservable.Subscribe(x =>
             {
                 _onCloseSelectedSubject.OnNext();
-            }).AddTo(this);
+            }).AddTo(_disposables);
         }
         
         private void Injection(FSXProInitializer initializer, UiManager uiManager)
@@ -87,7 +87,7 @@ namespace Zenlanix.Components.Popups
             _viewController.SetData(model);
             // Each Setup call adds another subscription, so a repeated Setup would save each
             // selection more than once.
-            _viewController.OnSelectedButtonChangeObservable.Subscribe(OnAverageSelected).AddTo(this);
+            _viewController.OnSelectedButtonChangeObservable.Subscribe(OnAverageSelected).AddTo(_disposables);
             _uiManager.OnShowComponentView("AveragesPanel");
         }
         
@@ -122,11 +122,11 @@ namespace Zenlanix.Components.Popups
             // replays the latest list to the ready view.
             _dataAggregator.OnCategoriesReceivedObservable
                 .Subscribe(OnCategoriesReceived)
-                .AddTo(this);
+                .AddTo(_disposables);
 
             _themeCoordinator.OnThemeChangeObservable.
                 Subscribe(OnThemeChange)
-                .AddTo(this);
+                .AddTo(_disposables);
         }
         
         private void OnCategoriesReceived(Dictionary<string, AveragePanelDataModel> models)

@@ -1,6 +1,5 @@
 using Zenlanix.Saving;
 using Zenlanix.UnitDisplay;
-using Zenlanix.UnitDisplay.ParameterUnit;
 using System;
 using UniRx;
 

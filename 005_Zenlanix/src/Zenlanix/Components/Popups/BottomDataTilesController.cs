@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Zenlanix.Workflow.WorkflowStates;
 using DG.Tweening;
-using blt.Licensing.ZenlanixPro;
 using Zenlanix.CameraManagment.Locator;
 using Zenlanix.EventSystem;
 using Zenlanix.Global;
@@ -329,11 +328,11 @@ namespace Zenlanix.Components.Popups
         private void SetComponentVisibilities(bool showAddParams, bool showButtons, bool fade = true)
         {
             _addParametersButton.FadeToAndSetInteractive(showAddParams ? OpaqueAlpha : TransparentAlpha,
-                showAddParams, out _addParamsTweener,
+                showAddParams, ref _addParamsTweener,
                 fade ? FadeDuration : InstantDuration, Ease.Linear);
 
             _buttonContainer.FadeToAndSetInteractive(showButtons ? OpaqueAlpha : TransparentAlpha,
-                showButtons, out _bottomButtonsTweener,
+                showButtons, ref _bottomButtonsTweener,
                 fade ? FadeDuration : InstantDuration,
                 Ease.Linear);
 
@@ -363,7 +362,7 @@ namespace Zenlanix.Components.Popups
             _dragBarButton.style.display = _isSfeMode ? DisplayStyle.None : DisplayStyle.Flex;
 
             _dragBarButton.FadeToAndSetInteractive(isVisible ? OpaqueAlpha : TransparentAlpha, isVisible,
-                out _dragBarTweener,
+                ref _dragBarTweener,
                 fade ? FadeDuration : InstantDuration,
                 Ease.Linear);
         }
@@ -608,7 +607,7 @@ namespace Zenlanix.Components.Popups
                 {
                     // Delete when hover
                     _dataTileController.DragDeleted = true;
-                    _draggedTile.FadeToAndSetInteractive(DeleteAlpha, true, out _draggedTileTweener, FadeDuration,
+                    _draggedTile.FadeToAndSetInteractive(DeleteAlpha, true, ref _draggedTileTweener, FadeDuration,
                         Ease.Linear);
                     _dropBar.SetDisplay(false);
                 }
@@ -647,7 +646,7 @@ namespace Zenlanix.Components.Popups
                 else
                 {
                     _dataTileController.DragDeleted = true;
-                    _draggedTile.FadeToAndSetInteractive(DeleteAlpha, true, out _draggedTileTweener,
+                    _draggedTile.FadeToAndSetInteractive(DeleteAlpha, true, ref _draggedTileTweener,
                         FadeDuration,
                         Ease.Linear);
                     _dropBar.SetDisplay(false);
@@ -1012,7 +1011,7 @@ namespace Zenlanix.Components.Popups
                 .SetEase(Ease.OutCubic)
                 .OnComplete(() => { SetVerticalPosition(toValue, false); });
 
-            _grid.FadeToAndSetInteractive(TransparentAlpha, true, out _gridTween, FadeDuration, Ease.Linear);
+            _grid.FadeToAndSetInteractive(TransparentAlpha, true, ref _gridTween, FadeDuration, Ease.Linear);
         }
 
         public override void Show(bool fade = false, bool instant = false)
@@ -1033,7 +1032,7 @@ namespace Zenlanix.Components.Popups
                     value => { SetVerticalPosition(value, false); }, toValue, fade ? FadeDuration : InstantDuration)
                 .SetEase(Ease.OutCubic);
 
-            _grid.FadeToAndSetInteractive(OpaqueAlpha, true, out _gridTween, FadeDuration, Ease.Linear);
+            _grid.FadeToAndSetInteractive(OpaqueAlpha, true, ref _gridTween, FadeDuration, Ease.Linear);
         }
 
         #endregion
@@ -1054,7 +1053,7 @@ namespace Zenlanix.Components.Popups
             _isAnimating = true;
             _isCanChange = false;
             _expandButtonIcon.Rotation(RotationClosed);
-            _expandButtonIcon.RotateToAndSetInteractivity(RotationToOpen, true, out _arrowTween, AnimationDuration,
+            _expandButtonIcon.RotateToAndSetInteractivity(RotationToOpen, true, ref _arrowTween, AnimationDuration,
                 Ease.OutCubic);
 
             _arrowTween.OnComplete(() =>
@@ -1075,7 +1074,7 @@ namespace Zenlanix.Components.Popups
             _isAnimating = true;
             _isCanChange = false;
             _expandButtonIcon.Rotation(RotationOpen);
-            _expandButtonIcon.RotateToAndSetInteractivity(RotationToClosed, true, out _arrowTween, AnimationDuration,
+            _expandButtonIcon.RotateToAndSetInteractivity(RotationToClosed, true, ref _arrowTween, AnimationDuration,
                 Ease.OutCubic);
 
             _arrowTween.OnComplete(() =>

@@ -3,7 +3,7 @@ namespace Zenlanix.Components.Popups
     using System;
     using System.Collections.Generic;
     using DG.Tweening;
-    using Tools.Screens;
+    using global::Tools.Screens;
     using UniRx;
     using UnityEngine;
     using UnityEngine.UIElements;

@@ -2,19 +2,17 @@ using System;
 using Assets.Scripts.Zenlanix.Workflow.WorkflowStates;
 using DG.Tweening;
 using Zenlanix.CameraManagment.Locator;
-using Zenlanix.Components.Popups.Events;
 using Zenlanix.EventSystem;
 using Zenlanix.Repositories;
 using Zenlanix.ShotProcessing;
 using Zenlanix.Tools.Components.LeftMenu;
 using Zenlanix.Tools.ShotTree.Models;
 using Zenlanix.UnitDisplay;
-using PRIBEVIO.StatusData;
+using static PRIBEVIO.StatusData;
 using SegmentAnalytics;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UIElements;
-using Util.UI;
 using Utils;
 using Color = UnityEngine.Color;
 using ShotParameter = Zenlanix.UnitDisplay.ShotParameter;
@@ -30,6 +28,8 @@ namespace Zenlanix.Components.Popups
     /// </summary>
     public class DataTileController : UITKComponentBase
     {
+        private CompositeDisposable _compositeDisposable => bec;
+
         #region UI
         [UIToolkit.Q("Title")]
         private Label _title;

@@ -5,11 +5,9 @@ using Zenlanix.EventSystem;
 using Assets.Scripts.Zenlanix.PerformanceFitting.Data.Optimal;
 using Facebook.WitAi.Lib;
 using PRIBEVIO;
-using PRIBEVIO.ScreenAPIx;
 using Zenlanix.Global;
 using Zenlanix.Repositories;
 using Zenlanix.SDK;
-using Zenlanix.Shot_Processing;
 using Zenlanix.ShotProcessing;
 using Zenlanix.Tools;
 using Zenlanix.Tools.ShotSimulator;
@@ -19,7 +17,6 @@ using UniRx;
 using UnityEngine;
 using Zenject;
 using Observable = UniRx.Observable;
-using ShoulderRotation = Zenlanix.Shot_Processing.ShoulderRotation;
 
 namespace Zenlanix.Components.Popups
 {

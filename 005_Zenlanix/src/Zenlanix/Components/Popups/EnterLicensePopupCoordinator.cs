@@ -55,7 +55,7 @@ namespace Zenlanix.Components.Popups
 
             // Forwards every left mouse press so the view can highlight a box; the subscription is
             // disposed together with this coordinator's composite disposable.
-            _inputCoordinator.OnLeftMouseDownObservable.Subscribe(_viewController.OnMouseDown).AddTo(_compositeDisposable);
+            _inputCoordinator.OnLeftMouseDownObservable.Subscribe(_viewController.OnMouseDown).AddTo(_disposables);
         }
 
         /// <summary>

@@ -1,12 +1,9 @@
-using Zenlanix.Components.Panel;
 using Zenlanix.Components.Popups;
 using Zenlanix.Coordinators;
 using Zenlanix.EventSystem;
-using Zenlanix.ModelViewController;
 using Zenlanix.Tools;
 using Zenlanix.UiManagment;
 using Zenlanix.UiManagment.UiData;
-using Tools.CameraControll;
 using Tools.Screens;
 using UnityEngine;
 using Analytics = Segment.Analytics.Analytics;

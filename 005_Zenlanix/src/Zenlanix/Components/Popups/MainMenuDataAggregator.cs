@@ -1,6 +1,5 @@
 using Zenlanix;
 using Zenlanix.Base;
-using Zenlanix.Components.Panel;
 
 namespace Zenlanix.Components.Popups
 {

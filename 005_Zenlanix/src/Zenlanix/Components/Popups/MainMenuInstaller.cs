@@ -1,5 +1,3 @@
-using Assets.Scripts.Zenlanix.PrefabsWithControllers;
-using Zenlanix.Components.Panel;
 using Zenlanix.Components.Popups;
 using QuickEye.UIToolkit;
 using Zenject;

@@ -4,7 +4,6 @@ using Zenlanix.Tools;
 using Zenlanix.UiManagment;
 using Zenlanix.UiManagment.Pages;
 using Zenlanix.UiManagment.UiData;
-using MadWords.Tools;
 using QuickEye.UIToolkit;
 using UniRx;
 using UnityEngine;

@@ -4,6 +4,7 @@ using QuickEye.UIToolkit;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UIElements;
+using LogColors = Zenlanix.Tools.LogColors;
 
 namespace Zenlanix.Components.Popups
 {

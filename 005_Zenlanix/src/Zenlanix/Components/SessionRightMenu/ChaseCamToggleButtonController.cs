@@ -57,7 +57,7 @@ namespace Zenlanix.Components.SessionRightMenu
                 {
                     // The button is put through the selection handler before IsActive is set, so
                     // the cached value decides the final state.
-                    bnu.OnButtonSelected(this);
+                    _buttonActionHandler.OnButtonSelected(this);
                     _model.IsActive = _model.stateCache;
                 }
             }
@@ -67,7 +67,7 @@ namespace Zenlanix.Components.SessionRightMenu
                 if (_model.IsActive)
                 {
                     _model.stateCache = _model.IsActive;
-                    bnu.OnButtonSelected(this);
+                    _buttonActionHandler.OnButtonSelected(this);
                     _model.IsActive = false;
                 }
                 else

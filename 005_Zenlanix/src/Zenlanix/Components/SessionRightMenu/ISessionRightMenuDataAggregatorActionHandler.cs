@@ -1,4 +1,5 @@
 using Zenlanix.CameraManagment.Cameras;
+using Zenlanix.CameraManagment;
 
 namespace Zenlanix.Components.SessionRightMenu
 {

@@ -1,4 +1,3 @@
-using Zenlanix.UnitDisplay.ParameterUnit.DisplayParameter;
 using System;
 using UniRx;
 

@@ -1,10 +1,8 @@
 using System;
-using Assets.Scripts.Zenlanix.Workflow.AppWorkflowManager;
 using Assets.Scripts.Zenlanix.Workflow.WorkflowStates;
 using DG.Tweening;
 using Zenlanix.Global.Settings;
 using Zenlanix.Tools;
-using Zenlanix.Ui;
 using Zenlanix.UiManagment;
 using Zenlanix.UiManagment.Pages;
 using UniRx;
@@ -61,6 +59,7 @@ namespace Zenlanix.Components.SessionRightMenu
         private ISessionRightMenuViewTypeDataSource _viewType;
         private UiManager _uiManager;
         private IDisposable _mouseCheckSubscription;
+        private DG.Tweening.Tweener _velocity;
 
         public IObservable<Unit> OnBackgroundSelectedObservable => _backgroundBlocker.OnClickAsObservable();
         public IObservable<Unit> OnOpenSelectedObservable => _openButton.OnClickAsObservable();

@@ -9,6 +9,7 @@ using Zenlanix.Tools;
 using Zenlanix.Tools.Repositories;
 using Zenlanix.UiManagment.PageComponents;
 using UniRx;
+using Zenlanix.CameraManagment;
 
 namespace Zenlanix.Components.SessionRightMenu
 {

@@ -2,7 +2,6 @@ using DG.Tweening;
 using Zenlanix.EventSystem;
 using Zenlanix.Global;
 using Zenlanix.UiManagment.PageComponents;
-using Zenlanix.UiManagment.Sim;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

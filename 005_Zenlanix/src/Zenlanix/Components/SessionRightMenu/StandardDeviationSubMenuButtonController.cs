@@ -2,7 +2,6 @@ using System;
 using SegmentAnalytics;
 using UniRx;
 using Zenlanix.UiManagment.Pages;
-using SaveLoadSystem;
 using UnityEngine;
 using Zenject;
 
@@ -57,10 +56,10 @@ namespace Zenlanix.Components.SessionRightMenu
             });
         }
 
-        public void HighlightButton(bool active)
+        public void HighlightButton(bool highlight)
         {
-            _model.IsActive = active;
-            UpdateViewToState(active);
+            _model.IsActive = highlight;
+            UpdateViewToState(highlight);
         }
 
         private void OnSubMenuSelected(StandardDeviationSubMenuButtonController button)

@@ -1,8 +1,6 @@
 using DataSystem;
-using SaveLoadSystem;
 using UniRx;
 using Zenlanix.Global.Settings;
-using UI.CustomTooltips;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -54,7 +52,7 @@ namespace Zenlanix.Components.SessionRightMenu
             UpdateViewToState(false);
         }
         
-        protected virtual void UpdateViewToState(bool isHighlighted)
+        protected virtual void UpdateViewToState(bool isHighlighted = false)
         {
             // No colouring happens until colour settings have arrived; earlier calls have no
             // effect.

@@ -1,7 +1,5 @@
 using Zenlanix.Components.TargetPractice;
-using Zenlanix.Console;
 using Zenlanix.EventSystem;
-using Zenlanix.EventSystem.Subscriptions;
 using Zenlanix.Global.Settings;
 using Zenlanix.Tools;
 using Zenlanix.UiManagment;

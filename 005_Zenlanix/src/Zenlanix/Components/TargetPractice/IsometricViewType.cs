@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace Zenlanix.Components.TargetPractice
+namespace Zenlanix.CameraManagment
 {
 	/// <summary>
 	/// Isometric is 0, the value of an unassigned field of this type.
@@ -10,6 +10,7 @@ namespace Zenlanix.Components.TargetPractice
 		Isometric,
 		Overhead,
 		Side,
-		Back
+		Back,
+		Num
 	}
 }

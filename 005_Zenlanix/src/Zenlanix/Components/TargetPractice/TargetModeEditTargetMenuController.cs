@@ -12,17 +12,12 @@ using DataSystem;
 using Zenlanix.Global;
 using Zenlanix.Saving;
 using Zenlanix.EventSystem;
-using Zenlanix.Interaction;
 using Zenlanix.UiManagment;
 using Zenlanix.UiManagment.UiData;
 using Zenlanix.Extensions;
-using Zenlanix.Config;
-using Zenlanix.Account;
 using Zenlanix.Tools;
 using Zenlanix.Components.LeftMenu.ShotGroups;
 using Zenlanix.UiManagment.Pages;
-using Zenlanix.Components.Tutorials;
-using Zenlanix.Tutorials;
 using Logger = Zenlanix.Tools.Logger;
 
 namespace Zenlanix.Components.TargetPractice

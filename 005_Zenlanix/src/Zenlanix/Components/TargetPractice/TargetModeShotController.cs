@@ -2,7 +2,6 @@ using System;
 using Zenlanix.ShotProcessing;
 using Zenlanix.EventSystem;
 using Zenlanix.Tools;
-using Zenlanix.TargetPractice;
 using UniRx;
 using Zenject;
 using DataSystem;

@@ -1,4 +1,3 @@
-using Zenlanix.Components.FSXEventSystem;
 using Zenlanix.EventSystem;
 using Zenlanix.Extensions;
 using Zenlanix.UiManagment;

@@ -1,4 +1,4 @@
-using PRIBEVIO.SubscriptionInfo;
+using static PRIBEVIO.SubscriptionInfo;
 using UnityEngine;
 
 namespace Zenlanix.PLM.Subscription

@@ -1,6 +1,7 @@
 using System;
 using Zenlanix.Saving;
 using Zenlanix.UnitDisplay;
+using Zenlanix.EventSystem;
 
 namespace Zenlanix.PathTree.EventContainers
 {

@@ -1,5 +1,4 @@
 using System;
-using DataStructures;
 using Zenlanix.ColorChangeSystem;
 using Zenlanix.DataStructures;
 using Zenlanix.DataStructures.Club;

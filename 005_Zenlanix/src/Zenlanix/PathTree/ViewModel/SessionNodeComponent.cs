@@ -1,11 +1,11 @@
 using System;
 using System.Linq;
-using DataStructures;
 using DataSystem;
 using Zenlanix.UnitDisplay;
 using TMPro;
 using UnityEngine;
 using Zenject;
+using Zenlanix.EventSystem;
 
 namespace Zenlanix.PathTree.ViewModel
 {

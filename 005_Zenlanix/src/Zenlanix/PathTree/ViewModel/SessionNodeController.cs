@@ -7,7 +7,6 @@ namespace Zenlanix.PathTree.ViewModel
     using System.Collections.Generic;
     using DataStructures.Shot;
     using Zenlanix.PathTree.EventContainers;
-    using ScriptableObjects;
     using UnityEngine;
     using UnityEngine.UI;
     using UnityUIExtensions;

@@ -7,7 +7,6 @@ using Zenlanix.ColorChangeSystem;
 using Zenlanix.EventSystem;
 using Zenlanix.Extensions;
 using Zenlanix.Global;
-using Zenlanix.Localization;
 using Zenlanix.UiManagment;
 using Zenlanix.UiManagment.Pages;
 using System.Collections;

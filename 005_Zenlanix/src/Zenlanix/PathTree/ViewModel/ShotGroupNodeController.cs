@@ -9,7 +9,6 @@ namespace Zenlanix.PathTree.ViewModel
     using EventContainers;
     using EventSystem;
     using Extensions;
-    using ScriptableObjects;
     using Tools;
     using UnityEngine;
     using UnityEngine.UI;
@@ -475,7 +474,7 @@ namespace Zenlanix.PathTree.ViewModel
                 {
                     ShotNodeController shotNode = this._shotNodeControllerList[i];
                     if(shotNode.IsSelected)
-                        shotNode.SetSelectionToggle(isSelection: false);
+                        shotNode.SetSelectionToggle(isToggleSelected: false);
                 }
             }
         }

@@ -12,13 +12,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Zenlanix.ColorChangeSystem.ColorThemes;
-using Zenlanix.Paths;
 using Zenlanix.Tools;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
 using Zenject;
+using Zenlanix.EventSystem;
 
 namespace Zenlanix.PathTree.ViewModel
 {

@@ -1,7 +1,6 @@
 using System;
 using Zenlanix.Mobile;
 using Zenlanix.UnitDisplay;
-using SessionsLegacy.Shared.Features.SDK.PerformanceProcessing.Types;
 using Zenlanix.Tools;
 using UnityEngine;
 

@@ -1,14 +1,12 @@
 using System;
 using System.Collections.Generic;
 using Castle.Core.Internal;
-using DataStructures;
 using DataSystem;
 using Zenlanix.DataStructures.Club;
 using Zenlanix.DataStructures.Shot;
-using Zenlanix.DataStructures.Shot.ShotGroupDataModel;
+using static Zenlanix.DataStructures.Shot.ShotGroupDataModel;
 using Zenlanix.EventSystem;
 using Zenlanix.Events;
-using Zenlanix.InventorySystem;
 using Zenlanix.PathTree.EventContainers;
 using Zenlanix.Tools;
 using Zenlanix.UnitDisplay;

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using DataStructures;
-using Zenlanix.DataStructures.Shot.ShotGroupDataModel;
+using static Zenlanix.DataStructures.Shot.ShotGroupDataModel;
 using Zenlanix.PathTree.EventContainers;
 using Zenlanix.Tools;
 using Zenlanix.UnitDisplay;

@@ -5,6 +5,7 @@ using Assets.Scripts.Zenlanix.PathTree.Nodes;
 using Zenlanix.ColorChangeSystem;
 using Zenlanix.Repositories;
 using Zenlanix.Tools;
+using Zenlanix.Global;
 using Zenlanix.UiManagment;
 using Zenlanix.UiManagment.Pages;
 using Zenlanix.UiManagment.PageComponents;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Zenlanix.Mobile;
 using Zenlanix.UnitDisplay;
-using Sessions.Shared.Features.SDK.PerformanceProcessing.Types;
 
 namespace Zenlanix.PathTree.ViewModel
 {

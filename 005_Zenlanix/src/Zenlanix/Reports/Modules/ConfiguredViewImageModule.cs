@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using Zenlanix.Reports.Modules.DataSources;
 using Zenlanix.Reports.Modules.Interfaces;
 using UnityEngine;
+using LogColors = Zenlanix.Tools.LogColors;
 
 namespace Zenlanix.Reports.Modules
 {

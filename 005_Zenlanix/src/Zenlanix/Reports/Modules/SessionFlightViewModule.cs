@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Zenlanix.DataStructures.Shot.ShotGroupDataModel;
+using static Zenlanix.DataStructures.Shot.ShotGroupDataModel;
 using Zenlanix.Reports.Modules.DataSources;
 using UnityEngine;
 

@@ -1,8 +1,9 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Zenlanix.DataStructures.Shot.ShotGroupDataModel;
+using static Zenlanix.DataStructures.Shot.ShotGroupDataModel;
 using Zenlanix.Reports.Modules.DataSources;
 using UnityEngine;
+using Zenlanix.CameraManagment;
 
 namespace Zenlanix.Reports.Modules
 {

@@ -3,7 +3,7 @@ using System.IO;
 using Assets.Scripts.Data.PerformanceFittingComponents;
 using Assets.Scripts.Zenlanix.PerformanceFitting.Data.ClubTesting;
 using Assets.Scripts.Zenlanix.Workflow.WorkflowStates;
-using Zenlanix.DataStructures.Shot.ShotGroupDataModel;
+using static Zenlanix.DataStructures.Shot.ShotGroupDataModel;
 using Zenlanix.Reports.Modules.DataSources;
 using UnityEngine;
 

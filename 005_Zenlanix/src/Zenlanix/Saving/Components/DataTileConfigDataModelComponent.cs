@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Zenlanix.EventSystem;
 using System;
-using Zenlanix.SaveData.DataModelStructs;
 using Zenject;
 using SegmentAnalytics;
 

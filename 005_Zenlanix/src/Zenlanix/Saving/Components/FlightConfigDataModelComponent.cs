@@ -6,7 +6,7 @@ using Logger = Zenlanix.Tools.Logger;
 using EventManager = Zenlanix.EventSystem.EventManager;
 using System;
 using System.Collections.Generic;
-using PRIBEVIO.SubscriptionInfo;
+using static PRIBEVIO.SubscriptionInfo;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;

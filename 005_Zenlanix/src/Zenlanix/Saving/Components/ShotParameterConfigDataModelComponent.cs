@@ -6,6 +6,8 @@ using SegmentAnalytics;
 using Zenject;
 using UnityEngine;
 using UnityEngine.UI;
+using LogColors = Zenlanix.Tools.LogColors;
+using Zenlanix.EventSystem;
 
 namespace Zenlanix.Saving.Components
 {

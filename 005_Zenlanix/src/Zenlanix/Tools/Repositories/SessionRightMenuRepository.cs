@@ -35,11 +35,11 @@ namespace Zenlanix.Tools.Repositories
             _serviceFacade = serviceFacade;
             ButtonModels = new();
             ButtonObservables = new();
-            // Every MenuButtonType except BLANK gets a model that starts inactive, so the lookups
-            // below find any non-BLANK type.
+            // Every MenuButtonType except None gets a model that starts inactive, so the lookups
+            // below find any type other than None.
             foreach (var enumObj in Enum.GetValues(typeof(MenuButtonType)))
             {
-                if (enumObj is not MenuButtonType buttonType || buttonType == MenuButtonType.BLANK)
+                if (enumObj is not MenuButtonType buttonType || buttonType == MenuButtonType.None)
                     continue;
 
                 var model = new RightMenuEventModel()

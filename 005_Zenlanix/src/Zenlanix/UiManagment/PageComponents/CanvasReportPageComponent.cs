@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using DataSystem;
-using Zenlanix.Auth.Data;
 using Zenlanix.EventSystem;
 using Zenlanix.Extensions;
 using Zenlanix.Reports.Components;

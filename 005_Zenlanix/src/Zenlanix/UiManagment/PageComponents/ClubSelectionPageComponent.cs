@@ -2,7 +2,6 @@ using Zenlanix.EventSystem;
 using Zenlanix.Extensions;
 using Zenlanix.UiManagment.Pages;
 using TMPro;
-using UI.Tools;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,4 @@
-using ZenlanixSDK;
 using Zenlanix.Extensions;
-using Zenlanix.Structures;
 using Zenlanix.Tools.ColorSelector;
 using Zenlanix.UiManagment.Pages;
 using UniRx;
@@ -8,6 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
 using Zenlanix.EventSystem;
+using Zenlanix.Components.ClubsAndTagsSelectionMenu;
 
 namespace Zenlanix.UiManagment.PageComponents
 {

@@ -2,8 +2,6 @@ using System.Collections;
 using DataSystem;
 using Zenlanix.EventSystem;
 using Zenlanix.Extensions;
-using Zenlanix.Players.Data;
-using Zenlanix.Structures;
 using Zenlanix.Tags;
 using Zenlanix.UiManagment.Pages;
 using Zenlanix.UiManagment.UiData;
@@ -172,7 +170,7 @@ namespace Zenlanix.UiManagment.PageComponents
             _uiManager.ShowPopup<AnalysisConfigurationPage>();
             // Resume is only shown when an active player exists and has at least one session; a
             // null player gives false.
-            _resumeButton?.SetActive(_dataSystemFacade.GetActivePlayer()?.Sessions.Count > 0);
+            _resumeButton?.SetActive(_dataSystemFacade.GetActivePlayer()?.sessions.Count > 0);
         }
 
         private void HideConfigurationPage() => 

@@ -170,7 +170,7 @@ namespace Zenlanix.UiManagment.PageComponents
                     _emailInput.text = "";
                 }
 
-                _userNameInput.text = _player.PlayerName;
+                _userNameInput.text = _player.playerName;
             }
             else
             {
@@ -314,13 +314,13 @@ namespace Zenlanix.UiManagment.PageComponents
 
                 player.IsOnlineAccount = true;
                 player.FSXLiveUsername = response.Username;
-                player.PlayerName = response.Username;
+                player.playerName = response.Username;
                 player.Info.FirstName = response.FirstName;
                 player.Info.LastName = response.LastName;
                 player.Info.Email = response.Email;
                 player.Info.PhoneNumber = "";
 
-                player.AuthToken = authToken;
+                player.authToken = authToken;
 
                 player.RememberMe = true;
 

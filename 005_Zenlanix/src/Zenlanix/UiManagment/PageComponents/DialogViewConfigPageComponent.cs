@@ -1,7 +1,4 @@
-using Zenlanix.Context;
 using Zenlanix.EventSystem;
-using Zenlanix.EventSystem.Events;
-using Zenlanix.EventSystem.EventStructs;
 using Zenlanix.UiManagment.Pages;
 using UnityEngine;
 

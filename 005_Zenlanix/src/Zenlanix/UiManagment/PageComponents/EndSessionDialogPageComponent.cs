@@ -61,7 +61,7 @@ namespace Zenlanix.UiManagment.PageComponents
 
             // Awake and OnDestroy pair the show and hide notifications, so each shown view is
             // hidden exactly once.
-            _uiManager.OnShowComponentView(nameof(ConfirmEndSessionDialog));
+            _uiManager.OnShowComponentView(nameof(Global.PrefabConstants.ConfirmEndSessionDialog));
         }
 
         private void OnDestroy()
@@ -69,7 +69,7 @@ namespace Zenlanix.UiManagment.PageComponents
             _confirmButton.onClick.RemoveListener(HandleConfirmClick);
             _canelButton.onClick.RemoveListener(HandleCancelClick);
 
-            _uiManager.OnHideComponentView(nameof(ConfirmEndSessionDialog));
+            _uiManager.OnHideComponentView(nameof(Global.PrefabConstants.ConfirmEndSessionDialog));
         }
 
         public GameObject GetPage()

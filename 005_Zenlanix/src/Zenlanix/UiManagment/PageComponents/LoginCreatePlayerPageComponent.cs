@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Assets.Scripts.Zenlanix.UiManagment.Pages;
 using DataSystem;
-using DataSystem.DataModels;
 using Zenlanix.Components.UI;
 using Zenlanix.Coordinators;
 using Zenlanix.Data;
@@ -11,14 +10,11 @@ using Zenlanix.Data.Encryption;
 using Zenlanix.EventSystem;
 using Zenlanix.Extensions;
 using Zenlanix.Pooling;
-using Zenlanix.Structs;
-using Zenlanix.Structs.Player;
 using Zenlanix.Tools;
 using Zenlanix.UiManagment.Pages;
 using Zenlanix.UiManagment.UiData;
 using Zenlanix.Workflows;
 using SelmeDex;
-using SelmeDex.NetworkManagers;
 using SytaTra.Models.Account;
 using SegmentAnalytics;
 using TMPro;
@@ -135,13 +131,13 @@ namespace Zenlanix.UiManagment.PageComponents
         {
             if (_player != null)
             {
-                if (string.IsNullOrEmpty(_player.PlayerName))
+                if (string.IsNullOrEmpty(_player.playerName))
                 {
                     _loginInput.text = "";
                 }
                 else
                 {
-                    _loginInput.text = _player.PlayerName;
+                    _loginInput.text = _player.playerName;
                 }
             }
             else
@@ -273,12 +269,12 @@ namespace Zenlanix.UiManagment.PageComponents
 
             playerToEdit.IsOnlineAccount = true; //login json does not have IsOnlineAccount
             playerToEdit.FSXLiveUsername = response.Username; //login json does not have FSXLiveUsername
-            playerToEdit.PlayerName = response.Username; //login json does not have PlayerName
+            playerToEdit.playerName = response.Username; //login json does not have PlayerName
             playerToEdit.Info.FirstName = response.FirstName;
             playerToEdit.Info.LastName = response.LastName;
             playerToEdit.Info.Email = response.Email;
             playerToEdit.Info.PhoneNumber = "";
-            playerToEdit.AuthToken = authToken; //login json does not have AuthToken
+            playerToEdit.authToken = authToken; //login json does not have AuthToken
             // A missing handedness counts as right-handed; only a value other than "R" gives left,
             // e.g. "R" or null -> "right", "L" -> "left".
             playerToEdit.Info.Handedness = response.Handedness == ReponseRightHandedness || response.Handedness == null ? RightHandednessKey : LeftHandednessKey;

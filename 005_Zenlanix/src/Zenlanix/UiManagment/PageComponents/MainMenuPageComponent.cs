@@ -1,11 +1,9 @@
 using System;
 using System.Collections;
-using Assets.Scripts.Zenlanix.Components.FirstTimeUser;
 using Assets.Scripts.Zenlanix.UiManagment.Pages;
 using DataSystem;
-using DataSystem.DataModels;
+using Assets.Scripts.SaveDataModels;
 using Zenlanix.Coordinators;
-using Zenlanix.Enums;
 using Zenlanix.EventSystem;
 using Zenlanix.Extensions;
 using Zenlanix.Global;

@@ -6,6 +6,7 @@ using Zenlanix.UiManagment.Pages;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
+using Assets.Scripts.UiManagment.PageComponents;
 
 namespace Zenlanix.UiManagment.PageComponents
 {

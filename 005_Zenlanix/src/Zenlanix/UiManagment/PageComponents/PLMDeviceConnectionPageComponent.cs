@@ -1,14 +1,11 @@
 using System;
-using Zenlanix.DeviceConnections;
 using Zenlanix.EventSystem;
 using Zenlanix.Extensions;
 using Zenlanix.Global;
-using Zenlanix.LM;
 using Zenlanix.SDK;
 using Zenlanix.SDK.SDKDataModel;
 using Zenlanix.Tools;
 using Zenlanix.UiManagment.Pages;
-using PRIBEVIO.OrgSettings;
 using TMPro;
 using Unity.Services.Analytics;
 using UnityEngine;
@@ -121,7 +118,7 @@ namespace Zenlanix.UiManagment.PageComponents
         {
             // NONE and INVALID show the error; any other level records the device login and shows
             // license loading.
-            if (subscriptionLevel == PRIBEVIO.SubscriptionInfo.SubscriptionLevel.NONE ||
+            if (subscriptionLevel == PRIBEVIO.SubscriptionInfo.SubscriptionLevel.None ||
                 subscriptionLevel == PRIBEVIO.SubscriptionInfo.SubscriptionLevel.INVALID)
             {
                 SetActiveErrorMessage(true);

@@ -1,14 +1,9 @@
-using Zenlanix.CoroutineService;
 using Zenlanix.EventSystem;
 using Zenlanix.Extensions;
-using Zenlanix.LM;
 using Zenlanix.PerformanceFitting;
-using Zenlanix.PlayerPreference;
 using Zenlanix.Tools;
 using Zenlanix.UiManagment.Pages;
 using Zenlanix.UiManagment.PageComponents;
-using Zenlanix.Users;
-using Zenlanix.Utils;
 using Zenlanix.Workflow;
 using TMPro;
 using UnityEngine;

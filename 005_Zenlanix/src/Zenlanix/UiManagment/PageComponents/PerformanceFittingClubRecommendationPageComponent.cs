@@ -7,7 +7,6 @@ using DG.Tweening;
 using Zenlanix.Components;
 using Zenlanix.EventSystem;
 using Zenlanix.Extensions;
-using Zenlanix.LM;
 using Zenlanix.PerformanceFitting;
 using Zenlanix.Tools;
 using Zenlanix.UiManagment.Pages;

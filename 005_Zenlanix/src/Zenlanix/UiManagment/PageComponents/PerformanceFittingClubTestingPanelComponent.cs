@@ -1,5 +1,4 @@
 using Zenlanix.Extensions;
-using Zenlanix.LM;
 using Zenlanix.Tools;
 using Zenlanix.UiManagment.Pages;
 using Zenlanix.UiManagment.PageComponents;

@@ -3,7 +3,6 @@ using Zenlanix.EventSystem;
 using Zenlanix.Extensions;
 using Zenlanix.Tools;
 using Zenlanix.UiManagment.Pages;
-using Zenlanix.Users;
 using Zenlanix.Workflows;
 using UnityEngine;
 using Zenject;

@@ -1,17 +1,16 @@
 using System;
 using Zenlanix.EventSystem;
 using Zenlanix.Flight;
-using Zenlanix.Flight.BallData;
-using Zenlanix.Flight.ClubData;
 using Zenlanix.ShotProcessing;
 using Zenlanix.UiManagment.Panels;
-using Zenlanix.UiManagment.Podiums;
 using TMPro;
 using UniRx;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using Zenject;
+using Zenlanix.UiManagment.Pages;
+using Zenlanix.Extensions;
 
 namespace Zenlanix.UiManagment.PageComponents
 {

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Zenlanix.AppModules.WidgetsV2;
 using Zenlanix.ColorChangeSystem;
 using Zenlanix.EventSystem;
 using Zenlanix.Extensions;
 using Zenlanix.Saving;
 using Zenlanix.UiManagment.Pages;
-using Zenlanix.UiManagment.Pages.UnityScenePages;
 using Zenlanix.UnitDisplay;
 using MiveZa.UI;
 using MiveZa.UI.Reports.ClubScreen;

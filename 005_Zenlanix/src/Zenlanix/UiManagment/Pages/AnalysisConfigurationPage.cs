@@ -3,7 +3,6 @@ using Zenlanix.ContainerManagment;
 using Zenlanix.EnvironmentControl;
 using Zenlanix.EventSystem;
 using Zenlanix.Saving;
-using Zenlanix.UiManagment.Managers;
 using Zenlanix.UiManagment.PageComponents;
 using Zenlanix.UiManagment.SubPages;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using Zenlanix.UiManagment.Managers;
 
 namespace Zenlanix.UiManagment.Pages
 {

@@ -1,6 +1,5 @@
 using Zenlanix.EventSystem;
 using Zenlanix.Saving;
-using Zenlanix.UiManagment.Managers;
 using Zenlanix.UiManagment.PageComponents;
 using Zenject;
 

@@ -9,9 +9,7 @@ using Zenlanix.UiManagment.SubPages;
 using Zenlanix.Extensions;
 using UnityEngine;
 using UniRx;
-using Zenlanix.Estimation;
 using Zenlanix.Saving;
-using Zenlanix.UiManagment.Managers;
 using Zenlanix.UiManagment.UiData;
 using Zenject;
 

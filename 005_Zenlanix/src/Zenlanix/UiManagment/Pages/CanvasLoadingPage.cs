@@ -1,4 +1,3 @@
-using Zenlanix.UiManagment.Managers;
 using Zenlanix.UiManagment.PageComponents;
 using Zenlanix.UiManagment.UiData;
 

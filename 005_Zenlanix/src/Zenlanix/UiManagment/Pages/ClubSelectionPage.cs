@@ -4,7 +4,6 @@ using Assets.Scripts.Data.PerformanceFittingComponents;
 using Assets.Scripts.Zenlanix.UiManagment.UiData;
 using Assets.Scripts.Zenlanix.Workflow.WorkflowStates;
 using Zenlanix.EventSystem;
-using Zenlanix.UiManagment.Managers;
 using Zenlanix.UiManagment.PageComponents;
 using Zenlanix.UiManagment.UiData;
 using Zenject;

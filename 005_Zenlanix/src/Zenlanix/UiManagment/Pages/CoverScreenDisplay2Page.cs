@@ -1,6 +1,5 @@
 using Zenlanix.EventSystem;
 using Zenlanix.Saving;
-using Zenlanix.UiManagment.Managers;
 
 namespace Zenlanix.UiManagment.Pages
 {

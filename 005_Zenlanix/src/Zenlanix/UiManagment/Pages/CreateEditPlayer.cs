@@ -1,7 +1,5 @@
 using DataSystem;
-using Zenlanix.Iso;
 using Zenlanix.Saving;
-using Zenlanix.UiManagment.Managers;
 using Zenlanix.UiManagment.PageComponents;
 using Zenlanix.UiManagment.UiData;
 using UnityEngine;

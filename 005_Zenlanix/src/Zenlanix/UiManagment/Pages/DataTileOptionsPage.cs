@@ -1,8 +1,4 @@
-using Zenlanix.UiManagment.Managers;
 using Zenlanix.UiManagment.SubPages;
-using Zenlanix.UiManagment.UiElements;
-using Zenlanix.UiManagment.UiWidgets;
-using Zenlanix.UiManagment.Utils;
 using UnityEngine;
 using Zenlanix.EventSystem;
 using Zenlanix.Saving;

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using Zenlanix.ContainerManagment;
 using Zenlanix.EventSystem;
-using Zenlanix.FileSystem;
 using Zenlanix.Saving;
-using Zenlanix.UiManagment.Managers;
 using Zenlanix.UiManagment.PageComponents;
 using Zenlanix.UiManagment.SubPages;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using Zenlanix.Extensions;
-using Zenlanix.UiManagment.Managers;
 using UnityEngine;
 
 namespace Zenlanix.UiManagment.Pages

@@ -1,6 +1,5 @@
 using Zenlanix.Components.UI;
 using Zenlanix.Saving;
-using Zenlanix.UiManagment.Managers;
 
 namespace Zenlanix.UiManagment.Pages
 {

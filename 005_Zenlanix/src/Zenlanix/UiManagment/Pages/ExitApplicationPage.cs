@@ -1,5 +1,4 @@
 using Zenlanix.Saving;
-using Zenlanix.UiManagment.Managers;
 using UnityEngine;
 
 namespace Zenlanix.UiManagment.Pages

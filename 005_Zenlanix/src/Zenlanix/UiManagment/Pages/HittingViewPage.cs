@@ -1,6 +1,4 @@
-using Zenlanix.Iso;
 using Zenlanix.Saving;
-using Zenlanix.UiManagment.Managers;
 using Zenlanix.UiManagment.PageComponents;
 using Zenlanix.UiManagment.UiData;
 using UnityEngine;

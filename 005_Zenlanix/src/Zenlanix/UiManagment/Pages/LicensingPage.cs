@@ -1,4 +1,3 @@
-using Zenlanix.UiManagment.Components;
 using Zenlanix.Saving;
 using UnityEngine;
 

@@ -3,6 +3,7 @@ using Zenlanix.Extensions;
 using Zenlanix.UiManagment.UiData;
 using UnityEngine;
 using UnityEngine.UI;
+using Zenlanix.EventSystem;
 
 namespace Zenlanix.UiManagment.Pages
 {

@@ -1,8 +1,6 @@
 using Zenlanix.EnvironmentControl;
-using Zenlanix.EquipmentManagement;
 using Zenlanix.EventSystem;
 using Zenlanix.Extensions;
-using Zenlanix.Saving.Models;
 using Zenlanix.UiManagment.Pages;
 using Zenlanix.UiManagment.PageComponents;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using Zenlanix.UiManagment.Elements;
 using UnityEngine;
 
 namespace Zenlanix.UiManagment.Pages

@@ -1,10 +1,7 @@
 using System.Collections.Generic;
 using Zenlanix.EnvironmentControl;
-using Zenlanix.EquipmentManagement;
 using Zenlanix.EventSystem;
 using Zenlanix.Saving;
-using Zenlanix.Saving.Models;
-using Zenlanix.UiManagment.Elements;
 using Zenlanix.UiManagment.PageComponents;
 using Zenlanix.UiManagment.SubPages;
 using Zenject;

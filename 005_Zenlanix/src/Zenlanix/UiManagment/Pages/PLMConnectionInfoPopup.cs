@@ -5,7 +5,6 @@ using Zenlanix.PLM.Features;
 using Zenlanix.SDK;
 using Zenlanix.SDK.SDKDataModel;
 using Zenlanix.Saving;
-using Zenlanix.ServicesLocator;
 using Zenlanix.Tools;
 using TMPro;
 using UnityEngine.UI;
@@ -31,7 +30,7 @@ namespace Zenlanix.UiManagment.Pages
         /// Holds the last paid level seen while logged in with a clam device. NONE is never stored
         /// here.
         /// </summary>
-        private SubscriptionInfo.SubscriptionLevel _previousSubscription = SubscriptionInfo.SubscriptionLevel.NONE;
+        private SubscriptionInfo.SubscriptionLevel _previousSubscription = SubscriptionInfo.SubscriptionLevel.None;
         
         private TMP_Text _headerText;
         
@@ -107,12 +106,12 @@ namespace Zenlanix.UiManagment.Pages
                     {
                         switch (sub)
                         {
-                            case SubscriptionInfo.SubscriptionLevel.BASIC:
-                            case SubscriptionInfo.SubscriptionLevel.SILVER:
-                            case SubscriptionInfo.SubscriptionLevel.GOLD:
+                            case SubscriptionInfo.SubscriptionLevel.Basic:
+                            case SubscriptionInfo.SubscriptionLevel.Silver:
+                            case SubscriptionInfo.SubscriptionLevel.Gold:
                                 _previousSubscription = sub;
                                 break;
-                            case SubscriptionInfo.SubscriptionLevel.NONE:
+                            case SubscriptionInfo.SubscriptionLevel.None:
                                 // Don't handle
                                 break;
                             default:

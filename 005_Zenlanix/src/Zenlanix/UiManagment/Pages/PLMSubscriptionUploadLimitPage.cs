@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using SytaTra.Models.Sessions;
 using Zenlanix.Networking.Data;
+using NetworkingSessionModel = Zenlanix.Networking.Data.NetworkingSessionModel;
 using Zenlanix.Saving;
 using Zenlanix.Tools;
 using Zenlanix.UiManagment.PageComponents;
@@ -103,7 +104,7 @@ namespace Zenlanix.UiManagment.Pages
 
             // loadAction runs only after the delete succeeds, and on the main thread. A failure
             // calls nothing.
-            _ = ServiceLocator.Instance.NetworkManager.DeleteSession(new DeleteSessionParams
+            ServiceLocator.Instance.NetworkManager.DeleteSession(new DeleteSessionParams
                 {
                     SessionGuid = new System.Guid(sessionModel.Guid),
                     AuthorizationToken = new System.Guid(authToken)

@@ -7,9 +7,7 @@ using Zenlanix.Saving;
 using Zenlanix.ShotProcessing;
 using Zenlanix.UiManagment.PageComponents;
 using Zenlanix.UiManagment.UiData;
-using Zenlanix.Unity.UI.Modal;
 using Zenlanix.UnitDisplay;
-using PlayerPrefUtils.Enums;
 using UnityEngine;
 
 namespace Zenlanix.UiManagment.Pages

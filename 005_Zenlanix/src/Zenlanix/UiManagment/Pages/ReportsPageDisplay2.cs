@@ -1,5 +1,4 @@
 using Zenlanix.EventSystem;
-using Zenlanix.Unity.UI.Modal;
 
 namespace Zenlanix.UiManagment.Pages
 {

@@ -1,4 +1,3 @@
-using Zenlanix.Unity.UI.Modal;
 
 namespace Zenlanix.UiManagment.Pages
 {

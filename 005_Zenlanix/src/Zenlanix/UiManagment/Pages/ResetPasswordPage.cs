@@ -3,7 +3,6 @@ using DG.Tweening;
 using Zenlanix.EventSystem;
 using SytaTra.Models.Account;
 using Zenlanix.Tools;
-using Zenlanix.Unity.UI.Modal;
 
 namespace Zenlanix.UiManagment.Pages
 {

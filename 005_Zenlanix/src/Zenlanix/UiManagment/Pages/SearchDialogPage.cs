@@ -5,7 +5,6 @@ using Zenlanix.Tools;
 using Zenlanix.UiManagment.UiData;
 using PRIBEVIO;
 using PlayerPrefUtils;
-using PlayerPrefUtils.Enums;
 
 namespace Zenlanix.UiManagment.Pages
 {
@@ -116,7 +115,7 @@ namespace Zenlanix.UiManagment.Pages
                                                                  // The passed username is not used, so any match
                                                                  // leads to the same popup change.
                                                                  _uiManager
-                                                                             .CreatePage<Unity.UI.Modal.InformationPopup>()
+                                                                             .CreatePage<InformationPopup>()
                                                                              .SetMessageData("User Mismatch", $"The registered user '{usernameFromDevice}' does not match the input username '{logInName}'");
                                                                  Logger.LogError($"SearchDialogPage : {usernameFromDevice} does not match log in = {logInName} or existing = {existingName}");
                                                              }

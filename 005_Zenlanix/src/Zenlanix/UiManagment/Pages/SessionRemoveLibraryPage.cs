@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Zenlanix.EventSystem;
 using Zenlanix.Networking.Data;
+using NetworkingSessionModel = Zenlanix.Networking.Data.NetworkingSessionModel;
 using Zenlanix.UiManagment.PageComponents;
 using Zenlanix.UiManagment.Panels;
 using Zenlanix.UiManagment.UiData;

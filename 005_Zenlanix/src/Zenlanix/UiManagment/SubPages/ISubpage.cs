@@ -11,6 +11,7 @@ namespace Zenlanix.UiManagment.SubPages
         void SetActive(bool isActive);
         void SetContainerData();
         string GetSubpageId();
+        void Dispose();
 
     }
 }

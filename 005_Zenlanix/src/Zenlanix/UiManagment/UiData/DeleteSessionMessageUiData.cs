@@ -1,5 +1,4 @@
 using DataSystem;
-using DataSystem.HistorySession;
 
 namespace Zenlanix.UiManagment.UiData
 {

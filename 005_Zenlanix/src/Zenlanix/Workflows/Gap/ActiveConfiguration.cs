@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Zenlanix.DataStructures.Club;
-using Zenlanix.Workflows.DataSystem;
+using DataSystem;
 using UnityEngine;
 using Zenject;
 

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Zenlanix.Extensions;
 using Zenlanix.Pooling;
 using Zenlanix.ShotProcessing;
-using Zenlanix.Workflows.DataSystem;
+using DataSystem;
 using TMPro;
 using UnityEngine;
 using Zenject;

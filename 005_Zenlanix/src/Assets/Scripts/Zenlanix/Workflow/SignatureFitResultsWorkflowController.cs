@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Assets.Scripts.Zenlanix.PerformanceFitting;
-using Assets.Scripts.Zenlanix.PerformanceFitting.DecisionRecommendationTools;
 using Assets.Scripts.Zenlanix.PerformanceFitting.Data.Optimal;
 using Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates;
 using Assets.Scripts.Zenlanix.Workflow.WorkflowStates;

@@ -10,12 +10,10 @@ using TMPro;
 using Zenject;
 using Zenlanix.Extensions;
 using PRIBEVIO;
-using PRIBEVIO.StatusData;
+using static PRIBEVIO.StatusData;
 using Zenlanix.UnitDisplay;
 using Zenlanix.Tools;
 using Zenlanix.EventSystem;
-using Zenlanix.EventSystem.NodeEvents;
-using Zenlanix.EventSystem.SessionEvents;
 using Zenlanix.DataStructures.Club;
 using Zenlanix.DataStructures.Shot;
 using Zenlanix.Tools.Components.LeftMenu;
@@ -356,7 +354,7 @@ namespace MiveZa.UI.Reports.ClubScreen
                     ellipseObj.GetTransform().localRotation = Quaternion.identity;
 
                     _ellipsePool.AddPoolable(ellipseObj);
-                    ellipseObj.InitializePooledObject(isActive: false);
+                    ellipseObj.InitializePooledObject(isObjectActive: false);
                 }
             }
 

@@ -190,7 +190,7 @@ namespace MiveZa.UI.Reports.ClubScreen
                 .AddTo(this);
 
             _sessionDataSource.OnSetActiveShotAsNullObservable
-                .Subscribe(delegate { ClearData(); })
+                .Subscribe(delegate (Unit _) { ClearData(); })
                 .AddTo(this);
 
             // The session-ended event may fire off the main thread. ObserveOnMainThread makes sure
@@ -991,7 +991,7 @@ namespace MiveZa.UI.Reports.ClubScreen
             Vector2 dirVector = new Vector2(1, 0);
             // The white line has its pivot at its left centre, so it grows from the ball at the
             // origin. Rotating the unit X vector gives the direction of its far end.
-            dirVector = dirVector.RotateVector2D(-fAngDegs);
+            dirVector = Vector2DUtils.RotateVector2D(dirVector, -fAngDegs);
 
             float whiteLineWidth = m_BallPathWhiteLine.GetComponent<RectTransform>().sizeDelta.x;
             // The ball is placed one line-width along that direction. With a 200-unit line the

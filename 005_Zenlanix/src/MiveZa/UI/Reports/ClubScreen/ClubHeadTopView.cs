@@ -1,10 +1,9 @@
 using System;
 using System.Collections.Generic;
 using SelmeDex.Models;
-using PRIBEVIO.StatusData;
+using static PRIBEVIO.StatusData;
 using FSXBallNormalization;
 using Zenlanix.DataStructures.Club;
-using Zenlanix.DataStructures.Company;
 using Zenlanix.EventSystem;
 using Zenlanix.Pooling;
 using Zenlanix.Tools.ShotTree.Models;
@@ -22,7 +21,8 @@ using Vector3 = UnityEngine.Vector3;
 using Zenlanix;
 using Zenlanix.Settings;
 using Zenlanix.Tools.Components.LeftMenu;
-using LinqExtensions = Zenlanix.Tools.Extensions.LinqExtensions;
+using Zenlanix.Extensions;
+using LogColors = Zenlanix.Tools.LogColors;
 
 namespace MiveZa.UI.Reports.ClubScreen
 {
@@ -226,7 +226,7 @@ namespace MiveZa.UI.Reports.ClubScreen
             if (direction == _currentHandedness) return;
             
             _currentHandedness = direction;
-            SetLeftHanded(_currentHandedness == ShotDirection.Left);
+            SetLeftHanded(_currentHandedness == ShotDirection.LeftHanded);
             RotateClubHead(m_fCurrClubFaceAngle);
         }
 
@@ -552,7 +552,7 @@ namespace MiveZa.UI.Reports.ClubScreen
 
             }
             
-            SetLeftHanded(_currentHandedness == ShotDirection.Left);
+            SetLeftHanded(_currentHandedness == ShotDirection.LeftHanded);
         }
 
         public void ResetValuesForShot(bool isLeftHanded, ClubType clubType, string clubName)
@@ -729,7 +729,7 @@ namespace MiveZa.UI.Reports.ClubScreen
                 // For right-handed players a negative face angle is flipped positive; other
                 // handedness uses the stored signed value. The stored m_fCurrClubFaceAngle is
                 // used, not the argument.
-                rot.z = _currentHandedness == ShotDirection.Right ? m_fCurrClubFaceAngle < 0 ? m_fCurrClubFaceAngle * (-1) : m_fCurrClubFaceAngle : m_fCurrClubFaceAngle;
+                rot.z = _currentHandedness == ShotDirection.RightHanded ? m_fCurrClubFaceAngle < 0 ? m_fCurrClubFaceAngle * (-1) : m_fCurrClubFaceAngle : m_fCurrClubFaceAngle;
                 rot = rot.NormalizeEulerAngles();
                 _activeClub.eulerAngles = rot;
                 

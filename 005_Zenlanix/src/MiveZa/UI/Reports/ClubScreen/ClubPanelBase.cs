@@ -6,7 +6,6 @@ using Zenject;
 using Zenlanix;
 using Zenlanix.Tools;
 using Zenlanix.DataStructures;
-using Zenlanix.Caching;
 using Zenlanix.Repositories;
 using Zenlanix.EventSystem;
 

@@ -7,7 +7,6 @@ using Zenlanix.DataStructures.Club;
 using Zenlanix.EventSystem;
 using Zenlanix.Tools.ShotTree.Models;
 using Zenlanix.UnitDisplay;
-using MiveZa.UI.AnalysisResults.Models;
 using MiveZa.UI.Reports;
 using TMPro;
 using UniRx;
@@ -90,7 +89,7 @@ namespace MiveZa.UI.Reports.ClubScreen
 		{
 			base.Start();
 			_sessionDataSource.OnShotSetAsActiveObservable.Subscribe(OnShotSetAsActive).AddTo(this);
-			_sessionDataSource.OnSetActiveShotAsNullObservable.Subscribe(delegate
+			_sessionDataSource.OnSetActiveShotAsNullObservable.Subscribe(delegate (Unit _)
 			{
 				ClearData();
 			}).AddTo(this);
@@ -100,7 +99,7 @@ namespace MiveZa.UI.Reports.ClubScreen
 			}, delegate(Action h)
 			{
 				EventManager.Instance.GetEvent<OnSessionEndedEvent>().simpleEvent -= h;
-			}).ObserveOnMainThread().Subscribe(delegate
+			}).ObserveOnMainThread().Subscribe(delegate (Unit _)
 			{
 				ClearData();
 			}).AddTo(this);

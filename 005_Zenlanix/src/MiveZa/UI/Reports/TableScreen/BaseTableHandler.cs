@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Zenlanix.UnitDisplay;
-using UI.Reports.TableScreen;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using DataSystem;
-using Zenlanix.Analytic;
 using Zenlanix.DataStructures.Shot;
 using Zenlanix.EventSystem;
 using Zenlanix.Tools;

@@ -1,8 +1,6 @@
 using System;
-using Zenlanix.Repositories.Core.Settings;
 using Zenlanix.Tools;
 using Zenlanix.Tools.Components.LeftMenu;
-using Zenlanix.Ui.Core;
 using QuickEye.UIToolkit;
 using System.Linq;
 using UniRx;

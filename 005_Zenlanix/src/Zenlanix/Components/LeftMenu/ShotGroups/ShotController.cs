@@ -3,7 +3,6 @@ using Zenlanix.Repositories;
 using Zenlanix.Tools.Components.LeftMenu;
 using Zenlanix.Tools.ShotTree.Models;
 using Zenlanix.UnitDisplay;
-using Zenlanix.Ui.TopMenu;
 using QuickEye.UIToolkit;
 using UniRx;
 using UnityEngine;

@@ -1,6 +1,4 @@
-using Zenlanix.Components.Navigator.Item;
-
-namespace Zenlanix.Components.Navigator.IItemSystem
+namespace Zenlanix.ShotTree
 {
     public interface IItem
     {

@@ -1,6 +1,4 @@
-using Zenlanix.Components.Navigator.IItemSystem;
-
-namespace Zenlanix.Components.Navigator.Item
+namespace Zenlanix.ShotTree
 {
     /// <summary>
     /// Toggle reports the new enabled state; edit passes only the item.

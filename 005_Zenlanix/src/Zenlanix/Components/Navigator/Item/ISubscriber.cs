@@ -1,4 +1,4 @@
-namespace Zenlanix.Components.Navigator.Item
+namespace Zenlanix.ShotTree
 {
     public interface ISubscriber
     {

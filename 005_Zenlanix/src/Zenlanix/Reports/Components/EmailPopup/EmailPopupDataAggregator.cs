@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using Zenlanix.Base;
 using DataSystem;
 using Zenject;
+using LogColors = Zenlanix.Tools.LogColors;
 
 namespace Zenlanix.Reports.Components.EmailPopup
 {
@@ -61,7 +62,7 @@ namespace Zenlanix.Reports.Components.EmailPopup
             var data = new EmailDictionaryData
             {
                Id = player.ID,
-               Name = player.PlayerName ?? player.Info.FirstName,
+               Name = player.playerName ?? player.Info.FirstName,
                Email = player.Info.Email
             };
             this.LogInc(("Data: " + data.ToString()).Pink().Bold(),LogColors.LAWN_GREEN);

@@ -207,7 +207,7 @@ namespace Zenlanix.Reports.Modules.DataSources
 
             try
             {
-                stringDataDictionary.Add("PlayerName", _player.PlayerName);
+                stringDataDictionary.Add("PlayerName", _player.playerName);
             }
             catch
             {

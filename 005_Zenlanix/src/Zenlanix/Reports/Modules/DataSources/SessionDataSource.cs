@@ -1,5 +1,4 @@
 using System;
-using Zenlanix.App.Clubs.Data;
 using Zenlanix.Repositories;
 using Zenlanix.Reports.Modules.DataInterpreters;
 using Zenlanix.Tools;

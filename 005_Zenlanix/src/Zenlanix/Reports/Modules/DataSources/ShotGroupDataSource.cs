@@ -126,7 +126,7 @@ namespace Zenlanix.Reports.Modules.DataSources
                     stringDataDictionary.Add(groupAvgPostFix, groupAverage);
                 }
                 
-                string name = ServiceLocator.Instance.ViewDataFactory.GetFacade().GetActivePlayer().PlayerName;
+                string name = ServiceLocator.Instance.ViewDataFactory.GetFacade().GetActivePlayer().playerName;
                 name ??= UserNotFoundText;
                 stringDataDictionary.Add("UserName", name);
 

@@ -65,7 +65,7 @@ namespace Zenlanix.Reports.Modules.Text
             switch (dynamicDataText)
             {
                 case DynamicReportTextData.UserName:
-                    pdfBlock.Text = ServiceLocator.Instance.ViewDataFactory.GetFacade().GetActivePlayer().PlayerName;
+                    pdfBlock.Text = ServiceLocator.Instance.ViewDataFactory.GetFacade().GetActivePlayer().playerName;
                     break;
 
                 case DynamicReportTextData.Date:

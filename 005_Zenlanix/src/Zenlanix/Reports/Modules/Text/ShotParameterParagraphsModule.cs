@@ -1,6 +1,3 @@
-using Domain;
-using FSX.ShotData;
-using FSX.ShotData.Dispersion;
 using UnityEngine;
 using Xfinium.Pdf.FlowDocument;
 using Xfinium.Pdf.Graphics.FormattedContent;

@@ -1,4 +1,3 @@
-using Zenlanix.UiManagment.Pages.Screens.PerformanceAnalysis;
 using Zenlanix.Workflows;
 using System;
 using UnityEngine;

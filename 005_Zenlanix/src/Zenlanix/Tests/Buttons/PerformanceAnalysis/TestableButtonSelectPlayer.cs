@@ -1,4 +1,3 @@
-using Zenlanix.UiManagment.Pages.Screens.PerformanceAnalysis;
 
 namespace Zenlanix.Tests.Buttons.PerformanceAnalysis
 {

@@ -40,7 +40,7 @@ namespace Zenlanix.Tests.Screens.Practice
             }
             else
             {
-                var playerName = rawActivePlayer.PlayerName;
+                var playerName = rawActivePlayer.playerName;
             }
         }
     }

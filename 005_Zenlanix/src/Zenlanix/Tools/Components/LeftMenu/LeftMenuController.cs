@@ -23,7 +23,7 @@ using UnityEngine;
 using UnityEngine.UIElements;
 using Utils;
 using Zenject;
-using PRIBEVIO.HitZoneData;
+using static PRIBEVIO.HitZoneData;
 using Zenlanix.Components.LeftMenu.ShotGroups;
 using Zenlanix.Components.LeftMenu.ShotGroups.Models;
 using DeviceType = Zenlanix.SDK.SDKDataModel.DeviceType;
@@ -64,6 +64,7 @@ namespace Zenlanix.Tools.Components.LeftMenu
         [SerializeField] private Vector2 _closedPosition = Vector2.zero;
         [SerializeField] private Ease _ease = Ease.Linear;
         [SerializeField] private float _duration = 0.5f;
+        private Tweener _containerTween;
         [SerializeField] private float _scrollSensitivity = 0.5f;
 
         private ILeftMenuControllerActionHandler _actionHandler;
@@ -150,9 +151,9 @@ namespace Zenlanix.Tools.Components.LeftMenu
             _openButton.OnClickAsObservable().Subscribe(_actionHandler.OnOpenSelected).AddTo(this);
             _closeButton.OnClickAsObservable().Subscribe(_actionHandler.OnCloseSelected).AddTo(this);
             _leftHandedButton.OnClickAsObservable()
-                .Subscribe(() => _actionHandler.OnHandednessFromAppSelected(PRIBEVIO.StatusData.ShotDirection.LeftToRight)).AddTo(this);
+                .Subscribe(() => _actionHandler.OnHandednessFromAppSelected(PRIBEVIO.StatusData.ShotDirection.LeftHanded)).AddTo(this);
             _rightHandedButton.OnClickAsObservable()
-                .Subscribe(() => _actionHandler.OnHandednessFromAppSelected(PRIBEVIO.StatusData.ShotDirection.RightToLeft)).AddTo(this);
+                .Subscribe(() => _actionHandler.OnHandednessFromAppSelected(PRIBEVIO.StatusData.ShotDirection.RightHanded)).AddTo(this);
             _clubButton.OnClickAsObservable().Subscribe(_actionHandler.OnClubSelected).AddTo(this);
             _ballButton.OnClickAsObservable().Subscribe(_actionHandler.OnBallSelected).AddTo(this);
             _avgButton.OnClickAsObservable().Subscribe(_actionHandler.OnAvgSelected).AddTo(this);
@@ -294,8 +295,8 @@ namespace Zenlanix.Tools.Components.LeftMenu
         {
             yield return null; //Wait a frame because at the moment of the connection the data source doesn't have yet the device handedness
             _actionHandler.OnHandednessFromAppSelected(isRightHandedBeforeDeviceConnection
-                ? PRIBEVIO.StatusData.ShotDirection.RightToLeft
-                : PRIBEVIO.StatusData.ShotDirection.LeftToRight);
+                ? PRIBEVIO.StatusData.ShotDirection.RightHanded
+                : PRIBEVIO.StatusData.ShotDirection.LeftHanded);
         }
 
         public void Setup(ILeftMenuControllerActionHandler actionHandler, ILeftMenuControllerDataSource dataSource)
@@ -343,7 +344,7 @@ namespace Zenlanix.Tools.Components.LeftMenu
             UpdateHandedButtonsStatus(shotDirection);
             // RightToLeft is treated as right-handed. The selected-style class goes on exactly one
             // of the two handedness buttons.
-            if (shotDirection == PRIBEVIO.StatusData.ShotDirection.RightToLeft)
+            if (shotDirection == PRIBEVIO.StatusData.ShotDirection.RightHanded)
             {
                 _currentPlayerIsRightHanded = true;
                 _rightHandedButton.AddToClassList(LeftMenuSelectedClass);
@@ -392,7 +393,7 @@ namespace Zenlanix.Tools.Components.LeftMenu
             // An empty name falls back to the active player's name from the data system.
             if (string.IsNullOrEmpty(playerName))
             {
-                playerName = _dataSystemFacade.ActiveManager.ActivePlayer.PlayerName;
+                playerName = _dataSystemFacade.ActiveManager.ActivePlayer.playerName;
             }
 
             _currentPlayerName = playerName;
@@ -402,8 +403,8 @@ namespace Zenlanix.Tools.Components.LeftMenu
             // The handedness is sent through the action handler and not applied directly, so it
             // flows back through the same path as a user click.
             _actionHandler.OnHandednessFromAppSelected(isRightHanded
-                ? PRIBEVIO.StatusData.ShotDirection.RightToLeft
-                : PRIBEVIO.StatusData.ShotDirection.LeftToRight);
+                ? PRIBEVIO.StatusData.ShotDirection.RightHanded
+                : PRIBEVIO.StatusData.ShotDirection.LeftHanded);
         }
 
         public void OnClearViews()
@@ -526,8 +527,8 @@ namespace Zenlanix.Tools.Components.LeftMenu
             if (statusDeviceModel == PRIBEVIO.ScreenAPI.Model.Edge || statusDeviceModel == PRIBEVIO.ScreenAPI.Model.Strator)
             {
                 _actionHandler.OnHandednessFromAppSelected(CoreServiceLocator.Instance.SDKDataSource.IsDeviceRightHanded
-                    ? PRIBEVIO.StatusData.ShotDirection.RightToLeft
-                    : PRIBEVIO.StatusData.ShotDirection.LeftToRight);
+                    ? PRIBEVIO.StatusData.ShotDirection.RightHanded
+                    : PRIBEVIO.StatusData.ShotDirection.LeftHanded);
             }
         }
 
@@ -541,7 +542,7 @@ namespace Zenlanix.Tools.Components.LeftMenu
         private void UpdateHandedButtonsStatus(PRIBEVIO.StatusData.ShotDirection shotDirection)
         {
             // The unselected handedness button is dimmed to 0.2 opacity rather than hidden.
-            if (shotDirection == PRIBEVIO.StatusData.ShotDirection.RightToLeft)
+            if (shotDirection == PRIBEVIO.StatusData.ShotDirection.RightHanded)
             {
                 _currentPlayerIsRightHanded = true;
                 _rightHandedButton.SetOpacity(1);
@@ -596,7 +597,7 @@ namespace Zenlanix.Tools.Components.LeftMenu
             // The active player is read only if a name has not been set yet and a player exists.
             if (string.IsNullOrEmpty(_currentPlayerName) && _dataSystemFacade.ActiveManager.ActivePlayer is { })
             {
-                _currentPlayerName = _dataSystemFacade.ActiveManager.ActivePlayer.PlayerName;
+                _currentPlayerName = _dataSystemFacade.ActiveManager.ActivePlayer.playerName;
             }
 
             _isHistoricalOnly = isHistoricalOnly;

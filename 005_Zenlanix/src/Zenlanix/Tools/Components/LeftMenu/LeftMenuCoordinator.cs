@@ -6,13 +6,12 @@ using Zenlanix.Base;
 using Zenlanix.Components.LeftMenu.ShotGroups.Models;
 using Zenlanix.Components.Popups;
 using Zenlanix.EventSystem;
-using Zenlanix.ZenlanixSDKWrapper;
 using Zenlanix.Global.Settings;
 using Zenlanix.Repositories;
 using Zenlanix.SDK;
 using Zenlanix.Tools.CanvasManagement;
 using Zenlanix.Tools.ShotTree.Models;
-using PRIBEVIO.StatusData;
+using static PRIBEVIO.StatusData;
 using SelmeDex;
 using UniRx;
 using UnityEngine;
@@ -268,7 +267,7 @@ namespace Zenlanix.Tools.Components.LeftMenu
             }
 
             var date = DateTimeHelper.FormatDateTime(sessionDateTime, DateTimeHelper.DATE_FORMAT_MONTH_DAY_YEAR);
-            return new HeaderInformation(player.PlayerName, player.RightHanded, date);
+            return new HeaderInformation(player.playerName, player.RightHanded, date);
         }
         #endregion
         #region Sessions and Session Controllers

@@ -1,6 +1,6 @@
 using System;
 using DataSystem;
-using PRIBEVIO.StatusData;
+using static PRIBEVIO.StatusData;
 using SelmeDex;
 using FSXPro;
 using Zenlanix;

@@ -1,15 +1,13 @@
 using DataSystem;
 using DG.Tweening;
-using PRIBEVIO.StatusData;
+using static PRIBEVIO.StatusData;
 using SelmeDex;
 using FSXPro;
-using FSXProLicensing;
 using Zenlanix;
 using Zenlanix.Base;
 using Zenlanix.Repositories;
 using Zenlanix.Saving;
 using Zenlanix.SDK;
-using FSXPro.BaseTools;
 using UniRx;
 using UnityEngine;
 using Zenject;

@@ -1,7 +1,5 @@
 using System.Linq;
-using Base.SaveSystem.SaveFiles.AppFiles;
 using Zenlanix;
-using Zenlanix.Actions;
 using Zenlanix.ShotTree.Models;
 using System.Collections.ObjectModel;
 

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using PRIBEVIO;
-using PRIBEVIO.ScreenAPI;
-using PRIBEVIO.SubscriptionInfo;
+using static PRIBEVIO.ScreenAPI;
+using static PRIBEVIO.SubscriptionInfo;
 using Newtonsoft.Json.Linq;
 
 namespace Assets.Scripts.Zenlanix.Networking.Data

@@ -1,10 +1,7 @@
 using Zenlanix.Coordinators;
 using Zenlanix.DataStructures.Shot;
 using Zenlanix.EventSystem;
-using Zenlanix.FlightEquationAPI;
-using Zenlanix.Services.Bluetooth.Devices.PutterModule.Data.AppearanceConfig;
 using Zenlanix.Tags;
-using Zenlanix.UiManager;
 using Zenlanix.UiManagment;
 using Zenlanix.UiManagment.Pages;
 using Zenlanix.UiManagment.UiData;

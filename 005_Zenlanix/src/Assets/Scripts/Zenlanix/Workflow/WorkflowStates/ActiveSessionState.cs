@@ -2,7 +2,6 @@ using DataSystem;
 using Zenlanix.CameraManagment;
 using Zenlanix.EventSystem;
 using Zenlanix.ShotProcessing;
-using Zenlanix.SignatureFitter;
 using Zenlanix.Tools;
 using Zenlanix.UiManagment;
 using Zenlanix.Workflow.WorkflowStates;

@@ -6,8 +6,6 @@ using Assets.Scripts.Zenlanix.PerformanceFitting;
 using Assets.Scripts.Zenlanix.PerformanceFitting.Data;
 using Assets.Scripts.Zenlanix.PerformanceFitting.Data.ClubTesting;
 using Assets.Scripts.Zenlanix.PerformanceFitting.Data.Optimal;
-using Assets.Scripts.Zenlanix.PerformanceFitting.Data.Questionnaire;
-using Assets.Scripts.Zenlanix.PerformanceFitting.Data.Shots;
 using Assets.Scripts.Zenlanix.UiManagment.Panels;
 using Assets.Scripts.Zenlanix.Workflow.QuestionnaireWorkflow;
 using DataSystem;
@@ -332,11 +330,11 @@ namespace Assets.Scripts.Zenlanix.Workflow.WorkflowStates
                 TempNumberOfDesiredPredictions,
                 PlayerName = _questionnaireDataFacade.GetPlayer().FSXLiveUsername,
                 AestheticPreference = _questionnaireDataFacade.GetIsAestheticsImportant()
-                    ? AestheticPreference.YES
-                    : AestheticPreference.NO,
-                Gender = _questionnaireDataFacade.GetPlayer()?.Info?.Gender == GenderString ? Gender.MALE : Gender.FEMALE,
-                Handedness = _questionnaireDataFacade.GetPlayer().RightHanded ? Handedness.RIGHT : Handedness.LEFT,
-                MainVariable = _questionnaireDataFacade.GetKeyImprovement() ? MainVariable.LAUNCH : MainVariable.SPIN,
+                    ? AestheticPreference.VeryMuch
+                    : AestheticPreference.NotAtAll,
+                Gender = _questionnaireDataFacade.GetPlayer()?.Info?.Gender == GenderString ? Gender.Male : Gender.Female,
+                Handedness = _questionnaireDataFacade.GetPlayer().RightHanded ? Handedness.RightHanded : Handedness.LeftHanded,
+                MainVariable = _questionnaireDataFacade.GetKeyImprovement() ? MainVariable.LaunchAngle : MainVariable.SpinRpm,
                 TargetOptimization = _questionnaireDataFacade.GetPrimaryObjective() ==
                                      PerformanceFittingObjective.Distance
                     ? TargetOptimizationType.DISTANCE
@@ -378,12 +376,17 @@ namespace Assets.Scripts.Zenlanix.Workflow.WorkflowStates
             // exception thrown inside it comes out wrapped in an AggregateException here.
             // RecommendationAlgorithm is only assigned in CreateQuestionnaire, so the
             // questionnaire must have been activated first in this state's lifetime.
-            var result = RecommendationAlgorithm.GenerateClubRecommendationsAsync(input,SortBy.TargetDistance);
+            var result = RecommendationAlgorithm.GenerateClubRecommendationsAsync(input,SortBy.TotalDistance);
             // The same task's Result is read again for the flex; once the task is complete it
             // returns the same response without running the recommendation again.
             var clubRecommendationResponses = result.Result.ClubRecommendations.ToList();
             
-            var flex = result.Result.RecommendedShaftFlex;
+            // The algorithm's letter flexes, as the flex buttons' subtitles name them (XX has no own button).
+            var flex = result.Result.RecommendedShaftFlex switch
+            {
+                SytaTra.ShaftFlex.L => ShaftFlex.Ladies, SytaTra.ShaftFlex.A => ShaftFlex.Senior, SytaTra.ShaftFlex.R => ShaftFlex.Regular,
+                SytaTra.ShaftFlex.S => ShaftFlex.Stiff, SytaTra.ShaftFlex.X or SytaTra.ShaftFlex.XX => ShaftFlex.ExtraStiff, _ => ShaftFlex.DontKnow
+            };
             //Right here we make a Full Cycle of testing recommendations.
             List<ClubTestingModel> clubsToBeTested = CreateClubsToBeTested(clubRecommendationResponses, flex);
             List<PerformanceShot> shotsList = _gamerTestWorkflowController.GetGamerTestingShots();

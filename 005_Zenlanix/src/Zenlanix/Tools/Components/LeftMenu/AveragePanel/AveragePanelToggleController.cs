@@ -1,6 +1,5 @@
 using System;
 using SegmentAnalytics;
-using UI.Pro.ShotTree;
 using UniRx;
 using UnityEngine.UIElements;
 

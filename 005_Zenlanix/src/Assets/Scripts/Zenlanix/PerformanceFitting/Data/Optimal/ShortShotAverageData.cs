@@ -1,6 +1,5 @@
 using Zenlanix.UiManagment.UiData;
 using Scripts.Data.PerformanceFittingData;
-using Scripts.Zenlanix.PerformanceFitting.Data;
 using SytaTra.Models.ClubRecommendation;
 
 namespace Assets.Scripts.Zenlanix.PerformanceFitting.Data.Optimal

@@ -1,4 +1,3 @@
-using Assets.MetaScripts.FSXFramework;
 using Assets.Scripts.Zenlanix.PerformanceFitting;
 using Assets.Scripts.Zenlanix.Workflow.WorkflowStates;
 using DataSystem;

@@ -19,7 +19,6 @@ using Zenlanix.DataStructures.Shot;
 using Zenlanix.EventSystem;
 using FSXMath;
 using Zenlanix.Saving;
-using Zenlanix.Service;
 using Zenlanix.Tags;
 using Zenlanix.Tools;
 using Zenlanix.Tools.ShotTree.Models;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Assets.Scripts.Zenlanix.PerformanceFitting.Data.ClubTesting;
 using Assets.Scripts.Zenlanix.UiManagment;
-using Assets.Scripts.Zenlanix.UiManagment.Definitions;
 using Assets.Scripts.Zenlanix.UiManagment.Pages;
 using Assets.Scripts.Zenlanix.UiManagment.Panels;
 using Assets.Scripts.Zenlanix.UiManagment.UiData;

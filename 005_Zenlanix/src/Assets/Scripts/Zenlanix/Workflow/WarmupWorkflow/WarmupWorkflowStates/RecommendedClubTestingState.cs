@@ -1,9 +1,7 @@
-using Assets.Scripts.Zenlanix.FsxNet.Objects.Catalogue;
 using Assets.Scripts.Zenlanix.PerformanceFitting.Data.ClubTesting;
 using Assets.Scripts.Zenlanix.UiManagment.Panels;
 using Assets.Scripts.Zenlanix.Workflow.QuestionnaireWorkflow.QuestionnaireWorkflowStates;
 using Assets.Scripts.Zenlanix.Workflow.WorkflowStates;
-using CameraManagment;
 using DataSystem;
 using Zenlanix.CameraManagment;
 using Zenlanix.CameraManagment.Cameras;

@@ -6,7 +6,7 @@ using Assets.Scripts.Zenlanix.UiManagment.Panels;
 using Assets.Scripts.Zenlanix.Workflow.QuestionnaireWorkflow.QuestionnaireWorkflowStates;
 using Assets.Scripts.Zenlanix.Workflow.WorkflowStates;
 using Assets.Scripts.Gamer;
-using DataStructures.Zenlanix.DataStructures.Shot;
+using Zenlanix.Tags;
 using Data.PerformanceFitting;
 using DataSystem;
 using Zenlanix.CameraManagment;
@@ -116,7 +116,7 @@ namespace Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates
             eventManager.InvokeBool<OnSetCompareModeSfe>(false);
             eventManager.InvokeBool<LockCameraForSecondDisplayEvent>(true);
             eventManager.InvokeString<OnSelectViewEvent>("1613cdf2-eccb-43ad-97e2-3f91f7522683");
-            eventManager.GetEvent<OnChangeViewFromBackView>().InvokeInt((int)FromViewType.Back);
+            eventManager.GetEvent<OnChangeViewFromBackView>().InvokeInt((int)IsometricViewType.Back);
 
             (ServiceLocator.Instance.AppWorkflowManager.GetState() as SignatureFitState).CleanupData();
 

@@ -4,7 +4,6 @@ using System.Linq;
 using Assets.Scripts.Zenlanix.PerformanceFitting;
 using Assets.Scripts.Zenlanix.PerformanceFitting.Controllers;
 using Assets.Scripts.Zenlanix.PerformanceFitting.Data.Optimal;
-using Assets.Scripts.Zenlanix.UiManagment.Definitions;
 using Assets.Scripts.Zenlanix.UiManagment.Panels;
 using Assets.Scripts.Zenlanix.Workflow.QuestionnaireWorkflow.QuestionnaireWorkflowStates;
 using Assets.Scripts.Zenlanix.Workflow.WorkflowStates;

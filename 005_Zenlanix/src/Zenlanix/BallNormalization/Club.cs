@@ -1,0 +1,9 @@
+// Gap filled from its callers: the club families the ball normalization factors are given for.
+namespace Zenlanix.BallNormalization
+{
+    public enum Club
+    {
+        Driver,
+        Irons
+    }
+}

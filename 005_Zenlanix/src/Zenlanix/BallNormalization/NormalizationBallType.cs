@@ -1,0 +1,7 @@
+// Gap filled from its callers: id of a reference ball shots are normalized to (ShotGroup.NormalizeToBallId); the balls come from the normalization data.
+namespace Zenlanix.BallNormalization
+{
+    public enum NormalizationBallType
+    {
+    }
+}

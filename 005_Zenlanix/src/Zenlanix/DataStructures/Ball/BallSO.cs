@@ -1,0 +1,13 @@
+// Gap filled from its callers: asset holding one ball of the ball picker.
+using UnityEngine;
+
+namespace Zenlanix.DataStructures.Ball
+{
+    [CreateAssetMenu(fileName = "BallSO-", menuName = "Zenlanix/DataStructures/Ball")]
+    public class BallSO : ScriptableObject
+    {
+        [SerializeField] private Ball ball = new Ball();
+
+        public Ball Ball => ball;
+    }
+}

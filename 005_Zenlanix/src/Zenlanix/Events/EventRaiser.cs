@@ -1,0 +1,15 @@
+// Gap filled from its callers: the component that raises the shared event object set on it in the inspector.
+using UnityEngine;
+
+namespace Zenlanix.Events
+{
+    public class EventRaiser : MonoBehaviour
+    {
+        public GameEvent eventToRaise;
+
+        public void RaiseEvent()
+        {
+            eventToRaise.Raise();
+        }
+    }
+}

@@ -1,0 +1,13 @@
+// Gap filled from its callers: which line overlay an EventRaiserToggle switches.
+namespace Zenlanix.Events
+{
+    public enum TypeOfLines
+    {
+        Tracers,
+        Distance,
+        Ellipses,
+        Offline,
+        ApexGrid,
+        Curve
+    }
+}

@@ -1,0 +1,7 @@
+// Gap filled from its callers: a record the app uploads over the network.
+namespace Zenlanix.Networking.Data
+{
+    public interface INetworkData
+    {
+    }
+}

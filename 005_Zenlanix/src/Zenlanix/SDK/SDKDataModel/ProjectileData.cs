@@ -1,0 +1,7 @@
+// Gap filled from its callers: the payload of the device's screen-impact event; its handlers read nothing from it.
+namespace Zenlanix.SDK.SDKDataModel
+{
+    public class ProjectileData
+    {
+    }
+}

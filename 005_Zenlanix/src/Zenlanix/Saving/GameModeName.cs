@@ -1,0 +1,8 @@
+// Gap filled from its callers: the container ids under which IsoConfigDataModel keeps a game mode's isometric view settings.
+namespace Zenlanix.Saving
+{
+    public static class GameModeName
+    {
+        public const string DRIVING_RANGE = "DrivingRange";
+    }
+}

@@ -1,0 +1,186 @@
+// Gap filled from its callers (CoreServiceLocator, WorkflowShotProcessor, DataTileView, TargetModeShotController) and
+// SDKFacade, which hands it the device's data: turns a ball launch into a shot, works out its flight with the SDK's
+// flight model, and adds the spin and club data that the device sends after the launch. Each stage is announced.
+using System;
+using System.Collections.Generic;
+using PRIBEVIO;
+using Zenlanix.Extensions;
+
+namespace Zenlanix.ShotProcessing
+{
+    public class ShotProcessingSystem
+    {
+        private const float MetersPerSecondPerMph = 0.44704f;
+
+        public event Action<IShot> OnShotTaken;
+        public event Action<IShot> OnSpinProcessed;
+        public event Action<IShot> OnClubProcessed;
+        public event Action<IShot> OnTotalDistanceProcessed;
+        public event Action<IShot> OnSimulatedTotalDistanceProcessed;
+
+        private readonly FlightEquation _flight = new FlightEquation();
+        private readonly object _lock = new object();
+        private IShot _lastShot;
+
+        /// <summary>
+        /// Makes the shot of a launch, announces it, then works out its flight and announces the
+        /// carry. The flight model throws while the SDK is not initialised with its key; the shot
+        /// is then announced without a flight.
+        /// </summary>
+        public IShot ProcessBallLaunch(BallLaunch launch, bool simulated = false)
+        {
+            var shot = new PerformanceShot();
+            shot.Guid = Guid.NewGuid();
+            shot.ShotDeviceNumber = launch.ShotNumber;
+            shot.BallData = new SelmeDex.Models.BallData
+            {
+                BallSpeed_MS = launch.BallSpeedMPH * MetersPerSecondPerMph,
+                Elevation_DEG = launch.LaunchAngleDeg,
+                Azimuth_DEG = launch.AzimuthDeg,
+                BackSpin_RPM = launch.BackSpinRPM,
+                SideSpin_RPM = launch.SideSpinRPM,
+                TotalSpin_RPM = (float)Math.Sqrt(launch.BackSpinRPM * launch.BackSpinRPM + launch.SideSpinRPM * launch.SideSpinRPM)
+            };
+            shot.SpinAxisDegrees = launch.RifleAxisDeg;
+            lock (_lock)
+            {
+                _lastShot = shot;
+            }
+
+            OnShotTaken?.Invoke(shot);
+
+            if (SetFlight(shot, launch))
+            {
+                if (simulated)
+                    OnSimulatedTotalDistanceProcessed?.Invoke(shot);
+                else
+                    OnTotalDistanceProcessed?.Invoke(shot);
+            }
+
+            return shot;
+        }
+
+        /// <summary>Spin measured after the launch replaces the launch's estimate on the last shot.</summary>
+        public void ProcessSpin(SpinData spin)
+        {
+            IShot shot = LastShot;
+            if (shot == null || spin == null) return;
+            shot.BallData.BackSpin_RPM = spin.BackSpinRPM;
+            shot.BallData.SideSpin_RPM = spin.SideSpinRPM;
+            shot.BallData.TotalSpin_RPM = (float)Math.Sqrt(spin.BackSpinRPM * spin.BackSpinRPM + spin.SideSpinRPM * spin.SideSpinRPM);
+            shot.SpinAxisDegrees = spin.RifleAxisDeg;
+            shot.SpinProcessed = true;
+            OnSpinProcessed?.Invoke(shot);
+        }
+
+        /// <summary>The club's data, in the app's units, goes to the last shot.</summary>
+        public void ProcessClub(PRIBEVIO.ClubData club)
+        {
+            IShot shot = LastShot;
+            if (shot == null || club == null) return;
+            shot.ClubData = new SelmeDex.Models.ClubData
+            {
+                ClubSpeed_MS = club.ClubSpeedMPH * MetersPerSecondPerMph,
+                ClubSpeedAtImpact_MS = club.ClubSpeedAtImpactMPH * MetersPerSecondPerMph,
+                AngleOfAttack_DEG = club.VerticalPathDeg,
+                ClubPath_DEG = club.HorizontalPathDeg,
+                FaceToTarget_DEG = club.FaceAngleDeg,
+                Lie_DEG = club.LieDeg,
+                Loft_DEG = club.LoftDeg,
+                FAxis_DEG = club.FAxisDeg,
+                FaceImpactHorizontal_MM = club.HorizontalImpact_mm,
+                FaceImpactVertical_MM = club.VerticalImpact_mm,
+                ClosureRate_DEGS = club.ClosingRateDegSec
+            };
+            shot.ClubProcessed = true;
+            OnClubProcessed?.Invoke(shot);
+        }
+
+        /// <summary>
+        /// Works out the flight of a stored shot from its ball data; false when the flight model
+        /// refuses (it is not initialised with its key).
+        /// </summary>
+        public bool SetFlight(IShot shot)
+        {
+            if (shot?.BallData == null) return false;
+            var launch = new BallLaunch
+            {
+                ShotNumber = shot.ShotDeviceNumber,
+                BallSpeedMPH = shot.BallData.BallSpeed_MS / MetersPerSecondPerMph,
+                LaunchAngleDeg = shot.BallData.Elevation_DEG,
+                AzimuthDeg = shot.BallData.Azimuth_DEG,
+                BackSpinRPM = shot.BallData.BackSpin_RPM,
+                SideSpinRPM = shot.BallData.SideSpin_RPM,
+                RifleAxisDeg = shot.SpinAxisDegrees
+            };
+            return SetFlight(shot, launch);
+        }
+
+        private bool SetFlight(IShot shot, BallLaunch launch)
+        {
+            BallPosition[] path;
+            double carry;
+            try
+            {
+                lock (_flight)
+                {
+                    path = _flight.GetTrajectorySynchronous(launch);
+                    carry = _flight.GetCarry();
+                }
+            }
+            catch (Exception e)
+            {
+                Zenlanix.Tools.Logger.LogError($"Flight of shot {launch.ShotNumber} not worked out: {e.Message}");
+                return false;
+            }
+
+            if (path == null || path.Length == 0) return false;
+
+            var positions = new List<SerializableVector3>(path.Length);
+            var velocities = new List<SerializableVector3>(path.Length);
+            float maxHeight = 0f;
+            foreach (var point in path)
+            {
+                positions.Add(new SerializableVector3((float)point.X_meters, (float)point.Y_meters, (float)point.Z_meters));
+                velocities.Add(new SerializableVector3((float)point.Vx_mps, (float)point.Vy_mps, (float)point.Vz_mps));
+                maxHeight = Math.Max(maxHeight, (float)point.Y_meters);
+            }
+
+            shot.ProjectilePositions = positions;
+            shot.ProjectileVelocities = velocities;
+            shot.BallData.FlightMaxHeight_M = maxHeight;
+            shot.BallData.FlightCarryDistance_M = (float)carry;
+            var end = path[path.Length - 1];
+            shot.EndpointAfterRolling = new SerializableVector3((float)end.X_meters, (float)end.Y_meters, (float)end.Z_meters);
+            return true;
+        }
+
+        /// <summary>The ball the flight model flies; the model logs the change through the SDK.</summary>
+        public BallType BallType
+        {
+            get { lock (_flight) return _flight.BallType; }
+            set
+            {
+                try
+                {
+                    lock (_flight) _flight.BallType = value;
+                }
+                catch (Exception e)
+                {
+                    Zenlanix.Tools.Logger.LogError($"Ball type {value} not set: {e.Message}");
+                }
+            }
+        }
+
+        private IShot LastShot
+        {
+            get
+            {
+                lock (_lock)
+                {
+                    return _lastShot;
+                }
+            }
+        }
+    }
+}

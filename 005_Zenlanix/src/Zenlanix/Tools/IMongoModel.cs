@@ -1,0 +1,7 @@
+// Gap filled from its callers: a stored model as the save library hands it out (every DataModel is one).
+namespace Zenlanix.Tools
+{
+    public interface IMongoModel
+    {
+    }
+}
