@@ -44,7 +44,7 @@ public class EditSessionPanelController : MonoBehaviour
         Logger.Log(1,"... Added Session");
 
         EventManager.Instance.GetEvent<OnCreateShotGroupEvent>().Invoke();
-        _dataSystemFacade.SetActiveShotGroup(_shotGroupCreator.CurrentShotGroup, updateTreeItem: true, updateFromScene: true);
+        _dataSystemFacade.SetActiveShotGroup(_shotGroupCreator.CurrentShotGroup, true, true);
 
         Logger.Log(1,"in EditSessionController: Entering UpdateSession...");
         await _dataSystemFacade.UpdateSessionAsync(newSession);

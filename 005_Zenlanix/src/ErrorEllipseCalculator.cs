@@ -155,6 +155,6 @@ public class ErrorEllipseCalculator : IEllipseCalculator
         CalculateEigenVectors(covarianceMatrix);
         CalculateEigenValues(covarianceMatrix);
 
-        return new Ellipse(center: center, rotationAngle: rotationAngle);
+        return new Ellipse(center: center, rotationAngleDegrees: rotationAngle);
     }
 }

@@ -5,7 +5,6 @@ using Zenlanix.Extensions;
 using Zenlanix.UiManagment.PageComponents;
 using Zenlanix.Components.FlightView;
 using Zenlanix.Tools.Components;
-using Zenlanix.Tools.Services.Layout;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -16,7 +16,6 @@ using UnityEngine;
 using SytaTra.Exceptions;
 using SytaTra.Models.Account;
 using SytaTra.Models.Licensing;
-using Environment = Zenlanix.Networking.Environment;
 using Logger = Zenlanix.Tools.Logger;
 
 public class LicensingController {

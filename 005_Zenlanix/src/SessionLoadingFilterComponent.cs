@@ -8,7 +8,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Button = UnityEngine.UI.Button;
 using Toggle = UnityEngine.UI.Toggle;
-using SerializableTag = Zenlanix.Tags.SerializableTag;
 using DataSystem;
 using Zenject;
 

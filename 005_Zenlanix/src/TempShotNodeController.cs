@@ -5,7 +5,6 @@ using Zenlanix.Tools;
 using UnityEngine;
 using UnityEngine.U2D;
 using Zenject;
-using LanguageProcessor = Zenlanix.Tools.LanguageProcessor;
 using Logger = Zenlanix.Tools.Logger;
 
 public class TempShotNodeController : MonoBehaviour

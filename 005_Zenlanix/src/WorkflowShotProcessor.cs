@@ -3,7 +3,6 @@ using System.Linq;
 using Zenlanix.EventSystem;
 using Zenlanix.Flight;
 using Zenlanix.Repositories;
-using Zenlanix.Repositories.PlayerPreferences;
 using Zenlanix.SDK;
 using Zenlanix.ShotProcessing;
 using Zenlanix.Tools;

@@ -54,5 +54,7 @@ namespace Battlehub.UIControls
     /// <summary>The scroll rect a virtualizing list scrolls its rows in.</summary>
     public class VirtualizingScrollRect : ScrollRect
     {
+        /// <summary>The data items the scroll rect lists, in order.</summary>
+        public System.Collections.IList Items { get; set; }
     }
 }

@@ -603,7 +603,7 @@ namespace DataSystem {
 
         }
 
-        public void SetActiveSession(PerformanceSession session, bool shouldRecalculate = true) {
+        public void SetActiveSession(PerformanceSession session = null, bool shouldRecalculate = true) {
             ActiveManager.triggerActiveArgs = shouldRecalculate;
 
             ActiveManager.ActiveSession = session;

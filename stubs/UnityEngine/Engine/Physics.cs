@@ -15,6 +15,11 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour { }
 
+    public class BoxCollider2D : Collider2D
+    {
+        public Vector2 size { get; set; } = Vector2.one;
+    }
+
     public class PolygonCollider2D : Collider2D
     {
         public Vector2[] points { get; set; } = Array.Empty<Vector2>();

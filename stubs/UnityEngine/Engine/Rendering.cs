@@ -152,6 +152,7 @@ namespace UnityEngine
         public Color startColor { get; set; } = Color.white;
         public Color endColor { get; set; } = Color.white;
         public Gradient colorGradient { get; set; } = new Gradient();
+        public int sortingOrder { get; set; }
     }
 
     /// <summary>A font by name; measures nothing.</summary>

@@ -49,6 +49,7 @@ namespace TMPro
         }
 
         public void SetText(string sourceText) => text = sourceText;
+        public void SetText(string sourceText, bool syncTextInputBox) => text = sourceText;
 
         public TMP_FontAsset font { get; set; }
         public float fontSize { get => m_fontSize; set => m_fontSize = value; }

@@ -23,7 +23,7 @@ namespace MiveZa.UI
         /// and a marker at -102 degrees.
         /// </summary>
         public static Vector2 HelperSetArcAndLine(Image xSolidArc, Image xLineArc, float fAngle, float fExtraAngleForLineArc,
-            bool bMirrorInHoriz, bool verticalMirror = false)
+            bool bMirrorInHoriz = false, bool verticalMirror = false)
         {
             float fAbsAngle = Mathf.Abs(fAngle);
 

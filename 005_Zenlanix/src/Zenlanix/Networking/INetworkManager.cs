@@ -15,7 +15,6 @@ using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 using Zenject;
 
-using static Zenlanix.Networking.Utility.NetworkConnectionData;
 
 
 namespace Zenlanix.Networking

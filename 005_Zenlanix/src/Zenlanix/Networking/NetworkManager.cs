@@ -456,7 +456,7 @@ namespace Zenlanix.Networking
             {
                 if (error == null)
                 {
-                    ErrorHandler.HandleException(e, error);
+                    ErrorHandler.HandleException(e);
                 }
                 else
                 {

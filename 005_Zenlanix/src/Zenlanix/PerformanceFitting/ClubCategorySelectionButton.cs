@@ -27,7 +27,7 @@ namespace Zenlanix.PerformanceFitting
             _label.text = name;
             _image.sprite = image;
             // Only drivers are selectable; every other type is shown but disabled.
-            if (clubType != ClubType.Drivers)
+            if (clubType != ClubType.Driver)
             {
                 _button.interactable = false;
             }

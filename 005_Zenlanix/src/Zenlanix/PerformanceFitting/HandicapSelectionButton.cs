@@ -1,3 +1,4 @@
+using Assets.Scripts.Zenlanix.PerformanceFitting;
 using Assets.Scripts.Zenlanix.Workflow.QuestionnaireWorkflow;
 using Zenlanix.EventSystem;
 using Zenlanix.Extensions;

@@ -28,11 +28,11 @@ namespace Zenlanix.PerformanceFitting
 
         protected override void GeneratePanel()
         {
-            // None is skipped, and so is any objective with no matching key, so adding an enum
+            // DontKnow is skipped, and so is any objective with no matching key, so adding an enum
             // value shows nothing until the data has an entry for it.
             foreach (PerformanceFittingObjective objective in System.Enum.GetValues(typeof(PerformanceFittingObjective)))
             {
-                if (objective == PerformanceFittingObjective.None)
+                if (objective == PerformanceFittingObjective.DontKnow)
                 {
                     continue;
                 }

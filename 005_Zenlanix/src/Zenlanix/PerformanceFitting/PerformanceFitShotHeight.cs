@@ -8,7 +8,7 @@ using UnityEngine.UI;
 namespace Zenlanix.PerformanceFitting
 {
     /// <summary>
-    /// Current shot-height screen. It shows one button for each height except None.
+    /// Current shot-height screen. It shows one button for each height except DontKnow.
     /// </summary>
     public class PerformanceFitShotHeight : PerformanceFitBasePanel
     {
@@ -30,7 +30,7 @@ namespace Zenlanix.PerformanceFitting
         {
             foreach (ShotHeight height in Enum.GetValues(typeof(ShotHeight)))
             {
-                if (height == ShotHeight.None)
+                if (height == ShotHeight.DontKnow)
                 {
                     continue;
                 }

@@ -31,14 +31,14 @@ namespace Zenlanix.PerformanceFitting
         {
             foreach (ShotHeight height in Enum.GetValues(typeof(ShotHeight)))
             {
-                if (height == ShotHeight.None)
+                if (height == ShotHeight.DontKnow)
                 {
                     continue;
                 }
 
                 ShotHeightDesiredSelectionButton temp = Instantiate(_shotHeightButton, _host);
                 // The tracers are indexed by sibling position, so _host must hold only these
-                // buttons and the arrays must cover every height except None.
+                // buttons and the arrays must cover every height except DontKnow.
                 temp.PopulateButton(questionnaireDataFacade, height, _highlightedTracers[temp.transform.GetSiblingIndex()], _commonTracers[temp.transform.GetSiblingIndex()]);
             }
         }

@@ -30,7 +30,7 @@ namespace Zenlanix.PerformanceFitting
         {
             foreach (ShotShape shape in Enum.GetValues(typeof(ShotShape)))
             {
-                if (shape == ShotShape.None)
+                if (shape == ShotShape.DontKnow)
                 {
                     continue;
                 }
@@ -40,7 +40,7 @@ namespace Zenlanix.PerformanceFitting
                 // differ between right- and left-handed players.
                 string mainText = DefineButtonText(questionnaireDataFacade.GetPlayer().RightHanded, shape);
                 // The sibling index picks the tracer pair, so the array order must follow the enum
-                // order, with None excluded.
+                // order, with DontKnow excluded.
                 temp.PopulateButton(questionnaireDataFacade, shape, _highlightedTracers[temp.transform.GetSiblingIndex()], _blueTracers[temp.transform.GetSiblingIndex()], mainText);
             }
         }

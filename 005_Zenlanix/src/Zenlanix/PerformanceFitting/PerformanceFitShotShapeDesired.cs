@@ -31,7 +31,7 @@ namespace Zenlanix.PerformanceFitting
         {
             foreach (ShotShape shape in Enum.GetValues(typeof(ShotShape)))
             {
-                if (shape == ShotShape.None)
+                if (shape == ShotShape.DontKnow)
                 {
                     continue;
                 }

@@ -11,9 +11,6 @@ using Zenlanix.Components.LeftMenu.ShotGroups;
 using Zenlanix.Components.TargetPractice;
 using Zenlanix.DataStructures.Shot;
 using Zenlanix.EventSystem;
-using Zenlanix.LanguageSystem;
-using Zenlanix.ProjectTemplate.Utils;
-using Zenlanix.ServiceManager.Generic;
 using Zenlanix.ShotProcessing;
 using Zenlanix.Tools;
 using Zenlanix.Tools.Components.LeftMenu;
@@ -32,9 +29,8 @@ using UniRx;
 using UniRx.Async;
 using Zenject;
 using Assets.Scripts.Zenlanix.Workflow.WorkflowStates;
-using Zenlanix.FSXData.Comparison;
+using Zenlanix.Components.ClubsAndTagsSelectionMenu;
 using FSXPro;
-using ISessionDAActiveDataManagerDataSource = FSXPro.ISessionDAActiveDataManagerDataSource;
 
 namespace Zenlanix.Repositories
 {

@@ -155,7 +155,7 @@ namespace Zenlanix.Saving
             // every time.
             Random.NextBytes(nonce, 0, nonce.Length);
 
-            var cipher = new GcmBlockCipher(new AesFastEngine());
+            var cipher = new GcmBlockCipher(new AesEngine());
             var parameters = new AeadParameters(new KeyParameter(key), MacBitSize, nonce, nonSecretPayload);
             cipher.Init(true, parameters);
 
@@ -211,7 +211,7 @@ namespace Zenlanix.Saving
                 //Grab Nonce
                 var nonce = cipherReader.ReadBytes(NonceBitSize / 8);
 
-                var cipher = new GcmBlockCipher(new AesFastEngine());
+                var cipher = new GcmBlockCipher(new AesEngine());
                 var parameters = new AeadParameters(new KeyParameter(key), MacBitSize, nonce, nonSecretPayload);
                 cipher.Init(false, parameters);
 

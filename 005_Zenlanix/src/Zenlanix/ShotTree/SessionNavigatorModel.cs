@@ -139,7 +139,7 @@ namespace Zenlanix.ShotTree {
         }
         public void SetShotSelected(ShotNavigatorItem childNavigatorItem) {
             PerformanceShot shot = childNavigatorItem.Shot;
-            Facade.SetActiveShot(shot, updateSubscribers: false);
+            Facade.SetActiveShot(shot, false);
         }
         public void SetItemSelected(IItem item) {
         }

@@ -129,7 +129,7 @@ namespace Zenlanix.ShotTree {
         /// </summary>
         public void Subscribe(IGroupItem groupItem) {
             groupItem.Subscribe(
-                onAdd: (group, children) => {
+                (group, children) => {
                     children.ForEach(child => {
                         if (child is IGroupItem) {
                             Subscribe(child as IGroupItem);
@@ -137,7 +137,7 @@ namespace Zenlanix.ShotTree {
                     });
                     ChildrenOfGroupAdded.Invoke(group, children);
                 },
-                onRemove: (group, children) => {
+                (group, children) => {
                     children.ForEach(child => {
                         if (child is IGroupItem) {
                             Unsubscribe(child as IGroupItem);

@@ -236,7 +236,7 @@ namespace Zenlanix.Tags
                 {
                     // Splitting into at most three parts keeps any further commas inside the
                     // Favorite field, which then fails to parse.
-                    string[] tokens = lines[i].Split(_comma, 3);
+                    string[] tokens = lines[i].Split(_comma, 3, StringSplitOptions.None);
                     // b is declared outside the loop, so a row with only two columns takes the
                     // previous row's Favorite value; a row with a single column throws on
                     // tokens[1].

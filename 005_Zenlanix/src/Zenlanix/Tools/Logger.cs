@@ -5,7 +5,7 @@ using UnityEngine;
 namespace Zenlanix.Tools
 {
     /// <summary>
-    /// Writes app messages to the Unity console with a "[Prefix]" tag. The numbered Log overload
+    /// Writes app messages to the Unity console, tagged "[Prefix]" by area. The numbered Log overload
     /// marks a step of a multi-step trace; warnings and errors can be switched off at start-up.
     /// </summary>
     public static class Logger
@@ -95,7 +95,8 @@ namespace Zenlanix.Tools
 
         private static string Format(string text, LogPrefixEnum logPrefix)
         {
-            return logPrefix == LogPrefixEnum.None ? text : $"[{logPrefix}] {text}";
+            // Default and None carry no tag; any other prefix names the area, e.g. "[License] ...".
+            return logPrefix == LogPrefixEnum.None || logPrefix == LogPrefixEnum.Default ? text : $"[{logPrefix}] {text}";
         }
     }
 }

@@ -17,7 +17,7 @@ namespace Zenlanix.UnitDisplay
             _parameter = ShotParameter.FaceToTarget;
         }
 
-        public override (float shotValue, bool isShotDataGood) GetShotValue(PerformanceShot shot)
+        public override (float value, bool isDataGood) GetShotValue(PerformanceShot shot)
         {
             if (shot == null)
             {

@@ -28,7 +28,7 @@ namespace Zenlanix.UnitDisplay
             _parameter = ShotParameter.HitTargetDistance;
         }
 
-        public override (float shotValue, bool isShotDataGood) GetShotValue(PerformanceShot shot)
+        public override (float value, bool isDataGood) GetShotValue(PerformanceShot shot)
         {
             // A null shot is allowed here: it gives the live target distance when the active group
             // carries a TargetPractice tag.

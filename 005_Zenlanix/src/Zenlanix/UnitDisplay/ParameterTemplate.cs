@@ -114,9 +114,9 @@ namespace Zenlanix.UnitDisplay
 
         protected void SetFeatureFromLockLevel()
         {
-            // STANDARD maps to Advanced, PRO to Pro, and every other level to Basic; call it after
+            // STANDARD maps to Silver, PRO to Gold, and every other level to Basic; call it after
             // setting _lockLevel.
-            _feature =  _lockLevel == SubscriptionInfo.SubscriptionLevel.STANDARD ? FeatureType.AdvancedShotParameter : _lockLevel == SubscriptionInfo.SubscriptionLevel.PRO ? FeatureType.ProShotParameter : FeatureType.BasicShotParameter;
+            _feature =  _lockLevel == SubscriptionInfo.SubscriptionLevel.STANDARD ? FeatureType.SilverShotParameter : _lockLevel == SubscriptionInfo.SubscriptionLevel.PRO ? FeatureType.GoldShotParameter : FeatureType.BasicShotParameter;
         }
         #endregion Public Methods
     }

@@ -15,7 +15,7 @@ namespace Zenlanix.UnitDisplay
             _parameter = ShotParameter.Peak;
         }
 
-        public override (float shotValue, bool isShotDataGood) GetShotValue(PerformanceShot shot)
+        public override (float value, bool isDataGood) GetShotValue(PerformanceShot shot)
         {
             if (shot == null)
             {

@@ -14,7 +14,7 @@ namespace Zenlanix.UnitDisplay
             _parameter = ShotParameter.SpinAxis;
         }
 
-        public override (float shotValue, bool isShotDataGood) GetShotValue(PerformanceShot shot)
+        public override (float value, bool isDataGood) GetShotValue(PerformanceShot shot)
         {
             if (shot == null)
             {

@@ -12,7 +12,7 @@ namespace Zenlanix.UnitDisplay
             _parameter = ShotParameter.TotalDistance;
         }
 
-        public override (float shotValue, bool isShotDataGood) GetShotValue(PerformanceShot shot)
+        public override (float value, bool isDataGood) GetShotValue(PerformanceShot shot)
         {
             float shotValue = 0;
             bool isShotDataGood = false;

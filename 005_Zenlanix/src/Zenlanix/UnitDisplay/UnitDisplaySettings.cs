@@ -2,7 +2,6 @@ using Zenlanix.Tools;
 using System;
 using System.Collections.Generic;
 using UniRx;
-using Zenlanix.Tools.Json;
 using Zenlanix.Repositories;
 using Zenlanix.Saving;
 using Zenlanix.Tools.Components.LeftMenu;

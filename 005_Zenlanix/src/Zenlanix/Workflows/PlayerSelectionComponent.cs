@@ -21,7 +21,6 @@ using DataSystem;
 using Zenlanix.Saving;
 using Segment.Analytics;
 using UnityEngine.Events;
-using Constants = Zenlanix.Network.NetworkConstants;
 using Logger = Zenlanix.Tools.Logger;
 using Zenlanix.Global;
 using SelmeDex;

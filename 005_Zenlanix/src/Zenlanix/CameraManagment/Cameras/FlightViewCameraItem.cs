@@ -135,7 +135,7 @@ namespace Zenlanix.CameraManagment.Cameras
             // narrow it.
             var width = Mathf.Abs(Mathf.Abs(bottomX) - Mathf.Abs(topX));
 
-            if (axis == Axis.X)
+            if (axis == Axis.Horizontal)
             {
                 height /= ScreenPercentageForShots;
                 // Example: a depth of 450 becomes 473.7 after /0.95, and at an aspect of 0.5 the
@@ -194,7 +194,7 @@ namespace Zenlanix.CameraManagment.Cameras
 
             float cameraWidth;
             float cameraHeight;
-            if (axis == Axis.X)
+            if (axis == Axis.Horizontal)
             {
                 // The 0.95 factors cancel here, so cameraWidth equals width.
                 cameraWidth = ScreenPercentageForShots* width / ScreenPercentageForShots;

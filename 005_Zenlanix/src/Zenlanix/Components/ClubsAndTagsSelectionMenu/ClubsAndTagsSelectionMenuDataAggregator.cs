@@ -13,7 +13,6 @@ using System;
 using Zenlanix.Components.TargetPractice;
 using Zenlanix.BallNormalization;
 using Zenlanix.Repositories;
-using Zenlanix.Math.UnitConversion;
 using System.Globalization;
 using DataSystem;
 using AOT;

@@ -794,7 +794,7 @@ namespace Zenlanix.Components.FlightView
 
             // Ellipses are drawn only in compare mode with an outlier shot. In every other case,
             // stale ones are removed.
-            if (outlierShot != null && _savedConfiguration.ShotType != ShotType.Shot && _sessionDataSource.IsCompareModeOn)
+            if (outlierShot != null && _savedConfiguration.ShotType != ShotType.Single && _sessionDataSource.IsCompareModeOn)
             {
                 SetEllipsesTopView(shotGroupsForComparison, cameraProperties.OrthographicCameraSize);
             }
@@ -1403,7 +1403,7 @@ namespace Zenlanix.Components.FlightView
                     PerformanceShot shotAtCurrentIndex = shotGroupsForComparison.ShotGroups[i].Shots[j];
                     bool shotIndexEqualsLastCarry = activeShot == shotGroupsForComparison.ShotGroups[i].Shots[j];
 
-                    if (_savedConfiguration.ShotType != ShotType.Shot || shotIndexEqualsLastCarry)
+                    if (_savedConfiguration.ShotType != ShotType.Single || shotIndexEqualsLastCarry)
                         CheckShotSkewSideView(shotAtCurrentIndex, panelAspectRatio, lowestZValue, ref highestRatio,
                             ref stretchingAxis, ref outlierShot);
                 }
@@ -1446,7 +1446,7 @@ namespace Zenlanix.Components.FlightView
                     PerformanceShot shotAtCurrentIndex = shotGroupsForComparison.ShotGroups[i].Shots[j];
                     bool shotIndexEqualsLastCarry = activeShot == shotGroupsForComparison.ShotGroups[i].Shots[j];
 
-                    if (_savedConfiguration.ShotType != ShotType.Shot || shotIndexEqualsLastCarry)
+                    if (_savedConfiguration.ShotType != ShotType.Single || shotIndexEqualsLastCarry)
                         CheckShotSkewTopView(shotAtCurrentIndex, panelAspectRatio, BaseOriginPoint.z, BaseOriginPoint.x,
                             ref highestRatio, ref stretchingAxis, ref outlierShot);
                 }

@@ -6,7 +6,7 @@ using DG.Tweening;
 using QuickEye.UIToolkit;
 using UniRx;
 using Zenlanix.Global.Settings;
-using Zenlanix.Extentions;
+using Zenlanix.Extensions;
 using Zenlanix.Tools;
 using Zenlanix.Tools.Components.LeftMenu.AveragePanel;
 using Zenlanix.UnitDisplay;

@@ -98,6 +98,7 @@ namespace Zenlanix.Components.Popups
         private DataTileConfig _currentConfig;
         private IBottomDataTilesDataSource _dataTilesDataSource;
         private InputCoordinator _inputCoordinator;
+        private global::Tools.Screens.ScreenCoordinator _screenCoordinator;
         private BottomDataTilesControllerFactory _factory;
         private PrefabLoaderFactory _prefabLoaderFactory;
         private IUiManager _uiManager;
@@ -193,7 +194,7 @@ namespace Zenlanix.Components.Popups
             _dataTilesDataSource.OnSetDragBarPositionPercentage
                 .Subscribe(p => { SetVerticalPosition(p, false); });
 
-            Observable.FromEvent(
+            Observable.FromEvent<Action>(
                     handler => OnStartPASession,
                     h => EventManager.Instance.GetEvent<OnOpenAnalysisCanvasEvent>().simpleEvent += h,
                     h => EventManager.Instance.GetEvent<OnOpenAnalysisCanvasEvent>().simpleEvent -= h)
@@ -865,7 +866,7 @@ namespace Zenlanix.Components.Popups
         /// </summary>
         private void CalculatePercentageAndSet(Vector2 pos)
         {
-            float height = blt.CurrentResolution.y;
+            float height = _screenCoordinator.CurrentResolution.y;
             float percentage = pos.y / height * 100f;
             percentage = Mathf.Clamp(percentage, MinDragBar, MaxDragBar);
             SetVerticalPosition(percentage);
@@ -1133,6 +1134,7 @@ namespace Zenlanix.Components.Popups
             IBottomDataTilesActionHandler actionHandler,
 
             InputCoordinator inputCoordinator,
+            global::Tools.Screens.ScreenCoordinator screenCoordinator,
             BottomDataTilesControllerFactory factory,
             PrefabLoaderFactory prefabLoaderFactory,
             LeftMenuDataAggregator leftMenuDataAggregator,
@@ -1141,6 +1143,7 @@ namespace Zenlanix.Components.Popups
         {
             _dataTilesDataSource = dataTilesCoordinator;
             _inputCoordinator = inputCoordinator;
+            _screenCoordinator = screenCoordinator;
             _factory = factory;
             _prefabLoaderFactory = prefabLoaderFactory;
 
@@ -1168,7 +1171,7 @@ namespace Zenlanix.Components.Popups
                     
                         _sfeDataSource.onSfeStartObservable.Subscribe(_ => { OnSFEStarted(); }).AddTo(this);
                         _sfeDataSource.onSfeFinishedObservable.Subscribe(_ => { OnSfeFinished(); }).AddTo(this);
-                        Observable.FromEvent(
+                        Observable.FromEvent<Action>(
                                 handler => OnSFEStarted,
                                 h => EventManager.Instance.GetEvent<OnActivateGamerTestingWorkflowEvent>().simpleEvent +=
                                     h,
@@ -1178,7 +1181,7 @@ namespace Zenlanix.Components.Popups
                             .Subscribe()
                             .AddTo(this);
                     
-                        Observable.FromEvent(
+                        Observable.FromEvent<Action>(
                                 handler => OnSfeFinished,
                                 h => EventManager.Instance.GetEvent<OnShowMainMenuEvent>().simpleEvent += h,
                                 h => EventManager.Instance.GetEvent<OnShowMainMenuEvent>().simpleEvent -= h)

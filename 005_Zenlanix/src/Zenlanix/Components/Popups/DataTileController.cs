@@ -648,7 +648,7 @@ namespace Zenlanix.Components.Popups
 
         /// <summary>
         /// Normalization applies to the enum range from BackSpin through TotalOffline, and to every
-        /// value from FlightTime upward except ClubSpeedImpactPoint. None never qualifies. This
+        /// value from HangTime upward except ClubSpeedImpactPoint. None never qualifies. This
         /// depends on the declared order of ShotParameter.
         /// </summary>
         private bool CheckNormalizationParameters(ShotParameter? parameter)
@@ -659,7 +659,7 @@ namespace Zenlanix.Components.Popups
                     return false;
 
                 if (((int)parameter >= (int)ShotParameter.BackSpin && (int)parameter <= (int)ShotParameter.TotalOffline) ||
-                    ((int)parameter >= (int)ShotParameter.FlightTime && parameter != ShotParameter.ClubSpeedImpactPoint))
+                    ((int)parameter >= (int)ShotParameter.HangTime && parameter != ShotParameter.ClubSpeedImpactPoint))
                     return true;
             }
 

@@ -418,7 +418,7 @@ namespace Zenlanix.Components.SessionRightMenu
                             // Maps a known multiplier to its percentage for tracking; an unmatched
                             // multiplier is sent as the raw multiplier cast to int, which
                             // truncates toward zero.
-                            float deviationPercent = model.GetFlightConfig(FlightConfigDataModel.DEFAULT_FLIGHTCONFIG_VERSION).standardDeviationMultiplier;
+                            float deviationPercent = model.GetFlightConfig().standardDeviationMultiplier;
                             // Exact float equality: only a stored value identical to one of the
                             // constants is mapped.
                             if(deviationPercent == SessionRightMenuDataAggregator.StandardDeviation25Multiplier)

@@ -460,7 +460,7 @@ namespace Zenlanix.Components.TargetPractice
 
         private void OnDistanceChanged(float value)
         {
-            var units = _unitDisplaySettings.GetDistanceUnitsString(_unitDisplaySettings.IsDistanceMetric() ? DistanceUnits.Meter : DistanceUnits.Yard);
+            var units = _unitDisplaySettings.GetDistanceUnitsString(_unitDisplaySettings.IsDistanceMetric() ? DistanceUnits.M : DistanceUnits.YDS);
             _targetDistanceText.text = SizeStartTag + value.ToString("0") + SizeEndTag + " " + LanguageProcessor.GetString(units);
             // The argument is ignored; OnRadiusChanged always reads the slider itself.
             OnRadiusChanged(float.MinValue);
@@ -495,7 +495,7 @@ namespace Zenlanix.Components.TargetPractice
 
             string radiusValues = _staticToggle.isOn == true ? radius.ToString("0") : minDistance.ToString("0") + " - " + radius.ToString("0");
 
-            string units = _unitDisplaySettings.GetDistanceUnitsString(_unitDisplaySettings.IsDistanceMetric() ? DistanceUnits.Meter : DistanceUnits.Yard);
+            string units = _unitDisplaySettings.GetDistanceUnitsString(_unitDisplaySettings.IsDistanceMetric() ? DistanceUnits.M : DistanceUnits.YDS);
             _targetRadiusText.text = LanguageProcessor.GetString(TargetRadiusLabel)
                 + " " + RadiusSizeStartTag + ColorStartTag + radiusValues + ColorEndTag + SizeEndTag + " " + LanguageProcessor.GetString(units);
 
@@ -596,7 +596,7 @@ namespace Zenlanix.Components.TargetPractice
             var unitDisplaySettings = ServiceLocator.Instance.UnitDisplaySettings;
 
             var units = ColorSettingsTag + LanguageProcessor.GetString(unitDisplaySettings.GetDistanceUnitsString(
-                unitDisplaySettings.IsDistanceMetric() ? DistanceUnits.Meter : DistanceUnits.Yard)) + ColorSettingsTagEnd;
+                unitDisplaySettings.IsDistanceMetric() ? DistanceUnits.M : DistanceUnits.YDS)) + ColorSettingsTagEnd;
 
             _minDistanceText.text = minValue.ToString("0") + units;
             _maxDistanceText.text = maxValue.ToString("0") + units;

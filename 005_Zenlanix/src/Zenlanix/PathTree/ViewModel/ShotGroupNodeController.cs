@@ -3,7 +3,6 @@ namespace Zenlanix.PathTree.ViewModel
     using System;
     using System.Collections;
     using System.Collections.Generic;
-    using ComparisonSystem;
     using DataStructures.Shot;
     using DataSystem;
     using EventContainers;

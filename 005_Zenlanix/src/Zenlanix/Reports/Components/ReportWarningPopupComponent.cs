@@ -171,7 +171,7 @@ namespace Zenlanix.Reports.Components
         {
             Debug.Log("Generating SFE Report.");
             CurrentText = "Reports description";
-            EventManager.Instance.InvokeInt<UpdateReportTypeEvent>((int)ReportType.SFEReport);
+            EventManager.Instance.InvokeInt<UpdateReportTypeEvent>((int)ReportType.SFE);
             _reportsCoordinator.RunSfeReport();
         }
 

@@ -149,9 +149,9 @@ namespace Zenlanix.UiManagment.Pages
 
             // One tile shows carry or total distance depending on the setting, and is hidden when
             // distance is off.
-            topDataTilePanels[0].SetMyParameter(settingsDataModel.secondDisplayDistanceCarryOrTotal ? ShotParameter.DistanceCarry : ShotParameter.DistanceTotal);
+            topDataTilePanels[0].SetMyParameter(settingsDataModel.secondDisplayDistanceCarryOrTotal ? ShotParameter.Carry : ShotParameter.TotalDistance);
             topDataTilePanels[0].gameObject.SetActive(settingsDataModel.secondDisplayDistance);
-            topDataTilePanels[1].SetMyParameter(settingsDataModel.secondDisplayOfflineCarryOrTotal ? ShotParameter.OfflineCarry : ShotParameter.OfflineTotal);
+            topDataTilePanels[1].SetMyParameter(settingsDataModel.secondDisplayOfflineCarryOrTotal ? ShotParameter.Offline : ShotParameter.TotalOffline);
             topDataTilePanels[1].gameObject.SetActive(settingsDataModel.secondDisplayOffline);
             topDataTilePanels[2].SetMyParameter(ShotParameter.Curve);
             topDataTilePanels[2].gameObject.SetActive(settingsDataModel.secondDisplayCurve);

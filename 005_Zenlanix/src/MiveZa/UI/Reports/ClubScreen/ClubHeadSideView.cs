@@ -898,7 +898,7 @@ namespace MiveZa.UI.Reports.ClubScreen
             
             Vector2 arcLinePosition;
             arcLinePosition = ArcSolidAndLine.HelperSetArcAndLine(m_ClubPathAngleSolidArc, m_ClubPathAngleLineArc,
-                                                                  fAngDegs, m_ClubPathAngleArcExtraDegs, backSpinAxisAndClubPath: true);
+                                                                  fAngDegs, m_ClubPathAngleArcExtraDegs, bMirrorInHoriz: true);
             
             // In LR polarity the sign is shown as an up or down word in the header, and the amount
             // is unsigned. Otherwise the amount carries a + or - sign.

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using SelmeDex.Models;
 using static PRIBEVIO.StatusData;
-using FSXBallNormalization;
 using Zenlanix.DataStructures.Club;
 using Zenlanix.EventSystem;
 using Zenlanix.Pooling;

@@ -430,7 +430,7 @@ namespace Zenlanix.Reports.Modules.Table
 
         /// <summary>
         /// Decides by where the parameter falls in the enum order: None is excluded, everything up
-        /// to DirectionalError is included, and everything from ClubSpinAxisImpactPoint on is
+        /// to TotalOffline is included, and everything from HangTime on is
         /// included except ClubSpeedImpactPoint. Reordering ShotParameter changes the result.
         /// </summary>
         private bool CheckNormalizationParameters(ShotParameter? parameter)
@@ -441,8 +441,8 @@ namespace Zenlanix.Reports.Modules.Table
                 {
                     return false;
                 }
-                else if ((parameter >= 0 && parameter <= ShotParameter.DirectionalError) ||
-                    (parameter >= ShotParameter.ClubSpinAxisImpactPoint && parameter != ShotParameter.ClubSpeedImpactPoint))
+                else if ((parameter >= 0 && parameter <= ShotParameter.TotalOffline) ||
+                    (parameter >= ShotParameter.HangTime && parameter != ShotParameter.ClubSpeedImpactPoint))
                 {
                     return true;
                 }

@@ -13,7 +13,7 @@ namespace Assets.Scripts.Zenlanix.PathTree.Nodes
         private GridLayoutGroup[] _gridLayoutGroups;
         private RectTransform _rectTransform;
 
-        public TableResizeLogic(RectTransform parentRect, GridLayoutGroup[] gridLayoutGroups)
+        public TableResizeLogic(RectTransform parentRect, params GridLayoutGroup[] gridLayoutGroups)
         {
             _gridLayoutGroups = gridLayoutGroups;
             _rectTransform = parentRect;

@@ -29,6 +29,7 @@ using Zenlanix.UiManagment.UiData;
 using UnityEngine;
 using Logger = Zenlanix.Tools.Logger;
 using UnitDisplay = Zenlanix.UnitDisplay;
+using ShotType = Zenlanix.Tools.ShotTree.Models.ShotType;
 
 namespace Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates
 {

@@ -23,7 +23,6 @@ using System.Linq;
 using UniRx;
 using UnityEngine;
 using Utils;
-using CatalogueClub = Assets.Scripts.Zenlanix.FsxNet.Objects.Catalogue.Club;
 
 namespace Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates
 {

@@ -29,7 +29,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using UnityEngine;
 using Utils;
-using CameraManagment;
 using UnityEngine.Events;
 namespace Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates
 {
@@ -125,7 +124,7 @@ namespace Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates
             GC.Collect();
             GC.WaitForPendingFinalizers();
             ReportWarningPopupComponent.CurrentText = ReportsDescription;
-            eventManager.InvokeInt<UpdateReportTypeEvent>((int)ReportType.DefaultReport);
+            eventManager.InvokeInt<UpdateReportTypeEvent>((int)ReportType.SFE);
             SubmitWithChecks();
             _uiManager.DestroyPage<BottomNextPanel>();
         }

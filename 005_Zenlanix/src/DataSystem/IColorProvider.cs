@@ -1,0 +1,10 @@
+// Gap filled from its callers: something that gives a colour (PerformanceActiveDataTargetManager gives the active shot group's).
+using UnityEngine;
+
+namespace DataSystem
+{
+    public interface IColorProvider
+    {
+        Color32 Color { get; }
+    }
+}
