@@ -32,8 +32,13 @@ namespace Cinemachine
 
 namespace Cinemachine.Utility
 {
-    // The files import this namespace; none of its helpers is called.
-    public static class UnityVectorExtensions { }
+    public static class UnityVectorExtensions
+    {
+        public static bool IsNaN(this Vector3 v)
+        {
+            return float.IsNaN(v.x) || float.IsNaN(v.y) || float.IsNaN(v.z);
+        }
+    }
 }
 
 namespace Unity.VectorGraphics
