@@ -40,6 +40,7 @@ public class FSXInstaller : MonoInstaller
 
         // Components that stand in the scene.
         Container.Bind<UIScreenCollector>().FromComponentInHierarchy().AsSingle();
+        Container.Bind<DynamicContainer>().FromComponentInHierarchy().AsSingle();
         Container.Bind<Zenlanix.Global.Settings.ThemeCoordinator>().FromComponentInHierarchy().AsSingle();
         Container.Bind<MonitorSelection.MultiMonitorComponent>().FromComponentInHierarchy().AsSingle();
         Container.Bind<Zenlanix.WorldToScreenSpace.WorldToScreenSpaceController>().FromComponentInHierarchy().AsSingle();

@@ -42,6 +42,7 @@ namespace Zenject.Installers
             Container.BindInterfacesAndSelfTo<global::Zenlanix.Tools.InjectionCoordinator>().AsSingle();
             Container.Bind<global::Zenlanix.Tools.Models.SceneModelFactory>().AsSingle();
             Container.BindInterfacesAndSelfTo<global::Zenlanix.Tools.SceneCoordinator>().AsSingle();
+            Container.BindInterfacesTo<global::Scripts.Bootstrap.BootstrapInitializer>().AsSingle();
             Container.BindInterfacesAndSelfTo<global::SegmentAnalytics.AnalyticsCoordinator>().AsSingle();
             Container.BindInterfacesAndSelfTo<global::Zenlanix.Coordinators.SentryCoordinator>().AsSingle();
 

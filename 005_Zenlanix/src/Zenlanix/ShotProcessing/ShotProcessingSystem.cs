@@ -18,7 +18,9 @@ namespace Zenlanix.ShotProcessing
         public event Action<IShot> OnTotalDistanceProcessed;
         public event Action<IShot> OnSimulatedTotalDistanceProcessed;
 
-        private readonly FlightEquation _flight = new FlightEquation();
+        // Made at first use: the flight model throws while the SDK is not initialised with its key.
+        private FlightEquation _flightModel;
+        private FlightEquation _flight => _flightModel ??= new FlightEquation();
         private readonly object _lock = new object();
         private IShot _lastShot;
 
