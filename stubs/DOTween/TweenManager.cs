@@ -10,8 +10,6 @@ namespace DG.Tweening
         static readonly List<Tween> s_Tweens = new List<Tween>();
         static TweenRunner s_Runner;
 
-        internal static IEnumerable<Tween> All => s_Tweens.ToArray();
-
         internal static void Add(Tween tween)
         {
             s_Tweens.Add(tween);

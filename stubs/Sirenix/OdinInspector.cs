@@ -41,10 +41,5 @@ namespace Sirenix.OdinInspector
         {
             Add(new ValueDropdownItem<T>(value?.ToString() ?? "", value));
         }
-
-        public void Add(string text, T value)
-        {
-            Add(new ValueDropdownItem<T>(text, value));
-        }
     }
 }

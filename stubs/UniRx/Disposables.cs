@@ -20,9 +20,7 @@ namespace UniRx
         readonly RxDisposables.CompositeDisposable _inner;
 
         public CompositeDisposable() { _inner = new RxDisposables.CompositeDisposable(); }
-        public CompositeDisposable(int capacity) { _inner = new RxDisposables.CompositeDisposable(capacity); }
         public CompositeDisposable(params IDisposable[] disposables) { _inner = new RxDisposables.CompositeDisposable(disposables); }
-        public CompositeDisposable(IEnumerable<IDisposable> disposables) { _inner = new RxDisposables.CompositeDisposable(disposables); }
 
         public int Count => _inner.Count;
         public bool IsReadOnly => false;

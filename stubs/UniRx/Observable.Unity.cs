@@ -123,20 +123,9 @@ namespace UniRx
             });
         }
 
-        /// <summary>Runs the coroutine on the dispatcher; emits a Unit when it ends, then completes. Disposing stops it.</summary>
-        public static IObservable<Unit> FromCoroutine(Func<IEnumerator> coroutine)
-            => Rx.Create<Unit>(observer => MainThreadDispatcher.StartRoutine(RunThenComplete(coroutine(), observer)));
-
         /// <summary>Runs the coroutine on the dispatcher; the coroutine itself sends its items to the observer.</summary>
         public static IObservable<T> FromCoroutine<T>(Func<IObserver<T>, IEnumerator> coroutine)
             => Rx.Create<T>(observer => MainThreadDispatcher.StartRoutine(coroutine(observer)));
-
-        static IEnumerator RunThenComplete(IEnumerator routine, IObserver<Unit> observer)
-        {
-            yield return routine;
-            observer.OnNext(Unit.Default);
-            observer.OnCompleted();
-        }
 
         /// <summary>The operation, once it is done, then completes.</summary>
         public static IObservable<T> AsAsyncOperationObservable<T>(this T asyncOperation) where T : AsyncOperation

@@ -77,12 +77,6 @@ namespace UniRx
         /// <summary>The first item, then completes; an error if the source ends empty. Does not block.</summary>
         public static IObservable<T> First<T>(this IObservable<T> source) => Rx.FirstAsync(source);
 
-        public static IObservable<T> FirstOrDefault<T>(this IObservable<T> source) => Rx.FirstOrDefaultAsync(source);
-
-        public static IObservable<T> Last<T>(this IObservable<T> source) => Rx.LastAsync(source);
-
-        public static IObservable<T> LastOrDefault<T>(this IObservable<T> source) => Rx.LastOrDefaultAsync(source);
-
         public static IObservable<T> Merge<T>(this IObservable<T> first, params IObservable<T>[] others)
         {
             var all = new List<IObservable<T>> { first };

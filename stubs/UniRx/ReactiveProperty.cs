@@ -22,8 +22,6 @@ namespace UniRx
             _hasValue = true;
         }
 
-        public bool HasValue => _hasValue;
-
         /// <summary>Setting a value equal to the current one notifies no one.</summary>
         public T Value
         {

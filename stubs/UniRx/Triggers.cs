@@ -1,4 +1,4 @@
-// Stand-in for UniRx.Triggers: hidden components that turn a GameObject's messages (OnDestroy, Update, pointer events) into observables.
+// Stand-in for UniRx.Triggers: hidden components that turn a GameObject's messages (OnDestroy, Update, pointer enter, mouse enter) into observables.
 using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -50,30 +50,6 @@ namespace UniRx.Triggers
         void OnDestroy() => _subject?.OnCompleted();
     }
 
-    [DisallowMultipleComponent]
-    public class ObservablePointerDownTrigger : MonoBehaviour, IPointerDownHandler
-    {
-        Subject<PointerEventData> _subject;
-
-        void IPointerDownHandler.OnPointerDown(PointerEventData eventData) => _subject?.OnNext(eventData);
-
-        public IObservable<PointerEventData> OnPointerDownAsObservable() => _subject ??= new Subject<PointerEventData>();
-
-        void OnDestroy() => _subject?.OnCompleted();
-    }
-
-    [DisallowMultipleComponent]
-    public class ObservablePointerUpTrigger : MonoBehaviour, IPointerUpHandler
-    {
-        Subject<PointerEventData> _subject;
-
-        void IPointerUpHandler.OnPointerUp(PointerEventData eventData) => _subject?.OnNext(eventData);
-
-        public IObservable<PointerEventData> OnPointerUpAsObservable() => _subject ??= new Subject<PointerEventData>();
-
-        void OnDestroy() => _subject?.OnCompleted();
-    }
-
     /// <summary>Turns the OnMouseEnter message the engine sends to its GameObject into an observable.</summary>
     [DisallowMultipleComponent]
     public class ObservableMouseTrigger : MonoBehaviour
@@ -108,18 +84,6 @@ namespace UniRx.Triggers
         {
             if (component == null || component.gameObject == null) return Observable.Empty<PointerEventData>();
             return GetOrAdd<ObservablePointerEnterTrigger>(component.gameObject).OnPointerEnterAsObservable();
-        }
-
-        public static IObservable<PointerEventData> OnPointerDownAsObservable(this UIBehaviour component)
-        {
-            if (component == null || component.gameObject == null) return Observable.Empty<PointerEventData>();
-            return GetOrAdd<ObservablePointerDownTrigger>(component.gameObject).OnPointerDownAsObservable();
-        }
-
-        public static IObservable<PointerEventData> OnPointerUpAsObservable(this UIBehaviour component)
-        {
-            if (component == null || component.gameObject == null) return Observable.Empty<PointerEventData>();
-            return GetOrAdd<ObservablePointerUpTrigger>(component.gameObject).OnPointerUpAsObservable();
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Zenject: the [Inject] and [InjectOptional] attributes that mark what the container fills.
+// Stand-in for Zenject: the [Inject] attribute (Optional leaves the member at its default) that marks what the container fills.
 using System;
 
 namespace Zenject
@@ -9,13 +9,6 @@ namespace Zenject
     {
         public object Id { get; set; }
         public bool Optional { get; set; }
-    }
-
-    /// <summary>Like [Inject], but leaves the member at its default when nothing is bound.</summary>
-    [AttributeUsage(AttributeTargets.Method | AttributeTargets.Field | AttributeTargets.Property | AttributeTargets.Parameter)]
-    public class InjectOptionalAttribute : InjectAttribute
-    {
-        public InjectOptionalAttribute() { Optional = true; }
     }
 
     /// <summary>Thrown when a binding can't be resolved or an object can't be built.</summary>

@@ -57,8 +57,6 @@ namespace Zenject
             return this;
         }
 
-        public ConcreteIdBinderGeneric<TContract> FromNew() { Binding.Source = BindSource.New; return this; }
-
         public ConcreteIdBinderGeneric<TContract> FromInstance(TContract instance)
         {
             Binding.Source = BindSource.Instance;

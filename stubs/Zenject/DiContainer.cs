@@ -29,8 +29,6 @@ namespace Zenject
             Bind<DiContainer>().FromInstance(this);
         }
 
-        public DiContainer ParentContainer => _parent;
-
         internal DiContainer CreateSubContainer() => new DiContainer(this);
 
         // ---- binding ----
@@ -44,8 +42,6 @@ namespace Zenject
         }
 
         public ConcreteIdBinderGeneric<TContract> Bind<TContract>() => new ConcreteIdBinderGeneric<TContract>(NewBinding(new[] { typeof(TContract) }));
-
-        public ConcreteIdBinderGeneric<object> Bind(params Type[] contracts) => new ConcreteIdBinderGeneric<object>(NewBinding(contracts));
 
         public ConcreteIdBinderGeneric<TContract> BindInstance<TContract>(TContract instance) => Bind<TContract>().FromInstance(instance);
 
@@ -65,7 +61,6 @@ namespace Zenject
         }
 
         /// <summary>Binds a factory class (a PlaceholderFactory) as one shared object built by the container.</summary>
-        public ConcreteIdBinderGeneric<TFactory> BindFactory<TValue, TFactory>() => Bind<TFactory>().AsCached();
         public ConcreteIdBinderGeneric<TFactory> BindFactory<TParam1, TValue, TFactory>() => Bind<TFactory>().AsCached();
         public ConcreteIdBinderGeneric<TFactory> BindFactory<TParam1, TParam2, TValue, TFactory>() => Bind<TFactory>().AsCached();
         public ConcreteIdBinderGeneric<TFactory> BindFactory<TParam1, TParam2, TParam3, TValue, TFactory>() => Bind<TFactory>().AsCached();
@@ -198,8 +193,6 @@ namespace Zenject
 
         public T Instantiate<T>() => (T)Instantiate(typeof(T), null);
 
-        public T Instantiate<T>(IEnumerable<object> extraArgs) => (T)Instantiate(typeof(T), extraArgs);
-
         public object Instantiate(Type concrete) => Instantiate(concrete, null);
 
         /// <summary>Builds concrete through its [Inject] constructor (else its widest public one), then injects its members; extra arguments fill parameters of their type first.</summary>
@@ -231,8 +224,6 @@ namespace Zenject
             InjectMembers(instance, args);
             return instance;
         }
-
-        public void Inject(object injectable) => Inject(injectable, null);
 
         public void Inject(object injectable, IEnumerable<object> extraArgs)
         {
@@ -334,8 +325,6 @@ namespace Zenject
 
         // ---- prefabs on the Unity stand-in ----
 
-        public GameObject InstantiatePrefab(Object prefab) => InstantiatePrefab(prefab, null);
-
         /// <summary>
         /// Clones the prefab under parent and injects every MonoBehaviour in the clone before it wakes. MonoInstallers in the clone
         /// install into a sub-container of their own (the prefab's context): it injects the clone, builds its NonLazy bindings, and once
@@ -373,8 +362,6 @@ namespace Zenject
             return InstantiatePrefab(prefab, parent);
         }
 
-        public T InstantiatePrefabForComponent<T>(Object prefab) => InstantiatePrefabForComponent<T>(prefab, null);
-
         public T InstantiatePrefabForComponent<T>(Object prefab, Transform parent)
         {
             var clone = InstantiatePrefab(prefab, parent);
@@ -384,15 +371,6 @@ namespace Zenject
         }
 
         // ---- installing and the lifecycle ----
-
-        internal void RunInstallers(IEnumerable<InstallerBase> installers)
-        {
-            foreach (var installer in installers)
-            {
-                installer.Container = this;
-                installer.InstallBindings();
-            }
-        }
 
         internal void RunInstallers(IEnumerable<MonoInstaller> installers)
         {

@@ -7,15 +7,8 @@ namespace Zenject
     {
         [Inject] DiContainer _container;
 
-        protected DiContainer FactoryContainer => _container;
-
         /// <summary>Builds the product through the container; the arguments fill its constructor or [Inject] members by type.</summary>
         protected TValue CreateInternal(params object[] args) => (TValue)_container.Instantiate(typeof(TValue), args);
-    }
-
-    public class PlaceholderFactory<TValue> : PlaceholderFactoryBase<TValue>
-    {
-        public virtual TValue Create() => CreateInternal();
     }
 
     public class PlaceholderFactory<TParam1, TValue> : PlaceholderFactoryBase<TValue>

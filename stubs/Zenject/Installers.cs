@@ -1,4 +1,4 @@
-// Stand-in for Zenject: installers (MonoInstaller, Installer), the lifecycle interfaces and the kernel and scene context that run them.
+// Stand-in for Zenject: installers (MonoInstaller), the lifecycle interfaces and the kernel and scene context that run them.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,24 +9,6 @@ namespace Zenject
     public interface IInitializable { void Initialize(); }
 
     public interface ITickable { void Tick(); }
-
-    /// <summary>A plain installer: InstallBindings adds bindings to Container.</summary>
-    public abstract class InstallerBase
-    {
-        protected internal DiContainer Container { get; internal set; }
-
-        public abstract void InstallBindings();
-    }
-
-    public abstract class Installer<TDerived> : InstallerBase where TDerived : Installer<TDerived>
-    {
-        /// <summary>Builds the installer through the container and runs it on that container.</summary>
-        public static void Install(DiContainer container)
-        {
-            var installer = container.Instantiate<TDerived>();
-            container.RunInstallers(new InstallerBase[] { installer });
-        }
-    }
 
     /// <summary>An installer that sits on a GameObject (a scene or a prefab); its InstallBindings adds bindings to Container.</summary>
     public class MonoInstaller : MonoBehaviour
