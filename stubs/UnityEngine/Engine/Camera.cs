@@ -6,7 +6,6 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum CameraClearFlags { Skybox = 1, Color = 2, Nothing = 4 }
-    public enum LightType { Point = 2 }
     public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1 }
 
     public class Camera : Behaviour
@@ -14,7 +13,6 @@ namespace UnityEngine
         internal static readonly List<Camera> s_Cameras = new List<Camera>();
 
         public static Camera main => s_Cameras.FirstOrDefault(c => c && c.isActiveAndEnabled && c.CompareTag("MainCamera")) ?? s_Cameras.FirstOrDefault(c => c && c.isActiveAndEnabled && c.gameObject.tag == "MainCamera");
-        public static Camera current => main;
 
         void OnEnable() { if (!s_Cameras.Contains(this)) s_Cameras.Add(this); }
         void OnDisable() { s_Cameras.Remove(this); }
@@ -108,8 +106,6 @@ namespace UnityEngine
 
     public sealed class Light : Behaviour
     {
-        public LightType type { get; set; } = LightType.Point;
-        public Color color { get; set; } = Color.white;
     }
 
     /// <summary>A root canvas is the size of the screen.</summary>
@@ -145,7 +141,6 @@ namespace UnityEngine
         public void SetColor(Color color) => m_Color = color;
         public Color GetColor() => m_Color;
         public void SetAlpha(float alpha) => m_Alpha = alpha;
-        public void Clear() { }
     }
 
     /// <summary>Screen/rectangle conversions for overlay canvases and cameras.</summary>

@@ -105,24 +105,15 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         bool m_Done;
-        Action<AsyncOperation> m_Completed;
         public bool isDone => m_Done;
         public float progress { get; internal set; }
         public bool allowSceneActivation { get; set; } = true;
-
-        public event Action<AsyncOperation> completed
-        {
-            add { if (m_Done) value(this); else m_Completed += value; }
-            remove { m_Completed -= value; }
-        }
 
         internal void Complete()
         {
             if (m_Done) return;
             progress = 1f;
             m_Done = true;
-            m_Completed?.Invoke(this);
-            m_Completed = null;
         }
     }
 }

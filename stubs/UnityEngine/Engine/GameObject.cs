@@ -142,23 +142,17 @@ namespace UnityEngine
                 if (c && type.IsInstanceOfType(c)) return c;
             return null;
         }
-        public Component GetComponent(string type) => m_Components.FirstOrDefault(c => c && c.GetType().Name == type);
         public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null && !(component is Object o && !o); }
-        public bool TryGetComponent(Type type, out Component component) { component = GetComponent(type); return component; }
 
         public T[] GetComponents<T>() => GetComponents(typeof(T)).Cast<T>().ToArray();
         public Component[] GetComponents(Type type) => m_Components.Where(c => c && type.IsInstanceOfType(c)).ToArray();
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
         public Component GetComponentInChildren(Type type, bool includeInactive) => EnumerateChildren(includeInactive).Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null);
 
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
-        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-        public Component[] GetComponentsInChildren(Type type) => GetComponentsInChildren(type, false);
         public Component[] GetComponentsInChildren(Type type, bool includeInactive) => EnumerateChildren(includeInactive).SelectMany(g => g.GetComponents(type)).ToArray();
 
         public T GetComponentInParent<T>() => GetComponentInParent<T>(false);

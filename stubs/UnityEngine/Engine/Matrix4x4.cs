@@ -89,8 +89,6 @@ namespace UnityEngine
             m.m00 = f / aspect; m.m11 = f; m.m22 = (zFar + zNear) / (zNear - zFar); m.m23 = 2f * zFar * zNear / (zNear - zFar); m.m32 = -1f;
             return m;
         }
-
-        public Quaternion rotation => Quaternion.LookRotation(GetColumn(2), GetColumn(1));
         public Matrix4x4 inverse => Inverse(this);
 
         static float Determinant(Matrix4x4 m)

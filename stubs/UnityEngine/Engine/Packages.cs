@@ -55,56 +55,6 @@ namespace UnityEngine.Rendering.Universal
     }
 }
 
-namespace Unity.Profiling
-{
-    public enum ProfilerRecorderOptions { Default = 24 }
-
-    public readonly struct ProfilerCategory
-    {
-        readonly string m_Name;
-        ProfilerCategory(string name) { m_Name = name; }
-        public static ProfilerCategory Render => new ProfilerCategory("Render");
-        public static ProfilerCategory Memory => new ProfilerCategory("Memory");
-        public static ProfilerCategory Internal => new ProfilerCategory("Internal");
-        public override string ToString() => m_Name;
-    }
-
-    public struct ProfilerRecorderSample
-    {
-        public long Value { get; internal set; }
-    }
-
-    /// <summary>Memory counters read the runtime's GC figures, the main thread its frame time; render counters read 0 (nothing is drawn).</summary>
-    public struct ProfilerRecorder : IDisposable
-    {
-        string m_Stat;
-        int m_Capacity;
-
-        public static ProfilerRecorder StartNew(ProfilerCategory category, string statName, int capacity = 1, ProfilerRecorderOptions options = ProfilerRecorderOptions.Default)
-            => new ProfilerRecorder { m_Stat = statName, m_Capacity = capacity };
-
-        long Read()
-        {
-            switch (m_Stat)
-            {
-                case "System Used Memory": return Environment.WorkingSet;
-                case "GC Reserved Memory": case "Total Reserved Memory": return GC.GetGCMemoryInfo().HeapSizeBytes;
-                case "Main Thread": return (long)(UnityEngine.Time.unscaledDeltaTime * 1e9);
-                default: return 0;
-            }
-        }
-
-        public int Capacity => m_Stat == null ? 0 : m_Capacity;
-        public long LastValue => Read();
-        public void CopyTo(List<ProfilerRecorderSample> outSamples, bool reset = false)
-        {
-            outSamples.Clear();
-            for (int i = 0; i < Capacity; i++) outSamples.Add(new ProfilerRecorderSample { Value = Read() });
-        }
-        public void Dispose() { m_Stat = null; }
-    }
-}
-
 #pragma warning disable CS8981 // the package's own lower-case name
 namespace Unity.Mathematics
 {

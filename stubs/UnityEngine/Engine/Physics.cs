@@ -31,37 +31,6 @@ namespace UnityEngine
         public GameObject gameObject => null;
     }
 
-    public sealed class GUIStyleState
-    {
-        public Color textColor { get; set; } = Color.black;
-    }
-
-    public sealed class GUIStyle
-    {
-        public GUIStyle() { }
-        public GUIStyle(GUIStyle other)
-        {
-            if (other == null) return;
-            fontSize = other.fontSize;
-            normal = new GUIStyleState { textColor = other.normal.textColor };
-        }
-        public int fontSize { get; set; }
-        public GUIStyleState normal { get; set; } = new GUIStyleState();
-    }
-
-    public sealed class GUISkin : ScriptableObject
-    {
-        public GUIStyle textArea { get; set; } = new GUIStyle();
-    }
-
-    /// <summary>Immediate-mode GUI: nothing is drawn.</summary>
-    public static class GUI
-    {
-        public static GUISkin skin { get; set; } = ScriptableObject.CreateInstance<GUISkin>();
-        public static Color backgroundColor { get; set; } = Color.white;
-        public static string TextArea(Rect position, string text, GUIStyle style) => text;
-    }
-
     /// <summary>The clipboard is kept in memory.</summary>
     public class GUIUtility
     {

@@ -8,18 +8,9 @@ namespace UnityEngine
     public static class Random
     {
         static System.Random s_Rng = new System.Random();
-
-        public struct State { internal int seed; internal int draws; }
         static int s_Seed = Environment.TickCount, s_Draws;
 
         static double Next() { s_Draws++; return s_Rng.NextDouble(); }
-
-        public static void InitState(int seed) { s_Seed = seed; s_Draws = 0; s_Rng = new System.Random(seed); }
-        public static State state
-        {
-            get => new State { seed = s_Seed, draws = s_Draws };
-            set { InitState(value.seed); for (int i = 0; i < value.draws; i++) Next(); }
-        }
 
         public static float value => (float)Next();
         /// <summary>min inclusive, max inclusive.</summary>
@@ -31,7 +22,6 @@ namespace UnityEngine
             s_Draws++;
             return s_Rng.Next(minInclusive, maxExclusive);
         }
-        public static Quaternion rotation => Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f));
     }
 
     [Serializable]
@@ -49,8 +39,6 @@ namespace UnityEngine
 
         public AnimationCurve() { m_Keys = new List<Keyframe>(); }
         public AnimationCurve(params Keyframe[] keys) { m_Keys = keys.OrderBy(k => k.time).ToList(); }
-
-        public Keyframe[] keys { get => m_Keys.ToArray(); set => m_Keys = value.OrderBy(k => k.time).ToList(); }
 
         public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
         public int AddKey(Keyframe key)
@@ -88,8 +76,6 @@ namespace UnityEngine
         }
     }
 
-    public enum GradientMode { Fixed = 1 }
-
     [Serializable]
     public struct GradientColorKey
     {
@@ -112,37 +98,7 @@ namespace UnityEngine
 
         public GradientColorKey[] colorKeys { get => m_ColorKeys; set => m_ColorKeys = value.OrderBy(k => k.time).ToArray(); }
         public GradientAlphaKey[] alphaKeys { get => m_AlphaKeys; set => m_AlphaKeys = value.OrderBy(k => k.time).ToArray(); }
-        public GradientMode mode { get; set; }
 
         public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys) { this.colorKeys = colorKeys; this.alphaKeys = alphaKeys; }
-
-        public Color Evaluate(float time)
-        {
-            Color c = EvalColor(time);
-            c.a = EvalAlpha(time);
-            return c;
-        }
-
-        Color EvalColor(float t)
-        {
-            var k = m_ColorKeys;
-            if (k.Length == 0) return Color.white;
-            if (t <= k[0].time) return k[0].color;
-            for (int i = 0; i < k.Length - 1; i++)
-                if (t <= k[i + 1].time)
-                    return mode == GradientMode.Fixed ? k[i + 1].color : Color.Lerp(k[i].color, k[i + 1].color, Mathf.InverseLerp(k[i].time, k[i + 1].time, t));
-            return k[k.Length - 1].color;
-        }
-
-        float EvalAlpha(float t)
-        {
-            var k = m_AlphaKeys;
-            if (k.Length == 0) return 1f;
-            if (t <= k[0].time) return k[0].alpha;
-            for (int i = 0; i < k.Length - 1; i++)
-                if (t <= k[i + 1].time)
-                    return mode == GradientMode.Fixed ? k[i + 1].alpha : Mathf.Lerp(k[i].alpha, k[i + 1].alpha, Mathf.InverseLerp(k[i].time, k[i + 1].time, t));
-            return k[k.Length - 1].alpha;
-        }
     }
 }

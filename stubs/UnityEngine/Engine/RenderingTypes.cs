@@ -9,5 +9,4 @@ namespace UnityEngine.Rendering
 namespace UnityEngine.Experimental.Rendering
 {
     public enum GraphicsFormat { None = 0, R8G8B8A8_UNorm = 4 }
-    [Flags] public enum TextureCreationFlags { None = 0 }
 }

@@ -17,7 +17,6 @@ namespace UnityEngine
         public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
         public string text => Encoding.UTF8.GetString(m_Bytes);
-        public byte[] bytes => (byte[])m_Bytes.Clone();
         public override string ToString() => text;
     }
 

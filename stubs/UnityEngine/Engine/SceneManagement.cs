@@ -12,9 +12,7 @@ namespace UnityEngine.SceneManagement
     {
         internal int m_Handle;
         internal Scene(int handle) { m_Handle = handle; }
-        public int handle => m_Handle;
         public string name { get => SceneManager.Info(this)?.name; set { var i = SceneManager.Info(this); if (i != null) i.name = value; } }
-        public string path => SceneManager.Info(this)?.path;
         public int buildIndex => SceneManager.Info(this)?.buildIndex ?? -1;
         public GameObject[] GetRootGameObjects()
         {
@@ -77,11 +75,7 @@ namespace UnityEngine.SceneManagement
             else { Debug.LogError("Scene with build index: " + buildIndex + " couldn't be loaded because it has not been added to the build settings."); return null; }
             return new SceneInfo { handle = s_NextHandle++, name = name, path = "Assets/Scenes/" + name + ".unity", buildIndex = buildIndex };
         }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => QueueLoad(NewInfo(sceneName, -1), mode);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) => QueueLoad(NewInfo(null, sceneBuildIndex), mode);
 
         static AsyncOperation QueueLoad(SceneInfo info, LoadSceneMode mode)
         {

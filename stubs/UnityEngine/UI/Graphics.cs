@@ -45,8 +45,6 @@ namespace UnityEngine.UI
             get => m_Color;
             set { if (m_Color == value) return; m_Color = value; SetVerticesDirty(); }
         }
-
-        public virtual Material material { get => m_Material; set { m_Material = value; SetAllDirty(); } }
         public RectTransform rectTransform => transform as RectTransform ?? GetComponent<RectTransform>();
 
         // Nothing draws: the mesh and material are never built, so marking them dirty has nothing to do.

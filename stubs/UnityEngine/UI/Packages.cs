@@ -46,7 +46,6 @@ namespace Unity.VectorGraphics
     public class SVGImage : MaskableGraphic
     {
         public Sprite sprite { get; set; }
-        public bool preserveAspect { get; set; }
     }
 }
 

@@ -185,7 +185,6 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable, IPointerClickHandler
     {
-        public enum ToggleTransition { None = 0, Fade = 1 }
 
         [Serializable]
         public class ToggleEvent : UnityEvent<bool> { }

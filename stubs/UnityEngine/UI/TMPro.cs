@@ -59,12 +59,6 @@ namespace TMPro
 
         public TextAlignmentOptions alignment { get => m_textAlignment; set => m_textAlignment = value; }
 
-        public HorizontalAlignmentOptions horizontalAlignment
-        {
-            get => (HorizontalAlignmentOptions)((int)m_textAlignment & 0xff);
-            set => m_textAlignment = (TextAlignmentOptions)(((int)m_textAlignment & 0xff00) | (int)value);
-        }
-
         public float alpha
         {
             get => color.a;
@@ -72,7 +66,6 @@ namespace TMPro
         }
 
         public float preferredWidth => GetPreferredValues(m_text).x;
-        public float preferredHeight => GetPreferredValues(m_text).y;
 
         /// <summary>Estimate: half the font size per character of the longest line, one font size per line.</summary>
         public Vector2 GetPreferredValues(string text)
@@ -89,8 +82,6 @@ namespace TMPro
     }
 
     public class TextMeshProUGUI : TMP_Text { }
-
-    public class TextMeshPro : TMP_Text { }
 
     public class TMP_InputField : Selectable, IPointerClickHandler
     {
@@ -121,7 +112,6 @@ namespace TMPro
         public OnValidateInput onValidateInput { get; set; }
 
         public TMP_Text textComponent { get => m_TextComponent; set { m_TextComponent = value; ForceLabelUpdate(); } }
-        public Graphic placeholder { get => m_Placeholder; set => m_Placeholder = value; }
         public ContentType contentType { get; set; }
         public bool isFocused => m_Focused;
 
@@ -228,8 +218,6 @@ namespace TMPro
         DropdownEvent m_OnValueChanged = new DropdownEvent();
 
         [NonSerialized] GameObject m_Dropdown;
-
-        public RectTransform template { get => m_Template; set => m_Template = value; }
         public List<OptionData> options { get => m_Options; set { m_Options = value; RefreshShownValue(); } }
         public DropdownEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
         public bool IsExpanded => m_Dropdown != null;
@@ -239,8 +227,6 @@ namespace TMPro
             get => m_Value;
             set => SetValue(value, true);
         }
-
-        public void SetValueWithoutNotify(int input) => SetValue(input, false);
 
         void SetValue(int value, bool sendCallback)
         {

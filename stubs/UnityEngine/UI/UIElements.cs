@@ -72,8 +72,6 @@ namespace UnityEngine.UIElements
     {
         public enum MeasureMode { Undefined = 0, Exactly = 1, AtMost = 2 }
 
-        public class UxmlFactory : UxmlFactory<VisualElement, UxmlTraits> { }
-
         public class UxmlTraits : UIElements.UxmlTraits
         {
             readonly UxmlStringAttributeDescription m_Name = new UxmlStringAttributeDescription { name = "name" };
@@ -210,7 +208,6 @@ namespace UnityEngine.UIElements
         }
 
         public int IndexOf(VisualElement element) => contentContainer == this ? m_Children.IndexOf(element) : contentContainer.IndexOf(element);
-        public VisualElement ElementAt(int index) => this[index];
         public IEnumerable<VisualElement> Children() => contentContainer == this ? m_Children.ToArray() : contentContainer.Children();
 
         internal IEnumerable<VisualElement> HierarchyChildren => m_Children;

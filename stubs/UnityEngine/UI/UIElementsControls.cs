@@ -13,7 +13,6 @@ namespace UnityEngine.UIElements
 
     public class TextElement : VisualElement
     {
-        public new class UxmlFactory : UxmlFactory<TextElement, UxmlTraits> { }
 
         public new class UxmlTraits : VisualElement.UxmlTraits
         {
@@ -53,8 +52,6 @@ namespace UnityEngine.UIElements
 
     public class Label : TextElement
     {
-        public new class UxmlFactory : UxmlFactory<Label, UxmlTraits> { }
-        public new class UxmlTraits : TextElement.UxmlTraits { }
 
         public Label() : this(string.Empty) { }
         public Label(string text) { this.text = text; }
@@ -63,8 +60,6 @@ namespace UnityEngine.UIElements
     /// <summary>Runs its clicked handlers when a ClickEvent reaches it while enabled.</summary>
     public class Button : TextElement
     {
-        public new class UxmlFactory : UxmlFactory<Button, UxmlTraits> { }
-        public new class UxmlTraits : TextElement.UxmlTraits { }
 
         public event Action clicked;
 
@@ -108,8 +103,6 @@ namespace UnityEngine.UIElements
 
     public class Toggle : BaseField<bool>
     {
-        public new class UxmlFactory : UxmlFactory<Toggle, UxmlTraits> { }
-        public new class UxmlTraits : VisualElement.UxmlTraits { }
 
         public Toggle() : this(null) { }
         public Toggle(string label) : base(label) { }
@@ -123,8 +116,6 @@ namespace UnityEngine.UIElements
 
     public class Foldout : BindableElement, INotifyValueChanged<bool>
     {
-        public new class UxmlFactory : UxmlFactory<Foldout, UxmlTraits> { }
-        public new class UxmlTraits : VisualElement.UxmlTraits { }
 
         bool m_Value = true;
         readonly VisualElement m_Container = new VisualElement { name = "unity-content" };
@@ -159,8 +150,6 @@ namespace UnityEngine.UIElements
 
     public class TextField : BaseField<string>
     {
-        public new class UxmlFactory : UxmlFactory<TextField, UxmlTraits> { }
-        public new class UxmlTraits : VisualElement.UxmlTraits { }
 
         public TextField() : this(null) { }
         public TextField(string label) : base(label) { m_Value = string.Empty; }
@@ -191,19 +180,9 @@ namespace UnityEngine.UIElements
 
     public class DropdownField : BaseField<string>
     {
-        public new class UxmlFactory : UxmlFactory<DropdownField, UxmlTraits> { }
-        public new class UxmlTraits : VisualElement.UxmlTraits { }
 
         public DropdownField() : this(null) { }
         public DropdownField(string label) : base(label) { }
-
-        public List<string> choices { get; set; } = new List<string>();
-
-        public int index
-        {
-            get => choices == null || m_Value == null ? -1 : choices.IndexOf(m_Value);
-            set => this.value = choices != null && value >= 0 && value < choices.Count ? choices[value] : null;
-        }
     }
 
     public abstract class BaseSlider<TValueType> : BaseField<TValueType> where TValueType : IComparable<TValueType>
@@ -229,8 +208,6 @@ namespace UnityEngine.UIElements
 
     public class SliderInt : BaseSlider<int>
     {
-        public new class UxmlFactory : UxmlFactory<SliderInt, UxmlTraits> { }
-        public new class UxmlTraits : VisualElement.UxmlTraits { }
 
         public SliderInt() : this(null) { }
         public SliderInt(string label, int start = 0, int end = 10) : base(label, start, end) { }
@@ -239,8 +216,6 @@ namespace UnityEngine.UIElements
     /// <summary>A range (x = min, y = max) kept within lowLimit..highLimit.</summary>
     public class MinMaxSlider : BaseField<Vector2>
     {
-        public new class UxmlFactory : UxmlFactory<MinMaxSlider, UxmlTraits> { }
-        public new class UxmlTraits : VisualElement.UxmlTraits { }
 
         public MinMaxSlider() : this(null) { }
         public MinMaxSlider(string label, float minValue = 0f, float maxValue = 10f, float minLimit = float.MinValue, float maxLimit = float.MaxValue)
@@ -253,8 +228,6 @@ namespace UnityEngine.UIElements
 
         public float lowLimit { get; set; }
         public float highLimit { get; set; }
-        public float minValue { get => value.x; set => this.value = new Vector2(value, this.value.y); }
-        public float maxValue { get => value.y; set => this.value = new Vector2(this.value.x, value); }
 
         public override void SetValueWithoutNotify(Vector2 newValue)
         {
@@ -273,8 +246,6 @@ namespace UnityEngine.UIElements
     /// <summary>Children go into its content container; the offset is kept within what the content overflows.</summary>
     public class ScrollView : VisualElement
     {
-        public new class UxmlFactory : UxmlFactory<ScrollView, UxmlTraits> { }
-        public new class UxmlTraits : VisualElement.UxmlTraits { }
 
         internal sealed class ContentContainer : VisualElement
         {
@@ -404,22 +375,12 @@ namespace UnityEngine.UIElements
     public class UxmlFactory<TCreatedType, TTraits> where TCreatedType : VisualElement, new() where TTraits : UxmlTraits, new()
     {
         protected TTraits m_Traits = new TTraits();
-
-        public virtual VisualElement Create(IUxmlAttributes bag, CreationContext cc)
-        {
-            var ve = new TCreatedType();
-            m_Traits.Init(ve, bag, cc);
-            return ve;
-        }
     }
-
-    public class UxmlFactory<TCreatedType> : UxmlFactory<TCreatedType, VisualElement.UxmlTraits> where TCreatedType : VisualElement, new() { }
 }
 
 namespace UnityEngine.UIElements.Experimental
 {
     public static class Easing
     {
-        public static float Linear(float t) => t;
     }
 }

@@ -73,7 +73,6 @@ namespace UnityEngine.UIElements
         public int button { get; set; }
         public Vector3 position { get; set; }
         public Vector3 deltaPosition { get; set; }
-        public Vector3 delta => deltaPosition;
     }
 
     public class PointerDownEvent : PointerEventBase<PointerDownEvent> { }

@@ -140,20 +140,14 @@ namespace UnityEngine.UIElements
     {
         Vector3 m_Scale;
         public Scale(Vector3 scale) { m_Scale = scale; }
-        public Vector3 value { get => m_Scale; set => m_Scale = value; }
     }
 
     public struct StyleScale : IEquatable<StyleScale>
     {
         Scale m_Value;
-        public Scale value { get => m_Value; set { m_Value = value; keyword = StyleKeyword.Undefined; } }
         public StyleKeyword keyword { get; set; }
 
         public StyleScale(Scale v) { m_Value = v; keyword = StyleKeyword.Undefined; }
-        public StyleScale(StyleKeyword keyword) { m_Value = default; this.keyword = keyword; }
-
-        public static implicit operator StyleScale(Scale v) => new StyleScale(v);
-        public static implicit operator StyleScale(StyleKeyword k) => new StyleScale(k);
 
         public bool Equals(StyleScale other) => keyword == other.keyword && EqualityComparer<Scale>.Default.Equals(m_Value, other.m_Value);
         public override bool Equals(object obj) => obj is StyleScale other && Equals(other);
