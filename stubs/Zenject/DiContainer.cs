@@ -195,7 +195,7 @@ namespace Zenject
 
         public object Instantiate(Type concrete) => Instantiate(concrete, null);
 
-        /// <summary>Builds concrete through its [Inject] constructor (else its widest public one), then injects its members; extra arguments fill parameters of their type first.</summary>
+        /// <summary>Builds concrete through its [Inject] constructor (else its public one with the fewest parameters), then injects its members; extra arguments fill parameters of their type first.</summary>
         public object Instantiate(Type concrete, IEnumerable<object> extraArgs)
         {
             var args = extraArgs?.ToList() ?? new List<object>();
@@ -211,8 +211,8 @@ namespace Zenject
 
             var ctors = concrete.GetConstructors(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             var ctor = ctors.FirstOrDefault(c => c.IsDefined(typeof(InjectAttribute), true))
-                ?? ctors.Where(c => c.IsPublic).OrderByDescending(c => c.GetParameters().Length).FirstOrDefault()
-                ?? ctors.OrderByDescending(c => c.GetParameters().Length).FirstOrDefault();
+                ?? ctors.Where(c => c.IsPublic).OrderBy(c => c.GetParameters().Length).FirstOrDefault()
+                ?? ctors.OrderBy(c => c.GetParameters().Length).FirstOrDefault();
             object instance;
             if (ctor == null) instance = Activator.CreateInstance(concrete);
             else
