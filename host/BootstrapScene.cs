@@ -1,12 +1,14 @@
 // The start's scene opening: what the engine does when it opens the "Bootstrap" scene, and no more. There is no scene
 // file, so the scene's root objects are made here: the Zenject SceneContext with the app's installers, the app's
-// initializer and the scene components that the installers look up; the assets the scene would hand them are blank
-// placeholders. Program runs it; the app's tests open the scene through it too.
+// initializer and the scene components that the installers look up; the data assets the scene would hand them are the
+// ones the app ships (005_Zenlanix/Resources/Assets), the rest are blank placeholders. Program runs it; the app's tests
+// open the scene through it too.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Zenject;
@@ -48,13 +50,13 @@ namespace Host
             Console.WriteLine($"[host] opening scene {SceneManager.GetActiveScene().name}");
 
             // The Bootstrap scene's root objects, inactive until the context has injected them (Zenject's SceneContext wakes first).
-            var saveLibrary = Blank<Zenlanix.Saving.SaveLibrary>();
+            var saveLibrary = Asset<Zenlanix.Saving.SaveLibrary>("SaveLibrary");
             var context = Root("SceneContext");
             var sceneContext = context.AddComponent<SceneContext>();
             var global = context.AddComponent<Zenject.Installers.GlobalInstaller>();
             Set(global, "_saveLibrary", saveLibrary);
             Set(global, "_viewLibrary", Blank<ViewLibrary>());
-            Set(global, "_clubLibrary", Blank<Zenlanix.DataStructures.Club.ClubLibrary>());
+            Set(global, "_clubLibrary", Asset<Zenlanix.DataStructures.Club.ClubLibrary>("ClubLibrary"));
             Set(global, "_uiColorSettings", Blank<Zenlanix.Global.Settings.UIColorSettings>());
             Set(global, "_clubsAndTagsSelectionMenuColorSettings", Blank<Zenlanix.Global.Settings.ClubsAndTagsSelectionMenuColorSettings>());
             var fsx = context.AddComponent<FSXInstaller>();
@@ -66,13 +68,25 @@ namespace Host
             sceneContext.Installers.Add(fsx);
 
             // The scene components that the installers bind from the hierarchy (their scene wiring is not here).
-            foreach (var type in new[] { typeof(UIScreenCollector), typeof(Zenlanix.Global.Settings.ThemeCoordinator), typeof(MonitorSelection.MultiMonitorComponent),
+            foreach (var type in new[] { typeof(Zenlanix.Global.Settings.ThemeCoordinator), typeof(MonitorSelection.MultiMonitorComponent),
                          typeof(Zenlanix.WorldToScreenSpace.WorldToScreenSpaceController), typeof(Zenlanix.Components.FlightView.FlightViewRender),
-                         typeof(DisplaySettingsController), typeof(DistanceMarkerRenderingSystem), typeof(DynamicContainer) })
+                         typeof(DisplaySettingsController), typeof(DistanceMarkerRenderingSystem), typeof(EllipseRenderingSystem), typeof(ApexGridRenderingSystem),
+                         typeof(CurveRenderingSystem), typeof(OfflineRenderingSystem), typeof(BallMarkerRenderingSystem), typeof(DynamicContainer) })
                 Root(type.Name).AddComponent(type);
+            // The view limits that the isometric camera reads through the display settings.
+            Set(Roots.Single(r => r.name == nameof(DisplaySettingsController)).GetComponent<DisplaySettingsController>(), "_cameraViewLimitationBounds",
+                new GameObject(nameof(CameraViewLimitationBounds)).AddComponent<CameraViewLimitationBounds>());
 
             // The scene objects that the app finds by name, active from the start (GameObject.Find sees only active objects).
             new GameObject("DynamicObjectParent");
+            // The UI manager finds the screen collector by type and each page's canvas in it by name: blank canvases.
+            Set(new GameObject(nameof(UIScreenCollector)).AddComponent<UIScreenCollector>(), "canvasPrefabsList", new[] {
+                "Canvas-SessionRecovery", "Canvas-RecoveryInProgress", "Canvas-DefaultLayout", "Canvas-MainSettings", "Canvas-Eula", "SearchDialog",
+                "Canvas-Reports", "Canvas-SessionLibraryBrowser", "Canvas-SubscriptionOptions", "Canvas-PLMSubscriptionUploadLimitPopup",
+                "Canvas-PLMDeviceConnection", "Canvas-PLMDeviceDisconnectPopup", "Canvas-UniversalHeader", "Canvas-Licensing",
+                "Canvas-PerformanceFittingClubPanel", "Canvas-BallStatus", "Canvas-HittingView", "Canvas-CoverScreenDisplay2",
+                "Canvas-SecondScreenOptions-Display2", "Canvas-AdditionalInformation-Display2" }.Select(name => new GameObject(name)).ToList());
+            CameraSystemData();
             var heatmap = new GameObject("Heatmap");
             heatmap.AddComponent<HeatmapDataHolder>().mesh = heatmap.AddComponent<MeshRenderer>();
 
@@ -90,11 +104,82 @@ namespace Host
             return new Opened { DataDir = dataDir, Cloud = cloud, Context = sceneContext, Initializer = initializer };
         }
 
-        // A blank asset as the engine loads one: its serialized arrays and lists are empty, not null.
-        public static T Blank<T>() where T : ScriptableObject
+        // The camera data objects that CamerasController finds under "CameraSystemData/", each holding a blank camera
+        // prefab and its parent; the isometric camera carries the virtual cameras its item reads.
+        private static void CameraSystemData()
         {
-            var asset = ScriptableObject.CreateInstance<T>();
-            for (var type = typeof(T); type != typeof(ScriptableObject); type = type.BaseType)
+            var root = new GameObject("CameraSystemData").transform;
+            T Data<T>(string name) where T : Component
+            {
+                var data = new GameObject(name).AddComponent<T>();
+                data.transform.SetParent(root);
+                return data;
+            }
+
+            var isometric = Data<Zenlanix.CameraManagment.Data.IsometricCameraData>("IsometricCameraData");
+            var virtualCameras = new[] { "_idleCamera", "_lookCamera", "_airFollowCamera", "_groundFollowCamera" };
+            var isometricCamera = CameraPrefab("IsometricCamera", virtualCameras);
+            foreach (var field in virtualCameras)
+                Set(isometricCamera.GetComponent<Zenlanix.CameraManagment.Data.ChaseCameraVirtualCameraData>(), field,
+                    isometricCamera.transform.Find(field).GetComponent<Cinemachine.CinemachineVirtualCamera>());
+            Set(isometric, "_cameraPrefab", isometricCamera);
+            Set(isometric, "_cameraParent", isometric.transform);
+            var flightView = Data<Zenlanix.CameraManagment.Data.FlightViewCameraData>("FlightViewCameraData");
+            flightView.topFlightViewCameraPrefab = CameraPrefab("TopFlightViewCamera");
+            flightView.sideFlightViewCameraPrefab = CameraPrefab("SideFlightViewCamera");
+            flightView.cameraParent = flightView.transform;
+            foreach (var name in new[] { "HeatmapCameraData", "HittingViewCameraData", "ChaseCameraData" })
+            {
+                var data = Data<Zenlanix.CameraManagment.Data.SimpleCameraData>(name);
+                data.cameraPrefab = CameraPrefab(name.Replace("Data", ""));
+                data.cameraParent = data.transform;
+            }
+        }
+
+        // A blank camera prefab: an asset outside the scene (registered as the build's assets are), whose copies wake.
+        private static GameObject CameraPrefab(string name, params string[] virtualCameras)
+        {
+            var prefab = new GameObject(name);
+            prefab.SetActive(false);
+            prefab.AddComponent<Camera>();
+            if (virtualCameras.Length > 0)
+                prefab.AddComponent<Zenlanix.CameraManagment.Data.ChaseCameraVirtualCameraData>();
+            foreach (var virtualCamera in virtualCameras)
+                new GameObject(virtualCamera, typeof(Cinemachine.CinemachineVirtualCamera)).transform.SetParent(prefab.transform);
+            Resources.Register("CameraSystemData/" + name, prefab);
+            prefab.SetActive(true);
+            return prefab;
+        }
+
+        // A data asset the app ships (Resources/Assets/<name>.json: its serialized fields as the engine keeps them); a field
+        // that refers to other assets lists their files, each named after its asset's class.
+        public static T Asset<T>(string name) where T : ScriptableObject => (T)Asset(typeof(T), name);
+
+        private static ScriptableObject Asset(Type type, string name)
+        {
+            var asset = Blank(type);
+            var json = JObject.Parse(Resources.Load<TextAsset>("Assets/" + name).text);
+            for (var t = type; t != typeof(ScriptableObject); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                    if (f.FieldType.IsArray && typeof(ScriptableObject).IsAssignableFrom(f.FieldType.GetElementType()) && json.Remove(f.Name, out var files))
+                    {
+                        var element = f.FieldType.GetElementType();
+                        var assets = files.Select(file => Asset(element.Assembly.GetTypes().Single(c => c.Name == Path.GetFileName((string)file) && element.IsAssignableFrom(c)), (string)file)).ToArray();
+                        var array = Array.CreateInstance(element, assets.Length);
+                        Array.Copy(assets, array, assets.Length);
+                        f.SetValue(asset, array);
+                    }
+            JsonUtility.FromJsonOverwrite(json.ToString(), asset);
+            return asset;
+        }
+
+        // A blank asset as the engine loads one: its serialized arrays and lists are empty, not null.
+        public static T Blank<T>() where T : ScriptableObject => (T)Blank(typeof(T));
+
+        private static ScriptableObject Blank(Type assetType)
+        {
+            var asset = ScriptableObject.CreateInstance(assetType);
+            for (var type = assetType; type != typeof(ScriptableObject); type = type.BaseType)
                 foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && f.GetValue(asset) == null
                         && (f.FieldType.IsArray || f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)))

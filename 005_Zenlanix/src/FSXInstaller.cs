@@ -47,6 +47,11 @@ public class FSXInstaller : MonoInstaller
         Container.Bind<Zenlanix.Components.FlightView.FlightViewRender>().FromComponentInHierarchy().AsSingle();
         Container.Bind<DisplaySettingsController>().FromComponentInHierarchy().AsSingle();
         Container.Bind<DistanceMarkerRenderingSystem>().FromComponentInHierarchy().AsSingle();
+        Container.Bind<EllipseRenderingSystem>().FromComponentInHierarchy().AsSingle();
+        Container.Bind<ApexGridRenderingSystem>().FromComponentInHierarchy().AsSingle();
+        Container.Bind<CurveRenderingSystem>().FromComponentInHierarchy().AsSingle();
+        Container.Bind<OfflineRenderingSystem>().FromComponentInHierarchy().AsSingle();
+        Container.Bind<BallMarkerRenderingSystem>().FromComponentInHierarchy().AsSingle();
 
         // Factories that build the scene's pages, views, cameras and list items.
         Container.BindFactory<Type, UIScreenCollector, Transform, Zenlanix.UiManagment.Pages.BasePage, Zenlanix.UiManagment.CustomPageFactory>();

@@ -1,6 +1,8 @@
 using System.Linq;
 using UnityEngine.SceneManagement;
 using Xunit;
+using Zenlanix.CameraManagment;
+using Zenlanix.CameraManagment.Cameras;
 
 namespace Zenlanix.Tests
 {
@@ -21,6 +23,14 @@ namespace Zenlanix.Tests
                 Assert.Contains(Tools.SceneId.UI_SCENE, scenes);
                 Assert.NotNull(ServiceLocator.Instance.DeviceConnectionHandler);
                 Assert.NotNull(ServiceLocator.Instance.SaveLibrary);
+                // The initializer got past the cameras: each base camera item holds a camera made from the scene's camera data.
+                var cameras = _app.Scene.Context.Container.Resolve<CamerasController>();
+                Assert.NotNull(cameras.GetCamerasByType<IsometricViewCameraItem>().GetCamera());
+                Assert.NotNull(cameras.GetCamerasByType<HittingViewCameraItem>().GetCamera());
+                Assert.NotNull(cameras.GetCamerasByType<ChaseViewCameraItem>().GetCamera());
+                // The rendering systems that the isometric overlay and the screenshots inject resolve from the scene.
+                Assert.NotNull(_app.Scene.Context.Container.Resolve<EllipseRenderingSystem>());
+                Assert.NotNull(_app.Scene.Context.Container.Resolve<BallMarkerRenderingSystem>());
             });
         }
     }

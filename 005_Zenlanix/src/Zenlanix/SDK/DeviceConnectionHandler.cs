@@ -144,6 +144,7 @@ namespace Zenlanix.SDK
                     case SDKDataModel.DeviceType.Falcon:
                     case SDKDataModel.DeviceType.QuadMax:
                     case SDKDataModel.DeviceType.GC3S:
+                    case SDKDataModel.DeviceType.LPi:
                     case SDKDataModel.DeviceType.UnknownPRIBEVIOHardware:
                         {
                             var result = await Task.Run(connectFunc);

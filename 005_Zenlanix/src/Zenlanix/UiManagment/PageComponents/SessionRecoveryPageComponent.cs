@@ -67,7 +67,7 @@ namespace Zenlanix.UiManagment.PageComponents
                 {
                     gameObject.SetActive(false);
                 }
-                else if (PlayerPrefs.GetString(LastQuitKey) == "false")
+                else if (PlayerPrefs.GetString(LastQuitKey).ToLower() == "false")
                 {
                     blockerPanel.SetActive(true);
                     childPanel.SetActive(true);
