@@ -38,6 +38,9 @@ namespace Host
                 Zenlanix.Tools.SceneId.BOOTSTRAP_SCENE, Zenlanix.Tools.SceneId.LOADER_SCENE, Zenlanix.Tools.SceneId.MAIN_SCENE,
                 Zenlanix.Tools.SceneId.UI_SCENE, Zenlanix.Tools.SceneId.ADDITIVEDRIVINGRANGE_SCENE));
 
+            // Before the first scene the engine runs its packages' start: crash reporting, with the app's runtime configuration.
+            StartCrashReporting();
+
             // The cloud web API: its stand-in, on this machine.
             var cloud = new CloudApi.CloudApiServer();
             cloud.Start();
@@ -89,6 +92,10 @@ namespace Host
                 step($"Awake/OnEnable of {root.name}", () => root.SetActive(true));
             return new Opened { DataDir = dataDir, Cloud = cloud, Context = sceneContext, Initializer = initializer };
         }
+
+        /// <summary>The crash-reporting package's start, with the runtime configuration asset the app ships; off without SENTRY_DSN.</summary>
+        public static IDisposable StartCrashReporting() =>
+            Sentry.Unity.SentryInitialization.Init(ScriptableObject.CreateInstance<SentryRuntimeConfiguration>());
 
         // A blank asset as the engine loads one: its serialized arrays and lists are empty, not null.
         public static T Blank<T>() where T : ScriptableObject

@@ -39,6 +39,13 @@ namespace UnityEngine
 
         public static event Action quitting;
 
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+        /// <summary>Each message Debug logs, on the thread that logs it.</summary>
+        public static event LogCallback logMessageReceivedThreaded;
+
+        internal static void OnLogMessage(string condition, string stackTrace, LogType type) => logMessageReceivedThreaded?.Invoke(condition, stackTrace, type);
+
         /// <summary>Quits as the engine would: OnApplicationQuit to the scripts, then quitting, and PlayerPrefs saved.</summary>
         public static void Quit()
         {

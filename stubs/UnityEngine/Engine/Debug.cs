@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: Debug writes to the console (errors and warnings to stderr); Gizmos draw nothing.
+// Stand-in for the Unity engine: Debug writes to the console (errors and warnings to stderr) and hands each message to
+// Application.logMessageReceivedThreaded; Gizmos draw nothing.
 using System;
 
 namespace UnityEngine
@@ -13,6 +14,8 @@ namespace UnityEngine
         {
             if (type == LogType.Log) Console.Out.WriteLine(message);
             else Console.Error.WriteLine("[" + type + "] " + message);
+            if (message is Exception exception) Application.OnLogMessage(exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "", type);
+            else Application.OnLogMessage(message?.ToString(), "", type);
         }
 
         public static void Log(object message) => Write(LogType.Log, message);

@@ -10,9 +10,6 @@ namespace Zenject.Installers
     /// </summary>
     public class GlobalInstaller : MonoInstaller
     {
-        // The language the app starts in, as LanguageDataModel names it.
-        private const string StartingLanguage = "English";
-
         [SerializeField] private global::Zenlanix.Saving.SaveLibrary _saveLibrary;
         [SerializeField] private global::ViewLibrary _viewLibrary;
         [SerializeField] private global::Zenlanix.DataStructures.Club.ClubLibrary _clubLibrary;
@@ -53,7 +50,8 @@ namespace Zenject.Installers
             Container.BindInterfacesAndSelfTo<global::LicensingController>().AsSingle();
             Container.BindInterfacesAndSelfTo<global::SessionConfigurator>().AsSingle();
             Container.BindInterfacesAndSelfTo<global::Zenlanix.BallNormalization.BallNormalizationFactorFacade>().AsSingle();
-            Container.Bind<global::LanguageDataModel>().FromMethod(_ => new global::LanguageDataModel(StartingLanguage)).AsSingle();
+            // The app starts in the language saved in its config.
+            Container.Bind<global::LanguageDataModel>().FromMethod(_ => new global::LanguageDataModel(global::Zenlanix.Licensing.ZenlanixConfigDataModel.GetLanguage())).AsSingle();
 
             Container.BindInterfacesAndSelfTo<global::Tools.Screens.ScreenCoordinator>().AsSingle();
             Container.BindInterfacesAndSelfTo<global::Utils.InputCoordinator>().AsSingle();
