@@ -40,6 +40,9 @@ namespace Host
                 Zenlanix.Tools.SceneId.BOOTSTRAP_SCENE, Zenlanix.Tools.SceneId.LOADER_SCENE, Zenlanix.Tools.SceneId.MAIN_SCENE,
                 Zenlanix.Tools.SceneId.UI_SCENE, Zenlanix.Tools.SceneId.ADDITIVEDRIVINGRANGE_SCENE));
 
+            // Before the first scene the engine runs its packages' start: crash reporting, with the app's runtime configuration.
+            StartCrashReporting();
+
             // The cloud web API: its stand-in, on this machine.
             var cloud = new CloudApi.CloudApiServer();
             cloud.Start();
@@ -103,6 +106,10 @@ namespace Host
                 step($"Awake/OnEnable of {root.name}", () => root.SetActive(true));
             return new Opened { DataDir = dataDir, Cloud = cloud, Context = sceneContext, Initializer = initializer };
         }
+
+        /// <summary>The crash-reporting package's start, with the runtime configuration asset the app ships; off without SENTRY_DSN.</summary>
+        public static IDisposable StartCrashReporting() =>
+            Sentry.Unity.SentryInitialization.Init(ScriptableObject.CreateInstance<SentryRuntimeConfiguration>());
 
         // The camera data objects that CamerasController finds under "CameraSystemData/", each holding a blank camera
         // prefab and its parent; the isometric camera carries the virtual cameras its item reads.
