@@ -58,8 +58,20 @@ namespace Host
             Set(global, "_uiColorSettings", Blank<Zenlanix.Global.Settings.UIColorSettings>());
             Set(global, "_clubsAndTagsSelectionMenuColorSettings", Blank<Zenlanix.Global.Settings.ClubsAndTagsSelectionMenuColorSettings>());
             var fsx = context.AddComponent<FSXInstaller>();
+            // Each view's tracers, with their pool of blank tracer lines; the isometric one draws that view (the field's
+            // default is the hitting view).
+            var tracerLine = new GameObject("TracerLine", typeof(LineRenderer), typeof(LineRenderingComponent));
+            tracerLine.SetActive(false);
+            tracerLine.GetComponent<LineRenderer>().sharedMaterial = new Material("");
             foreach (var view in new[] { "_topView", "_sideView", "_isometric", "_hitting" })
-                Set(fsx, view + "LineRenderingSystem", Root(view.TrimStart('_') + "LineRenderingSystem").AddComponent<LineRenderingSystem>());
+            {
+                var lines = Root(view.TrimStart('_') + "LineRenderingSystem").AddComponent<LineRenderingSystem>();
+                var pool = lines.gameObject.AddComponent<Zenlanix.Pooling.ObjectPoolingController>();
+                Set(pool, "_poolablePrefab", tracerLine);
+                Set(lines, "linePoolingController", pool);
+                if (view == "_isometric") Set(lines, "view", Enum.Parse(typeof(LineRenderingSystem).GetField("view", BindingFlags.Instance | BindingFlags.NonPublic).FieldType, "IsometricView"));
+                Set(fsx, view + "LineRenderingSystem", lines);
+            }
             Set(fsx, "_targetFlagObject", Root("TargetFlag"));
             Set(fsx, "_targetGreenObject", Root("TargetGreen"));
             sceneContext.Installers.Add(global);

@@ -107,8 +107,23 @@ public class ComparisonSystem : IComparisonSystem, Zenlanix.Repositories.ISessio
     return enabledSessions.Contains(session);
   }
 
+  /// <summary>
+  /// Rebuilds the comparison set from the enabled shot groups, with the active shot as the
+  /// selected one, and hands it to the listeners of the observable (the session data aggregator,
+  /// which marks those groups comparable and passes its own set back as Current).
+  /// </summary>
   public void Recalculate()
   {
+    var shotGroups = enabledShotGroups.ToList();
+    var activeShot = _dataSystemFacade.GetActiveShot();
+    Current = new ShotGroupDataModel.ShotGroupsForComparison
+    {
+      ShotGroups = shotGroups,
+      ShotCount = shotGroups.Sum(shotGroup => shotGroup.Shots?.Count ?? 0),
+      SelectedShot = new ShotGroupDataModel.SelectedShot { Shot = activeShot, ShotIndex = activeShot?.ShotNumber ?? 0 }
+    };
+    Debug($"Recalculated: {Current}");
+    _onComparisonOfShotGroupsSubject.OnNext(Current);
   }
 
   private void Debug(string message)

@@ -10,6 +10,6 @@ public class InjectableMonoBehaviour : MonoBehaviour
     [Inject]
     void InjectInternal(InjectionCoordinator injectionCoordinator)
     {
-        injectionCoordinator.InstallInterfaces(this);
+        injectionCoordinator.InstallInterfaces(this, true);
     }
 }

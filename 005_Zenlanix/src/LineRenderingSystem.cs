@@ -35,6 +35,7 @@ public class LineRenderingSystem : RenderingSystem, IShotAnalysis, Zenlanix.Tool
     private GradientAlphaKey[] _selectedAlphaKeys = {new GradientAlphaKey(SelectedStartAlpha, 0f), new GradientAlphaKey(SelectedEndAlpha, 1f)};
     private GradientAlphaKey[] _defaultAlphaKeys = {new GradientAlphaKey(DefaultStartAlpha, 0f), new GradientAlphaKey(DefaultEndAlpha, 1f)};
     [SerializeField] private LineRenderer _activeShotTrail;
+    [SerializeField] private ObjectPoolingController linePoolingController;
     
     private const float SelectedStartAlpha = 1f;
     private const float SelectedEndAlpha = 1f;
@@ -318,8 +319,41 @@ public class LineRenderingSystem : RenderingSystem, IShotAnalysis, Zenlanix.Tool
         HandleComparisonOfShotGroups(shotGroupsForComparison);
     }
 
+    /// <summary>
+    /// Draws the comparison on this view's tracers: with a single tracer, in the hitting view or
+    /// without a group list, the selected shot alone; otherwise every enabled shot of the compared
+    /// groups, then the selected one. Each shot takes two lines, the tracer and its shadow.
+    /// </summary>
     public override void HandleComparisonOfShotGroups(ShotGroupDataModel.ShotGroupsForComparison shotGroupsForComparison)
     {
+        if (shotGroupsForComparison == null) return;
+
+        var shotGroups = shotGroupsForComparison.ShotGroups;
+        if (selectedLineRenderSetting == LineRenderSetting.SingleTracer || view == View.HittingView || shotGroups == null)
+        {
+            AddLineComponents(2);
+            _lineComponents.Skip(2).ToList().ForEach(line => line.InitializePooledObject(false));
+            ProcessSingleShot(shotGroupsForComparison.SelectedShot.Shot, _lineThickness);
+            return;
+        }
+
+        AddLineComponents(2 * (shotGroups.Sum(shotGroup => shotGroup.Shots.Count) + 1));
+        ProcessGroupsOfShots(shotGroupsForComparison);
+    }
+
+    /// <summary>
+    /// Takes tracer lines from the view's line pool until this system holds the count asked for;
+    /// the hitting view's selected tracer and its shadow are the first two.
+    /// </summary>
+    private void AddLineComponents(int count)
+    {
+        if (_lineComponents.Count < count)
+        {
+            _lineComponents.AddRange(linePoolingController.GetPoolables(count - _lineComponents.Count));
+        }
+
+        _selectedLine ??= (LineRenderingComponent)_lineComponents[0];
+        _selectedShadow ??= (LineRenderingComponent)_lineComponents[1];
     }
 
     #region IGlobalSignalReceiver

@@ -86,6 +86,11 @@ namespace UnityEngine
     {
         readonly Dictionary<string, object> m_Props = new Dictionary<string, object>();
 
+        /// <summary>A material from shader text, which is not compiled: a scene's blank placeholder material.</summary>
+        public Material(string contents)
+        {
+        }
+
         public Material(Material source)
         {
             name = source.name; renderQueue = source.renderQueue;

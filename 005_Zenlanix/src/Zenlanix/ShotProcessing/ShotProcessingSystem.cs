@@ -1,10 +1,13 @@
-// Gap filled from its callers (CoreServiceLocator, WorkflowShotProcessor, DataTileView, TargetModeShotController) and
-// SDKFacade, which hands it the device's data: turns a ball launch into a shot, works out its flight with the SDK's
-// flight model, and adds the spin and club data that the device sends after the launch. Each stage is announced.
+// Gap filled from its callers (CoreServiceLocator, WorkflowShotProcessor, DataManager, DataTileView, PotentialPage, the
+// warm-up states, TargetModeShotController) and SDKFacade, which hands it the device's data: turns a ball launch into a
+// shot, works out its flight with the SDK's flight model, and adds the spin and club data that the device sends after
+// the launch. Each stage is announced.
 using System;
 using System.Collections.Generic;
 using PRIBEVIO;
+using Zenlanix.EventSystem;
 using Zenlanix.Extensions;
+using Zenlanix.Tools;
 
 namespace Zenlanix.ShotProcessing
 {
@@ -25,9 +28,11 @@ namespace Zenlanix.ShotProcessing
         private IShot _lastShot;
 
         /// <summary>
-        /// Makes the shot of a launch, announces it, then works out its flight and announces the
-        /// carry. The flight model throws while the SDK is not initialised with its key; the shot
-        /// is then announced without a flight.
+        /// Makes the shot of a launch, works out its flight, announces the shot, then its flight
+        /// worked out in a single frame (every shot), the total of a connected device's shot, and
+        /// the shot's first single-frame total to the app. The flight model throws while the SDK
+        /// is not initialised with its key; such a launch gives no shot (null), as the stages
+        /// after it expect each shot to carry its flight.
         /// </summary>
         public IShot ProcessBallLaunch(BallLaunch launch, bool simulated = false)
         {
@@ -44,20 +49,21 @@ namespace Zenlanix.ShotProcessing
                 TotalSpin_RPM = (float)Math.Sqrt(launch.BackSpinRPM * launch.BackSpinRPM + launch.SideSpinRPM * launch.SideSpinRPM)
             };
             shot.SpinAxisDegrees = launch.RifleAxisDeg;
+            // The SDK's altimeter reading before a device reports one; the flight model's
+            // environment is the same air (80 F, 14.696 psi).
+            shot.AltimeterData = new AltimeterData();
+            if (!SetFlight(shot, launch)) return null;
+
             lock (_lock)
             {
                 _lastShot = shot;
             }
 
             OnShotTaken?.Invoke(shot);
-
-            if (SetFlight(shot, launch))
-            {
-                if (simulated)
-                    OnSimulatedTotalDistanceProcessed?.Invoke(shot);
-                else
-                    OnTotalDistanceProcessed?.Invoke(shot);
-            }
+            OnSimulatedTotalDistanceProcessed?.Invoke(shot);
+            if (!simulated)
+                OnTotalDistanceProcessed?.Invoke(shot);
+            UnityMainThreadDispatcher.Instance().Enqueue(() => EventManager.Instance.GetEvent<OnShotInitialSingleFrameTotalProcessed>().InvokeObject(shot));
 
             return shot;
         }
@@ -118,6 +124,11 @@ namespace Zenlanix.ShotProcessing
             return SetFlight(shot, launch);
         }
 
+        /// <summary>
+        /// Flies the ball until it reaches the ground, as the club recommendation's flight does.
+        /// The path is put in range coordinates from the tee (the shot's impact offset); there is
+        /// no roll, so the ball ends where it lands.
+        /// </summary>
         private bool SetFlight(IShot shot, BallLaunch launch)
         {
             BallPosition[] path;
@@ -126,7 +137,7 @@ namespace Zenlanix.ShotProcessing
             {
                 lock (_flight)
                 {
-                    path = _flight.GetTrajectorySynchronous(launch);
+                    path = _flight.GetTrajectorySynchronous(launch, minY_m: 0d);
                     carry = _flight.GetCarry();
                 }
             }
@@ -138,22 +149,26 @@ namespace Zenlanix.ShotProcessing
 
             if (path == null || path.Length == 0) return false;
 
+            var tee = shot.ImpactOffset;
             var positions = new List<SerializableVector3>(path.Length);
             var velocities = new List<SerializableVector3>(path.Length);
             float maxHeight = 0f;
             foreach (var point in path)
             {
-                positions.Add(new SerializableVector3((float)point.X_meters, (float)point.Y_meters, (float)point.Z_meters));
+                positions.Add(new SerializableVector3(tee.x + (float)point.X_meters, tee.y + (float)point.Y_meters, tee.z + (float)point.Z_meters));
                 velocities.Add(new SerializableVector3((float)point.Vx_mps, (float)point.Vy_mps, (float)point.Vz_mps));
                 maxHeight = Math.Max(maxHeight, (float)point.Y_meters);
             }
 
+            var offline = (float)path[path.Length - 1].X_meters;
             shot.ProjectilePositions = positions;
             shot.ProjectileVelocities = velocities;
             shot.BallData.FlightMaxHeight_M = maxHeight;
             shot.BallData.FlightCarryDistance_M = (float)carry;
-            var end = path[path.Length - 1];
-            shot.EndpointAfterRolling = new SerializableVector3((float)end.X_meters, (float)end.Y_meters, (float)end.Z_meters);
+            shot.BallData.FlightOfflineDistance_M = offline;
+            shot.BallData.FlightTotalDistance_M = (float)carry;
+            shot.BallData.FlightTotalOfflineDistance_M = offline;
+            shot.EndpointAfterRolling = positions[positions.Count - 1];
             return true;
         }
 
