@@ -161,9 +161,10 @@ namespace SelmeDex
             offlineSessionStore = new OfflineSessionStore<TSessionModel, TShotModel>(_database);
 
             // SetActivePlayer always writes the row with ID 0, so this table holds at most that
-            // one row, which carries the last chosen player.
+            // one row, which carries the last chosen player. A player already active (a reopen)
+            // is kept, with its session.
             var selections = _database.QueryAsync<CurrentPlayerSelection>("select * from CurrentPlayerSelection").Result;
-            if (selections.Count > 0)
+            if (selections.Count > 0 && activeDataManager.ActivePlayer == null)
             {
                 try
                 {

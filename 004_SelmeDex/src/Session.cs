@@ -405,7 +405,7 @@ namespace SelmeDex
             }
             else
             {
-                if (response.Content != null)
+                if (!string.IsNullOrEmpty(response.Content))
                 {
                     return response.Content;
                 }

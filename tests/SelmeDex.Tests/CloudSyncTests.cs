@@ -214,5 +214,32 @@ namespace SelmeDex.Tests
             Assert.Empty(sessions);
             Assert.Equal(0, dex.SyncService.QueueCount);
         }
+
+        [Fact]
+        public async Task SessionDeletedWhileTheCloudIsDownIsDeletedThereAtTheNextSync()
+        {
+            using var db = new TempDatabase();
+            var dex = db.Open();
+            var player = await SignIn(dex, "gus");
+            var session = await dex.AddSessionToActivePlayerAndSyncPool(new FsxMobileSession());
+            await dex.SyncService.SyncAsync();
+
+            // nothing listens on the port of a stopped listener: the cloud is down
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            Environment.SetEnvironmentVariable("BACKEND_CLOUD_URL", "http://127.0.0.1:" + ((System.Net.IPEndPoint)listener.LocalEndpoint).Port + "/");
+            listener.Stop();
+            var offline = await db.Reopen(dex);
+            await offline.DeleteSessionFromActivePlayerAndCloud(offline.activeDataManager.ActivePlayer.sessions[0]);
+            await offline.SyncService.SyncAsync();
+            Assert.Equal(1, offline.SyncService.QueueCount);
+
+            Environment.SetEnvironmentVariable("BACKEND_CLOUD_URL", server.BaseUrl);
+            var online = await db.Reopen(offline);
+            await online.SyncService.SyncAsync();
+
+            Assert.Equal(0, online.SyncService.QueueCount);
+            await Assert.ThrowsAsync<HttpRequestException>(() => ServerSession(player, session.SessionGUID));
+        }
     }
 }

@@ -77,7 +77,7 @@ namespace PRIBEVIO
 
 						DeviceAPI.WriteLog(String.Format("DeviceAssert: {0}", dAssert), false, false, false, false, false);
 
-						Task.Run(()=>DeviceAPI.EmitDeviceAssert());
+						Task.Run(() => { DeviceAPI.EmitDeviceAssert(); CallOnDeviceAssertData(new DeviceAssertDataArgs(dAssert)); });
 					}
 					break;
 
@@ -96,7 +96,7 @@ namespace PRIBEVIO
 						// Events are raised on the thread pool so slow listeners do not hold up
 						// message handling. Because of this, the order of events between different
 						// messages is not guaranteed.
-						Task.Run(() => DeviceAPI.EmitBallData(new BallDataArgs(bl)));
+						Task.Run(() => { DeviceAPI.EmitBallData(new BallDataArgs(bl)); CallOnBallLaunch(new BallLaunchArgs(bl)); });
 
 						// Shots are published only while isStarted is false and
 						// DeviceAPI.SendShots is on. The same condition guards every shot, spin,
@@ -117,7 +117,7 @@ namespace PRIBEVIO
 
 						DeviceAPI.WriteLog(String.Format("SpinDataMessage: {0}", spin), false, false, false, false, false);
 
-						Task.Run(() => DeviceAPI.EmitSpinData(new SpinDataArgs(spin)));
+						Task.Run(() => { DeviceAPI.EmitSpinData(new SpinDataArgs(spin)); CallOnSpinData(new SpinDataArgs(spin)); });
 
 						if (!isStarted && DeviceAPI.SendShots) LicenseAPI.PublishSpinData(spin, this, versionData);
 					}
@@ -135,7 +135,7 @@ namespace PRIBEVIO
 
 						DeviceAPI.WriteLog(String.Format("ClubDataMessage: {0}", cl), false, false, false, false, false);
 
-						Task.Run(() => DeviceAPI.EmitClubData(new ClubDataArgs(cl)));
+						Task.Run(() => { DeviceAPI.EmitClubData(new ClubDataArgs(cl)); CallOnClubData(new ClubDataArgs(cl)); });
 						if (!isStarted && DeviceAPI.SendShots) LicenseAPI.PublishClubData(cl, this, versionData);
 					}
 					break;

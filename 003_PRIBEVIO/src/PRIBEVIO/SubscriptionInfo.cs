@@ -91,23 +91,29 @@ namespace PRIBEVIO
             Silver = 2,
             Gold = 3,
             Unlocked = 4,
-            // Named by 005's subscription managers and feature locks (another version's tiers).
-            // Unknown and INVALID rank below None, so a level that was not read locks everything;
-            // the other tiers rank above Unlocked, so none of them is reached without its own grant.
-            Unknown = -1,
-            INVALID = -2,
+            // Named by 005's subscription managers and feature locks (another version's tiers),
+            // ranked where 005 compares levels:
+            // - Unknown lowest: PLMFeatureLock "no level is lower than Unknown", and
+            //   FeatureLockingController.GetFeatureUnlock's Unknown "leaves it unlocked" under
+            //   PLMSubscriptionManager.FeatureLocked (level below the unlock locks).
+            // - Enhanced highest: PLMSubscriptionManager.SetUnlocked and IsUnlimited make it the
+            //   unlimited tier, and ShouldLock locks any level below the one asked (Prem, PRO in
+            //   the shot parameter templates).
+            // No line of 005 compares the others; they keep their order.
+            Unknown = -2,
+            INVALID = -1,
             Starter = 5,
             Plus,
             Assistant,
             STANDARD,
-            Enhanced,
             Prem,
             PRO,
             SwingCapture,
             Coach,
             ZaldabexCoach,
             LicenseHolder,
-            Platinum
+            Platinum,
+            Enhanced
         };
 
         /// <summary>
