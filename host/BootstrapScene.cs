@@ -33,6 +33,7 @@ namespace Host
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(dataDir, "persistent"));
             Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Path.Combine(dataDir, "Data"));
             Environment.SetEnvironmentVariable("UNITY_RESOURCES_PATH", Path.Combine(AppContext.BaseDirectory, "Resources"));
+            Environment.SetEnvironmentVariable("UNITY_STREAMING_ASSETS_PATH", Path.Combine(AppContext.BaseDirectory, "StreamingAssets"));
             Environment.SetEnvironmentVariable("SEGMENT_RECORD_FILE", Path.Combine(dataDir, "segment.jsonl"));
             Environment.SetEnvironmentVariable("UNITY_BUILD_SCENES", string.Join(",",
                 Zenlanix.Tools.SceneId.BOOTSTRAP_SCENE, Zenlanix.Tools.SceneId.LOADER_SCENE, Zenlanix.Tools.SceneId.MAIN_SCENE,

@@ -136,13 +136,13 @@ namespace CloudApi
             Map("POST", "api/competition/complete", Auth.Classic, Complete);
             Map("GET", "api/competition/leaderboard", Auth.None, CompetitionLeaderboard);
 
-            // Leagues: the clients never create one, so there are none to find.
-            Map("GET", "api/league", Auth.None, c => Json(new object[0]));
-            Map("GET", "api/league/user", Auth.Classic, c => Json(new object[0]));
-            Map("POST", "api/league/join", Auth.Classic, c => Error("NoLeagueFound", 404));
-            Map("POST", "api/league/leave", Auth.Classic, c => Error("NoMembershipFound", 404));
-            Map("GET", "api/league/season", Auth.None, c => Error("NoSeasonFound", 404));
-            Map("GET", "api/league/leaderboard", Auth.None, c => Error("NoSeasonFound", 404));
+            // Leagues: the clients never create one; they come from the stand-in's data file (CloudApiServer.Data.cs).
+            Map("GET", "api/league", Auth.None, Leagues);
+            Map("GET", "api/league/user", Auth.Classic, UserLeagues);
+            Map("POST", "api/league/join", Auth.Classic, JoinLeague);
+            Map("POST", "api/league/leave", Auth.Classic, LeaveLeague);
+            Map("GET", "api/league/season", Auth.None, FullSeason);
+            Map("GET", "api/league/leaderboard", Auth.None, LeagueLeaderboard);
 
             // Courses: none is licensed here; activation and redemption refuse.
             Map("POST", "api/course/get", Auth.None, c => Json(new object[0]));
@@ -175,18 +175,21 @@ namespace CloudApi
             Map("GET", "api/session/pro/{}", Auth.Core, c => FindOwned(_proSessions, c, ProSession));
             Map("GET", "api/session/pro/shot/{}", Auth.Core, c => FindOwned(_proShots, c, shot => shot.Data));
 
-            // Club recommendation: the sessions are kept; this stand-in holds no club catalogue
-            // and no optimal chart, so searches and optimals come back empty.
+            // Club recommendation: the sessions are kept; optimals, the club catalogue and the
+            // publication come from the shipped workbooks (CloudApiServer.Data.cs).
             Map("POST", "api/recommendation/session", Auth.Core, CreateRecommendationSession);
             Map("GET", "api/recommendation/session", Auth.Core, ListRecommendationSessions);
             Map("GET", "api/recommendation/session/{}", Auth.Core, c => FindOwned(_recommendationSessions, c, session => session.Data));
             Map("POST", "api/recommendation/session/{}/clubs", Auth.Core, RecommendClubs);
-            Map("GET", "api/recommendation/optimal", Auth.Core, c => Json(new { Optimals = new object[0] }));
-            Map("GET", "api/recommendation/clubs", Auth.Core, c => Json(new { Clubs = new object[0] }));
-            Map("GET", "api/recommendation/clubs/brands", Auth.Core, c => Json(new object[0]));
-            Map("GET", "api/recommendation/clubs/brands/{}/images", Auth.Core, c => Json(new object[0]));
-            Map("GET", "api/recommendation/clubs/{}/images", Auth.Core, c => Json(new object[0]));
-            Map("GET", "api/recommendation/publication", Auth.Core, c => Json(null));
+            Map("GET", "api/recommendation/optimal", Auth.Core, Optimals);
+            Map("GET", "api/recommendation/clubs", Auth.Core, SearchClubs);
+            Map("GET", "api/recommendation/clubs/brands", Auth.Core, Brands);
+            Map("GET", "api/recommendation/clubs/brands/{}/images", Auth.Core, BrandImages);
+            Map("GET", "api/recommendation/clubs/{}/images", Auth.Core, ClubImagesOf);
+            Map("GET", "api/recommendation/publication", Auth.Core, LatestPublication);
+
+            // The ping, the log upload, the report e-mail, images and the published database.
+            MapDataRoutes();
         }
 
         #region Account
@@ -564,7 +567,7 @@ namespace CloudApi
                 Participants = _entries.Count(e => e.Competition == competition),
                 IsPublic = IsPublic(competition),
                 CreatedDate = competition.Created.ToString("o", CultureInfo.InvariantCulture),
-                CreatedBy = competition.Owner.Username,
+                CreatedBy = competition.Owner?.Username,
             };
         }
 
@@ -631,19 +634,7 @@ namespace CloudApi
                 return Error("InvalidInputParameter", 404);
             }
             bool lowerIsBetter = competition.Kind == "ClosestToThePin" || competition.Kind == "Tournament";
-            var scored = _entries.Where(e => e.Competition == competition && e.Completed != null).Select(e =>
-            {
-                List<JsonObject> shots = e.Session.Shots.Select(s => s.Ball).ToList();
-                double score = competition.Kind switch
-                {
-                    "ClosestToThePin" => shots.Select(s => Number(s["DistanceToPin_M"]) ?? double.MaxValue).DefaultIfEmpty(0).Min(),
-                    "LongestDrive" => shots.Select(s => Number(s["Distance_M"]) ?? 0).DefaultIfEmpty(0).Max(),
-                    "SkillsChallenge" => shots.Sum(s => Number(s["ShotScore"]) ?? 0),
-                    _ => e.Session.Holes.Sum(h => Number(h["HoleScore"]) ?? 0),
-                };
-                return new { Entry = e, Score = score, Shots = shots };
-            });
-            scored = (lowerIsBetter ? scored.OrderBy(x => x.Score) : scored.OrderByDescending(x => x.Score)).ThenBy(x => x.Entry.Completed).ToList();
+            var scored = Scores(competition);
             int.TryParse(c.Query("resultSize"), out int size);
             long.TryParse(c.Query("userID"), out long userId);
             var entries = scored.Select((x, index) => new
@@ -657,6 +648,25 @@ namespace CloudApi
                 Shots = x.Shots.Select(s => new { ShotNumber = (int)(Number(s["ShotNumber"]) ?? 0), DistanceToPin_M = Number(s["DistanceToPin_M"]) ?? 0 }).ToList(),
             }).Take(size > 0 ? size : int.MaxValue).ToList();
             return Json(new { TotalPar = 0, ScoreUnits = lowerIsBetter ? (competition.Kind == "Tournament" ? "Strokes" : "Meters") : (competition.Kind == "LongestDrive" ? "Meters" : "Points"), Entries = entries });
+        }
+
+        /// <summary>The completed entries of a competition, best first.</summary>
+        private List<(Entry Entry, double Score, List<JsonObject> Shots)> Scores(Competition competition)
+        {
+            bool lowerIsBetter = competition.Kind == "ClosestToThePin" || competition.Kind == "Tournament";
+            var scored = _entries.Where(e => e.Competition == competition && e.Completed != null).Select(e =>
+            {
+                List<JsonObject> shots = e.Session.Shots.Select(s => s.Ball).ToList();
+                double score = competition.Kind switch
+                {
+                    "ClosestToThePin" => shots.Select(s => Number(s["DistanceToPin_M"]) ?? double.MaxValue).DefaultIfEmpty(0).Min(),
+                    "LongestDrive" => shots.Select(s => Number(s["Distance_M"]) ?? 0).DefaultIfEmpty(0).Max(),
+                    "SkillsChallenge" => shots.Sum(s => Number(s["ShotScore"]) ?? 0),
+                    _ => e.Session.Holes.Sum(h => Number(h["HoleScore"]) ?? 0),
+                };
+                return (Entry: e, Score: score, Shots: shots);
+            });
+            return (lowerIsBetter ? scored.OrderBy(x => x.Score) : scored.OrderByDescending(x => x.Score)).ThenBy(x => x.Entry.Completed).ToList();
         }
 
         #endregion
@@ -817,8 +827,8 @@ namespace CloudApi
             return new Reply { Body = new JsonObject { ["Sessions"] = new JsonArray(page) }.ToJsonString(JsonOptions) };
         }
 
-        /// <summary>Keeps the gamer input on the session; with no club catalogue here there is no
-        /// club to recommend.</summary>
+        /// <summary>Keeps the gamer input on the session and recommends from the club catalogue
+        /// (CloudApiServer.Data.cs).</summary>
         private Reply RecommendClubs(Call c)
         {
             if (!Guid.TryParse(c.Args[0], out Guid guid) || !_recommendationSessions.TryGetValue(guid, out Owned session) || session.Owner != c.User)
@@ -827,7 +837,7 @@ namespace CloudApi
             }
             session.Data["SessionData"] = c.Body?.ToJsonString(JsonOptions);
             session.Data["Modified"] = DateTimeOffset.UtcNow;
-            return Json(new { ClubRecommendations = new object[0] });
+            return Json(new { ClubRecommendations = Recommend(c.Body), RecommendedShaftFlex = FlexFor(c.Num("ClubSpeed_mps") ?? 0) });
         }
 
         #endregion

@@ -1,8 +1,8 @@
 // Stand-in for the product's cloud web API (the classic and the core interface), which the
 // program's clients (002 SytaTra.Clients.SelmeDex, 004 ZenlanixApi) reach over HTTPS and which
 // can't be had here. An HTTP server bound to 127.0.0.1 only, written from those clients' calls:
-// it keeps what it is sent in memory and answers from it, and its errors are the plain-text codes
-// the clients match on. Licence and course activation, validation and redemption always refuse;
+// it keeps what it is sent in memory and answers from it and from the data such a server holds
+// (CloudApiServer.Data.cs), and its errors are the plain-text codes the clients match on. Licence and course activation, validation and redemption always refuse;
 // subscriptions answer with none. Hosting, routing and the shared helpers are here; the route
 // handlers are in CloudApiServer.Routes.cs.
 using Microsoft.AspNetCore.Builder;
@@ -64,6 +64,7 @@ namespace CloudApi
         {
             public int Status = 200;
             public string Body;
+            public byte[] Bytes;
             public string ContentType = "application/json";
             public Dictionary<string, string> Headers = new Dictionary<string, string>();
         }
@@ -139,6 +140,11 @@ namespace CloudApi
             {
                 http.Response.ContentType = reply.ContentType;
                 await http.Response.WriteAsync(reply.Body);
+            }
+            else if (reply.Bytes != null)
+            {
+                http.Response.ContentType = reply.ContentType;
+                await http.Response.Body.WriteAsync(reply.Bytes);
             }
         }
 

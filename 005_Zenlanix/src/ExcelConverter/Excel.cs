@@ -13,12 +13,10 @@ namespace ExcelConverter
 
         public Excel(ExcelWorkbook workbook)
         {
-            // EPPlus worksheet indexing starts at 1 here, so the loop runs from 1 to Count
-            // inclusive.
-            for (int i = 1; i <= workbook.Worksheets.Count; i++)
+            // In workbook order; EPPlus counts worksheets from 1 or from 0 depending on its build
+            // (.NET Framework or .NET Core), so they are walked rather than indexed.
+            foreach (var worksheet in workbook.Worksheets)
             {
-                var worksheet = workbook.Worksheets[i];
-
                 ExcelTable table = new ExcelTable(worksheet);
                 tables.Add(table);
             }

@@ -5,8 +5,8 @@ using OfficeOpenXml;
 namespace ExcelConverter
 {
     /// <summary>
-    /// Cells of one worksheet. GetValue takes the sheet's 1-based row and column, as EPPlus does;
-    /// GetRow takes the row's 0-based position, so GetRow(0) is the sheet's first (header) row.
+    /// Cells of one worksheet. GetValue and GetRow take the sheet's 1-based row (and column), as
+    /// EPPlus does, so GetRow(1) is the sheet's first (header) row and GetRow(numberOfRows) its last.
     /// </summary>
     public class ExcelTable
     {
@@ -46,7 +46,7 @@ namespace ExcelConverter
 
         public List<ExcelTableCell> GetRow(int index)
         {
-            return _rows[index];
+            return _rows[index - 1];
         }
 
         /// <summary>

@@ -103,7 +103,7 @@ namespace ExcelConverter
         {
             string text = "";
             
-            for (int i = 1; i < table.numberOfRows; i++)
+            for (int i = 1; i <= table.numberOfRows; i++)
             {
                 var row = table.GetRow(i);
                 
@@ -125,7 +125,7 @@ namespace ExcelConverter
         {
             string text = "";
             
-            for (int i = 1; i < table.numberOfRows; i++)
+            for (int i = 1; i <= table.numberOfRows; i++)
             {
                 var row = table.GetRow(i);
                 
@@ -149,7 +149,7 @@ namespace ExcelConverter
         {
             string text = "";
 
-            for (int i = 1; i < table.numberOfRows; i++)
+            for (int i = 1; i <= table.numberOfRows; i++)
             {
                 var row = table.GetRow(i);
                 

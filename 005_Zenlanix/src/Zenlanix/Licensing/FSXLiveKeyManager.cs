@@ -8,7 +8,8 @@ namespace Zenlanix.Licensing
     /// </summary>
     public class FSXLiveKeyManager
     {
-        public static readonly string appID = "YOUR_APP_ID";
+        // The application's registration id (a GUID, as the session upload parses it); the first commit left a placeholder, this is the project's own.
+        public static readonly string appID = "8fc3ef88-d1b2-44c1-a480-2648278783b5";
         public static readonly string appTestID = "YOUR_TEST_APP_ID";
 
         static bool testServer = false;

@@ -51,9 +51,11 @@ namespace Zenlanix.Networking
         }
         
         #region Constant Strings
-        private const string GoogleUrl = "https://google.com";
-        private const string ZenlanixApiSecuredUrl = "https://api2.service.example";
-        private const string ZenlanixApiPingUrl = "https://api2.service.example/api/ping";
+        // BACKEND_CLOUD_URL, when set, points the connection check, the log upload and the fitting base at that address instead.
+        private static readonly string CloudUrl = Environment.GetEnvironmentVariable("BACKEND_CLOUD_URL")?.TrimEnd('/');
+        private static readonly string GoogleUrl = CloudUrl ?? "https://google.com";
+        private static readonly string ZenlanixApiSecuredUrl = CloudUrl ?? "https://api2.service.example";
+        private static readonly string ZenlanixApiPingUrl = (CloudUrl ?? "https://api2.service.example") + "/api/ping";
         private const string ApplicationCallerName = "FSX Pro";
         private const string GCQNameShort = "GCQ";
         private const string GCQNameLong = "GC-Quad";
@@ -62,7 +64,7 @@ namespace Zenlanix.Networking
         private const string FalconName = "Falcon";
         #endregion
 
-        private const string PerformanceFitBaseURL = "https://live-dev.service.example/";
+        private static readonly string PerformanceFitBaseURL = CloudUrl == null ? "https://live-dev.service.example/" : CloudUrl + "/";
         private const string ClubRecommendationConst = "club-recommendation/";
         private const string PerformanceFittingDatabasePath = "/PerformanceFitting/PerformanceFittingDB.xlsx";
         private NetworkSessionSendController _networkSessionSendController;
@@ -73,7 +75,7 @@ namespace Zenlanix.Networking
         private List<LoggedInUsers> _loggedInUsers;
         private DataSystem.DataSystemFacade _dataSystemFacade;
 
-        private const string UploadLogEndpoint = "https://api2.service.example/api/diagnostic/sendlogfile";
+        private static readonly string UploadLogEndpoint = (CloudUrl ?? "https://api2.service.example") + "/api/diagnostic/sendlogfile";
 
 #pragma warning disable CS8618
         public NetworkManager(Zenlanix.UiManagment.IUiManager uIManager, DataSystem.DataSystemFacade dataSystemFacade)

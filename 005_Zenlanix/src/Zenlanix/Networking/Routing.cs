@@ -1,3 +1,4 @@
+using System;
 using SytaTra;
 
 namespace Zenlanix.Networking
@@ -32,8 +33,8 @@ namespace Zenlanix.Networking
 
         static Routing()
         {
-            // The environment is always production, so baseUrl is the production host plus ":443".
-            baseUrl = GetServerEndpoint() + ":" + serverPortFSXLive;
+            // The environment is always production, so baseUrl is the production host plus ":443"; BACKEND_CLOUD_URL, when set, replaces it.
+            baseUrl = Environment.GetEnvironmentVariable("BACKEND_CLOUD_URL")?.TrimEnd('/') ?? GetServerEndpoint() + ":" + serverPortFSXLive;
         }
 
         public static FSXLiveEnvironment GetEnvironment()
