@@ -1,5 +1,7 @@
+using System;
 using System.IO;
 using System.Reflection;
+using UniRx;
 using UnityEngine;
 using Xunit;
 using Zenject;
@@ -43,7 +45,7 @@ namespace Zenlanix.Tests
                     typeof(MonoInstaller).GetProperty("Container", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(installer, container);
                     installer.InstallBindings();
                     Assert.Equal("Spanish", container.Resolve<LanguageDataModel>().SelectedLanguage);
-                    Object.Destroy(installer.gameObject);
+                    UnityEngine.Object.Destroy(installer.gameObject);
                 }
                 finally
                 {
@@ -67,6 +69,58 @@ namespace Zenlanix.Tests
                 {
                     ServiceLocator.Instance.LangugageDataModel.SetLanguage("English");
                 }
+            });
+        }
+    
+        [Fact(Skip = "The start's DistanceMarkerRenderingSystem has no placeholders for its pool and labels yet: its unit-change handler throws (start placeholders, another part of issue 12).")]
+        public void Metric_units_switch_on_and_back()
+        {
+            _app.Main(() =>
+            {
+                var units = ServiceLocator.Instance.UnitDisplaySettings;
+                var notified = UnitSystem.Null;
+                UnitDisplaySettings.UnitChange onChange = system => notified = system;
+                units.NotifyUnitSystemChange += onChange;
+                try
+                {
+                    units.SetDistanceUnits(UnitSystem.Metric);
+                    units.SetSpeedUnits(UnitSystem.Metric);
+                    Assert.Equal(UnitSystem.Metric, notified);
+                    Assert.True(units.IsDistanceMetric());
+                    Assert.Equal("m", units.GetSelectedParamUnitString(ShotParameter.Carry));
+                    Assert.Equal(units.GetSpeedUnitsString(SpeedUnits.KPH), units.GetSelectedParamUnitString(ShotParameter.BallSpeed));
+                }
+                finally
+                {
+                    units.SetDistanceUnits(UnitSystem.Imperial);
+                    units.SetSpeedUnits(UnitSystem.Imperial);
+                    units.NotifyUnitSystemChange -= onChange;
+                }
+                Assert.Equal("yds", units.GetSelectedParamUnitString(ShotParameter.Carry));
+                Assert.Equal(units.GetSpeedUnitsString(SpeedUnits.MPH), units.GetSelectedParamUnitString(ShotParameter.BallSpeed));
+            });
+        }
+
+        [Fact]
+        public void The_studio_theme_switches_on_and_back()
+        {
+            _app.Main(() =>
+            {
+                var themes = ServiceLocator.Instance.ColorChangeController;
+                IColorTheme latest = null;
+                using var subscription = themes.OnColorThemeChangeObservable.Subscribe(theme => latest = theme);
+                try
+                {
+                    themes.ChangeColorTheme(true);
+                    Assert.False(themes.IsDefaultMode());
+                    Assert.IsType<DarkColorTheme>(latest);
+                }
+                finally
+                {
+                    themes.ChangeColorTheme(false);
+                }
+                Assert.True(themes.IsDefaultMode());
+                Assert.IsType<WhiteColorTheme>(latest);
             });
         }
     }
