@@ -67,6 +67,8 @@ namespace Zenlanix.Tests
                 }
                 finally
                 {
+                    // The model acts only on a change of the table's language: back to English by way of another.
+                    ServiceLocator.Instance.LangugageDataModel.SetLanguage("French");
                     ServiceLocator.Instance.LangugageDataModel.SetLanguage("English");
                 }
             });
