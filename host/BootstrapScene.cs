@@ -82,7 +82,38 @@ namespace Host
             Set(initializer, "_saveLibrary", saveLibrary);
             Set(initializer, "_flightSimulation", flightSimulation);
 
+            // ---- h6: the reports page's ReportController (its UI is blank placeholders), with the report layouts the app ships
+            // (ReportLayouts) handed to it where the scene would.
+            var reportController = Root("ReportController").AddComponent<Zenlanix.Reports.Components.ReportController>();
+            void BlankReferences(Component component)
+            {
+                for (var type = component.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
+                    foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                        if (f.IsDefined(typeof(SerializeField)) && f.GetValue(component) == null && f.FieldType != typeof(Zenlanix.Screenshots.ScreenshotViewController)
+                            && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract))
+                        {
+                            var child = new GameObject(f.Name);
+                            child.transform.SetParent(component.transform);
+                            f.SetValue(component, f.FieldType == typeof(GameObject) ? child : child.AddComponent(f.FieldType));
+                        }
+            }
+            BlankReferences(reportController);
+            foreach (var part in reportController.GetComponentsInChildren<MonoBehaviour>(true).Where(c => c != reportController && c.GetType().Assembly == reportController.GetType().Assembly))
+                BlankReferences(part);
+            Set(reportController, "_reports", ReportLayouts.Load());
+            // The renderer's screenshot view is made after the context has run: its injection needs the screenshot scene's
+            // EllipseRenderingSystem, which no installer here binds (the shipped layout has no screenshot module).
+            void BlankScreenshotView() => Set(reportController.GetComponentInChildren<Zenlanix.Reports.Components.ReportRenderer>(true), "screenshotViewController",
+                new GameObject("screenshotViewController").AddComponent<Zenlanix.Screenshots.ScreenshotViewController>());
+            // The settings save model that the app reads by its key (handedness for the shown values, the colour theme), until
+            // the save library asset is handed over.
+            var settings = ScriptableObject.CreateInstance<Zenlanix.Saving.SettingsDataModel>();
+            settings.SetGuidKey(Guid.Parse("4a8bebcb-535a-4e04-a8e9-33dbdee411e2"));
+            Set(saveLibrary, "saveDataModels", new Zenlanix.Saving.SaveDataModel[] { settings });
+            // ---- end of h6's block
+
             step("SceneContext.Run (installers, injection, IInitializables)", () => sceneContext.Run());
+            BlankScreenshotView(); // h6's block, above
             // Then the scene wakes: the context, the initializer (early in the execution order: its Awake makes the service
             // locator that the other components' OnEnable read), then the rest.
             foreach (var root in Roots.OrderBy(r => r == context ? 0 : r == initializer.gameObject ? 1 : 2))

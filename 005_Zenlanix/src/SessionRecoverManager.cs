@@ -192,6 +192,10 @@ public class SessionRecoverManager : Injectable
         // With recoverOnly set, the player is only looked up and the active player is left
         // unchanged.
         var player = await _dataSystemFacade.GetMostRecentPlayerAsync(false);
+        // The most recent player is picked from the players read without their sessions; it is
+        // read again with its sessions, groups and shots, as SessionResumeRoutine does.
+        if (player != null)
+            player = await _dataSystemFacade.GetPlayerAsync(player);
         if(!recoverOnly)
             _dataSystemFacade.SetActivePlayer(player);
         return player;

@@ -3,5 +3,8 @@ namespace Zenlanix.BallNormalization
 {
     public enum BallType
     {
+        SamplePremiumRange = 0,
+        SampleRange = 1,
+        SampleLimitedFlight = 2
     }
 }

@@ -3,5 +3,7 @@ namespace Zenlanix.BallNormalization
 {
     public enum NormalizationBallType
     {
+        SampleGreenPremium = 0,
+        SampleDistance = 1
     }
 }

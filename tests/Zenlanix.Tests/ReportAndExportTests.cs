@@ -1,0 +1,134 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using DataSystem;
+using PdfSharp.Pdf.Content;
+using PdfSharp.Pdf.Content.Objects;
+using PdfSharp.Pdf.IO;
+using UnityEngine;
+using Zenlanix.DataStructures.Shot;
+using Zenlanix.Reports;
+using Zenlanix.Reports.Components;
+using Zenlanix.Repositories;
+using Xunit;
+
+namespace Zenlanix.Tests
+{
+    [Collection(App.Name)]
+    public class ReportAndExportTests
+    {
+        private readonly AppScene _app;
+
+        public ReportAndExportTests(AppScene app) { _app = app; }
+
+        [Fact]
+        public void The_pdf_report_holds_the_players_shot_groups_with_their_averages()
+        {
+            _app.Main(() =>
+            {
+                var facade = _app.Scene.Context.Container.Resolve<DataSystemFacade>();
+                var session = SessionWithShots.Record(facade, "Report player", "6 Iron", 40f, 50f);
+                try
+                {
+                    // What the reports page's controller renders: its layout for the report type, over the session's
+                    // shot groups as the comparison hands them, for the active player.
+                    var controller = Object.FindObjectOfType<ReportController>(true);
+                    var layout = Field<List<Report>>(controller, "_reports")[(int)ReportType.SummaryReport];
+                    var renderer = Field<ReportRenderer>(controller, "_reportRenderer");
+                    var groups = new ShotGroupDataModel.ShotGroupsForComparison { ShotGroups = session.ShotGroups.ToList() };
+                    var dataSource = new Zenlanix.Reports.Modules.DataSources.DataSource(groups, facade.GetActivePlayer(), null, Vector2.one,
+                        _app.Scene.Context.Container.Resolve<SessionDataAggregator>());
+
+                    var text = PdfText(AppScene.Wait(renderer.Render(layout, dataSource)));
+
+                    Assert.Contains("Report player", text);
+                    Assert.Contains("6 Iron", text);
+                    // The group's average ball speed: 45 m/s shown in the app's display units.
+                    var average = ServiceLocator.Instance.ViewDataFactory.GetDataInfoFromGroup(session.ShotGroups[0], Zenlanix.UnitDisplay.ShotParameter.BallSpeed,
+                        Zenlanix.UnitDisplay.CalculationType.Average).DisplayValue();
+                    Assert.Contains(average, text);
+                }
+                finally
+                {
+                    SessionWithShots.End(facade);
+                }
+            });
+        }
+
+        [Fact]
+        public void The_csv_export_holds_the_sessions_shots_and_their_average()
+        {
+            _app.Main(() =>
+            {
+                var facade = _app.Scene.Context.Container.Resolve<DataSystemFacade>();
+                var session = SessionWithShots.Record(facade, "Export player", "5 Iron", 40f, 50f);
+                var file = Path.Combine(_app.Scene.DataDir, "export.csv");
+                System.Environment.SetEnvironmentVariable("SFB_SAVE_PATH", file);
+                try
+                {
+                    // The export button's job, over the session's shot groups as the comparison hands them.
+                    new global::Settings.Excel.ExcelGenerator().GenerateExcel(facade, Comparison.Of(session), _app.Scene.Context.Container.Resolve<SessionDataAggregator>());
+                    for (var frames = 0; frames < 600 && !Written(file); frames++) AppScene.Frames(1);
+
+                    var rows = File.ReadAllLines(file).Select(l => l.Split(',')).ToList();
+                    var speed = ServiceLocator.Instance.ViewDataFactory.GetDisplayInfo(Zenlanix.UnitDisplay.ShotParameter.BallSpeed).Name;
+                    var column = rows.First(r => r.Contains(speed)).ToList().IndexOf(speed);
+                    Assert.Contains(rows, r => r[0] == "5 Iron");
+                    // One row for each shot, numbered as in the session, then the group's average.
+                    Assert.Equal(new[] { "1", "2", "Average" }, rows.Where(r => r.Length > column && double.TryParse(r[column], out _)).Select(r => r[0]));
+                }
+                finally
+                {
+                    System.Environment.SetEnvironmentVariable("SFB_SAVE_PATH", null);
+                    SessionWithShots.End(facade);
+                }
+            });
+        }
+
+        private static bool Written(string file)
+        {
+            try { return File.Exists(file) && File.ReadAllLines(file).Any(l => l.StartsWith("Average,")); }
+            catch (IOException) { return false; }
+        }
+
+        /// <summary>
+        /// The comparison the session's shot groups are handed in: the scene's comparison (its session aggregator) is fed by
+        /// the left menu's controllers, which the start does not have yet.
+        /// </summary>
+        public class Comparison : DispatchProxy
+        {
+            private ShotGroupDataModel.ShotGroupsForComparison _groups;
+
+            public static IGenericSessionDataSource Of(PerformanceSession session)
+            {
+                var source = Create<IGenericSessionDataSource, Comparison>();
+                ((Comparison)(object)source)._groups = new ShotGroupDataModel.ShotGroupsForComparison { ShotGroups = session.ShotGroups.ToList() };
+                return source;
+            }
+
+            protected override object Invoke(MethodInfo method, object[] args) =>
+                method.Name == nameof(IGenericSessionDataSource.GetShotGroupsForComparison) ? _groups : throw new System.NotSupportedException(method.Name);
+        }
+
+        private static T Field<T>(object target, string name) =>
+            (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+
+        // The text the PDF's pages show, read back with PDFsharp.
+        private static string PdfText(byte[] pdf)
+        {
+            using var document = PdfReader.Open(new MemoryStream(pdf), PdfDocumentOpenMode.Import);
+            Assert.True(document.PageCount > 0);
+            var strings = new List<string>();
+            void Collect(CObject content)
+            {
+                if (content is CString text) strings.Add(text.Value);
+                else if (content is CSequence sequence) foreach (var item in sequence) Collect(item);
+                else if (content is COperator op) foreach (var operand in op.Operands) Collect(operand);
+            }
+            foreach (var page in document.Pages)
+                Collect(ContentReader.ReadContent(page));
+            return string.Join(" ", strings);
+        }
+    }
+}

@@ -1,0 +1,41 @@
+using System.Threading.Tasks;
+using DataSystem;
+using SelmeDex.Models;
+using Zenlanix.DataStructures.Club;
+
+namespace Zenlanix.Tests
+{
+    /// <summary>
+    /// For the session, report and export tests: a session left as the app stores it while shots come in, written through
+    /// the app's data facade: a new active player, a session, one shot group with its club, and shots with ball data.
+    /// </summary>
+    internal static class SessionWithShots
+    {
+        public static PerformanceSession Record(DataSystemFacade facade, string playerName, string clubName, params float[] ballSpeeds)
+        {
+            Wait(facade.CreatePlayer(playerName, setAsActive: true));
+            var session = facade.GetTempSession();
+            Wait(facade.AddSessionToDbAndCloud(session));
+            session = facade.GetActiveSession();
+
+            // The group as the facade adds it to a session (AddShotGroupToSession, below its shot-group configuration check).
+            var group = new ShotGroup { Name = clubName, ClubName = clubName, Tags = new System.Collections.Generic.List<Zenlanix.Tags.Tag>(), Club = new Club { ClubName = clubName, ClubType = (int)Club.ClubTypes.Iron } };
+            group.Session = session;
+            session.ShotGroups.Add(group);
+            Wait(facade.ClientController.InsertShotGroupIntoDB(group));
+            Wait(facade.ClientController.UpdateElementAsync(session));
+
+            foreach (var speed in ballSpeeds)
+            {
+                var shot = new PerformanceShot { ClubTypeID = "1", BallData = new BallData { BallSpeed_MS = speed, Elevation_DEG = 18f, BackSpin_RPM = 6500f, TotalSpin_RPM = 6500f } };
+                Wait(facade.AddShotToShotGroup(shot, group, false));
+            }
+            return session;
+        }
+
+        /// <summary>Ends the test's session: no session is active any more.</summary>
+        public static void End(DataSystemFacade facade) => facade.SetActiveSession(null);
+
+        public static void Wait(Task task) => AppScene.Wait(task.ContinueWith(t => { t.GetAwaiter().GetResult(); return 0; }));
+    }
+}
