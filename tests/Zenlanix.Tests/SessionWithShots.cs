@@ -25,9 +25,10 @@ namespace Zenlanix.Tests
             Wait(facade.ClientController.InsertShotGroupIntoDB(group));
             Wait(facade.ClientController.UpdateElementAsync(session));
 
+            // Each shot numbered in the session as the data manager numbers a launch, then added to the group.
             foreach (var speed in ballSpeeds)
             {
-                var shot = new PerformanceShot { ClubTypeID = "1", BallData = new BallData { BallSpeed_MS = speed, Elevation_DEG = 18f, BackSpin_RPM = 6500f, TotalSpin_RPM = 6500f } };
+                var shot = new PerformanceShot { ShotNumber = ++session.ShotCount, ClubTypeID = "1", BallData = new BallData { BallSpeed_MS = speed, Elevation_DEG = 18f, BackSpin_RPM = 6500f, TotalSpin_RPM = 6500f } };
                 Wait(facade.AddShotToShotGroup(shot, group, false));
             }
             return session;
