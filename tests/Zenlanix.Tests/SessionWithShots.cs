@@ -7,7 +7,8 @@ namespace Zenlanix.Tests
 {
     /// <summary>
     /// For the session, report and export tests: a session left as the app stores it while shots come in, written through
-    /// the app's data facade: a new active player, a session, one shot group with its club, and shots with ball data.
+    /// the app's data facade (the data manager that the shot path goes through is not made by the start yet): a new active
+    /// player, a session, one shot group with its club, and shots with ball data.
     /// </summary>
     internal static class SessionWithShots
     {
@@ -18,7 +19,8 @@ namespace Zenlanix.Tests
             Wait(facade.AddSessionToDbAndCloud(session));
             session = facade.GetActiveSession();
 
-            // The group as the facade adds it to a session (AddShotGroupToSession, below its shot-group configuration check).
+            // The group as the facade's AddShotGroupToSession adds it, after that method's check of the workflow state (the
+            // workflow manager is not made by the start yet).
             var group = new ShotGroup { Name = clubName, ClubName = clubName, Tags = new System.Collections.Generic.List<Zenlanix.Tags.Tag>(), Club = new Club { ClubName = clubName, ClubType = (int)Club.ClubTypes.Iron } };
             group.Session = session;
             session.ShotGroups.Add(group);
