@@ -86,6 +86,14 @@ namespace Host
                 "Canvas-PLMDeviceConnection", "Canvas-PLMDeviceDisconnectPopup", "Canvas-UniversalHeader", "Canvas-Licensing",
                 "Canvas-PerformanceFittingClubPanel", "Canvas-BallStatus", "Canvas-HittingView", "Canvas-CoverScreenDisplay2",
                 "Canvas-SecondScreenOptions-Display2", "Canvas-AdditionalInformation-Display2" }.Select(name => new GameObject(name)).ToList());
+            // The recovery page's component, with its two panels: the recovery manager runs its check on it.
+            var recovery = GameObject.Find("Canvas-SessionRecovery").AddComponent<Zenlanix.UiManagment.PageComponents.SessionRecoveryPageComponent>();
+            foreach (var panel in new[] { "childPanel", "blockerPanel" })
+            {
+                var placeholder = new GameObject(panel);
+                placeholder.transform.SetParent(recovery.transform);
+                Set(recovery, panel, placeholder);
+            }
             CameraSystemData();
             var heatmap = new GameObject("Heatmap");
             heatmap.AddComponent<HeatmapDataHolder>().mesh = heatmap.AddComponent<MeshRenderer>();
