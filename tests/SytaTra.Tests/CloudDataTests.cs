@@ -24,32 +24,8 @@ namespace SytaTra.Tests
     /// The cloud stand-in's answers that come from the data it holds (optimal chart, club catalogue, leagues), asked for
     /// through 002's services as the program asks; each route gives different answers to different requests.
     /// </summary>
-    public sealed class CloudDataTests : IDisposable
+    public sealed partial class CloudServicesTests
     {
-        private readonly CloudApiServer _server = new CloudApiServer();
-        private readonly SelmeDex _selmeDex;
-
-        public CloudDataTests()
-        {
-            _server.Start();
-            Environment.SetEnvironmentVariable("BACKEND_CLOUD_URL", _server.BaseUrl);
-            _selmeDex = new SelmeDex(FSXLiveEnvironment.Production);
-        }
-
-        public void Dispose()
-        {
-            _selmeDex.Dispose();
-            Environment.SetEnvironmentVariable("BACKEND_CLOUD_URL", null);
-            _server.Dispose();
-        }
-
-        private async Task<Guid> RegisterAndLoginAsync(string username)
-        {
-            var accounts = new AccountService(_selmeDex);
-            await accounts.RegisterAsync(new RegisterParams { Username = username, Email = username + "@example.test", Password = "secret", FirstName = "Test", CallerApplication = "Tests" });
-            return (await accounts.LoginAsync(new LoginParams { Login = username, Password = "secret", CallerApplication = "Tests" })).AuthorizationToken;
-        }
-
         [Fact]
         public async Task Recommendation_routes_answer_from_the_optimal_chart_and_the_club_catalogue()
         {

@@ -16,7 +16,7 @@ namespace SytaTra.Tests
     /// 002's cloud services against the cloud web API stand-in, started in-process on 127.0.0.1
     /// with a free port; the client finds it through BACKEND_CLOUD_URL, as the program would.
     /// </summary>
-    public sealed class CloudServicesTests : IDisposable
+    public sealed partial class CloudServicesTests : IDisposable
     {
         private readonly CloudApiServer _server = new CloudApiServer();
         private readonly SelmeDex _selmeDex;
