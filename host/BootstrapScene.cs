@@ -56,6 +56,7 @@ namespace Host
             // The Bootstrap scene's root objects, inactive until the context has injected them (Zenject's SceneContext wakes first).
             var saveLibrary = Asset<Zenlanix.Saving.SaveLibrary>("SaveLibrary");
             var context = Root("SceneContext");
+            ScenePlaceholders.References = Root("SerializedReferences");
             var sceneContext = context.AddComponent<SceneContext>();
             var global = context.AddComponent<Zenject.Installers.GlobalInstaller>();
             Set(global, "_saveLibrary", saveLibrary);
@@ -86,30 +87,41 @@ namespace Host
             // The scene components that the installers bind from the hierarchy (their scene wiring is not here).
             foreach (var type in new[] { typeof(Zenlanix.Global.Settings.ThemeCoordinator), typeof(MonitorSelection.MultiMonitorComponent),
                          typeof(Zenlanix.WorldToScreenSpace.WorldToScreenSpaceController), typeof(Zenlanix.Components.FlightView.FlightViewRender),
-                         typeof(DisplaySettingsController), typeof(DistanceMarkerRenderingSystem), typeof(EllipseRenderingSystem), typeof(ApexGridRenderingSystem),
+                         typeof(DistanceMarkerRenderingSystem), typeof(EllipseRenderingSystem), typeof(ApexGridRenderingSystem),
                          typeof(CurveRenderingSystem), typeof(OfflineRenderingSystem), typeof(BallMarkerRenderingSystem), typeof(DynamicContainer) })
-                Root(type.Name).AddComponent(type);
-            // The view limits that the isometric camera reads through the display settings.
-            Set(Roots.Single(r => r.name == nameof(DisplaySettingsController)).GetComponent<DisplaySettingsController>(), "_cameraViewLimitationBounds",
-                new GameObject(nameof(CameraViewLimitationBounds)).AddComponent<CameraViewLimitationBounds>());
+                ScenePlaceholders.Carrying(Root(type.Name), type);
 
             // The scene objects that the app finds by name, active from the start (GameObject.Find sees only active objects).
             new GameObject("DynamicObjectParent");
             // The UI manager finds the screen collector by type and each page's canvas in it by name: blank canvases.
-            Set(new GameObject(nameof(UIScreenCollector)).AddComponent<UIScreenCollector>(), "canvasPrefabsList", new[] {
+            // The canvases wake after the initializer (under one inactive root until then), as the scene's objects do.
+            var canvasRoot = Root("Canvases");
+            var canvases = new[] {
                 "Canvas-SessionRecovery", "Canvas-RecoveryInProgress", "Canvas-DefaultLayout", "Canvas-MainSettings", "Canvas-Eula", "SearchDialog",
                 "Canvas-Reports", "Canvas-SessionLibraryBrowser", "Canvas-SubscriptionOptions", "Canvas-PLMSubscriptionUploadLimitPopup",
                 "Canvas-PLMDeviceConnection", "Canvas-PLMDeviceDisconnectPopup", "Canvas-UniversalHeader", "Canvas-Licensing",
                 "Canvas-PerformanceFittingClubPanel", "Canvas-BallStatus", "Canvas-HittingView", "Canvas-CoverScreenDisplay2",
-                "Canvas-SecondScreenOptions-Display2", "Canvas-AdditionalInformation-Display2" }.Select(name => new GameObject(name)).ToList());
-            // The recovery page's component, with its two panels: the recovery manager runs its check on it.
-            var recovery = GameObject.Find("Canvas-SessionRecovery").AddComponent<Zenlanix.UiManagment.PageComponents.SessionRecoveryPageComponent>();
-            foreach (var panel in new[] { "childPanel", "blockerPanel" })
+                "Canvas-SecondScreenOptions-Display2", "Canvas-AdditionalInformation-Display2" }.ToDictionary(name => name, name => ScenePlaceholders.At(canvasRoot, name));
+            Set(new GameObject(nameof(UIScreenCollector)).AddComponent<UIScreenCollector>(), "canvasPrefabsList", canvases.Values.ToList());
+            // What the pages find on their canvases by path and type (the recovery manager runs its check on the recovery
+            // page's component).
+            foreach (var (canvas, path, type) in PageParts)
             {
-                var placeholder = new GameObject(panel);
-                placeholder.transform.SetParent(recovery.transform);
-                Set(recovery, panel, placeholder);
+                var part = path == "" ? canvases[canvas] : ScenePlaceholders.At(canvases[canvas], path);
+                if (type != null) ScenePlaceholders.Carrying(part, type);
             }
+            // The loading overlay, a page that the app makes from its prefab, found by the page's name (the collector falls
+            // back to the prefabs under Resources): a blank prefab with its page component.
+            var loading = new GameObject(nameof(Zenlanix.UiManagment.Pages.CanvasLoadingPage));
+            loading.SetActive(false);
+            ScenePlaceholders.Carrying<Zenlanix.UiManagment.PageComponents.LoadingPageComponent>(loading);
+            Resources.Register("Prefabs/OldUiSystem/" + loading.name, loading);
+            foreach (var (owner, field, type) in ReferenceParts)
+                foreach (Component component in UnityEngine.Object.FindObjectsOfType(owner, true))
+                {
+                    var value = owner.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(component);
+                    ScenePlaceholders.Carrying(value as GameObject ?? ((Component)value).gameObject, type);
+                }
             CameraSystemData();
             var heatmap = new GameObject("Heatmap");
             heatmap.AddComponent<HeatmapDataHolder>().mesh = heatmap.AddComponent<MeshRenderer>();
@@ -143,11 +155,6 @@ namespace Host
             // EllipseRenderingSystem, which no installer here binds (the shipped layout has no screenshot module).
             void BlankScreenshotView() => Set(reportController.GetComponentInChildren<Zenlanix.Reports.Components.ReportRenderer>(true), "screenshotViewController",
                 new GameObject("screenshotViewController").AddComponent<Zenlanix.Screenshots.ScreenshotViewController>());
-            // The settings save model that the app reads by its key (handedness for the shown values, the colour theme), until
-            // the save library asset is handed over.
-            var settings = ScriptableObject.CreateInstance<Zenlanix.Saving.SettingsDataModel>();
-            settings.SetGuidKey(Guid.Parse("4a8bebcb-535a-4e04-a8e9-33dbdee411e2"));
-            Set(saveLibrary, "saveDataModels", new Zenlanix.Saving.SaveDataModel[] { settings });
             // ---- end of h6's block
 
             step("SceneContext.Run (installers, injection, IInitializables)", () => sceneContext.Run());
@@ -158,6 +165,29 @@ namespace Host
                 step($"Awake/OnEnable of {root.name}", () => root.SetActive(true));
             return new Opened { DataDir = dataDir, Cloud = cloud, Context = sceneContext, Initializer = initializer };
         }
+
+        // The parts of the page canvases that the pages look up: (canvas, path on it, component found there).
+        private const string Settings = "Parent-SettingsContent/Content/";
+        private static readonly (string Canvas, string Path, Type Component)[] PageParts =
+        {
+            ("Canvas-SessionRecovery", "", typeof(Zenlanix.UiManagment.PageComponents.SessionRecoveryPageComponent)),
+            ("Canvas-MainSettings", Settings + "DisplayControlsContent", typeof(DisplaySettingsController)),
+            ("Canvas-MainSettings", Settings + "LanguageSettingsPanel/Panel/Language", typeof(LanguageSettingVisualizer)),
+            ("Canvas-MainSettings", Settings + "LanguageSettingsPanel/Panel/Language", typeof(LanguageController)),
+            ("Canvas-MainSettings", Settings + "UnitsContent", typeof(UnitDisplayController)),
+            ("Canvas-MainSettings", Settings + "TagsContent", null),
+            ("Canvas-MainSettings", Settings + "RoomConfig", typeof(Settings.Room.RoomConfigPanelController)),
+        };
+
+        // What the start finds by type on the objects that serialized references hold: (component, its field, component found there).
+        private static readonly (Type Owner, string Field, Type Component)[] ReferenceParts =
+        {
+            (typeof(MultiMonitorToggle), "_screen", typeof(UnityEngine.UI.Image)),
+            (typeof(Zenlanix.Pooling.ObjectPoolingController), "_poolablePrefab", typeof(LineRenderer)),
+            (typeof(ApexGridRenderingSystem), "zLabel", typeof(TMPro.TMP_Text)),
+            (typeof(ApexGridRenderingSystem), "yLabel", typeof(TMPro.TMP_Text)),
+            (typeof(Zenlanix.Pooling.ObjectPoolingController), "_poolablePrefab", typeof(LineRenderingComponent)),
+        };
 
         /// <summary>The crash-reporting package's start, with the runtime configuration asset the app ships; off without SENTRY_DSN.</summary>
         public static IDisposable StartCrashReporting() =>
@@ -235,7 +265,7 @@ namespace Host
         // A blank asset as the engine loads one: its serialized arrays and lists are empty, not null.
         public static T Blank<T>() where T : ScriptableObject => (T)Blank(typeof(T));
 
-        private static ScriptableObject Blank(Type assetType)
+        internal static ScriptableObject Blank(Type assetType)
         {
             var asset = ScriptableObject.CreateInstance(assetType);
             for (var type = assetType; type != typeof(ScriptableObject); type = type.BaseType)

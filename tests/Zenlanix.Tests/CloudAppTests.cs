@@ -29,26 +29,13 @@ namespace Zenlanix.Tests
             return accounts.LoginAsync(new LoginParams { Login = username, Password = password }).GetAwaiter().GetResult().AuthorizationToken;
         }
 
-        /// <summary>The initializer's Awake registers the network manager, and its UI manager readies the page prefabs, after
-        /// the camera rigs, which are scene content not here; until it gets that far, the test registers the network manager
-        /// as the initializer's line does, and the one page the upload shows first (the loading overlay) as a blank placeholder.</summary>
-        private static bool _loadingPlaceholder;
-
+        /// <summary>The initializer's Awake registers the network manager after its UI manager's pages, which stop at the room
+        /// settings (the SDK's room configuration is behind its licence check); until it gets that far, the test registers
+        /// the network manager as the initializer's line does.</summary>
         internal static void NetworkManagerRegistered(AppScene app)
         {
             var container = app.Scene.Context.Container;
             ServiceLocator.Instance.NetworkManager ??= new Networking.NetworkManager(container.Resolve<UiManagment.IUiManager>(), container.Resolve<DataSystem.DataSystemFacade>());
-            var collector = UnityEngine.Object.FindObjectOfType<UIScreenCollector>();
-            if (!_loadingPlaceholder)
-            {
-                _loadingPlaceholder = true;
-                var loading = new UnityEngine.GameObject(nameof(UiManagment.Pages.CanvasLoadingPage));
-                var component = loading.AddComponent<UiManagment.PageComponents.LoadingPageComponent>();
-                Host.BootstrapScene.Set(component, "_regularLoading", new UnityEngine.GameObject("RegularLoading"));
-                Host.BootstrapScene.Set(component, "_nonIntrusiveLoading", new UnityEngine.GameObject("NonIntrusiveLoading"));
-                Host.BootstrapScene.Set(collector, "canvasPrefabsList", new System.Collections.Generic.List<UnityEngine.GameObject> { loading });
-                collector.Initialize();
-            }
         }
 
         /// <summary>Runs frames until the condition holds (the app's network callbacks come back through the frame loop).</summary>

@@ -74,7 +74,7 @@ namespace Zenlanix.Tests
             });
         }
     
-        [Fact(Skip = "The start's DistanceMarkerRenderingSystem has no placeholders for its pool and labels yet: its unit-change handler throws (start placeholders, another part of issue 12).")]
+        [Fact]
         public void Metric_units_switch_on_and_back()
         {
             _app.Main(() =>

@@ -1,0 +1,91 @@
+// Blank scene objects as the engine would load them from a scene that held them with no content: an object the start
+// finds by name or path is a blank object of that name at that path; a component it finds on one is there, each of the
+// component's serialized references holding a blank object that carries the reference's type (filled the same way in
+// turn) or a blank asset, and each serialized array or list empty. No texts, colours, art or layouts.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+namespace Host
+{
+    public static class ScenePlaceholders
+    {
+        /// <summary>Where the blank objects of serialized references are kept (an inactive scene root: they wake with the scene).</summary>
+        public static GameObject References;
+
+        /// <summary>The object at path ("a/b/c") under parent, each missing step a blank object of that name.</summary>
+        public static GameObject At(GameObject parent, string path)
+        {
+            var transform = parent.transform;
+            foreach (var name in path.Split('/'))
+            {
+                var child = transform.Find(name);
+                transform = child != null ? child : Child(transform, name).transform;
+            }
+            return transform.gameObject;
+        }
+
+        /// <summary>The component of the type on the object, added and filled with blank references if it is not there.</summary>
+        public static T Carrying<T>(GameObject gameObject) where T : Component => (T)Carrying(gameObject, typeof(T));
+
+        public static Component Carrying(GameObject gameObject, Type type) => Carrying(gameObject, type, new HashSet<Type>());
+
+        private static Component Carrying(GameObject gameObject, Type type, HashSet<Type> filling)
+        {
+            var component = gameObject.GetComponent(type);
+            if (component != null) return component;
+            if (type.IsAbstract) type = Concrete[type];
+            // As in a loaded scene, the references are in place before the component wakes.
+            var active = gameObject.activeSelf;
+            gameObject.SetActive(false);
+            component = gameObject.AddComponent(type);
+            if (filling.Add(type))
+            {
+                Fill(component, filling);
+                filling.Remove(type);
+            }
+            gameObject.SetActive(active);
+            return component;
+        }
+
+        // The component a scene holds where a reference names an abstract UI type: the UI's text and image.
+        private static readonly Dictionary<Type, Type> Concrete = new Dictionary<Type, Type>
+        {
+            { typeof(TMPro.TMP_Text), typeof(TMPro.TextMeshProUGUI) },
+            { typeof(UnityEngine.UI.Graphic), typeof(UnityEngine.UI.Image) },
+            { typeof(UnityEngine.UI.MaskableGraphic), typeof(UnityEngine.UI.Image) },
+        };
+
+        private static void Fill(Component component, HashSet<Type> filling)
+        {
+            for (var type = component.GetType(); type.Assembly == typeof(FSXPro.FSXProInitializer).Assembly; type = type.BaseType)
+                foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    var value = field.GetValue(component);
+                    var serialized = field.IsPublic && !field.IsNotSerialized || field.IsDefined(typeof(SerializeField));
+                    if (!serialized || (value is UnityEngine.Object o ? o != null : value != null))
+                        continue;
+                    var fieldType = field.FieldType;
+                    if (fieldType.IsArray)
+                        field.SetValue(component, Array.CreateInstance(fieldType.GetElementType(), 0));
+                    else if (fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(List<>))
+                        field.SetValue(component, (IList)Activator.CreateInstance(fieldType));
+                    else if (fieldType == typeof(GameObject))
+                        field.SetValue(component, Child(References.transform, field.Name));
+                    else if (typeof(Component).IsAssignableFrom(fieldType) && (!fieldType.IsAbstract || Concrete.TryGetValue(fieldType, out fieldType)))
+                        field.SetValue(component, Carrying(Child(References.transform, field.Name), fieldType, filling));
+                    else if (typeof(ScriptableObject).IsAssignableFrom(fieldType) && !fieldType.IsAbstract)
+                        field.SetValue(component, BootstrapScene.Blank(fieldType));
+                }
+        }
+
+        private static GameObject Child(Transform parent, string name)
+        {
+            var child = new GameObject(name);
+            child.transform.SetParent(parent);
+            return child;
+        }
+    }
+}
