@@ -33,6 +33,8 @@ namespace Host
         {
             // The app's files go to a fresh temp folder; the scenes in build order open with the first.
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(dataDir, "persistent"));
+            // The device SDK keeps its room file in the working folder on this system.
+            Directory.SetCurrentDirectory(Directory.CreateDirectory(dataDir).FullName);
             Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Path.Combine(dataDir, "Data"));
             Environment.SetEnvironmentVariable("UNITY_RESOURCES_PATH", Path.Combine(AppContext.BaseDirectory, "Resources"));
             Environment.SetEnvironmentVariable("UNITY_STREAMING_ASSETS_PATH", Path.Combine(AppContext.BaseDirectory, "StreamingAssets"));
