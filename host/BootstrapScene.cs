@@ -92,6 +92,8 @@ namespace Host
                          typeof(DistanceMarkerRenderingSystem), typeof(EllipseRenderingSystem), typeof(ApexGridRenderingSystem),
                          typeof(CurveRenderingSystem), typeof(OfflineRenderingSystem), typeof(BallMarkerRenderingSystem), typeof(DynamicContainer) })
                 ScenePlaceholders.Carrying(Root(type.Name), type);
+            // The theme coordinator reads the UI document on its own object.
+            ScenePlaceholders.Carrying<UnityEngine.UIElements.UIDocument>(Roots.Single(r => r.name == nameof(Zenlanix.Global.Settings.ThemeCoordinator)));
 
             // The scene objects that the app finds by name, active from the start (GameObject.Find sees only active objects).
             new GameObject("DynamicObjectParent");
@@ -112,6 +114,9 @@ namespace Host
                 var part = path == "" ? canvases[canvas] : ScenePlaceholders.At(canvases[canvas], path);
                 if (type != null) ScenePlaceholders.Carrying(part, type);
             }
+            // The theme coordinator's two style sheets, which it loads from Resources by path: blank assets.
+            foreach (var theme in new[] { "LightStyles", "DarkStyles" })
+                Resources.Register("Prefabs/Themes/" + theme, Blank<UnityEngine.UIElements.StyleSheet>());
             // The loading overlay, a page that the app makes from its prefab, found by the page's name (the collector falls
             // back to the prefabs under Resources): a blank prefab with its page component.
             var loading = new GameObject(nameof(Zenlanix.UiManagment.Pages.CanvasLoadingPage));
@@ -134,33 +139,12 @@ namespace Host
             Set(initializer, "_saveLibrary", saveLibrary);
             Set(initializer, "_flightSimulation", flightSimulation);
 
-            // ---- h6: the reports page's ReportController (its UI is blank placeholders), with the report layouts the app ships
+            // The reports page's ReportController (its UI is blank placeholders), with the report layouts the app ships
             // (ReportLayouts) handed to it where the scene would.
-            var reportController = Root("ReportController").AddComponent<Zenlanix.Reports.Components.ReportController>();
-            void BlankReferences(Component component)
-            {
-                for (var type = component.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
-                    foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
-                        if (f.IsDefined(typeof(SerializeField)) && f.GetValue(component) == null && f.FieldType != typeof(Zenlanix.Screenshots.ScreenshotViewController)
-                            && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract))
-                        {
-                            var child = new GameObject(f.Name);
-                            child.transform.SetParent(component.transform);
-                            f.SetValue(component, f.FieldType == typeof(GameObject) ? child : child.AddComponent(f.FieldType));
-                        }
-            }
-            BlankReferences(reportController);
-            foreach (var part in reportController.GetComponentsInChildren<MonoBehaviour>(true).Where(c => c != reportController && c.GetType().Assembly == reportController.GetType().Assembly))
-                BlankReferences(part);
+            var reportController = ScenePlaceholders.Carrying<Zenlanix.Reports.Components.ReportController>(Root("ReportController"));
             Set(reportController, "_reports", ReportLayouts.Load());
-            // The renderer's screenshot view is made after the context has run: its injection needs the screenshot scene's
-            // EllipseRenderingSystem, which no installer here binds (the shipped layout has no screenshot module).
-            void BlankScreenshotView() => Set(reportController.GetComponentInChildren<Zenlanix.Reports.Components.ReportRenderer>(true), "screenshotViewController",
-                new GameObject("screenshotViewController").AddComponent<Zenlanix.Screenshots.ScreenshotViewController>());
-            // ---- end of h6's block
 
             step("SceneContext.Run (installers, injection, IInitializables)", () => sceneContext.Run());
-            BlankScreenshotView(); // h6's block, above
             // Then the scene wakes: the context, the initializer (early in the execution order: its Awake makes the service
             // locator that the other components' OnEnable read), then the rest.
             foreach (var root in Roots.OrderBy(r => r == context ? 0 : r == initializer.gameObject ? 1 : 2))
