@@ -33,5 +33,24 @@ namespace Zenlanix.Tests
                 Assert.NotNull(_app.Scene.Context.Container.Resolve<BallMarkerRenderingSystem>());
             });
         }
+
+        [Fact]
+        public void The_start_initialises_the_settings_subpages_and_stops_at_the_room_settings_behind_the_SDK_licence_check()
+        {
+            _app.Main(() =>
+            {
+                // The display settings that the installer binds from the hierarchy are the settings page's own subpage, which
+                // the page initialised from the shipped settings (the initializer's default units).
+                var display = _app.Scene.Context.Container.Resolve<DisplaySettingsController>();
+                Assert.Equal("DisplayControlsContent", display.name);
+                Assert.Equal(UnitDisplay.UnitSystem.Imperial, ((Saving.SettingsDataModel)ServiceLocator.Instance.SaveLibrary
+                    .GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2")).distanceUnitsOfMeasurement);
+                // The room settings read the SDK's room configuration, which is behind its licence check: the UI manager's
+                // pages stop there, and the services the initializer registers after them are not made.
+                Assert.ThrowsAny<System.Exception>(() => PRIBEVIO.ScreenAPI.GetRoomConfigCurrent());
+                Assert.Null(ServiceLocator.Instance.DataManager);
+                Assert.Null(ServiceLocator.Instance.AppWorkflowManager);
+            });
+        }
     }
 }
