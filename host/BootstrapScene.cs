@@ -170,9 +170,9 @@ namespace Host
         {
             (typeof(MultiMonitorToggle), "_screen", typeof(UnityEngine.UI.Image)),
             (typeof(Zenlanix.Pooling.ObjectPoolingController), "_poolablePrefab", typeof(LineRenderer)),
+            (typeof(Zenlanix.Pooling.ObjectPoolingController), "_poolablePrefab", typeof(LineRenderingComponent)),
             (typeof(ApexGridRenderingSystem), "zLabel", typeof(TMPro.TMP_Text)),
             (typeof(ApexGridRenderingSystem), "yLabel", typeof(TMPro.TMP_Text)),
-            (typeof(Zenlanix.Pooling.ObjectPoolingController), "_poolablePrefab", typeof(LineRenderingComponent)),
         };
 
         /// <summary>The crash-reporting package's start, with the runtime configuration asset the app ships; off without SENTRY_DSN.</summary>
