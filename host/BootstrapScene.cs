@@ -114,6 +114,12 @@ namespace Host
                 var part = path == "" ? canvases[canvas] : ScenePlaceholders.At(canvases[canvas], path);
                 if (type != null) ScenePlaceholders.Carrying(part, type);
             }
+            // The second screen's club views, which its page finds by position as children 2 to 5 of the club panel.
+            for (var i = 0; i < 6; i++)
+            {
+                var child = ScenePlaceholders.At(canvases["Canvas-AdditionalInformation-Display2"], "Panel-Background/ClubViewDataPanel/" + i);
+                if (i >= 2) ScenePlaceholders.Carrying<MiveZa.UI.Reports.ClubScreen.ClubPanelBase>(child);
+            }
             // The theme coordinator's two style sheets, which it loads from Resources by path: blank assets.
             foreach (var theme in new[] { "LightStyles", "DarkStyles" })
                 Resources.Register("Prefabs/Themes/" + theme, Blank<UnityEngine.UIElements.StyleSheet>());
@@ -130,8 +136,12 @@ namespace Host
                     ScenePlaceholders.Carrying(value as GameObject ?? ((Component)value).gameObject, type);
                 }
             CameraSystemData();
-            var heatmap = new GameObject("Heatmap");
-            heatmap.AddComponent<HeatmapDataHolder>().mesh = heatmap.AddComponent<MeshRenderer>();
+            // The heatmap found by name: its mesh with a blank material, and a blank texture for each club image it indexes.
+            var heatmap = new GameObject("Heatmap").AddComponent<HeatmapDataHolder>();
+            heatmap.mesh = heatmap.gameObject.AddComponent<MeshRenderer>();
+            heatmap.mesh.sharedMaterial = new Material("");
+            var clubImages = (int)typeof(HeatmapController).GetField("ClubsImageCount", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            heatmap.clubTextures = Enumerable.Range(0, clubImages).Select(_ => new Texture2D(1, 1)).ToArray();
 
             // The app's initializer, with the scene's flight simulation and the same save library asset.
             var flightSimulation = Root("FlightSimulation").AddComponent<Zenlanix.Flight.FlightSimulation>();
@@ -143,6 +153,21 @@ namespace Host
             // (ReportLayouts) handed to it where the scene would.
             var reportController = ScenePlaceholders.Carrying<Zenlanix.Reports.Components.ReportController>(Root("ReportController"));
             Set(reportController, "_reports", ReportLayouts.Load());
+
+            // The serialized lists that the start indexes, with a blank element for each index.
+            foreach (var (owner, field, count) in IndexedParts)
+                foreach (Component component in UnityEngine.Object.FindObjectsOfType(owner, true))
+                    ScenePlaceholders.Elements(component, field, count);
+            // A tab group selects its tab at sibling index 0 when it wakes (and a theme change recolours the selected tab): one
+            // blank tab there (its target graphic the image it requires), in its list of tabs, with the view it shows for the
+            // tab's position left empty (skipped).
+            foreach (TabGroup tabs in UnityEngine.Object.FindObjectsOfType<TabGroup>(true))
+            {
+                var tab = ScenePlaceholders.Carrying<TabButton>(ScenePlaceholders.At(tabs.gameObject, "Tab"));
+                tab.targetGraphic = tab.GetComponent<UnityEngine.UI.Image>();
+                Set(tabs, "allTabButtons", new List<TabButton> { tab });
+                tabs.viewSwaps = new List<ViewComponent> { null };
+            }
 
             step("SceneContext.Run (installers, injection, IInitializables)", () => sceneContext.Run());
             // Then the scene wakes: the context, the initializer (early in the execution order: its Awake makes the service
@@ -163,6 +188,21 @@ namespace Host
             ("Canvas-MainSettings", Settings + "UnitsContent", typeof(UnitDisplayController)),
             ("Canvas-MainSettings", Settings + "TagsContent", null),
             ("Canvas-MainSettings", Settings + "RoomConfig", typeof(Settings.Room.RoomConfigPanelController)),
+            ("Canvas-MainSettings", Settings + "Panel-DeviceConnection", typeof(DeviceConnections.DeviceMainComponent)),
+            ("Canvas-MainSettings", Settings + "BrandingContent", null),
+            ("Canvas-MainSettings", Settings + "BrandManagement", null),
+            ("Canvas-MainSettings", Settings + "PlayerManagement", typeof(PlayerManagementController)),
+            ("Canvas-MainSettings", "", typeof(Zenlanix.UiManagment.PageComponents.MainSettingsComponent)),
+            ("Canvas-SubscriptionOptions", "", typeof(SubscriptionOptionsPageComponent)),
+            ("Canvas-PLMSubscriptionUploadLimitPopup", "", typeof(Zenlanix.UiManagment.PageComponents.PLMSubscriptionUploadLimitPageComponent)),
+            ("Canvas-PLMDeviceDisconnectPopup", "", typeof(Zenlanix.UiManagment.Pages.PLMConnectionInfoPopupComponent)),
+            ("Canvas-Licensing", "", typeof(LicensingPageComponent)),
+            ("Canvas-PerformanceFittingClubPanel", "", typeof(Zenlanix.UiManagment.PageComponents.PerformanceFittingClubPanelComponent)),
+            ("Canvas-BallStatus", "", typeof(Zenlanix.UiManagment.PageComponents.BallStatusPageComponent)),
+            ("Canvas-SecondScreenOptions-Display2", "", typeof(Zenlanix.UiManagment.PageComponents.SecondScreenOptionsPageComponent)),
+            ("Canvas-AdditionalInformation-Display2", "Panel-Background/DataTilePanel/TopLeft", null),
+            ("Canvas-AdditionalInformation-Display2", "Panel-Background/DataTilePanel/BottomRight", null),
+            ("Canvas-AdditionalInformation-Display2", "Panel-Background/CustomizableDataTilePanel", null),
         };
 
         // What the start finds by type on the objects that serialized references hold: (component, its field, component found there).
@@ -173,6 +213,22 @@ namespace Host
             (typeof(Zenlanix.Pooling.ObjectPoolingController), "_poolablePrefab", typeof(LineRenderingComponent)),
             (typeof(ApexGridRenderingSystem), "zLabel", typeof(TMPro.TMP_Text)),
             (typeof(ApexGridRenderingSystem), "yLabel", typeof(TMPro.TMP_Text)),
+            (typeof(DisplaySettingsController), "_oneScreenText", typeof(Zenlanix.ColorChangeSystem.Components.ChangeColorComponent)),
+            (typeof(DisplaySettingsController), "_highContrastImage", typeof(Zenlanix.ColorChangeSystem.Components.ChangeColorComponent)),
+            (typeof(DisplaySettingsController), "_highContrastText", typeof(Zenlanix.ColorChangeSystem.Components.ChangeColorComponent)),
+            (typeof(UnitDisplayController), "_buttonMPHText", typeof(Zenlanix.ColorChangeSystem.Components.ChangeColorComponent)),
+            (typeof(Zenlanix.UiManagment.PageComponents.MainSettingsComponent), "_hideKeyboardImage", typeof(Zenlanix.ColorChangeSystem.Components.ChangeColorComponent)),
+            (typeof(Zenlanix.UiManagment.PageComponents.MainSettingsComponent), "_hideKeyboardText", typeof(Zenlanix.ColorChangeSystem.Components.ChangeColorComponent)),
+        };
+
+        // The serialized lists that the start indexes: (component, its field, one blank element per index the code reads).
+        private static readonly (Type Owner, string Field, int Count)[] IndexedParts =
+        {
+            // One toggle and one image per device type, indexed by the type.
+            (typeof(Settings.Room.RoomConfigPanelController), "_deviceToggles", Enum.GetValues<Zenlanix.SDK.SDKDataModel.DeviceType>().Length),
+            (typeof(Settings.Room.RoomConfigPanelController), "_deviceImages", Enum.GetValues<Zenlanix.SDK.SDKDataModel.DeviceType>().Length),
+            // Each theme's colour: 0 white, 1 dark.
+            (typeof(Zenlanix.ColorChangeSystem.Components.ChangeColorComponent), "Colors", 2),
         };
 
         /// <summary>The crash-reporting package's start, with the runtime configuration asset the app ships; off without SENTRY_DSN.</summary>

@@ -1,7 +1,8 @@
 // Blank scene objects as the engine would load them from a scene that held them with no content: an object the start
 // finds by name or path is a blank object of that name at that path; a component it finds on one is there, each of the
-// component's serialized references holding a blank object that carries the reference's type (filled the same way in
-// turn) or a blank asset, and each serialized array or list empty. No texts, colours, art or layouts.
+// component's serialized references (the app's and the UI's) holding a blank object that carries the reference's type
+// (filled the same way in turn) or a blank asset, and each serialized array or list empty, or with a blank element for
+// each index the start reads. No texts, colours, art or layouts.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -58,9 +59,21 @@ namespace Host
             { typeof(UnityEngine.UI.MaskableGraphic), typeof(UnityEngine.UI.Image) },
         };
 
+        /// <summary>The component's serialized array or list with count blank elements: each a blank object carrying the element's type, or a blank value.</summary>
+        public static void Elements(Component component, string field, int count)
+        {
+            var info = component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            var elementType = info.FieldType.IsArray ? info.FieldType.GetElementType() : info.FieldType.GetGenericArguments()[0];
+            var elements = Array.CreateInstance(elementType, count);
+            for (var i = 0; i < count; i++)
+                elements.SetValue(typeof(Component).IsAssignableFrom(elementType) ? Carrying(Child(References.transform, field + i), elementType) : Activator.CreateInstance(elementType), i);
+            info.SetValue(component, info.FieldType.IsArray ? elements : Activator.CreateInstance(info.FieldType, elements));
+        }
+
         private static void Fill(Component component, HashSet<Type> filling)
         {
-            for (var type = component.GetType(); type.Assembly == typeof(FSXPro.FSXProInitializer).Assembly; type = type.BaseType)
+            // The app's components and the UI's (uGUI's, such as a toggle's graphic).
+            for (var type = component.GetType(); type.Assembly == typeof(FSXPro.FSXProInitializer).Assembly || type.Namespace == "UnityEngine.UI"; type = type.BaseType)
                 foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     var value = field.GetValue(component);

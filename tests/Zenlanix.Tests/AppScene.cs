@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.IO;
+using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Threading.Tasks;
@@ -24,14 +25,25 @@ namespace Zenlanix.Tests
     {
         private readonly BlockingCollection<Action> _work = new BlockingCollection<Action>();
         public Host.BootstrapScene.Opened Scene;
+        /// <summary>The errors the app logged while the scene opened and ran its first frames.</summary>
+        public readonly ConcurrentBag<string> StartErrors = new ConcurrentBag<string>();
 
         public AppScene()
         {
             new Thread(() => { foreach (var work in _work.GetConsumingEnumerable()) work(); }) { IsBackground = true, Name = "engine main" }.Start();
             Main(() =>
             {
+                // The tests begin behind the SDK's screen licence check, as a successful ScreenAPI.Initialize would leave it (no
+                // key); the hidden table's markers and the flight model's flag are BehindSdkKey's. The host's start does neither.
+                typeof(PRIBEVIO.ScreenAPI).GetField("_Initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
+                Application.LogCallback log = (message, stackTrace, type) =>
+                {
+                    if (type == LogType.Exception || type == LogType.Error) StartErrors.Add(message + "\n" + stackTrace);
+                };
+                Application.logMessageReceivedThreaded += log;
                 Scene = Host.BootstrapScene.Open(Path.Combine(Path.GetTempPath(), "zenlanix-tests-" + Guid.NewGuid().ToString("N")), (what, action) => action());
                 Frames(120);
+                Application.logMessageReceivedThreaded -= log;
             });
         }
 

@@ -1,3 +1,5 @@
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -21,8 +23,14 @@ namespace Zenlanix.Tests
                 var scenes = Enumerable.Range(0, SceneManager.sceneCount).Select(i => SceneManager.GetSceneAt(i).name).ToList();
                 Assert.Contains(Tools.SceneId.MAIN_SCENE, scenes);
                 Assert.Contains(Tools.SceneId.UI_SCENE, scenes);
-                Assert.NotNull(ServiceLocator.Instance.DeviceConnectionHandler);
-                Assert.NotNull(ServiceLocator.Instance.SaveLibrary);
+                // The initializer's Awake and Start ran to their end: each service its Awake makes is registered, and neither
+                // threw.
+                var services = ServiceLocator.Instance;
+                Assert.All(new object[] { services.DeviceConnectionHandler, services.UnitDisplaySettings, services.SubscriptionManager,
+                    services.SaveLibrary, services.FeatureLockingController, services.LangugageDataModel, services.ViewDataFactory,
+                    services.ColorChangeController, services.SessionCoordinatorLoadingController, services.ComparisonSystem,
+                    services.AppWorkflowManager, services.ShotGroupConfiguration, services.DataManager, services.NetworkManager }, Assert.NotNull);
+                Assert.DoesNotContain(_app.StartErrors, error => error.Contains(nameof(FSXPro.FSXProInitializer)));
                 // The initializer got past the cameras: each base camera item holds a camera made from the scene's camera data.
                 var cameras = _app.Scene.Context.Container.Resolve<CamerasController>();
                 Assert.NotNull(cameras.GetCamerasByType<IsometricViewCameraItem>().GetCamera());
@@ -35,7 +43,7 @@ namespace Zenlanix.Tests
         }
 
         [Fact]
-        public void The_start_initialises_the_settings_subpages_and_stops_at_the_room_settings_behind_the_SDK_licence_check()
+        public void The_start_initialises_the_settings_subpages_from_the_shipped_settings()
         {
             _app.Main(() =>
             {
@@ -45,12 +53,25 @@ namespace Zenlanix.Tests
                 Assert.Equal("DisplayControlsContent", display.name);
                 Assert.Equal(UnitDisplay.UnitSystem.Imperial, ((Saving.SettingsDataModel)ServiceLocator.Instance.SaveLibrary
                     .GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2")).distanceUnitsOfMeasurement);
-                // The room settings read the SDK's room configuration, which is behind its licence check: the UI manager's
-                // pages stop there, and the services the initializer registers after them are not made.
-                Assert.ThrowsAny<System.Exception>(() => PRIBEVIO.ScreenAPI.GetRoomConfigCurrent());
-                Assert.Null(ServiceLocator.Instance.DataManager);
-                Assert.Null(ServiceLocator.Instance.AppWorkflowManager);
+                // The room settings read the SDK's room configuration (behind its licence check, where the tests begin).
+                Assert.NotNull(PRIBEVIO.ScreenAPI.GetRoomConfigCurrent());
             });
+        }
+
+        [Fact]
+        public void The_host_start_stops_at_the_SDK_licence_check()
+        {
+            // The host's own start, as `dotnet run --project host` runs it: nothing in it passes the SDK's screen licence
+            // check, so the room settings stop the UI manager's pages and the services after them are not made.
+            using var host = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(System.AppContext.BaseDirectory, "Host.dll")}\" 1")
+                { RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = Path.GetTempPath() });
+            var errors = host.StandardError.ReadToEndAsync();
+            var output = host.StandardOutput.ReadToEnd();
+            host.WaitForExit();
+            Assert.Contains("GetRoomConfig: ScreenAPI is not initialized", output + errors.Result);
+            var services = output.Split('\n').Single(line => line.Contains("services the initializer registered"));
+            Assert.DoesNotContain(nameof(ServiceLocator.DataManager), services);
+            Assert.DoesNotContain(nameof(ServiceLocator.AppWorkflowManager), services);
         }
     }
 }
