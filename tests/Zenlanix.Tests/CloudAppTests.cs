@@ -29,15 +29,6 @@ namespace Zenlanix.Tests
             return accounts.LoginAsync(new LoginParams { Login = username, Password = password }).GetAwaiter().GetResult().AuthorizationToken;
         }
 
-        /// <summary>The initializer's Awake registers the network manager after its UI manager's pages, which stop at the room
-        /// settings (the SDK's room configuration is behind its licence check); until it gets that far, the test registers
-        /// the network manager as the initializer's line does.</summary>
-        internal static void NetworkManagerRegistered(AppScene app)
-        {
-            var container = app.Scene.Context.Container;
-            ServiceLocator.Instance.NetworkManager ??= new Networking.NetworkManager(container.Resolve<UiManagment.IUiManager>(), container.Resolve<DataSystem.DataSystemFacade>());
-        }
-
         /// <summary>Runs frames until the condition holds (the app's network callbacks come back through the frame loop).</summary>
         internal static void FramesUntil(Func<bool> condition, int maxFrames = 3000)
         {
@@ -56,7 +47,6 @@ namespace Zenlanix.Tests
             var facade = _app.Scene.Context.Container.Resolve<DataSystem.DataSystemFacade>();
             _app.Main(() =>
             {
-                NetworkManagerRegistered(_app);
                 Assert.Null(AppScene.Wait(ServiceLocator.Instance.NetworkManager.CheckInternetConnectionAsync().ContinueWith(t => t.Exception)));
 
                 // An online player whose password the app stored, with a session kept for a later upload.
@@ -87,7 +77,6 @@ namespace Zenlanix.Tests
             var licensing = _app.Scene.Context.Container.Resolve<LicensingController>();
             _app.Main(() =>
             {
-                NetworkManagerRegistered(_app);
                 licensing.PlayerLicenseSetup(Guid.Empty, "signed-in", "player-secret", false);
 
                 FramesUntil(() => AppScene.Wait(facade.FetchPlayerByUsernameAsync("signed-in"))?.Password != null);

@@ -30,7 +30,6 @@ namespace Zenlanix.Tests
             Guid token = CloudAppTests.Register("fitting-player", "fitting-secret");
             _app.Main(() =>
             {
-                CloudAppTests.NetworkManagerRegistered(_app);
                 var published = new TaskCompletionSource<PublicationResponse>();
                 ServiceLocator.Instance.NetworkManager.GetLatestPublication(token, published.SetResult, () => published.SetException(new Exception("no publication")));
                 var publication = AppScene.Wait(published.Task);
