@@ -29,7 +29,8 @@ namespace Zenlanix.Tests
                 var room = Object.FindObjectOfType<RoomConfigPanelController>(true);
                 var fields = (List<RoomConfigInputField>)Field(room, "configInputFields");
                 var width = ScreenAPI.GetRoomConfigCurrent().ScreenWidth_m;
-                // The page's screen width field (scene content: a blank pair of inputs, asleep), wired as the page wires its fields.
+                // The scene's room page holds no input fields (page content): one blank screen width field, asleep, in its list,
+                // wired as the page wires its fields.
                 var input = new GameObject("Width");
                 input.SetActive(false);
                 var widthField = Host.ScenePlaceholders.Carrying<RoomConfigInputField>(input);
@@ -37,7 +38,7 @@ namespace Zenlanix.Tests
                 try
                 {
                     typeof(RoomConfigPanelController).GetMethod("InitInputs", Private).Invoke(room, null);
-                    // The shipped settings are imperial: 16 ft 6 in.
+                    // The page shows the shipped settings' imperial units: 16 ft 6 in is 198 in.
                     widthField.InputWhole.text = "16";
                     widthField.InputDecimal.text = "6";
                     ((Button)Field(room, "_saveButton")).onClick.Invoke();
