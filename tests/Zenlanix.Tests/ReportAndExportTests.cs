@@ -28,7 +28,7 @@ namespace Zenlanix.Tests
             _app.Main(() =>
             {
                 var facade = _app.Scene.Context.Container.Resolve<DataSystemFacade>();
-                var session = SessionWithShots.Record(facade, "Report player", "6 Iron", 40f, 50f);
+                var session = SessionWithShots.Record(facade, "Report player", "6 Iron", 90f, 110f);
                 try
                 {
                     // What the reports page's controller renders: its layout for the report type, over the session's
@@ -44,7 +44,7 @@ namespace Zenlanix.Tests
 
                     Assert.Contains("Report player", text);
                     Assert.Contains("6 Iron", text);
-                    // The group's average ball speed: 45 m/s shown in the app's display units.
+                    // The group's average ball speed, shown in the app's display units.
                     var average = ServiceLocator.Instance.ViewDataFactory.GetDataInfoFromGroup(session.ShotGroups[0], Zenlanix.UnitDisplay.ShotParameter.BallSpeed,
                         Zenlanix.UnitDisplay.CalculationType.Average).DisplayValue();
                     Assert.Contains(average, text);
@@ -62,7 +62,7 @@ namespace Zenlanix.Tests
             _app.Main(() =>
             {
                 var facade = _app.Scene.Context.Container.Resolve<DataSystemFacade>();
-                var session = SessionWithShots.Record(facade, "Export player", "5 Iron", 40f, 50f);
+                var session = SessionWithShots.Record(facade, "Export player", "5 Iron", 90f, 110f);
                 var file = Path.Combine(_app.Scene.DataDir, "export.csv");
                 System.Environment.SetEnvironmentVariable("SFB_SAVE_PATH", file);
                 try

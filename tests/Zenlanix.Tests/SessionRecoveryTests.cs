@@ -17,7 +17,7 @@ namespace Zenlanix.Tests
             _app.Main(() =>
             {
                 var facade = _app.Scene.Context.Container.Resolve<DataSystemFacade>();
-                var left = SessionWithShots.Record(facade, "Recovery player", "7 Iron", 40f, 42f, 44f);
+                var left = SessionWithShots.Record(facade, "Recovery player", "7 Iron", 90f, 94f, 98f);
                 try
                 {
                     // What the crash prompt's recovery reads: the most recent player, then its last session.
@@ -26,7 +26,8 @@ namespace Zenlanix.Tests
                     var recovered = recovery.RecoverSession(player);
 
                     Assert.Equal(left.Id, recovered.Id);
-                    Assert.Equal(new[] { 40f, 42f, 44f }, recovered.ShotGroups.Single().Shots.Select(s => s.BallData.BallSpeed_MS));
+                    Assert.Equal(3, recovered.ShotGroups.Single().Shots.Count);
+                    Assert.Equal(left.ShotGroups.Single().Shots.Select(s => s.BallData.BallSpeed_MS), recovered.ShotGroups.Single().Shots.Select(s => s.BallData.BallSpeed_MS));
                 }
                 finally
                 {
@@ -41,7 +42,7 @@ namespace Zenlanix.Tests
             _app.Main(() =>
             {
                 var facade = _app.Scene.Context.Container.Resolve<DataSystemFacade>();
-                var recorded = SessionWithShots.Record(facade, "Library player", "9 Iron", 30f, 31f);
+                var recorded = SessionWithShots.Record(facade, "Library player", "9 Iron", 70f, 72f);
                 try
                 {
                     // What the session browser lists.

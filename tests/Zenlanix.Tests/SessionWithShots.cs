@@ -1,43 +1,71 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
+using Assets.Scripts.Zenlanix.Workflow.WorkflowStates;
 using DataSystem;
-using SelmeDex.Models;
 using Zenlanix.DataStructures.Club;
 
 namespace Zenlanix.Tests
 {
     /// <summary>
-    /// For the session, report and export tests: a session left as the app stores it while shots come in, written through
-    /// the app's data facade (the data manager that the shot path goes through is not made by the start yet): a new active
-    /// player, a session, one shot group with its club, and shots with ball data.
+    /// For the session tests: a session started as the main menu's range button starts one (PlayerSelectionController's new
+    /// session: a new active player, the session, its first group, and the active-session state, which lets shots in), the
+    /// group of a club as the club selection menu adds it, shots fed as the development toolbar feeds them (the data manager
+    /// numbers them and adds them to the active group), and the session ended as the end-session dialog ends it.
     /// </summary>
     internal static class SessionWithShots
     {
-        public static PerformanceSession Record(DataSystemFacade facade, string playerName, string clubName, params float[] ballSpeeds)
+        public static PerformanceSession Record(DataSystemFacade facade, string playerName, string clubName, params float[] ballSpeedsMph)
         {
-            Wait(facade.CreatePlayer(playerName, setAsActive: true));
-            var session = facade.GetTempSession();
-            Wait(facade.AddSessionToDbAndCloud(session));
-            session = facade.GetActiveSession();
-
-            // The group as the facade's AddShotGroupToSession adds it, after that method's check of the workflow state (the
-            // workflow manager is not made by the start yet).
-            var group = new ShotGroup { Name = clubName, ClubName = clubName, Tags = new System.Collections.Generic.List<Zenlanix.Tags.Tag>(), Club = new Club { ClubName = clubName, ClubType = (int)Club.ClubTypes.Iron } };
-            group.Session = session;
-            session.ShotGroups.Add(group);
-            Wait(facade.ClientController.InsertShotGroupIntoDB(group));
-            Wait(facade.ClientController.UpdateElementAsync(session));
-
-            // Each shot numbered in the session as the data manager numbers a launch, then added to the group.
-            foreach (var speed in ballSpeeds)
-            {
-                var shot = new PerformanceShot { ShotNumber = ++session.ShotCount, ClubTypeID = "1", BallData = new BallData { BallSpeed_MS = speed, Elevation_DEG = 18f, BackSpin_RPM = 6500f, TotalSpin_RPM = 6500f } };
-                Wait(facade.AddShotToShotGroup(shot, group, false));
-            }
-            return session;
+            Start(facade, playerName, clubName);
+            Feed(facade, ballSpeedsMph.Select(speed => ToolbarShots.Launch(speed, 18f, 6500f)).ToArray());
+            return facade.GetActiveSession();
         }
 
-        /// <summary>Ends the test's session: no session is active any more.</summary>
-        public static void End(DataSystemFacade facade) => facade.SetActiveSession(null);
+        /// <summary>Feeds the shots and waits until the data manager has stored each in its group (then it is the active shot).</summary>
+        public static void Feed(DataSystemFacade facade, params PRIBEVIO.BallLaunch[] launches)
+        {
+            var stored = 0;
+            void Stored(object sender, PerformanceShot shot) => stored++;
+            facade.OnShotCreated += Stored;
+            try
+            {
+                ToolbarShots.Feed(launches);
+                for (var frames = 0; frames < 600 && stored < launches.Length; frames++)
+                {
+                    AppScene.Frames(1);
+                    System.Threading.Thread.Sleep(1);
+                }
+            }
+            finally
+            {
+                facade.OnShotCreated -= Stored;
+            }
+        }
+
+        public static ShotGroup Start(DataSystemFacade facade, string playerName, string clubName)
+        {
+            Wait(facade.CreatePlayer(playerName, setAsActive: true));
+            Wait(facade.AddSessionToDbAndCloud(facade.GetTempSession(), true));
+            ServiceLocator.Instance.AppWorkflowManager.SetState<ActiveSessionState>();
+            return Select(facade, clubName);
+        }
+
+        /// <summary>The selected club's group, added to the session and made active.</summary>
+        public static ShotGroup Select(DataSystemFacade facade, string clubName)
+        {
+            var group = new ShotGroup { Name = clubName, ClubName = clubName, Tags = new List<Zenlanix.Tags.Tag>(), Club = new Club { ClubName = clubName, ClubType = (int)Club.ClubTypes.Irons } };
+            Wait(facade.AddShotGroupToSession(group, facade.GetActiveSession()));
+            AppScene.Frames(2);
+            return group;
+        }
+
+        /// <summary>Ends the test's session: no session is active any more, and the app is back in its menu.</summary>
+        public static void End(DataSystemFacade facade)
+        {
+            facade.SetActiveSession(null, false);
+            ServiceLocator.Instance.AppWorkflowManager.SetState<AppMenuState>();
+        }
 
         public static void Wait(Task task) => AppScene.Wait(task.ContinueWith(t => { t.GetAwaiter().GetResult(); return 0; }));
     }

@@ -1,0 +1,104 @@
+using System;
+using System.Linq;
+using DataSystem;
+using Xunit;
+using Zenlanix.UnitDisplay;
+
+namespace Zenlanix.Tests
+{
+    /// <summary>
+    /// Shots fed as the development toolbar feeds them into a session started as the app starts one, read back from the app's
+    /// own consumers: the data manager's groups, the tiles' and the averages' figures, the comparison and the tracers.
+    /// </summary>
+    [Collection(App.Name)]
+    public class SessionShotsTests
+    {
+        private static readonly UnityEngine.Vector3 Tee = new PerformanceShot().ImpactOffset;
+        private readonly AppScene _app;
+
+        public SessionShotsTests(AppScene app) { _app = app; }
+
+        private DataSystemFacade Facade => _app.Scene.Context.Container.Resolve<DataSystemFacade>();
+
+        private void FeedThree() => SessionWithShots.Feed(Facade,
+            ToolbarShots.Launch(150f, 11f, 2600f),
+            ToolbarShots.Launch(140f, 13f, 3000f, sideSpinRpm: 600f),
+            ToolbarShots.Launch(120f, 18f, 5500f, sideSpinRpm: -400f, azimuthDeg: -2f));
+
+        private static DataInfo Tile(PerformanceShot shot, ShotParameter parameter) => ServiceLocator.Instance.ViewDataFactory.GetDataInfoFromShot(shot, parameter);
+
+        [Fact]
+        public void Three_shots_show_their_own_carry_total_and_offline_on_the_tiles_and_in_the_averages_and_fly_above_ground()
+        {
+            _app.Main(() =>
+            {
+                var group = SessionWithShots.Start(Facade, "Tiles player", "7i");
+                try
+                {
+                    FeedThree();
+                    var shots = group.Shots.ToList();
+                    Assert.Equal(new[] { 1, 2, 3 }, shots.Select(s => s.ShotNumber));
+                    foreach (var shot in shots)
+                    {
+                        // From the tee to where it stops, above the ground throughout.
+                        var path = shot.ProjectilePositions.Select(p => (UnityEngine.Vector3)p).ToList();
+                        Assert.Equal(Tee, path[0]);
+                        Assert.Equal(path[^1], (UnityEngine.Vector3)shot.EndpointAfterRolling);
+                        Assert.All(path, p => Assert.True(p.y > Tee.y - 0.5f, $"below ground at {p}"));
+                        Assert.InRange(shot.BallData.FlightCarryDistance_M, path[^1].z - Tee.z - 1f, path[^1].z - Tee.z + Math.Abs(path[^1].x - Tee.x) + 1f);
+                        Assert.Equal(path[^1].x - Tee.x, shot.BallData.FlightOfflineDistance_M, 2);
+                    }
+                    // Each shot's own figures on the tiles, and their average over the group.
+                    foreach (var parameter in new[] { ShotParameter.Carry, ShotParameter.TotalDistance, ShotParameter.Offline })
+                    {
+                        var values = shots.Select(s => Tile(s, parameter).GetValue()).ToList();
+                        Assert.Equal(3, values.Distinct().Count());
+                        Assert.Equal(values.Average(), ServiceLocator.Instance.ViewDataFactory.GetDataInfoFromGroup(group, parameter, CalculationType.Average).GetValue(), 1);
+                    }
+                    Assert.True(Tile(shots[1], ShotParameter.Offline).GetValue() * Tile(shots[2], ShotParameter.Offline).GetValue() < 0, "the two curved shots finish on opposite sides");
+                }
+                finally
+                {
+                    SessionWithShots.End(Facade);
+                }
+            });
+        }
+
+        [Fact]
+        public void A_shot_goes_to_the_group_of_the_selected_club_and_the_comparison_of_the_groups_gives_the_tracer_of_the_last()
+        {
+            _app.Main(() =>
+            {
+                var driver = SessionWithShots.Start(Facade, "Club player", "Dr");
+                var comparisonSystem = (ComparisonSystem)ServiceLocator.Instance.ComparisonSystem;
+                var session = Facade.GetActiveSession();
+                try
+                {
+                    SessionWithShots.Feed(Facade, ToolbarShots.Launch(150f, 11f, 2600f));
+                    var iron = SessionWithShots.Select(Facade, "7i");
+                    SessionWithShots.Feed(Facade, ToolbarShots.Launch(120f, 18f, 5500f));
+                    Assert.Equal(new[] { 1 }, driver.Shots.Select(s => s.ShotNumber));
+                    Assert.Equal(new[] { 2 }, iron.Shots.Select(s => s.ShotNumber));
+
+                    // The session's toggle in the session list: its groups compared, the last shot selected.
+                    comparisonSystem.SetSessionEnabledForComparison(session, true);
+                    var comparison = comparisonSystem.Current;
+                    Assert.Equal(new[] { driver, iron }, comparison.ShotGroups.OrderBy(g => g.Shots[0].ShotNumber));
+                    Assert.Equal(2, comparison.ShotCount);
+                    Assert.Same(iron.Shots[0], comparison.SelectedShot.Shot);
+
+                    // The isometric view draws the selected shot of the comparison it is handed.
+                    var isometric = UnityEngine.Object.FindObjectsOfType<LineRenderingSystem>().Single(system => system.name == "isometricLineRenderingSystem");
+                    isometric.HandleComparisonOfShotGroups(comparison);
+                    var tracer = isometric.GetComponentsInChildren<UnityEngine.LineRenderer>(true).First();
+                    Assert.Equal(iron.Shots[0].ProjectilePositions.Select(p => (UnityEngine.Vector3)p), Enumerable.Range(0, tracer.positionCount).Select(tracer.GetPosition));
+                }
+                finally
+                {
+                    comparisonSystem.SetSessionEnabledForComparison(session, false);
+                    SessionWithShots.End(Facade);
+                }
+            });
+        }
+    }
+}
