@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using DataSystem;
 using Xunit;
+using Zenlanix.Repositories;
 using Zenlanix.UnitDisplay;
 
 namespace Zenlanix.Tests
@@ -70,8 +71,6 @@ namespace Zenlanix.Tests
             _app.Main(() =>
             {
                 var driver = SessionWithShots.Start(Facade, "Club player", "Dr");
-                var comparisonSystem = (ComparisonSystem)ServiceLocator.Instance.ComparisonSystem;
-                var session = Facade.GetActiveSession();
                 try
                 {
                     SessionWithShots.Feed(Facade, ToolbarShots.Launch(150f, 11f, 2600f));
@@ -80,22 +79,18 @@ namespace Zenlanix.Tests
                     Assert.Equal(new[] { 1 }, driver.Shots.Select(s => s.ShotNumber));
                     Assert.Equal(new[] { 2 }, iron.Shots.Select(s => s.ShotNumber));
 
-                    // The session's toggle in the session list: its groups compared, the last shot selected.
-                    comparisonSystem.SetSessionEnabledForComparison(session, true);
-                    var comparison = comparisonSystem.Current;
+                    // The comparison the session data aggregator hands the views and the reports: the session's groups, the
+                    // last shot selected, which the isometric view draws as its tracer.
+                    var comparison = _app.Scene.Context.Container.Resolve<IGenericSessionDataSource>().GetShotGroupsForComparison();
                     Assert.Equal(new[] { driver, iron }, comparison.ShotGroups.OrderBy(g => g.Shots[0].ShotNumber));
                     Assert.Equal(2, comparison.ShotCount);
                     Assert.Same(iron.Shots[0], comparison.SelectedShot.Shot);
-
-                    // The isometric view draws the selected shot of the comparison it is handed.
                     var isometric = UnityEngine.Object.FindObjectsOfType<LineRenderingSystem>().Single(system => system.name == "isometricLineRenderingSystem");
-                    isometric.HandleComparisonOfShotGroups(comparison);
                     var tracer = isometric.GetComponentsInChildren<UnityEngine.LineRenderer>(true).First();
                     Assert.Equal(iron.Shots[0].ProjectilePositions.Select(p => (UnityEngine.Vector3)p), Enumerable.Range(0, tracer.positionCount).Select(tracer.GetPosition));
                 }
                 finally
                 {
-                    comparisonSystem.SetSessionEnabledForComparison(session, false);
                     SessionWithShots.End(Facade);
                 }
             });

@@ -24,11 +24,11 @@ namespace Zenlanix.Tests
                 foreach (var launch in launches)
                 {
                     facade.HandleOnBallLaunch(null, new BallLaunchArgs(launch));
-                    AppScene.Frames(6);
+                    Frames(6);
                     facade.HandleOnSpinData(null, new SpinDataArgs(new SpinData { BackSpinRPM = launch.BackSpinRPM, SideSpinRPM = launch.SideSpinRPM, RifleAxisDeg = launch.RifleAxisDeg }));
-                    AppScene.Frames(6);
+                    Frames(6);
                     facade.HandleOnClubData(null, new ClubDataArgs(new ClubData { ClubSpeedMPH = launch.BallSpeedMPH / 1.45f }));
-                    AppScene.Frames(10);
+                    Frames(10);
                 }
             }
             finally
@@ -36,6 +36,16 @@ namespace Zenlanix.Tests
                 processing.OnShotTaken -= Taken;
             }
             return shots;
+        }
+
+        // The frames between the data, in real time as the toolbar's timers run (the app's storage works meanwhile).
+        private static void Frames(int count)
+        {
+            for (var i = 0; i < count; i++)
+            {
+                System.Threading.Thread.Sleep(16);
+                AppScene.Frames(1);
+            }
         }
 
         public static BallLaunch Launch(float ballSpeedMph, float launchAngleDeg, float backSpinRpm, float sideSpinRpm = 0f, float azimuthDeg = 0f) =>
