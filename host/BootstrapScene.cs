@@ -158,6 +158,27 @@ namespace Host
             // aggregator waits for both before it joins the data manager's shots, the comparison and the session's end.
             foreach (var type in new[] { typeof(CompareToggleControllerComponent), typeof(BallsPanelController) })
                 ScenePlaceholders.Carrying(Root(type.Name), type);
+            // The reports page's component on its canvas (the page switches its refresh button while a report renders), with the
+            // scene's report controller.
+            var reportsPage = ScenePlaceholders.Carrying<Zenlanix.UiManagment.PageComponents.CanvasReportPageComponent>(canvases["Canvas-Reports"]);
+            UnityEngine.Object.DestroyImmediate(reportsPage.ReportController.gameObject);
+            Set(reportsPage, "_reportController", reportController);
+            // The views' serialized show events, empty as the engine loads them (the report's loading view shows while it renders).
+            foreach (var view in UnityEngine.Object.FindObjectsOfType<ViewComponent>(true))
+                Set(view, "onShowEvent", new UnityEngine.Events.UnityEvent());
+            // The isometric camera's anchors for a report's pictures, blank: the camera is set back to its view after a report.
+            var isometricData = UnityEngine.Object.FindObjectOfType<Zenlanix.CameraManagment.Data.IsometricCameraData>(true);
+            foreach (var size in new[] { "Big", "Medium", "Small", "SuperSmall" })
+                Set(isometricData, "_isometricCamReportGenerationAnchor" + size, ScenePlaceholders.At(isometricData.gameObject, "ReportGenerationAnchor" + size).transform);
+            // The first display's UI camera, blank, under the id the cameras controller looks it up by (the views size their
+            // markers by it).
+            Set(ScenePlaceholders.Carrying<Zenlanix.CameraManagment.CameraLocationController>(Root("UICameraDisplay1")), "_id", "UICameraDisplay1");
+            // The views' labels, blank texts (the views size their font by the camera).
+            foreach (var (owner, label) in new[] { (typeof(CurveRenderingSystem), "curveLabel"), (typeof(CurveRenderingSystem), "azimuthLabel"), (typeof(OfflineRenderingSystem), "offlineLabel") })
+                ScenePlaceholders.Carrying<TMPro.TextMeshProUGUI>((GameObject)owner.GetField(label, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(UnityEngine.Object.FindObjectOfType(owner, true)));
+            // The target mode's data tiles panel, blank, which the world-to-screen controller shows or hides as a session ends.
+            Set(ScenePlaceholders.Carrying<Zenlanix.WorldToScreenSpace.WorldToScreenSpaceUI>(Root("TargetModeDataTiles")), "_link",
+                Zenlanix.WorldToScreenSpace.WorldToScreenSpaceController.Link.TargetModeDataTiles);
             // ---- end of h8's block
 
             // The serialized lists that the start indexes, with a blank element for each index.

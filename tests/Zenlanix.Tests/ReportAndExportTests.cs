@@ -8,7 +8,8 @@ using PdfSharp.Pdf.Content.Objects;
 using PdfSharp.Pdf.IO;
 using UnityEngine;
 using Zenlanix.DataStructures.Shot;
-using Zenlanix.Reports;
+using UniRx;
+using Zenlanix.Coordinators;
 using Zenlanix.Reports.Components;
 using Zenlanix.Repositories;
 using Xunit;
@@ -31,16 +32,15 @@ namespace Zenlanix.Tests
                 var session = SessionWithShots.Record(facade, "Report player", "6 Iron", 90f, 110f);
                 try
                 {
-                    // What the reports page's controller renders: its layout for the report type, over the session's
-                    // shot groups as the comparison hands them, for the active player.
-                    var controller = Object.FindObjectOfType<ReportController>(true);
-                    var layout = Field<List<Report>>(controller, "_reports")[(int)ReportType.SummaryReport];
-                    var renderer = Field<ReportRenderer>(controller, "_reportRenderer");
-                    var groups = new ShotGroupDataModel.ShotGroupsForComparison { ShotGroups = session.ShotGroups.ToList() };
-                    var dataSource = new Zenlanix.Reports.Modules.DataSources.DataSource(groups, facade.GetActivePlayer(), null, Vector2.one,
-                        _app.Scene.Context.Container.Resolve<SessionDataAggregator>());
+                    // The report button: the reports coordinator opens the reports page and hands the session's comparison to
+                    // the page's controller, which renders its layout for the report type.
+                    var reports = _app.Scene.Context.Container.Resolve<ReportsCoordinator>();
+                    var done = false;
+                    using var finished = reports.OnReportStateObservable.Where(running => !running).Subscribe(_ => done = true);
+                    reports.RunReport();
+                    for (var frames = 0; frames < 600 && !done; frames++) { AppScene.Frames(1); System.Threading.Thread.Sleep(1); }
 
-                    var text = PdfText(AppScene.Wait(renderer.Render(layout, dataSource)));
+                    var text = PdfText((byte[])typeof(ReportController).GetField("_lastGeneratedReportBytes", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null));
 
                     Assert.Contains("Report player", text);
                     Assert.Contains("6 Iron", text);
@@ -67,8 +67,8 @@ namespace Zenlanix.Tests
                 System.Environment.SetEnvironmentVariable("SFB_SAVE_PATH", file);
                 try
                 {
-                    // The export button's job, over the session's shot groups as the comparison hands them.
-                    new global::Settings.Excel.ExcelGenerator().GenerateExcel(facade, Comparison.Of(session), _app.Scene.Context.Container.Resolve<SessionDataAggregator>());
+                    // The reports page's export button, over the session's comparison.
+                    Field<UnityEngine.UI.Button>(Object.FindObjectOfType<ReportController>(true), "_excelExportButton").onClick.Invoke();
                     for (var frames = 0; frames < 600 && !Written(file); frames++) AppScene.Frames(1);
 
                     var rows = File.ReadAllLines(file).Select(l => l.Split(',')).ToList();
@@ -90,25 +90,6 @@ namespace Zenlanix.Tests
         {
             try { return File.Exists(file) && File.ReadAllLines(file).Any(l => l.StartsWith("Average,")); }
             catch (IOException) { return false; }
-        }
-
-        /// <summary>
-        /// The comparison the session's shot groups are handed in: the scene's comparison (its session aggregator) is fed by
-        /// the left menu's controllers, which the start does not have yet.
-        /// </summary>
-        public class Comparison : DispatchProxy
-        {
-            private ShotGroupDataModel.ShotGroupsForComparison _groups;
-
-            public static IGenericSessionDataSource Of(PerformanceSession session)
-            {
-                var source = Create<IGenericSessionDataSource, Comparison>();
-                ((Comparison)(object)source)._groups = new ShotGroupDataModel.ShotGroupsForComparison { ShotGroups = session.ShotGroups.ToList() };
-                return source;
-            }
-
-            protected override object Invoke(MethodInfo method, object[] args) =>
-                method.Name == nameof(IGenericSessionDataSource.GetShotGroupsForComparison) ? _groups : throw new System.NotSupportedException(method.Name);
         }
 
         private static T Field<T>(object target, string name) =>

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using Assets.Scripts.Zenlanix.Workflow.WorkflowStates;
 using DataSystem;
 using Zenlanix.DataStructures.Club;
+using Zenlanix.EventSystem;
 
 namespace Zenlanix.Tests
 {
@@ -60,9 +61,11 @@ namespace Zenlanix.Tests
             return group;
         }
 
-        /// <summary>Ends the test's session: no session is active any more, and the app is back in its menu.</summary>
+        /// <summary>Ends the test's session as the dialog does: the session's end and the main menu announced, no session active, the menu state.</summary>
         public static void End(DataSystemFacade facade)
         {
+            EventManager.Instance.Invoke<OnSessionEndedEvent>();
+            EventManager.Instance.Invoke<OnShowMainMenuEvent>();
             facade.SetActiveSession(null, false);
             ServiceLocator.Instance.AppWorkflowManager.SetState<AppMenuState>();
         }
