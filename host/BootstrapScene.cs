@@ -179,6 +179,13 @@ namespace Host
             // The target mode's data tiles panel, blank, which the world-to-screen controller shows or hides as a session ends.
             Set(ScenePlaceholders.Carrying<Zenlanix.WorldToScreenSpace.WorldToScreenSpaceUI>(Root("TargetModeDataTiles")), "_link",
                 Zenlanix.WorldToScreenSpace.WorldToScreenSpaceController.Link.TargetModeDataTiles);
+            // The ball markers' pool holds blank ball markers (the views mark where each shot lands).
+            var ballMarker = new GameObject("BallMarker");
+            ballMarker.SetActive(false);
+            ScenePlaceholders.Carrying<SpriteRenderer>(ballMarker);
+            ScenePlaceholders.Carrying<BallMarkerComponent>(ballMarker);
+            Set(typeof(BallMarkerRenderingSystem).GetField("ballMarkerPoolingController", BindingFlags.Instance | BindingFlags.NonPublic)
+                .GetValue(UnityEngine.Object.FindObjectOfType<BallMarkerRenderingSystem>(true)), "_poolablePrefab", ballMarker);
             // ---- end of h8's block
 
             // The serialized lists that the start indexes, with a blank element for each index.

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using DataSystem;
 using Xunit;
@@ -88,6 +89,41 @@ namespace Zenlanix.Tests
                     var isometric = UnityEngine.Object.FindObjectsOfType<LineRenderingSystem>().Single(system => system.name == "isometricLineRenderingSystem");
                     var tracer = isometric.GetComponentsInChildren<UnityEngine.LineRenderer>(true).First();
                     Assert.Equal(iron.Shots[0].ProjectilePositions.Select(p => (UnityEngine.Vector3)p), Enumerable.Range(0, tracer.positionCount).Select(tracer.GetPosition));
+                }
+                finally
+                {
+                    SessionWithShots.End(Facade);
+                }
+            });
+        }
+
+        [Fact]
+        public void A_target_practice_shot_at_its_targets_distance_scores()
+        {
+            _app.Main(() =>
+            {
+                var group = SessionWithShots.Start(Facade, "Target player", "7i");
+                try
+                {
+                    var launch = ToolbarShots.Launch(150f, 11f, 2600f);
+                    SessionWithShots.Feed(Facade, launch);
+                    var carry = group.Shots[0].BallData.FlightCarryDistance_M;
+
+                    // A static carry target at that distance, as the target mode's group holds it (with its target tags):
+                    // selecting it starts the target mode.
+                    var target = new ShotGroup
+                    {
+                        Name = "7i", ClubName = "7i", Club = group.Club, IsTargetMode = true, CarryTargetMode = true, IsStaticTargetMode = true,
+                        TargetPosition = carry, TargetMinDistance = carry, TargetMaxDistance = carry, TargetModeRadius = 3f,
+                        Tags = new List<Tags.Tag> { new Tags.Tag("Target " + carry, new Tags.SerializableTagGroup("7i", "", UnityEngine.Color.white), false) }
+                    };
+                    SessionWithShots.Wait(Facade.AddShotGroupToSession(target, Facade.GetActiveSession()));
+                    AppScene.Frames(2);
+                    SessionWithShots.Feed(Facade, launch);
+
+                    var shot = target.Shots.Single();
+                    Assert.InRange(Tile(shot, ShotParameter.DistanceToTarget).GetValue(), 0f, shot.TargetRadius);
+                    Assert.True(shot.TargetHit);
                 }
                 finally
                 {
