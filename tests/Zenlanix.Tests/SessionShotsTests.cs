@@ -131,5 +131,19 @@ namespace Zenlanix.Tests
                 }
             });
         }
+
+        [Fact]
+        public void A_session_that_has_ended_takes_no_more_shots()
+        {
+            _app.Main(() =>
+            {
+                var group = SessionWithShots.Start(Facade, "Ended player", "7i");
+                SessionWithShots.End(Facade);
+                Assert.False(ServiceLocator.Instance.AppWorkflowManager.shotProcessor.IsHittingEnabled);
+                ToolbarShots.Feed(ToolbarShots.Launch(150f, 11f, 2600f));
+                Assert.Empty(group.Shots);
+                Assert.Null(Facade.GetActiveSession());
+            });
+        }
     }
 }
