@@ -10,7 +10,8 @@ namespace Zenlanix.Tests
 {
     /// <summary>
     /// Shots fed as the development toolbar feeds them into a session started as the app starts one, read back from the app's
-    /// own consumers: the data manager's groups, the tiles' and the averages' figures, the comparison and the tracers.
+    /// own consumers: the data manager's groups, the tiles' and the averages' figures, the comparison and the tracers, the
+    /// target mode's score, and the session's end.
     /// </summary>
     [Collection(App.Name)]
     public class SessionShotsTests
