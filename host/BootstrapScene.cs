@@ -188,6 +188,22 @@ namespace Host
                 .GetValue(UnityEngine.Object.FindObjectOfType<BallMarkerRenderingSystem>(true)), "_poolablePrefab", ballMarker);
             // ---- end of h8's block
 
+            // The canvas the prefab loader puts the app's prefabs on, found by its id, and the overlay behind them.
+            var uiCanvas = Root(CanvasIds.UiCanvas);
+            ScenePlaceholders.Carrying<Canvas>(uiCanvas);
+            Set(ScenePlaceholders.Carrying<Zenlanix.Tools.CanvasManagement.CanvasController>(uiCanvas), "_id", CanvasIds.UiCanvas);
+            ScenePlaceholders.Carrying<PrefabLoaderBackgroundController>(Root(nameof(PrefabLoaderBackgroundController)));
+            // The main menu, a prefab the initializer loads by path: its installer and controller, and the controller's
+            // carousel items (one per feature, the signature fit's card apart), which the app ships as data (Assets/MainMenu).
+            var mainMenu = ScenePlaceholders.Prefab(new MainMenuModel().PrefabPath);
+            var mainMenuController = ScenePlaceholders.Carrying<Zenlanix.Components.Popups.MainMenuController>(mainMenu);
+            JsonUtility.FromJsonOverwrite(Resources.Load<TextAsset>("Assets/MainMenu").text, mainMenuController);
+            ScenePlaceholders.Carrying<Zenlanix.Components.Popups.MainMenuInstaller>(mainMenu);
+            // Its cards and their drop shadow move within its carousel; each card holds the element before the titles it takes.
+            var cards = new[] { "LeftPlaceholder", "LeftCard", "CenterCard", "RightCard", "RightPlaceholder" };
+            ScenePlaceholders.Within(mainMenu, "Carousel", cards.Append("DropShadow").ToArray());
+            ScenePlaceholders.Child(mainMenu, cards);
+
             // The serialized lists that the start indexes, with a blank element for each index.
             foreach (var (owner, field, count) in IndexedParts)
                 foreach (Component component in UnityEngine.Object.FindObjectsOfType(owner, true))

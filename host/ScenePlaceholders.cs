@@ -16,6 +16,9 @@ namespace Host
         /// <summary>Where the blank objects of serialized references are kept (an inactive scene root: they wake with the scene).</summary>
         public static GameObject References;
 
+        // The blank prefabs: the blank objects of their components' references are part of them (copied with them).
+        private static readonly HashSet<GameObject> Prefabs = new HashSet<GameObject>();
+
         /// <summary>The object at path ("a/b/c") under parent, each missing step a blank object of that name.</summary>
         public static GameObject At(GameObject parent, string path)
         {
@@ -26,6 +29,17 @@ namespace Host
                 transform = child != null ? child : Child(transform, name).transform;
             }
             return transform.gameObject;
+        }
+
+        /// <summary>The blank prefab that the app loads from Resources at the path (an asset: its components wake in its copies).</summary>
+        public static GameObject Prefab(string path)
+        {
+            var prefab = Resources.Load<GameObject>(path);
+            if (prefab != null) return prefab;
+            prefab = new GameObject(System.IO.Path.GetFileName(path));
+            Resources.Register(path, prefab);
+            Prefabs.Add(prefab);
+            return prefab;
         }
 
         /// <summary>The component of the type on the object, added and filled with blank references if it is not there.</summary>
@@ -42,6 +56,9 @@ namespace Host
             var active = gameObject.activeSelf;
             gameObject.SetActive(false);
             component = gameObject.AddComponent(type);
+            // A UI Toolkit view's document holds a blank element for each of its [Q] members: the member's type under its name.
+            if (component is Zenlanix.Tools.UI.Base.UITKElementBase)
+                Elements(Carrying<UnityEngine.UIElements.UIDocument>(gameObject), type);
             if (filling.Add(type))
             {
                 Fill(component, filling);
@@ -70,8 +87,36 @@ namespace Host
             info.SetValue(component, info.FieldType.IsArray ? elements : Activator.CreateInstance(info.FieldType, elements));
         }
 
+        private static void Elements(UnityEngine.UIElements.UIDocument document, Type view)
+        {
+            var source = typeof(UnityEngine.UIElements.UIDocument).GetField("sourceAsset", BindingFlags.Instance | BindingFlags.NonPublic);
+            var tree = (UnityEngine.UIElements.VisualTreeAsset)source.GetValue(document);
+            if (tree == null) source.SetValue(document, tree = ScriptableObject.CreateInstance<UnityEngine.UIElements.VisualTreeAsset>());
+            foreach (var (member, q) in QuickEye.UIToolkit.ReflectionExtensions.GetQAttributeMembers(view))
+                tree.Elements.Add((member is FieldInfo field ? field.FieldType : ((PropertyInfo)member).PropertyType, q.Name, null));
+        }
+
+        /// <summary>The view's [Q] elements of the names, held in its element of the parent's name (where its lines move them within it).</summary>
+        public static void Within(GameObject view, string parent, params string[] names)
+        {
+            var tree = Tree(view);
+            for (var i = 0; i < tree.Elements.Count; i++)
+                if (Array.IndexOf(names, tree.Elements[i].Name) >= 0) tree.Elements[i] = (tree.Elements[i].Type, tree.Elements[i].Name, parent);
+        }
+
+        /// <summary>A blank element in each of the view's elements of the names (where its lines insert at index 1 and on).</summary>
+        public static void Child(GameObject view, params string[] parents)
+        {
+            foreach (var parent in parents)
+                Tree(view).Elements.Add((typeof(UnityEngine.UIElements.VisualElement), null, parent));
+        }
+
+        private static UnityEngine.UIElements.VisualTreeAsset Tree(GameObject view) => (UnityEngine.UIElements.VisualTreeAsset)typeof(UnityEngine.UIElements.UIDocument)
+            .GetField("sourceAsset", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view.GetComponent<UnityEngine.UIElements.UIDocument>());
+
         private static void Fill(Component component, HashSet<Type> filling)
         {
+            var holder = Prefabs.Contains(component.transform.root.gameObject) ? component.transform.root : References.transform;
             // The app's components and the UI's (uGUI's, such as a toggle's graphic).
             for (var type = component.GetType(); type.Assembly == typeof(FSXPro.FSXProInitializer).Assembly || type.Namespace == "UnityEngine.UI"; type = type.BaseType)
                 foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -86,9 +131,11 @@ namespace Host
                     else if (fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(List<>))
                         field.SetValue(component, (IList)Activator.CreateInstance(fieldType));
                     else if (fieldType == typeof(GameObject))
-                        field.SetValue(component, Child(References.transform, field.Name));
+                        field.SetValue(component, Child(holder, field.Name));
+                    else if (typeof(Component).IsAssignableFrom(fieldType) && component.gameObject.GetComponent(fieldType) is Component own && own != null)
+                        field.SetValue(component, own);
                     else if (typeof(Component).IsAssignableFrom(fieldType) && (!fieldType.IsAbstract || Concrete.TryGetValue(fieldType, out fieldType)))
-                        field.SetValue(component, Carrying(Child(References.transform, field.Name), fieldType, filling));
+                        field.SetValue(component, Carrying(Child(holder, field.Name), fieldType, filling));
                     else if (typeof(ScriptableObject).IsAssignableFrom(fieldType) && !fieldType.IsAbstract)
                         field.SetValue(component, BootstrapScene.Blank(fieldType));
                 }

@@ -347,10 +347,19 @@ namespace UnityEngine.UIElements
         public TemplateContainer(string templateId) { name = templateId; }
     }
 
-    /// <summary>A UXML asset. No UXML is parsed here, so a clone is an empty container.</summary>
+    /// <summary>A UXML asset. No UXML is parsed here: a clone holds a blank element for each (type, name, parent's name) a host gives the asset.</summary>
     public class VisualTreeAsset : ScriptableObject
     {
-        public TemplateContainer CloneTree() => new TemplateContainer(name);
+        [NonSerialized] public readonly List<(Type Type, string Name, string Parent)> Elements = new List<(Type Type, string Name, string Parent)>();
+
+        public TemplateContainer CloneTree()
+        {
+            var root = new TemplateContainer(name);
+            var made = Elements.Select(e => { var element = (VisualElement)Activator.CreateInstance(e.Type); element.name = e.Name; return element; }).ToList();
+            for (var i = 0; i < made.Count; i++)
+                (made.FirstOrDefault(e => Elements[i].Parent != null && e.name == Elements[i].Parent) ?? root).Add(made[i]);
+            return root;
+        }
     }
 
     public class PanelSettings : ScriptableObject
