@@ -129,12 +129,6 @@ namespace Host
             loading.SetActive(false);
             ScenePlaceholders.Carrying<Zenlanix.UiManagment.PageComponents.LoadingPageComponent>(loading);
             Resources.Register("Prefabs/OldUiSystem/" + loading.name, loading);
-            foreach (var (owner, field, type) in ReferenceParts)
-                foreach (Component component in UnityEngine.Object.FindObjectsOfType(owner, true))
-                {
-                    var value = owner.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(component);
-                    ScenePlaceholders.Carrying(value as GameObject ?? ((Component)value).gameObject, type);
-                }
             CameraSystemData();
             // The heatmap found by name: its mesh with a blank material, and a blank texture for each club image it indexes.
             var heatmap = new GameObject("Heatmap").AddComponent<HeatmapDataHolder>();
@@ -204,6 +198,13 @@ namespace Host
             ScenePlaceholders.Within(mainMenu, "Carousel", cards.Append("DropShadow").ToArray());
             ScenePlaceholders.Child(mainMenu, cards);
 
+            // What the lines look up on the objects that serialized references hold.
+            foreach (var (owner, field, type) in ReferenceParts)
+                foreach (Component component in UnityEngine.Object.FindObjectsOfType(owner, true))
+                {
+                    var value = owner.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(component);
+                    ScenePlaceholders.Carrying(value as GameObject ?? ((Component)value).gameObject, type);
+                }
             // The serialized lists that the start indexes, with a blank element for each index.
             foreach (var (owner, field, count) in IndexedParts)
                 foreach (Component component in UnityEngine.Object.FindObjectsOfType(owner, true))
@@ -247,6 +248,7 @@ namespace Host
             ("Canvas-PLMSubscriptionUploadLimitPopup", "", typeof(Zenlanix.UiManagment.PageComponents.PLMSubscriptionUploadLimitPageComponent)),
             ("Canvas-PLMDeviceDisconnectPopup", "", typeof(Zenlanix.UiManagment.Pages.PLMConnectionInfoPopupComponent)),
             ("Canvas-Licensing", "", typeof(LicensingPageComponent)),
+            ("Canvas-UniversalHeader", "", typeof(UniversalHeaderComponent)),
             ("Canvas-PerformanceFittingClubPanel", "", typeof(Zenlanix.UiManagment.PageComponents.PerformanceFittingClubPanelComponent)),
             ("Canvas-BallStatus", "", typeof(Zenlanix.UiManagment.PageComponents.BallStatusPageComponent)),
             ("Canvas-SecondScreenOptions-Display2", "", typeof(Zenlanix.UiManagment.PageComponents.SecondScreenOptionsPageComponent)),
@@ -269,6 +271,14 @@ namespace Host
             (typeof(UnitDisplayController), "_buttonMPHText", typeof(Zenlanix.ColorChangeSystem.Components.ChangeColorComponent)),
             (typeof(Zenlanix.UiManagment.PageComponents.MainSettingsComponent), "_hideKeyboardImage", typeof(Zenlanix.ColorChangeSystem.Components.ChangeColorComponent)),
             (typeof(Zenlanix.UiManagment.PageComponents.MainSettingsComponent), "_hideKeyboardText", typeof(Zenlanix.ColorChangeSystem.Components.ChangeColorComponent)),
+            (typeof(UniversalHeaderComponent), "_loadSessionButton", typeof(UnityEngine.UI.Button)),
+            (typeof(UniversalHeaderComponent), "_exitButton", typeof(UnityEngine.UI.Button)),
+            (typeof(UniversalHeaderComponent), "_backButton", typeof(UnityEngine.UI.Button)),
+            (typeof(UniversalHeaderComponent), "_backToMainButton", typeof(UnityEngine.UI.Button)),
+            (typeof(UniversalHeaderComponent), "_headerLogo", typeof(Zenlanix.ColorChangeSystem.Components.ChangeColorComponent)),
+            (typeof(UniversalHeaderComponent), "_headerBackground", typeof(Zenlanix.ColorChangeSystem.Components.ChangeColorComponent)),
+            (typeof(UniversalHeaderComponent), "_dropdownIcon", typeof(Zenlanix.ColorChangeSystem.Components.ChangeColorComponent)),
+            (typeof(UniversalHeaderComponent), "_dropdownText", typeof(Zenlanix.ColorChangeSystem.Components.ChangeColorComponent)),
         };
 
         // The serialized lists that the start indexes: (component, its field, one blank element per index the code reads).
