@@ -198,16 +198,32 @@ namespace Host
             ScenePlaceholders.Within(mainMenu, "Carousel", cards.Append("DropShadow").ToArray());
             ScenePlaceholders.Child(mainMenu, cards);
 
-            // What the lines look up on the objects that serialized references hold.
+            // The signature fit's pages, made on demand by the UI manager from their canvases in Resources, each carrying its
+            // page component.
+            foreach (var (page, component) in SignatureFitPages)
+                ScenePlaceholders.Carrying(ScenePlaceholders.Prefab("Prefabs/OldUiSystem/" + page), component);
+            // The questionnaire's panels: prefabs in Resources under their type's name, which its page finds in its list by the
+            // name each question gives, with the tracers a panel indexes by its buttons' positions; the club categories and
+            // objectives the panels offer are data the app ships (Assets/ClubCategories, Assets/FittingObjectives).
+            var panels = QuestionnairePanels.Select(type => ScenePlaceholders.Carrying(ScenePlaceholders.Prefab(type.Name), type)).ToList();
+            Set(Resources.Load<Zenlanix.PerformanceFitting.PerformanceFitMain>("Prefabs/OldUiSystem/PerformanceFittingPage"), "prefabs", panels.Select(panel => panel.gameObject).ToList());
+            foreach (var (owner, field, count) in QuestionnaireTracers)
+                ScenePlaceholders.Elements(panels.Single(panel => panel.GetType() == owner), field, count);
+            var clubCategories = Asset<ClubViewSO>("ClubCategories");
+            foreach (var (owner, field) in new[] { (typeof(Zenlanix.PerformanceFitting.PerformanceFitClubCategory), "_clubCategorySO"), (typeof(Zenlanix.PerformanceFitting.PerformanceFitClubModel), "_clubModelSO") })
+                Set(panels.Single(panel => panel.GetType() == owner), field, clubCategories);
+            Set(panels.OfType<Zenlanix.PerformanceFitting.PerformanceFitPrimaryObjective>().Single(), "_objectiveDataSO", Asset<ClubViewSO>("FittingObjectives"));
+
+            // What the lines look up on the objects that serialized references hold (in the scene and in the blank prefabs).
             foreach (var (owner, field, type) in ReferenceParts)
-                foreach (Component component in UnityEngine.Object.FindObjectsOfType(owner, true))
+                foreach (var component in ScenePlaceholders.Everywhere(owner))
                 {
                     var value = owner.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(component);
                     ScenePlaceholders.Carrying(value as GameObject ?? ((Component)value).gameObject, type);
                 }
             // The serialized lists that the start indexes, with a blank element for each index.
             foreach (var (owner, field, count) in IndexedParts)
-                foreach (Component component in UnityEngine.Object.FindObjectsOfType(owner, true))
+                foreach (var component in ScenePlaceholders.Everywhere(owner))
                     ScenePlaceholders.Elements(component, field, count);
             // A tab group selects its tab at sibling index 0 when it wakes (and a theme change recolours the selected tab): one
             // blank tab there (its target graphic the image it requires), in its list of tabs, with the view it shows for the
@@ -255,6 +271,43 @@ namespace Host
             ("Canvas-AdditionalInformation-Display2", "Panel-Background/DataTilePanel/TopLeft", null),
             ("Canvas-AdditionalInformation-Display2", "Panel-Background/DataTilePanel/BottomRight", null),
             ("Canvas-AdditionalInformation-Display2", "Panel-Background/CustomizableDataTilePanel", null),
+        };
+
+        // The signature fit's pages that the UI manager makes from their canvases: (page, its page component).
+        private static readonly (string Page, Type Component)[] SignatureFitPages =
+        {
+            ("PlayerSelectionPage", typeof(Zenlanix.UiManagment.PageComponents.PlayerSelectionPageComponent)),
+            ("PerformanceFittingInformationPage", typeof(Zenlanix.UiManagment.PageComponents.PerformanceFittingInformationPageComponent)),
+            ("PerformanceFittingPage", typeof(Zenlanix.PerformanceFitting.PerformanceFitMain)),
+        };
+
+        // The questionnaire's panels, one per question in its order, the results last.
+        private static readonly Type[] QuestionnairePanels =
+        {
+            typeof(Zenlanix.PerformanceFitting.PerformanceFitHandicapInput), typeof(Zenlanix.PerformanceFitting.PerformanceFitClubCategory),
+            typeof(Zenlanix.PerformanceFitting.PerformanceFitClubBrand), typeof(Zenlanix.PerformanceFitting.PerformanceFitClubModel),
+            typeof(Zenlanix.PerformanceFitting.PerformanceFitDriverLoft), typeof(Zenlanix.PerformanceFitting.PerformanceFitDriverLoftInput),
+            typeof(Zenlanix.PerformanceFitting.PerformanceFitDriverFlex), typeof(Zenlanix.PerformanceFitting.PerformanceFitShotHeight),
+            typeof(Zenlanix.PerformanceFitting.PerformanceFitShotHeightDesired), typeof(Zenlanix.PerformanceFitting.PerformanceFitDirectionTendency),
+            typeof(Zenlanix.PerformanceFitting.PerformanceFitDirectionTendencyDesired), typeof(Zenlanix.PerformanceFitting.PerformanceFitShotShape),
+            typeof(Zenlanix.PerformanceFitting.PerformanceFitShotShapeDesired), typeof(Zenlanix.PerformanceFitting.PerformanceFitPrimaryObjective),
+            typeof(Zenlanix.PerformanceFitting.PerformanceFitDriverAesthetics), typeof(Zenlanix.PerformanceFitting.PerformanceFitExcludeBrand),
+            typeof(Zenlanix.PerformanceFitting.PerformanceFitDisplayResults),
+        };
+
+        // The tracers the panels index by their buttons' positions: one per answer but "don't know".
+        private static readonly (Type Owner, string Field, int Count)[] QuestionnaireTracers =
+        {
+            (typeof(Zenlanix.PerformanceFitting.PerformanceFitShotHeight), "_highlightedTracers", Enum.GetValues<Assets.Scripts.Zenlanix.PerformanceFitting.ShotHeight>().Length - 1),
+            (typeof(Zenlanix.PerformanceFitting.PerformanceFitShotHeight), "_commonTracers", Enum.GetValues<Assets.Scripts.Zenlanix.PerformanceFitting.ShotHeight>().Length - 1),
+            (typeof(Zenlanix.PerformanceFitting.PerformanceFitShotHeightDesired), "_highlightedTracers", Enum.GetValues<Assets.Scripts.Zenlanix.PerformanceFitting.ShotHeight>().Length - 1),
+            (typeof(Zenlanix.PerformanceFitting.PerformanceFitShotHeightDesired), "_commonTracers", Enum.GetValues<Assets.Scripts.Zenlanix.PerformanceFitting.ShotHeight>().Length - 1),
+            (typeof(Zenlanix.PerformanceFitting.PerformanceFitDirectionTendency), "_highlightedTracers", Enum.GetValues<Assets.Scripts.Zenlanix.PerformanceFitting.DirectionalTendency>().Length - 1),
+            (typeof(Zenlanix.PerformanceFitting.PerformanceFitDirectionTendencyDesired), "_highlightedTracers", Enum.GetValues<Assets.Scripts.Zenlanix.PerformanceFitting.DirectionalTendency>().Length - 1),
+            (typeof(Zenlanix.PerformanceFitting.PerformanceFitShotShape), "_highlightedTracers", Enum.GetValues<Assets.Scripts.Zenlanix.PerformanceFitting.ShotShape>().Length - 1),
+            (typeof(Zenlanix.PerformanceFitting.PerformanceFitShotShape), "_blueTracers", Enum.GetValues<Assets.Scripts.Zenlanix.PerformanceFitting.ShotShape>().Length - 1),
+            (typeof(Zenlanix.PerformanceFitting.PerformanceFitShotShapeDesired), "_highlightedTracers", Enum.GetValues<Assets.Scripts.Zenlanix.PerformanceFitting.ShotShape>().Length - 1),
+            (typeof(Zenlanix.PerformanceFitting.PerformanceFitShotShapeDesired), "_blueTracers", Enum.GetValues<Assets.Scripts.Zenlanix.PerformanceFitting.ShotShape>().Length - 1),
         };
 
         // What the start finds by type on the objects that serialized references hold: (component, its field, component found there).

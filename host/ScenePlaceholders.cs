@@ -6,6 +6,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
@@ -42,6 +43,10 @@ namespace Host
             return prefab;
         }
 
+        /// <summary>The components of the type in the scene (inactive ones too) and in the blank prefabs.</summary>
+        public static IEnumerable<Component> Everywhere(Type type) =>
+            UnityEngine.Object.FindObjectsOfType(type, true).Cast<Component>().Concat(Prefabs.SelectMany(prefab => prefab.GetComponentsInChildren(type, true)));
+
         /// <summary>The component of the type on the object, added and filled with blank references if it is not there.</summary>
         public static T Carrying<T>(GameObject gameObject) where T : Component => (T)Carrying(gameObject, typeof(T));
 
@@ -76,14 +81,15 @@ namespace Host
             { typeof(UnityEngine.UI.MaskableGraphic), typeof(UnityEngine.UI.Image) },
         };
 
-        /// <summary>The component's serialized array or list with count blank elements: each a blank object carrying the element's type, or a blank value.</summary>
+        /// <summary>The component's serialized array or list with count blank elements: each a blank object (carrying the element's type), or a blank value.</summary>
         public static void Elements(Component component, string field, int count)
         {
             var info = component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             var elementType = info.FieldType.IsArray ? info.FieldType.GetElementType() : info.FieldType.GetGenericArguments()[0];
             var elements = Array.CreateInstance(elementType, count);
             for (var i = 0; i < count; i++)
-                elements.SetValue(typeof(Component).IsAssignableFrom(elementType) ? Carrying(Child(References.transform, field + i), elementType) : Activator.CreateInstance(elementType), i);
+                elements.SetValue(elementType == typeof(GameObject) ? Child(Holder(component), field + i)
+                    : typeof(Component).IsAssignableFrom(elementType) ? Carrying(Child(Holder(component), field + i), elementType) : Activator.CreateInstance(elementType), i);
             info.SetValue(component, info.FieldType.IsArray ? elements : Activator.CreateInstance(info.FieldType, elements));
         }
 
@@ -114,32 +120,50 @@ namespace Host
         private static UnityEngine.UIElements.VisualTreeAsset Tree(GameObject view) => (UnityEngine.UIElements.VisualTreeAsset)typeof(UnityEngine.UIElements.UIDocument)
             .GetField("sourceAsset", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view.GetComponent<UnityEngine.UIElements.UIDocument>());
 
-        private static void Fill(Component component, HashSet<Type> filling)
+        private static void Fill(Component component, HashSet<Type> filling) => Fill(component, component, filling);
+
+        // The target: the component, or a serializable object of its (which the engine makes for each such field).
+        private static void Fill(object target, Component component, HashSet<Type> filling)
         {
-            var holder = Prefabs.Contains(component.transform.root.gameObject) ? component.transform.root : References.transform;
+            // A reference to a component type on the same object, or on the prefab's root, points at it (a transform is another
+            // object's).
+            var holder = Holder(component);
             // The app's components and the UI's (uGUI's, such as a toggle's graphic).
-            for (var type = component.GetType(); type.Assembly == typeof(FSXPro.FSXProInitializer).Assembly || type.Namespace == "UnityEngine.UI"; type = type.BaseType)
+            for (var type = target.GetType(); type.Assembly == typeof(FSXPro.FSXProInitializer).Assembly || type.Namespace == "UnityEngine.UI"; type = type.BaseType)
                 foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    var value = field.GetValue(component);
+                    var value = field.GetValue(target);
                     var serialized = field.IsPublic && !field.IsNotSerialized || field.IsDefined(typeof(SerializeField));
                     if (!serialized || (value is UnityEngine.Object o ? o != null : value != null))
                         continue;
                     var fieldType = field.FieldType;
                     if (fieldType.IsArray)
-                        field.SetValue(component, Array.CreateInstance(fieldType.GetElementType(), 0));
+                        field.SetValue(target, Array.CreateInstance(fieldType.GetElementType(), 0));
                     else if (fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(List<>))
-                        field.SetValue(component, (IList)Activator.CreateInstance(fieldType));
+                        field.SetValue(target, (IList)Activator.CreateInstance(fieldType));
                     else if (fieldType == typeof(GameObject))
-                        field.SetValue(component, Child(holder, field.Name));
-                    else if (typeof(Component).IsAssignableFrom(fieldType) && component.gameObject.GetComponent(fieldType) is Component own && own != null)
-                        field.SetValue(component, own);
+                        field.SetValue(target, Child(holder, field.Name));
+                    else if (typeof(Component).IsAssignableFrom(fieldType) && !typeof(Transform).IsAssignableFrom(fieldType) && (component.gameObject.GetComponent(fieldType) ?? (holder == References.transform ? null : component.transform.root.gameObject.GetComponent(fieldType))) is Component own && own != null)
+                        field.SetValue(target, own);
                     else if (typeof(Component).IsAssignableFrom(fieldType) && (!fieldType.IsAbstract || Concrete.TryGetValue(fieldType, out fieldType)))
-                        field.SetValue(component, Carrying(Child(holder, field.Name), fieldType, filling));
+                        field.SetValue(target, Carrying(Child(holder, field.Name), fieldType, filling));
                     else if (typeof(ScriptableObject).IsAssignableFrom(fieldType) && !fieldType.IsAbstract)
-                        field.SetValue(component, BootstrapScene.Blank(fieldType));
+                        field.SetValue(target, BootstrapScene.Blank(fieldType));
+                    else if (fieldType.IsClass && fieldType.IsSerializable && fieldType.Assembly == typeof(FSXPro.FSXProInitializer).Assembly && !typeof(UnityEngine.Object).IsAssignableFrom(fieldType)
+                             && fieldType.GetConstructor(Type.EmptyTypes) != null && filling.Add(fieldType))
+                    {
+                        var plain = Activator.CreateInstance(fieldType);
+                        Fill(plain, component, filling);
+                        filling.Remove(fieldType);
+                        field.SetValue(target, plain);
+                    }
                 }
         }
+
+        // Where a component's blank references are made: inside its object in a prefab (so a part that the prefab copies holds
+        // its own), or in the scene's references.
+        private static Transform Holder(Component component) =>
+            Prefabs.Contains(component.transform.root.gameObject) ? component.transform : References.transform;
 
         private static GameObject Child(Transform parent, string name)
         {

@@ -203,8 +203,9 @@ namespace UnityEngine
             if (m_Destroyed || m_Destroying) return;
             m_Destroying = true;
             if (activeInHierarchy) DeactivateTree();
-            foreach (var child in m_Transform.m_Children.ToArray()) child.gameObject.DestroyNow();
+            // as the engine does: the object's own components hear OnDestroy before its children are gone
             foreach (var c in m_Components.ToArray()) if (!(c is Transform)) c.DestroyNow();
+            foreach (var child in m_Transform.m_Children.ToArray()) child.gameObject.DestroyNow();
             m_Transform.DetachFromParent();
             m_Transform.m_Destroyed = true;
             m_Destroyed = true;
