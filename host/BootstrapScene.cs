@@ -154,7 +154,7 @@ namespace Host
             var reportController = ScenePlaceholders.Carrying<Zenlanix.Reports.Components.ReportController>(Root("ReportController"));
             Set(reportController, "_reports", ReportLayouts.Load());
 
-            // ---- h8: the left menu's compare toggle and the club selection menu's balls panel, blank: the session data
+            // The left menu's compare toggle and the club selection menu's balls panel, blank: the session data
             // aggregator waits for both before it joins the data manager's shots, the comparison and the session's end.
             foreach (var type in new[] { typeof(CompareToggleControllerComponent), typeof(BallsPanelController) })
                 ScenePlaceholders.Carrying(Root(type.Name), type);
@@ -186,7 +186,6 @@ namespace Host
             ScenePlaceholders.Carrying<BallMarkerComponent>(ballMarker);
             Set(typeof(BallMarkerRenderingSystem).GetField("ballMarkerPoolingController", BindingFlags.Instance | BindingFlags.NonPublic)
                 .GetValue(UnityEngine.Object.FindObjectOfType<BallMarkerRenderingSystem>(true)), "_poolablePrefab", ballMarker);
-            // ---- end of h8's block
 
             // The serialized lists that the start indexes, with a blank element for each index.
             foreach (var (owner, field, count) in IndexedParts)
