@@ -345,9 +345,8 @@ namespace Host
             var asset = ScriptableObject.CreateInstance(assetType);
             for (var type = assetType; type != typeof(ScriptableObject); type = type.BaseType)
                 foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && f.GetValue(asset) == null
-                        && (f.FieldType.IsArray || f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)))
-                        f.SetValue(asset, f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : Activator.CreateInstance(f.FieldType));
+                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && f.GetValue(asset) == null && ScenePlaceholders.EmptyList(f.FieldType) is System.Collections.IList empty)
+                        f.SetValue(asset, empty);
             return asset;
         }
 

@@ -24,25 +24,8 @@ namespace Host
             return Enum.GetValues(typeof(Zenlanix.Reports.Components.ReportType)).Cast<object>().Select(_ => report).ToList();
         }
 
-        private sealed class SerializedFields : DefaultContractResolver
+        private sealed class SerializedFields : JsonUtility.FieldsResolver
         {
-            private static IEnumerable<FieldInfo> Fields(Type type)
-            {
-                for (var t = type; t != null && t != typeof(object) && t != typeof(UnityEngine.Object); t = t.BaseType)
-                    foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        if (!f.IsNotSerialized && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)))
-                            yield return f;
-            }
-
-            protected override List<MemberInfo> GetSerializableMembers(Type objectType) => Fields(objectType).Cast<MemberInfo>().ToList();
-
-            protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
-            {
-                var property = base.CreateProperty(member, memberSerialization);
-                property.Readable = property.Writable = true;
-                return property;
-            }
-
             protected override JsonObjectContract CreateObjectContract(Type objectType)
             {
                 var contract = base.CreateObjectContract(objectType);
@@ -54,11 +37,13 @@ namespace Host
                         : () => System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(objectType);
                 contract.OnDeserializedCallbacks.Add((target, _) =>
                 {
-                    foreach (var f in Fields(target.GetType()).Where(f => f.GetValue(target) == null))
-                        if (f.FieldType.IsArray) f.SetValue(target, Array.CreateInstance(f.FieldType.GetElementType(), 0));
-                        else if (typeof(IList).IsAssignableFrom(f.FieldType) || f.FieldType.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType)
-                                 && f.FieldType != typeof(string) && f.FieldType.GetConstructor(Type.EmptyTypes) != null)
-                            f.SetValue(target, Activator.CreateInstance(f.FieldType));
+                    foreach (var property in contract.Properties.Where(p => p.ValueProvider.GetValue(target) == null))
+                    {
+                        var type = property.PropertyType;
+                        if (ScenePlaceholders.EmptyList(type) is IList empty) property.ValueProvider.SetValue(target, empty);
+                        else if (type.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(type) && type != typeof(string) && type.GetConstructor(Type.EmptyTypes) != null)
+                            property.ValueProvider.SetValue(target, Activator.CreateInstance(type));
+                    }
                 });
                 return contract;
             }

@@ -81,10 +81,8 @@ namespace Host
                     if (!serialized || (value is UnityEngine.Object o ? o != null : value != null))
                         continue;
                     var fieldType = field.FieldType;
-                    if (fieldType.IsArray)
-                        field.SetValue(component, Array.CreateInstance(fieldType.GetElementType(), 0));
-                    else if (fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(List<>))
-                        field.SetValue(component, (IList)Activator.CreateInstance(fieldType));
+                    if (EmptyList(fieldType) is IList empty)
+                        field.SetValue(component, empty);
                     else if (fieldType == typeof(GameObject))
                         field.SetValue(component, Child(References.transform, field.Name));
                     else if (typeof(Component).IsAssignableFrom(fieldType) && (!fieldType.IsAbstract || Concrete.TryGetValue(fieldType, out fieldType)))
@@ -93,6 +91,11 @@ namespace Host
                         field.SetValue(component, BootstrapScene.Blank(fieldType));
                 }
         }
+
+        /// <summary>A serialized array or list as the engine loads one the data leaves null: empty (null for any other type).</summary>
+        public static IList EmptyList(Type type) =>
+            type.IsArray ? Array.CreateInstance(type.GetElementType(), 0)
+            : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? (IList)Activator.CreateInstance(type) : null;
 
         private static GameObject Child(Transform parent, string name)
         {

@@ -70,7 +70,8 @@ namespace UnityEngine
     /// <summary>Public and [SerializeField] fields, as the engine's serializer writes them; JSON work is Newtonsoft.Json's.</summary>
     public static class JsonUtility
     {
-        sealed class FieldsResolver : DefaultContractResolver
+        /// <summary>The serializer's fields; public for a host that loads the engine's assets from JSON with them.</summary>
+        public class FieldsResolver : DefaultContractResolver
         {
             protected override List<MemberInfo> GetSerializableMembers(Type objectType)
             {
