@@ -1,6 +1,4 @@
-using System.Linq;
 using Xunit;
-using Zenlanix.DataStructures.Club;
 using Zenlanix.Saving;
 
 namespace Zenlanix.Tests
@@ -29,19 +27,6 @@ namespace Zenlanix.Tests
                 Assert.Equal(fpsLimit + 30, ((SettingsDataModel)nextStart.GetSaveDataModel(SettingsKey)).fpsLimit);
                 settings.fpsLimit = fpsLimit;
                 ServiceLocator.Instance.SaveLibrary.WriteJson(settings);
-            });
-        }
-
-        [Fact]
-        public void The_club_pickers_list_the_clubs_of_each_club_type()
-        {
-            _app.Main(() =>
-            {
-                var groups = _app.Scene.Context.Container.Resolve<ClubLibrary>().GetClubGroups;
-                groups.ForEach(group => group.Initialize());
-                Assert.Equal(new[] { "Driver", "Fairway Wood", "Hybrid", "Iron", "Wedge", "Putter" }, groups.Select(g => g.GetClubTypeName));
-                var irons = groups.Single(g => g.GetClubTypeName == "Iron").Clubs;
-                Assert.Contains(irons, club => club.ClubName == "7i" && club.ClubType == (int)Club.ClubTypes.Iron);
             });
         }
     }

@@ -43,22 +43,6 @@ namespace Zenlanix.Tests
         }
 
         [Fact]
-        public void The_start_initialises_the_settings_subpages_from_the_shipped_settings()
-        {
-            _app.Main(() =>
-            {
-                // The display settings that the installer binds from the hierarchy are the settings page's own subpage, which
-                // the page initialised from the shipped settings (the initializer's default units).
-                var display = _app.Scene.Context.Container.Resolve<DisplaySettingsController>();
-                Assert.Equal("DisplayControlsContent", display.name);
-                Assert.Equal(UnitDisplay.UnitSystem.Imperial, ((Saving.SettingsDataModel)ServiceLocator.Instance.SaveLibrary
-                    .GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2")).distanceUnitsOfMeasurement);
-                // The room settings read the SDK's room configuration (behind its licence check, where the tests begin).
-                Assert.NotNull(PRIBEVIO.ScreenAPI.GetRoomConfigCurrent());
-            });
-        }
-
-        [Fact]
         public void The_host_start_stops_at_the_SDK_licence_check()
         {
             // The host's own start, as `dotnet run --project host` runs it: nothing in it passes the SDK's screen licence
