@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using PRIBEVIO;
+using UniRx;
 using Zenlanix.EventSystem;
 using Zenlanix.Extensions;
 using Zenlanix.Tools;
@@ -28,9 +29,9 @@ namespace Zenlanix.ShotProcessing
         private IShot _lastShot;
 
         /// <summary>
-        /// Makes the shot of a launch, works out its flight, announces the shot, then its flight
-        /// worked out in a single frame (every shot), the total of a connected device's shot, and
-        /// the shot's first single-frame total to the app. The flight model throws while the SDK
+        /// Makes the shot of a launch, works out its flight, announces the shot, then, once the
+        /// data manager has stored it, its flight worked out in a single frame (every shot), the
+        /// total of a connected device's shot, and the shot's first single-frame total to the app. The flight model throws while the SDK
         /// is not initialised with its key; such a launch gives no shot (null), as the stages
         /// after it expect each shot to carry its flight.
         /// </summary>
@@ -60,12 +61,37 @@ namespace Zenlanix.ShotProcessing
             }
 
             OnShotTaken?.Invoke(shot);
-            OnSimulatedTotalDistanceProcessed?.Invoke(shot);
-            if (!simulated)
-                OnTotalDistanceProcessed?.Invoke(shot);
-            UnityMainThreadDispatcher.Instance().Enqueue(() => EventManager.Instance.GetEvent<OnShotInitialSingleFrameTotalProcessed>().InvokeObject(shot));
+            UnityMainThreadDispatcher.Instance().Enqueue(() => RaiseSingleFrameWhenStored(shot, simulated));
 
             return shot;
+        }
+
+        /// <summary>
+        /// Raises the launch's single-frame stages on the main thread once the data manager has taken the shot (its
+        /// Shot is made from it) and stored it: at once when it keeps it in no group, or in a normalized one (which it
+        /// adds without making it active), else once the data system has made it the active shot. They are raised at
+        /// once too without a data manager, while the app takes no shots, or when a newer launch has come.
+        /// </summary>
+        private void RaiseSingleFrameWhenStored(IShot shot, bool simulated)
+        {
+            var madeActive = false;
+            Action onActive = () => madeActive |= ServiceLocator.Instance?.DataManager?.Shot?.Guid == shot.Guid;
+            var activeShotEvent = EventManager.Instance.GetEvent<OnSetActiveShot>();
+            activeShotEvent.simpleEvent += onActive;
+            Observable.EveryUpdate().Select(_ => ServiceLocator.Instance?.DataManager)
+                .Where(dataManager => dataManager == null || LastShot != shot
+                    || !ServiceLocator.Instance.AppWorkflowManager.shotProcessor.IsHittingEnabled
+                    || dataManager.Shot?.Guid == shot.Guid
+                    && (dataManager.Shot.ShotGroup == null || dataManager.Shot.ShotGroup.IsGroupNormalized() || madeActive))
+                .First()
+                .Subscribe(_ =>
+                {
+                    activeShotEvent.simpleEvent -= onActive;
+                    OnSimulatedTotalDistanceProcessed?.Invoke(shot);
+                    if (!simulated)
+                        OnTotalDistanceProcessed?.Invoke(shot);
+                    EventManager.Instance.GetEvent<OnShotInitialSingleFrameTotalProcessed>().InvokeObject(shot);
+                });
         }
 
         /// <summary>Spin measured after the launch replaces the launch's estimate on the last shot.</summary>

@@ -22,11 +22,10 @@ namespace Zenlanix.Components.TargetPractice
 
         public TargetModeShotController(TargetModeManager targetModeManager, DataSystemFacade dataSystemFacade)
         {
-            // Subscribed through the workflow manager's shot processor, on the main thread after the
-            // data manager, which makes the new shot the active one that is scored here; Dispose
-            // detaches a handler from a different source, so this subscription ends only when
-            // _disposables is disposed.
-            ServiceLocator.Instance.AppWorkflowManager.shotProcessor.OnSingleFrameSimulationObservable.ObserveOnMainThread().Subscribe(UpdatePerformanceShotData).AddTo(_disposables);
+            // Subscribed through the workflow manager's shot processor; Dispose detaches a handler
+            // from a different source, so this subscription ends only when _disposables is
+            // disposed.
+            ServiceLocator.Instance.AppWorkflowManager.shotProcessor.OnSingleFrameSimulationObservable.Subscribe(UpdatePerformanceShotData).AddTo(_disposables);
             EventManager.Instance.GetEvent<OnTargetModeDistanceSet>().simpleEvent += CreateNewTargetModeShotGroup;
 
             _targetModeManager = targetModeManager;
