@@ -31,6 +31,8 @@ namespace Zenlanix.Tests
                     services.ColorChangeController, services.SessionCoordinatorLoadingController, services.ComparisonSystem,
                     services.AppWorkflowManager, services.ShotGroupConfiguration, services.DataManager, services.NetworkManager }, Assert.NotNull);
                 Assert.DoesNotContain(_app.StartErrors, error => error.Contains(nameof(FSXPro.FSXProInitializer)));
+                // The units page sets its toggles from the shipped settings, which name a face-angle display.
+                Assert.DoesNotContain(_app.StartErrors, error => error.Contains("Mismatching FACE ANGLE"));
                 // The initializer got past the cameras: each base camera item holds a camera made from the scene's camera data.
                 var cameras = _app.Scene.Context.Container.Resolve<CamerasController>();
                 Assert.NotNull(cameras.GetCamerasByType<IsometricViewCameraItem>().GetCamera());
