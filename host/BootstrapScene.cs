@@ -83,6 +83,7 @@ namespace Host
             }
             Set(fsx, "_targetFlagObject", Root("TargetFlag"));
             Set(fsx, "_targetGreenObject", Root("TargetGreen"));
+            Set(fsx, "_colorLibrary", Asset<ColorLibrary>("ColorLibrary"));
             sceneContext.Installers.Add(global);
             sceneContext.Installers.Add(fsx);
 

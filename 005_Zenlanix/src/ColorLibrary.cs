@@ -1,4 +1,4 @@
-// Gap filled from its callers: the asset that lists the colours offered for shot groups (ClubsAndTagsSelectionMenuInstaller seeds the colour rotator with them, ColorLibraryVisualizer shows one swatch each).
+// Gap filled from its callers: the asset that lists the colours offered for shot groups (ClubsAndTagsSelectionMenuInstaller and FSXInstaller seed their colour rotators with them, ColorLibraryVisualizer shows one swatch each).
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -5,9 +5,9 @@ using UnityEngine.UIElements;
 using Zenject;
 
 /// <summary>
-/// Scene objects (the line rendering systems of each view and the target flag and green) are set
-/// on this installer; other scene components are found in the loaded scene. The app-wide services
-/// come from GlobalInstaller.
+/// Scene objects (the line rendering systems of each view and the target flag and green) and the
+/// shot groups' colour library are set on this installer; other scene components are found in the
+/// loaded scene. The app-wide services come from GlobalInstaller.
 /// </summary>
 public class FSXInstaller : MonoInstaller
 {
@@ -28,6 +28,8 @@ public class FSXInstaller : MonoInstaller
     [SerializeField] private LineRenderingSystem _hittingLineRenderingSystem;
     [SerializeField] private GameObject _targetFlagObject;
     [SerializeField] private GameObject _targetGreenObject;
+    [SerializeField] private ColorLibrary _colorLibrary;
+    private ShotGroupColorRotator _shotGroupColorRotator;
 
     public override void InstallBindings()
     {
@@ -97,7 +99,10 @@ public class FSXInstaller : MonoInstaller
         Container.BindInterfacesAndSelfTo<Zenlanix.Coordinators.DialogCoordinator>().AsSingle();
         Container.BindInterfacesAndSelfTo<Zenlanix.Components.Popups.DevelopmentToolsCoordinator>().AsSingle();
         Container.BindInterfacesAndSelfTo<SessionRecoverManager>().AsSingle();
-        Container.BindInterfacesAndSelfTo<ShotGroupColorRotator>().AsSingle();
+        // The rotator starts from the library colours, as the clubs-and-tags menu's own does.
+        _shotGroupColorRotator = new ShotGroupColorRotator();
+        _shotGroupColorRotator.InitializeColors(_colorLibrary.GetColors());
+        Container.BindInterfacesAndSelfTo<ShotGroupColorRotator>().FromInstance(_shotGroupColorRotator).AsSingle();
         Container.BindInterfacesAndSelfTo<ShotGroupTargetGreenController>().AsSingle();
     }
 }

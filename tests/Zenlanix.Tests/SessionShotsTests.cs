@@ -99,6 +99,32 @@ namespace Zenlanix.Tests
         }
 
         [Fact]
+        public void After_the_sessions_last_group_is_deleted_the_next_shot_goes_to_a_new_group_in_a_colour_of_the_shipped_library()
+        {
+            _app.Main(() =>
+            {
+                var group = SessionWithShots.Start(Facade, "Regroup player", "7i");
+                try
+                {
+                    // Each of the session's groups deleted through the data system, the last clearing the active group.
+                    foreach (var deleted in Facade.GetActiveSession().ShotGroups.ToList())
+                        Facade.DeleteShotGroup(deleted);
+                    Assert.Null(Facade.GetActiveShotGroup());
+
+                    SessionWithShots.Feed(Facade, ToolbarShots.Launch(150f, 11f, 2600f));
+                    var regrouped = Assert.Single(Facade.GetActiveSession().ShotGroups);
+                    Assert.NotSame(group, regrouped);
+                    Assert.Single(regrouped.Shots);
+                    Assert.Contains((UnityEngine.Color)regrouped.Color, Host.BootstrapScene.Asset<ColorLibrary>("ColorLibrary").GetColors());
+                }
+                finally
+                {
+                    SessionWithShots.End(Facade);
+                }
+            });
+        }
+
+        [Fact]
         public void A_target_practice_shot_at_its_targets_distance_scores()
         {
             _app.Main(() =>
