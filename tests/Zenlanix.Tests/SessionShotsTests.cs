@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using DataSystem;
 using Xunit;
 using Zenlanix.Repositories;
@@ -125,35 +126,43 @@ namespace Zenlanix.Tests
         }
 
         [Fact]
-        public void A_target_practice_shot_at_its_targets_distance_scores()
+        public void A_target_practice_shot_inside_its_targets_radius_scores_in_yards_and_in_metres()
         {
             _app.Main(() =>
             {
                 var group = SessionWithShots.Start(Facade, "Target player", "7i");
+                // The units page's distance toggle (on: metric), switched as the page switches it.
+                var units = UnityEngine.Object.FindObjectOfType<UnitDisplayController>(true);
+                var metric = (UnityEngine.UI.Toggle)typeof(UnitDisplayController).GetField("_toggleDistance", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(units);
                 try
                 {
                     var launch = ToolbarShots.Launch(150f, 11f, 2600f);
                     SessionWithShots.Feed(Facade, launch);
-                    var carry = group.Shots[0].BallData.FlightCarryDistance_M;
-
-                    // A static carry target at that distance, as the target mode's group holds it (with its target tags):
-                    // selecting it starts the target mode.
-                    var target = new ShotGroup
+                    var landing = group.Shots[0].ProjectilePositions.Last().z - Tee.z;
+                    foreach (var isMetric in new[] { false, true })
                     {
-                        Name = "7i", ClubName = "7i", Club = group.Club, IsTargetMode = true, CarryTargetMode = true, IsStaticTargetMode = true,
-                        TargetPosition = carry, TargetMinDistance = carry, TargetMaxDistance = carry, TargetModeRadius = 3f,
-                        Tags = new List<Tags.Tag> { new Tags.Tag("Target " + carry, new Tags.SerializableTagGroup("7i", "", UnityEngine.Color.white), false) }
-                    };
-                    SessionWithShots.Wait(Facade.AddShotGroupToSession(target, Facade.GetActiveSession()));
-                    AppScene.Frames(2);
-                    SessionWithShots.Feed(Facade, launch);
+                        metric.isOn = isMetric;
+                        units.SetDistanceSystem(metric);
+                        // A static carry target of 3 m whose centre is 2.85 m (3.1 yd) past where the straight shot lands, as
+                        // the target mode's group holds it (with its target tags): selecting it starts the target mode.
+                        var distance = landing + 2.85f;
+                        var target = new ShotGroup
+                        {
+                            Name = "7i", ClubName = "7i", Club = group.Club, IsTargetMode = true, CarryTargetMode = true, IsStaticTargetMode = true,
+                            TargetPosition = distance, TargetMinDistance = distance, TargetMaxDistance = distance, TargetModeRadius = 3f,
+                            Tags = new List<Tags.Tag> { new Tags.Tag($"Target {distance} {isMetric}", new Tags.SerializableTagGroup("7i", "", UnityEngine.Color.white), false) }
+                        };
+                        SessionWithShots.Wait(Facade.AddShotGroupToSession(target, Facade.GetActiveSession()));
+                        AppScene.Frames(2);
+                        SessionWithShots.Feed(Facade, launch);
 
-                    var shot = target.Shots.Single();
-                    Assert.InRange(Tile(shot, ShotParameter.DistanceToTarget).GetValue(), 0f, shot.TargetRadius);
-                    Assert.True(shot.TargetHit);
+                        Assert.True(target.Shots.Single().TargetHit, isMetric ? "metric" : "imperial");
+                    }
                 }
                 finally
                 {
+                    metric.isOn = false;
+                    units.SetDistanceSystem(metric);
                     SessionWithShots.End(Facade);
                 }
             });

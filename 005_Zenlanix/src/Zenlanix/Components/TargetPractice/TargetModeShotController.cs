@@ -102,7 +102,12 @@ namespace Zenlanix.Components.TargetPractice
             // distance to target of 3 against a radius of 3 counts as a hit, since the bound is
             // inclusive.
             float targetRadius = shot.IsStatic ? shot.TargetRadius : shot.RandomizedRadius;
-            return ServiceLocator.Instance.ViewDataFactory.GetDataInfoFromShot(shot, ShotParameter.DistanceToTarget).GetValue() <= targetRadius;
+            var shotValue = ServiceLocator.Instance.ViewDataFactory.GetDataInfoFromShot(shot, ShotParameter.DistanceToTarget).GetValue();
+            // The displayed distance is in the user's units, so imperial values are converted back
+            // to metric before comparing with the radius.
+            shotValue = ServiceLocator.Instance.UnitDisplaySettings.SelectedDistanceUnits == UnitSystem.Imperial ?
+                FSXMath.UnitConversion.ImperialToMetric(shotValue) : shotValue;
+            return shotValue <= targetRadius;
         }
 
         private void CalculateOnTargetShots()
