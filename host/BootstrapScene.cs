@@ -83,6 +83,7 @@ namespace Host
             }
             Set(fsx, "_targetFlagObject", Root("TargetFlag"));
             Set(fsx, "_targetGreenObject", Root("TargetGreen"));
+            Set(fsx, "_colorLibrary", Asset<ColorLibrary>("ColorLibrary"));
             sceneContext.Installers.Add(global);
             sceneContext.Installers.Add(fsx);
 
@@ -148,7 +149,7 @@ namespace Host
             var reportController = ScenePlaceholders.Carrying<Zenlanix.Reports.Components.ReportController>(Root("ReportController"));
             Set(reportController, "_reports", ReportLayouts.Load());
 
-            // ---- h8: the left menu's compare toggle and the club selection menu's balls panel, blank: the session data
+            // The left menu's compare toggle and the club selection menu's balls panel, blank: the session data
             // aggregator waits for both before it joins the data manager's shots, the comparison and the session's end.
             foreach (var type in new[] { typeof(CompareToggleControllerComponent), typeof(BallsPanelController) })
                 ScenePlaceholders.Carrying(Root(type.Name), type);
@@ -180,7 +181,6 @@ namespace Host
             ScenePlaceholders.Carrying<BallMarkerComponent>(ballMarker);
             Set(typeof(BallMarkerRenderingSystem).GetField("ballMarkerPoolingController", BindingFlags.Instance | BindingFlags.NonPublic)
                 .GetValue(UnityEngine.Object.FindObjectOfType<BallMarkerRenderingSystem>(true)), "_poolablePrefab", ballMarker);
-            // ---- end of h8's block
 
             // The canvas the prefab loader puts the app's prefabs on, found by its id, and the overlay behind them.
             var uiCanvas = Root(CanvasIds.UiCanvas);
@@ -425,9 +425,8 @@ namespace Host
             var asset = ScriptableObject.CreateInstance(assetType);
             for (var type = assetType; type != typeof(ScriptableObject); type = type.BaseType)
                 foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && f.GetValue(asset) == null
-                        && (f.FieldType.IsArray || f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)))
-                        f.SetValue(asset, f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : Activator.CreateInstance(f.FieldType));
+                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && f.GetValue(asset) == null && ScenePlaceholders.EmptyList(f.FieldType) is System.Collections.IList empty)
+                        f.SetValue(asset, empty);
             return asset;
         }
 

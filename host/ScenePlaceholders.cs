@@ -137,10 +137,8 @@ namespace Host
                     if (!serialized || (value is UnityEngine.Object o ? o != null : value != null))
                         continue;
                     var fieldType = field.FieldType;
-                    if (fieldType.IsArray)
-                        field.SetValue(target, Array.CreateInstance(fieldType.GetElementType(), 0));
-                    else if (fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(List<>))
-                        field.SetValue(target, (IList)Activator.CreateInstance(fieldType));
+                    if (EmptyList(fieldType) is IList empty)
+                        field.SetValue(target, empty);
                     else if (fieldType == typeof(GameObject))
                         field.SetValue(target, Child(holder, field.Name));
                     else if (typeof(Component).IsAssignableFrom(fieldType) && !typeof(Transform).IsAssignableFrom(fieldType) && (component.gameObject.GetComponent(fieldType) ?? (holder == References.transform ? null : component.transform.root.gameObject.GetComponent(fieldType))) is Component own && own != null)
@@ -164,6 +162,11 @@ namespace Host
         // its own), or in the scene's references.
         private static Transform Holder(Component component) =>
             Prefabs.Contains(component.transform.root.gameObject) ? component.transform : References.transform;
+
+        /// <summary>A serialized array or list as the engine loads one the data leaves null: empty (null for any other type).</summary>
+        public static IList EmptyList(Type type) =>
+            type.IsArray ? Array.CreateInstance(type.GetElementType(), 0)
+            : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? (IList)Activator.CreateInstance(type) : null;
 
         private static GameObject Child(Transform parent, string name)
         {

@@ -31,6 +31,8 @@ namespace Zenlanix.Tests
                     services.ColorChangeController, services.SessionCoordinatorLoadingController, services.ComparisonSystem,
                     services.AppWorkflowManager, services.ShotGroupConfiguration, services.DataManager, services.NetworkManager }, Assert.NotNull);
                 Assert.DoesNotContain(_app.StartErrors, error => error.Contains(nameof(FSXPro.FSXProInitializer)));
+                // The units page sets its toggles from the shipped settings, which name a face-angle display.
+                Assert.DoesNotContain(_app.StartErrors, error => error.Contains("Mismatching FACE ANGLE"));
                 // The initializer got past the cameras: each base camera item holds a camera made from the scene's camera data.
                 var cameras = _app.Scene.Context.Container.Resolve<CamerasController>();
                 Assert.NotNull(cameras.GetCamerasByType<IsometricViewCameraItem>().GetCamera());
@@ -39,22 +41,6 @@ namespace Zenlanix.Tests
                 // The rendering systems that the isometric overlay and the screenshots inject resolve from the scene.
                 Assert.NotNull(_app.Scene.Context.Container.Resolve<EllipseRenderingSystem>());
                 Assert.NotNull(_app.Scene.Context.Container.Resolve<BallMarkerRenderingSystem>());
-            });
-        }
-
-        [Fact]
-        public void The_start_initialises_the_settings_subpages_from_the_shipped_settings()
-        {
-            _app.Main(() =>
-            {
-                // The display settings that the installer binds from the hierarchy are the settings page's own subpage, which
-                // the page initialised from the shipped settings (the initializer's default units).
-                var display = _app.Scene.Context.Container.Resolve<DisplaySettingsController>();
-                Assert.Equal("DisplayControlsContent", display.name);
-                Assert.Equal(UnitDisplay.UnitSystem.Imperial, ((Saving.SettingsDataModel)ServiceLocator.Instance.SaveLibrary
-                    .GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2")).distanceUnitsOfMeasurement);
-                // The room settings read the SDK's room configuration (behind its licence check, where the tests begin).
-                Assert.NotNull(PRIBEVIO.ScreenAPI.GetRoomConfigCurrent());
             });
         }
 

@@ -22,11 +22,10 @@ namespace Zenlanix.Components.TargetPractice
 
         public TargetModeShotController(TargetModeManager targetModeManager, DataSystemFacade dataSystemFacade)
         {
-            // Subscribed through the workflow manager's shot processor, on the main thread after the
-            // data manager, which makes the new shot the active one that is scored here; Dispose
-            // detaches a handler from a different source, so this subscription ends only when
-            // _disposables is disposed.
-            ServiceLocator.Instance.AppWorkflowManager.shotProcessor.OnSingleFrameSimulationObservable.ObserveOnMainThread().Subscribe(UpdatePerformanceShotData).AddTo(_disposables);
+            // Subscribed through the workflow manager's shot processor; Dispose detaches a handler
+            // from a different source, so this subscription ends only when _disposables is
+            // disposed.
+            ServiceLocator.Instance.AppWorkflowManager.shotProcessor.OnSingleFrameSimulationObservable.Subscribe(UpdatePerformanceShotData).AddTo(_disposables);
             EventManager.Instance.GetEvent<OnTargetModeDistanceSet>().simpleEvent += CreateNewTargetModeShotGroup;
 
             _targetModeManager = targetModeManager;
@@ -103,7 +102,12 @@ namespace Zenlanix.Components.TargetPractice
             // distance to target of 3 against a radius of 3 counts as a hit, since the bound is
             // inclusive.
             float targetRadius = shot.IsStatic ? shot.TargetRadius : shot.RandomizedRadius;
-            return ServiceLocator.Instance.ViewDataFactory.GetDataInfoFromShot(shot, ShotParameter.DistanceToTarget).GetValue() <= targetRadius;
+            var shotValue = ServiceLocator.Instance.ViewDataFactory.GetDataInfoFromShot(shot, ShotParameter.DistanceToTarget).GetValue();
+            // The displayed distance is in the user's units, so imperial values are converted back
+            // to metric before comparing with the radius.
+            shotValue = ServiceLocator.Instance.UnitDisplaySettings.SelectedDistanceUnits == UnitSystem.Imperial ?
+                FSXMath.UnitConversion.ImperialToMetric(shotValue) : shotValue;
+            return shotValue <= targetRadius;
         }
 
         private void CalculateOnTargetShots()
