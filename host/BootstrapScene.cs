@@ -198,10 +198,13 @@ namespace Host
             ScenePlaceholders.Within(mainMenu, "Carousel", cards.Append("DropShadow").ToArray());
             ScenePlaceholders.Child(mainMenu, cards);
 
-            // The signature fit's pages, made on demand by the UI manager from their canvases in Resources, each carrying its
-            // page component.
-            foreach (var (page, component) in SignatureFitPages)
-                ScenePlaceholders.Carrying(ScenePlaceholders.Prefab("Prefabs/OldUiSystem/" + page), component);
+            // The pages that the UI manager makes on demand from their canvases in Resources (the signature fit's, the player
+            // pages and their popup), with what the pages look up on them by path and type.
+            foreach (var (page, path, type) in DemandPageParts)
+            {
+                var canvas = ScenePlaceholders.Prefab("Prefabs/OldUiSystem/" + page);
+                ScenePlaceholders.Carrying(path == "" ? canvas : ScenePlaceholders.At(canvas, path), type);
+            }
             // The questionnaire's panels: prefabs in Resources under their type's name, which its page finds in its list by the
             // name each question gives, with the tracers a panel indexes by its buttons' positions; the club categories and
             // objectives the panels offer are data the app ships (Assets/ClubCategories, Assets/FittingObjectives).
@@ -273,12 +276,18 @@ namespace Host
             ("Canvas-AdditionalInformation-Display2", "Panel-Background/CustomizableDataTilePanel", null),
         };
 
-        // The signature fit's pages that the UI manager makes from their canvases: (page, its page component).
-        private static readonly (string Page, Type Component)[] SignatureFitPages =
+        // The parts of the pages made on demand that the pages look up: (page, path on its canvas, component found there).
+        private static readonly (string Page, string Path, Type Component)[] DemandPageParts =
         {
-            ("PlayerSelectionPage", typeof(Zenlanix.UiManagment.PageComponents.PlayerSelectionPageComponent)),
-            ("PerformanceFittingInformationPage", typeof(Zenlanix.UiManagment.PageComponents.PerformanceFittingInformationPageComponent)),
-            ("PerformanceFittingPage", typeof(Zenlanix.PerformanceFitting.PerformanceFitMain)),
+            ("PlayerSelectionPage", "", typeof(Zenlanix.UiManagment.PageComponents.PlayerSelectionPageComponent)),
+            ("PerformanceFittingInformationPage", "", typeof(Zenlanix.UiManagment.PageComponents.PerformanceFittingInformationPageComponent)),
+            ("PerformanceFittingPage", "", typeof(Zenlanix.PerformanceFitting.PerformanceFitMain)),
+            ("LoginCreatePlayerPage", "", typeof(Zenlanix.UiManagment.PageComponents.LoginCreatePlayerPageComponent)),
+            ("CreateFsxLivePlayerPage", "", typeof(Zenlanix.UiManagment.PageComponents.CreateFsxLivePlayerPageComponent)),
+            ("InformationPopup", "", typeof(Assets.Scripts.Zenlanix.UiManagment.PageComponents.InformationPopupPageComponent)),
+            ("InformationPopup", "Panel-Background/Panel-Parent/Text-Header", typeof(TMPro.TMP_Text)),
+            ("InformationPopup", "Panel-Background/Panel-Parent/Text-Description", typeof(TMPro.TMP_Text)),
+            ("InformationPopup", "Panel-Background/Panel-Parent/Button-FlatFill/ActualButton - Confirm", typeof(UnityEngine.UI.Button)),
         };
 
         // The questionnaire's panels, one per question in its order, the results last.
@@ -342,6 +351,8 @@ namespace Host
             (typeof(Settings.Room.RoomConfigPanelController), "_deviceImages", Enum.GetValues<Zenlanix.SDK.SDKDataModel.DeviceType>().Length),
             // Each theme's colour: 0 white, 1 dark.
             (typeof(Zenlanix.ColorChangeSystem.Components.ChangeColorComponent), "Colors", 2),
+            // Each theme's sprite: 0 white, 1 dark (the header shows the last on the main menu).
+            (typeof(Zenlanix.ColorChangeSystem.Components.ChangeColorComponent), "Sprites", 2),
         };
 
         /// <summary>The crash-reporting package's start, with the runtime configuration asset the app ships; off without SENTRY_DSN.</summary>

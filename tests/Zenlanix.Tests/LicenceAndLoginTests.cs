@@ -1,5 +1,10 @@
 using System;
 using SytaTra.Exceptions;
+using TMPro;
+using UnityEngine.UI;
+using Zenlanix.UiManagment;
+using Zenlanix.UiManagment.PageComponents;
+using Zenlanix.UiManagment.Pages;
 using SytaTra.Models.Account;
 using UnityEngine;
 using Xunit;
@@ -64,6 +69,49 @@ namespace Zenlanix.Tests
                 finally
                 {
                     licensing.ClearData();
+                }
+            });
+        }
+
+        /// <summary>With player management on (the settings' toggle), the main menu's Play on performance analysis opens the
+        /// player selection; its add button, the login page's sign-up and two different passwords on the create-player page
+        /// bring up the information popup, and no account is made.</summary>
+        [Fact]
+        public void A_password_mismatch_on_the_create_player_page_shows_the_information_popup()
+        {
+            _app.Main(() =>
+            {
+                var uiManager = _app.Scene.Context.Container.Resolve<IUiManager>();
+                // The settings' toggle is on while player management is off.
+                var playerManagementOff = AppScreens.Field<Toggle>(UnityEngine.Object.FindObjectOfType<PlayerManagementController>(true), "_playerManagementToggle");
+                playerManagementOff.isOn = false;
+                var selection = (Zenlanix.Workflows.PlayerSelectionComponent)null;
+                try
+                {
+                    AppScreens.Play("PERFORMANCE ANALYSIS");
+                    selection = uiManager.GetElement<PlayerSelectionPage>().GetPageComponent<PlayerSelectionPageComponent>().GetPlayerSelectionComponent();
+                    AppScreens.Field<Button>(selection, "_addPlayer").onClick.Invoke();
+                    AppScreens.Field<Button>(uiManager.GetElement<LoginCreatePlayerPage>().GetPageComponent<LoginCreatePlayerPageComponent>(), "_signupButton").onClick.Invoke();
+                    var create = uiManager.GetElement<CreateFsxLivePlayerPage>().GetPageComponent<CreateFsxLivePlayerPageComponent>();
+                    AppScreens.Field<TMP_InputField>(create, "_userNameInput").text = "mismatch-player";
+                    AppScreens.Field<TMP_InputField>(create, "_passwordInput").text = Password;
+                    AppScreens.Field<TMP_InputField>(create, "_confirmPasswordInput").text = Password + "2";
+                    AppScreens.Field<Button>(create, "_createButton").onClick.Invoke();
+                    AppScene.Frames(10);
+
+                    var popup = uiManager.GetElement<InformationPopup>();
+                    Assert.True(popup.GetPageObject().activeSelf);
+                    var accounts = new SytaTra.Services.AccountService(new SytaTra.Clients.SelmeDex(Routing.GetEnvironment()));
+                    Assert.ThrowsAny<Exception>(() => accounts.LoginAsync(new LoginParams { Login = "mismatch-player", Password = Password }).GetAwaiter().GetResult());
+                    // Its OK button closes it, the create-player page's close button that page.
+                    popup.GetPageObject().transform.Find("Panel-Background/Panel-Parent/Button-FlatFill/ActualButton - Confirm").GetComponent<Button>().onClick.Invoke();
+                    AppScreens.Field<Button>(create, "_closeButton").onClick.Invoke();
+                }
+                finally
+                {
+                    if (selection != null) AppScreens.Field<Button>(selection, "_backButton").onClick.Invoke();
+                    playerManagementOff.isOn = true;
+                    AppScene.Frames(2);
                 }
             });
         }
