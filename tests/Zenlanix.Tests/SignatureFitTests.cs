@@ -1,16 +1,21 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using Assets.Scripts.Zenlanix.PerformanceFitting;
+using Assets.Scripts.SaveDataModels;
+using Assets.Scripts.Zenlanix.Workflow.WorkflowStates;
 using ClubRecommendationAlgorithm;
 using ClubRecommendationAlgorithm.Models;
 using ExcelConverter;
 using SytaTra.Models.ClubRecommendation;
-using SytaTra.Providers;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
-using Zenlanix.Data.Encryption;
+using Zenlanix.Components.Popups;
+using Zenlanix.PerformanceFitting;
+using Zenlanix.UiManagment;
+using Zenlanix.UiManagment.PageComponents;
+using Zenlanix.UiManagment.Pages;
 
 namespace Zenlanix.Tests
 {
@@ -21,40 +26,104 @@ namespace Zenlanix.Tests
 
         public SignatureFitTests(AppScene app) { _app = app; }
 
-        /// <summary>The fitting database comes down through the app's publication call, as the brand management screen
-        /// fetches it; the questionnaire is built from the files the app makes of it, and the recommendation the signature
-        /// fit starts is made from the same downloaded database (behind the SDK key, as 007's tests begin).</summary>
+        /// <summary>The signature fit from the main menu's card, behind its licence (which stays in force): the card that the
+        /// passed check adds, the fitting database downloaded through the app's publication call and a driver of it in the
+        /// inventory, as the brand management's licensed screen fetches and keeps them. The player selection's Next and the
+        /// information page start the questionnaire, whose brand and model questions offer the database's clubs; its results
+        /// hold the answers given with its buttons, and the recommendation algorithm the fit made on the downloaded database
+        /// (behind the SDK key, as 007's tests begin) recommends clubs of it.</summary>
         [Fact]
-        public void The_questionnaire_is_built_from_the_downloaded_database_and_a_recommendation_comes_back()
+        public void The_signature_fit_card_runs_the_questionnaire_on_the_downloaded_database()
         {
             Guid token = CloudAppTests.Register("fitting-player", "fitting-secret");
+            var facade = _app.Scene.Context.Container.Resolve<DataSystem.DataSystemFacade>();
+            var uiManager = _app.Scene.Context.Container.Resolve<IUiManager>();
+            var inventory = ((BrandManagementDataModel)ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.BrandManagement)).clubsInStock;
+            var driver = new InventoryClubModel { brand = "Acme", type = "Drivers", model = "Alpha", loft = "10.5", hand = "Right" };
             _app.Main(() =>
             {
+                var menu = UnityEngine.Object.FindObjectOfType<MainMenuController>(true);
+                menu.AddSfeToMainMenu();
                 var published = new TaskCompletionSource<PublicationResponse>();
                 ServiceLocator.Instance.NetworkManager.GetLatestPublication(token, published.SetResult, () => published.SetException(new Exception("no publication")));
-                var publication = AppScene.Wait(published.Task);
                 var made = false;
-                new PerformanceFittingDatabaseController(publication, () => made = true);
+                new PerformanceFittingDatabaseController(AppScene.Wait(published.Task), () => made = true);
                 CloudAppTests.FramesUntil(() => made);
-
-                var questionnaire = new QuestionnaireDataFacade();
-                Assert.Equal(new[] { "Acme", "Birdie", "Condor", "Dunlin" }, questionnaire.GetUniqueBrands());
-                Assert.Equal("Classic", Assert.Single(questionnaire.GetAllClubsByBrand("Dunlin")).Model);
-                Assert.Equal(new[] { "Alpha", "Alpha HL" }, questionnaire.GetUniqueModels("Acme", "driver"));
-
-                // SignatureFitState's recommendation algorithm, on the database path and key it uses.
-#pragma warning disable CS0618 // the overload the app calls
-                var algorithm = new LocalClubRecommendationAlgorithmServiceProvider().GetService(
-                    Application.persistentDataPath + "/PerformanceFitting/PerformanceFittingDB.xlsx", new EncryptionController().GetKey(true));
-#pragma warning restore CS0618
-                var response = algorithm.GenerateClubRecommendationsAsync(new GamerInput
+                inventory.Add(driver);
+                SessionWithShots.Wait(facade.CreatePlayer("fitter"));
+                try
                 {
-                    ClubReferenceId = "C10", BallSpeed_mps = 67, ClubSpeed_mps = 44.7, LaunchAngle_deg = 11, TotalSpin_rpm = 2900, Loft_deg = 10.5,
-                    Handicap = 10, Handedness = Handedness.RightHanded, NumberOfDesiredPredictions = 10,
-                }, SortBy.TotalDistance).AsTask().GetAwaiter().GetResult();
-                var recommended = response.ClubRecommendations.ToList();
-                Assert.NotEmpty(recommended);
-                Assert.All(recommended, club => Assert.NotNull(questionnaire.GetClubItemData(club.ClubHeadReferenceId)));
+                    AppScreens.Play("SIGNATURE FIT");
+                    var fit = (SignatureFitState)ServiceLocator.Instance.AppWorkflowManager.GetState();
+                    var selection = uiManager.GetElement<PlayerSelectionPage>().GetPageComponent<PlayerSelectionPageComponent>().GetPlayerSelectionComponent();
+                    // The player's row selects the player (its toggle calls the selection component); Next starts the fit.
+                    selection.SetSelectedPlayer(AppScene.Wait(facade.FetchPlayerByUsernameAsync("fitter")));
+                    AppScreens.Field<Button>(selection, "_nextButton").onClick.Invoke();
+                    AppScene.Frames(10);
+                    AppScreens.Field<Button>(uiManager.GetElement<PerformanceFittingInformationPage>().GetPageComponent<PerformanceFittingInformationPageComponent>(), "_okButton").onClick.Invoke();
+                    AppScene.Frames(10);
+
+                    // The questionnaire's panels, one at a time on its page; a panel's answers are the buttons in its host.
+                    var page = uiManager.GetElement<PerformanceFittingPage>().GetPageComponent<PerformanceFitMain>();
+                    T Panel<T>() where T : Component => page.GetHost().GetComponentInChildren<T>();
+                    T[] Answers<T>(Component panel) => AppScreens.Field<Transform>(panel, "_host").GetComponentsInChildren<T>();
+                    void Press(Component answer, string button = "_button")
+                    {
+                        AppScreens.Field<Button>(answer, button).onClick.Invoke();
+                        AppScene.Frames(2);
+                    }
+
+                    var handicap = Panel<PerformanceFitHandicapInput>();
+                    AppScreens.Field<TMP_InputField>(handicap, "_inputField").text = "5";
+                    Press(handicap, "_nextButton");
+                    Press(Answers<ClubCategorySelectionButton>(Panel<PerformanceFitClubCategory>()).First());
+                    var brands = Answers<ClubBrandSelectionButton>(Panel<PerformanceFitClubBrand>());
+                    Assert.Equal(new[] { "Acme", "Birdie", "Condor", "Dunlin" }, brands.Select(brand => AppScreens.Field<TMP_Text>(brand, "_label").text));
+                    Press(brands.First());
+                    var models = Answers<ClubModelSelectionButton>(Panel<PerformanceFitClubModel>());
+                    Assert.Equal(new[] { "Alpha", "Alpha HL" }, models.Select(model => AppScreens.Field<TMP_Text>(model, "_label").text));
+                    Press(models.First());
+                    Press(Answers<ClubDriverLoftSelectionButton>(Panel<PerformanceFitDriverLoft>()).First());
+                    Press(Panel<PerformanceFitDriverFlex>(), "_dontKnowButton");
+                    Press(Panel<PerformanceFitShotHeight>(), "_dontKnowButton");
+                    Press(Panel<PerformanceFitShotHeightDesired>(), "_dontKnowButton");
+                    Press(Panel<PerformanceFitDirectionTendency>(), "_dontKnowButton");
+                    Press(Panel<PerformanceFitDirectionTendencyDesired>(), "_dontKnowButton");
+                    Press(Panel<PerformanceFitShotShape>(), "_dontKnowButton");
+                    Press(Panel<PerformanceFitShotShapeDesired>(), "_dontKnowButton");
+                    Press(Panel<PerformanceFitPrimaryObjective>(), "_dontKnowButton");
+                    Press(Answers<AestheticsSelectionButton>(Panel<PerformanceFitDriverAesthetics>()).First());
+                    // No brand excluded: the next button the panel puts in the page's footer.
+                    page.GetFooterHost.GetComponentInChildren<Button>().onClick.Invoke();
+                    AppScene.Frames(2);
+                    var results = Panel<PerformanceFitDisplayResults>();
+                    Assert.Equal(new[] { "Driver", "Acme", "Alpha" }, new[] { "_categoryText", "_brandText", "_modelText" }.Select(text => AppScreens.Field<TMP_Text>(results, text).text));
+
+#pragma warning disable CS0618 // the overload the app calls
+                    var response = fit.RecommendationAlgorithm.GenerateClubRecommendationsAsync(new GamerInput
+                    {
+                        ClubReferenceId = "C10", BallSpeed_mps = 67, ClubSpeed_mps = 44.7, LaunchAngle_deg = 11, TotalSpin_rpm = 2900, Loft_deg = 10.5,
+                        Handicap = 10, Handedness = Handedness.RightHanded, NumberOfDesiredPredictions = 10,
+                    }, SortBy.TotalDistance).AsTask().GetAwaiter().GetResult();
+#pragma warning restore CS0618
+                    var recommended = response.ClubRecommendations.ToList();
+                    Assert.NotEmpty(recommended);
+                    Assert.All(recommended, club => Assert.NotNull(fit.GetQuestionnaireDataFacade().GetClubItemData(club.ClubHeadReferenceId)));
+
+                    // The results' category button goes back to the club question, the page's back button to the first and out of
+                    // the fit, to the main menu.
+                    Press(results, "_categoryButton");
+                    AppScreens.Field<Button>(page, "_backButton").onClick.Invoke();
+                    AppScene.Frames(2);
+                    AppScreens.Field<Button>(page, "_backButton").onClick.Invoke();
+                    AppScene.Frames(2);
+                    Assert.IsType<AppMenuState>(ServiceLocator.Instance.AppWorkflowManager.GetState());
+                }
+                finally
+                {
+                    inventory.Remove(driver);
+                    menu.RemoveSfe();
+                }
             });
         }
     }
