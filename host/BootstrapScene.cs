@@ -198,6 +198,15 @@ namespace Host
             ScenePlaceholders.Within(mainMenu, "Carousel", cards.Append("DropShadow").ToArray());
             ScenePlaceholders.Child(mainMenu, cards);
 
+            // The range session that the main menu's Play button starts on performance analysis. Its second screen lists its
+            // data tiles by position: the children of its top-left and bottom-right panels (it reads six) and of its
+            // customizable panel (two), each with a data tile, and the tiles' view on the page.
+            var secondScreen = canvases["Canvas-AdditionalInformation-Display2"];
+            foreach (var (panel, tiles) in new[] { ("DataTilePanel/TopLeft", 3), ("DataTilePanel/BottomRight", 3), ("CustomizableDataTilePanel", 2) })
+                for (var i = 0; i < tiles; i++)
+                    ScenePlaceholders.Carrying<DataTileComponent>(ScenePlaceholders.At(secondScreen, $"Panel-Background/{panel}/{i}"));
+            ScenePlaceholders.Carrying<DataTileView>(secondScreen);
+
             // What the lines look up on the objects that serialized references hold.
             foreach (var (owner, field, type) in ReferenceParts)
                 foreach (Component component in UnityEngine.Object.FindObjectsOfType(owner, true))
