@@ -62,7 +62,8 @@ namespace Host
             var sceneContext = context.AddComponent<SceneContext>();
             var global = context.AddComponent<Zenject.Installers.GlobalInstaller>();
             Set(global, "_saveLibrary", saveLibrary);
-            Set(global, "_viewLibrary", Blank<ViewLibrary>());
+            var viewLibrary = Asset<ViewLibrary>("ViewLibrary");
+            Set(global, "_viewLibrary", viewLibrary);
             Set(global, "_clubLibrary", Asset<Zenlanix.DataStructures.Club.ClubLibrary>("ClubLibrary"));
             Set(global, "_uiColorSettings", Blank<Zenlanix.Global.Settings.UIColorSettings>());
             Set(global, "_clubsAndTagsSelectionMenuColorSettings", Blank<Zenlanix.Global.Settings.ClubsAndTagsSelectionMenuColorSettings>());
@@ -206,6 +207,13 @@ namespace Host
                 for (var i = 0; i < tiles; i++)
                     ScenePlaceholders.Carrying<DataTileComponent>(ScenePlaceholders.At(secondScreen, $"Panel-Background/{panel}/{i}"));
             ScenePlaceholders.Carrying<DataTileView>(secondScreen);
+            // The views that the layout container swaps in are blank prefabs.
+            foreach (var view in (Zenlanix.Workflows.ConfiguredView[])typeof(ViewLibrary).GetField("views", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(viewLibrary))
+            {
+                var prefab = new GameObject(view.GetName());
+                prefab.SetActive(false);
+                Set(view, "viewPrefab", prefab);
+            }
 
             // What the lines look up on the objects that serialized references hold.
             foreach (var (owner, field, type) in ReferenceParts)
@@ -218,6 +226,9 @@ namespace Host
             foreach (var (owner, field, count) in IndexedParts)
                 foreach (Component component in UnityEngine.Object.FindObjectsOfType(owner, true))
                     ScenePlaceholders.Elements(component, field, count);
+            foreach (var (type, key) in SaveKeys)
+                foreach (Component component in UnityEngine.Object.FindObjectsOfType(type, true))
+                    typeof(SaveDataModelComponent).GetField("saveDataModelGuid", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(component, key);
             // A tab group selects its tab at sibling index 0 when it wakes (and a theme change recolours the selected tab): one
             // blank tab there (its target graphic the image it requires), in its list of tabs, with the view it shows for the
             // tab's position left empty (skipped).
@@ -264,6 +275,15 @@ namespace Host
             ("Canvas-AdditionalInformation-Display2", "Panel-Background/DataTilePanel/TopLeft", null),
             ("Canvas-AdditionalInformation-Display2", "Panel-Background/DataTilePanel/BottomRight", null),
             ("Canvas-AdditionalInformation-Display2", "Panel-Background/CustomizableDataTilePanel", null),
+            ("Canvas-DefaultLayout", "", typeof(Canvas)),
+            ("Canvas-DefaultLayout", "", typeof(Zenlanix.UiManagment.PageComponents.DefaultLayoutPageComponent)),
+        };
+
+        // The save keys that the scene gives its save data components: (component, the key of its model).
+        private static readonly (Type Component, string Key)[] SaveKeys =
+        {
+            (typeof(Zenlanix.Saving.Components.ClubConfigDataModelComponent), SystemGuids.ClubConfig),
+            (typeof(Zenlanix.Saving.Components.IsoConfigDataModelComponent), SystemGuids.IsoConfigGuid),
         };
 
         // What the start finds by type on the objects that serialized references hold: (component, its field, component found there).
@@ -288,6 +308,9 @@ namespace Host
             (typeof(UniversalHeaderComponent), "_headerBackground", typeof(Zenlanix.ColorChangeSystem.Components.ChangeColorComponent)),
             (typeof(UniversalHeaderComponent), "_dropdownIcon", typeof(Zenlanix.ColorChangeSystem.Components.ChangeColorComponent)),
             (typeof(UniversalHeaderComponent), "_dropdownText", typeof(Zenlanix.ColorChangeSystem.Components.ChangeColorComponent)),
+            // The layout container initialises the club and isometric settings of the view it swaps in.
+            (typeof(Zenlanix.UiManagment.PageComponents.DefaultLayoutPageComponent), "layoutContainerComponent", typeof(Zenlanix.Saving.Components.ClubConfigDataModelComponent)),
+            (typeof(Zenlanix.UiManagment.PageComponents.DefaultLayoutPageComponent), "layoutContainerComponent", typeof(Zenlanix.Saving.Components.IsoConfigDataModelComponent)),
         };
 
         // The serialized lists that the start indexes: (component, its field, one blank element per index the code reads).

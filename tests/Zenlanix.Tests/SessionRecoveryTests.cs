@@ -1,6 +1,10 @@
 using System.Linq;
+using System.Reflection;
+using Assets.Scripts.Zenlanix.Workflow.WorkflowStates;
 using DataSystem;
+using UnityEngine;
 using Xunit;
+using Zenlanix.UiManagment.PageComponents;
 
 namespace Zenlanix.Tests
 {
@@ -12,29 +16,44 @@ namespace Zenlanix.Tests
         public SessionRecoveryTests(AppScene app) { _app = app; }
 
         [Fact]
-        public void A_session_left_unfinished_is_recovered_with_its_shots()
+        public void A_session_left_unfinished_is_recovered_with_its_shots_by_the_next_starts_prompt()
         {
             _app.Main(() =>
             {
                 var facade = _app.Scene.Context.Container.Resolve<DataSystemFacade>();
                 var left = SessionWithShots.Record(facade, "Recovery player", "7 Iron", 90f, 94f, 98f);
+                var prompt = (GameObject)null;
                 try
                 {
-                    // What the crash prompt's recovery reads: the most recent player, then its last session.
-                    var recovery = _app.Scene.Context.Container.Resolve<SessionRecoverManager>();
-                    var player = AppScene.Wait(recovery.RecoverRecentPlayer());
-                    var recovered = recovery.RecoverSession(player);
+                    // The range records the quit as not done (a bool's text) until the session is ended.
+                    Assert.Equal("False", PlayerPrefs.GetString("LastQuit"));
 
+                    // The next start's recovery page, a copy of the scene's: it checks for the session a second after it starts
+                    // and shows its prompt; its recover button brings the player's last session back from storage.
+                    var canvas = Object.FindObjectOfType<UIScreenCollector>().GetCanvas("Canvas-SessionRecovery");
+                    canvas.SetActive(true);
+                    prompt = _app.Scene.Context.Container.InstantiatePrefab(canvas, canvas.transform.parent);
+                    AppScene.Frames(120);
+                    var page = prompt.GetComponent<SessionRecoveryPageComponent>();
+                    Assert.True(Field<GameObject>(page, "childPanel").activeSelf && Field<GameObject>(page, "blockerPanel").activeSelf);
+                    page.OnStartRecoveryButtonClick();
+                    MainMenuPlay.Until(() => facade.GetActiveSession() is { } session && session != left);
+
+                    var recovered = facade.GetActiveSession();
                     Assert.Equal(left.Id, recovered.Id);
-                    Assert.Equal(3, recovered.ShotGroups.Single().Shots.Count);
-                    Assert.Equal(left.ShotGroups.Single().Shots.Select(s => s.BallData.BallSpeed_MS), recovered.ShotGroups.Single().Shots.Select(s => s.BallData.BallSpeed_MS));
+                    var shots = recovered.ShotGroups.Single(group => group.ClubName == "7 Iron").Shots;
+                    Assert.Equal(left.ShotGroups.Single(group => group.ClubName == "7 Iron").Shots.Select(s => s.BallData.BallSpeed_MS), shots.Select(s => s.BallData.BallSpeed_MS));
+                    Assert.True(ServiceLocator.Instance.AppWorkflowManager.CheckState<ActiveSessionState>());
                 }
                 finally
                 {
+                    if (prompt != null) Object.Destroy(prompt);
                     SessionWithShots.End(facade);
                 }
             });
         }
+
+        private static T Field<T>(object owner, string name) => (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
 
         [Fact]
         public void The_session_library_lists_a_recorded_session_with_its_shots_and_club()

@@ -9,10 +9,11 @@ using Zenlanix.EventSystem;
 namespace Zenlanix.Tests
 {
     /// <summary>
-    /// For the session tests: a session started as the main menu's range button starts one (PlayerSelectionController's new
-    /// session: a new active player, the session, its first group, and the active-session state, which lets shots in), the
-    /// group of a club as the club selection menu adds it, shots fed as the development toolbar feeds them (the data manager
-    /// numbers them and adds them to the active group), and the session ended as the end-session dialog ends it.
+    /// For the session tests: a session started as a user starts one (the player's account signed in, then the main menu's
+    /// Play button on performance analysis: the range's new session for the account's player, with its driver's group, in the
+    /// active-session state, which lets shots in), the group of another club as the club selection menu adds it, shots fed as
+    /// the development toolbar feeds them (the data manager numbers them and adds them to the active group), and the session
+    /// ended as the end-session dialog ends it.
     /// </summary>
     internal static class SessionWithShots
     {
@@ -44,12 +45,20 @@ namespace Zenlanix.Tests
             }
         }
 
+        /// <summary>The player's account signed in, then Play on performance analysis: the range's session, with its driver's
+        /// group; another club's group selected in its place.</summary>
         public static ShotGroup Start(DataSystemFacade facade, string playerName, string clubName)
         {
-            Wait(facade.CreatePlayer(playerName, setAsActive: true));
-            Wait(facade.AddSessionToDbAndCloud(facade.GetTempSession(), true));
-            ServiceLocator.Instance.AppWorkflowManager.SetState<ActiveSessionState>();
-            return Select(facade, clubName);
+            MainMenuPlay.SignIn(playerName);
+            MainMenuPlay.Play("PERFORMANCE ANALYSIS");
+            // Until the range has stored its driver's group (and made it the active one).
+            MainMenuPlay.Until(() => facade.GetActiveSession()?.ShotGroups.Count == 1 && facade.GetActiveShotGroup()?.Id > 0);
+            var driver = facade.GetActiveSession().ShotGroups.Single();
+            if (driver.ClubName == clubName) return driver;
+            var group = Select(facade, clubName);
+            // The session drops the driver's group, left empty, once the other club's group is added.
+            MainMenuPlay.Until(() => facade.GetActiveSession().ShotGroups.Count == 1);
+            return group;
         }
 
         /// <summary>The selected club's group, added to the session and made active.</summary>
