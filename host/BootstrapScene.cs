@@ -114,6 +114,8 @@ namespace Host
                 var part = path == "" ? canvases[canvas] : ScenePlaceholders.At(canvases[canvas], path);
                 if (type != null) ScenePlaceholders.Carrying(part, type);
             }
+            // The default layout's save key: its layout's model.
+            Set(canvases["Canvas-DefaultLayout"].GetComponent<Zenlanix.Saving.Components.LayoutDataModelComponent>(), "saveDataModelGuid", SystemGuids.LayoutConfigDataModelGuid);
             // The second screen's club views, which its page finds by position as children 2 to 5 of the club panel.
             for (var i = 0; i < 6; i++)
             {
@@ -198,6 +200,9 @@ namespace Host
             ScenePlaceholders.Within(mainMenu, "Carousel", cards.Append("DropShadow").ToArray());
             ScenePlaceholders.Child(mainMenu, cards);
 
+            // The end-session dialog, a page made on demand from its canvas in Resources.
+            ScenePlaceholders.Carrying<Zenlanix.UiManagment.PageComponents.EndSessionDialogPageComponent>(ScenePlaceholders.Prefab("Prefabs/OldUiSystem/" + nameof(Zenlanix.UiManagment.Pages.EndSessionDialog)));
+
             // What the lines look up on the objects that serialized references hold.
             foreach (var (owner, field, type) in ReferenceParts)
                 foreach (Component component in UnityEngine.Object.FindObjectsOfType(owner, true))
@@ -255,6 +260,7 @@ namespace Host
             ("Canvas-AdditionalInformation-Display2", "Panel-Background/DataTilePanel/TopLeft", null),
             ("Canvas-AdditionalInformation-Display2", "Panel-Background/DataTilePanel/BottomRight", null),
             ("Canvas-AdditionalInformation-Display2", "Panel-Background/CustomizableDataTilePanel", null),
+            ("Canvas-DefaultLayout", "", typeof(Zenlanix.Saving.Components.LayoutDataModelComponent)),
         };
 
         // What the start finds by type on the objects that serialized references hold: (component, its field, component found there).
@@ -281,6 +287,13 @@ namespace Host
             (typeof(UniversalHeaderComponent), "_dropdownText", typeof(Zenlanix.ColorChangeSystem.Components.ChangeColorComponent)),
         };
 
+        // The serialized references that the scene leaves unset, where a line takes another object when one is null: (component, its field).
+        internal static readonly (Type Owner, string Field)[] UnsetReferences =
+        {
+            // The end-session dialog saves the layout of the default layout page's component.
+            (typeof(Zenlanix.UiManagment.PageComponents.EndSessionDialogPageComponent), "layoutContainerComponent"),
+        };
+
         // The serialized lists that the start indexes: (component, its field, one blank element per index the code reads).
         private static readonly (Type Owner, string Field, int Count)[] IndexedParts =
         {
@@ -289,6 +302,8 @@ namespace Host
             (typeof(Settings.Room.RoomConfigPanelController), "_deviceImages", Enum.GetValues<Zenlanix.SDK.SDKDataModel.DeviceType>().Length),
             // Each theme's colour: 0 white, 1 dark.
             (typeof(Zenlanix.ColorChangeSystem.Components.ChangeColorComponent), "Colors", 2),
+            // Each theme's sprite: 0 white, 1 dark (the header shows the last on the main menu).
+            (typeof(Zenlanix.ColorChangeSystem.Components.ChangeColorComponent), "Sprites", 2),
         };
 
         /// <summary>The crash-reporting package's start, with the runtime configuration asset the app ships; off without SENTRY_DSN.</summary>
@@ -389,8 +404,9 @@ namespace Host
         // What the engine does when it loads a scene: sets the serialized field from the scene's data.
         public static void Set(object target, string field, object value)
         {
-            var info = target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-            info.SetValue(target, value);
+            var type = target.GetType();
+            while (type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public) == null) type = type.BaseType;
+            type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
         }
     }
 }

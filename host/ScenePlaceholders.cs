@@ -1,8 +1,9 @@
 // Blank scene objects as the engine would load them from a scene that held them with no content: an object the start
 // finds by name or path is a blank object of that name at that path; a component it finds on one is there, each of the
 // component's serialized references (the app's and the UI's) holding a blank object that carries the reference's type
-// (filled the same way in turn) or a blank asset, and each serialized array or list empty, or with a blank element for
-// each index the start reads. No texts, colours, art or layouts.
+// (filled the same way in turn) or a blank asset, or unset
+// where the scene leaves it so (BootstrapScene.UnsetReferences), and each serialized array or list empty, or with a
+// blank element for each index the start reads. No texts, colours, art or layouts.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -123,7 +124,7 @@ namespace Host
                 {
                     var value = field.GetValue(component);
                     var serialized = field.IsPublic && !field.IsNotSerialized || field.IsDefined(typeof(SerializeField));
-                    if (!serialized || (value is UnityEngine.Object o ? o != null : value != null))
+                    if (!serialized || (value is UnityEngine.Object o ? o != null : value != null) || Array.IndexOf(BootstrapScene.UnsetReferences, (type, field.Name)) >= 0)
                         continue;
                     var fieldType = field.FieldType;
                     if (fieldType.IsArray)

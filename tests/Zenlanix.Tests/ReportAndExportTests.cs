@@ -51,7 +51,7 @@ namespace Zenlanix.Tests
                 }
                 finally
                 {
-                    SessionWithShots.End(facade);
+                    SessionWithShots.End();
                 }
             });
         }
@@ -81,7 +81,7 @@ namespace Zenlanix.Tests
                 finally
                 {
                     System.Environment.SetEnvironmentVariable("SFB_SAVE_PATH", null);
-                    SessionWithShots.End(facade);
+                    SessionWithShots.End();
                 }
             });
         }

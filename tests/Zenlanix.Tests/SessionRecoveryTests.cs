@@ -31,7 +31,7 @@ namespace Zenlanix.Tests
                 }
                 finally
                 {
-                    SessionWithShots.End(facade);
+                    SessionWithShots.End();
                 }
             });
         }
@@ -55,7 +55,7 @@ namespace Zenlanix.Tests
                 }
                 finally
                 {
-                    SessionWithShots.End(facade);
+                    SessionWithShots.End();
                 }
             });
         }

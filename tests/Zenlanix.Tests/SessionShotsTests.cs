@@ -4,6 +4,8 @@ using System.Linq;
 using DataSystem;
 using Xunit;
 using Zenlanix.Repositories;
+using UniRx;
+using UnityEngine.UIElements;
 using Zenlanix.UnitDisplay;
 
 namespace Zenlanix.Tests
@@ -62,7 +64,7 @@ namespace Zenlanix.Tests
                 }
                 finally
                 {
-                    SessionWithShots.End(Facade);
+                    SessionWithShots.End();
                 }
             });
         }
@@ -93,7 +95,7 @@ namespace Zenlanix.Tests
                 }
                 finally
                 {
-                    SessionWithShots.End(Facade);
+                    SessionWithShots.End();
                 }
             });
         }
@@ -128,18 +130,23 @@ namespace Zenlanix.Tests
                 }
                 finally
                 {
-                    SessionWithShots.End(Facade);
+                    SessionWithShots.End();
                 }
             });
         }
 
         [Fact]
-        public void A_session_that_has_ended_takes_no_more_shots()
+        public void The_end_session_dialogs_confirm_ends_the_session_and_shows_the_main_menu()
         {
             _app.Main(() =>
             {
                 var group = SessionWithShots.Start(Facade, "Ended player", "7i");
-                SessionWithShots.End(Facade);
+                var shown = new List<string>();
+                using (_app.Scene.Context.Container.Resolve<Zenlanix.UiManagment.UiManager>().OnShowComponentViewObservable.Subscribe(shown.Add))
+                    SessionWithShots.End();
+                Assert.Contains("Canvas-MainMenu", shown.Skip(1));
+                var menu = UnityEngine.Object.FindObjectOfType<Zenlanix.Components.Popups.MainMenuController>().GetComponent<UIDocument>();
+                Assert.Equal(PickingMode.Position, menu.rootVisualElement.Q("PlayButton").pickingMode);
                 Assert.False(ServiceLocator.Instance.AppWorkflowManager.shotProcessor.IsHittingEnabled);
                 ToolbarShots.Feed(ToolbarShots.Launch(150f, 11f, 2600f));
                 Assert.Empty(group.Shots);

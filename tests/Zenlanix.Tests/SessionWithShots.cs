@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using Assets.Scripts.Zenlanix.Workflow.WorkflowStates;
 using DataSystem;
@@ -61,14 +62,18 @@ namespace Zenlanix.Tests
             return group;
         }
 
-        /// <summary>Ends the test's session as the dialog does: the session's end and the main menu announced, no session active, the menu state.</summary>
-        public static void End(DataSystemFacade facade)
+        /// <summary>Ends the test's session as the user does: the header's back-to-main-menu button opens the end-session dialog, whose confirm ends it.</summary>
+        public static void End()
         {
-            EventManager.Instance.Invoke<OnSessionEndedEvent>();
-            EventManager.Instance.Invoke<OnShowMainMenuEvent>();
-            facade.SetActiveSession(null, false);
-            ServiceLocator.Instance.AppWorkflowManager.SetState<AppMenuState>();
+            var pages = Zenlanix.UiManagment.Service.PagesController.Instance;
+            var header = pages.GetElement<Zenlanix.UiManagment.Pages.UniversalHeaderPage>().GetPageComponent<UniversalHeaderComponent>();
+            Field<UnityEngine.GameObject>(header, "_backToMainButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            var dialog = pages.GetElement<Zenlanix.UiManagment.Pages.EndSessionDialog>().GetPageComponent<Zenlanix.UiManagment.PageComponents.EndSessionDialogPageComponent>();
+            Field<UnityEngine.UI.Button>(dialog, "_confirmButton").onClick.Invoke();
+            AppScene.Frames(2);
         }
+
+        private static T Field<T>(object owner, string name) => (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
 
         public static void Wait(Task task) => AppScene.Wait(task.ContinueWith(t => { t.GetAwaiter().GetResult(); return 0; }));
     }
