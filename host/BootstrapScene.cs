@@ -63,7 +63,8 @@ namespace Host
             var global = context.AddComponent<Zenject.Installers.GlobalInstaller>();
             Set(global, "_saveLibrary", saveLibrary);
             Set(global, "_viewLibrary", Blank<ViewLibrary>());
-            Set(global, "_clubLibrary", Asset<Zenlanix.DataStructures.Club.ClubLibrary>("ClubLibrary"));
+            var clubLibrary = Asset<Zenlanix.DataStructures.Club.ClubLibrary>("ClubLibrary");
+            Set(global, "_clubLibrary", clubLibrary);
             Set(global, "_uiColorSettings", Blank<Zenlanix.Global.Settings.UIColorSettings>());
             Set(global, "_clubsAndTagsSelectionMenuColorSettings", Blank<Zenlanix.Global.Settings.ClubsAndTagsSelectionMenuColorSettings>());
             var fsx = context.AddComponent<FSXInstaller>();
@@ -200,6 +201,11 @@ namespace Host
             ScenePlaceholders.Within(mainMenu, "Carousel", cards.Append("DropShadow").ToArray());
             ScenePlaceholders.Child(mainMenu, cards);
 
+            // The session browser (the main menu's session history): its club filter's tree names the groups of the club
+            // library the app ships.
+            foreach (var clubTree in UnityEngine.Object.FindObjectsOfType<ClubLibraryPathTreeController>(true))
+                Set(clubTree, "clubLibrary", clubLibrary);
+
             // The end-session dialog, a page made on demand from its canvas in Resources.
             ScenePlaceholders.Carrying<Zenlanix.UiManagment.PageComponents.EndSessionDialogPageComponent>(ScenePlaceholders.Prefab("Prefabs/OldUiSystem/" + nameof(Zenlanix.UiManagment.Pages.EndSessionDialog)));
 
@@ -230,6 +236,9 @@ namespace Host
             // locator that the other components' OnEnable read), then the rest.
             foreach (var root in Roots.OrderBy(r => r == context ? 0 : r == initializer.gameObject ? 1 : 2))
                 step($"Awake/OnEnable of {root.name}", () => root.SetActive(true));
+            // The session browser shows only when the app opens it (its page's SetActive): hidden once its canvas is registered
+            // (the UI manager takes only active canvases) and has woken.
+            canvases["Canvas-SessionLibraryBrowser"].SetActive(false);
             return new Opened { DataDir = dataDir, Cloud = cloud, Context = sceneContext, Initializer = initializer };
         }
 
@@ -261,6 +270,8 @@ namespace Host
             ("Canvas-AdditionalInformation-Display2", "Panel-Background/DataTilePanel/BottomRight", null),
             ("Canvas-AdditionalInformation-Display2", "Panel-Background/CustomizableDataTilePanel", null),
             ("Canvas-DefaultLayout", "", typeof(Zenlanix.Saving.Components.LayoutDataModelComponent)),
+            ("Canvas-SessionLibraryBrowser", "", typeof(Zenlanix.UiManagment.PageComponents.SessionBrowserPageComponent)),
+            ("Canvas-SessionLibraryBrowser", "", typeof(SessionLoadingScrollRectController)),
         };
 
         // What the start finds by type on the objects that serialized references hold: (component, its field, component found there).
@@ -285,6 +296,7 @@ namespace Host
             (typeof(UniversalHeaderComponent), "_headerBackground", typeof(Zenlanix.ColorChangeSystem.Components.ChangeColorComponent)),
             (typeof(UniversalHeaderComponent), "_dropdownIcon", typeof(Zenlanix.ColorChangeSystem.Components.ChangeColorComponent)),
             (typeof(UniversalHeaderComponent), "_dropdownText", typeof(Zenlanix.ColorChangeSystem.Components.ChangeColorComponent)),
+            (typeof(SessionLoadingScrollRectController), "_sessionButton", typeof(Data.Session.UI.SessionButtonComponent)),
         };
 
         // The serialized references that the scene leaves unset, where a line takes another object when one is null: (component, its field).
@@ -292,6 +304,13 @@ namespace Host
         {
             // The end-session dialog saves the layout of the default layout page's component.
             (typeof(Zenlanix.UiManagment.PageComponents.EndSessionDialogPageComponent), "layoutContainerComponent"),
+        };
+
+        // The serialized references that hold a prefab the app copies (each copy with its own parts): (component, its field).
+        internal static readonly (Type Owner, string Field)[] PrefabReferences =
+        {
+            // The session browser's rows.
+            (typeof(SessionLoadingScrollRectController), "_sessionButton"),
         };
 
         // The serialized lists that the start indexes: (component, its field, one blank element per index the code reads).

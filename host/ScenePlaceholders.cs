@@ -1,9 +1,10 @@
 // Blank scene objects as the engine would load them from a scene that held them with no content: an object the start
 // finds by name or path is a blank object of that name at that path; a component it finds on one is there, each of the
 // component's serialized references (the app's and the UI's) holding a blank object that carries the reference's type
-// (filled the same way in turn) or a blank asset, or unset
-// where the scene leaves it so (BootstrapScene.UnsetReferences), and each serialized array or list empty, or with a
-// blank element for each index the start reads. No texts, colours, art or layouts.
+// (filled the same way in turn; a reference back to a component being filled points at it), a blank prefab where it
+// holds one the app copies (BootstrapScene.PrefabReferences), a blank asset, or nothing where the scene leaves it unset
+// (BootstrapScene.UnsetReferences); each serialized array or list is empty, or has a blank element for each index the
+// start reads. No texts, colours, art or layouts.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -37,8 +38,16 @@ namespace Host
         {
             var prefab = Resources.Load<GameObject>(path);
             if (prefab != null) return prefab;
-            prefab = new GameObject(System.IO.Path.GetFileName(path));
+            prefab = Asset(System.IO.Path.GetFileName(path));
             Resources.Register(path, prefab);
+            return prefab;
+        }
+
+        // A blank prefab (the blank objects of its references are made inside it); one a serialized reference holds is not in Resources.
+        private static GameObject Asset(string name)
+        {
+            var prefab = new GameObject(name);
+            prefab.MarkAsAsset();
             Prefabs.Add(prefab);
             return prefab;
         }
@@ -46,9 +55,10 @@ namespace Host
         /// <summary>The component of the type on the object, added and filled with blank references if it is not there.</summary>
         public static T Carrying<T>(GameObject gameObject) where T : Component => (T)Carrying(gameObject, typeof(T));
 
-        public static Component Carrying(GameObject gameObject, Type type) => Carrying(gameObject, type, new HashSet<Type>());
+        public static Component Carrying(GameObject gameObject, Type type) => Carrying(gameObject, type, new Dictionary<Type, Component>());
 
-        private static Component Carrying(GameObject gameObject, Type type, HashSet<Type> filling)
+        // filling: the components whose references are being filled, by type (a reference back to one points at it).
+        private static Component Carrying(GameObject gameObject, Type type, Dictionary<Type, Component> filling)
         {
             var component = gameObject.GetComponent(type);
             if (component != null) return component;
@@ -60,7 +70,7 @@ namespace Host
             // A UI Toolkit view's document holds a blank element for each of its [Q] members: the member's type under its name.
             if (component is Zenlanix.Tools.UI.Base.UITKElementBase)
                 Elements(Carrying<UnityEngine.UIElements.UIDocument>(gameObject), type);
-            if (filling.Add(type))
+            if (filling.TryAdd(type, component))
             {
                 Fill(component, filling);
                 filling.Remove(type);
@@ -115,7 +125,7 @@ namespace Host
         private static UnityEngine.UIElements.VisualTreeAsset Tree(GameObject view) => (UnityEngine.UIElements.VisualTreeAsset)typeof(UnityEngine.UIElements.UIDocument)
             .GetField("sourceAsset", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view.GetComponent<UnityEngine.UIElements.UIDocument>());
 
-        private static void Fill(Component component, HashSet<Type> filling)
+        private static void Fill(Component component, Dictionary<Type, Component> filling)
         {
             var holder = Prefabs.Contains(component.transform.root.gameObject) ? component.transform.root : References.transform;
             // The app's components and the UI's (uGUI's, such as a toggle's graphic).
@@ -132,9 +142,11 @@ namespace Host
                     else if (fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(List<>))
                         field.SetValue(component, (IList)Activator.CreateInstance(fieldType));
                     else if (fieldType == typeof(GameObject))
-                        field.SetValue(component, Child(holder, field.Name));
+                        field.SetValue(component, Array.IndexOf(BootstrapScene.PrefabReferences, (type, field.Name)) >= 0 ? Asset(field.Name) : Child(holder, field.Name));
                     else if (typeof(Component).IsAssignableFrom(fieldType) && component.gameObject.GetComponent(fieldType) is Component own && own != null)
                         field.SetValue(component, own);
+                    else if (filling.TryGetValue(fieldType, out var filled))
+                        field.SetValue(component, filled);
                     else if (typeof(Component).IsAssignableFrom(fieldType) && (!fieldType.IsAbstract || Concrete.TryGetValue(fieldType, out fieldType)))
                         field.SetValue(component, Carrying(Child(holder, field.Name), fieldType, filling));
                     else if (typeof(ScriptableObject).IsAssignableFrom(fieldType) && !fieldType.IsAbstract)

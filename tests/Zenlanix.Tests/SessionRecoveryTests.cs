@@ -35,29 +35,5 @@ namespace Zenlanix.Tests
                 }
             });
         }
-
-        [Fact]
-        public void The_session_library_lists_a_recorded_session_with_its_shots_and_club()
-        {
-            _app.Main(() =>
-            {
-                var facade = _app.Scene.Context.Container.Resolve<DataSystemFacade>();
-                var recorded = SessionWithShots.Record(facade, "Library player", "9 Iron", 70f, 72f);
-                try
-                {
-                    // What the session browser lists.
-                    var library = _app.Scene.Context.Container.Resolve<SessionCoordinatorLoadingController>();
-                    var listed = AppScene.Wait(library.FetchSessions()).Single(s => s.Id == recorded.Id);
-
-                    Assert.Equal("Library player", listed.PlayerName);
-                    Assert.Equal(2, listed.ShotCount);
-                    Assert.Equal(new[] { "9 Iron" }, listed.Clubs);
-                }
-                finally
-                {
-                    SessionWithShots.End();
-                }
-            });
-        }
     }
 }

@@ -52,7 +52,8 @@ namespace UnityEngine
         // a prefab asset: outside every scene, so it never wakes; its copies do
         internal bool m_IsAsset;
 
-        internal void MarkAsAsset()
+        /// <summary>For a host: makes this root object built in code a prefab asset (as Resources.Register does for one it registers by path).</summary>
+        public void MarkAsAsset()
         {
             if (m_Transform.parent != null || m_IsAsset) return;
             bool was = activeInHierarchy;

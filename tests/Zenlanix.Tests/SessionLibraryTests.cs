@@ -1,0 +1,63 @@
+using System;
+using System.Linq;
+using System.Threading;
+using Data.Session.UI;
+using DataSystem;
+using TMPro;
+using UnityEngine.UI;
+using Xunit;
+using Zenlanix.UiManagment.PageComponents;
+using Zenlanix.UiManagment.Pages;
+
+namespace Zenlanix.Tests
+{
+    [Collection(App.Name)]
+    public class SessionLibraryTests
+    {
+        private readonly AppScene _app;
+
+        public SessionLibraryTests(AppScene app) { _app = app; }
+
+        [Fact]
+        public void The_session_history_lists_a_recorded_session_and_opens_it_with_its_shots_and_club()
+        {
+            _app.Main(() =>
+            {
+                var facade = _app.Scene.Context.Container.Resolve<DataSystemFacade>();
+                var recorded = SessionWithShots.Record(facade, "Library player", "9 Iron", 70f, 72f);
+                SessionWithShots.End();
+                try
+                {
+                    MainMenuButtons.Play("SESSION HISTORY");
+                    SessionButtonComponent row = null;
+                    Until(() => (row = UnityEngine.Object.FindObjectsOfType<SessionButtonComponent>().SingleOrDefault(r => r.name == "Session #" + recorded.Id)) != null);
+                    Assert.Equal(new[] { "Library player", "2", "9 Iron" }, new[] { "_playerName", "_totalShotCount", "_clubList" }.Select(text => SessionWithShots.Field<TMP_Text>(row, text).text));
+
+                    // The row's load toggle, then the browser's load button.
+                    SessionWithShots.Field<Toggle>(row, "_selectionToggle").isOn = true;
+                    var browser = Zenlanix.UiManagment.Service.PagesController.Instance.GetElement<SessionBrowserPage>();
+                    var loading = SessionWithShots.Field<SessionLoadingComponent>(browser.GetPageComponent<SessionBrowserPageComponent>(), "sessionLoadingComponent");
+                    SessionWithShots.Field<Button>(loading, "_loadButton").onClick.Invoke();
+                    Until(() => !browser.CheckActive());
+
+                    var opened = ServiceLocator.Instance.SessionCoordinatorLoadingController.LoadedSessions.Single();
+                    Assert.Equal(recorded.Id, opened.Id);
+                    Assert.Equal(recorded.ShotGroups.Single().Shots.Select(s => s.BallData.BallSpeed_MS), opened.ShotGroups.Single(g => g.ClubName == "9 Iron").Shots.Select(s => s.BallData.BallSpeed_MS));
+                }
+                finally
+                {
+                    SessionWithShots.End();
+                }
+            });
+        }
+
+        private static void Until(Func<bool> done)
+        {
+            for (var frames = 0; frames < 600 && !done(); frames++)
+            {
+                AppScene.Frames(1);
+                Thread.Sleep(1);
+            }
+        }
+    }
+}
