@@ -63,7 +63,8 @@ namespace Host
             var global = context.AddComponent<Zenject.Installers.GlobalInstaller>();
             Set(global, "_saveLibrary", saveLibrary);
             Set(global, "_viewLibrary", Blank<ViewLibrary>());
-            Set(global, "_clubLibrary", Asset<Zenlanix.DataStructures.Club.ClubLibrary>("ClubLibrary"));
+            var clubLibrary = Asset<Zenlanix.DataStructures.Club.ClubLibrary>("ClubLibrary");
+            Set(global, "_clubLibrary", clubLibrary);
             Set(global, "_uiColorSettings", Blank<Zenlanix.Global.Settings.UIColorSettings>());
             Set(global, "_clubsAndTagsSelectionMenuColorSettings", Blank<Zenlanix.Global.Settings.ClubsAndTagsSelectionMenuColorSettings>());
             var fsx = context.AddComponent<FSXInstaller>();
@@ -115,6 +116,8 @@ namespace Host
                 var part = path == "" ? canvases[canvas] : ScenePlaceholders.At(canvases[canvas], path);
                 if (type != null) ScenePlaceholders.Carrying(part, type);
             }
+            // The default layout's save key: its layout's model.
+            Set(canvases["Canvas-DefaultLayout"].GetComponent<Zenlanix.Saving.Components.LayoutDataModelComponent>(), "saveDataModelGuid", SystemGuids.LayoutConfigDataModelGuid);
             // The second screen's club views, which its page finds by position as children 2 to 5 of the club panel.
             for (var i = 0; i < 6; i++)
             {
@@ -198,6 +201,14 @@ namespace Host
             ScenePlaceholders.Within(mainMenu, "Carousel", cards.Append("DropShadow").ToArray());
             ScenePlaceholders.Child(mainMenu, cards);
 
+            // The session browser (the main menu's session history): its club filter's tree names the groups of the club
+            // library the app ships.
+            foreach (var clubTree in UnityEngine.Object.FindObjectsOfType<ClubLibraryPathTreeController>(true))
+                Set(clubTree, "clubLibrary", clubLibrary);
+
+            // The end-session dialog, a page made on demand from its canvas in Resources.
+            ScenePlaceholders.Carrying<Zenlanix.UiManagment.PageComponents.EndSessionDialogPageComponent>(ScenePlaceholders.Prefab("Prefabs/OldUiSystem/" + nameof(Zenlanix.UiManagment.Pages.EndSessionDialog)));
+
             // What the lines look up on the objects that serialized references hold.
             foreach (var (owner, field, type) in ReferenceParts)
                 foreach (Component component in UnityEngine.Object.FindObjectsOfType(owner, true))
@@ -225,6 +236,9 @@ namespace Host
             // locator that the other components' OnEnable read), then the rest.
             foreach (var root in Roots.OrderBy(r => r == context ? 0 : r == initializer.gameObject ? 1 : 2))
                 step($"Awake/OnEnable of {root.name}", () => root.SetActive(true));
+            // The session browser shows only when the app opens it (its page's SetActive): hidden once its canvas is registered
+            // (the UI manager takes only active canvases) and has woken.
+            canvases["Canvas-SessionLibraryBrowser"].SetActive(false);
             return new Opened { DataDir = dataDir, Cloud = cloud, Context = sceneContext, Initializer = initializer };
         }
 
@@ -255,6 +269,9 @@ namespace Host
             ("Canvas-AdditionalInformation-Display2", "Panel-Background/DataTilePanel/TopLeft", null),
             ("Canvas-AdditionalInformation-Display2", "Panel-Background/DataTilePanel/BottomRight", null),
             ("Canvas-AdditionalInformation-Display2", "Panel-Background/CustomizableDataTilePanel", null),
+            ("Canvas-DefaultLayout", "", typeof(Zenlanix.Saving.Components.LayoutDataModelComponent)),
+            ("Canvas-SessionLibraryBrowser", "", typeof(Zenlanix.UiManagment.PageComponents.SessionBrowserPageComponent)),
+            ("Canvas-SessionLibraryBrowser", "", typeof(SessionLoadingScrollRectController)),
         };
 
         // What the start finds by type on the objects that serialized references hold: (component, its field, component found there).
@@ -279,6 +296,21 @@ namespace Host
             (typeof(UniversalHeaderComponent), "_headerBackground", typeof(Zenlanix.ColorChangeSystem.Components.ChangeColorComponent)),
             (typeof(UniversalHeaderComponent), "_dropdownIcon", typeof(Zenlanix.ColorChangeSystem.Components.ChangeColorComponent)),
             (typeof(UniversalHeaderComponent), "_dropdownText", typeof(Zenlanix.ColorChangeSystem.Components.ChangeColorComponent)),
+            (typeof(SessionLoadingScrollRectController), "_sessionButton", typeof(Data.Session.UI.SessionButtonComponent)),
+        };
+
+        // The serialized references that the scene leaves unset, where a line takes another object when one is null: (component, its field).
+        internal static readonly (Type Owner, string Field)[] UnsetReferences =
+        {
+            // The end-session dialog saves the layout of the default layout page's component.
+            (typeof(Zenlanix.UiManagment.PageComponents.EndSessionDialogPageComponent), "layoutContainerComponent"),
+        };
+
+        // The serialized references that hold a prefab the app copies (each copy with its own parts): (component, its field).
+        internal static readonly (Type Owner, string Field)[] PrefabReferences =
+        {
+            // The session browser's rows.
+            (typeof(SessionLoadingScrollRectController), "_sessionButton"),
         };
 
         // The serialized lists that the start indexes: (component, its field, one blank element per index the code reads).
@@ -289,6 +321,8 @@ namespace Host
             (typeof(Settings.Room.RoomConfigPanelController), "_deviceImages", Enum.GetValues<Zenlanix.SDK.SDKDataModel.DeviceType>().Length),
             // Each theme's colour: 0 white, 1 dark.
             (typeof(Zenlanix.ColorChangeSystem.Components.ChangeColorComponent), "Colors", 2),
+            // Each theme's sprite: 0 white, 1 dark (the header shows the last on the main menu).
+            (typeof(Zenlanix.ColorChangeSystem.Components.ChangeColorComponent), "Sprites", 2),
         };
 
         /// <summary>The crash-reporting package's start, with the runtime configuration asset the app ships; off without SENTRY_DSN.</summary>
@@ -388,8 +422,9 @@ namespace Host
         // What the engine does when it loads a scene: sets the serialized field from the scene's data.
         public static void Set(object target, string field, object value)
         {
-            var info = target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-            info.SetValue(target, value);
+            var type = target.GetType();
+            while (type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public) == null) type = type.BaseType;
+            type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
         }
     }
 }
