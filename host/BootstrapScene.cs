@@ -198,6 +198,30 @@ namespace Host
             ScenePlaceholders.Within(mainMenu, "Carousel", cards.Append("DropShadow").ToArray());
             ScenePlaceholders.Child(mainMenu, cards);
 
+            // The pages the main menu's Play button opens and the settings page's language buttons. The player selection page
+            // (performance analysis with player management on), made from its prefab by name: its page component, whose player
+            // selection component goes back to the main menu through it.
+            var playerSelection = ScenePlaceholders.Carrying<Zenlanix.UiManagment.PageComponents.PlayerSelectionPageComponent>(
+                ScenePlaceholders.Prefab("Prefabs/OldUiSystem/" + nameof(Zenlanix.UiManagment.Pages.PlayerSelectionPage)));
+            var playerSelectionComponent = playerSelection.GetPlayerSelectionComponent();
+            UnityEngine.Object.DestroyImmediate(Get<Component>(playerSelectionComponent, "_playerSelectionPageComponent").gameObject);
+            Set(playerSelectionComponent, "_playerSelectionPageComponent", playerSelection);
+            // The two-button popup (the signature fit's notice of an empty club inventory).
+            ScenePlaceholders.Carrying<Assets.Scripts.Zenlanix.UiManagment.PageComponents.TwoButtonsPageComponent>(
+                ScenePlaceholders.Prefab("Prefabs/OldUiSystem/" + nameof(Zenlanix.UiManagment.Pages.TwoButtonsPopup)));
+            // One language button per language the string table offers: the language controller finds each as its child by
+            // its setter and button, and the setter selects its language through the controller.
+            var languages = UnityEngine.Object.FindObjectOfType<LanguageController>(true);
+            foreach (var language in System.Xml.Linq.XDocument.Parse(Resources.Load<TextAsset>("Languages").text).Root.Elements())
+            {
+                var button = ScenePlaceholders.At(languages.gameObject, language.Name.LocalName);
+                ScenePlaceholders.Carrying<UnityEngine.UI.Button>(button);
+                var setter = ScenePlaceholders.Carrying<LanguageSetter>(button);
+                Set(setter, "_setLanguage", language.Name.LocalName);
+                UnityEngine.Object.DestroyImmediate(Get<Component>(setter, "_controller").gameObject);
+                Set(setter, "_controller", languages);
+            }
+
             // What the lines look up on the objects that serialized references hold.
             foreach (var (owner, field, type) in ReferenceParts)
                 foreach (Component component in UnityEngine.Object.FindObjectsOfType(owner, true))
@@ -255,6 +279,8 @@ namespace Host
             ("Canvas-AdditionalInformation-Display2", "Panel-Background/DataTilePanel/TopLeft", null),
             ("Canvas-AdditionalInformation-Display2", "Panel-Background/DataTilePanel/BottomRight", null),
             ("Canvas-AdditionalInformation-Display2", "Panel-Background/CustomizableDataTilePanel", null),
+            ("Canvas-SessionLibraryBrowser", "", typeof(Zenlanix.UiManagment.PageComponents.SessionBrowserPageComponent)),
+            ("Canvas-Eula", "", typeof(Zenlanix.Components.UI.EulaScreenComponent)),
         };
 
         // What the start finds by type on the objects that serialized references hold: (component, its field, component found there).
@@ -289,6 +315,8 @@ namespace Host
             (typeof(Settings.Room.RoomConfigPanelController), "_deviceImages", Enum.GetValues<Zenlanix.SDK.SDKDataModel.DeviceType>().Length),
             // Each theme's colour: 0 white, 1 dark.
             (typeof(Zenlanix.ColorChangeSystem.Components.ChangeColorComponent), "Colors", 2),
+            // Each theme's sprite, 0 white, 1 dark (the universal header's main menu layout reads the last).
+            (typeof(Zenlanix.ColorChangeSystem.Components.ChangeColorComponent), "Sprites", 2),
         };
 
         /// <summary>The crash-reporting package's start, with the runtime configuration asset the app ships; off without SENTRY_DSN.</summary>
@@ -385,6 +413,9 @@ namespace Host
             Roots.Add(go);
             return go;
         }
+
+        private static T Get<T>(object target, string field) =>
+            (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
 
         // What the engine does when it loads a scene: sets the serialized field from the scene's data.
         public static void Set(object target, string field, object value)

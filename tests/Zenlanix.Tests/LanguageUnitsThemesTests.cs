@@ -24,11 +24,18 @@ namespace Zenlanix.Tests
             _app.Main(() =>
             {
                 var model = ServiceLocator.Instance.LangugageDataModel;
+                var languages = UnityEngine.Object.FindObjectOfType<LanguageController>(true).transform;
+                var menuTitle = (UnityEngine.UIElements.Label)typeof(Zenlanix.Components.Popups.MainMenuController).GetField("_centerCardTitle", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .GetValue(UnityEngine.Object.FindObjectOfType<Zenlanix.Components.Popups.MainMenuController>());
                 try
                 {
                     foreach (var language in new[] { "Chinese", "French", "German", "Japanese", "Korean", "English", "Spanish" })
                     {
-                        model.SetLanguage(language);
+                        // The settings page's button for the language; the main menu takes its texts again in it.
+                        languages.Find(language).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                        Assert.Equal("", menuTitle.text);
+                        AppScene.Frames(30);
+                        Assert.NotEqual("", menuTitle.text);
                         Assert.Equal(language, LanguageProcessor.CurrentLanguage);
                         // No invented translations: a key without text shows as itself.
                         Assert.Equal(LanguageKeyConstants.SETTINGS, LanguageProcessor.GetString(LanguageKeyConstants.SETTINGS));

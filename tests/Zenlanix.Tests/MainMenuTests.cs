@@ -1,0 +1,142 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Assets.Scripts.Zenlanix.Workflow.WorkflowStates;
+using UnityEngine;
+using UnityEngine.UIElements;
+using UniRx;
+using Xunit;
+using Zenlanix.Components.UI;
+using Zenlanix.Components.Popups;
+using Zenlanix.Tools;
+using Zenlanix.UiManagment;
+using Zenlanix.UiManagment.PageComponents;
+using Zenlanix.UiManagment.Pages;
+using Object = UnityEngine.Object;
+
+namespace Zenlanix.Tests
+{
+    [Collection(App.Name)]
+    public class MainMenuTests
+    {
+        private readonly AppScene _app;
+
+        public MainMenuTests(AppScene app) { _app = app; }
+
+        /// <summary>The carousel turned with its arrow and Play pressed on each card: performance analysis (player management
+        /// on, as the settings page's toggle turns it) opens the player selection page, session history the session browser,
+        /// focused practice (locked) does nothing, and the signature fit, with no club in the inventory, offers the inventory.
+        /// Each page's own back or cancel button comes back to the menu.</summary>
+        [Fact]
+        public void Play_starts_the_feature_on_the_centre_card()
+        {
+            _app.Main(() =>
+            {
+                var menu = Object.FindObjectOfType<MainMenuController>();
+                var ui = _app.Scene.Context.Container.Resolve<UiManager>();
+                var workflow = ServiceLocator.Instance.AppWorkflowManager;
+                var playerManagement = Field<UnityEngine.UI.Toggle>(Object.FindObjectOfType<PlayerManagementController>(true), "_playerManagementToggle");
+                var container = Field<VisualElement>(menu, "_container");
+                // Behind the licence checks: the menu as a passed licence check shows it, the signature fit's card as a passed
+                // check of its licence adds it.
+                menu.ShowMainMenu();
+                menu.AddSfeToMainMenu();
+                playerManagement.isOn = false;
+                // No session and no session browser on screen, as a session's end and the browser's close leave them (the
+                // scene's page canvases are all open at its start).
+                var opened = (ui.CheckActive<DefaultLayoutPage>(), ui.CheckActive<SessionBrowserPage>());
+                ui.HidePopup<DefaultLayoutPage>();
+                ui.HidePopup<SessionBrowserPage>();
+                AppScene.Frames(120);
+                var started = new HashSet<ProFeatureType>();
+                try
+                {
+                    for (var card = 0; card < 4; card++)
+                    {
+                        var feature = Field<ProFeatureType>(menu, "_feature");
+                        Press(menu, "_playButton");
+                        AppScene.Frames(60);
+                        switch (feature)
+                        {
+                            case ProFeatureType.PerformanceAnalysis:
+                                Assert.True(workflow.CheckState<ActiveSessionState>());
+                                Assert.True(ui.CheckActive<PlayerSelectionPage>());
+                                Field<UnityEngine.UI.Button>(ui.GetElement<PlayerSelectionPage>().GetPageComponent<PlayerSelectionPageComponent>()
+                                    .GetPlayerSelectionComponent(), "_backButton").onClick.Invoke();
+                                break;
+                            case ProFeatureType.SessionHistory:
+                                Assert.True(ui.CheckActive<SessionBrowserPage>());
+                                var header = Field<UniversalHeaderComponent>(ui.GetElement<SessionBrowserPage>().GetPageComponent(), "_universalHeaderComponent");
+                                Field<GameObject>(header, "_backButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                                break;
+                            case ProFeatureType.FocusedPractice:
+                                Assert.Equal(1f, container.style.opacity.value);
+                                break;
+                            case ProFeatureType.SignatureFit:
+                                Assert.True(ui.CheckActive<TwoButtonsPopup>());
+                                Field<UnityEngine.UI.Button>(ui.GetElement<TwoButtonsPopup>().GetPageComponent(), "_cancelButton").onClick.Invoke();
+                                break;
+                        }
+                        AppScene.Frames(60);
+                        Assert.Equal((feature, 1f), (feature, container.style.opacity.value));
+                        Assert.False(ui.CheckActive<PlayerSelectionPage>() || ui.CheckActive<SessionBrowserPage>() || ui.CheckActive<TwoButtonsPopup>());
+                        started.Add(feature);
+                        Press(menu, "_rightButton");
+                        AppScene.Frames(30);
+                    }
+                }
+                finally
+                {
+                    playerManagement.isOn = true;
+                    menu.RemoveSfe();
+                    workflow.SetState<AppMenuState>();
+                    if (opened.Item1) ui.ShowPopup<DefaultLayoutPage>();
+                    if (opened.Item2) ui.ShowPopup<SessionBrowserPage>();
+                    AppScene.Frames(30);
+                }
+                Assert.Equal(4, started.Count);
+            });
+        }
+
+        /// <summary>The EULA page, which its own component opens at the start while no acceptance is written: its agree button
+        /// writes the acceptance and moves on to the licensing page, and a main menu started after it, as the initializer
+        /// loads one at the next start, shows itself.</summary>
+        [Fact]
+        public void The_eula_agreement_is_written_and_the_next_main_menu_shows()
+        {
+            _app.Main(() =>
+            {
+                var ui = _app.Scene.Context.Container.Resolve<UiManager>();
+                var eula = Object.FindObjectOfType<EulaScreenComponent>();
+                Assert.True(ui.CheckActive<EulaPage>());
+                var panel = Field<GameObject>(eula, "_eulaPanel").activeSelf ? "_agreeButton" : "_agreeButtonOld";
+                Field<UnityEngine.UI.Button>(eula, panel).onClick.Invoke();
+                AppScene.Frames(2);
+                Assert.True(TextEntryWriter.EntryExists(Application.dataPath + "/eula.txt", "eulaaccepted"));
+                Assert.False(ui.CheckActive<EulaPage>());
+                Assert.True(ui.CheckActive<LicensingPage>());
+
+                // The next start's main menu, made as the initializer's prefab loader makes it.
+                var first = Object.FindObjectOfType<MainMenuController>();
+                _app.Scene.Context.Container.Resolve<PrefabLoader>().CreatePrefabWithCoordinator<MainMenuCoordinator>(new MainMenuModel(), first.transform.parent).Subscribe();
+                var next = Object.FindObjectsOfType<MainMenuController>().Single(menu => menu != first);
+                try
+                {
+                    AppScene.Frames(60);
+                    Assert.Equal(1f, Field<VisualElement>(next, "_container").style.opacity.value);
+                    Assert.Equal(PickingMode.Position, Field<VisualElement>(next, "_playButton").pickingMode);
+                }
+                finally
+                {
+                    Object.Destroy(next.gameObject);
+                    AppScene.Frames(1);
+                }
+            });
+        }
+
+        private static void Press(MainMenuController menu, string button) => Field<VisualElement>(menu, button).SendEvent(new ClickEvent());
+
+        private static T Field<T>(object target, string name) =>
+            (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+    }
+}
