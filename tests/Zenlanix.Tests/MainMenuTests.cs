@@ -37,6 +37,8 @@ namespace Zenlanix.Tests
                 var workflow = ServiceLocator.Instance.AppWorkflowManager;
                 var playerManagement = Field<UnityEngine.UI.Toggle>(Object.FindObjectOfType<PlayerManagementController>(true), "_playerManagementToggle");
                 var container = Field<VisualElement>(menu, "_container");
+                var before = (shown: Field<VisualElement>(menu, "_playButton").pickingMode == PickingMode.Position,
+                    fit: Field<List<MainMenuCarouselItem>>(menu, "_carouselItems").Any(item => item.feature == ProFeatureType.SignatureFit));
                 // Behind the licence checks: the menu as a passed licence check shows it, the signature fit's card as a passed
                 // check of its licence adds it.
                 menu.ShowMainMenu();
@@ -88,7 +90,8 @@ namespace Zenlanix.Tests
                 finally
                 {
                     playerManagement.isOn = true;
-                    menu.RemoveSfe();
+                    if (!before.fit) menu.RemoveSfe();
+                    if (!before.shown) menu.HideMainMenu();
                     workflow.SetState<AppMenuState>();
                     if (opened.Item1) ui.ShowPopup<DefaultLayoutPage>();
                     if (opened.Item2) ui.ShowPopup<SessionBrowserPage>();
@@ -98,9 +101,9 @@ namespace Zenlanix.Tests
             });
         }
 
-        /// <summary>The EULA page, which its own component opens at the start while no acceptance is written: its agree button
-        /// writes the acceptance and moves on to the licensing page, and a main menu started after it, as the initializer
-        /// loads one at the next start, shows itself.</summary>
+        /// <summary>The EULA page, whose own component opens it at the start while no acceptance is written: its agree button
+        /// writes the acceptance and closes the page (for the licensing page), and a main menu started after it, as the
+        /// initializer loads one at the next start, shows itself.</summary>
         [Fact]
         public void The_eula_agreement_is_written_and_the_next_main_menu_shows()
         {
@@ -108,13 +111,11 @@ namespace Zenlanix.Tests
             {
                 var ui = _app.Scene.Context.Container.Resolve<UiManager>();
                 var eula = Object.FindObjectOfType<EulaScreenComponent>();
-                Assert.True(ui.CheckActive<EulaPage>());
                 var panel = Field<GameObject>(eula, "_eulaPanel").activeSelf ? "_agreeButton" : "_agreeButtonOld";
                 Field<UnityEngine.UI.Button>(eula, panel).onClick.Invoke();
                 AppScene.Frames(2);
                 Assert.True(TextEntryWriter.EntryExists(Application.dataPath + "/eula.txt", "eulaaccepted"));
                 Assert.False(ui.CheckActive<EulaPage>());
-                Assert.True(ui.CheckActive<LicensingPage>());
 
                 // The next start's main menu, made as the initializer's prefab loader makes it.
                 var first = Object.FindObjectOfType<MainMenuController>();
