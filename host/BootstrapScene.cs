@@ -209,6 +209,27 @@ namespace Host
             // The end-session dialog, a page made on demand from its canvas in Resources.
             ScenePlaceholders.Carrying<Zenlanix.UiManagment.PageComponents.EndSessionDialogPageComponent>(ScenePlaceholders.Prefab("Prefabs/OldUiSystem/" + nameof(Zenlanix.UiManagment.Pages.EndSessionDialog)));
 
+            // The pages the main menu's Play button opens and the settings page's language buttons. The player selection page
+            // (performance analysis with player management on), made from its prefab by name: its page component, whose player
+            // selection component goes back to the main menu through it (a reference back to the component being filled).
+            ScenePlaceholders.Carrying<Zenlanix.UiManagment.PageComponents.PlayerSelectionPageComponent>(
+                ScenePlaceholders.Prefab("Prefabs/OldUiSystem/" + nameof(Zenlanix.UiManagment.Pages.PlayerSelectionPage)));
+            // The two-button popup (the signature fit's notice of an empty club inventory).
+            ScenePlaceholders.Carrying<Assets.Scripts.Zenlanix.UiManagment.PageComponents.TwoButtonsPageComponent>(
+                ScenePlaceholders.Prefab("Prefabs/OldUiSystem/" + nameof(Zenlanix.UiManagment.Pages.TwoButtonsPopup)));
+            // One language button per language the string table offers: the language controller finds each as its child by
+            // its setter and button, and the setter selects its language through the controller.
+            var languages = UnityEngine.Object.FindObjectOfType<LanguageController>(true);
+            foreach (var language in System.Xml.Linq.XDocument.Parse(Resources.Load<TextAsset>("Languages").text).Root.Elements())
+            {
+                var button = ScenePlaceholders.At(languages.gameObject, language.Name.LocalName);
+                ScenePlaceholders.Carrying<UnityEngine.UI.Button>(button);
+                var setter = ScenePlaceholders.Carrying<LanguageSetter>(button);
+                Set(setter, "_setLanguage", language.Name.LocalName);
+                UnityEngine.Object.DestroyImmediate(Get<Component>(setter, "_controller").gameObject);
+                Set(setter, "_controller", languages);
+            }
+
             // What the lines look up on the objects that serialized references hold.
             foreach (var (owner, field, type) in ReferenceParts)
                 foreach (Component component in UnityEngine.Object.FindObjectsOfType(owner, true))
@@ -272,6 +293,7 @@ namespace Host
             ("Canvas-DefaultLayout", "", typeof(Zenlanix.Saving.Components.LayoutDataModelComponent)),
             ("Canvas-SessionLibraryBrowser", "", typeof(Zenlanix.UiManagment.PageComponents.SessionBrowserPageComponent)),
             ("Canvas-SessionLibraryBrowser", "", typeof(SessionLoadingScrollRectController)),
+            ("Canvas-Eula", "", typeof(Zenlanix.Components.UI.EulaScreenComponent)),
         };
 
         // What the start finds by type on the objects that serialized references hold: (component, its field, component found there).
@@ -418,6 +440,9 @@ namespace Host
             Roots.Add(go);
             return go;
         }
+
+        private static T Get<T>(object target, string field) =>
+            (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
 
         // What the engine does when it loads a scene: sets the serialized field from the scene's data.
         public static void Set(object target, string field, object value)
