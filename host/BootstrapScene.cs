@@ -64,7 +64,8 @@ namespace Host
             Set(global, "_saveLibrary", saveLibrary);
             var viewLibrary = Asset<ViewLibrary>("ViewLibrary");
             Set(global, "_viewLibrary", viewLibrary);
-            Set(global, "_clubLibrary", Asset<Zenlanix.DataStructures.Club.ClubLibrary>("ClubLibrary"));
+            var clubLibrary = Asset<Zenlanix.DataStructures.Club.ClubLibrary>("ClubLibrary");
+            Set(global, "_clubLibrary", clubLibrary);
             Set(global, "_uiColorSettings", Blank<Zenlanix.Global.Settings.UIColorSettings>());
             Set(global, "_clubsAndTagsSelectionMenuColorSettings", Blank<Zenlanix.Global.Settings.ClubsAndTagsSelectionMenuColorSettings>());
             var fsx = context.AddComponent<FSXInstaller>();
@@ -84,6 +85,7 @@ namespace Host
             }
             Set(fsx, "_targetFlagObject", Root("TargetFlag"));
             Set(fsx, "_targetGreenObject", Root("TargetGreen"));
+            Set(fsx, "_colorLibrary", Asset<ColorLibrary>("ColorLibrary"));
             sceneContext.Installers.Add(global);
             sceneContext.Installers.Add(fsx);
 
@@ -149,7 +151,7 @@ namespace Host
             var reportController = ScenePlaceholders.Carrying<Zenlanix.Reports.Components.ReportController>(Root("ReportController"));
             Set(reportController, "_reports", ReportLayouts.Load());
 
-            // ---- h8: the left menu's compare toggle and the club selection menu's balls panel, blank: the session data
+            // The left menu's compare toggle and the club selection menu's balls panel, blank: the session data
             // aggregator waits for both before it joins the data manager's shots, the comparison and the session's end.
             foreach (var type in new[] { typeof(CompareToggleControllerComponent), typeof(BallsPanelController) })
                 ScenePlaceholders.Carrying(Root(type.Name), type);
@@ -181,7 +183,6 @@ namespace Host
             ScenePlaceholders.Carrying<BallMarkerComponent>(ballMarker);
             Set(typeof(BallMarkerRenderingSystem).GetField("ballMarkerPoolingController", BindingFlags.Instance | BindingFlags.NonPublic)
                 .GetValue(UnityEngine.Object.FindObjectOfType<BallMarkerRenderingSystem>(true)), "_poolablePrefab", ballMarker);
-            // ---- end of h8's block
 
             // The canvas the prefab loader puts the app's prefabs on, found by its id, and the overlay behind them.
             var uiCanvas = Root(CanvasIds.UiCanvas);
@@ -199,6 +200,35 @@ namespace Host
             ScenePlaceholders.Within(mainMenu, "Carousel", cards.Append("DropShadow").ToArray());
             ScenePlaceholders.Child(mainMenu, cards);
 
+            // The session browser (the main menu's session history): its club filter's tree names the groups of the club
+            // library the app ships.
+            foreach (var clubTree in UnityEngine.Object.FindObjectsOfType<ClubLibraryPathTreeController>(true))
+                Set(clubTree, "clubLibrary", clubLibrary);
+
+            // The end-session dialog, a page made on demand from its canvas in Resources.
+            ScenePlaceholders.Carrying<Zenlanix.UiManagment.PageComponents.EndSessionDialogPageComponent>(ScenePlaceholders.Prefab("Prefabs/OldUiSystem/" + nameof(Zenlanix.UiManagment.Pages.EndSessionDialog)));
+
+            // The pages the main menu's Play button opens and the settings page's language buttons. The player selection page
+            // (performance analysis with player management on), made from its prefab by name: its page component, whose player
+            // selection component goes back to the main menu through it (a reference back to the component being filled).
+            ScenePlaceholders.Carrying<Zenlanix.UiManagment.PageComponents.PlayerSelectionPageComponent>(
+                ScenePlaceholders.Prefab("Prefabs/OldUiSystem/" + nameof(Zenlanix.UiManagment.Pages.PlayerSelectionPage)));
+            // The two-button popup (the signature fit's notice of an empty club inventory).
+            ScenePlaceholders.Carrying<Assets.Scripts.Zenlanix.UiManagment.PageComponents.TwoButtonsPageComponent>(
+                ScenePlaceholders.Prefab("Prefabs/OldUiSystem/" + nameof(Zenlanix.UiManagment.Pages.TwoButtonsPopup)));
+            // One language button per language the string table offers: the language controller finds each as its child by
+            // its setter and button, and the setter selects its language through the controller.
+            var languages = UnityEngine.Object.FindObjectOfType<LanguageController>(true);
+            foreach (var language in System.Xml.Linq.XDocument.Parse(Resources.Load<TextAsset>("Languages").text).Root.Elements())
+            {
+                var button = ScenePlaceholders.At(languages.gameObject, language.Name.LocalName);
+                ScenePlaceholders.Carrying<UnityEngine.UI.Button>(button);
+                var setter = ScenePlaceholders.Carrying<LanguageSetter>(button);
+                Set(setter, "_setLanguage", language.Name.LocalName);
+                UnityEngine.Object.DestroyImmediate(Get<Component>(setter, "_controller").gameObject);
+                Set(setter, "_controller", languages);
+            }
+
             // The range session that the main menu's Play button starts on performance analysis. Its second screen lists its
             // data tiles by position: the children of its top-left and bottom-right panels (it reads six) and of its
             // customizable panel (two), each with a data tile, and the tiles' view on the page.
@@ -207,6 +237,10 @@ namespace Host
                 for (var i = 0; i < tiles; i++)
                     ScenePlaceholders.Carrying<DataTileComponent>(ScenePlaceholders.At(secondScreen, $"Panel-Background/{panel}/{i}"));
             ScenePlaceholders.Carrying<DataTileView>(secondScreen);
+            // The end-session dialog's confirm offers an online account's player the upload of the session (a page made on
+            // demand from its canvas in Resources).
+            ScenePlaceholders.Carrying<Zenlanix.UiManagment.PageComponents.SendSessionToFSXLivePageComponent>(
+                ScenePlaceholders.Prefab("Prefabs/OldUiSystem/" + nameof(Zenlanix.UiManagment.Pages.SendSessionToFSXLive)));
             // The views that the layout container swaps in are blank prefabs.
             foreach (var view in (Zenlanix.Workflows.ConfiguredView[])typeof(ViewLibrary).GetField("views", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(viewLibrary))
             {
@@ -226,9 +260,10 @@ namespace Host
             foreach (var (owner, field, count) in IndexedParts)
                 foreach (Component component in UnityEngine.Object.FindObjectsOfType(owner, true))
                     ScenePlaceholders.Elements(component, field, count);
+            // The save data components' keys.
             foreach (var (type, key) in SaveKeys)
                 foreach (Component component in UnityEngine.Object.FindObjectsOfType(type, true))
-                    typeof(SaveDataModelComponent).GetField("saveDataModelGuid", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(component, key);
+                    Set(component, "saveDataModelGuid", key);
             // A tab group selects its tab at sibling index 0 when it wakes (and a theme change recolours the selected tab): one
             // blank tab there (its target graphic the image it requires), in its list of tabs, with the view it shows for the
             // tab's position left empty (skipped).
@@ -245,6 +280,9 @@ namespace Host
             // locator that the other components' OnEnable read), then the rest.
             foreach (var root in Roots.OrderBy(r => r == context ? 0 : r == initializer.gameObject ? 1 : 2))
                 step($"Awake/OnEnable of {root.name}", () => root.SetActive(true));
+            // The session browser shows only when the app opens it (its page's SetActive): hidden once its canvas is registered
+            // (the UI manager takes only active canvases) and has woken.
+            canvases["Canvas-SessionLibraryBrowser"].SetActive(false);
             return new Opened { DataDir = dataDir, Cloud = cloud, Context = sceneContext, Initializer = initializer };
         }
 
@@ -275,6 +313,10 @@ namespace Host
             ("Canvas-AdditionalInformation-Display2", "Panel-Background/DataTilePanel/TopLeft", null),
             ("Canvas-AdditionalInformation-Display2", "Panel-Background/DataTilePanel/BottomRight", null),
             ("Canvas-AdditionalInformation-Display2", "Panel-Background/CustomizableDataTilePanel", null),
+            ("Canvas-DefaultLayout", "", typeof(Zenlanix.Saving.Components.LayoutDataModelComponent)),
+            ("Canvas-SessionLibraryBrowser", "", typeof(Zenlanix.UiManagment.PageComponents.SessionBrowserPageComponent)),
+            ("Canvas-SessionLibraryBrowser", "", typeof(SessionLoadingScrollRectController)),
+            ("Canvas-Eula", "", typeof(Zenlanix.Components.UI.EulaScreenComponent)),
             ("Canvas-DefaultLayout", "", typeof(Canvas)),
             ("Canvas-DefaultLayout", "", typeof(Zenlanix.UiManagment.PageComponents.DefaultLayoutPageComponent)),
         };
@@ -282,6 +324,7 @@ namespace Host
         // The save keys that the scene gives its save data components: (component, the key of its model).
         private static readonly (Type Component, string Key)[] SaveKeys =
         {
+            (typeof(Zenlanix.Saving.Components.LayoutDataModelComponent), SystemGuids.LayoutConfigDataModelGuid),
             (typeof(Zenlanix.Saving.Components.ClubConfigDataModelComponent), SystemGuids.ClubConfig),
             (typeof(Zenlanix.Saving.Components.IsoConfigDataModelComponent), SystemGuids.IsoConfigGuid),
         };
@@ -311,6 +354,21 @@ namespace Host
             // The layout container initialises the club and isometric settings of the view it swaps in.
             (typeof(Zenlanix.UiManagment.PageComponents.DefaultLayoutPageComponent), "layoutContainerComponent", typeof(Zenlanix.Saving.Components.ClubConfigDataModelComponent)),
             (typeof(Zenlanix.UiManagment.PageComponents.DefaultLayoutPageComponent), "layoutContainerComponent", typeof(Zenlanix.Saving.Components.IsoConfigDataModelComponent)),
+            (typeof(SessionLoadingScrollRectController), "_sessionButton", typeof(Data.Session.UI.SessionButtonComponent)),
+        };
+
+        // The serialized references that the scene leaves unset, where a line takes another object when one is null: (component, its field).
+        internal static readonly (Type Owner, string Field)[] UnsetReferences =
+        {
+            // The end-session dialog saves the layout of the default layout page's component.
+            (typeof(Zenlanix.UiManagment.PageComponents.EndSessionDialogPageComponent), "layoutContainerComponent"),
+        };
+
+        // The serialized references that hold a prefab the app copies (each copy with its own parts): (component, its field).
+        internal static readonly (Type Owner, string Field)[] PrefabReferences =
+        {
+            // The session browser's rows.
+            (typeof(SessionLoadingScrollRectController), "_sessionButton"),
         };
 
         // The serialized lists that the start indexes: (component, its field, one blank element per index the code reads).
@@ -321,6 +379,8 @@ namespace Host
             (typeof(Settings.Room.RoomConfigPanelController), "_deviceImages", Enum.GetValues<Zenlanix.SDK.SDKDataModel.DeviceType>().Length),
             // Each theme's colour: 0 white, 1 dark.
             (typeof(Zenlanix.ColorChangeSystem.Components.ChangeColorComponent), "Colors", 2),
+            // Each theme's sprite: 0 white, 1 dark (the header shows the last on the main menu).
+            (typeof(Zenlanix.ColorChangeSystem.Components.ChangeColorComponent), "Sprites", 2),
         };
 
         /// <summary>The crash-reporting package's start, with the runtime configuration asset the app ships; off without SENTRY_DSN.</summary>
@@ -404,9 +464,8 @@ namespace Host
             var asset = ScriptableObject.CreateInstance(assetType);
             for (var type = assetType; type != typeof(ScriptableObject); type = type.BaseType)
                 foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && f.GetValue(asset) == null
-                        && (f.FieldType.IsArray || f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)))
-                        f.SetValue(asset, f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : Activator.CreateInstance(f.FieldType));
+                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && f.GetValue(asset) == null && ScenePlaceholders.EmptyList(f.FieldType) is System.Collections.IList empty)
+                        f.SetValue(asset, empty);
             return asset;
         }
 
@@ -418,11 +477,15 @@ namespace Host
             return go;
         }
 
+        private static T Get<T>(object target, string field) =>
+            (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+
         // What the engine does when it loads a scene: sets the serialized field from the scene's data.
         public static void Set(object target, string field, object value)
         {
-            var info = target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-            info.SetValue(target, value);
+            var type = target.GetType();
+            while (type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public) == null) type = type.BaseType;
+            type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
         }
     }
 }

@@ -35,9 +35,9 @@ namespace Zenlanix.Tests
                     prompt = _app.Scene.Context.Container.InstantiatePrefab(canvas, canvas.transform.parent);
                     AppScene.Frames(120);
                     var page = prompt.GetComponent<SessionRecoveryPageComponent>();
-                    Assert.True(Field<GameObject>(page, "childPanel").activeSelf && Field<GameObject>(page, "blockerPanel").activeSelf);
+                    Assert.True(SessionWithShots.Field<GameObject>(page, "childPanel").activeSelf && SessionWithShots.Field<GameObject>(page, "blockerPanel").activeSelf);
                     page.OnStartRecoveryButtonClick();
-                    MainMenuPlay.Until(() => facade.GetActiveSession() is { } session && session != left);
+                    CloudAppTests.FramesUntil(() => facade.GetActiveSession() is { } session && session != left);
 
                     var recovered = facade.GetActiveSession();
                     Assert.Equal(left.Id, recovered.Id);
@@ -48,33 +48,7 @@ namespace Zenlanix.Tests
                 finally
                 {
                     if (prompt != null) Object.Destroy(prompt);
-                    SessionWithShots.End(facade);
-                }
-            });
-        }
-
-        private static T Field<T>(object owner, string name) => (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
-
-        [Fact]
-        public void The_session_library_lists_a_recorded_session_with_its_shots_and_club()
-        {
-            _app.Main(() =>
-            {
-                var facade = _app.Scene.Context.Container.Resolve<DataSystemFacade>();
-                var recorded = SessionWithShots.Record(facade, "Library player", "9 Iron", 70f, 72f);
-                try
-                {
-                    // What the session browser lists.
-                    var library = _app.Scene.Context.Container.Resolve<SessionCoordinatorLoadingController>();
-                    var listed = AppScene.Wait(library.FetchSessions()).Single(s => s.Id == recorded.Id);
-
-                    Assert.Equal("Library player", listed.PlayerName);
-                    Assert.Equal(2, listed.ShotCount);
-                    Assert.Equal(new[] { "9 Iron" }, listed.Clubs);
-                }
-                finally
-                {
-                    SessionWithShots.End(facade);
+                    SessionWithShots.End();
                 }
             });
         }

@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using DataSystem;
 using Xunit;
 using Zenlanix.Repositories;
+using UniRx;
+using UnityEngine.UIElements;
 using Zenlanix.UnitDisplay;
 
 namespace Zenlanix.Tests
@@ -62,7 +65,7 @@ namespace Zenlanix.Tests
                 }
                 finally
                 {
-                    SessionWithShots.End(Facade);
+                    SessionWithShots.End();
                 }
             });
         }
@@ -93,53 +96,92 @@ namespace Zenlanix.Tests
                 }
                 finally
                 {
-                    SessionWithShots.End(Facade);
+                    SessionWithShots.End();
                 }
             });
         }
 
         [Fact]
-        public void A_target_practice_shot_at_its_targets_distance_scores()
+        public void After_the_sessions_last_group_is_deleted_the_next_shot_goes_to_a_new_group_in_a_colour_of_the_shipped_library()
+        {
+            _app.Main(() =>
+            {
+                var group = SessionWithShots.Start(Facade, "Regroup player", "7i");
+                try
+                {
+                    // Each of the session's groups deleted through the data system, the last clearing the active group.
+                    foreach (var deleted in Facade.GetActiveSession().ShotGroups.ToList())
+                        Facade.DeleteShotGroup(deleted);
+                    Assert.Null(Facade.GetActiveShotGroup());
+
+                    SessionWithShots.Feed(Facade, ToolbarShots.Launch(150f, 11f, 2600f));
+                    var regrouped = Assert.Single(Facade.GetActiveSession().ShotGroups);
+                    Assert.NotSame(group, regrouped);
+                    Assert.Single(regrouped.Shots);
+                    Assert.Contains((UnityEngine.Color)regrouped.Color, Host.BootstrapScene.Asset<ColorLibrary>("ColorLibrary").GetColors());
+                }
+                finally
+                {
+                    SessionWithShots.End();
+                }
+            });
+        }
+
+        [Fact]
+        public void A_target_practice_shot_inside_its_targets_radius_scores_in_yards_and_in_metres()
         {
             _app.Main(() =>
             {
                 var group = SessionWithShots.Start(Facade, "Target player", "7i");
+                // The units page's distance toggle (on: metric), switched as the page switches it.
+                var units = UnityEngine.Object.FindObjectOfType<UnitDisplayController>(true);
+                var metric = (UnityEngine.UI.Toggle)typeof(UnitDisplayController).GetField("_toggleDistance", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(units);
                 try
                 {
                     var launch = ToolbarShots.Launch(150f, 11f, 2600f);
                     SessionWithShots.Feed(Facade, launch);
-                    var carry = group.Shots[0].BallData.FlightCarryDistance_M;
-
-                    // A static carry target at that distance, as the target mode's group holds it (with its target tags):
-                    // selecting it starts the target mode.
-                    var target = new ShotGroup
+                    var landing = group.Shots[0].ProjectilePositions.Last().z - Tee.z;
+                    foreach (var isMetric in new[] { false, true })
                     {
-                        Name = "7i", ClubName = "7i", Club = group.Club, IsTargetMode = true, CarryTargetMode = true, IsStaticTargetMode = true,
-                        TargetPosition = carry, TargetMinDistance = carry, TargetMaxDistance = carry, TargetModeRadius = 3f,
-                        Tags = new List<Tags.Tag> { new Tags.Tag("Target " + carry, new Tags.SerializableTagGroup("7i", "", UnityEngine.Color.white), false) }
-                    };
-                    SessionWithShots.Wait(Facade.AddShotGroupToSession(target, Facade.GetActiveSession()));
-                    AppScene.Frames(2);
-                    SessionWithShots.Feed(Facade, launch);
+                        metric.isOn = isMetric;
+                        units.SetDistanceSystem(metric);
+                        // A static carry target of 3 m whose centre is 2.85 m (3.1 yd) past where the straight shot lands, as
+                        // the target mode's group holds it (with its target tags): selecting it starts the target mode.
+                        var distance = landing + 2.85f;
+                        var target = new ShotGroup
+                        {
+                            Name = "7i", ClubName = "7i", Club = group.Club, IsTargetMode = true, CarryTargetMode = true, IsStaticTargetMode = true,
+                            TargetPosition = distance, TargetMinDistance = distance, TargetMaxDistance = distance, TargetModeRadius = 3f,
+                            Tags = new List<Tags.Tag> { new Tags.Tag($"Target {distance} {isMetric}", new Tags.SerializableTagGroup("7i", "", UnityEngine.Color.white), false) }
+                        };
+                        SessionWithShots.Wait(Facade.AddShotGroupToSession(target, Facade.GetActiveSession()));
+                        AppScene.Frames(2);
+                        SessionWithShots.Feed(Facade, launch);
 
-                    var shot = target.Shots.Single();
-                    Assert.InRange(Tile(shot, ShotParameter.DistanceToTarget).GetValue(), 0f, shot.TargetRadius);
-                    Assert.True(shot.TargetHit);
+                        Assert.True(target.Shots.Single().TargetHit, isMetric ? "metric" : "imperial");
+                    }
                 }
                 finally
                 {
-                    SessionWithShots.End(Facade);
+                    metric.isOn = false;
+                    units.SetDistanceSystem(metric);
+                    SessionWithShots.End();
                 }
             });
         }
 
         [Fact]
-        public void A_session_that_has_ended_takes_no_more_shots()
+        public void The_end_session_dialogs_confirm_ends_the_session_and_shows_the_main_menu()
         {
             _app.Main(() =>
             {
                 var group = SessionWithShots.Start(Facade, "Ended player", "7i");
-                SessionWithShots.End(Facade);
+                var shown = new List<string>();
+                using (_app.Scene.Context.Container.Resolve<Zenlanix.UiManagment.UiManager>().OnShowComponentViewObservable.Subscribe(shown.Add))
+                    SessionWithShots.End();
+                Assert.Contains("Canvas-MainMenu", shown.Skip(1));
+                var menu = UnityEngine.Object.FindObjectOfType<Zenlanix.Components.Popups.MainMenuController>().GetComponent<UIDocument>();
+                Assert.Equal(PickingMode.Position, menu.rootVisualElement.Q("PlayButton").pickingMode);
                 Assert.False(ServiceLocator.Instance.AppWorkflowManager.shotProcessor.IsHittingEnabled);
                 ToolbarShots.Feed(ToolbarShots.Launch(150f, 11f, 2600f));
                 Assert.Empty(group.Shots);

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using Assets.Scripts.Zenlanix.Workflow.WorkflowStates;
 using DataSystem;
@@ -49,17 +50,23 @@ namespace Zenlanix.Tests
         /// group; another club's group selected in its place.</summary>
         public static ShotGroup Start(DataSystemFacade facade, string playerName, string clubName)
         {
-            MainMenuPlay.SignIn(playerName);
-            MainMenuPlay.Play("PERFORMANCE ANALYSIS");
+            // The account signed in as the licensing page's login panel signs in (the token it hands on is not read): the app
+            // makes the account's player and makes it the active one, the player the range starts its session for.
+            CloudAppTests.Register(playerName, Password);
+            UnityEngine.Object.FindObjectOfType<Zenject.SceneContext>().Container.Resolve<LicensingController>().PlayerLicenseSetup(System.Guid.Empty, playerName, Password, false);
+            CloudAppTests.FramesUntil(() => facade.GetActivePlayer()?.FSXLiveUsername == playerName);
+            MainMenuButtons.Play("PERFORMANCE ANALYSIS");
             // Until the range has stored its driver's group (and made it the active one).
-            MainMenuPlay.Until(() => facade.GetActiveSession()?.ShotGroups.Count == 1 && facade.GetActiveShotGroup()?.Id > 0);
+            CloudAppTests.FramesUntil(() => facade.GetActiveSession()?.ShotGroups.Count == 1 && facade.GetActiveShotGroup()?.Id > 0);
             var driver = facade.GetActiveSession().ShotGroups.Single();
             if (driver.ClubName == clubName) return driver;
             var group = Select(facade, clubName);
             // The session drops the driver's group, left empty, once the other club's group is added.
-            MainMenuPlay.Until(() => facade.GetActiveSession().ShotGroups.Count == 1);
+            CloudAppTests.FramesUntil(() => facade.GetActiveSession().ShotGroups.Count == 1);
             return group;
         }
+
+        private const string Password = "Secret-1";
 
         /// <summary>The selected club's group, added to the session and made active.</summary>
         public static ShotGroup Select(DataSystemFacade facade, string clubName)
@@ -70,14 +77,22 @@ namespace Zenlanix.Tests
             return group;
         }
 
-        /// <summary>Ends the test's session as the dialog does: the session's end and the main menu announced, no session active, the menu state.</summary>
-        public static void End(DataSystemFacade facade)
+        /// <summary>Ends the test's session as the user does: the header's back-to-main-menu button opens the end-session dialog, whose confirm ends it
+        /// (for an online account's player, with the upload it offers declined).</summary>
+        public static void End()
         {
-            EventManager.Instance.Invoke<OnSessionEndedEvent>();
-            EventManager.Instance.Invoke<OnShowMainMenuEvent>();
-            facade.SetActiveSession(null, false);
-            ServiceLocator.Instance.AppWorkflowManager.SetState<AppMenuState>();
+            var pages = Zenlanix.UiManagment.Service.PagesController.Instance;
+            var header = pages.GetElement<Zenlanix.UiManagment.Pages.UniversalHeaderPage>().GetPageComponent<UniversalHeaderComponent>();
+            Field<UnityEngine.GameObject>(header, "_backToMainButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            var dialog = pages.GetElement<Zenlanix.UiManagment.Pages.EndSessionDialog>().GetPageComponent<Zenlanix.UiManagment.PageComponents.EndSessionDialogPageComponent>();
+            Field<UnityEngine.UI.Button>(dialog, "_confirmButton").onClick.Invoke();
+            // An online account's player is offered the session's upload first: declined.
+            if (pages.GetElement<Zenlanix.UiManagment.Pages.SendSessionToFSXLive>() is { } upload)
+                Field<UnityEngine.UI.Button>(upload.GetPageComponent<Zenlanix.UiManagment.PageComponents.SendSessionToFSXLivePageComponent>(), "_noButton").onClick.Invoke();
+            AppScene.Frames(2);
         }
+
+        internal static T Field<T>(object owner, string name) => (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
 
         public static void Wait(Task task) => AppScene.Wait(task.ContinueWith(t => { t.GetAwaiter().GetResult(); return 0; }));
     }

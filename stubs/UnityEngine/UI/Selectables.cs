@@ -53,7 +53,7 @@ namespace UnityEngine.UI
         bool m_Interactable = true;
         ColorBlock m_Colors = ColorBlock.defaultColorBlock;
         Navigation m_Navigation = Navigation.defaultNavigation;
-        Graphic m_TargetGraphic;
+        [SerializeField] Graphic m_TargetGraphic;
 
         [NonSerialized] bool m_PointerInside, m_PointerDown, m_HasSelection;
 
