@@ -83,20 +83,20 @@ namespace Zenlanix.Tests
             {
                 var uiManager = _app.Scene.Context.Container.Resolve<IUiManager>();
                 // The settings' toggle is on while player management is off.
-                var playerManagementOff = AppScreens.Field<Toggle>(UnityEngine.Object.FindObjectOfType<PlayerManagementController>(true), "_playerManagementToggle");
+                var playerManagementOff = SessionWithShots.Field<Toggle>(UnityEngine.Object.FindObjectOfType<PlayerManagementController>(true), "_playerManagementToggle");
                 playerManagementOff.isOn = false;
                 var selection = (Zenlanix.Workflows.PlayerSelectionComponent)null;
                 try
                 {
-                    AppScreens.Play("PERFORMANCE ANALYSIS");
+                    MainMenuButtons.Play("PERFORMANCE ANALYSIS");
                     selection = uiManager.GetElement<PlayerSelectionPage>().GetPageComponent<PlayerSelectionPageComponent>().GetPlayerSelectionComponent();
-                    AppScreens.Field<Button>(selection, "_addPlayer").onClick.Invoke();
-                    AppScreens.Field<Button>(uiManager.GetElement<LoginCreatePlayerPage>().GetPageComponent<LoginCreatePlayerPageComponent>(), "_signupButton").onClick.Invoke();
+                    SessionWithShots.Field<Button>(selection, "_addPlayer").onClick.Invoke();
+                    SessionWithShots.Field<Button>(uiManager.GetElement<LoginCreatePlayerPage>().GetPageComponent<LoginCreatePlayerPageComponent>(), "_signupButton").onClick.Invoke();
                     var create = uiManager.GetElement<CreateFsxLivePlayerPage>().GetPageComponent<CreateFsxLivePlayerPageComponent>();
-                    AppScreens.Field<TMP_InputField>(create, "_userNameInput").text = "mismatch-player";
-                    AppScreens.Field<TMP_InputField>(create, "_passwordInput").text = Password;
-                    AppScreens.Field<TMP_InputField>(create, "_confirmPasswordInput").text = Password + "2";
-                    AppScreens.Field<Button>(create, "_createButton").onClick.Invoke();
+                    SessionWithShots.Field<TMP_InputField>(create, "_userNameInput").text = "mismatch-player";
+                    SessionWithShots.Field<TMP_InputField>(create, "_passwordInput").text = Password;
+                    SessionWithShots.Field<TMP_InputField>(create, "_confirmPasswordInput").text = Password + "2";
+                    SessionWithShots.Field<Button>(create, "_createButton").onClick.Invoke();
                     AppScene.Frames(10);
 
                     var popup = uiManager.GetElement<InformationPopup>();
@@ -105,11 +105,11 @@ namespace Zenlanix.Tests
                     Assert.ThrowsAny<Exception>(() => accounts.LoginAsync(new LoginParams { Login = "mismatch-player", Password = Password }).GetAwaiter().GetResult());
                     // Its OK button closes it, the create-player page's close button that page.
                     popup.GetPageObject().transform.Find("Panel-Background/Panel-Parent/Button-FlatFill/ActualButton - Confirm").GetComponent<Button>().onClick.Invoke();
-                    AppScreens.Field<Button>(create, "_closeButton").onClick.Invoke();
+                    SessionWithShots.Field<Button>(create, "_closeButton").onClick.Invoke();
                 }
                 finally
                 {
-                    if (selection != null) AppScreens.Field<Button>(selection, "_backButton").onClick.Invoke();
+                    if (selection != null) SessionWithShots.Field<Button>(selection, "_backButton").onClick.Invoke();
                     playerManagementOff.isOn = true;
                     AppScene.Frames(2);
                 }

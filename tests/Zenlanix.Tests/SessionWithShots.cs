@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using Assets.Scripts.Zenlanix.Workflow.WorkflowStates;
 using DataSystem;
@@ -9,10 +10,11 @@ using Zenlanix.EventSystem;
 namespace Zenlanix.Tests
 {
     /// <summary>
-    /// For the session tests: a session started as the main menu's range button starts one (PlayerSelectionController's new
-    /// session: a new active player, the session, its first group, and the active-session state, which lets shots in), the
-    /// group of a club as the club selection menu adds it, shots fed as the development toolbar feeds them (the data manager
-    /// numbers them and adds them to the active group), and the session ended as the end-session dialog ends it.
+    /// For the session tests: a session started as a user starts one (the player's account signed in, then the main menu's
+    /// Play button on performance analysis: the range's new session for the account's player, with its driver's group, in the
+    /// active-session state, which lets shots in), the group of another club as the club selection menu adds it, shots fed as
+    /// the development toolbar feeds them (the data manager numbers them and adds them to the active group), and the session
+    /// ended as the end-session dialog ends it.
     /// </summary>
     internal static class SessionWithShots
     {
@@ -44,13 +46,27 @@ namespace Zenlanix.Tests
             }
         }
 
+        /// <summary>The player's account signed in, then Play on performance analysis: the range's session, with its driver's
+        /// group; another club's group selected in its place.</summary>
         public static ShotGroup Start(DataSystemFacade facade, string playerName, string clubName)
         {
-            Wait(facade.CreatePlayer(playerName, setAsActive: true));
-            Wait(facade.AddSessionToDbAndCloud(facade.GetTempSession(), true));
-            ServiceLocator.Instance.AppWorkflowManager.SetState<ActiveSessionState>();
-            return Select(facade, clubName);
+            // The account signed in as the licensing page's login panel signs in (the token it hands on is not read): the app
+            // makes the account's player and makes it the active one, the player the range starts its session for.
+            CloudAppTests.Register(playerName, Password);
+            UnityEngine.Object.FindObjectOfType<Zenject.SceneContext>().Container.Resolve<LicensingController>().PlayerLicenseSetup(System.Guid.Empty, playerName, Password, false);
+            CloudAppTests.FramesUntil(() => facade.GetActivePlayer()?.FSXLiveUsername == playerName);
+            MainMenuButtons.Play("PERFORMANCE ANALYSIS");
+            // Until the range has stored its driver's group (and made it the active one).
+            CloudAppTests.FramesUntil(() => facade.GetActiveSession()?.ShotGroups.Count == 1 && facade.GetActiveShotGroup()?.Id > 0);
+            var driver = facade.GetActiveSession().ShotGroups.Single();
+            if (driver.ClubName == clubName) return driver;
+            var group = Select(facade, clubName);
+            // The session drops the driver's group, left empty, once the other club's group is added.
+            CloudAppTests.FramesUntil(() => facade.GetActiveSession().ShotGroups.Count == 1);
+            return group;
         }
+
+        private const string Password = "Secret-1";
 
         /// <summary>The selected club's group, added to the session and made active.</summary>
         public static ShotGroup Select(DataSystemFacade facade, string clubName)
@@ -61,14 +77,22 @@ namespace Zenlanix.Tests
             return group;
         }
 
-        /// <summary>Ends the test's session as the dialog does: the session's end and the main menu announced, no session active, the menu state.</summary>
-        public static void End(DataSystemFacade facade)
+        /// <summary>Ends the test's session as the user does: the header's back-to-main-menu button opens the end-session dialog, whose confirm ends it
+        /// (for an online account's player, with the upload it offers declined).</summary>
+        public static void End()
         {
-            EventManager.Instance.Invoke<OnSessionEndedEvent>();
-            EventManager.Instance.Invoke<OnShowMainMenuEvent>();
-            facade.SetActiveSession(null, false);
-            ServiceLocator.Instance.AppWorkflowManager.SetState<AppMenuState>();
+            var pages = Zenlanix.UiManagment.Service.PagesController.Instance;
+            var header = pages.GetElement<Zenlanix.UiManagment.Pages.UniversalHeaderPage>().GetPageComponent<UniversalHeaderComponent>();
+            Field<UnityEngine.GameObject>(header, "_backToMainButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            var dialog = pages.GetElement<Zenlanix.UiManagment.Pages.EndSessionDialog>().GetPageComponent<Zenlanix.UiManagment.PageComponents.EndSessionDialogPageComponent>();
+            Field<UnityEngine.UI.Button>(dialog, "_confirmButton").onClick.Invoke();
+            // An online account's player is offered the session's upload first: declined.
+            if (pages.GetElement<Zenlanix.UiManagment.Pages.SendSessionToFSXLive>() is { } upload)
+                Field<UnityEngine.UI.Button>(upload.GetPageComponent<Zenlanix.UiManagment.PageComponents.SendSessionToFSXLivePageComponent>(), "_noButton").onClick.Invoke();
+            AppScene.Frames(2);
         }
+
+        internal static T Field<T>(object owner, string name) => (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
 
         public static void Wait(Task task) => AppScene.Wait(task.ContinueWith(t => { t.GetAwaiter().GetResult(); return 0; }));
     }

@@ -53,35 +53,35 @@ namespace Zenlanix.Tests
                 SessionWithShots.Wait(facade.CreatePlayer("fitter"));
                 try
                 {
-                    AppScreens.Play("SIGNATURE FIT");
+                    MainMenuButtons.Play("SIGNATURE FIT");
                     var fit = (SignatureFitState)ServiceLocator.Instance.AppWorkflowManager.GetState();
                     var selection = uiManager.GetElement<PlayerSelectionPage>().GetPageComponent<PlayerSelectionPageComponent>().GetPlayerSelectionComponent();
                     // The player's row selects the player (its toggle calls the selection component); Next starts the fit.
                     selection.SetSelectedPlayer(AppScene.Wait(facade.FetchPlayerByUsernameAsync("fitter")));
-                    AppScreens.Field<Button>(selection, "_nextButton").onClick.Invoke();
+                    SessionWithShots.Field<Button>(selection, "_nextButton").onClick.Invoke();
                     AppScene.Frames(10);
-                    AppScreens.Field<Button>(uiManager.GetElement<PerformanceFittingInformationPage>().GetPageComponent<PerformanceFittingInformationPageComponent>(), "_okButton").onClick.Invoke();
+                    SessionWithShots.Field<Button>(uiManager.GetElement<PerformanceFittingInformationPage>().GetPageComponent<PerformanceFittingInformationPageComponent>(), "_okButton").onClick.Invoke();
                     AppScene.Frames(10);
 
                     // The questionnaire's panels, one at a time on its page; a panel's answers are the buttons in its host.
                     var page = uiManager.GetElement<PerformanceFittingPage>().GetPageComponent<PerformanceFitMain>();
                     T Panel<T>() where T : Component => page.GetHost().GetComponentInChildren<T>();
-                    T[] Answers<T>(Component panel) => AppScreens.Field<Transform>(panel, "_host").GetComponentsInChildren<T>();
+                    T[] Answers<T>(Component panel) => SessionWithShots.Field<Transform>(panel, "_host").GetComponentsInChildren<T>();
                     void Press(Component answer, string button = "_button")
                     {
-                        AppScreens.Field<Button>(answer, button).onClick.Invoke();
+                        SessionWithShots.Field<Button>(answer, button).onClick.Invoke();
                         AppScene.Frames(2);
                     }
 
                     var handicap = Panel<PerformanceFitHandicapInput>();
-                    AppScreens.Field<TMP_InputField>(handicap, "_inputField").text = "5";
+                    SessionWithShots.Field<TMP_InputField>(handicap, "_inputField").text = "5";
                     Press(handicap, "_nextButton");
                     Press(Answers<ClubCategorySelectionButton>(Panel<PerformanceFitClubCategory>()).First());
                     var brands = Answers<ClubBrandSelectionButton>(Panel<PerformanceFitClubBrand>());
-                    Assert.Equal(new[] { "Acme", "Birdie", "Condor", "Dunlin" }, brands.Select(brand => AppScreens.Field<TMP_Text>(brand, "_label").text));
+                    Assert.Equal(new[] { "Acme", "Birdie", "Condor", "Dunlin" }, brands.Select(brand => SessionWithShots.Field<TMP_Text>(brand, "_label").text));
                     Press(brands.First());
                     var models = Answers<ClubModelSelectionButton>(Panel<PerformanceFitClubModel>());
-                    Assert.Equal(new[] { "Alpha", "Alpha HL" }, models.Select(model => AppScreens.Field<TMP_Text>(model, "_label").text));
+                    Assert.Equal(new[] { "Alpha", "Alpha HL" }, models.Select(model => SessionWithShots.Field<TMP_Text>(model, "_label").text));
                     Press(models.First());
                     Press(Answers<ClubDriverLoftSelectionButton>(Panel<PerformanceFitDriverLoft>()).First());
                     Press(Panel<PerformanceFitDriverFlex>(), "_dontKnowButton");
@@ -97,7 +97,7 @@ namespace Zenlanix.Tests
                     page.GetFooterHost.GetComponentInChildren<Button>().onClick.Invoke();
                     AppScene.Frames(2);
                     var results = Panel<PerformanceFitDisplayResults>();
-                    Assert.Equal(new[] { "Driver", "Acme", "Alpha" }, new[] { "_categoryText", "_brandText", "_modelText" }.Select(text => AppScreens.Field<TMP_Text>(results, text).text));
+                    Assert.Equal(new[] { "Driver", "Acme", "Alpha" }, new[] { "_categoryText", "_brandText", "_modelText" }.Select(text => SessionWithShots.Field<TMP_Text>(results, text).text));
 
 #pragma warning disable CS0618 // the overload the app calls
                     var response = fit.RecommendationAlgorithm.GenerateClubRecommendationsAsync(new GamerInput
@@ -113,9 +113,9 @@ namespace Zenlanix.Tests
                     // The results' category button goes back to the club question, the page's back button to the first and out of
                     // the fit, to the main menu.
                     Press(results, "_categoryButton");
-                    AppScreens.Field<Button>(page, "_backButton").onClick.Invoke();
+                    SessionWithShots.Field<Button>(page, "_backButton").onClick.Invoke();
                     AppScene.Frames(2);
-                    AppScreens.Field<Button>(page, "_backButton").onClick.Invoke();
+                    SessionWithShots.Field<Button>(page, "_backButton").onClick.Invoke();
                     AppScene.Frames(2);
                     Assert.IsType<AppMenuState>(ServiceLocator.Instance.AppWorkflowManager.GetState());
                 }
