@@ -38,10 +38,10 @@ namespace Zenlanix.Tests
             Guid token = CloudAppTests.Register("fitting-player", "fitting-secret");
             var facade = _app.Scene.Context.Container.Resolve<DataSystem.DataSystemFacade>();
             var uiManager = _app.Scene.Context.Container.Resolve<IUiManager>();
-            var inventory = ((BrandManagementDataModel)ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.BrandManagement)).clubsInStock;
             var driver = new InventoryClubModel { brand = "Acme", type = "Drivers", model = "Alpha", loft = "10.5", hand = "Right" };
             _app.Main(() =>
             {
+                var inventory = ((BrandManagementDataModel)ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.BrandManagement)).clubsInStock;
                 var menu = UnityEngine.Object.FindObjectOfType<MainMenuController>(true);
                 menu.AddSfeToMainMenu();
                 var published = new TaskCompletionSource<PublicationResponse>();
