@@ -159,6 +159,8 @@ namespace Host
                         field.SetValue(target, Carrying(Child(holder, field.Name), fieldType, filling));
                     else if (typeof(ScriptableObject).IsAssignableFrom(fieldType) && !fieldType.IsAbstract)
                         field.SetValue(target, BootstrapScene.Blank(fieldType));
+                    else if (typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(fieldType) && !fieldType.IsAbstract)
+                        field.SetValue(target, Activator.CreateInstance(fieldType));
                     else if (fieldType.IsClass && fieldType.IsSerializable && fieldType.Assembly == typeof(FSXPro.FSXProInitializer).Assembly && !typeof(UnityEngine.Object).IsAssignableFrom(fieldType)
                              && fieldType.GetConstructor(Type.EmptyTypes) != null && filling.TryAdd(fieldType, null))
                     {
