@@ -151,10 +151,9 @@ namespace Host
             var reportController = ScenePlaceholders.Carrying<Zenlanix.Reports.Components.ReportController>(Root("ReportController"));
             Set(reportController, "_reports", ReportLayouts.Load());
 
-            // The left menu's compare toggle and the club selection menu's balls panel, blank: the session data
-            // aggregator waits for both before it joins the data manager's shots, the comparison and the session's end.
-            foreach (var type in new[] { typeof(CompareToggleControllerComponent), typeof(BallsPanelController) })
-                ScenePlaceholders.Carrying(Root(type.Name), type);
+            // The left menu's compare toggle, blank: the session data aggregator waits for it (and the clubs-and-tags menu's balls
+            // panel, below) before it joins the data manager's shots, the comparison and the session's end.
+            ScenePlaceholders.Carrying<CompareToggleControllerComponent>(Root(nameof(CompareToggleControllerComponent)));
             // The reports page's component on its canvas (the page switches its refresh button while a report renders), with the
             // scene's report controller.
             var reportsPage = ScenePlaceholders.Carrying<Zenlanix.UiManagment.PageComponents.CanvasReportPageComponent>(canvases["Canvas-Reports"]);
@@ -248,6 +247,42 @@ namespace Host
                 prefab.SetActive(false);
                 Set(view, "viewPrefab", prefab);
             }
+
+            // The range session's menus, prefab instances that the UI scene holds (no line loads them; they hide, not go, when the
+            // range's scene unloads): the right-side menu with its target mode toggle, and the clubs-and-tags selection menu
+            // with the shipped club and colour libraries, a club picker per club type of the library, each with a toggle per
+            // club, and its balls panel (which the session data aggregator waits for). Zenject injects a scene's prefab
+            // instances as the scene loads, each prefab's installers in a sub-container of their own.
+            var rightMenu = ScenePlaceholders.Prefab(new Zenlanix.Components.SessionRightMenu.SessionRightMenuPrefabModel().PrefabPath);
+            ScenePlaceholders.Carrying<Zenlanix.Components.SessionRightMenu.SessionRightMenuInstaller>(rightMenu);
+            Set(ScenePlaceholders.Carrying<Zenlanix.Components.SessionRightMenu.TargetModeToggleButtonController>(ScenePlaceholders.At(rightMenu, "TargetMode")),
+                "_buttonType", Zenlanix.Components.SessionRightMenu.MenuButtonType.TargetMode);
+            var clubsMenu = ScenePlaceholders.Prefab(new Zenlanix.Components.SessionRightMenu.ClubsAndTagsSelectionMenuPrefabModel().PrefabPath);
+            var clubsMenuInstaller = ScenePlaceholders.Carrying<ClubsAndTagsSelectionMenuInstaller>(clubsMenu);
+            Set(clubsMenuInstaller, "_clubLibray", clubLibrary);
+            Set(clubsMenuInstaller, "_colorLibrary", Get<ColorLibrary>(fsx, "_colorLibrary"));
+            var clubPickers = Get<ClubsPanelController>(clubsMenuInstaller, "_clubsPanelController");
+            var clubGroups = clubLibrary.GetClubGroups;
+            ScenePlaceholders.Elements(clubPickers, "_containers", clubGroups.Count);
+            ScenePlaceholders.Elements(clubPickers, "_typeNames", clubGroups.Count);
+            // One club chosen at a time: the pickers' toggles are in one toggle group.
+            var clubToggles = ScenePlaceholders.Carrying<UnityEngine.UI.ToggleGroup>(clubPickers.gameObject);
+            for (var i = 0; i < clubGroups.Count; i++)
+            {
+                clubGroups[i].Initialize();
+                foreach (var club in clubGroups[i].Clubs)
+                    ScenePlaceholders.Carrying<ClubItemComponent>(ScenePlaceholders.At(Get<Transform[]>(clubPickers, "_containers")[i].gameObject, club.ClubName))
+                        .GetComponent<UnityEngine.UI.Toggle>().group = clubToggles;
+            }
+            // The menu's tags come from the tag library that the settings page's tag library controller makes when the initializer
+            // starts the scene's IInitializables, which it finds among the objects active as it wakes: a scene object of its own.
+            Get<Component>(canvases["Canvas-MainSettings"].GetComponent<Zenlanix.UiManagment.PageComponents.MainSettingsComponent>(), "_tagLibraryController").transform.SetParent(null);
+            SceneManager.sceneLoaded += (scene, _) =>
+            {
+                if (scene.name == Zenlanix.Tools.SceneId.UI_SCENE)
+                    foreach (var menu in new[] { rightMenu, clubsMenu })
+                        sceneContext.Container.InstantiatePrefab(menu, null);
+            };
 
             // What the lines look up on the objects that serialized references hold.
             foreach (var (owner, field, type) in ReferenceParts)

@@ -1,7 +1,8 @@
 // Blank scene objects as the engine would load them from a scene that held them with no content: an object the start
 // finds by name or path is a blank object of that name at that path; a component it finds on one is there, each of the
 // component's serialized references (the app's and the UI's) holding a blank object that carries the reference's type
-// (filled the same way in turn; a reference back to a component being filled points at it), a blank prefab where it
+// (filled the same way in turn; a reference back to a component being filled points at it), a [Serializable] class of
+// the app's filled the same way, a blank prefab where it
 // holds one the app copies (BootstrapScene.PrefabReferences), a blank asset, or nothing where the scene leaves it unset
 // (BootstrapScene.UnsetReferences); each serialized array or list is empty, or has a blank element for each index the
 // start reads. No texts, colours, art or layouts.
@@ -94,7 +95,7 @@ namespace Host
             var elementType = info.FieldType.IsArray ? info.FieldType.GetElementType() : info.FieldType.GetGenericArguments()[0];
             var elements = Array.CreateInstance(elementType, count);
             for (var i = 0; i < count; i++)
-                elements.SetValue(typeof(Component).IsAssignableFrom(elementType) ? Carrying(Child(References.transform, field + i), elementType) : Activator.CreateInstance(elementType), i);
+                elements.SetValue(typeof(Component).IsAssignableFrom(elementType) ? Carrying(Child(Holder(component), field + i), elementType) : Activator.CreateInstance(elementType), i);
             info.SetValue(component, info.FieldType.IsArray ? elements : Activator.CreateInstance(info.FieldType, elements));
         }
 
@@ -125,30 +126,42 @@ namespace Host
         private static UnityEngine.UIElements.VisualTreeAsset Tree(GameObject view) => (UnityEngine.UIElements.VisualTreeAsset)typeof(UnityEngine.UIElements.UIDocument)
             .GetField("sourceAsset", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view.GetComponent<UnityEngine.UIElements.UIDocument>());
 
-        private static void Fill(Component component, Dictionary<Type, Component> filling)
+        // Where the blank objects of a component's references are kept: inside its prefab, or in the scene.
+        private static Transform Holder(Component component) => Prefabs.Contains(component.transform.root.gameObject) ? component.transform.root : References.transform;
+
+        private static void Fill(Component component, Dictionary<Type, Component> filling) => Fill(component, component, filling);
+
+        // target: the component, or a [Serializable] class of the app's that it holds (never null once loaded, filled the same way).
+        private static void Fill(object target, Component component, Dictionary<Type, Component> filling)
         {
-            var holder = Prefabs.Contains(component.transform.root.gameObject) ? component.transform.root : References.transform;
+            var holder = Holder(component);
             // The app's components and the UI's (uGUI's, such as a toggle's graphic).
-            for (var type = component.GetType(); type.Assembly == typeof(FSXPro.FSXProInitializer).Assembly || type.Namespace == "UnityEngine.UI"; type = type.BaseType)
+            for (var type = target.GetType(); type.Assembly == typeof(FSXPro.FSXProInitializer).Assembly || type.Namespace == "UnityEngine.UI"; type = type.BaseType)
                 foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    var value = field.GetValue(component);
+                    var value = field.GetValue(target);
                     var serialized = field.IsPublic && !field.IsNotSerialized || field.IsDefined(typeof(SerializeField));
                     if (!serialized || (value is UnityEngine.Object o ? o != null : value != null) || Array.IndexOf(BootstrapScene.UnsetReferences, (type, field.Name)) >= 0)
                         continue;
                     var fieldType = field.FieldType;
                     if (EmptyList(fieldType) is IList empty)
-                        field.SetValue(component, empty);
+                        field.SetValue(target, empty);
                     else if (fieldType == typeof(GameObject))
-                        field.SetValue(component, Array.IndexOf(BootstrapScene.PrefabReferences, (type, field.Name)) >= 0 ? Asset(field.Name) : Child(holder, field.Name));
+                        field.SetValue(target, Array.IndexOf(BootstrapScene.PrefabReferences, (type, field.Name)) >= 0 ? Asset(field.Name) : Child(holder, field.Name));
                     else if (typeof(Component).IsAssignableFrom(fieldType) && component.gameObject.GetComponent(fieldType) is Component own && own != null)
-                        field.SetValue(component, own);
+                        field.SetValue(target, own);
                     else if (filling.TryGetValue(fieldType, out var filled))
-                        field.SetValue(component, filled);
+                        field.SetValue(target, filled);
                     else if (typeof(Component).IsAssignableFrom(fieldType) && (!fieldType.IsAbstract || Concrete.TryGetValue(fieldType, out fieldType)))
-                        field.SetValue(component, Carrying(Child(holder, field.Name), fieldType, filling));
+                        field.SetValue(target, Carrying(Child(holder, field.Name), fieldType, filling));
                     else if (typeof(ScriptableObject).IsAssignableFrom(fieldType) && !fieldType.IsAbstract)
-                        field.SetValue(component, BootstrapScene.Blank(fieldType));
+                        field.SetValue(target, BootstrapScene.Blank(fieldType));
+                    else if (fieldType.IsClass && fieldType.IsDefined(typeof(SerializableAttribute), false) && fieldType.Assembly == typeof(FSXPro.FSXProInitializer).Assembly)
+                    {
+                        var held = Activator.CreateInstance(fieldType, true);
+                        Fill(held, component, filling);
+                        field.SetValue(target, held);
+                    }
                 }
         }
 

@@ -53,6 +53,9 @@ namespace UnityEngine
             m_Parent?.m_Children.Remove(this);
             m_Parent = newParent;
             newParent?.m_Children.Add(this);
+            // what is put under a prefab asset is part of the asset: outside every scene, as the asset is
+            if (newParent != null && newParent.root.gameObject.m_IsAsset)
+                foreach (var g in gameObject.EnumerateChildren(true)) GameObject.s_All.Remove(g);
             if (worldPositionStays)
             {
                 position = wp;
