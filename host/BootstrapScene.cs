@@ -257,10 +257,17 @@ namespace Host
             ScenePlaceholders.Carrying<Zenlanix.Components.SessionRightMenu.SessionRightMenuInstaller>(rightMenu);
             Set(ScenePlaceholders.Carrying<Zenlanix.Components.SessionRightMenu.TargetModeToggleButtonController>(ScenePlaceholders.At(rightMenu, "TargetMode")),
                 "_buttonType", Zenlanix.Components.SessionRightMenu.MenuButtonType.TargetMode);
+            // The edit-target menu that the toggle opens, a page made on demand from its canvas in Resources.
+            ScenePlaceholders.Carrying<Zenlanix.Components.TargetPractice.TargetModeEditTargetMenuController>(
+                ScenePlaceholders.Prefab("Prefabs/OldUiSystem/" + nameof(Zenlanix.UiManagment.Pages.TargetModeMenuPage)));
             var clubsMenu = ScenePlaceholders.Prefab(new Zenlanix.Components.SessionRightMenu.ClubsAndTagsSelectionMenuPrefabModel().PrefabPath);
             var clubsMenuInstaller = ScenePlaceholders.Carrying<ClubsAndTagsSelectionMenuInstaller>(clubsMenu);
             Set(clubsMenuInstaller, "_clubLibray", clubLibrary);
             Set(clubsMenuInstaller, "_colorLibrary", Get<ColorLibrary>(fsx, "_colorLibrary"));
+            // Its view and its installer hold the one balls panel.
+            var clubsMenuView = Get<Component>(clubsMenuInstaller, "_viewController");
+            UnityEngine.Object.DestroyImmediate(Get<Component>(clubsMenuView, "_ballsPanelController").gameObject);
+            Set(clubsMenuView, "_ballsPanelController", Get<BallsPanelController>(clubsMenuInstaller, "_ballsPanelController"));
             var clubPickers = Get<ClubsPanelController>(clubsMenuInstaller, "_clubsPanelController");
             var clubGroups = clubLibrary.GetClubGroups;
             ScenePlaceholders.Elements(clubPickers, "_containers", clubGroups.Count);
@@ -274,13 +281,16 @@ namespace Host
                     ScenePlaceholders.Carrying<ClubItemComponent>(ScenePlaceholders.At(Get<Transform[]>(clubPickers, "_containers")[i].gameObject, club.ClubName))
                         .GetComponent<UnityEngine.UI.Toggle>().group = clubToggles;
             }
+            var leftMenu = ScenePlaceholders.Prefab("LeftMenu");
+            var leftMenuView = Get<Component>(ScenePlaceholders.Carrying<Zenlanix.Tools.Components.LeftMenu.LeftMenuInstaller>(leftMenu), "_viewController").gameObject;
+            ScenePlaceholders.Elements(leftMenuView, "ContextMenu", typeof(Zenlanix.Components.LeftMenu.ShotGroups.ContextMenuPCController));
             // The menu's tags come from the tag library that the settings page's tag library controller makes when the initializer
             // starts the scene's IInitializables, which it finds among the objects active as it wakes: a scene object of its own.
             Get<Component>(canvases["Canvas-MainSettings"].GetComponent<Zenlanix.UiManagment.PageComponents.MainSettingsComponent>(), "_tagLibraryController").transform.SetParent(null);
             SceneManager.sceneLoaded += (scene, _) =>
             {
                 if (scene.name == Zenlanix.Tools.SceneId.UI_SCENE)
-                    foreach (var menu in new[] { rightMenu, clubsMenu })
+                    foreach (var menu in new[] { rightMenu, clubsMenu, leftMenu })
                         sceneContext.Container.InstantiatePrefab(menu, null);
             };
 
@@ -404,6 +414,8 @@ namespace Host
         {
             // The session browser's rows.
             (typeof(SessionLoadingScrollRectController), "_sessionButton"),
+            // The clubs-and-tags menu's ball buttons.
+            (typeof(BallsPanelController), "_ballSelectionPrefab"),
         };
 
         // The serialized lists that the start indexes: (component, its field, one blank element per index the code reads).

@@ -104,8 +104,16 @@ namespace Host
             var source = typeof(UnityEngine.UIElements.UIDocument).GetField("sourceAsset", BindingFlags.Instance | BindingFlags.NonPublic);
             var tree = (UnityEngine.UIElements.VisualTreeAsset)source.GetValue(document);
             if (tree == null) source.SetValue(document, tree = ScriptableObject.CreateInstance<UnityEngine.UIElements.VisualTreeAsset>());
-            foreach (var (member, q) in QuickEye.UIToolkit.ReflectionExtensions.GetQAttributeMembers(view))
-                tree.Elements.Add((member is FieldInfo field ? field.FieldType : ((PropertyInfo)member).PropertyType, q.Name, null));
+            QElements(tree, view, null);
+        }
+
+        /// <summary>The [Q] elements of a UI Toolkit component that the view's lines build on its element of the parent's name, held in it.</summary>
+        public static void Elements(GameObject view, string parent, Type component) => QElements(Tree(view), component, parent);
+
+        private static void QElements(UnityEngine.UIElements.VisualTreeAsset tree, Type type, string parent)
+        {
+            foreach (var (member, q) in QuickEye.UIToolkit.ReflectionExtensions.GetQAttributeMembers(type))
+                tree.Elements.Add((member is FieldInfo field ? field.FieldType : ((PropertyInfo)member).PropertyType, q.Name, parent));
         }
 
         /// <summary>The view's [Q] elements of the names, held in its element of the parent's name (where its lines move them within it).</summary>
@@ -144,16 +152,18 @@ namespace Host
                     if (!serialized || (value is UnityEngine.Object o ? o != null : value != null) || Array.IndexOf(BootstrapScene.UnsetReferences, (type, field.Name)) >= 0)
                         continue;
                     var fieldType = field.FieldType;
+                    var prefab = Array.IndexOf(BootstrapScene.PrefabReferences, (type, field.Name)) >= 0;
                     if (EmptyList(fieldType) is IList empty)
                         field.SetValue(target, empty);
                     else if (fieldType == typeof(GameObject))
-                        field.SetValue(target, Array.IndexOf(BootstrapScene.PrefabReferences, (type, field.Name)) >= 0 ? Asset(field.Name) : Child(holder, field.Name));
-                    else if (typeof(Component).IsAssignableFrom(fieldType) && component.gameObject.GetComponent(fieldType) is Component own && own != null)
+                        field.SetValue(target, prefab ? Asset(field.Name) : Child(holder, field.Name));
+                    // A transform is a container of its own (every object has one).
+                    else if (typeof(Component).IsAssignableFrom(fieldType) && !typeof(Transform).IsAssignableFrom(fieldType) && component.gameObject.GetComponent(fieldType) is Component own && own != null)
                         field.SetValue(target, own);
                     else if (filling.TryGetValue(fieldType, out var filled))
                         field.SetValue(target, filled);
                     else if (typeof(Component).IsAssignableFrom(fieldType) && (!fieldType.IsAbstract || Concrete.TryGetValue(fieldType, out fieldType)))
-                        field.SetValue(target, Carrying(Child(holder, field.Name), fieldType, filling));
+                        field.SetValue(target, Carrying(prefab ? Asset(field.Name) : Child(holder, field.Name), fieldType, filling));
                     else if (typeof(ScriptableObject).IsAssignableFrom(fieldType) && !fieldType.IsAbstract)
                         field.SetValue(target, BootstrapScene.Blank(fieldType));
                     else if (fieldType.IsClass && fieldType.IsDefined(typeof(SerializableAttribute), false) && fieldType.Assembly == typeof(FSXPro.FSXProInitializer).Assembly)
