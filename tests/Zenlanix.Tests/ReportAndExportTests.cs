@@ -29,7 +29,7 @@ namespace Zenlanix.Tests
             _app.Main(() =>
             {
                 var facade = _app.Scene.Context.Container.Resolve<DataSystemFacade>();
-                var session = SessionWithShots.Record(facade, "Report player", "6 Iron", 90f, 110f);
+                var session = SessionWithShots.Record(facade, "Report player", "6i", 90f, 110f);
                 try
                 {
                     // The report button: the reports coordinator opens the reports page and hands the session's comparison to
@@ -43,7 +43,7 @@ namespace Zenlanix.Tests
                     var text = PdfText((byte[])typeof(ReportController).GetField("_lastGeneratedReportBytes", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null));
 
                     Assert.Contains("Report player", text);
-                    Assert.Contains("6 Iron", text);
+                    Assert.Contains("6i", text);
                     // The group's average ball speed, shown in the app's display units.
                     var average = ServiceLocator.Instance.ViewDataFactory.GetDataInfoFromGroup(session.ShotGroups[0], Zenlanix.UnitDisplay.ShotParameter.BallSpeed,
                         Zenlanix.UnitDisplay.CalculationType.Average).DisplayValue();
@@ -62,7 +62,7 @@ namespace Zenlanix.Tests
             _app.Main(() =>
             {
                 var facade = _app.Scene.Context.Container.Resolve<DataSystemFacade>();
-                var session = SessionWithShots.Record(facade, "Export player", "5 Iron", 90f, 110f);
+                var session = SessionWithShots.Record(facade, "Export player", "5i", 90f, 110f);
                 var file = Path.Combine(_app.Scene.DataDir, "export.csv");
                 System.Environment.SetEnvironmentVariable("SFB_SAVE_PATH", file);
                 try
@@ -74,7 +74,7 @@ namespace Zenlanix.Tests
                     var rows = File.ReadAllLines(file).Select(l => l.Split(',')).ToList();
                     var speed = ServiceLocator.Instance.ViewDataFactory.GetDisplayInfo(Zenlanix.UnitDisplay.ShotParameter.BallSpeed).Name;
                     var column = rows.First(r => r.Contains(speed)).ToList().IndexOf(speed);
-                    Assert.Contains(rows, r => r[0] == "5 Iron");
+                    Assert.Contains(rows, r => r[0] == "5i");
                     // One row for each shot, numbered as in the session, then the group's average.
                     Assert.Equal(new[] { "1", "2", "Average" }, rows.Where(r => r.Length > column && double.TryParse(r[column], out _)).Select(r => r[0]));
                 }

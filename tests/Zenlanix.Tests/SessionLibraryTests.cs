@@ -24,14 +24,14 @@ namespace Zenlanix.Tests
             _app.Main(() =>
             {
                 var facade = _app.Scene.Context.Container.Resolve<DataSystemFacade>();
-                var recorded = SessionWithShots.Record(facade, "Library player", "9 Iron", 70f, 72f);
+                var recorded = SessionWithShots.Record(facade, "Library player", "9i", 70f, 72f);
                 SessionWithShots.End();
                 try
                 {
                     MainMenuButtons.Play("SESSION HISTORY");
                     SessionButtonComponent row = null;
                     Until(() => (row = UnityEngine.Object.FindObjectsOfType<SessionButtonComponent>().SingleOrDefault(r => r.name == "Session #" + recorded.Id)) != null);
-                    Assert.Equal(new[] { "Library player", "2", "9 Iron" }, new[] { "_playerName", "_totalShotCount", "_clubList" }.Select(text => SessionWithShots.Field<TMP_Text>(row, text).text));
+                    Assert.Equal(new[] { "Library player", "2", "9i" }, new[] { "_playerName", "_totalShotCount", "_clubList" }.Select(text => SessionWithShots.Field<TMP_Text>(row, text).text));
 
                     // The row's load toggle, then the browser's load button.
                     SessionWithShots.Field<Toggle>(row, "_selectionToggle").isOn = true;
@@ -42,7 +42,7 @@ namespace Zenlanix.Tests
 
                     var opened = ServiceLocator.Instance.SessionCoordinatorLoadingController.LoadedSessions.Single();
                     Assert.Equal(recorded.Id, opened.Id);
-                    Assert.Equal(recorded.ShotGroups.Single().Shots.Select(s => s.BallData.BallSpeed_MS), opened.ShotGroups.Single(g => g.ClubName == "9 Iron").Shots.Select(s => s.BallData.BallSpeed_MS));
+                    Assert.Equal(recorded.ShotGroups.Single().Shots.Select(s => s.BallData.BallSpeed_MS), opened.ShotGroups.Single(g => g.ClubName == "9i").Shots.Select(s => s.BallData.BallSpeed_MS));
                 }
                 finally
                 {

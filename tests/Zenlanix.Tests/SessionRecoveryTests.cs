@@ -21,7 +21,7 @@ namespace Zenlanix.Tests
             _app.Main(() =>
             {
                 var facade = _app.Scene.Context.Container.Resolve<DataSystemFacade>();
-                var left = SessionWithShots.Record(facade, "Recovery player", "7 Iron", 90f, 94f, 98f);
+                var left = SessionWithShots.Record(facade, "Recovery player", "7i", 90f, 94f, 98f);
                 var prompt = (GameObject)null;
                 try
                 {
@@ -41,8 +41,8 @@ namespace Zenlanix.Tests
 
                     var recovered = facade.GetActiveSession();
                     Assert.Equal(left.Id, recovered.Id);
-                    var shots = recovered.ShotGroups.Single(group => group.ClubName == "7 Iron").Shots;
-                    Assert.Equal(left.ShotGroups.Single(group => group.ClubName == "7 Iron").Shots.Select(s => s.BallData.BallSpeed_MS), shots.Select(s => s.BallData.BallSpeed_MS));
+                    var shots = recovered.ShotGroups.Single(group => group.ClubName == "7i").Shots;
+                    Assert.Equal(left.ShotGroups.Single(group => group.ClubName == "7i").Shots.Select(s => s.BallData.BallSpeed_MS), shots.Select(s => s.BallData.BallSpeed_MS));
                     Assert.True(ServiceLocator.Instance.AppWorkflowManager.CheckState<ActiveSessionState>());
                 }
                 finally

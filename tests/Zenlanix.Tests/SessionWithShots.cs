@@ -6,13 +6,14 @@ using Assets.Scripts.Zenlanix.Workflow.WorkflowStates;
 using DataSystem;
 using Zenlanix.DataStructures.Club;
 using Zenlanix.EventSystem;
+using UnityEngine.UIElements;
 
 namespace Zenlanix.Tests
 {
     /// <summary>
     /// For the session tests: a session started as a user starts one (the player's account signed in, then the main menu's
     /// Play button on performance analysis: the range's new session for the account's player, with its driver's group, in the
-    /// active-session state, which lets shots in), the group of another club as the club selection menu adds it, shots fed as
+    /// active-session state, which lets shots in), the group of another club chosen in the clubs-and-tags menu, shots fed as
     /// the development toolbar feeds them (the data manager numbers them and adds them to the active group), and the session
     /// ended as the end-session dialog ends it.
     /// </summary>
@@ -68,14 +69,28 @@ namespace Zenlanix.Tests
 
         private const string Password = "Secret-1";
 
-        /// <summary>The selected club's group, added to the session and made active.</summary>
+        /// <summary>The club chosen as the user chooses one: the left menu's club button opens the clubs-and-tags menu, whose
+        /// picker toggle of the club, then Apply, make its group, the active one.</summary>
         public static ShotGroup Select(DataSystemFacade facade, string clubName)
         {
-            var group = new ShotGroup { Name = clubName, ClubName = clubName, Tags = new List<Zenlanix.Tags.Tag>(), Club = new Club { ClubName = clubName, ClubType = (int)Club.ClubTypes.Irons } };
-            Wait(facade.AddShotGroupToSession(group, facade.GetActiveSession()));
-            AppScene.Frames(2);
-            return group;
+            OpenClubsMenu("ClubButtonContainer");
+            Click(UnityEngine.Object.FindObjectsOfType<ClubItemComponent>().Single(item => item.Club.ClubName == clubName).GetToggle);
+            Field<UnityEngine.UI.Button>(UnityEngine.Object.FindObjectOfType<ClubsAndTagsSelectionMenuController>(), "_applyButton").onClick.Invoke();
+            CloudAppTests.FramesUntil(() => facade.GetActiveShotGroup() is { Id: > 0 } group && group.ClubName == clubName);
+            return facade.GetActiveShotGroup();
         }
+
+        /// <summary>Opens the clubs-and-tags menu with the left menu's button of the name (its club or its ball button).</summary>
+        public static void OpenClubsMenu(string button)
+        {
+            UnityEngine.Object.FindObjectOfType<Zenlanix.Tools.Components.LeftMenu.LeftMenuController>().GetComponent<UIDocument>()
+                .rootVisualElement.Q(button).SendEvent(new ClickEvent());
+            AppScene.Frames(2);
+        }
+
+        /// <summary>A click on a uGUI control that takes pointer clicks (a toggle, a right menu button).</summary>
+        public static void Click(UnityEngine.Component control) =>
+            ((UnityEngine.EventSystems.IPointerClickHandler)control).OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
 
         /// <summary>Ends the test's session as the user does: the header's back-to-main-menu button opens the end-session dialog, whose confirm ends it
         /// (for an online account's player, with the upload it offers declined).</summary>

@@ -1,4 +1,7 @@
+using System.Linq;
+using DataSystem;
 using Xunit;
+using Zenlanix.BallNormalization;
 using Zenlanix.Saving;
 
 namespace Zenlanix.Tests
@@ -27,6 +30,51 @@ namespace Zenlanix.Tests
                 Assert.Equal(fpsLimit + 30, ((SettingsDataModel)nextStart.GetSaveDataModel(SettingsKey)).fpsLimit);
                 settings.fpsLimit = fpsLimit;
                 ServiceLocator.Instance.SaveLibrary.WriteJson(settings);
+            });
+        }
+
+        [Fact]
+        public void The_club_and_the_balls_chosen_in_the_clubs_menu_make_the_new_shot_group_and_its_pickers_list_each_club_types_clubs()
+        {
+            _app.Main(() =>
+            {
+                var facade = _app.Scene.Context.Container.Resolve<DataSystemFacade>();
+                var driver = SessionWithShots.Start(facade, "Clubs menu player", "Dr");
+                try
+                {
+                    // The left menu's club button opens the menu on its clubs, a picker per club type of the shipped library.
+                    SessionWithShots.OpenClubsMenu("ClubButtonContainer");
+                    var pickers = UnityEngine.Object.FindObjectOfType<ClubsPanelController>();
+                    Assert.Equal(new[] { "Driver", "Fairway Wood", "Hybrid", "Iron", "Wedge", "Putter" }, SessionWithShots.Field<TMPro.TMP_Text[]>(pickers, "_typeNames").Select(name => name.text));
+                    var irons = SessionWithShots.Field<UnityEngine.Transform[]>(pickers, "_containers")[3].GetComponentsInChildren<ClubItemComponent>();
+                    Assert.Equal(new[] { "1i", "2i", "3i", "4i", "5i", "6i", "7i", "8i", "9i" }, irons.Select(item => SessionWithShots.Field<TMPro.TMP_Text>(item, "_clubName").text));
+                    var sevenIron = irons.Single(item => item.Club.ClubName == "7i");
+                    SessionWithShots.Click(sevenIron.GetToggle);
+
+                    // Its balls tab: the ball in use from the range balls, normalized to a green premium ball.
+                    var menu = UnityEngine.Object.FindObjectOfType<ClubsAndTagsSelectionMenuController>();
+                    SessionWithShots.Click(SessionWithShots.Field<UnityEngine.UI.Toggle>(menu, "_ballsToggle"));
+                    var balls = UnityEngine.Object.FindObjectOfType<BallsPanelController>();
+                    foreach (var group in new[] { "_currentRrangeToggle", "_normalizedPremiumToggle" })
+                        SessionWithShots.Click(SessionWithShots.Field<UnityEngine.UI.Toggle>(balls, group));
+                    AppScene.Frames(1);
+                    var ballButtons = UnityEngine.Object.FindObjectsOfType<BallSelectionController>();
+                    var (rangeBall, premiumBall) = (ballButtons.Single(b => SessionWithShots.Field<bool>(b, "_isCurrent")), ballButtons.Single(b => !SessionWithShots.Field<bool>(b, "_isCurrent")));
+                    foreach (var ball in new[] { rangeBall, premiumBall })
+                        SessionWithShots.Field<UnityEngine.UI.Button>(ball, "_ballButton").onClick.Invoke();
+                    SessionWithShots.Field<UnityEngine.UI.Button>(menu, "_applyButton").onClick.Invoke();
+
+                    CloudAppTests.FramesUntil(() => facade.GetActiveShotGroup() is { Id: > 0, ClubName: "7i" });
+                    var made = facade.GetActiveShotGroup();
+                    Assert.Same(sevenIron.Club, made.Club);
+                    Assert.Equal((SessionWithShots.Field<int>(rangeBall, "_ballId"), SessionWithShots.Field<int>(premiumBall, "_ballId"), (int)BallGroup.Range, (int)BallGroup.GreenPremium),
+                        (made.CurrentBallId, made.NormalizeToBallId, made.CurrentBallGroupId.Value, made.NormalizeToBallGroupId.Value));
+                    Assert.Contains(made.Tags, tag => tag.name == "Normalized");
+                }
+                finally
+                {
+                    SessionWithShots.End();
+                }
             });
         }
     }
