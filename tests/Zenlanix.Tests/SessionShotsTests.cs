@@ -171,6 +171,43 @@ namespace Zenlanix.Tests
         }
 
         [Fact]
+        public void The_right_menus_target_toggle_and_the_edit_target_menus_apply_make_the_target_group_of_the_menus_values()
+        {
+            _app.Main(() =>
+            {
+                var group = SessionWithShots.Start(Facade, "Target menu player", "7i");
+                SessionWithShots.Feed(Facade, ToolbarShots.Launch(150f, 11f, 2600f));
+                var toggle = UnityEngine.Object.FindObjectOfType<Zenlanix.Components.SessionRightMenu.TargetModeToggleButtonController>();
+                try
+                {
+                    // The toggle opens the edit-target menu: a static carry target, the easy (largest) size, then Apply.
+                    SessionWithShots.Click(toggle);
+                    AppScene.Frames(2);
+                    var menu = UnityEngine.Object.FindObjectOfType<Zenlanix.Components.TargetPractice.TargetModeEditTargetMenuController>();
+                    foreach (var choice in new[] { "_staticToggle", "_carryToggle" })
+                        SessionWithShots.Click(SessionWithShots.Field<UnityEngine.UI.Toggle>(menu, choice));
+                    SessionWithShots.Field<UnityEngine.UI.Button>(menu, "_easyDifficultyButton").onClick.Invoke();
+                    var (yards, percent) = (SessionWithShots.Field<UnityEngine.UI.Slider>(menu, "_targetDistanceSlider").value, SessionWithShots.Field<UnityEngine.UI.Slider>(menu, "_targetRadiusSlider").value);
+                    SessionWithShots.Field<UnityEngine.UI.Button>(menu, "_applyButton").onClick.Invoke();
+
+                    CloudAppTests.FramesUntil(() => Facade.GetActiveShotGroup() is { Id: > 0, IsTargetMode: true });
+                    var target = Facade.GetActiveShotGroup();
+                    Assert.True(target.IsStaticTargetMode && target.CarryTargetMode);
+                    Assert.Equal(FSXMath.UnitConversion.YDS2M(yards), target.TargetPosition, 4);
+                    Assert.Equal(target.TargetPosition * percent / 100, target.TargetModeRadius, 4);
+                    Assert.Equal("7i", target.ClubName);
+                    Assert.Contains(group, Facade.GetActiveSession().ShotGroups);
+                }
+                finally
+                {
+                    // Target practice switched off with the toggle again.
+                    SessionWithShots.Click(toggle);
+                    SessionWithShots.End();
+                }
+            });
+        }
+
+        [Fact]
         public void The_end_session_dialogs_confirm_ends_the_session_and_shows_the_main_menu()
         {
             _app.Main(() =>
