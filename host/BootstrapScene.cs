@@ -291,7 +291,9 @@ namespace Host
             {
                 if (scene.name == Zenlanix.Tools.SceneId.UI_SCENE)
                     foreach (var menu in new[] { rightMenu, clubsMenu, leftMenu })
-                        sceneContext.Container.InstantiatePrefab(menu, null);
+                        // As the engine does with what a scene's loading throws: logged, and the load goes on.
+                        try { SceneManager.MoveGameObjectToScene(sceneContext.Container.InstantiatePrefab(menu, null), scene); }
+                        catch (Exception e) { Debug.LogException(e); }
             };
 
             // What the lines look up on the objects that serialized references hold.

@@ -64,6 +64,8 @@ namespace UnityEngine.SceneManagement
             activeSceneChanged?.Invoke(old, scene);
             return true;
         }
+        /// <summary>Moves a root object into another loaded scene (it goes when that scene unloads).</summary>
+        public static void MoveGameObjectToScene(GameObject go, Scene scene) => go.m_Scene = scene;
         public static Scene GetSceneAt(int index) => new Scene(s_Loaded[index].handle);
         public static Scene GetSceneByName(string name) { var i = s_Loaded.FirstOrDefault(x => x.name == name || x.path == name); return new Scene(i?.handle ?? 0); }
 
