@@ -249,10 +249,9 @@ namespace Host
             }
 
             // The range session's menus, prefab instances that the UI scene holds (no line loads them; they hide, not go, when the
-            // range's scene unloads): the right-side menu with its target mode toggle, and the clubs-and-tags selection menu
-            // with the shipped club and colour libraries, a club picker per club type of the library, each with a toggle per
-            // club, and its balls panel (which the session data aggregator waits for). Zenject injects a scene's prefab
-            // instances as the scene loads, each prefab's installers in a sub-container of their own.
+            // range's scene unloads): the right-side menu with its target mode toggle, the clubs-and-tags selection menu and the
+            // left menu, whose club and ball buttons open it. Zenject injects a scene's prefab instances as the scene loads, each
+            // prefab's installers in a sub-container of their own.
             var rightMenu = ScenePlaceholders.Prefab(new Zenlanix.Components.SessionRightMenu.SessionRightMenuPrefabModel().PrefabPath);
             ScenePlaceholders.Carrying<Zenlanix.Components.SessionRightMenu.SessionRightMenuInstaller>(rightMenu);
             Set(ScenePlaceholders.Carrying<Zenlanix.Components.SessionRightMenu.TargetModeToggleButtonController>(ScenePlaceholders.At(rightMenu, "TargetMode")),
@@ -260,6 +259,8 @@ namespace Host
             // The edit-target menu that the toggle opens, a page made on demand from its canvas in Resources.
             ScenePlaceholders.Carrying<Zenlanix.Components.TargetPractice.TargetModeEditTargetMenuController>(
                 ScenePlaceholders.Prefab("Prefabs/OldUiSystem/" + nameof(Zenlanix.UiManagment.Pages.TargetModeMenuPage)));
+            // The clubs-and-tags menu, with the shipped club and colour libraries, a club picker per club type of the library
+            // (read by position), each with a toggle per club, and its balls panel (which the session data aggregator waits for).
             var clubsMenu = ScenePlaceholders.Prefab(new Zenlanix.Components.SessionRightMenu.ClubsAndTagsSelectionMenuPrefabModel().PrefabPath);
             var clubsMenuInstaller = ScenePlaceholders.Carrying<ClubsAndTagsSelectionMenuInstaller>(clubsMenu);
             Set(clubsMenuInstaller, "_clubLibray", clubLibrary);
@@ -281,10 +282,11 @@ namespace Host
                     ScenePlaceholders.Carrying<ClubItemComponent>(ScenePlaceholders.At(Get<Transform[]>(clubPickers, "_containers")[i].gameObject, club.ClubName))
                         .GetComponent<UnityEngine.UI.Toggle>().group = clubToggles;
             }
+            // The left menu; its view builds its context menu on its element of that name.
             var leftMenu = ScenePlaceholders.Prefab("LeftMenu");
             var leftMenuView = Get<Component>(ScenePlaceholders.Carrying<Zenlanix.Tools.Components.LeftMenu.LeftMenuInstaller>(leftMenu), "_viewController").gameObject;
             ScenePlaceholders.Elements(leftMenuView, "ContextMenu", typeof(Zenlanix.Components.LeftMenu.ShotGroups.ContextMenuPCController));
-            // The menu's tags come from the tag library that the settings page's tag library controller makes when the initializer
+            // The clubs-and-tags menu's tags come from the tag library that the settings page's tag library controller makes when the initializer
             // starts the scene's IInitializables, which it finds among the objects active as it wakes: a scene object of its own.
             Get<Component>(canvases["Canvas-MainSettings"].GetComponent<Zenlanix.UiManagment.PageComponents.MainSettingsComponent>(), "_tagLibraryController").transform.SetParent(null);
             SceneManager.sceneLoaded += (scene, _) =>
