@@ -249,16 +249,13 @@ namespace Host
             }
 
             // The range session's menus, prefab instances that the UI scene holds (no line loads them; they hide, not go, when the
-            // range's scene unloads): the right-side menu with its target mode toggle, the clubs-and-tags selection menu and the
-            // left menu, whose club and ball buttons open it. Zenject injects a scene's prefab instances as the scene loads, each
-            // prefab's installers in a sub-container of their own.
+            // range's scene unloads): the right-side menu with its target mode toggle (which opens the edit-target menu, a page
+            // made on demand), the clubs-and-tags selection menu and the left menu, whose club and ball buttons open it. Zenject
+            // injects a scene's prefab instances as the scene loads, each prefab's installers in a sub-container of their own.
             var rightMenu = ScenePlaceholders.Prefab(new Zenlanix.Components.SessionRightMenu.SessionRightMenuPrefabModel().PrefabPath);
             ScenePlaceholders.Carrying<Zenlanix.Components.SessionRightMenu.SessionRightMenuInstaller>(rightMenu);
             Set(ScenePlaceholders.Carrying<Zenlanix.Components.SessionRightMenu.TargetModeToggleButtonController>(ScenePlaceholders.At(rightMenu, "TargetMode")),
                 "_buttonType", Zenlanix.Components.SessionRightMenu.MenuButtonType.TargetMode);
-            // The edit-target menu that the toggle opens, a page made on demand from its canvas in Resources.
-            ScenePlaceholders.Carrying<Zenlanix.Components.TargetPractice.TargetModeEditTargetMenuController>(
-                ScenePlaceholders.Prefab("Prefabs/OldUiSystem/" + nameof(Zenlanix.UiManagment.Pages.TargetModeMenuPage)));
             // The clubs-and-tags menu, with the shipped club and colour libraries, a club picker per club type of the library
             // (read by position), each with a toggle per club, and its balls panel (which the session data aggregator waits for).
             var clubsMenu = ScenePlaceholders.Prefab(new Zenlanix.Components.SessionRightMenu.ClubsAndTagsSelectionMenuPrefabModel().PrefabPath);
@@ -298,16 +295,35 @@ namespace Host
                         catch (Exception e) { Debug.LogException(e); }
             };
 
-            // What the lines look up on the objects that serialized references hold.
+            // The pages that the UI manager makes on demand from their canvases in Resources (the signature fit's, the player
+            // pages and their popup), with what the pages look up on them by path and type.
+            foreach (var (page, path, type) in DemandPageParts)
+            {
+                var canvas = ScenePlaceholders.Prefab("Prefabs/OldUiSystem/" + page);
+                ScenePlaceholders.Carrying(path == "" ? canvas : ScenePlaceholders.At(canvas, path), type);
+            }
+            // The questionnaire's panels: prefabs in Resources under their type's name, which its page finds in its list by the
+            // name each question gives, with the tracers a panel indexes by its buttons' positions; the club categories and
+            // objectives the panels offer are data the app ships (Assets/ClubCategories, Assets/FittingObjectives).
+            var panels = QuestionnairePanels.Select(type => ScenePlaceholders.Carrying(ScenePlaceholders.Prefab(type.Name), type)).ToList();
+            Set(Resources.Load<Zenlanix.PerformanceFitting.PerformanceFitMain>("Prefabs/OldUiSystem/PerformanceFittingPage"), "prefabs", panels.Select(panel => panel.gameObject).ToList());
+            foreach (var (owner, field, count) in QuestionnaireTracers)
+                ScenePlaceholders.Elements(panels.Single(panel => panel.GetType() == owner), field, count);
+            var clubCategories = Asset<ClubViewSO>("ClubCategories");
+            foreach (var (owner, field) in new[] { (typeof(Zenlanix.PerformanceFitting.PerformanceFitClubCategory), "_clubCategorySO"), (typeof(Zenlanix.PerformanceFitting.PerformanceFitClubModel), "_clubModelSO") })
+                Set(panels.Single(panel => panel.GetType() == owner), field, clubCategories);
+            Set(panels.OfType<Zenlanix.PerformanceFitting.PerformanceFitPrimaryObjective>().Single(), "_objectiveDataSO", Asset<ClubViewSO>("FittingObjectives"));
+
+            // What the lines look up on the objects that serialized references hold (in the scene and in the blank prefabs).
             foreach (var (owner, field, type) in ReferenceParts)
-                foreach (Component component in UnityEngine.Object.FindObjectsOfType(owner, true))
+                foreach (var component in ScenePlaceholders.Everywhere(owner))
                 {
                     var value = owner.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(component);
                     ScenePlaceholders.Carrying(value as GameObject ?? ((Component)value).gameObject, type);
                 }
             // The serialized lists that the start indexes, with a blank element for each index.
             foreach (var (owner, field, count) in IndexedParts)
-                foreach (Component component in UnityEngine.Object.FindObjectsOfType(owner, true))
+                foreach (var component in ScenePlaceholders.Everywhere(owner))
                     ScenePlaceholders.Elements(component, field, count);
             // The save data components' keys.
             foreach (var (type, key) in SaveKeys)
@@ -376,6 +392,50 @@ namespace Host
             (typeof(Zenlanix.Saving.Components.LayoutDataModelComponent), SystemGuids.LayoutConfigDataModelGuid),
             (typeof(Zenlanix.Saving.Components.ClubConfigDataModelComponent), SystemGuids.ClubConfig),
             (typeof(Zenlanix.Saving.Components.IsoConfigDataModelComponent), SystemGuids.IsoConfigGuid),
+        };
+
+        // The parts of the pages made on demand that the pages look up: (page, path on its canvas, component found there).
+        private static readonly (string Page, string Path, Type Component)[] DemandPageParts =
+        {
+            ("PerformanceFittingInformationPage", "", typeof(Zenlanix.UiManagment.PageComponents.PerformanceFittingInformationPageComponent)),
+            ("PerformanceFittingPage", "", typeof(Zenlanix.PerformanceFitting.PerformanceFitMain)),
+            ("LoginCreatePlayerPage", "", typeof(Zenlanix.UiManagment.PageComponents.LoginCreatePlayerPageComponent)),
+            ("CreateFsxLivePlayerPage", "", typeof(Zenlanix.UiManagment.PageComponents.CreateFsxLivePlayerPageComponent)),
+            ("InformationPopup", "", typeof(Assets.Scripts.Zenlanix.UiManagment.PageComponents.InformationPopupPageComponent)),
+            ("InformationPopup", "Panel-Background/Panel-Parent/Text-Header", typeof(TMPro.TMP_Text)),
+            ("InformationPopup", "Panel-Background/Panel-Parent/Text-Description", typeof(TMPro.TMP_Text)),
+            ("InformationPopup", "Panel-Background/Panel-Parent/Button-FlatFill/ActualButton - Confirm", typeof(UnityEngine.UI.Button)),
+            // The edit-target menu that the right-side menu's target toggle opens.
+            (nameof(Zenlanix.UiManagment.Pages.TargetModeMenuPage), "", typeof(Zenlanix.Components.TargetPractice.TargetModeEditTargetMenuController)),
+        };
+
+        // The questionnaire's panels, one per question in its order, the results last.
+        private static readonly Type[] QuestionnairePanels =
+        {
+            typeof(Zenlanix.PerformanceFitting.PerformanceFitHandicapInput), typeof(Zenlanix.PerformanceFitting.PerformanceFitClubCategory),
+            typeof(Zenlanix.PerformanceFitting.PerformanceFitClubBrand), typeof(Zenlanix.PerformanceFitting.PerformanceFitClubModel),
+            typeof(Zenlanix.PerformanceFitting.PerformanceFitDriverLoft), typeof(Zenlanix.PerformanceFitting.PerformanceFitDriverLoftInput),
+            typeof(Zenlanix.PerformanceFitting.PerformanceFitDriverFlex), typeof(Zenlanix.PerformanceFitting.PerformanceFitShotHeight),
+            typeof(Zenlanix.PerformanceFitting.PerformanceFitShotHeightDesired), typeof(Zenlanix.PerformanceFitting.PerformanceFitDirectionTendency),
+            typeof(Zenlanix.PerformanceFitting.PerformanceFitDirectionTendencyDesired), typeof(Zenlanix.PerformanceFitting.PerformanceFitShotShape),
+            typeof(Zenlanix.PerformanceFitting.PerformanceFitShotShapeDesired), typeof(Zenlanix.PerformanceFitting.PerformanceFitPrimaryObjective),
+            typeof(Zenlanix.PerformanceFitting.PerformanceFitDriverAesthetics), typeof(Zenlanix.PerformanceFitting.PerformanceFitExcludeBrand),
+            typeof(Zenlanix.PerformanceFitting.PerformanceFitDisplayResults),
+        };
+
+        // The tracers the panels index by their buttons' positions: one per answer but "don't know".
+        private static readonly (Type Owner, string Field, int Count)[] QuestionnaireTracers =
+        {
+            (typeof(Zenlanix.PerformanceFitting.PerformanceFitShotHeight), "_highlightedTracers", Enum.GetValues<Assets.Scripts.Zenlanix.PerformanceFitting.ShotHeight>().Length - 1),
+            (typeof(Zenlanix.PerformanceFitting.PerformanceFitShotHeight), "_commonTracers", Enum.GetValues<Assets.Scripts.Zenlanix.PerformanceFitting.ShotHeight>().Length - 1),
+            (typeof(Zenlanix.PerformanceFitting.PerformanceFitShotHeightDesired), "_highlightedTracers", Enum.GetValues<Assets.Scripts.Zenlanix.PerformanceFitting.ShotHeight>().Length - 1),
+            (typeof(Zenlanix.PerformanceFitting.PerformanceFitShotHeightDesired), "_commonTracers", Enum.GetValues<Assets.Scripts.Zenlanix.PerformanceFitting.ShotHeight>().Length - 1),
+            (typeof(Zenlanix.PerformanceFitting.PerformanceFitDirectionTendency), "_highlightedTracers", Enum.GetValues<Assets.Scripts.Zenlanix.PerformanceFitting.DirectionalTendency>().Length - 1),
+            (typeof(Zenlanix.PerformanceFitting.PerformanceFitDirectionTendencyDesired), "_highlightedTracers", Enum.GetValues<Assets.Scripts.Zenlanix.PerformanceFitting.DirectionalTendency>().Length - 1),
+            (typeof(Zenlanix.PerformanceFitting.PerformanceFitShotShape), "_highlightedTracers", Enum.GetValues<Assets.Scripts.Zenlanix.PerformanceFitting.ShotShape>().Length - 1),
+            (typeof(Zenlanix.PerformanceFitting.PerformanceFitShotShape), "_blueTracers", Enum.GetValues<Assets.Scripts.Zenlanix.PerformanceFitting.ShotShape>().Length - 1),
+            (typeof(Zenlanix.PerformanceFitting.PerformanceFitShotShapeDesired), "_highlightedTracers", Enum.GetValues<Assets.Scripts.Zenlanix.PerformanceFitting.ShotShape>().Length - 1),
+            (typeof(Zenlanix.PerformanceFitting.PerformanceFitShotShapeDesired), "_blueTracers", Enum.GetValues<Assets.Scripts.Zenlanix.PerformanceFitting.ShotShape>().Length - 1),
         };
 
         // What the start finds by type on the objects that serialized references hold: (component, its field, component found there).

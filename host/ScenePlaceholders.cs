@@ -9,6 +9,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
@@ -53,6 +54,10 @@ namespace Host
             return prefab;
         }
 
+        /// <summary>The components of the type in the scene (inactive ones too) and in the blank prefabs.</summary>
+        public static IEnumerable<Component> Everywhere(Type type) =>
+            UnityEngine.Object.FindObjectsOfType(type, true).Cast<Component>().Concat(Prefabs.ToArray().SelectMany(prefab => prefab.GetComponentsInChildren(type, true))).ToList();
+
         /// <summary>The component of the type on the object, added and filled with blank references if it is not there.</summary>
         public static T Carrying<T>(GameObject gameObject) where T : Component => (T)Carrying(gameObject, typeof(T));
 
@@ -88,14 +93,15 @@ namespace Host
             { typeof(UnityEngine.UI.MaskableGraphic), typeof(UnityEngine.UI.Image) },
         };
 
-        /// <summary>The component's serialized array or list with count blank elements: each a blank object carrying the element's type, or a blank value.</summary>
+        /// <summary>The component's serialized array or list with count blank elements: each a blank object (carrying the element's type), or a blank value.</summary>
         public static void Elements(Component component, string field, int count)
         {
             var info = component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             var elementType = info.FieldType.IsArray ? info.FieldType.GetElementType() : info.FieldType.GetGenericArguments()[0];
             var elements = Array.CreateInstance(elementType, count);
             for (var i = 0; i < count; i++)
-                elements.SetValue(typeof(Component).IsAssignableFrom(elementType) ? Carrying(Child(Holder(component), field + i), elementType) : Activator.CreateInstance(elementType), i);
+                elements.SetValue(elementType == typeof(GameObject) ? Child(Holder(component), field + i)
+                    : typeof(Component).IsAssignableFrom(elementType) ? Carrying(Child(Holder(component), field + i), elementType) : Activator.CreateInstance(elementType), i);
             info.SetValue(component, info.FieldType.IsArray ? elements : Activator.CreateInstance(info.FieldType, elements));
         }
 
@@ -134,14 +140,12 @@ namespace Host
         private static UnityEngine.UIElements.VisualTreeAsset Tree(GameObject view) => (UnityEngine.UIElements.VisualTreeAsset)typeof(UnityEngine.UIElements.UIDocument)
             .GetField("sourceAsset", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view.GetComponent<UnityEngine.UIElements.UIDocument>());
 
-        // Where the blank objects of a component's references are kept: inside its prefab, or in the scene.
-        private static Transform Holder(Component component) => Prefabs.Contains(component.transform.root.gameObject) ? component.transform.root : References.transform;
-
         private static void Fill(Component component, Dictionary<Type, Component> filling) => Fill(component, component, filling);
 
-        // target: the component, or a [Serializable] class of the app's that it holds (never null once loaded, filled the same way).
+        // The target: the component, or a serializable object of its (which the engine makes for each such field).
         private static void Fill(object target, Component component, Dictionary<Type, Component> filling)
         {
+            // A reference to a component type on the same object points at it (a transform is another object's).
             var holder = Holder(component);
             // The app's components and the UI's (uGUI's, such as a toggle's graphic).
             for (var type = target.GetType(); type.Assembly == typeof(FSXPro.FSXProInitializer).Assembly || type.Namespace == "UnityEngine.UI"; type = type.BaseType)
@@ -157,7 +161,6 @@ namespace Host
                         field.SetValue(target, empty);
                     else if (fieldType == typeof(GameObject))
                         field.SetValue(target, prefab ? Asset(field.Name) : Child(holder, field.Name));
-                    // A transform is a container of its own (every object has one).
                     else if (typeof(Component).IsAssignableFrom(fieldType) && !typeof(Transform).IsAssignableFrom(fieldType) && component.gameObject.GetComponent(fieldType) is Component own && own != null)
                         field.SetValue(target, own);
                     else if (filling.TryGetValue(fieldType, out var filled))
@@ -166,14 +169,21 @@ namespace Host
                         field.SetValue(target, Carrying(prefab ? Asset(field.Name) : Child(holder, field.Name), fieldType, filling));
                     else if (typeof(ScriptableObject).IsAssignableFrom(fieldType) && !fieldType.IsAbstract)
                         field.SetValue(target, BootstrapScene.Blank(fieldType));
-                    else if (fieldType.IsClass && fieldType.IsDefined(typeof(SerializableAttribute), false) && fieldType.Assembly == typeof(FSXPro.FSXProInitializer).Assembly)
+                    else if (fieldType.IsClass && fieldType.IsSerializable && fieldType.Assembly == typeof(FSXPro.FSXProInitializer).Assembly && !typeof(UnityEngine.Object).IsAssignableFrom(fieldType)
+                             && fieldType.GetConstructor(Type.EmptyTypes) != null && filling.TryAdd(fieldType, null))
                     {
-                        var held = Activator.CreateInstance(fieldType, true);
-                        Fill(held, component, filling);
-                        field.SetValue(target, held);
+                        var plain = Activator.CreateInstance(fieldType);
+                        Fill(plain, component, filling);
+                        filling.Remove(fieldType);
+                        field.SetValue(target, plain);
                     }
                 }
         }
+
+        // Where a component's blank references are made: inside its object in a prefab (so a part that the prefab copies holds
+        // its own), or in the scene's references.
+        private static Transform Holder(Component component) =>
+            Prefabs.Contains(component.transform.root.gameObject) ? component.transform : References.transform;
 
         /// <summary>A serialized array or list as the engine loads one the data leaves null: empty (null for any other type).</summary>
         public static IList EmptyList(Type type) =>
