@@ -151,10 +151,9 @@ namespace Host
             var reportController = ScenePlaceholders.Carrying<Zenlanix.Reports.Components.ReportController>(Root("ReportController"));
             Set(reportController, "_reports", ReportLayouts.Load());
 
-            // The left menu's compare toggle and the club selection menu's balls panel, blank: the session data
-            // aggregator waits for both before it joins the data manager's shots, the comparison and the session's end.
-            foreach (var type in new[] { typeof(CompareToggleControllerComponent), typeof(BallsPanelController) })
-                ScenePlaceholders.Carrying(Root(type.Name), type);
+            // The left menu's compare toggle, blank: the session data aggregator waits for it (and the clubs-and-tags menu's balls
+            // panel, below) before it joins the data manager's shots, the comparison and the session's end.
+            ScenePlaceholders.Carrying<CompareToggleControllerComponent>(Root(nameof(CompareToggleControllerComponent)));
             // The reports page's component on its canvas (the page switches its refresh button while a report renders), with the
             // scene's report controller.
             var reportsPage = ScenePlaceholders.Carrying<Zenlanix.UiManagment.PageComponents.CanvasReportPageComponent>(canvases["Canvas-Reports"]);
@@ -248,6 +247,53 @@ namespace Host
                 prefab.SetActive(false);
                 Set(view, "viewPrefab", prefab);
             }
+
+            // The range session's menus, prefab instances that the UI scene holds (no line loads them; they hide, not go, when the
+            // range's scene unloads): the right-side menu with its target mode toggle (which opens the edit-target menu, a page
+            // made on demand), the clubs-and-tags selection menu and the left menu, whose club and ball buttons open it. Zenject
+            // injects a scene's prefab instances as the scene loads, each prefab's installers in a sub-container of their own.
+            var rightMenu = ScenePlaceholders.Prefab(new Zenlanix.Components.SessionRightMenu.SessionRightMenuPrefabModel().PrefabPath);
+            ScenePlaceholders.Carrying<Zenlanix.Components.SessionRightMenu.SessionRightMenuInstaller>(rightMenu);
+            Set(ScenePlaceholders.Carrying<Zenlanix.Components.SessionRightMenu.TargetModeToggleButtonController>(ScenePlaceholders.At(rightMenu, "TargetMode")),
+                "_buttonType", Zenlanix.Components.SessionRightMenu.MenuButtonType.TargetMode);
+            // The clubs-and-tags menu, with the shipped club and colour libraries, a club picker per club type of the library
+            // (read by position), each with a toggle per club, and its balls panel (which the session data aggregator waits for).
+            var clubsMenu = ScenePlaceholders.Prefab(new Zenlanix.Components.SessionRightMenu.ClubsAndTagsSelectionMenuPrefabModel().PrefabPath);
+            var clubsMenuInstaller = ScenePlaceholders.Carrying<ClubsAndTagsSelectionMenuInstaller>(clubsMenu);
+            Set(clubsMenuInstaller, "_clubLibray", clubLibrary);
+            Set(clubsMenuInstaller, "_colorLibrary", Get<ColorLibrary>(fsx, "_colorLibrary"));
+            // Its view and its installer hold the one balls panel.
+            var clubsMenuView = Get<Component>(clubsMenuInstaller, "_viewController");
+            UnityEngine.Object.DestroyImmediate(Get<Component>(clubsMenuView, "_ballsPanelController").gameObject);
+            Set(clubsMenuView, "_ballsPanelController", Get<BallsPanelController>(clubsMenuInstaller, "_ballsPanelController"));
+            var clubPickers = Get<ClubsPanelController>(clubsMenuInstaller, "_clubsPanelController");
+            var clubGroups = clubLibrary.GetClubGroups;
+            ScenePlaceholders.Elements(clubPickers, "_containers", clubGroups.Count);
+            ScenePlaceholders.Elements(clubPickers, "_typeNames", clubGroups.Count);
+            // One club chosen at a time: the pickers' toggles are in one toggle group.
+            var clubToggles = ScenePlaceholders.Carrying<UnityEngine.UI.ToggleGroup>(clubPickers.gameObject);
+            for (var i = 0; i < clubGroups.Count; i++)
+            {
+                clubGroups[i].Initialize();
+                foreach (var club in clubGroups[i].Clubs)
+                    ScenePlaceholders.Carrying<ClubItemComponent>(ScenePlaceholders.At(Get<Transform[]>(clubPickers, "_containers")[i].gameObject, club.ClubName))
+                        .GetComponent<UnityEngine.UI.Toggle>().group = clubToggles;
+            }
+            // The left menu; its view builds its context menu on its element of that name.
+            var leftMenu = ScenePlaceholders.Prefab("LeftMenu");
+            var leftMenuView = Get<Component>(ScenePlaceholders.Carrying<Zenlanix.Tools.Components.LeftMenu.LeftMenuInstaller>(leftMenu), "_viewController").gameObject;
+            ScenePlaceholders.Elements(leftMenuView, "ContextMenu", typeof(Zenlanix.Components.LeftMenu.ShotGroups.ContextMenuPCController));
+            // The clubs-and-tags menu's tags come from the tag library that the settings page's tag library controller makes when the initializer
+            // starts the scene's IInitializables, which it finds among the objects active as it wakes: a scene object of its own.
+            Get<Component>(canvases["Canvas-MainSettings"].GetComponent<Zenlanix.UiManagment.PageComponents.MainSettingsComponent>(), "_tagLibraryController").transform.SetParent(null);
+            SceneManager.sceneLoaded += (scene, _) =>
+            {
+                if (scene.name == Zenlanix.Tools.SceneId.UI_SCENE)
+                    foreach (var menu in new[] { rightMenu, clubsMenu, leftMenu })
+                        // As the engine does with what a scene's loading throws: logged, and the load goes on.
+                        try { SceneManager.MoveGameObjectToScene(sceneContext.Container.InstantiatePrefab(menu, null), scene); }
+                        catch (Exception e) { Debug.LogException(e); }
+            };
 
             // The pages that the UI manager makes on demand from their canvases in Resources (the signature fit's, the player
             // pages and their popup), with what the pages look up on them by path and type.
@@ -359,6 +405,8 @@ namespace Host
             ("InformationPopup", "Panel-Background/Panel-Parent/Text-Header", typeof(TMPro.TMP_Text)),
             ("InformationPopup", "Panel-Background/Panel-Parent/Text-Description", typeof(TMPro.TMP_Text)),
             ("InformationPopup", "Panel-Background/Panel-Parent/Button-FlatFill/ActualButton - Confirm", typeof(UnityEngine.UI.Button)),
+            // The edit-target menu that the right-side menu's target toggle opens.
+            (nameof(Zenlanix.UiManagment.Pages.TargetModeMenuPage), "", typeof(Zenlanix.Components.TargetPractice.TargetModeEditTargetMenuController)),
         };
 
         // The questionnaire's panels, one per question in its order, the results last.
@@ -430,6 +478,8 @@ namespace Host
         {
             // The session browser's rows.
             (typeof(SessionLoadingScrollRectController), "_sessionButton"),
+            // The clubs-and-tags menu's ball buttons.
+            (typeof(BallsPanelController), "_ballSelectionPrefab"),
         };
 
         // The serialized lists that the start indexes: (component, its field, one blank element per index the code reads).

@@ -1,7 +1,8 @@
 // Blank scene objects as the engine would load them from a scene that held them with no content: an object the start
 // finds by name or path is a blank object of that name at that path; a component it finds on one is there, each of the
 // component's serialized references (the app's and the UI's) holding a blank object that carries the reference's type
-// (filled the same way in turn; a reference back to a component being filled points at it), a blank prefab where it
+// (filled the same way in turn; a reference back to a component being filled points at it), a [Serializable] class of
+// the app's filled the same way, a blank prefab where it
 // holds one the app copies (BootstrapScene.PrefabReferences), a blank asset, or nothing where the scene leaves it unset
 // (BootstrapScene.UnsetReferences); each serialized array or list is empty, or has a blank element for each index the
 // start reads. No texts, colours, art or layouts.
@@ -109,8 +110,16 @@ namespace Host
             var source = typeof(UnityEngine.UIElements.UIDocument).GetField("sourceAsset", BindingFlags.Instance | BindingFlags.NonPublic);
             var tree = (UnityEngine.UIElements.VisualTreeAsset)source.GetValue(document);
             if (tree == null) source.SetValue(document, tree = ScriptableObject.CreateInstance<UnityEngine.UIElements.VisualTreeAsset>());
-            foreach (var (member, q) in QuickEye.UIToolkit.ReflectionExtensions.GetQAttributeMembers(view))
-                tree.Elements.Add((member is FieldInfo field ? field.FieldType : ((PropertyInfo)member).PropertyType, q.Name, null));
+            QElements(tree, view, null);
+        }
+
+        /// <summary>The [Q] elements of a UI Toolkit component that the view's lines build on its element of the parent's name, held in it.</summary>
+        public static void Elements(GameObject view, string parent, Type component) => QElements(Tree(view), component, parent);
+
+        private static void QElements(UnityEngine.UIElements.VisualTreeAsset tree, Type type, string parent)
+        {
+            foreach (var (member, q) in QuickEye.UIToolkit.ReflectionExtensions.GetQAttributeMembers(type))
+                tree.Elements.Add((member is FieldInfo field ? field.FieldType : ((PropertyInfo)member).PropertyType, q.Name, parent));
         }
 
         /// <summary>The view's [Q] elements of the names, held in its element of the parent's name (where its lines move them within it).</summary>
@@ -147,16 +156,17 @@ namespace Host
                     if (!serialized || (value is UnityEngine.Object o ? o != null : value != null) || Array.IndexOf(BootstrapScene.UnsetReferences, (type, field.Name)) >= 0)
                         continue;
                     var fieldType = field.FieldType;
+                    var prefab = Array.IndexOf(BootstrapScene.PrefabReferences, (type, field.Name)) >= 0;
                     if (EmptyList(fieldType) is IList empty)
                         field.SetValue(target, empty);
                     else if (fieldType == typeof(GameObject))
-                        field.SetValue(target, Array.IndexOf(BootstrapScene.PrefabReferences, (type, field.Name)) >= 0 ? Asset(field.Name) : Child(holder, field.Name));
+                        field.SetValue(target, prefab ? Asset(field.Name) : Child(holder, field.Name));
                     else if (typeof(Component).IsAssignableFrom(fieldType) && !typeof(Transform).IsAssignableFrom(fieldType) && component.gameObject.GetComponent(fieldType) is Component own && own != null)
                         field.SetValue(target, own);
                     else if (filling.TryGetValue(fieldType, out var filled))
                         field.SetValue(target, filled);
                     else if (typeof(Component).IsAssignableFrom(fieldType) && (!fieldType.IsAbstract || Concrete.TryGetValue(fieldType, out fieldType)))
-                        field.SetValue(target, Carrying(Child(holder, field.Name), fieldType, filling));
+                        field.SetValue(target, Carrying(prefab ? Asset(field.Name) : Child(holder, field.Name), fieldType, filling));
                     else if (typeof(ScriptableObject).IsAssignableFrom(fieldType) && !fieldType.IsAbstract)
                         field.SetValue(target, BootstrapScene.Blank(fieldType));
                     else if (typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(fieldType) && !fieldType.IsAbstract)
