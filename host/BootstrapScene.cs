@@ -166,9 +166,10 @@ namespace Host
             var isometricData = UnityEngine.Object.FindObjectOfType<Zenlanix.CameraManagment.Data.IsometricCameraData>(true);
             foreach (var size in new[] { "Big", "Medium", "Small", "SuperSmall" })
                 Set(isometricData, "_isometricCamReportGenerationAnchor" + size, ScenePlaceholders.At(isometricData.gameObject, "ReportGenerationAnchor" + size).transform);
-            // The first display's UI camera, blank, under the id the cameras controller looks it up by (the views size their
-            // markers by it).
-            Set(ScenePlaceholders.Carrying<Zenlanix.CameraManagment.CameraLocationController>(Root("UICameraDisplay1")), "_id", "UICameraDisplay1");
+            // The first display's UI camera (the views size their markers by it) and the default layout's cameras of both
+            // displays (the layout page sizes itself by the first), blank, under the ids the cameras look them up by.
+            foreach (var id in new[] { "UICameraDisplay1", "CameraDefaultLayout1", "CameraDefaultLayout2" })
+                Set(ScenePlaceholders.Carrying<Zenlanix.CameraManagment.CameraLocationController>(Root(id)), "_id", id);
             // The views' labels, blank texts (the views size their font by the camera).
             foreach (var (owner, label) in new[] { (typeof(CurveRenderingSystem), "curveLabel"), (typeof(CurveRenderingSystem), "azimuthLabel"), (typeof(OfflineRenderingSystem), "offlineLabel") })
                 ScenePlaceholders.Carrying<TMPro.TextMeshProUGUI>((GameObject)owner.GetField(label, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(UnityEngine.Object.FindObjectOfType(owner, true)));
@@ -392,6 +393,11 @@ namespace Host
             (typeof(Zenlanix.Saving.Components.LayoutDataModelComponent), SystemGuids.LayoutConfigDataModelGuid),
             (typeof(Zenlanix.Saving.Components.ClubConfigDataModelComponent), SystemGuids.ClubConfig),
             (typeof(Zenlanix.Saving.Components.IsoConfigDataModelComponent), SystemGuids.IsoConfigGuid),
+            (typeof(Zenlanix.Saving.Components.FlightConfigDataModelComponent), SystemGuids.FlightConfig),
+            (typeof(Zenlanix.Saving.Components.DataTileConfigDataModelComponent), SystemGuids.DataTileConfig),
+            (typeof(ShotTreeConfigDataModelComponent), SystemGuids.ShotTreeConfig),
+            (typeof(TableConfigDataModelComponent), SystemGuids.TableConfig),
+            (typeof(ClubAllConfigDataModelComponent), SystemGuids.ClubConfig),
         };
 
         // The parts of the pages made on demand that the pages look up: (page, path on its canvas, component found there).
@@ -464,6 +470,9 @@ namespace Host
             (typeof(Zenlanix.UiManagment.PageComponents.DefaultLayoutPageComponent), "layoutContainerComponent", typeof(Zenlanix.Saving.Components.ClubConfigDataModelComponent)),
             (typeof(Zenlanix.UiManagment.PageComponents.DefaultLayoutPageComponent), "layoutContainerComponent", typeof(Zenlanix.Saving.Components.IsoConfigDataModelComponent)),
             (typeof(SessionLoadingScrollRectController), "_sessionButton", typeof(Data.Session.UI.SessionButtonComponent)),
+            // The layout page takes the sizes of its view options and view switch panels at its start.
+            (typeof(Zenlanix.UiManagment.PageComponents.DefaultLayoutPageComponent), "viewsOptionPageComponent", typeof(Zenlanix.UiManagment.PageComponents.RectTransformParamsSetter)),
+            (typeof(Zenlanix.UiManagment.PageComponents.DefaultLayoutPageComponent), "viewsSwitchPageComponent", typeof(Zenlanix.UiManagment.PageComponents.RectTransformParamsSetter)),
         };
 
         // The serialized references that the scene leaves unset, where a line takes another object when one is null: (component, its field).
