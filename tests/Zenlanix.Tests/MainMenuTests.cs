@@ -35,10 +35,10 @@ namespace Zenlanix.Tests
                 var menu = Object.FindObjectOfType<MainMenuController>();
                 var ui = _app.Scene.Context.Container.Resolve<UiManager>();
                 var workflow = ServiceLocator.Instance.AppWorkflowManager;
-                var playerManagement = Field<UnityEngine.UI.Toggle>(Object.FindObjectOfType<PlayerManagementController>(true), "_playerManagementToggle");
-                var container = Field<VisualElement>(menu, "_container");
-                var before = (shown: Field<VisualElement>(menu, "_playButton").pickingMode == PickingMode.Position,
-                    fit: Field<List<MainMenuCarouselItem>>(menu, "_carouselItems").Any(item => item.feature == ProFeatureType.SignatureFit));
+                var playerManagement = SessionWithShots.Field<UnityEngine.UI.Toggle>(Object.FindObjectOfType<PlayerManagementController>(true), "_playerManagementToggle");
+                var container = SessionWithShots.Field<VisualElement>(menu, "_container");
+                var before = (shown: SessionWithShots.Field<VisualElement>(menu, "_playButton").pickingMode == PickingMode.Position,
+                    fit: SessionWithShots.Field<List<MainMenuCarouselItem>>(menu, "_carouselItems").Any(item => item.feature == ProFeatureType.SignatureFit));
                 // Behind the licence checks: the menu as a passed licence check shows it, the signature fit's card as a passed
                 // check of its licence adds it.
                 menu.ShowMainMenu();
@@ -55,7 +55,7 @@ namespace Zenlanix.Tests
                 {
                     for (var card = 0; card < 4; card++)
                     {
-                        var feature = Field<ProFeatureType>(menu, "_feature");
+                        var feature = SessionWithShots.Field<ProFeatureType>(menu, "_feature");
                         Press(menu, "_playButton");
                         AppScene.Frames(60);
                         switch (feature)
@@ -63,20 +63,20 @@ namespace Zenlanix.Tests
                             case ProFeatureType.PerformanceAnalysis:
                                 Assert.True(workflow.CheckState<ActiveSessionState>());
                                 Assert.True(ui.CheckActive<PlayerSelectionPage>());
-                                Field<UnityEngine.UI.Button>(ui.GetElement<PlayerSelectionPage>().GetPageComponent<PlayerSelectionPageComponent>()
+                                SessionWithShots.Field<UnityEngine.UI.Button>(ui.GetElement<PlayerSelectionPage>().GetPageComponent<PlayerSelectionPageComponent>()
                                     .GetPlayerSelectionComponent(), "_backButton").onClick.Invoke();
                                 break;
                             case ProFeatureType.SessionHistory:
                                 Assert.True(ui.CheckActive<SessionBrowserPage>());
-                                var header = Field<UniversalHeaderComponent>(ui.GetElement<SessionBrowserPage>().GetPageComponent(), "_universalHeaderComponent");
-                                Field<GameObject>(header, "_backButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                                var header = SessionWithShots.Field<UniversalHeaderComponent>(ui.GetElement<SessionBrowserPage>().GetPageComponent(), "_universalHeaderComponent");
+                                SessionWithShots.Field<GameObject>(header, "_backButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
                                 break;
                             case ProFeatureType.FocusedPractice:
                                 Assert.Equal(1f, container.style.opacity.value);
                                 break;
                             case ProFeatureType.SignatureFit:
                                 Assert.True(ui.CheckActive<TwoButtonsPopup>());
-                                Field<UnityEngine.UI.Button>(ui.GetElement<TwoButtonsPopup>().GetPageComponent(), "_cancelButton").onClick.Invoke();
+                                SessionWithShots.Field<UnityEngine.UI.Button>(ui.GetElement<TwoButtonsPopup>().GetPageComponent(), "_cancelButton").onClick.Invoke();
                                 break;
                         }
                         AppScene.Frames(60);
@@ -111,8 +111,8 @@ namespace Zenlanix.Tests
             {
                 var ui = _app.Scene.Context.Container.Resolve<UiManager>();
                 var eula = Object.FindObjectOfType<EulaScreenComponent>();
-                var panel = Field<GameObject>(eula, "_eulaPanel").activeSelf ? "_agreeButton" : "_agreeButtonOld";
-                Field<UnityEngine.UI.Button>(eula, panel).onClick.Invoke();
+                var panel = SessionWithShots.Field<GameObject>(eula, "_eulaPanel").activeSelf ? "_agreeButton" : "_agreeButtonOld";
+                SessionWithShots.Field<UnityEngine.UI.Button>(eula, panel).onClick.Invoke();
                 AppScene.Frames(2);
                 Assert.True(TextEntryWriter.EntryExists(Application.dataPath + "/eula.txt", "eulaaccepted"));
                 Assert.False(ui.CheckActive<EulaPage>());
@@ -124,8 +124,8 @@ namespace Zenlanix.Tests
                 try
                 {
                     AppScene.Frames(60);
-                    Assert.Equal(1f, Field<VisualElement>(next, "_container").style.opacity.value);
-                    Assert.Equal(PickingMode.Position, Field<VisualElement>(next, "_playButton").pickingMode);
+                    Assert.Equal(1f, SessionWithShots.Field<VisualElement>(next, "_container").style.opacity.value);
+                    Assert.Equal(PickingMode.Position, SessionWithShots.Field<VisualElement>(next, "_playButton").pickingMode);
                 }
                 finally
                 {
@@ -135,9 +135,7 @@ namespace Zenlanix.Tests
             });
         }
 
-        private static void Press(MainMenuController menu, string button) => Field<VisualElement>(menu, button).SendEvent(new ClickEvent());
+        private static void Press(MainMenuController menu, string button) => SessionWithShots.Field<VisualElement>(menu, button).SendEvent(new ClickEvent());
 
-        private static T Field<T>(object target, string name) =>
-            (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
     }
 }

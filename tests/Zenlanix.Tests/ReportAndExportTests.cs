@@ -68,7 +68,7 @@ namespace Zenlanix.Tests
                 try
                 {
                     // The reports page's export button, over the session's comparison.
-                    Field<UnityEngine.UI.Button>(Object.FindObjectOfType<ReportController>(true), "_excelExportButton").onClick.Invoke();
+                    SessionWithShots.Field<UnityEngine.UI.Button>(Object.FindObjectOfType<ReportController>(true), "_excelExportButton").onClick.Invoke();
                     for (var frames = 0; frames < 600 && !Written(file); frames++) AppScene.Frames(1);
 
                     var rows = File.ReadAllLines(file).Select(l => l.Split(',')).ToList();
@@ -92,8 +92,6 @@ namespace Zenlanix.Tests
             catch (IOException) { return false; }
         }
 
-        private static T Field<T>(object target, string name) =>
-            (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
 
         // The text the PDF's pages show, read back with PDFsharp.
         private static string PdfText(byte[] pdf)
