@@ -413,6 +413,8 @@ namespace Host
             ("InformationPopup", "Panel-Background/Panel-Parent/Button-FlatFill/ActualButton - Confirm", typeof(UnityEngine.UI.Button)),
             // The edit-target menu that the right-side menu's target toggle opens.
             (nameof(Zenlanix.UiManagment.Pages.TargetModeMenuPage), "", typeof(Zenlanix.Components.TargetPractice.TargetModeEditTargetMenuController)),
+            // The session library row's delete confirmation.
+            (nameof(Zenlanix.UiManagment.Pages.SessionDeleteConfirmationPopup), "", typeof(Data.Session.UI.SessionHistoryDeleteComponent)),
         };
 
         // The questionnaire's panels, one per question in its order, the results last.

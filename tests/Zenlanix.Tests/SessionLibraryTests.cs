@@ -51,6 +51,37 @@ namespace Zenlanix.Tests
             });
         }
 
+        [Fact]
+        public void A_session_deleted_from_the_history_through_its_confirmation_is_gone_from_the_list_and_the_store()
+        {
+            _app.Main(() =>
+            {
+                var facade = _app.Scene.Context.Container.Resolve<DataSystemFacade>();
+                var recorded = SessionWithShots.Record(facade, "Deleting player", "9i", 70f);
+                SessionWithShots.End();
+                MainMenuButtons.Play("SESSION HISTORY");
+                SessionButtonComponent row = null;
+                Until(() => (row = UnityEngine.Object.FindObjectsOfType<SessionButtonComponent>().SingleOrDefault(r => r.name == "Session #" + recorded.Id)) != null);
+
+                // The row's delete, then the confirmation popup's confirm.
+                SessionWithShots.Field<Button>(row, "_deleteButton").onClick.Invoke();
+                var pages = Zenlanix.UiManagment.Service.PagesController.Instance;
+                var popup = pages.GetElement<SessionDeleteConfirmationPopup>().GetPageComponent<SessionHistoryDeleteComponent>();
+                SessionWithShots.Field<Button>(popup, "_confirmButton").onClick.Invoke();
+                Until(() => AppScene.Wait(facade.GetHistorySessionsDataAsync()).All(s => s.Id != recorded.Id));
+                // The list reloaded from the store.
+                AppScene.Frames(30);
+
+                Assert.Null(pages.GetElement<SessionDeleteConfirmationPopup>());
+                Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<SessionButtonComponent>(), r => r.name == "Session #" + recorded.Id);
+
+                // Back to the main menu with the browser's back button.
+                var header = SessionWithShots.Field<UniversalHeaderComponent>(pages.GetElement<SessionBrowserPage>().GetPageComponent(), "_universalHeaderComponent");
+                SessionWithShots.Field<UnityEngine.GameObject>(header, "_backButton").GetComponent<Button>().onClick.Invoke();
+                AppScene.Frames(2);
+            });
+        }
+
         private static void Until(Func<bool> done)
         {
             for (var frames = 0; frames < 600 && !done(); frames++)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using DataSystem;
 using Zenlanix;
 using Zenlanix.EventSystem;
@@ -70,11 +71,10 @@ namespace Data.Session.UI
             _cancelButton.onClick.RemoveListener(OnCancelClicked);
         }
      
-        private void OnConfirmClicked()
+        private async void OnConfirmClicked()
         {
-            // Not awaited. The delete event on the next lines fires before the session is unloaded
-            // and removed from storage.
-            DeleteSessionAsync();
+            // Awaited: the delete event on the next lines reloads the list from storage.
+            await DeleteSessionAsync();
             _uiManager.DestroyPage<SessionDeleteConfirmationPopup>();
             EventManager.Instance.InvokeInt<OnDeleteSessionEvent>(_session.Id);
         }
@@ -84,7 +84,7 @@ namespace Data.Session.UI
             _uiManager.DestroyPage<SessionDeleteConfirmationPopup>();
         }
         
-        private async void DeleteSessionAsync()
+        private async Task DeleteSessionAsync()
         {
             // Deselecting first means the coordinator no longer counts the session as loaded
             // before it is deleted.
