@@ -241,6 +241,11 @@ namespace Host
             // demand from its canvas in Resources).
             ScenePlaceholders.Carrying<Zenlanix.UiManagment.PageComponents.SendSessionToFSXLivePageComponent>(
                 ScenePlaceholders.Prefab("Prefabs/OldUiSystem/" + nameof(Zenlanix.UiManagment.Pages.SendSessionToFSXLive)));
+            // The confirmation popup, a prefab the dialog coordinator loads by path (the settings page's account deletion asks
+            // through it): its controller and its installer.
+            var confirmationPopup = ScenePlaceholders.Prefab(new DialogPopupModel().PrefabPath);
+            ScenePlaceholders.Carrying<Zenlanix.Components.Popups.ConfirmationPopupController>(confirmationPopup);
+            ScenePlaceholders.Carrying<Zenlanix.Components.Popups.ConfirmationPopupInstaller>(confirmationPopup);
             // The views that the layout container swaps in are blank prefabs.
             foreach (var view in (Zenlanix.Workflows.ConfiguredView[])typeof(ViewLibrary).GetField("views", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(viewLibrary))
             {

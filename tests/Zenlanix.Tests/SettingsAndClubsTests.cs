@@ -33,6 +33,36 @@ namespace Zenlanix.Tests
             });
         }
 
+        /// <summary>The settings page's account deletion asks first through the confirmation popup; its yes opens the
+        /// account deletion page and closes the popup.</summary>
+        [Fact]
+        public void Deleting_the_account_opens_its_page_only_after_the_confirmation_popups_yes()
+        {
+            _app.Main(() =>
+            {
+                var opened = new System.Collections.Concurrent.ConcurrentQueue<string>();
+                UnityEngine.Application.LogCallback log = (message, _, _) => { if (message.StartsWith("Application.OpenURL: ")) opened.Enqueue(message); };
+                UnityEngine.Application.logMessageReceivedThreaded += log;
+                try
+                {
+                    var playerManagement = UnityEngine.Object.FindObjectOfType<PlayerManagementController>(true);
+                    SessionWithShots.Field<UnityEngine.UI.Button>(playerManagement, "_deleteFSXButton").onClick.Invoke();
+                    AppScene.Frames(2);
+                    var popup = UnityEngine.Object.FindObjectOfType<Zenlanix.Components.Popups.ConfirmationPopupController>();
+                    Assert.Empty(opened);
+
+                    SessionWithShots.Field<UnityEngine.UIElements.Button>(popup, "_yesButton").SendEvent(new UnityEngine.UIElements.ClickEvent());
+                    AppScene.Frames(2);
+                    Assert.Equal(new[] { "Application.OpenURL: https://performance.vendor.example/account" }, opened);
+                    Assert.Null(UnityEngine.Object.FindObjectOfType<Zenlanix.Components.Popups.ConfirmationPopupController>());
+                }
+                finally
+                {
+                    UnityEngine.Application.logMessageReceivedThreaded -= log;
+                }
+            });
+        }
+
         [Fact]
         public void The_club_and_the_balls_chosen_in_the_clubs_menu_make_the_new_shot_group_and_its_pickers_list_each_club_types_clubs()
         {
