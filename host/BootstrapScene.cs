@@ -315,12 +315,32 @@ namespace Host
                 Set(panels.Single(panel => panel.GetType() == owner), field, clubCategories);
             Set(panels.OfType<Zenlanix.PerformanceFitting.PerformanceFitPrimaryObjective>().Single(), "_objectiveDataSO", Asset<ClubViewSO>("FittingObjectives"));
 
+            // The licence entry of a user without a licence: the no-licence popup that the licensing page loads (shown when the
+            // sign-in finds no licence), the enter-licence and add-device popups that the no-licence popup loads (its licence and
+            // subscription cards' Continue), and the add-device setup that the add-device popup loads; each prefab its view and
+            // its installer.
+            foreach (var (model, view, installer) in new (PrefabModelBase, Type, Type)[] {
+                         (new NoLicensePopupModel(), typeof(Zenlanix.Components.Popups.NoLicensePopupController), typeof(Zenlanix.Components.Popups.NoLicensePopupInstaller)),
+                         (new Zenlanix.Components.Popups.EnterLicensePopupModel(), typeof(Zenlanix.Components.Popups.EnterLicensePopupController), typeof(Zenlanix.Components.Popups.EnterLicensePopupInstaller)),
+                         (new AddDevicePopupModel(), typeof(Zenlanix.Components.Popups.AddDevicePopupController), typeof(Zenlanix.Components.Popups.AddDevicePopupInstaller)),
+                         (new AddDeviceSetupModel(), typeof(Zenlanix.Components.Popups.AddDeviceSetupController), typeof(Zenlanix.Components.Popups.AddDeviceSetupInstaller)) })
+            {
+                var popup = ScenePlaceholders.Prefab(model.PrefabPath);
+                ScenePlaceholders.Carrying(popup, view);
+                ScenePlaceholders.Carrying(popup, installer);
+            }
+            // The device disconnect popup's licensing page is the scene's one licensing page, whose component the popups above
+            // are handed.
+            var disconnectPopup = canvases["Canvas-PLMDeviceDisconnectPopup"].GetComponent<Zenlanix.UiManagment.Pages.PLMConnectionInfoPopupComponent>();
+            UnityEngine.Object.DestroyImmediate(disconnectPopup.licenseActivationCanvas.gameObject);
+            disconnectPopup.licenseActivationCanvas = canvases["Canvas-Licensing"].GetComponent<LicensingPageComponent>();
+
             // What the lines look up on the objects that serialized references hold (in the scene and in the blank prefabs).
             foreach (var (owner, field, type) in ReferenceParts)
                 foreach (var component in ScenePlaceholders.Everywhere(owner))
                 {
                     var value = owner.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(component);
-                    ScenePlaceholders.Carrying(value as GameObject ?? ((Component)value).gameObject, type);
+                    ScenePlaceholders.Carrying(value as GameObject ?? ((Component)value).gameObject, type, component);
                 }
             // The serialized lists that the start indexes, with a blank element for each index.
             foreach (var (owner, field, count) in IndexedParts)
@@ -343,8 +363,9 @@ namespace Host
 
             step("SceneContext.Run (installers, injection, IInitializables)", () => sceneContext.Run());
             // Then the scene wakes: the context, the initializer (early in the execution order: its Awake makes the service
-            // locator that the other components' OnEnable read), then the rest.
-            foreach (var root in Roots.OrderBy(r => r == context ? 0 : r == initializer.gameObject ? 1 : 2))
+            // locator that the other components' OnEnable read), the popup canvas (registered as it wakes; the licensing page
+            // loads its popup on it as it wakes), then the rest.
+            foreach (var root in Roots.OrderBy(r => r == context ? 0 : r == initializer.gameObject ? 1 : r == uiCanvas ? 2 : 3))
                 step($"Awake/OnEnable of {root.name}", () => root.SetActive(true));
             // The session browser shows only when the app opens it (its page's SetActive): hidden once its canvas is registered
             // (the UI manager takes only active canvases) and has woken.
@@ -473,6 +494,8 @@ namespace Host
             // The layout page takes the sizes of its view options and view switch panels at its start.
             (typeof(Zenlanix.UiManagment.PageComponents.DefaultLayoutPageComponent), "viewsOptionPageComponent", typeof(Zenlanix.UiManagment.PageComponents.RectTransformParamsSetter)),
             (typeof(Zenlanix.UiManagment.PageComponents.DefaultLayoutPageComponent), "viewsSwitchPageComponent", typeof(Zenlanix.UiManagment.PageComponents.RectTransformParamsSetter)),
+            // The licensing page's login panel (the page switches it on; its sign-in goes back to the page).
+            (typeof(LicensingPageComponent), "_loginPanel", typeof(LicensingLoginPanel)),
         };
 
         // The serialized references that the scene leaves unset, where a line takes another object when one is null: (component, its field).

@@ -61,7 +61,9 @@ namespace Host
         /// <summary>The component of the type on the object, added and filled with blank references if it is not there.</summary>
         public static T Carrying<T>(GameObject gameObject) where T : Component => (T)Carrying(gameObject, typeof(T));
 
-        public static Component Carrying(GameObject gameObject, Type type) => Carrying(gameObject, type, new Dictionary<Type, Component>());
+        /// <summary>The same, on an object that a reference of the owner holds: a reference of the component back to the owner's type points at it.</summary>
+        public static Component Carrying(GameObject gameObject, Type type, Component owner = null) =>
+            Carrying(gameObject, type, owner == null ? new Dictionary<Type, Component>() : new Dictionary<Type, Component> { { owner.GetType(), owner } });
 
         // filling: the components whose references are being filled, by type (a reference back to one points at it).
         private static Component Carrying(GameObject gameObject, Type type, Dictionary<Type, Component> filling)

@@ -74,6 +74,7 @@ public class FSXInstaller : MonoInstaller
         Container.BindFactory<Zenlanix.Tools.ShotTree.Models.SessionViewModel, VisualElement, Zenlanix.Tools.Components.LeftMenu.SessionController, Zenlanix.UI.Base.Factory.SessionControllerFactory>();
         Container.BindFactory<VisualElement, Zenlanix.Components.LeftMenu.ShotGroups.ShotGroupsController, Zenlanix.UI.Base.Factory.ShotGroupsControllerFactory>();
         Container.BindFactory<VisualElement, Zenlanix.Components.LeftMenu.ShotGroups.ShotController, Zenlanix.UI.Base.Factory.ShotControllerFactory>();
+        Container.BindFactory<VisualElement, DeviceSelectorController, Zenlanix.UI.Base.Factory.DeviceSelectorControllerFactory>();
         Container.Bind<PrefabLoaderFactory>().AsSingle();
 
         // The scene's UI, cameras and environment.

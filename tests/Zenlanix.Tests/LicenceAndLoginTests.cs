@@ -2,6 +2,9 @@ using System;
 using SytaTra.Exceptions;
 using TMPro;
 using UnityEngine.UI;
+using UnityEngine.UIElements;
+using Button = UnityEngine.UI.Button;
+using Toggle = UnityEngine.UI.Toggle;
 using Zenlanix.UiManagment;
 using Zenlanix.UiManagment.PageComponents;
 using Zenlanix.UiManagment.Pages;
@@ -30,8 +33,13 @@ namespace Zenlanix.Tests
             return username;
         }
 
+        /// <summary>A user without a licence signs in on the licensing page's login panel; the account has no licence, so the
+        /// no-licence popup shows. Its licence card and Continue open the enter-licence popup, where a key is typed and
+        /// Continue pressed: the licence server refuses it, the popup shows its error and no licence key is stored. Back in the
+        /// no-licence popup, its subscription card and Continue open the add-device popup (no device is connected), whose Start
+        /// opens the device setup at its first step (its third step scans for devices, which none answers here).</summary>
         [Fact]
-        public void A_cloud_account_signs_in_but_no_licence_activates_and_the_app_stays_locked()
+        public void A_typed_licence_key_is_refused_and_not_stored_and_the_subscription_card_opens_the_device_setup()
         {
             var username = NewAccount();
             _app.Main(() =>
@@ -39,14 +47,35 @@ namespace Zenlanix.Tests
                 var licensing = _app.Scene.Context.Container.Resolve<LicensingController>();
                 try
                 {
-                    // The login panel's sign-in: a token for the account's credentials.
-                    Assert.NotEqual(Guid.Empty, AppScene.Wait(licensing.GetAuthTokenAsync(username, Password)));
+                    var login = UnityEngine.Object.FindObjectOfType<LicensingLoginPanel>();
+                    SessionWithShots.Field<TMP_InputField>(login, "_usernameInput").text = username;
+                    SessionWithShots.Field<TMP_InputField>(login, "_passwordInput").text = Password;
+                    SessionWithShots.Field<Button>(login, "_nextButton").onClick.Invoke();
+                    var noLicense = Popup<Zenlanix.Components.Popups.NoLicensePopupController>();
+                    CloudAppTests.FramesUntil(() => noLicense.Q("Container").style.display == DisplayStyle.Flex);
 
-                    Assert.Empty(AppScene.Wait(licensing.GetUserLicensesAsync(true)));
-                    Assert.False(AppScene.Wait(licensing.ActivateLicenseAsync(LicensingController.ActivateLicenseSoftwareType.FSXPro, "ABCDE-FGHIJ-KLMNO-PQRST")));
+                    var enterLicense = Choose<Zenlanix.Components.Popups.EnterLicensePopupController>(noLicense, "LicenseCardToggle");
+                    // The key field takes the focus (and clears) a moment after the popup opens.
+                    AppScene.Frames(20);
+                    enterLicense.Q<TextField>("HiddenInputField").value = "ABCD-EFGH-IJKL-MNOP";
+                    enterLicense.Q("ContinueButton").SendEvent(new ClickEvent());
+                    CloudAppTests.FramesUntil(() => enterLicense.Q("ErrorContainer").style.display == DisplayStyle.Flex);
+                    Assert.Equal("An invalid license key was entered", enterLicense.Q<Label>("ErrorMessage").text);
                     Assert.Equal("", PlayerPrefs.GetString(PlayerPrefsKeys.LicenseKeyKey));
-                    Assert.False(AppScene.Wait(licensing.ValidateLicenseAsync(LicensingController.ActivateLicenseSoftwareType.FSXPro)));
-                    Assert.False(AppScene.Wait(licensing.ValidateLicenseAsync(LicensingController.ActivateLicenseSoftwareType.SignatureFit, "ABCDE-FGHIJ-KLMNO-PQRST")));
+                    Assert.True(_app.Scene.Context.Container.Resolve<IUiManager>().CheckActive<LicensingPage>());
+
+                    enterLicense.Q("BackButton").SendEvent(new ClickEvent());
+                    Assert.Equal(DisplayStyle.None, enterLicense.Q("Container").style.display.value);
+                    var addDevice = Choose<Zenlanix.Components.Popups.AddDevicePopupController>(noLicense, "SubscriptionCardToggle");
+                    addDevice.Q("StartButton").SendEvent(new ClickEvent());
+                    var setup = Popup<Zenlanix.Components.Popups.AddDeviceSetupController>();
+                    Assert.Equal(DisplayStyle.None, addDevice.Q("Container").style.display.value);
+                    Assert.Equal(DisplayStyle.Flex, setup.Q("Container").style.display.value);
+                    Assert.Equal("1 / 3", setup.Q<Label>("ProgressLabel").text);
+                    // The setup's Back and the add-device popup's Back go back to the no-licence popup.
+                    setup.Q("PreviousButton").SendEvent(new ClickEvent());
+                    addDevice.Q("BackButton").SendEvent(new ClickEvent());
+                    Assert.Equal(DisplayStyle.Flex, noLicense.Q("Container").style.display.value);
                 }
                 finally
                 {
@@ -54,6 +83,23 @@ namespace Zenlanix.Tests
                 }
             });
         }
+
+        // One of the no-licence popup's cards and its Continue: the popup of the card shows in its place.
+        private static VisualElement Choose<T>(VisualElement noLicense, string card) where T : UnityEngine.Component
+        {
+            Assert.Equal(DisplayStyle.Flex, noLicense.Q("Container").style.display.value);
+            noLicense.Q(card).SendEvent(new ClickEvent());
+            AppScene.Frames(2);
+            noLicense.Q("ContinueButton").SendEvent(new ClickEvent());
+            Assert.Equal(DisplayStyle.None, noLicense.Q("Container").style.display.value);
+            var popup = Popup<T>();
+            Assert.Equal(DisplayStyle.Flex, popup.Q("Container").style.display.value);
+            return popup;
+        }
+
+        // A popup's view, as the prefab loader put it on the popup canvas.
+        private static VisualElement Popup<T>() where T : UnityEngine.Component =>
+            UnityEngine.Object.FindObjectOfType<T>().GetComponent<UIDocument>().rootVisualElement;
 
         [Fact]
         public void A_wrong_password_is_refused_as_the_login_panel_tells_it_apart()
