@@ -37,7 +37,8 @@ namespace Zenlanix.Tests
         /// no-licence popup shows. Its licence card and Continue open the enter-licence popup, where a key is typed and
         /// Continue pressed: the licence server refuses it, the popup shows its error and no licence key is stored. Back in the
         /// no-licence popup, its subscription card and Continue open the add-device popup (no device is connected), whose Start
-        /// opens the device setup at its first step (its third step scans for devices, which none answers here).</summary>
+        /// opens the device setup at its first step (its third step, the device scan, needs the device connection's state
+        /// source, which the scene does not hold).</summary>
         [Fact]
         public void A_typed_licence_key_is_refused_and_not_stored_and_the_subscription_card_opens_the_device_setup()
         {
