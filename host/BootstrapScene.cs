@@ -296,6 +296,14 @@ namespace Host
                         catch (Exception e) { Debug.LogException(e); }
             };
 
+            // The range's bottom data tiles, a prefab the data tiles coordinator loads by path as the main scene loads: its
+            // controller and installer, and the tile layout the controller copies for each of the config's parameters (a tree
+            // asset in Resources), whose tile holds the tile view's elements.
+            var dataTiles = ScenePlaceholders.Prefab(new BottomDataTilesModel().PrefabPath);
+            ScenePlaceholders.Carrying<Zenlanix.Components.Popups.BottomDataTilesController>(dataTiles);
+            ScenePlaceholders.Carrying<Zenlanix.Components.Popups.BottomDataTilesInstaller>(dataTiles);
+            ScenePlaceholders.Tree(Zenlanix.Global.PrefabConstants.GetFullPath(Zenlanix.Global.PrefabConstants.UIDataTile), typeof(Zenlanix.Components.Popups.DataTileController));
+
             // The pages that the UI manager makes on demand from their canvases in Resources (the signature fit's, the player
             // pages and their popup), with what the pages look up on them by path and type.
             foreach (var (page, path, type) in DemandPageParts)

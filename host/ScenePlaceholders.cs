@@ -45,6 +45,18 @@ namespace Host
             return prefab;
         }
 
+        /// <summary>The blank visual tree asset that the app clones from Resources at the path: one top element (the one the lines
+        /// take from the copy) holding a blank element per [Q] member of the UI Toolkit component they build on it.</summary>
+        public static UnityEngine.UIElements.VisualTreeAsset Tree(string path, Type component)
+        {
+            var tree = ScriptableObject.CreateInstance<UnityEngine.UIElements.VisualTreeAsset>();
+            var top = System.IO.Path.GetFileName(path);
+            tree.Elements.Add((typeof(UnityEngine.UIElements.VisualElement), top, null));
+            QElements(tree, component, top);
+            Resources.Register(path, tree);
+            return tree;
+        }
+
         // A blank prefab (the blank objects of its references are made inside it); one a serialized reference holds is not in Resources.
         private static GameObject Asset(string name)
         {
@@ -73,7 +85,8 @@ namespace Host
             var active = gameObject.activeSelf;
             gameObject.SetActive(false);
             component = gameObject.AddComponent(type);
-            // A UI Toolkit view's document holds a blank element for each of its [Q] members: the member's type under its name.
+            // A UI Toolkit view's document holds a blank element for each of its [Q] members: the member's type under its name;
+            // its panel settings are a blank asset.
             if (component is Zenlanix.Tools.UI.Base.UITKElementBase)
                 Elements(Carrying<UnityEngine.UIElements.UIDocument>(gameObject), type);
             if (filling.TryAdd(type, component))
@@ -110,6 +123,7 @@ namespace Host
             var source = typeof(UnityEngine.UIElements.UIDocument).GetField("sourceAsset", BindingFlags.Instance | BindingFlags.NonPublic);
             var tree = (UnityEngine.UIElements.VisualTreeAsset)source.GetValue(document);
             if (tree == null) source.SetValue(document, tree = ScriptableObject.CreateInstance<UnityEngine.UIElements.VisualTreeAsset>());
+            if (document.panelSettings == null) document.panelSettings = ScriptableObject.CreateInstance<UnityEngine.UIElements.PanelSettings>();
             QElements(tree, view, null);
         }
 

@@ -8,9 +8,10 @@ namespace MonitorSelection
     /// <summary>
     /// Publishes the display pair (x: main window, y: secondary window). The pair is (-1, -1) until
     /// the first choice is made; while the secondary window is off, or only one display exists,
-    /// both windows are on the main display.
+    /// both windows are on the main display. Its callers wait for it through the injection
+    /// coordinator, which it joins as it is injected.
     /// </summary>
-    public class MultiMonitorComponent : MonoBehaviour
+    public class MultiMonitorComponent : InjectableMonoBehaviour
     {
         private readonly BehaviorSubject<Vector2Int> _onDisplayIndexChangeSubject =
             new BehaviorSubject<Vector2Int>(new Vector2Int(-1, -1));
