@@ -303,6 +303,17 @@ namespace Host
             ScenePlaceholders.Carrying<Zenlanix.Components.Popups.BottomDataTilesController>(dataTiles);
             ScenePlaceholders.Carrying<Zenlanix.Components.Popups.BottomDataTilesInstaller>(dataTiles);
             ScenePlaceholders.Tree(Zenlanix.Global.PrefabConstants.GetFullPath(Zenlanix.Global.PrefabConstants.UIDataTile), typeof(Zenlanix.Components.Popups.DataTileController));
+            // Their add button opens the data tile options page (made on demand from its canvas in Resources), whose tile
+            // settings hold a toggle per shot parameter the view data factory names (each but None).
+            var tileOptions = ScenePlaceholders.Prefab("Prefabs/OldUiSystem/" + nameof(Zenlanix.UiManagment.Pages.DataTileOptionsPage));
+            ScenePlaceholders.Carrying<Zenlanix.UiManagment.PageComponents.DataTileOptionsPageComponent>(tileOptions);
+            var tileToggles = Get<GameObject>(ScenePlaceholders.Carrying<Zenlanix.Saving.Components.DataTileConfigDataModelComponent>(tileOptions), "togglesParent");
+            foreach (var parameter in Enum.GetValues<Zenlanix.UnitDisplay.ShotParameter>().Where(p => p != Zenlanix.UnitDisplay.ShotParameter.None))
+            {
+                var toggle = ScenePlaceholders.At(tileToggles, parameter.ToString());
+                ScenePlaceholders.Carrying<UnityEngine.UI.Toggle>(toggle);
+                Set(ScenePlaceholders.Carrying<ParameterToggleComponent>(toggle), "shotParameter", parameter);
+            }
 
             // The pages that the UI manager makes on demand from their canvases in Resources (the signature fit's, the player
             // pages and their popup), with what the pages look up on them by path and type.
@@ -336,7 +347,7 @@ namespace Host
                     ScenePlaceholders.Elements(component, field, count);
             // The save data components' keys.
             foreach (var (type, key) in SaveKeys)
-                foreach (Component component in UnityEngine.Object.FindObjectsOfType(type, true))
+                foreach (var component in ScenePlaceholders.Everywhere(type))
                     Set(component, "saveDataModelGuid", key);
             // A tab group selects its tab at sibling index 0 when it wakes (and a theme change recolours the selected tab): one
             // blank tab there (its target graphic the image it requires), in its list of tabs, with the view it shows for the
@@ -481,6 +492,8 @@ namespace Host
             // The layout page takes the sizes of its view options and view switch panels at its start.
             (typeof(Zenlanix.UiManagment.PageComponents.DefaultLayoutPageComponent), "viewsOptionPageComponent", typeof(Zenlanix.UiManagment.PageComponents.RectTransformParamsSetter)),
             (typeof(Zenlanix.UiManagment.PageComponents.DefaultLayoutPageComponent), "viewsSwitchPageComponent", typeof(Zenlanix.UiManagment.PageComponents.RectTransformParamsSetter)),
+            // The data tile options page fades its panel.
+            (typeof(Zenlanix.UiManagment.PageComponents.DataTileOptionsPageComponent), "_panel", typeof(CanvasGroup)),
         };
 
         // The serialized references that the scene leaves unset, where a line takes another object when one is null: (component, its field).
@@ -605,15 +618,17 @@ namespace Host
             return go;
         }
 
-        private static T Get<T>(object target, string field) =>
-            (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+        private static T Get<T>(object target, string field) => (T)Field(target, field).GetValue(target);
 
         // What the engine does when it loads a scene: sets the serialized field from the scene's data.
-        public static void Set(object target, string field, object value)
+        public static void Set(object target, string field, object value) => Field(target, field).SetValue(target, value);
+
+        // The serialized field of the name, on the target's class or a base class.
+        private static FieldInfo Field(object target, string field)
         {
             var type = target.GetType();
             while (type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public) == null) type = type.BaseType;
-            type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+            return type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
         }
     }
 }

@@ -26,22 +26,42 @@ namespace Zenlanix.Tests
 
         private DataSystemFacade Facade => _app.Scene.Context.Container.Resolve<DataSystemFacade>();
 
-        private void FeedThree() => SessionWithShots.Feed(Facade,
-            ToolbarShots.Launch(150f, 11f, 2600f),
-            ToolbarShots.Launch(140f, 13f, 3000f, sideSpinRpm: 600f),
-            ToolbarShots.Launch(120f, 18f, 5500f, sideSpinRpm: -400f, azimuthDeg: -2f));
+        /// <summary>The range's bottom data tiles, as the main scene loaded them.</summary>
+        private static VisualElement BottomTiles => UnityEngine.Object.FindObjectOfType<Zenlanix.Components.Popups.BottomDataTilesController>().GetComponent<UIDocument>().rootVisualElement;
 
-        private static DataInfo Tile(PerformanceShot shot, ShotParameter parameter) => ServiceLocator.Instance.ViewDataFactory.GetDataInfoFromShot(shot, parameter);
+        /// <summary>A bottom tile's figure and its shot's group's average, as they show.</summary>
+        private static (double Value, double Average) Figures(ShotParameter parameter)
+        {
+            var tile = BottomTiles.Q("Grid").Q(parameter.ToString());
+            return (double.Parse(tile.Q<Label>("ValueLabel").text), double.Parse(tile.Q<Label>("LeftLabel").text));
+        }
 
         [Fact]
-        public void Three_shots_show_their_own_carry_total_and_offline_on_the_tiles_and_in_the_averages_and_fly_above_ground()
+        public void Three_shots_show_their_own_carry_total_and_offline_and_their_average_on_the_bottom_tiles_and_fly_above_ground()
         {
             _app.Main(() =>
             {
                 var group = SessionWithShots.Start(Facade, "Tiles player", "7i");
+                var parameters = new[] { ShotParameter.Carry, ShotParameter.TotalDistance, ShotParameter.Offline };
                 try
                 {
-                    FeedThree();
+                    // The bottom tiles' add button opens the tile options, whose toggle of each parameter adds its tile.
+                    BottomTiles.Q("AddParametersButton").SendEvent(new ClickEvent());
+                    AppScene.Frames(2);
+                    foreach (var toggle in UnityEngine.Object.FindObjectsOfType<ParameterToggleComponent>().Where(t => parameters.Contains(t.ShotParameter)))
+                        SessionWithShots.Click(toggle.GetComponent<UnityEngine.UI.Toggle>());
+                    SessionWithShots.Field<UnityEngine.UI.Button>(UnityEngine.Object.FindObjectOfType<Zenlanix.UiManagment.PageComponents.DataTileOptionsPageComponent>(), "_closeBackground").onClick.Invoke();
+                    AppScene.Frames(2);
+
+                    // Each shot fed on its own: the tiles show its figures.
+                    var shown = new List<double[]>();
+                    foreach (var launch in new[] { ToolbarShots.Launch(150f, 11f, 2600f), ToolbarShots.Launch(140f, 13f, 3000f, sideSpinRpm: 600f),
+                                 ToolbarShots.Launch(120f, 18f, 5500f, sideSpinRpm: -400f, azimuthDeg: -2f) })
+                    {
+                        SessionWithShots.Feed(Facade, launch);
+                        AppScene.Frames(2);
+                        shown.Add(parameters.Select(p => Figures(p).Value).ToArray());
+                    }
                     var shots = group.Shots.ToList();
                     Assert.Equal(new[] { 1, 2, 3 }, shots.Select(s => s.ShotNumber));
                     foreach (var shot in shots)
@@ -53,18 +73,23 @@ namespace Zenlanix.Tests
                         Assert.All(path, p => Assert.True(p.y > Tee.y - 0.5f, $"below ground at {p}"));
                         Assert.InRange(shot.BallData.FlightCarryDistance_M, path[^1].z - Tee.z - 1f, path[^1].z - Tee.z + Math.Abs(path[^1].x - Tee.x) + 1f);
                         Assert.Equal(path[^1].x - Tee.x, shot.BallData.FlightOfflineDistance_M, 2);
+                        // Its carry on its tile, in yards.
+                        Assert.Equal(FSXMath.UnitConversion.M2YDS(shot.BallData.FlightCarryDistance_M), shown[shot.ShotNumber - 1][0], 0.051);
                     }
-                    // Each shot's own figures on the tiles, and their average over the group.
-                    foreach (var parameter in new[] { ShotParameter.Carry, ShotParameter.TotalDistance, ShotParameter.Offline })
+                    // Each shot's own figures on the tiles, and beside the last their average over the group.
+                    for (var i = 0; i < parameters.Length; i++)
                     {
-                        var values = shots.Select(s => Tile(s, parameter).GetValue()).ToList();
+                        var values = shown.Select(v => v[i]).ToList();
                         Assert.Equal(3, values.Distinct().Count());
-                        Assert.Equal(values.Average(), ServiceLocator.Instance.ViewDataFactory.GetDataInfoFromGroup(group, parameter, CalculationType.Average).GetValue(), 1);
+                        Assert.Equal(values.Average(), Figures(parameters[i]).Average, 0.051);
                     }
-                    Assert.True(Tile(shots[1], ShotParameter.Offline).GetValue() * Tile(shots[2], ShotParameter.Offline).GetValue() < 0, "the two curved shots finish on opposite sides");
+                    Assert.True(shown[1][2] * shown[2][2] < 0, "the two curved shots finish on opposite sides");
                 }
                 finally
                 {
+                    // The tiles taken off with their close buttons.
+                    foreach (var parameter in parameters)
+                        BottomTiles.Q("Grid").Q(parameter.ToString())?.Q("CloseButton").SendEvent(new ClickEvent());
                     SessionWithShots.End();
                 }
             });
