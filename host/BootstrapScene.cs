@@ -303,7 +303,13 @@ namespace Host
             ScenePlaceholders.Carrying<Zenlanix.Components.Popups.BottomDataTilesController>(dataTiles);
             ScenePlaceholders.Carrying<Zenlanix.Components.Popups.BottomDataTilesInstaller>(dataTiles);
             ScenePlaceholders.Tree(Zenlanix.Global.PrefabConstants.GetFullPath(Zenlanix.Global.PrefabConstants.UIDataTile), typeof(Zenlanix.Components.Popups.DataTileController));
-            // Their add button opens the data tile options page (made on demand from its canvas in Resources), whose tile
+            // The left menu's average button loads the averages panel, a prefab by path: its controller and installer, and
+            // the button layout it copies for each parameter it offers (a tree asset in Resources).
+            var averages = ScenePlaceholders.Prefab(new Zenlanix.Components.Popups.AveragePanelPopupModel().PrefabPath);
+            ScenePlaceholders.Carrying<Zenlanix.Components.Popups.AveragePanelPopupController>(averages);
+            ScenePlaceholders.Carrying<Zenlanix.Components.Popups.AveragePanelPopupInstaller>(averages);
+            ScenePlaceholders.Tree(Zenlanix.Global.PrefabConstants.UIAvgToggleButton, typeof(Zenlanix.Tools.Components.LeftMenu.AveragePanel.AveragePanelToggleController));
+            // The bottom tiles' add button opens the data tile options page (made on demand from its canvas in Resources), whose tile
             // settings hold a toggle per shot parameter the view data factory names (each but None).
             var tileOptions = ScenePlaceholders.Prefab("Prefabs/OldUiSystem/" + nameof(Zenlanix.UiManagment.Pages.DataTileOptionsPage));
             ScenePlaceholders.Carrying<Zenlanix.UiManagment.PageComponents.DataTileOptionsPageComponent>(tileOptions);

@@ -96,6 +96,46 @@ namespace Zenlanix.Tests
         }
 
         [Fact]
+        public void The_left_menus_average_button_opens_the_averages_panel_which_opens_again_on_the_average_chosen_in_it()
+        {
+            _app.Main(() =>
+            {
+                SessionWithShots.Start(Facade, "Averages player", "7i");
+                Zenlanix.Components.Popups.AveragePanelPopupController Panel() => UnityEngine.Object.FindObjectOfType<Zenlanix.Components.Popups.AveragePanelPopupController>();
+                // The panel opened with the left menu's average button: a button per parameter it offers.
+                List<Zenlanix.Tools.Components.LeftMenu.AveragePanel.AveragePanelToggleController> Open()
+                {
+                    SessionWithShots.PressLeftMenu("AvgButtonContainer");
+                    return SessionWithShots.Field<List<Zenlanix.Tools.Components.LeftMenu.AveragePanel.AveragePanelToggleController>>(Panel(), "_buttonsList");
+                }
+                // Closed with its close button (it goes once it has faded).
+                void Close()
+                {
+                    Panel().GetComponent<UIDocument>().rootVisualElement.Q("CloseButton").SendEvent(new ClickEvent());
+                    AppScene.Frames(60);
+                }
+                void Choose(ShotParameter parameter)
+                {
+                    Open().Single(button => button.ShotParameter == parameter).Container.Q("Button").SendEvent(new ClickEvent());
+                    Close();
+                }
+                try
+                {
+                    Choose(ShotParameter.BallSpeed);
+                    Assert.Null(Panel());
+                    Assert.Equal(ShotParameter.BallSpeed, Open().Single(button => button.IsSelected).ShotParameter);
+                    Close();
+                }
+                finally
+                {
+                    // The default average chosen again.
+                    Choose(ShotParameter.Carry);
+                    SessionWithShots.End();
+                }
+            });
+        }
+
+        [Fact]
         public void A_shot_goes_to_the_group_of_the_selected_club_and_the_comparison_of_the_groups_gives_the_tracer_of_the_last()
         {
             _app.Main(() =>

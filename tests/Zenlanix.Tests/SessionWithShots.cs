@@ -73,15 +73,16 @@ namespace Zenlanix.Tests
         /// picker toggle of the club, then Apply, make its group, the active one.</summary>
         public static ShotGroup Select(DataSystemFacade facade, string clubName)
         {
-            OpenClubsMenu("ClubButtonContainer");
+            PressLeftMenu("ClubButtonContainer");
             Click(UnityEngine.Object.FindObjectsOfType<ClubItemComponent>().Single(item => item.Club.ClubName == clubName).GetToggle);
             Field<UnityEngine.UI.Button>(UnityEngine.Object.FindObjectOfType<ClubsAndTagsSelectionMenuController>(), "_applyButton").onClick.Invoke();
             CloudAppTests.FramesUntil(() => facade.GetActiveShotGroup() is { Id: > 0 } group && group.ClubName == clubName);
             return facade.GetActiveShotGroup();
         }
 
-        /// <summary>Opens the clubs-and-tags menu with the left menu's button of the name (its club or its ball button).</summary>
-        public static void OpenClubsMenu(string button)
+        /// <summary>Presses the left menu's button of the name (its club or ball button opens the clubs-and-tags menu, its average
+        /// button the averages panel).</summary>
+        public static void PressLeftMenu(string button)
         {
             UnityEngine.Object.FindObjectOfType<Zenlanix.Tools.Components.LeftMenu.LeftMenuController>().GetComponent<UIDocument>()
                 .rootVisualElement.Q(button).SendEvent(new ClickEvent());

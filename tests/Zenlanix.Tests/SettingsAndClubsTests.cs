@@ -43,7 +43,7 @@ namespace Zenlanix.Tests
                 try
                 {
                     // The left menu's club button opens the menu on its clubs, a picker per club type of the shipped library.
-                    SessionWithShots.OpenClubsMenu("ClubButtonContainer");
+                    SessionWithShots.PressLeftMenu("ClubButtonContainer");
                     var pickers = UnityEngine.Object.FindObjectOfType<ClubsPanelController>();
                     Assert.Equal(new[] { "Driver", "Fairway Wood", "Hybrid", "Iron", "Wedge", "Putter" }, SessionWithShots.Field<TMPro.TMP_Text[]>(pickers, "_typeNames").Select(name => name.text));
                     var irons = SessionWithShots.Field<UnityEngine.Transform[]>(pickers, "_containers")[3].GetComponentsInChildren<ClubItemComponent>();

@@ -244,7 +244,10 @@ namespace UnityEngine.UIElements
                 ? 0f
                 : m_Style.height.value.value;
 
-        public Rect layout
+        // As in the engine, an element is laid out by the layout pass after it joins a panel: until then its layout is NaN.
+        public Rect layout => m_IsPanelRoot || !float.IsNaN(m_LastLayout.width) ? Computed : m_LastLayout;
+
+        Rect Computed
         {
             get
             {
@@ -305,7 +308,7 @@ namespace UnityEngine.UIElements
         /// <summary>Sends GeometryChangedEvent to each element of the tree whose layout changed since the last pass.</summary>
         internal void UpdateLayout()
         {
-            var now = layout;
+            var now = Computed;
             if (!SameRect(now, m_LastLayout))
             {
                 m_LastLayout = now;
