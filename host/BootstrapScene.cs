@@ -301,6 +301,31 @@ namespace Host
                         catch (Exception e) { Debug.LogException(e); }
             };
 
+            // The range's bottom data tiles, a prefab the data tiles coordinator loads by path as the main scene loads: its
+            // controller and installer, and the tile layout the controller copies for each of the config's parameters (a tree
+            // asset in Resources), whose tile holds the tile view's elements.
+            var dataTiles = ScenePlaceholders.Prefab(new BottomDataTilesModel().PrefabPath);
+            ScenePlaceholders.Carrying<Zenlanix.Components.Popups.BottomDataTilesController>(dataTiles);
+            ScenePlaceholders.Carrying<Zenlanix.Components.Popups.BottomDataTilesInstaller>(dataTiles);
+            ScenePlaceholders.Tree(Zenlanix.Global.PrefabConstants.GetFullPath(Zenlanix.Global.PrefabConstants.UIDataTile), typeof(Zenlanix.Components.Popups.DataTileController));
+            // The left menu's average button loads the averages panel, a prefab by path: its controller and installer, and
+            // the button layout it copies for each parameter it offers (a tree asset in Resources).
+            var averages = ScenePlaceholders.Prefab(new Zenlanix.Components.Popups.AveragePanelPopupModel().PrefabPath);
+            ScenePlaceholders.Carrying<Zenlanix.Components.Popups.AveragePanelPopupController>(averages);
+            ScenePlaceholders.Carrying<Zenlanix.Components.Popups.AveragePanelPopupInstaller>(averages);
+            ScenePlaceholders.Tree(Zenlanix.Global.PrefabConstants.UIAvgToggleButton, typeof(Zenlanix.Tools.Components.LeftMenu.AveragePanel.AveragePanelToggleController));
+            // The bottom tiles' add button opens the data tile options page (made on demand from its canvas in Resources), whose tile
+            // settings hold a toggle per shot parameter the view data factory names (each but None).
+            var tileOptions = ScenePlaceholders.Prefab("Prefabs/OldUiSystem/" + nameof(Zenlanix.UiManagment.Pages.DataTileOptionsPage));
+            ScenePlaceholders.Carrying<Zenlanix.UiManagment.PageComponents.DataTileOptionsPageComponent>(tileOptions);
+            var tileToggles = Get<GameObject>(ScenePlaceholders.Carrying<Zenlanix.Saving.Components.DataTileConfigDataModelComponent>(tileOptions), "togglesParent");
+            foreach (var parameter in Enum.GetValues<Zenlanix.UnitDisplay.ShotParameter>().Where(p => p != Zenlanix.UnitDisplay.ShotParameter.None))
+            {
+                var toggle = ScenePlaceholders.At(tileToggles, parameter.ToString());
+                ScenePlaceholders.Carrying<UnityEngine.UI.Toggle>(toggle);
+                Set(ScenePlaceholders.Carrying<ParameterToggleComponent>(toggle), "shotParameter", parameter);
+            }
+
             // The pages that the UI manager makes on demand from their canvases in Resources (the signature fit's, the player
             // pages and their popup), with what the pages look up on them by path and type.
             foreach (var (page, path, type) in DemandPageParts)
@@ -353,7 +378,7 @@ namespace Host
                     ScenePlaceholders.Elements(component, field, count);
             // The save data components' keys.
             foreach (var (type, key) in SaveKeys)
-                foreach (Component component in UnityEngine.Object.FindObjectsOfType(type, true))
+                foreach (var component in ScenePlaceholders.Everywhere(type))
                     Set(component, "saveDataModelGuid", key);
             // A tab group selects its tab at sibling index 0 when it wakes (and a theme change recolours the selected tab): one
             // blank tab there (its target graphic the image it requires), in its list of tabs, with the view it shows for the
@@ -503,6 +528,8 @@ namespace Host
             (typeof(Zenlanix.UiManagment.PageComponents.DefaultLayoutPageComponent), "viewsSwitchPageComponent", typeof(Zenlanix.UiManagment.PageComponents.RectTransformParamsSetter)),
             // The licensing page's login panel (the page switches it on; its sign-in goes back to the page).
             (typeof(LicensingPageComponent), "_loginPanel", typeof(LicensingLoginPanel)),
+            // The data tile options page fades its panel.
+            (typeof(Zenlanix.UiManagment.PageComponents.DataTileOptionsPageComponent), "_panel", typeof(CanvasGroup)),
         };
 
         // The serialized references that the scene leaves unset, where a line takes another object when one is null: (component, its field).
@@ -627,15 +654,17 @@ namespace Host
             return go;
         }
 
-        private static T Get<T>(object target, string field) =>
-            (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+        private static T Get<T>(object target, string field) => (T)Field(target, field).GetValue(target);
 
         // What the engine does when it loads a scene: sets the serialized field from the scene's data.
-        public static void Set(object target, string field, object value)
+        public static void Set(object target, string field, object value) => Field(target, field).SetValue(target, value);
+
+        // The serialized field of the name, on the target's class or a base class.
+        private static FieldInfo Field(object target, string field)
         {
             var type = target.GetType();
             while (type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public) == null) type = type.BaseType;
-            type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+            return type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
         }
     }
 }
