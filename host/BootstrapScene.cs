@@ -530,6 +530,7 @@ namespace Host
             (typeof(LicensingPageComponent), "_loginPanel", typeof(LicensingLoginPanel)),
             // The data tile options page fades its panel.
             (typeof(Zenlanix.UiManagment.PageComponents.DataTileOptionsPageComponent), "_panel", typeof(CanvasGroup)),
+            (typeof(ClubsAndTagsSelectionMenuController), "_selectedTagPrefab", typeof(SelectedTagItem)),
         };
 
         // The serialized references that the scene leaves unset, where a line takes another object when one is null: (component, its field).
@@ -546,6 +547,8 @@ namespace Host
             (typeof(SessionLoadingScrollRectController), "_sessionButton"),
             // The clubs-and-tags menu's ball buttons.
             (typeof(BallsPanelController), "_ballSelectionPrefab"),
+            // The clubs-and-tags menu's chips of the chosen tags.
+            (typeof(ClubsAndTagsSelectionMenuController), "_selectedTagPrefab"),
         };
 
         // The serialized lists that the start indexes: (component, its field, one blank element per index the code reads).
