@@ -2,10 +2,11 @@
 // finds by name or path is a blank object of that name at that path; a component it finds on one is there, each of the
 // component's serialized references (the app's and the UI's) holding a blank object that carries the reference's type
 // (filled the same way in turn; a reference back to a component being filled points at it), a [Serializable] class of
-// the app's filled the same way, a blank prefab where it
-// holds one the app copies (BootstrapScene.PrefabReferences), a blank asset, or nothing where the scene leaves it unset
-// (BootstrapScene.UnsetReferences); each serialized array or list is empty, or has a blank element for each index the
-// start reads. No texts, colours, art or layouts.
+// the app's filled the same way, a blank prefab where it holds one the app copies (BootstrapScene.PrefabReferences), a
+// blank asset, an empty event, or nothing where the scene leaves it unset (BootstrapScene.UnsetReferences); each
+// serialized array or list is empty, or has a blank element for each index the start reads. A prefab or visual tree the
+// app loads by path is a blank one registered there; a UI Toolkit view's document holds a blank element per [Q] member.
+// No texts, colours, art or layouts.
 using System;
 using System.Collections;
 using System.Collections.Generic;
