@@ -365,6 +365,26 @@ namespace Host
             UnityEngine.Object.DestroyImmediate(disconnectPopup.licenseActivationCanvas.gameObject);
             disconnectPopup.licenseActivationCanvas = canvases["Canvas-Licensing"].GetComponent<LicensingPageComponent>();
 
+            // The signature fit's hit-shots step. The default layout's view switcher is its overlay (it finds its layout container
+            // as its parent) with a view button (it takes the first unlocked one, by its lock).
+            var layoutPage = canvases["Canvas-DefaultLayout"].GetComponent<Zenlanix.UiManagment.PageComponents.DefaultLayoutPageComponent>();
+            var viewSwitch = Get<Component>(layoutPage, "viewsSwitchPageComponent");
+            viewSwitch.transform.SetParent(Get<Component>(layoutPage, "layoutContainerComponent").transform);
+            Set(viewSwitch, "_hideView", true);
+            ScenePlaceholders.Elements(viewSwitch, "viewButtons", 1);
+            ScenePlaceholders.Carrying<LockableUiComponent>(Get<TabButton[]>(viewSwitch, "viewButtons")[0].gameObject);
+            // The layout's splitter, whose position the step moves in the saved layout (which records the positions of the
+            // splitters that carry a drag component): a drag component of the default layout's id, which looks up the first
+            // display's canvas by its id.
+            var layoutSave = canvases["Canvas-DefaultLayout"].GetComponent<Zenlanix.Saving.Components.LayoutDataModelComponent>();
+            ScenePlaceholders.Elements(layoutSave, "splitters", 1);
+            var splitter = Get<GameObject[]>(layoutSave, "splitters")[0];
+            ScenePlaceholders.Carrying<RectTransform>(splitter);
+            Set(ScenePlaceholders.Carrying<LayoutDragComponent>(splitter), "_layoutDragComponentId", Components.Layout.Coordinators.LayoutDragComponentId.DefaultLayout);
+            var display1 = Root(CanvasIds.DefaultDisplay1);
+            ScenePlaceholders.Carrying<Canvas>(display1);
+            Set(ScenePlaceholders.Carrying<Zenlanix.Tools.CanvasManagement.CanvasController>(display1), "_id", CanvasIds.DefaultDisplay1);
+
             // What the lines look up on the objects that serialized references hold (in the scene and in the blank prefabs).
             foreach (var (owner, field, type) in ReferenceParts)
                 foreach (var component in ScenePlaceholders.Everywhere(owner))
@@ -466,6 +486,8 @@ namespace Host
             (nameof(Zenlanix.UiManagment.Pages.TargetModeMenuPage), "", typeof(Zenlanix.Components.TargetPractice.TargetModeEditTargetMenuController)),
             // The session library row's delete confirmation.
             (nameof(Zenlanix.UiManagment.Pages.SessionDeleteConfirmationPopup), "", typeof(Data.Session.UI.SessionHistoryDeleteComponent)),
+            // The signature fit's potential page, which its hit-shots step goes on to.
+            (nameof(Zenlanix.UiManagment.Pages.PotentialPage), "", typeof(Zenlanix.UiManagment.PageComponents.PotentialPageComponent)),
         };
 
         // The questionnaire's panels, one per question in its order, the results last.
@@ -538,6 +560,9 @@ namespace Host
         {
             // The end-session dialog saves the layout of the default layout page's component.
             (typeof(Zenlanix.UiManagment.PageComponents.EndSessionDialogPageComponent), "layoutContainerComponent"),
+            // The layout splitter's opposite shot tree splitter, which no line on a job's path reads (a blank one has no id to
+            // register under).
+            (typeof(LayoutDragComponent), nameof(LayoutDragComponent.OppositeShotTreeLayoutDragComponent)),
         };
 
         // The serialized references that hold a prefab the app copies (each copy with its own parts): (component, its field).
@@ -561,6 +586,8 @@ namespace Host
             (typeof(Zenlanix.ColorChangeSystem.Components.ChangeColorComponent), "Colors", 2),
             // Each theme's sprite: 0 white, 1 dark (the header shows the last on the main menu).
             (typeof(Zenlanix.ColorChangeSystem.Components.ChangeColorComponent), "Sprites", 2),
+            // The signature fit's potential page: one data panel per kind of figure it shows, indexed by the kind.
+            (typeof(Zenlanix.UiManagment.PageComponents.PotentialPageComponent), "_potentialDataPanels", Enum.GetValues<Zenlanix.UiManagment.Pages.PotentialPage.PanelsTypes>().Length),
         };
 
         /// <summary>The crash-reporting package's start, with the runtime configuration asset the app ships; off without SENTRY_DSN.</summary>

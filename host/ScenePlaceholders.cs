@@ -108,7 +108,8 @@ namespace Host
             { typeof(UnityEngine.UI.MaskableGraphic), typeof(UnityEngine.UI.Image) },
         };
 
-        /// <summary>The component's serialized array or list with count blank elements: each a blank object (carrying the element's type), or a blank value.</summary>
+        /// <summary>The component's serialized array or list with count blank elements: each a blank object (carrying the element's type), or a blank value
+        /// (a [Serializable] class of the app's filled as the component's references are).</summary>
         public static void Elements(Component component, string field, int count)
         {
             var info = component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
@@ -116,8 +117,14 @@ namespace Host
             var elements = Array.CreateInstance(elementType, count);
             for (var i = 0; i < count; i++)
                 elements.SetValue(elementType == typeof(GameObject) ? Child(Holder(component), field + i)
-                    : typeof(Component).IsAssignableFrom(elementType) ? Carrying(Child(Holder(component), field + i), elementType) : Activator.CreateInstance(elementType), i);
+                    : typeof(Component).IsAssignableFrom(elementType) ? Carrying(Child(Holder(component), field + i), elementType) : Filled(Activator.CreateInstance(elementType), component), i);
             info.SetValue(component, info.FieldType.IsArray ? elements : Activator.CreateInstance(info.FieldType, elements));
+        }
+
+        private static object Filled(object value, Component component)
+        {
+            Fill(value, component, new Dictionary<Type, Component>());
+            return value;
         }
 
         private static void Elements(UnityEngine.UIElements.UIDocument document, Type view)

@@ -143,7 +143,23 @@ namespace UniRx
         /// <summary>Lets a stream be awaited: the await ends with its last item when it completes (an error if it completes empty).</summary>
         public static System.Reactive.Subjects.AsyncSubject<T> GetAwaiter<T>(this IObservable<T> source) => Rx.GetAwaiter(source);
 
-        /// <summary>Hands each notification on in the dispatcher's next Update, on the frame loop's thread.</summary>
-        public static IObservable<T> ObserveOnMainThread<T>(this IObservable<T> source) => Rx.ObserveOn(source, MainThreadScheduler.Instance);
+        /// <summary>Hands each notification on in the dispatcher's next Update, on the frame loop's thread, each in a work item of its
+        /// own, as UniRx does: an observer that throws is logged, and the next notification still comes.</summary>
+        public static IObservable<T> ObserveOnMainThread<T>(this IObservable<T> source) => new MainThreadObservable<T>(source);
+
+        sealed class MainThreadObservable<T> : IObservable<T>
+        {
+            readonly IObservable<T> _source;
+
+            public MainThreadObservable(IObservable<T> source) { _source = source; }
+
+            public IDisposable Subscribe(IObserver<T> observer)
+            {
+                var stopped = new System.Reactive.Disposables.BooleanDisposable();
+                void Post(Action<IObserver<T>> notify) => MainThreadDispatcher.Post(() => { if (!stopped.IsDisposed) notify(observer); });
+                var subscription = _source.Subscribe(System.Reactive.Observer.Create<T>(value => Post(o => o.OnNext(value)), error => Post(o => o.OnError(error)), () => Post(o => o.OnCompleted())));
+                return System.Reactive.Disposables.StableCompositeDisposable.Create(subscription, stopped);
+            }
+        }
     }
 }

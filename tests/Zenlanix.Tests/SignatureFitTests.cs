@@ -31,7 +31,8 @@ namespace Zenlanix.Tests
         /// inventory, as the brand management's licensed screen fetches and keeps them. The player selection's Next and the
         /// information page start the questionnaire, whose brand and model questions offer the database's clubs; its results
         /// hold the answers given with its buttons, and the recommendation algorithm the fit made on the downloaded database
-        /// (behind the SDK key, as 007's tests begin) recommends clubs of it.</summary>
+        /// (behind the SDK key, as 007's tests begin) recommends clubs of it. The player's shots in the hit-shots step that
+        /// follows count to its ten, bring its tendency question, and their average is handed on.</summary>
         [Fact]
         public void The_signature_fit_card_runs_the_questionnaire_on_the_downloaded_database()
         {
@@ -110,13 +111,25 @@ namespace Zenlanix.Tests
                     Assert.NotEmpty(recommended);
                     Assert.All(recommended, club => Assert.NotNull(fit.GetQuestionnaireDataFacade().GetClubItemData(club.ClubHeadReferenceId)));
 
-                    // The results' category button goes back to the club question, the page's back button to the first and out of
-                    // the fit, to the main menu.
-                    Press(results, "_categoryButton");
-                    SessionWithShots.Field<Button>(page, "_backButton").onClick.Invoke();
-                    AppScene.Frames(2);
-                    SessionWithShots.Field<Button>(page, "_backButton").onClick.Invoke();
-                    AppScene.Frames(2);
+                    // The results' next button and the information page's OK start the hit-shots step: the player's ten shots
+                    // count on its club panel, whose tendency question then shows; its Yes hands on the shots' average and goes
+                    // on to the potential page, where the fit stops: the page raises the simulated shot of the optimal figures,
+                    // whose only listener, the development toolbar's coordinator, needs a device (none can be made here).
+                    page.GetFooterHost.GetComponentsInChildren<Button>().Last().onClick.Invoke();
+                    AppScene.Frames(10);
+                    SessionWithShots.Field<Button>(uiManager.GetElement<PerformanceFittingInformationPage>().GetPageComponent<PerformanceFittingInformationPageComponent>(), "_okButton").onClick.Invoke();
+                    AppScene.Frames(60);
+                    var shots = ToolbarShots.Feed(Enumerable.Range(0, 10).Select(i => ToolbarShots.Launch(140 + i, 12, 2600)).ToArray());
+                    var clubPanel = uiManager.GetElement<PerformanceFittingClubPanel>().GetPageComponent<PerformanceFittingClubPanelComponent>();
+                    Assert.Equal(new[] { "10", "10" }, new[] { clubPanel.currentShotsValue.text, clubPanel.targetShotsValue.text });
+                    Assert.True(clubPanel.tendentionPanel.activeSelf);
+                    Assert.Throws<NullReferenceException>(clubPanel.tendentionYesButton.onClick.Invoke);
+                    Assert.Equal(shots.Average(shot => shot.BallData.BallSpeed_MS), fit.GetAverageShot().BallData.BallSpeed_MS, 3);
+
+                    // The potential page waits for one shot (in place of the simulated one) before it lets go of the shots; then the
+                    // header's back-to-main-menu button and the end-session dialog's confirm end the fit's session, to the main menu.
+                    ToolbarShots.Feed(ToolbarShots.Launch(140, 12, 2600));
+                    SessionWithShots.End();
                     Assert.IsType<AppMenuState>(ServiceLocator.Instance.AppWorkflowManager.GetState());
                 }
                 finally
