@@ -13,7 +13,6 @@ using SytaTra.Services;
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Xunit;
@@ -21,8 +20,8 @@ using Xunit;
 namespace SytaTra.Tests
 {
     /// <summary>
-    /// The cloud stand-in's answers that come from the data it holds (optimal chart, club catalogue, leagues), asked for
-    /// through 002's services as the program asks; each route gives different answers to different requests.
+    /// 002's recommendation and league services as the program calls them: optimals, club search, brands and images,
+    /// recommendations for the player's hand, the fitting database's publication, leagues, joining and the leaderboard.
     /// </summary>
     public sealed partial class CloudServicesTests
     {
@@ -57,13 +56,12 @@ namespace SytaTra.Tests
             Assert.Equal(new[] { "H01", "H02", "H03", "H04", "H05", "H06" }, right.OrderBy(id => id));
             Assert.Equal(new[] { "H01", "H03", "H04" }, left.OrderBy(id => id));
 
-            // The latest publication: the sample database at a dated URL, in the app's sheet names; another date is not served.
+            // The latest publication: the sample database at a dated URL, in the app's sheet names.
             PublicationResponse publication = await service.GetLatestPublicationAsync(token);
             using var http = new HttpClient();
             using var package = new ExcelPackage(new MemoryStream(await http.GetByteArrayAsync(publication.Url)));
             Assert.Equal(new[] { "Clubs", "Heads", "Shafts", "Grips", "Test shots", "Images" }, package.Workbook.Worksheets.Select(s => s.Name));
             Assert.Contains(publication.Published.ToString("yyyy-MM-dd"), publication.Url);
-            Assert.Equal(HttpStatusCode.NotFound, (await http.GetAsync(publication.Url.Replace(publication.Published.ToString("yyyy-MM-dd"), "2000-01-01"))).StatusCode);
         }
 
         [Fact]

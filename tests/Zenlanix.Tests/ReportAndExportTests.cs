@@ -38,7 +38,7 @@ namespace Zenlanix.Tests
                     var done = false;
                     using var finished = reports.OnReportStateObservable.Where(running => !running).Subscribe(_ => done = true);
                     reports.RunReport();
-                    for (var frames = 0; frames < 600 && !done; frames++) { AppScene.Frames(1); System.Threading.Thread.Sleep(1); }
+                    CloudAppTests.FramesUntil(() => done);
 
                     var text = PdfText((byte[])typeof(ReportController).GetField("_lastGeneratedReportBytes", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null));
 
@@ -69,7 +69,7 @@ namespace Zenlanix.Tests
                 {
                     // The reports page's export button, over the session's comparison.
                     SessionWithShots.Field<UnityEngine.UI.Button>(Object.FindObjectOfType<ReportController>(true), "_excelExportButton").onClick.Invoke();
-                    for (var frames = 0; frames < 600 && !Written(file); frames++) AppScene.Frames(1);
+                    CloudAppTests.FramesUntil(() => Written(file));
 
                     var rows = File.ReadAllLines(file).Select(l => l.Split(',')).ToList();
                     var speed = ServiceLocator.Instance.ViewDataFactory.GetDisplayInfo(Zenlanix.UnitDisplay.ShotParameter.BallSpeed).Name;

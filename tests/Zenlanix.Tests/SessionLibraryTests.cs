@@ -1,6 +1,4 @@
-using System;
 using System.Linq;
-using System.Threading;
 using Data.Session.UI;
 using DataSystem;
 using TMPro;
@@ -30,7 +28,7 @@ namespace Zenlanix.Tests
                 {
                     MainMenuButtons.Play("SESSION HISTORY");
                     SessionButtonComponent row = null;
-                    Until(() => (row = UnityEngine.Object.FindObjectsOfType<SessionButtonComponent>().SingleOrDefault(r => r.name == "Session #" + recorded.Id)) != null);
+                    CloudAppTests.FramesUntil(() => (row = UnityEngine.Object.FindObjectsOfType<SessionButtonComponent>().SingleOrDefault(r => r.name == "Session #" + recorded.Id)) != null);
                     Assert.Equal(new[] { "Library player", "2", "9i" }, new[] { "_playerName", "_totalShotCount", "_clubList" }.Select(text => SessionWithShots.Field<TMP_Text>(row, text).text));
 
                     // The row's load toggle, then the browser's load button.
@@ -38,7 +36,7 @@ namespace Zenlanix.Tests
                     var browser = Zenlanix.UiManagment.Service.PagesController.Instance.GetElement<SessionBrowserPage>();
                     var loading = SessionWithShots.Field<SessionLoadingComponent>(browser.GetPageComponent<SessionBrowserPageComponent>(), "sessionLoadingComponent");
                     SessionWithShots.Field<Button>(loading, "_loadButton").onClick.Invoke();
-                    Until(() => !browser.CheckActive());
+                    CloudAppTests.FramesUntil(() => !browser.CheckActive());
 
                     var opened = ServiceLocator.Instance.SessionCoordinatorLoadingController.LoadedSessions.Single();
                     Assert.Equal(recorded.Id, opened.Id);
@@ -61,14 +59,14 @@ namespace Zenlanix.Tests
                 SessionWithShots.End();
                 MainMenuButtons.Play("SESSION HISTORY");
                 SessionButtonComponent row = null;
-                Until(() => (row = UnityEngine.Object.FindObjectsOfType<SessionButtonComponent>().SingleOrDefault(r => r.name == "Session #" + recorded.Id)) != null);
+                CloudAppTests.FramesUntil(() => (row = UnityEngine.Object.FindObjectsOfType<SessionButtonComponent>().SingleOrDefault(r => r.name == "Session #" + recorded.Id)) != null);
 
                 // The row's delete, then the confirmation popup's confirm.
                 SessionWithShots.Field<Button>(row, "_deleteButton").onClick.Invoke();
                 var pages = Zenlanix.UiManagment.Service.PagesController.Instance;
                 var popup = pages.GetElement<SessionDeleteConfirmationPopup>().GetPageComponent<SessionHistoryDeleteComponent>();
                 SessionWithShots.Field<Button>(popup, "_confirmButton").onClick.Invoke();
-                Until(() => AppScene.Wait(facade.GetHistorySessionsDataAsync()).All(s => s.Id != recorded.Id));
+                CloudAppTests.FramesUntil(() => AppScene.Wait(facade.GetHistorySessionsDataAsync()).All(s => s.Id != recorded.Id));
                 // The list reloaded from the store.
                 AppScene.Frames(30);
 
@@ -80,15 +78,6 @@ namespace Zenlanix.Tests
                 SessionWithShots.Field<UnityEngine.GameObject>(header, "_backButton").GetComponent<Button>().onClick.Invoke();
                 AppScene.Frames(2);
             });
-        }
-
-        private static void Until(Func<bool> done)
-        {
-            for (var frames = 0; frames < 600 && !done(); frames++)
-            {
-                AppScene.Frames(1);
-                Thread.Sleep(1);
-            }
         }
     }
 }
