@@ -58,7 +58,7 @@ namespace Zenlanix.Tests
             CloudAppTests.FramesUntil(() => facade.GetActivePlayer()?.FSXLiveUsername == playerName);
             MainMenuButtons.Play("PERFORMANCE ANALYSIS");
             // Until the range has stored its driver's group (and made it the active one).
-            CloudAppTests.FramesUntil(() => facade.GetActiveSession()?.ShotGroups.Count == 1 && facade.GetActiveShotGroup()?.Id > 0);
+            CloudAppTests.FramesUntil(() => facade.GetActiveSession()?.ShotGroups.Count == 1 && Active(facade) != null);
             var driver = facade.GetActiveSession().ShotGroups.Single();
             if (driver.ClubName == clubName) return driver;
             var group = Select(facade, clubName);
@@ -76,9 +76,15 @@ namespace Zenlanix.Tests
             PressLeftMenu("ClubButtonContainer");
             Click(UnityEngine.Object.FindObjectsOfType<ClubItemComponent>().Single(item => item.Club.ClubName == clubName).GetToggle);
             Field<UnityEngine.UI.Button>(UnityEngine.Object.FindObjectOfType<ClubsAndTagsSelectionMenuController>(), "_applyButton").onClick.Invoke();
-            CloudAppTests.FramesUntil(() => facade.GetActiveShotGroup() is { Id: > 0 } group && group.ClubName == clubName);
+            CloudAppTests.FramesUntil(() => Active(facade)?.ClubName == clubName);
             return facade.GetActiveShotGroup();
         }
+
+        /// <summary>The data system's active group once it is stored and the session data that the app's menus and its data manager
+        /// read has taken it too (it hands it on a frame later; a menu opened before reads the last session's group).</summary>
+        private static ShotGroup Active(DataSystemFacade facade) =>
+            facade.GetActiveShotGroup() is { Id: > 0 } group && UnityEngine.Object.FindObjectOfType<Zenject.SceneContext>().Container
+                .Resolve<Zenlanix.Repositories.IGenericSessionDataSource>().GetActiveShotGroup() == group ? group : null;
 
         /// <summary>Presses the left menu's button of the name (its club or ball button opens the clubs-and-tags menu, its average
         /// button the averages panel).</summary>
