@@ -333,6 +333,13 @@ namespace Host
                 var canvas = ScenePlaceholders.Prefab("Prefabs/OldUiSystem/" + page);
                 ScenePlaceholders.Carrying(path == "" ? canvas : ScenePlaceholders.At(canvas, path), type);
             }
+            // The report popup that the default layout's report button opens (made on demand from its canvas in Resources), with
+            // its report-type buttons, each of the type its field names (the popup finds the button of the type it selects).
+            var reportPopup = ScenePlaceholders.Carrying<Zenlanix.Reports.Components.ReportWarningPopupComponent>(
+                ScenePlaceholders.Prefab("Prefabs/OldUiSystem/" + nameof(Zenlanix.UiManagment.Pages.ReportsWarningPopup)));
+            foreach (var button in reportPopup.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(Zenlanix.Reports.Components.CustomReportsBtn) && f.IsDefined(typeof(SerializeField))))
+                Set(button.GetValue(reportPopup), "_reportType", Enum.GetValues<Zenlanix.Reports.Components.ReportType>().Single(type =>
+                    button.Name.StartsWith("_" + type.ToString().Replace("Report", ""), StringComparison.OrdinalIgnoreCase)));
             // The questionnaire's panels: prefabs in Resources under their type's name, which its page finds in its list by the
             // name each question gives, with the tracers a panel indexes by its buttons' positions; the club categories and
             // objectives the panels offer are data the app ships (Assets/ClubCategories, Assets/FittingObjectives).

@@ -6,7 +6,7 @@
 // blank asset, an empty event, or nothing where the scene leaves it unset (BootstrapScene.UnsetReferences); each
 // serialized array or list is empty, or has a blank element for each index the start reads. A prefab or visual tree the
 // app loads by path is a blank one registered there; a UI Toolkit view's document holds a blank element per [Q] member.
-// No texts, colours, art or layouts.
+// A serialized string is empty. No texts, colours, art or layouts.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -195,6 +195,8 @@ namespace Host
                         field.SetValue(target, BootstrapScene.Blank(fieldType));
                     else if (typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(fieldType) && !fieldType.IsAbstract)
                         field.SetValue(target, Activator.CreateInstance(fieldType));
+                    else if (fieldType == typeof(string))
+                        field.SetValue(target, "");
                     else if (fieldType.IsClass && fieldType.IsSerializable && fieldType.Assembly == typeof(FSXPro.FSXProInitializer).Assembly && !typeof(UnityEngine.Object).IsAssignableFrom(fieldType)
                              && fieldType.GetConstructor(Type.EmptyTypes) != null && filling.TryAdd(fieldType, null))
                     {

@@ -32,12 +32,14 @@ namespace Zenlanix.Tests
                 var session = SessionWithShots.Record(facade, "Report player", "6i", 90f, 110f);
                 try
                 {
-                    // The report button: the reports coordinator opens the reports page and hands the session's comparison to
-                    // the page's controller, which renders its layout for the report type.
-                    var reports = _app.Scene.Context.Container.Resolve<ReportsCoordinator>();
+                    // The layout page's report button opens the report popup; its summary type, then Submit: the reports page's
+                    // controller renders its layout for the type over the session's comparison.
                     var done = false;
-                    using var finished = reports.OnReportStateObservable.Where(running => !running).Subscribe(_ => done = true);
-                    reports.RunReport();
+                    using var finished = _app.Scene.Context.Container.Resolve<ReportsCoordinator>().OnReportStateObservable.Where(running => !running).Subscribe(_ => done = true);
+                    Object.FindObjectOfType<Zenlanix.UiManagment.PageComponents.DefaultLayoutPageComponent>().OpenReportsHandler();
+                    var popup = Zenlanix.UiManagment.Service.PagesController.Instance.GetElement<Zenlanix.UiManagment.Pages.ReportsWarningPopup>().GetPageComponent<ReportWarningPopupComponent>();
+                    SessionWithShots.Field<CustomReportsBtn>(popup, "_summaryReportButton").ReportButton.onClick.Invoke();
+                    SessionWithShots.Field<UnityEngine.UI.Button>(popup, "_nextButton").onClick.Invoke();
                     CloudAppTests.FramesUntil(() => done);
 
                     var text = PdfText((byte[])typeof(ReportController).GetField("_lastGeneratedReportBytes", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null));
