@@ -365,6 +365,22 @@ namespace Host
             UnityEngine.Object.DestroyImmediate(disconnectPopup.licenseActivationCanvas.gameObject);
             disconnectPopup.licenseActivationCanvas = canvases["Canvas-Licensing"].GetComponent<LicensingPageComponent>();
 
+            // The device connection's state source, which the settings page's device panel, its slots and search grid and the
+            // licence entry's popups wait for through the injection coordinator: on its object the providers it hands out (the
+            // connector provider that hands on the device panel's connector, its debug switch off; the auto-connect provider it
+            // starts; the slot manager provider) and a left and a right slot's state provider, which the slot manager provider holds.
+            var deviceState = Root(nameof(DeviceStateSource));
+            ScenePlaceholders.Carrying<AutoConnectProvider>(deviceState);
+            ScenePlaceholders.Carrying<ConnectorUsingSlotsProvider>(deviceState);
+            var slotManager = ScenePlaceholders.Carrying<SlotManagerProvider>(deviceState);
+            slotManager.RightProvider.Description.SlotType = Zenlanix.SDK.SDKDataModel.ConnectionType.Right;
+            var stateSource = ScenePlaceholders.Carrying<DeviceStateSource>(deviceState);
+            foreach (var side in new[] { nameof(SlotManagerProvider.LeftProvider), nameof(SlotManagerProvider.RightProvider) })
+            {
+                UnityEngine.Object.DestroyImmediate(Get<Component>(stateSource, side).gameObject);
+                Set(stateSource, side, Get<Component>(slotManager, side));
+            }
+
             // The signature fit's hit-shots step. The default layout's view switcher is its overlay (it finds its layout container
             // as its parent) with a view button (it takes the first unlocked one, by its lock).
             var layoutPage = canvases["Canvas-DefaultLayout"].GetComponent<Zenlanix.UiManagment.PageComponents.DefaultLayoutPageComponent>();
@@ -550,6 +566,10 @@ namespace Host
             (typeof(Zenlanix.UiManagment.PageComponents.DefaultLayoutPageComponent), "viewsSwitchPageComponent", typeof(Zenlanix.UiManagment.PageComponents.RectTransformParamsSetter)),
             // The licensing page's login panel (the page switches it on; its sign-in goes back to the page).
             (typeof(LicensingPageComponent), "_loginPanel", typeof(LicensingLoginPanel)),
+            // The device panel's slots fade their device model text, and the panel sets the handedness texts' swap keys.
+            (typeof(DeviceConnections.SlotComponent), "_deviceModelTMP", typeof(CanvasGroup)),
+            (typeof(DeviceConnections.DeviceMainComponent), "_leftSlotHandednessTMP", typeof(TextSwapComponent)),
+            (typeof(DeviceConnections.DeviceMainComponent), "_rightSlotHandednessTMP", typeof(TextSwapComponent)),
             // The data tile options page fades its panel.
             (typeof(Zenlanix.UiManagment.PageComponents.DataTileOptionsPageComponent), "_panel", typeof(CanvasGroup)),
             (typeof(ClubsAndTagsSelectionMenuController), "_selectedTagPrefab", typeof(SelectedTagItem)),

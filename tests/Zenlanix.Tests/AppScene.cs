@@ -33,9 +33,11 @@ namespace Zenlanix.Tests
             new Thread(() => { foreach (var work in _work.GetConsumingEnumerable()) work(); }) { IsBackground = true, Name = "engine main" }.Start();
             Main(() =>
             {
-                // The tests begin behind the SDK's screen licence check, as a successful ScreenAPI.Initialize would leave it (no
-                // key); the hidden table's markers and the flight model's flag are BehindSdkKey's. The host's start does neither.
+                // The tests begin behind the SDK's screen and device licence checks, as a successful ScreenAPI.Initialize and
+                // DeviceAPI.Initialize would leave them (no key); the hidden table's markers and the flight model's flag are
+                // BehindSdkKey's. The host's start does neither.
                 typeof(PRIBEVIO.ScreenAPI).GetField("_Initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
+                ((bool[])typeof(PRIBEVIO.DeviceAPI).GetField("g_license", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))[0] = true;
                 Application.LogCallback log = (message, stackTrace, type) =>
                 {
                     if (type == LogType.Exception || type == LogType.Error) StartErrors.Add(message + "\n" + stackTrace);
