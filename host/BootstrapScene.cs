@@ -380,6 +380,8 @@ namespace Host
                 UnityEngine.Object.DestroyImmediate(Get<Component>(stateSource, side).gameObject);
                 Set(stateSource, side, Get<Component>(slotManager, side));
             }
+            // The add-device setup's scan animates the loading dots it finds by name in its loading graphics.
+            ScenePlaceholders.Named(ScenePlaceholders.Prefab(new AddDeviceSetupModel().PrefabPath), "LoadingGraphics", "loadingDot1", "loadingDot2", "loadingDot3", "loadingDot4");
 
             // The signature fit's hit-shots step. The default layout's view switcher is its overlay (it finds its layout container
             // as its parent) with a view button (it takes the first unlocked one, by its lock).

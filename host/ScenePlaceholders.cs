@@ -5,7 +5,8 @@
 // the app's filled the same way, a blank prefab where it holds one the app copies (BootstrapScene.PrefabReferences), a
 // blank asset, an empty event, or nothing where the scene leaves it unset (BootstrapScene.UnsetReferences); each
 // serialized array or list is empty, or has a blank element for each index the start reads. A prefab or visual tree the
-// app loads by path is a blank one registered there; a UI Toolkit view's document holds a blank element per [Q] member.
+// app loads by path is a blank one registered there; a UI Toolkit view's document holds a blank element per [Q] member
+// and per name its lines look up in one.
 // No texts, colours, art or layouts.
 using System;
 using System.Collections;
@@ -159,6 +160,13 @@ namespace Host
         {
             foreach (var parent in parents)
                 Tree(view).Elements.Add((typeof(UnityEngine.UIElements.VisualElement), null, parent));
+        }
+
+        /// <summary>Blank elements of the names in the view's element of the parent's name (where its lines look them up by name in it).</summary>
+        public static void Named(GameObject view, string parent, params string[] names)
+        {
+            foreach (var name in names)
+                Tree(view).Elements.Add((typeof(UnityEngine.UIElements.VisualElement), name, parent));
         }
 
         private static UnityEngine.UIElements.VisualTreeAsset Tree(GameObject view) => (UnityEngine.UIElements.VisualTreeAsset)typeof(UnityEngine.UIElements.UIDocument)

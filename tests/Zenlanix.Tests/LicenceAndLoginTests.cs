@@ -37,8 +37,8 @@ namespace Zenlanix.Tests
         /// no-licence popup shows. Its licence card and Continue open the enter-licence popup, where a key is typed and
         /// Continue pressed: the licence server refuses it, the popup shows its error and no licence key is stored. Back in the
         /// no-licence popup, its subscription card and Continue open the add-device popup (no device is connected), whose Start
-        /// opens the device setup at its first step (its third step, the device scan, needs the device connection's state
-        /// source, which the scene does not hold).</summary>
+        /// opens the device setup at its first step; its third step's device scan ends with no device found. Back in the
+        /// no-licence popup, its Close signs out to the login panel.</summary>
         [Fact]
         public void A_typed_licence_key_is_refused_and_not_stored_and_the_subscription_card_opens_the_device_setup()
         {
@@ -73,10 +73,23 @@ namespace Zenlanix.Tests
                     Assert.Equal(DisplayStyle.None, addDevice.Q("Container").style.display.value);
                     Assert.Equal(DisplayStyle.Flex, setup.Q("Container").style.display.value);
                     Assert.Equal("1 / 3", setup.Q<Label>("ProgressLabel").text);
-                    // The setup's Back and the add-device popup's Back go back to the no-licence popup.
-                    setup.Q("PreviousButton").SendEvent(new ClickEvent());
+                    // Its third step scans for devices through the SDK: the scan ends, and lists none.
+                    setup.Q("NextButton").SendEvent(new ClickEvent());
+                    setup.Q("NextButton").SendEvent(new ClickEvent());
+                    Assert.Equal("3 / 3", setup.Q<Label>("ProgressLabel").text);
+                    Assert.Equal(DisplayStyle.Flex, setup.Q("LoadingGraphics").style.display.value);
+                    CloudAppTests.FramesUntil(() => setup.Q("DevicesScrollView").style.display == DisplayStyle.Flex);
+                    Assert.Equal(DisplayStyle.None, setup.Q("LoadingGraphics").style.display.value);
+                    Assert.Equal(0, setup.Q<ScrollView>("DevicesScrollView").childCount);
+                    // The setup's Back, step by step, and the add-device popup's Back go back to the no-licence popup, whose Close
+                    // signs out to the login panel.
+                    for (var step = 3; step > 0; step--)
+                        setup.Q("PreviousButton").SendEvent(new ClickEvent());
                     addDevice.Q("BackButton").SendEvent(new ClickEvent());
                     Assert.Equal(DisplayStyle.Flex, noLicense.Q("Container").style.display.value);
+                    noLicense.Q("CloseButton").SendEvent(new ClickEvent());
+                    Assert.Equal(DisplayStyle.None, noLicense.Q("Container").style.display.value);
+                    Assert.True(login.gameObject.activeSelf);
                 }
                 finally
                 {
