@@ -290,8 +290,11 @@ namespace Host
             var leftMenuView = Get<Component>(ScenePlaceholders.Carrying<Zenlanix.Tools.Components.LeftMenu.LeftMenuInstaller>(leftMenu), "_viewController").gameObject;
             ScenePlaceholders.Elements(leftMenuView, "ContextMenu", typeof(Zenlanix.Components.LeftMenu.ShotGroups.ContextMenuPCController));
             // The clubs-and-tags menu's tags come from the tag library that the settings page's tag library controller makes when the initializer
-            // starts the scene's IInitializables, which it finds among the objects active as it wakes: a scene object of its own.
-            Get<Component>(canvases["Canvas-MainSettings"].GetComponent<Zenlanix.UiManagment.PageComponents.MainSettingsComponent>(), "_tagLibraryController").transform.SetParent(null);
+            // starts the scene's IInitializables, which it finds among the objects active as it wakes: a scene object of its own, with the
+            // default tag library the app ships (Assets/TagLibrary: its key, the one the shipped tag collection names as its current library).
+            var tagLibraryController = Get<Component>(canvases["Canvas-MainSettings"].GetComponent<Zenlanix.UiManagment.PageComponents.MainSettingsComponent>(), "_tagLibraryController");
+            tagLibraryController.transform.SetParent(null);
+            Set(tagLibraryController, "defaultLibrary", Asset<Zenlanix.Tags.TagLibrary>("TagLibrary"));
             SceneManager.sceneLoaded += (scene, _) =>
             {
                 if (scene.name == Zenlanix.Tools.SceneId.UI_SCENE)
@@ -392,6 +395,10 @@ namespace Host
                     var value = owner.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(component);
                     ScenePlaceholders.Carrying(value as GameObject ?? ((Component)value).gameObject, type, component);
                 }
+            // The settings page's tag group tabs show their group's name in their name field's text component.
+            var groupNameInput = Get<TMPro.TMP_InputField>(Get<GameObject>(UnityEngine.Object.FindObjectOfType<Zenlanix.Tags.TagLibraryVisualizer>(true), "_groupTabPrefab")
+                .GetComponent<Zenlanix.Tags.TagGroupComponent>(), "_groupNameInput");
+            groupNameInput.textComponent = ScenePlaceholders.Carrying<TMPro.TextMeshProUGUI>(ScenePlaceholders.At(groupNameInput.gameObject, "Text"));
             // The serialized lists that the start indexes, with a blank element for each index.
             foreach (var (owner, field, count) in IndexedParts)
                 foreach (var component in ScenePlaceholders.Everywhere(owner))
@@ -432,7 +439,7 @@ namespace Host
             ("Canvas-MainSettings", Settings + "LanguageSettingsPanel/Panel/Language", typeof(LanguageSettingVisualizer)),
             ("Canvas-MainSettings", Settings + "LanguageSettingsPanel/Panel/Language", typeof(LanguageController)),
             ("Canvas-MainSettings", Settings + "UnitsContent", typeof(UnitDisplayController)),
-            ("Canvas-MainSettings", Settings + "TagsContent", null),
+            ("Canvas-MainSettings", Settings + "TagsContent", typeof(Zenlanix.Tags.TagLibraryVisualizer)),
             ("Canvas-MainSettings", Settings + "RoomConfig", typeof(Settings.Room.RoomConfigPanelController)),
             ("Canvas-MainSettings", Settings + "Panel-DeviceConnection", typeof(DeviceConnections.DeviceMainComponent)),
             ("Canvas-MainSettings", Settings + "BrandingContent", null),
@@ -553,6 +560,18 @@ namespace Host
             // The data tile options page fades its panel.
             (typeof(Zenlanix.UiManagment.PageComponents.DataTileOptionsPageComponent), "_panel", typeof(CanvasGroup)),
             (typeof(ClubsAndTagsSelectionMenuController), "_selectedTagPrefab", typeof(SelectedTagItem)),
+            // The clubs-and-tags menu's tags panel: a tab per tag group, with a row per tag.
+            (typeof(TagsPanelController), "_tabPrefab", typeof(TabItemController)),
+            (typeof(TabItemController), "_tagsPrefab", typeof(TagItemPanel)),
+            // The settings page's tags subpage: a tab per tag group (its toggle, its tags' controller and visualizer, its name and
+            // delete button, its help informer, whose controller is the tabs' layout).
+            (typeof(Zenlanix.Tags.TagLibraryVisualizer), "_groupTabPrefab", typeof(UnityEngine.UI.Toggle)),
+            (typeof(Zenlanix.Tags.TagLibraryVisualizer), "_groupTabPrefab", typeof(Zenlanix.Tags.TagController)),
+            (typeof(Zenlanix.Tags.TagLibraryVisualizer), "_groupTabPrefab", typeof(Zenlanix.Tags.TagVisualizer)),
+            (typeof(Zenlanix.Tags.TagLibraryVisualizer), "_groupTabPrefab", typeof(Zenlanix.Tags.TagGroupComponent)),
+            (typeof(Zenlanix.Tags.TagLibraryVisualizer), "_groupTabPrefab", typeof(TagManualInformer)),
+            (typeof(Zenlanix.Tags.TagLibraryVisualizer), "_groupTabsLayout", typeof(TagManualController)),
+            (typeof(Zenlanix.Tags.TagGroupComponent), "_deleteButton", typeof(UnityEngine.UI.Image)),
         };
 
         // The serialized references that the scene leaves unset, where a line takes another object when one is null: (component, its field).
@@ -574,6 +593,10 @@ namespace Host
             (typeof(BallsPanelController), "_ballSelectionPrefab"),
             // The clubs-and-tags menu's chips of the chosen tags.
             (typeof(ClubsAndTagsSelectionMenuController), "_selectedTagPrefab"),
+            // The tags panel's tabs and their tag rows; the settings page's tag group tabs.
+            (typeof(TagsPanelController), "_tabPrefab"),
+            (typeof(TabItemController), "_tagsPrefab"),
+            (typeof(Zenlanix.Tags.TagLibraryVisualizer), "_groupTabPrefab"),
         };
 
         // The serialized lists that the start indexes: (component, its field, one blank element per index the code reads).
