@@ -107,5 +107,74 @@ namespace Zenlanix.Tests
                 }
             });
         }
+
+        /// <summary>A tag group made with the settings page's add-group button takes a tag typed in the clubs-and-tags menu's tags
+        /// panel; the tag chosen and applied, the active group carries it and takes the next shot; the next start offers both.</summary>
+        [Fact]
+        public void A_tag_made_in_a_settings_tag_group_is_applied_to_the_next_shots_group_and_offered_again_at_the_next_start()
+        {
+            _app.Main(() =>
+            {
+                var settingsTags = UnityEngine.Object.FindObjectOfType<Zenlanix.Tags.TagLibraryVisualizer>(true);
+                SessionWithShots.Field<UnityEngine.UI.Button>(settingsTags, "_addButton").onClick.Invoke();
+                var tabs = SessionWithShots.Field<UnityEngine.GameObject>(settingsTags, "_groupTabsLayout").transform;
+                var group = tabs.GetChild(tabs.childCount - 1).GetComponent<Zenlanix.Tags.TagGroupComponent>().TagGroup;
+                var facade = _app.Scene.Context.Container.Resolve<DataSystemFacade>();
+                SessionWithShots.Start(facade, "Tags player", "Dr");
+                try
+                {
+                    // The menu opens on the active group as the session's data source holds it: the range's new group, once it has it
+                    // (until then, the last session's, whose tags and balls the menu would take).
+                    CloudAppTests.FramesUntil(() => _app.Scene.Context.Container.Resolve<Zenlanix.Repositories.IGenericSessionDataSource>().GetActiveShotGroup() == facade.GetActiveShotGroup());
+                    SessionWithShots.PressLeftMenu("ClubButtonContainer");
+                    var menu = UnityEngine.Object.FindObjectOfType<ClubsAndTagsSelectionMenuController>();
+                    SessionWithShots.Click(SessionWithShots.Field<UnityEngine.UI.Toggle>(menu, "_tagsToggle"));
+                    var panel = UnityEngine.Object.FindObjectOfType<TagsPanelController>();
+                    SessionWithShots.Field<TMPro.TMP_InputField>(panel, "_searchCreateInputField").text = "Windy";
+                    AppScene.Frames(1);
+                    // No tab is expanded (a group's tab shows once it has tags): the tag goes to the library's first group, the one made.
+                    SessionWithShots.Field<UnityEngine.UI.Button>(panel, "_createTagButton").onClick.Invoke();
+                    AppScene.Frames(3);
+                    var tab = UnityEngine.Object.FindObjectsOfType<TabItemController>().Single(t => t.GetTagGroup == group);
+                    var row = tab.GetComponentsInChildren<TagItemPanel>().Single(r => SessionWithShots.Field<TMPro.TMP_Text>(r, "_tagName").text == "Windy");
+                    SessionWithShots.Click(SessionWithShots.Field<UnityEngine.UI.Toggle>(row, "_selectionToggle"));
+                    SessionWithShots.Field<UnityEngine.UI.Button>(menu, "_applyButton").onClick.Invoke();
+                    CloudAppTests.FramesUntil(() => facade.GetActiveShotGroup() is { Id: > 0 } g && g.Tags.Any(t => t.name == "Windy"));
+                    var tagged = facade.GetActiveShotGroup();
+                    SessionWithShots.Feed(facade, ToolbarShots.Launch(120f, 18f, 5500f));
+                    Assert.Single(tagged.Shots);
+                }
+                finally
+                {
+                    SessionWithShots.End();
+                }
+
+                // The next start: the shipped save library reads the app's files again, the settings page's tag library controller
+                // makes the tag library from it as the initializer starts it, and the tags subpage, shown again, offers the group read
+                // back, with its tag; then the running start's save library again.
+                var running = ServiceLocator.Instance.SaveLibrary;
+                var tagLibrary = UnityEngine.Object.FindObjectOfType<Zenlanix.UiManagment.PageComponents.MainSettingsComponent>(true).TagLibraryController;
+                void StartWith(SaveLibrary saveLibrary)
+                {
+                    ServiceLocator.Instance.SaveLibrary = saveLibrary;
+                    tagLibrary.InitializeAsync();
+                    settingsTags.ResetVisualization();
+                    AppScene.Frames(1);
+                }
+                try
+                {
+                    var nextStart = Host.BootstrapScene.Asset<SaveLibrary>("SaveLibrary");
+                    nextStart.Initialize();
+                    StartWith(nextStart);
+                    var offered = tabs.GetComponentsInChildren<Zenlanix.Tags.TagGroupComponent>().Single(tab => tab.TagGroup.GetName() == group.GetName()).TagGroup;
+                    Assert.NotSame(group, offered);
+                    Assert.Equal(new[] { "Windy" }, offered.GetTags().Select(tag => tag.name));
+                }
+                finally
+                {
+                    StartWith(running);
+                }
+            });
+        }
     }
 }
