@@ -123,9 +123,6 @@ namespace Zenlanix.Tests
                 SessionWithShots.Start(facade, "Tags player", "Dr");
                 try
                 {
-                    // The menu opens on the active group as the session's data source holds it: the range's new group, once it has it
-                    // (until then, the last session's, whose tags and balls the menu would take).
-                    CloudAppTests.FramesUntil(() => _app.Scene.Context.Container.Resolve<Zenlanix.Repositories.IGenericSessionDataSource>().GetActiveShotGroup() == facade.GetActiveShotGroup());
                     SessionWithShots.PressLeftMenu("ClubButtonContainer");
                     var menu = UnityEngine.Object.FindObjectOfType<ClubsAndTagsSelectionMenuController>();
                     SessionWithShots.Click(SessionWithShots.Field<UnityEngine.UI.Toggle>(menu, "_tagsToggle"));
