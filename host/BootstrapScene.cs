@@ -586,6 +586,9 @@ namespace Host
             (typeof(DeviceConnections.SlotComponent), "_deviceModelTMP", typeof(CanvasGroup)),
             (typeof(DeviceConnections.DeviceMainComponent), "_leftSlotHandednessTMP", typeof(TextSwapComponent)),
             (typeof(DeviceConnections.DeviceMainComponent), "_rightSlotHandednessTMP", typeof(TextSwapComponent)),
+            // The club view's spin labels are set through their swap components as the spin display changes.
+            (typeof(ClubAllConfigDataModelComponent), "textAxisTilt", typeof(TextSwapComponent)),
+            (typeof(ClubAllConfigDataModelComponent), "textTotalSpin", typeof(TextSwapComponent)),
             // The data tile options page fades its panel.
             (typeof(Zenlanix.UiManagment.PageComponents.DataTileOptionsPageComponent), "_panel", typeof(CanvasGroup)),
             (typeof(ClubsAndTagsSelectionMenuController), "_selectedTagPrefab", typeof(SelectedTagItem)),
