@@ -158,7 +158,7 @@ namespace Host
         public static void Child(GameObject view, params string[] parents)
         {
             foreach (var parent in parents)
-                Tree(view).Elements.Add((typeof(UnityEngine.UIElements.VisualElement), null, parent));
+                Named(view, parent, (string)null);
         }
 
         /// <summary>Blank elements of the names in the view's element of the parent's name (where its lines look them up by name in it).</summary>
