@@ -428,6 +428,10 @@ namespace Host
             foreach (var (owner, field, count) in IndexedParts)
                 foreach (var component in ScenePlaceholders.Everywhere(owner))
                     ScenePlaceholders.Elements(component, field, count);
+            // Each of the room page's input fields edits the setting of its type, in the order of the types.
+            var roomInputs = Get<List<Settings.Room.RoomConfigInputField>>(UnityEngine.Object.FindObjectOfType<Settings.Room.RoomConfigPanelController>(true), "configInputFields");
+            for (var i = 0; i < roomInputs.Count; i++)
+                Set(roomInputs[i], "inputType", (Settings.Room.InputType)i);
             // The save data components' keys.
             foreach (var (type, key) in SaveKeys)
                 foreach (var component in ScenePlaceholders.Everywhere(type))
@@ -637,6 +641,10 @@ namespace Host
             // One toggle and one image per device type, indexed by the type.
             (typeof(Settings.Room.RoomConfigPanelController), "_deviceToggles", Enum.GetValues<Zenlanix.SDK.SDKDataModel.DeviceType>().Length),
             (typeof(Settings.Room.RoomConfigPanelController), "_deviceImages", Enum.GetValues<Zenlanix.SDK.SDKDataModel.DeviceType>().Length),
+            // The room page's input fields, one per setting it fills and reads by the field's type (set below), each with its two
+            // backgrounds, indexed 0 for its whole input and 1 for its decimal input.
+            (typeof(Settings.Room.RoomConfigPanelController), "configInputFields", Enum.GetValues<Settings.Room.InputType>().Length),
+            (typeof(Settings.Room.RoomConfigInputField), "activeBackgrounds", 2),
             // Each theme's colour: 0 white, 1 dark.
             (typeof(Zenlanix.ColorChangeSystem.Components.ChangeColorComponent), "Colors", 2),
             // Each theme's sprite: 0 white, 1 dark (the header shows the last on the main menu).

@@ -1,6 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
+using System.Linq;
 using global::Settings.Room;
 using Newtonsoft.Json.Linq;
 using PRIBEVIO;
@@ -17,42 +18,55 @@ namespace Zenlanix.Tests
 
         public RoomAndDeviceTests(AppScene app) { _app = app; }
 
-        private const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
-
-        private static object Field(object owner, string name) => owner.GetType().GetField(name, Private).GetValue(owner);
-
         [Fact]
         public void A_room_size_typed_on_the_room_page_is_the_SDKs_room_and_saved_to_the_room_file()
         {
             _app.Main(() =>
             {
-                var room = Object.FindObjectOfType<RoomConfigPanelController>(true);
-                var fields = (List<RoomConfigInputField>)Field(room, "configInputFields");
-                var width = ScreenAPI.GetRoomConfigCurrent().ScreenWidth_m;
-                // The scene's room page holds no input fields (page content): one blank screen width field, asleep, in its list,
-                // wired as the page wires its fields.
-                var input = new GameObject("Width");
-                input.SetActive(false);
-                var widthField = Host.ScenePlaceholders.Carrying<RoomConfigInputField>(input);
-                typeof(RoomConfigPanelController).GetField("configInputFields", Private).SetValue(room, new List<RoomConfigInputField> { widthField });
+                var room = UnityEngine.Object.FindObjectOfType<RoomConfigPanelController>(true);
+                var fields = SessionWithShots.Field<List<RoomConfigInputField>>(room, "configInputFields").ToDictionary(field => field.Type);
+                var path = Path.Combine(_app.Scene.DataDir, @"C:\ProgramData\Zenlanix\ZenlanixRoomConfig.json");
+                // The page shows the shipped settings' imperial units: feet, and inches in the decimal input.
+                int Inches(InputType type) => 12 * int.Parse(fields[type].InputWhole.text) + int.Parse(fields[type].InputDecimal.text);
+                void TypeIn(InputType type, string feet, string inches)
+                {
+                    fields[type].InputWhole.text = feet;
+                    fields[type].InputDecimal.text = inches;
+                }
+                void Save() => SessionWithShots.Field<Button>(room, "_saveButton").onClick.Invoke();
+                // At the start the page filled its fields from the room file.
+                var file = JObject.Parse(File.ReadAllText(path));
+                Assert.Equal(Math.Round((double)file["ScreenWidth_m"] / 0.0254), Inches(InputType.Width));
+                Assert.Equal(Math.Round((double)file["ScreenHeight_m"] / 0.0254), Inches(InputType.Height));
+                Assert.Equal(Math.Round(-(double)file["GC2Config"]["RightHandRoomOffset_m"]["Z"] / 0.0254), Inches(InputType.DZ));
+                var start = fields.Values.Select(field => (field.Type, field.InputWhole.text, field.InputDecimal.text)).ToList();
                 try
                 {
-                    typeof(RoomConfigPanelController).GetMethod("InitInputs", Private).Invoke(room, null);
-                    // The page shows the shipped settings' imperial units: 16 ft 6 in is 198 in.
-                    widthField.InputWhole.text = "16";
-                    widthField.InputDecimal.text = "6";
-                    ((Button)Field(room, "_saveButton")).onClick.Invoke();
+                    // 17 ft 3 in wide, 10 ft high, the device 12 ft 6 in from the screen.
+                    TypeIn(InputType.Width, "17", "3");
+                    TypeIn(InputType.Height, "10", "0");
+                    TypeIn(InputType.DZ, "12", "6");
+                    Save();
+                    file = JObject.Parse(File.ReadAllText(path));
+                    foreach (var config in new[] { JObject.FromObject(ScreenAPI.GetRoomConfigCurrent()), file })
+                    {
+                        Assert.Equal(207 * 0.0254, (double)config["ScreenWidth_m"], 4);
+                        Assert.Equal(120 * 0.0254, (double)config["ScreenHeight_m"], 4);
+                        Assert.Equal(-150 * 0.0254, (double)config["GC2Config"]["RightHandRoomOffset_m"]["Z"], 4);
+                    }
 
-                    Assert.Equal(198 * 0.0254, ScreenAPI.GetRoomConfigCurrent().ScreenWidth_m, 4);
-                    var file = JObject.Parse(File.ReadAllText(Path.Combine(_app.Scene.DataDir, @"C:\ProgramData\Zenlanix\ZenlanixRoomConfig.json")));
-                    Assert.Equal(198 * 0.0254, (double)file["ScreenWidth_m"], 4);
+                    // A distance over the page's 999 m (999 ft and 40000 in) is clamped to it.
+                    TypeIn(InputType.DZ, "999", "40000");
+                    Save();
+                    Assert.Equal(-999, ScreenAPI.GetRoomConfigCurrent().GC2Config.RightHandRoomOffset_m.Z);
+                    Assert.Equal(-999, (double)JObject.Parse(File.ReadAllText(path))["GC2Config"]["RightHandRoomOffset_m"]["Z"]);
                 }
                 finally
                 {
-                    typeof(RoomConfigPanelController).GetField("configInputFields", Private).SetValue(room, fields);
-                    Object.Destroy(input);
-                    ScreenAPI.GetRoomConfigCurrent().ScreenWidth_m = width;
-                    ScreenAPI.WriteRoomConfigFile();
+                    // The start's sizes typed back and saved.
+                    foreach (var (type, feet, inches) in start)
+                        TypeIn(type, feet, inches);
+                    Save();
                 }
             });
         }
