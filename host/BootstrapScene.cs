@@ -336,6 +336,18 @@ namespace Host
                 var canvas = ScenePlaceholders.Prefab("Prefabs/OldUiSystem/" + page);
                 ScenePlaceholders.Carrying(path == "" ? canvas : ScenePlaceholders.At(canvas, path), type);
             }
+            // The edit-target menu's slider ranges, in the distance unit it shows (yards, or metres: OnDistanceChanged). Its
+            // distance slider and the double slider's two (whose line masks take the distance slider's range,
+            // SetBottomAndTopMaskRandomTargetMode) run from its minimum distance (MinimumTargetDistanceDefaultValue, where
+            // ResetInputFields and SetDefaultRandomValues start them) to 400, a round figure past a long driver's carry (the code
+            // names none); its radius slider holds a percentage of the distance (SetValues, SetTargetModeCurrentSessionData), 0
+            // to 100, of whose range the difficulty buttons set fractions (SetTargetRadiusDifficultySliderValue).
+            var targetMenu = Resources.Load<Zenlanix.Components.TargetPractice.TargetModeEditTargetMenuController>("Prefabs/OldUiSystem/" + nameof(Zenlanix.UiManagment.Pages.TargetModeMenuPage));
+            var minimumDistance = (float)targetMenu.GetType().GetField("MinimumTargetDistanceDefaultValue", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var doubleSlider = Get<DoubleSlider>(targetMenu, "_doubleSlider");
+            foreach (var slider in new[] { Get<UnityEngine.UI.Slider>(targetMenu, "_targetDistanceSlider"), Get<UnityEngine.UI.Slider>(doubleSlider, "_minSlider"), Get<UnityEngine.UI.Slider>(doubleSlider, "_maxSlider") })
+                (slider.maxValue, slider.minValue) = (400, minimumDistance);
+            Get<UnityEngine.UI.Slider>(targetMenu, "_targetRadiusSlider").maxValue = 100;
             // The report popup that the default layout's report button opens (made on demand from its canvas in Resources), with
             // its report-type buttons, each of the type its field names (the popup finds the button of the type it selects).
             var reportPopup = ScenePlaceholders.Carrying<Zenlanix.Reports.Components.ReportWarningPopupComponent>(

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using DataSystem;
 using Xunit;
 using Zenlanix.Repositories;
@@ -193,80 +192,56 @@ namespace Zenlanix.Tests
         }
 
         [Fact]
-        public void A_target_practice_shot_inside_its_targets_radius_scores_in_yards_and_in_metres()
+        public void A_static_carry_target_set_in_the_edit_target_menu_at_a_drives_carry_scores_the_drive_and_not_a_short_iron_in_yards_and_in_metres()
         {
             _app.Main(() =>
             {
-                var group = SessionWithShots.Start(Facade, "Target player", "7i");
+                var group = SessionWithShots.Start(Facade, "Target player", "Dr");
                 // The units page's distance toggle (on: metric), switched as the page switches it.
                 var units = UnityEngine.Object.FindObjectOfType<UnitDisplayController>(true);
-                var metric = (UnityEngine.UI.Toggle)typeof(UnitDisplayController).GetField("_toggleDistance", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(units);
+                var metric = SessionWithShots.Field<UnityEngine.UI.Toggle>(units, "_toggleDistance");
+                var toggle = UnityEngine.Object.FindObjectOfType<Zenlanix.Components.SessionRightMenu.TargetModeToggleButtonController>();
                 try
                 {
-                    var launch = ToolbarShots.Launch(150f, 11f, 2600f);
-                    SessionWithShots.Feed(Facade, launch);
-                    var landing = group.Shots[0].ProjectilePositions.Last().z - Tee.z;
+                    var (drive, iron) = (ToolbarShots.Launch(160f, 12f, 2600f), ToolbarShots.Launch(120f, 18f, 5500f));
+                    SessionWithShots.Feed(Facade, drive);
+                    var carry = group.Shots[0].ProjectilePositions.Last().z - Tee.z;
                     foreach (var isMetric in new[] { false, true })
                     {
                         metric.isOn = isMetric;
                         units.SetDistanceSystem(metric);
-                        // A static carry target of 3 m whose centre is 2.85 m (3.1 yd) past where the straight shot lands, as
-                        // the target mode's group holds it (with its target tags): selecting it starts the target mode.
-                        var distance = landing + 2.85f;
-                        var target = new ShotGroup
-                        {
-                            Name = "7i", ClubName = "7i", Club = group.Club, IsTargetMode = true, CarryTargetMode = true, IsStaticTargetMode = true,
-                            TargetPosition = distance, TargetMinDistance = distance, TargetMaxDistance = distance, TargetModeRadius = 3f,
-                            Tags = new List<Tags.Tag> { new Tags.Tag($"Target {distance} {isMetric}", new Tags.SerializableTagGroup("7i", "", UnityEngine.Color.white), false) }
-                        };
-                        SessionWithShots.Wait(Facade.AddShotGroupToSession(target, Facade.GetActiveSession()));
+                        // The toggle opens the edit-target menu: a static carry target at the drive's carry (in the unit the
+                        // menu shows), the easy (largest) size, then Apply.
+                        SessionWithShots.Click(toggle);
                         AppScene.Frames(2);
-                        SessionWithShots.Feed(Facade, launch);
+                        var menu = UnityEngine.Object.FindObjectOfType<Zenlanix.Components.TargetPractice.TargetModeEditTargetMenuController>();
+                        foreach (var choice in new[] { "_staticToggle", "_carryToggle" })
+                            SessionWithShots.Click(SessionWithShots.Field<UnityEngine.UI.Toggle>(menu, choice));
+                        SessionWithShots.Field<UnityEngine.UI.Button>(menu, "_easyDifficultyButton").onClick.Invoke();
+                        SessionWithShots.Field<UnityEngine.UI.Slider>(menu, "_targetDistanceSlider").value = isMetric ? carry : FSXMath.UnitConversion.M2YDS(carry);
+                        SessionWithShots.Field<UnityEngine.UI.Button>(menu, "_applyButton").onClick.Invoke();
 
-                        Assert.True(target.Shots.Single().TargetHit, isMetric ? "metric" : "imperial");
+                        CloudAppTests.FramesUntil(() => Facade.GetActiveShotGroup() is { Id: > 0, IsTargetMode: true, Shots.Count: 0 });
+                        var target = Facade.GetActiveShotGroup();
+                        Assert.True(target.IsStaticTargetMode && target.CarryTargetMode);
+                        Assert.Equal(carry, target.TargetPosition, 2);
+                        // The easy size, the whole distance, capped at the range's width (ClampValueToRangeWidth).
+                        Assert.Equal(isMetric ? 32.9184f : 39f, target.TargetModeRadius);
+                        Assert.Equal("Dr", target.ClubName);
+                        Assert.Contains(group, Facade.GetActiveSession().ShotGroups);
+                        // The same drive lands inside it, a short iron well short of it.
+                        AppScene.Frames(2);
+                        SessionWithShots.Feed(Facade, drive, iron);
+                        Assert.Equal(new[] { true, false }, target.Shots.Select(s => s.TargetHit));
+                        // Target practice switched off with the toggle again.
+                        SessionWithShots.Click(toggle);
                     }
                 }
                 finally
                 {
+                    if (toggle.Model.IsActive) SessionWithShots.Click(toggle);
                     metric.isOn = false;
                     units.SetDistanceSystem(metric);
-                    SessionWithShots.End();
-                }
-            });
-        }
-
-        [Fact]
-        public void The_right_menus_target_toggle_and_the_edit_target_menus_apply_make_the_target_group_of_the_menus_values()
-        {
-            _app.Main(() =>
-            {
-                var group = SessionWithShots.Start(Facade, "Target menu player", "7i");
-                SessionWithShots.Feed(Facade, ToolbarShots.Launch(150f, 11f, 2600f));
-                var toggle = UnityEngine.Object.FindObjectOfType<Zenlanix.Components.SessionRightMenu.TargetModeToggleButtonController>();
-                try
-                {
-                    // The toggle opens the edit-target menu: a static carry target, the easy (largest) size, then Apply.
-                    SessionWithShots.Click(toggle);
-                    AppScene.Frames(2);
-                    var menu = UnityEngine.Object.FindObjectOfType<Zenlanix.Components.TargetPractice.TargetModeEditTargetMenuController>();
-                    foreach (var choice in new[] { "_staticToggle", "_carryToggle" })
-                        SessionWithShots.Click(SessionWithShots.Field<UnityEngine.UI.Toggle>(menu, choice));
-                    SessionWithShots.Field<UnityEngine.UI.Button>(menu, "_easyDifficultyButton").onClick.Invoke();
-                    var (yards, percent) = (SessionWithShots.Field<UnityEngine.UI.Slider>(menu, "_targetDistanceSlider").value, SessionWithShots.Field<UnityEngine.UI.Slider>(menu, "_targetRadiusSlider").value);
-                    SessionWithShots.Field<UnityEngine.UI.Button>(menu, "_applyButton").onClick.Invoke();
-
-                    CloudAppTests.FramesUntil(() => Facade.GetActiveShotGroup() is { Id: > 0, IsTargetMode: true });
-                    var target = Facade.GetActiveShotGroup();
-                    Assert.True(target.IsStaticTargetMode && target.CarryTargetMode);
-                    Assert.Equal(FSXMath.UnitConversion.YDS2M(yards), target.TargetPosition, 4);
-                    Assert.Equal(target.TargetPosition * percent / 100, target.TargetModeRadius, 4);
-                    Assert.Equal("7i", target.ClubName);
-                    Assert.Contains(group, Facade.GetActiveSession().ShotGroups);
-                }
-                finally
-                {
-                    // Target practice switched off with the toggle again.
-                    SessionWithShots.Click(toggle);
                     SessionWithShots.End();
                 }
             });
