@@ -192,7 +192,7 @@ namespace Zenlanix.Tests
         }
 
         [Fact]
-        public void A_static_carry_target_set_in_the_edit_target_menu_at_a_drives_carry_scores_the_drive_and_not_a_short_iron_in_yards_and_in_metres()
+        public void A_static_carry_target_set_in_the_edit_target_menu_round_a_drives_carry_scores_the_drive_and_not_a_short_iron_in_yards_and_in_metres()
         {
             _app.Main(() =>
             {
@@ -210,23 +210,29 @@ namespace Zenlanix.Tests
                     {
                         metric.isOn = isMetric;
                         units.SetDistanceSystem(metric);
-                        // The toggle opens the edit-target menu: a static carry target at the drive's carry (in the unit the
-                        // menu shows), the easy (largest) size, then Apply.
+                        // The toggle opens the edit-target menu: a static carry target (its distance in the unit the menu shows),
+                        // then Apply. In metres: the easy (largest) size at the drive's carry, capped at the range's width
+                        // (ClampValueToRangeWidth). In yards: a ring of 3 m dragged on the radius slider (a percentage of the
+                        // distance), centred 2.85 m (3.1 yd) past the drive's landing, which the drive hits only as its distance
+                        // to the target is taken back to metres.
+                        var (distance, radius) = isMetric ? (carry, 32.9184f) : (carry + 2.85f, 3f);
                         SessionWithShots.Click(toggle);
                         AppScene.Frames(2);
                         var menu = UnityEngine.Object.FindObjectOfType<Zenlanix.Components.TargetPractice.TargetModeEditTargetMenuController>();
                         foreach (var choice in new[] { "_staticToggle", "_carryToggle" })
                             SessionWithShots.Click(SessionWithShots.Field<UnityEngine.UI.Toggle>(menu, choice));
-                        SessionWithShots.Field<UnityEngine.UI.Button>(menu, "_easyDifficultyButton").onClick.Invoke();
-                        SessionWithShots.Field<UnityEngine.UI.Slider>(menu, "_targetDistanceSlider").value = isMetric ? carry : FSXMath.UnitConversion.M2YDS(carry);
+                        if (isMetric)
+                            SessionWithShots.Field<UnityEngine.UI.Button>(menu, "_easyDifficultyButton").onClick.Invoke();
+                        else
+                            SessionWithShots.Field<UnityEngine.UI.Slider>(menu, "_targetRadiusSlider").value = 100 * radius / distance;
+                        SessionWithShots.Field<UnityEngine.UI.Slider>(menu, "_targetDistanceSlider").value = isMetric ? distance : FSXMath.UnitConversion.M2YDS(distance);
                         SessionWithShots.Field<UnityEngine.UI.Button>(menu, "_applyButton").onClick.Invoke();
 
                         CloudAppTests.FramesUntil(() => Facade.GetActiveShotGroup() is { Id: > 0, IsTargetMode: true, Shots.Count: 0 });
                         var target = Facade.GetActiveShotGroup();
                         Assert.True(target.IsStaticTargetMode && target.CarryTargetMode);
-                        Assert.Equal(carry, target.TargetPosition, 2);
-                        // The easy size, the whole distance, capped at the range's width (ClampValueToRangeWidth).
-                        Assert.Equal(isMetric ? 32.9184f : 39f, target.TargetModeRadius);
+                        Assert.Equal(distance, target.TargetPosition, 2);
+                        Assert.Equal(radius, target.TargetModeRadius, 3);
                         Assert.Equal("Dr", target.ClubName);
                         Assert.Contains(group, Facade.GetActiveSession().ShotGroups);
                         // The same drive lands inside it, a short iron well short of it.
