@@ -400,7 +400,10 @@ namespace Host
             viewSwitch.transform.SetParent(Get<Component>(layoutPage, "layoutContainerComponent").transform);
             Set(viewSwitch, "_hideView", true);
             ScenePlaceholders.Elements(viewSwitch, "viewButtons", 1);
-            ScenePlaceholders.Carrying<LockableUiComponent>(Get<TabButton[]>(viewSwitch, "viewButtons")[0].gameObject);
+            var viewButton = Get<TabButton[]>(viewSwitch, "viewButtons")[0].gameObject;
+            // Its lock's button is the lock symbol the lock shows over the view button (pressed, it opens the subscription page), not
+            // the view button.
+            Set(ScenePlaceholders.Carrying<LockableUiComponent>(viewButton), "lockButton", ScenePlaceholders.Carrying<UnityEngine.UI.Button>(ScenePlaceholders.At(viewButton, "lockButton")));
             // The layout's splitter, whose position the step moves in the saved layout (which records the positions of the
             // splitters that carry a drag component): a drag component of the default layout's id, which looks up the first
             // display's canvas by its id.
@@ -449,9 +452,11 @@ namespace Host
             // loads its popup on it as it wakes), then the rest.
             foreach (var root in Roots.OrderBy(r => r == context ? 0 : r == initializer.gameObject ? 1 : r == uiCanvas ? 2 : 3))
                 step($"Awake/OnEnable of {root.name}", () => root.SetActive(true));
-            // The session browser shows only when the app opens it (its page's SetActive): hidden once its canvas is registered
-            // (the UI manager takes only active canvases) and has woken.
-            canvases["Canvas-SessionLibraryBrowser"].SetActive(false);
+            // The session browser and the subscription page show only when the app opens them (their pages' SetActive and Show,
+            // whose OnEnable builds the subscription page's text): hidden once their canvases are registered (the UI manager
+            // takes only active canvases) and have woken.
+            foreach (var opened in new[] { "Canvas-SessionLibraryBrowser", "Canvas-SubscriptionOptions" })
+                canvases[opened].SetActive(false);
             return new Opened { DataDir = dataDir, Cloud = cloud, Context = sceneContext, Initializer = initializer };
         }
 
@@ -589,6 +594,9 @@ namespace Host
             // The club view's spin labels are set through their swap components as the spin display changes.
             (typeof(ClubAllConfigDataModelComponent), "textAxisTilt", typeof(TextSwapComponent)),
             (typeof(ClubAllConfigDataModelComponent), "textTotalSpin", typeof(TextSwapComponent)),
+            // The subscription page sets its title and description through their swap components as it shows.
+            (typeof(SubscriptionOptionsPageComponent), "_title", typeof(TextSwapComponent)),
+            (typeof(SubscriptionOptionsPageComponent), "_description", typeof(TextSwapComponent)),
             // The data tile options page fades its panel.
             (typeof(Zenlanix.UiManagment.PageComponents.DataTileOptionsPageComponent), "_panel", typeof(CanvasGroup)),
             (typeof(ClubsAndTagsSelectionMenuController), "_selectedTagPrefab", typeof(SelectedTagItem)),
