@@ -33,6 +33,8 @@ namespace Zenlanix.Tests
                 Assert.DoesNotContain(_app.StartErrors, error => error.Contains(nameof(FSXPro.FSXProInitializer)));
                 // The units page sets its toggles from the shipped settings, which name a face-angle display.
                 Assert.DoesNotContain(_app.StartErrors, error => error.Contains("Mismatching FACE ANGLE"));
+                // The subscription page builds its text as it wakes, through its texts' swap components.
+                Assert.DoesNotContain(_app.StartErrors, error => error.Contains(nameof(SubscriptionOptionsPageComponent)));
                 // The initializer got past the cameras: each base camera item holds a camera made from the scene's camera data.
                 var cameras = _app.Scene.Context.Container.Resolve<CamerasController>();
                 Assert.NotNull(cameras.GetCamerasByType<IsometricViewCameraItem>().GetCamera());
