@@ -2,6 +2,7 @@ using System;
 using PRIBEVIO.ScreenAPIMath;
 using Newtonsoft.Json;
 using System.IO;
+using System.Globalization;
 using System.Runtime.CompilerServices;
 using System.Timers;
 
@@ -691,7 +692,7 @@ namespace PRIBEVIO
                     int seperatorIndex = line.IndexOf('=');
                     string strProp = line.Substring(0, seperatorIndex); ;
                     double value = 0;
-                    double.TryParse(line.Substring(seperatorIndex + 1), out value);
+                    double.TryParse(line.Substring(seperatorIndex + 1), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value);
 
                     //Store the property and value where file must be in the tree, eg.
                     switch (strProp)
