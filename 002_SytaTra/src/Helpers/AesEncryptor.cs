@@ -43,7 +43,7 @@ namespace SytaTra.Helpers
       System.Diagnostics.Debug.Assert(inputOffset +  inputLength <= input.Length);
 
       int blockSize = aesEncrypt.GetBlockSize();
-      var outputBytes = new byte[AesUtils.AlignToBlockSize(inputLength, blockSize)];
+      var outputBytes = new byte[System.Math.Max(blockSize, AesUtils.AlignToBlockSize(inputLength, blockSize))];
 
       int i = 0;
       // All blocks but the last are encrypted directly; the last is copied and padded first.
@@ -65,7 +65,7 @@ namespace SytaTra.Helpers
           lastBlock[bytesToPad++] = padValue;
       }
 
-      // Empty input still produces one block of zeros from AlignToBlockSize.
+      // Empty input still produces one block, made entirely of pad bytes.
       aesEncrypt.ProcessBlock(lastBlock, 0, outputBytes, i);
 
       return outputBytes;
