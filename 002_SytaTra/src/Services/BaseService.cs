@@ -40,8 +40,8 @@ namespace SytaTra.Services
                         {
                             throw new AuthorizationTokenException();
                         }
-                    // The trailing space is part of the match, so the code must arrive with that
-                    // space exactly.
+                    // The code matches both with and without a trailing space.
+                    case "AuthenticationTokenNotFound":
                     case "AuthenticationTokenNotFound ":
                     case "AuthenticationTokenUnknown":
                     case "AuthenticationTokenExpired":
