@@ -158,9 +158,9 @@ namespace SytaTra.Services
             publicCompetitionsQuery += $"&getExpiredCompetitions={publicCompetitionsParams.GetExpiredCompetitions.ToString()}";
             publicCompetitionsQuery += $"&loadCompetitionImages={publicCompetitionsParams.LoadCompetitionImages.ToString()}";
             // The date is sent as month/day/year with no time part, e.g. 2024-03-07 becomes
-            // "03/07/2024". The "/" format character uses the current culture's date separator, so
-            // on some cultures it may not be a slash.
-            publicCompetitionsQuery += $"&beginDate={publicCompetitionsParams.BeginDate.ToString("MM/dd/yyyy")}";
+            // "03/07/2024". The invariant culture is used, so the separator is always a slash
+            // whatever the current culture.
+            publicCompetitionsQuery += $"&beginDate={publicCompetitionsParams.BeginDate.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture)}";
             publicCompetitionsQuery += $"&useCachedLeaderboard={publicCompetitionsParams.UseCachedLeaderBoard.ToString()}";
             builder.Query = publicCompetitionsQuery;
 
