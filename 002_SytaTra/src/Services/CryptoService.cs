@@ -4,6 +4,7 @@ using SytaTra.Models.Secure;
 using SytaTra.Services.Interfaces;
 using Newtonsoft.Json;
 using System;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
@@ -20,6 +21,7 @@ namespace SytaTra.Services
         }
         public Guid RequestId { get; private set; }
         private string _clientSymmetricKey = string.Empty;
+        private readonly ConcurrentDictionary<Guid, string> _requestSymmetricKeys = new ConcurrentDictionary<Guid, string>();
         public async Task<T> DecryptJsonToObject<T>(string encryptedMessageJson, Guid authorizationToken)
         {
             var encryptedBytes = Convert.FromBase64String(encryptedMessageJson);
@@ -67,22 +69,26 @@ namespace SytaTra.Services
         {
             var keyService = new Helpers.ECDiffieHellmanCng();
             var clientPublicKey = keyService.GetPublicKeyBytesForSecureAPI().AsHexString();
-            RequestId = Guid.NewGuid();
+            var requestId = Guid.NewGuid();
+            RequestId = requestId;
             KeyExchangeResult key = await _secureService.KeyExchange(new KeyExchangeParams
             {
-                RequestId = RequestId,
+                RequestId = requestId,
                 AuthorizationToken = authorizationToken,
                 ClientPublicKey = clientPublicKey
             }).ConfigureAwait(false);
             byte[] keyBytes = key.Key.HexToByteArray();
             var dhPrivateKey = keyService.GenerateSharedSecretSecureAPI(keyBytes);
-            _clientSymmetricKey = dhPrivateKey.AsHexString();
-            return RequestId;
+            var symmetricKey = dhPrivateKey.AsHexString();
+            _requestSymmetricKeys[requestId] = symmetricKey;
+            _clientSymmetricKey = symmetricKey;
+            return requestId;
         }
 
         public async Task<T> DecryptJsonToObject<T>(Guid requestId, string encryptedMessageJson)
         {
-            return await DecryptJsonToObject<T>(_clientSymmetricKey, requestId, encryptedMessageJson);
+            var symmetricKey = _requestSymmetricKeys.TryRemove(requestId, out var requestKey) ? requestKey : _clientSymmetricKey;
+            return await DecryptJsonToObject<T>(symmetricKey, requestId, encryptedMessageJson);
         }
 
         public async Task<T> DecryptJsonToObject<T>(string serverPrivateKeyHex,Guid requestId, string encryptedMessageJson)
