@@ -149,9 +149,9 @@ namespace SytaTra.Services
                     var directionTendencys = worksheet.Cells[rowIndex, 12].Value;
                     if (directionTendencys != null)
                     {
-                        // Spaces and commas are stripped, so the codes reach ParseToList as one
-                        // joined string without separators and are split there only on commas.
-                        var directionTendencysJoinedString = directionTendencys.ToString().Replace(" ", "").Replace(",", "").Trim();
+                        // Spaces are stripped, so the codes reach ParseToList as one joined
+                        // string and are split there only on commas.
+                        var directionTendencysJoinedString = directionTendencys.ToString().Replace(" ", "").Trim();
                         clubhead.DirectionTendencyList.AddRange(ParseToList<DirectionTendency>(directionTendencysJoinedString));
                     }
 
