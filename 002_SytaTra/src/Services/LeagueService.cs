@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Text;
+using System.Threading;
 using SytaTra.Clients;
 using SytaTra.Helpers;
 using SytaTra.Models.League;
@@ -14,10 +15,12 @@ namespace SytaTra.Services
 {
     /// <summary>
     /// Thin wrapper over the league web API; every call resets the shared client's headers first,
-    /// so concurrent calls on the same client can interfere with each other's headers.
+    /// and league calls are serialized so they do not interfere with each other's headers.
     /// </summary>
     public class LeagueService : BaseService, ILeagueService
     {
+        private static readonly SemaphoreSlim _headerLock = new SemaphoreSlim(1, 1);
+
         private readonly SelmeDex _selmeDex;
 
         private const string _leagueGetRoute = "/api/league";
@@ -33,11 +36,26 @@ namespace SytaTra.Services
         }
 
         /// <summary>
+        /// Holds the shared client's headers for one league call until the returned lock is disposed.
+        /// </summary>
+        private static async Task<IDisposable> LockHeadersAsync()
+        {
+            await _headerLock.WaitAsync().ConfigureAwait(false);
+            return new HeaderLock();
+        }
+
+        private sealed class HeaderLock : IDisposable
+        {
+            public void Dispose() => _headerLock.Release();
+        }
+
+        /// <summary>
         /// Joins a League via its join code
         /// </summary>
         /// <param name="joinParams">League join parameters</param>
         public async Task JoinLeagueAsync(LeagueJoinParams joinParams)
         {
+            using var headerLock = await LockHeadersAsync().ConfigureAwait(false);
             // Headers are reset before adding the token so a previous call's authorization does
             // not leak into this request.
             _selmeDex.ClassicApiClient.ResetRequestHeaders();
@@ -60,6 +78,7 @@ namespace SytaTra.Services
         /// <param name="leaveParams">League leave parameters</param>
         public async Task LeaveLeagueAsync(LeagueLeaveParams leaveParams)
         {
+            using var headerLock = await LockHeadersAsync().ConfigureAwait(false);
             _selmeDex.ClassicApiClient.ResetRequestHeaders();
             _selmeDex.ClassicApiClient.AddAuthorizationRequestHeader(leaveParams.AuthorizationToken);
 
@@ -75,6 +94,7 @@ namespace SytaTra.Services
         /// </summary>
         public async Task<List<League>> GetLeaguesAsync(LeagueParams leagueParams)
         {
+            using var headerLock = await LockHeadersAsync().ConfigureAwait(false);
             // No authorization header is added: league listing is sent anonymously.
             _selmeDex.ClassicApiClient.ResetRequestHeaders();
 
@@ -115,6 +135,7 @@ namespace SytaTra.Services
         /// </summary>
         public async Task<List<League>> GetUserLeaguesAsync(int userId, Guid authToken)
         {
+            using var headerLock = await LockHeadersAsync().ConfigureAwait(false);
             _selmeDex.ClassicApiClient.ResetRequestHeaders();
             _selmeDex.ClassicApiClient.AddAuthorizationRequestHeader(authToken);
 
@@ -134,6 +155,7 @@ namespace SytaTra.Services
         /// </summary>
         public async Task<FullSeason> GetFullSeasonAsync(Guid seasonGuid)
         {
+            using var headerLock = await LockHeadersAsync().ConfigureAwait(false);
             _selmeDex.ClassicApiClient.ResetRequestHeaders();
 
             UriBuilder builder = new UriBuilder(_selmeDex.ClassicApiClient.BaseAddress + _leagueSeasonRoute);
@@ -152,6 +174,7 @@ namespace SytaTra.Services
         /// </summary>
         public async Task<LeagueLeaderboard> GetLeaderboardAsync(LeagueLeaderboardParams leaderboardParams)
         {
+            using var headerLock = await LockHeadersAsync().ConfigureAwait(false);
             _selmeDex.ClassicApiClient.ResetRequestHeaders();
 
             UriBuilder builder = new UriBuilder(_selmeDex.ClassicApiClient.BaseAddress + _leagueLeaderboardRoute);
