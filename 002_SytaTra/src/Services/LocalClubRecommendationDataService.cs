@@ -130,13 +130,13 @@ internal sealed class LocalClubRecommendationDataService : IClubRecommendationDa
         // The optimal table is keyed in miles per hour, so the speed is converted first.
         double headSpeedMph = headSpeedMps.MetersPerSecondToMilesPerHour();
 
-        // The angle of attack must match a table value exactly, while the head speed is taken as
-        // the nearest one. A missing head speed counts as zero.
+        // The angle of attack is taken as the nearest table value, then the head speed as the
+        // nearest one for it. A missing head speed counts as zero.
         var nearestOptimalRecords = _localClubDbReaderService.GetOptimalData()
-                                                            .Where(x => x.AngleOfAttack == angleOfAttackDeg)
-                                                            .OrderBy(x => Math.Abs(x.HeadSpeed.GetValueOrDefault() - headSpeedMph));
+                                                            .OrderBy(x => Math.Abs(x.AngleOfAttack.GetValueOrDefault() - angleOfAttackDeg))
+                                                            .ThenBy(x => Math.Abs(x.HeadSpeed.GetValueOrDefault() - headSpeedMph));
 
-        // This is null when no row has that exact angle of attack.
+        // This is null only when the table is empty.
         var optimalRecord = nearestOptimalRecords.FirstOrDefault();
 
         // A missing launch angle or spin in the chosen row becomes zero.
