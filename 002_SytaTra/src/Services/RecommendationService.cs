@@ -210,10 +210,9 @@ namespace SytaTra.Services
                     routeBuilder.Append('&');
                 }
 
-                // The name and value are appended as they are, with the value written by its
-                // ToString. Characters such as '&' or spaces inside a value reach the query string
-                // unchanged, and numbers are formatted with the current culture.
-                routeBuilder.Append($"{property.Name}={value}");
+                // The value is written with the invariant culture and escaped, so reserved
+                // characters such as '&' or spaces inside a value do not split the query string.
+                routeBuilder.Append($"{property.Name}={Uri.EscapeDataString(Convert.ToString(value, CultureInfo.InvariantCulture) ?? string.Empty)}");
             }
 
             // This check runs after the loop, so it fails only when every public property of the
