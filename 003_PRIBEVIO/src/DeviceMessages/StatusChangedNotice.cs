@@ -153,9 +153,9 @@ namespace DeviceMessages
                 this.SetField(status.Balls[i].Y, 14 + 8 * i);
             }
 
-            // Written at byte 44, while PuttingMode reads byte 50, so this value does not
-            // round-trip through GetStatus.
-            this.buffer[44] = (byte)status.PuttingMode;
+            // Written at byte 50, where PuttingMode reads it, so this value
+            // round-trips through GetStatus.
+            this.buffer[50] = (byte)status.PuttingMode;
         }
 
 
