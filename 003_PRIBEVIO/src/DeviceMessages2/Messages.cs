@@ -747,11 +747,15 @@ namespace DeviceMessages2
 
         public SetClubModeResponse2() : this(null)
         {
-            Initialize(PRIBEVIO.Messaging.Messages.SetClubModeResponse, 1u);
+            Initialize(PRIBEVIO.Messaging.Messages.SetClubModeResponse, 4u);
         }
 
         public SetClubModeResponse2(byte[] data) : base(data)
         {
+            if (data == null)
+            {
+                return;
+            }
             clubMode = ToUInt32(6);
             UpdateClubMode();
         }
