@@ -190,10 +190,8 @@ namespace Devices
             // and the flag stays true.
             new Thread(new ThreadStart(async () =>
             {
-                List<Device> devices = await ScanAsync(ms).ConfigureAwait(false);
-                // Appends to scan_result, which ScanAsync has already pruned and extended, so
-                // entries can appear twice.
-                scan_result.AddRange(devices);
+                // ScanAsync itself prunes and extends scan_result with the devices it finds.
+                await ScanAsync(ms).ConfigureAwait(false);
                 catch_scanning_try = false;
             })).Start();
         }
