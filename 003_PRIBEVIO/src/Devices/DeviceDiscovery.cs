@@ -41,6 +41,7 @@ namespace Devices
 
             listener = new UdpClient(localEndPoint);
             listener.JoinMulticastGroup(groupAddress);
+            this.stopRequested = false;
 
             Thread thread = new Thread(new ThreadStart(this.ListenLoop));
             thread.Start();
