@@ -57,11 +57,11 @@ namespace Devices
             {
                 // If EndAcceptTcpClient throws, for example after Stop disposes the listener,
                 // accepting is not re-armed and no further clients are taken.
-                TcpDevice serverClient = new TcpDevice(tcpListener.EndAcceptTcpClient(p), TimeOutSpan, true); serverClient.AddMessageReceived(RePackage);
+                TcpClient acceptedClient = tcpListener.EndAcceptTcpClient(p); tcpListener.BeginAcceptTcpClient(CarryOut, null);
+
+                TcpDevice serverClient = new TcpDevice(acceptedClient, TimeOutSpan, true); serverClient.AddMessageReceived(RePackage);
 
                 lock (remoteGuard) { remoteClients.Add(serverClient); }
-
-                tcpListener.BeginAcceptTcpClient(CarryOut, null);
             }
             catch (Exception p1)
             {
