@@ -110,9 +110,9 @@ namespace PRIBEVIO
 				ShotNumber,
 				TimeSinceContact_ms);
 
-			// Ball speed is shown outside debug mode only when it exceeds 260 MPH; in debug mode
-			// above that limit it appears twice.
-			if (BallSpeedMPH > 260.0f)
+			// Outside debug mode the ball speed is shown on its own line; debug mode shows it in
+			// the full measurement block below.
+			if (DeviceAPI.debugMode != true)
 				str += string.Format("\r\nBall Speed {0} MPH", BallSpeedMPH);
 
 			// Debug mode adds the full measurement block on new lines after the shot header.
