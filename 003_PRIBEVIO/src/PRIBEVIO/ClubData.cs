@@ -52,9 +52,9 @@ namespace PRIBEVIO
 				ShotNumber,
 				TimeSinceContactMS);
 
-			// Club speed is shown outside debug mode only above 175 MPH; in debug mode above that
-			// limit it appears twice.
-			if (ClubSpeedMPH > 175.0f)
+			// Outside debug mode the club speed is shown on its own line; debug mode shows it in the
+			// full club block below.
+			if (DeviceAPI.debugMode != true)
 				str += string.Format("Club Speed {0} MPH\r\n", ClubSpeedMPH);
 
 			// Debug mode adds the full club block; the header's line break lets it start on its
