@@ -121,8 +121,12 @@ namespace PRIBEVIO
                 {
                   DeviceAPI.WriteLog($"Waiting on analyze task.{this.Describe()}", false, false, false, false, false);
                 }
-                if (watchdogTask.Wait(10000))
+                if (Task.WaitAny(new[] { watchdogTask }, 10000) == 0)
                 {
+                  if (watchdogTask.IsFaulted)
+                  {
+                    DeviceAPI.WriteLog($"Analyze task faulted.{this.Describe()} {watchdogTask.Exception}", false, false, false, false, false);
+                  }
                   watchdogTask.Dispose();
                   watchdogTask = null;
                   if (DeviceAPI.logTrace)
@@ -203,18 +207,18 @@ namespace PRIBEVIO
               DeviceAPI.WriteLog($"Queue locked.{this.Describe()}", false, false, false, false, false);
             }
             // Note: We may have come into this function more than once through separate tasks
-            if ((consumerTask != null) && (watchdogTask != null) && (cancelSource != null))
+            if ((consumerTask != null && !consumerTask.IsCompleted) && (watchdogTask != null && !watchdogTask.IsCompleted) && (cancelSource != null && !cancelSource.IsCancellationRequested))
             {
               DeviceAPI.WriteLog($"Message queue is already processing messages.{this.Describe()}", false, false, false, false, false);
               return;
             }
             // The source must exist before either task starts, since Watch and Consume read it as
             // soon as they run.
-            if (cancelSource == null)
+            if (cancelSource == null || cancelSource.IsCancellationRequested)
             {
               cancelSource = new CancellationTokenSource();
             }
-            if (watchdogTask == null)
+            if (watchdogTask == null || watchdogTask.IsCompleted)
             {
               if (DeviceAPI.logTrace)
               {
@@ -222,7 +226,7 @@ namespace PRIBEVIO
               }
               watchdogTask = Task.Run(Watch);
             }
-            if (consumerTask == null)
+            if (consumerTask == null || consumerTask.IsCompleted)
             {
               if (DeviceAPI.logTrace)
               {
@@ -273,7 +277,7 @@ namespace PRIBEVIO
               DeviceAPI.WriteLog($"Queue locked.{this.Describe()}", false, false, false, false, false);
             }
             // Messages added here stay in the queue until a consumer starts taking them.
-            if (consumerTask == null)
+            if (consumerTask == null || consumerTask.IsCompleted)
             {
               DeviceAPI.WriteLog("No processing task.", false, false, false, false, false);
               EnsureWorkers();
@@ -342,8 +346,8 @@ namespace PRIBEVIO
               // This will stop the queue tasks and cause a upper level message to be logged.
               cancelSource.Cancel();
               DeviceAPI.WriteLog(msg, false, false, false, false, false);
-              // Throwing leaves the watchdog task faulted rather than completed, so a later Wait
-              // on it in StopWorkers raises the error, and that catch block logs it.
+              // Throwing leaves the watchdog task faulted rather than completed, and StopWorkers
+              // logs the error when it waits on it.
               throw new Exception(msg);
             }
           }
