@@ -33,6 +33,7 @@ namespace PRIBEVIO
             }
 
             g_initDeviceAPIAdapter = true;
+            ownsSources = true;
             string msg = StringTable.GetString607() + GetSystemInfo();
             WriteLog( msg, true, true, true, false, false );
 
@@ -285,14 +286,19 @@ namespace PRIBEVIO
             return info;
         }
 
+        private bool ownsSources;
+
         /// <summary>
-        /// The finalizer also disconnects every device through Shutdown_, so dropping the last
-        /// reference to any instance ends discovery for the whole process.
+        /// The finalizer of the first instance also disconnects every device through Shutdown_, so
+        /// dropping the last reference to that instance ends discovery for the whole process.
         /// </summary>
         ~DeviceAPI()
         {
             WriteLog( StringTable.GetString609(), true, true, false, false, false );
-            Shutdown_();
+            if ( ownsSources )
+            {
+                Shutdown_();
+            }
         }
         #endregion
 
