@@ -175,7 +175,7 @@ namespace PRIBEVIO
             SubscriptionDeviceInfo = Capability.Slot3
         }
 
-        internal static bool HasCapability(DeviceTypes deviceType, Capability capability) => CapabilityMatrix[(byte)deviceType, (byte)capability];
+        internal static bool HasCapability(DeviceTypes deviceType, Capability capability) => (byte)deviceType < CapabilityMatrix.GetLength(0) && CapabilityMatrix[(byte)deviceType, (byte)capability];
 
         //Equality override.
         public override bool Equals(object obj)
