@@ -102,8 +102,8 @@ namespace PRIBEVIO
 		{
 			string retval = Localization.StringTable.GetString57();
 			retval += " \"ballOnly\":{\n  \"zoneDimensions\":[" + ToString( this.BallOnlyZoneDimensions ) + "],\n  \"zonePoints\":" + ToString( this.BallOnlyZonePoints  ) + "\n },\n" ;
-			// The ballAndClub block ends after its point list; no closing braces are added here.
-			retval += " \"ballAndClub\":{\n  \"zoneDimensions\":[" + ToString( this.BallAndClubZoneDimensions ) + "],\n  \"zonePoints\":" + ToString( this.BallAndClubZonePoints  );
+			// The ballAndClub block ends after its point list, followed by the closing braces.
+			retval += " \"ballAndClub\":{\n  \"zoneDimensions\":[" + ToString( this.BallAndClubZoneDimensions ) + "],\n  \"zonePoints\":" + ToString( this.BallAndClubZonePoints  ) + "\n }\n}";
 
 			return retval;
 		}
