@@ -163,12 +163,11 @@ namespace PRIBEVIO.Messaging
             return BitConverter.ToInt16(this.buffer, offset);
         }
         /// <summary>
-        /// A bool is copied as 4 bytes, but BitConverter.GetBytes(bool) returns only 1, so this
-        /// call throws ArgumentException.
+        /// A bool is copied as 4 bytes, written as the int 1 or 0.
         /// </summary>
         public void SetField(bool val, int offset)
         {
-            Buffer.BlockCopy(BitConverter.GetBytes(val), 0, this.buffer, offset, 4);
+            Buffer.BlockCopy(BitConverter.GetBytes(val ? 1 : 0), 0, this.buffer, offset, 4);
         }
         public void SetField(float val, int offset)
         {
@@ -363,9 +362,8 @@ namespace PRIBEVIO.Messaging
                 DeviceAPI.WriteLog(StringTable.GetString688(), false, false, false, false, false);
                 return;
             }
-            // Because of the >= test, a field that ends exactly at the end of dst is rejected, so
-            // the last byte of a buffer is never written here.
-            if(dstOffset + bytesToCopy >= destLength)
+            // A field whose copied bytes would run past the end of dst is rejected.
+            if(dstOffset + bytesToCopy > destLength)
             {
                 DeviceAPI.WriteLog(StringTable.GetString689(), false, false, false, false, false);
                 return;
