@@ -936,7 +936,7 @@ namespace Transport
                     // Each port gets its own 300 ms timer. If the connect or read has not finished
                     // by then, OnTimeout closes the client and the await throws into the outer
                     // catch, which only logs and moves on to the next port.
-                    var timer = new System.Timers.Timer(300.0);
+                    using var timer = new System.Timers.Timer(300.0);
                     timer.Elapsed += probe.OnTimeout;
                     timer.Start();
                     await probe.client.ConnectAsync(wifiDirectAddress, i).ConfigureAwait(false);
@@ -1113,6 +1113,7 @@ namespace Transport
                 num3++;
 
                 var array = new byte[1024];
+                tcpClient.ReceiveTimeout = 5000;
                 num = tcpClient.GetStream().Read(array, 0, array.Length);
                 num3++;
 
