@@ -40,7 +40,7 @@ namespace SelmeDex.Notification
             {
                 return false;
             }
-            return store[playerId].AuthState == State.OK;
+            return store[playerId].AuthState == State.NeedsAuth;
         }
 
         /// <summary>
