@@ -208,7 +208,7 @@ namespace SQLite
             for (int query_i = 0; query_i < property_info_array.Length; query_i++)
             {
                 string propName = property_info_array[query_i].Name;
-                int ordinal = reader.GetOrdinal(propName);
+                int ordinal = FindOrdinal(reader, propName);
                 if (ordinal >= 0)
                 {
                     for (int i = 0; i < property_info_array.Length; i++)
@@ -226,6 +226,18 @@ namespace SQLite
                     }
                 }
             }
+        }
+
+        private static int FindOrdinal(IDataReader reader, string name)
+        {
+            for (int i = 0; i < reader.FieldCount; i++)
+            {
+                if (string.Equals(reader.GetName(i), name, StringComparison.OrdinalIgnoreCase))
+                {
+                    return i;
+                }
+            }
+            return -1;
         }
 
         private object CipherReader(Type clrType, Object obj)
