@@ -1,6 +1,7 @@
 using SQLite;
 using SQLiteNetExtensionsAsync.Extensions;
 using SQLiteNetExtensions.Attributes;
+using SQLiteNetExtensions.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -63,11 +64,11 @@ namespace SelmeDex
 
         public async Task<TSessionModel> CreateOrUpdateSession(TSessionModel session)
         {
-            // recursive: true writes the Shots collection together with the session. The inner
-            // task is waited on synchronously because the transaction callback is not async.
+            // recursive: true writes the Shots collection together with the session. The write
+            // uses the transaction's own connection synchronously because the callback is not async.
             await _database.RunInTransactionAsync((SQLiteConnection connection) =>
             {
-                _database.InsertOrReplaceWithChildrenAsync(session, recursive: true).ConfigureAwait(false).GetAwaiter().GetResult();
+                connection.InsertOrReplaceWithChildren(session, recursive: true);
             });
 
             return session;
@@ -322,7 +323,7 @@ namespace SelmeDex
             request.AddHeader("Authorization", "FS-Authorization-Token " + authToken);
             request.JsonSerializer = NewtonsoftJsonSerializer.Default;
 
-            request.AddQueryParameter("sessionGuid", startDate.ToString());
+            request.AddQueryParameter("startDate", startDate.ToString());
             var response = await client.ExecuteTaskAsync<SessionsGetUsersResponse>(request).ConfigureAwait(false);
 
             if (response.IsSuccessful())
