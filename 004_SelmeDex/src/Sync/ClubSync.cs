@@ -54,6 +54,10 @@ namespace SelmeDex.Sync
                 // it alone leaves the parent running.
                 this.CancellationToken = CancellationTokenSource.CreateLinkedTokenSource(new CancellationToken[] { parentTokenSource.Token });
             }
+            else
+            {
+                this.CancellationToken = new CancellationTokenSource();
+            }
 
             this.syncPool = syncPool;
             this._loggerAction = loggerAction;
