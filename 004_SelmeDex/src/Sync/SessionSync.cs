@@ -666,7 +666,7 @@ namespace SelmeDex.Sync
             if (_shotGuid != null)
             {
                 DeleteShotSuccess = false;
-                DeleteShotSyncCommand = new DeleteShotSyncCommand(ShotPrimaryKey, SessionPrimaryKey, PlayerPrimaryKey, ShotGuid);
+                DeleteShotSyncCommand = new DeleteShotSyncCommand(ShotPrimaryKey, SessionPrimaryKey, PlayerPrimaryKey, _shotGuid);
             }
         }
 
