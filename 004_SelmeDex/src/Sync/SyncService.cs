@@ -67,7 +67,7 @@ namespace SelmeDex.Sync
         /// <summary>
         /// Sum of pending work across all sessions; an empty queue gives 0.
         /// </summary>
-        public int QueueCount { get => queue.Values.Sum(q => q.SyncPendingCount); }
+        public int QueueCount { get { lock (queueLock) return queue.Values.Sum(q => q.SyncPendingCount); } }
 
 
 
@@ -138,6 +138,7 @@ namespace SelmeDex.Sync
 
         // Data storage
         public Dictionary<int, SessionSyncs<TSessionModel, TShotModel>> queue = new Dictionary<int, SessionSyncs<TSessionModel, TShotModel>>();
+        private readonly object queueLock = new object();
 
 
         // stuff to TalkToUi, these notify the Ui when something get's synced
@@ -192,7 +193,9 @@ namespace SelmeDex.Sync
             {
                 List<Task> posts = new List<Task>();
                 bool firstFailure = false;
-                foreach (var sessionSync in queue.Values.ToList())
+                List<SessionSyncs<TSessionModel, TShotModel>> pending;
+                lock (queueLock) pending = queue.Values.ToList();
+                foreach (var sessionSync in pending)
                 {
                     try
                     {
@@ -277,7 +280,9 @@ namespace SelmeDex.Sync
         // repopulates the logger of every session sync
         private void repopulateLoggerAction()
         {
-            foreach (var sessionSync in queue.Values.ToList())
+            List<SessionSyncs<TSessionModel, TShotModel>> current;
+            lock (queueLock) current = queue.Values.ToList();
+            foreach (var sessionSync in current)
             {
                 sessionSync.RepopulateLogger(LoggerAction);
             }
@@ -296,15 +301,25 @@ namespace SelmeDex.Sync
                 Thread.CurrentThread.IsBackground = true;
                 // Runs until the master token is cancelled, which throws here and ends the thread,
                 // or until Cancel aborts it.
-                while (true)
+                try
                 {
-                    // Poll on this property if you have to do
-                    // other cleanup before throwing.
-                    masterTokenSource.Token.ThrowIfCancellationRequested();
-                    // Blocks the dedicated thread until the whole pass, including its one-second
-                    // delay, finishes; passes never overlap.
-                    this.SyncAsync().Wait();
+                    while (true)
+                    {
+                        // Poll on this property if you have to do
+                        // other cleanup before throwing.
+                        masterTokenSource.Token.ThrowIfCancellationRequested();
+                        // Blocks the dedicated thread until the whole pass, including its one-second
+                        // delay, finishes; passes never overlap.
+                        this.SyncAsync().Wait();
 
+                    }
+                }
+                catch (OperationCanceledException)
+                {
+                }
+                catch (AggregateException e)
+                {
+                    LoggerAction?.Invoke($"sync stopped {e.Message}");
                 }
             });
 
@@ -367,22 +382,25 @@ namespace SelmeDex.Sync
 
         // A session start must be the first entry for a session; any existing entry, even one made
         // by an update or shot, makes this throw.
-        if (queue.ContainsKey(session.Id))
+        lock (queueLock)
         {
-            throw new SyncException("how can a session be started twice?");
+            if (queue.ContainsKey(session.Id))
+            {
+                throw new SyncException("how can a session be started twice?");
+            }
+            SessionSyncs<TSessionModel, TShotModel> sessionSync = new SessionSyncs<TSessionModel, TShotModel>(session.Id, localToken, sessionSyncObservers, LoggerAction);
+
+            sessionSync.AddSessionStartCommand(player.ID, session.Id, location);
+
+
+            queue.Add(session.Id, sessionSync);
+            LoggerAction?.Invoke($"Session Start Sync Added: {session.Id}");
+            // Called after the queue add so the entry logs through the current wrapper.
+            sessionSync.RepopulateLogger(LoggerAction);
+
+            // Persisted right away so a start added before a crash is sent on the next run.
+            SaveQueue();
         }
-        SessionSyncs<TSessionModel, TShotModel> sessionSync = new SessionSyncs<TSessionModel, TShotModel>(session.Id, localToken, sessionSyncObservers, LoggerAction);
-
-        sessionSync.AddSessionStartCommand(player.ID, session.Id, location);
-
-
-        queue.Add(session.Id, sessionSync);
-        LoggerAction?.Invoke($"Session Start Sync Added: {session.Id}");
-        // Called after the queue add so the entry logs through the current wrapper.
-        sessionSync.RepopulateLogger(LoggerAction);
-
-        // Persisted right away so a start added before a crash is sent on the next run.
-        SaveQueue();
     }
 
     #endregion
@@ -394,10 +412,13 @@ namespace SelmeDex.Sync
     {
         // Unlike the other add methods this does not save the queue; the update is stored with the
         // next save.
-        var sessionSync = CreateOrGetSessionSync(session);
-        sessionSync.AddSessonUpdateCommand(session.Id, session.PlayerForeignKey, session.SessionGUID, session.Name, session.Notes);
-        sessionSync.RepopulateLogger(LoggerAction);
-        LoggerAction?.Invoke($"Session Update Sync Added: {session.Id}");
+        lock (queueLock)
+        {
+            var sessionSync = CreateOrGetSessionSync(session);
+            sessionSync.AddSessonUpdateCommand(session.Id, session.PlayerForeignKey, session.SessionGUID, session.Name, session.Notes);
+            sessionSync.RepopulateLogger(LoggerAction);
+            LoggerAction?.Invoke($"Session Update Sync Added: {session.Id}");
+        }
     }
 
     public void CancelPlayer(FsxLivePlayer<TSessionModel, TShotModel> player)
@@ -405,31 +426,37 @@ namespace SelmeDex.Sync
         // Only sessions the player object currently lists are cancelled; queued entries for other
         // Ids stay.
         var sessIds = new HashSet<int>(player.sessions.Select(s => s.Id));
-        queue
-            .Where(pair => sessIds.Contains(pair.Key))
-            .Select(pair => pair.Value).ToList()
-            .ForEach(sync =>
-            {
-                // Cancel comes before Clear so work in flight stops before its pending commands
-                // are dropped; the entries stay in the queue, now empty.
-                sync.Cancel();
-                sync.Clear();
-            });
+        lock (queueLock)
+        {
+            queue
+                .Where(pair => sessIds.Contains(pair.Key))
+                .Select(pair => pair.Value).ToList()
+                .ForEach(sync =>
+                {
+                    // Cancel comes before Clear so work in flight stops before its pending commands
+                    // are dropped; the entries stay in the queue, now empty.
+                    sync.Cancel();
+                    sync.Clear();
+                });
 
-        SaveQueue();
+            SaveQueue();
+        }
     }
 
     public void DeleteSession(TSessionModel session)
     {
         // The delete replaces all pending work: earlier start, update and shot commands are
         // cancelled and cleared first, so only the delete remains to send.
-        var sessionSync = CreateOrGetSessionSync(session);
-        sessionSync.Cancel();
-        sessionSync.Clear();
-        sessionSync.AddSessionDeleteCommand(session.Id, session.PlayerForeignKey, session.SessionGUID);
-        sessionSync.RepopulateLogger(LoggerAction);
-        LoggerAction?.Invoke($"Session Delete Sync Added: {session.Id}");
-        SaveQueue();
+        lock (queueLock)
+        {
+            var sessionSync = CreateOrGetSessionSync(session);
+            sessionSync.Cancel();
+            sessionSync.Clear();
+            sessionSync.AddSessionDeleteCommand(session.Id, session.PlayerForeignKey, session.SessionGUID);
+            sessionSync.RepopulateLogger(LoggerAction);
+            LoggerAction?.Invoke($"Session Delete Sync Added: {session.Id}");
+            SaveQueue();
+        }
     }
 
     #endregion
@@ -466,6 +493,8 @@ namespace SelmeDex.Sync
 
     public void AddBallSync(TShotModel shot, TSessionModel session, FsxLivePlayer<TSessionModel, TShotModel> player, string callerApplication, ShotTypes type, bool checkClub = false)
     {
+        lock (queueLock)
+        {
         var sessionSync = CreateOrGetSessionSync(session);
 
         // The ball sync is built through the session entry so it shares that session's token and
@@ -493,6 +522,7 @@ namespace SelmeDex.Sync
 
 
         SaveQueue();
+        }
 
     }
 
@@ -507,6 +537,8 @@ namespace SelmeDex.Sync
     /// <param name="callerApplication"></param>
     internal void AddClubSync(TShotModel shot, TSessionModel session, FsxLivePlayer<TSessionModel, TShotModel> player, string callerApplication)
     {
+        lock (queueLock)
+        {
         var sessionSync = CreateOrGetSessionSync(session);
 
         // Reuses the shot's existing ball sync where there is one, so the club data joins it
@@ -522,6 +554,7 @@ namespace SelmeDex.Sync
             $"|clubSpeed {shot.ClubData.ClubSpeed_MS}");
 
         SaveQueue();
+        }
     }
 
     #endregion
@@ -543,7 +576,8 @@ namespace SelmeDex.Sync
     {
         // Blocks the caller until storage finishes; this also runs in the sync continuation after
         // each session.
-        _storage.SaveQueueAsync(queue).Wait();
+        lock (queueLock)
+            _storage.SaveQueueAsync(queue).Wait();
         LoggerAction?.Invoke("Queue saved");
     }
 
@@ -607,16 +641,19 @@ namespace SelmeDex.Sync
     {
 
 
-        // remove existing work
-        var sessionSync = CreateOrGetSessionSync(shot.session);
+        lock (queueLock)
+        {
+            // remove existing work
+            var sessionSync = CreateOrGetSessionSync(shot.session);
 
 
-        // Pending work for this shot is removed and a delete is queued in its place.
-        sessionSync.DeleteBallSync(shot.Id, shot.session.Id, shot.session.PlayerForeignKey, shot.ShotGuid);
-        sessionSync.RepopulateLogger(LoggerAction);
-        LoggerAction?.Invoke($"Ball Delete Sync Added: {shot.Id}");
+            // Pending work for this shot is removed and a delete is queued in its place.
+            sessionSync.DeleteBallSync(shot.Id, shot.session.Id, shot.session.PlayerForeignKey, shot.ShotGuid);
+            sessionSync.RepopulateLogger(LoggerAction);
+            LoggerAction?.Invoke($"Ball Delete Sync Added: {shot.Id}");
 
-        SaveQueue();
+            SaveQueue();
+        }
     }
 
 
