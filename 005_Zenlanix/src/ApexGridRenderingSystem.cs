@@ -109,6 +109,14 @@ public class ApexGridRenderingSystem : RenderingSystem, IShotAnalysis
         ServiceLocator.Instance.ComparisonSystem.OnComparisonOfShotGroups            -= HandleComparisonOfShotGroups;
     }
 
+    void OnDestroy()
+    {
+        if (unitModel != null)
+        {
+            unitModel.NotifyUnitSystemChange -= RespondToUnitChange;
+        }
+    }
+
     /// <summary>
     /// Grows or shrinks the line pool by the amount needed
     /// </summary>
