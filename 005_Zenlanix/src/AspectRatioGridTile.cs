@@ -80,7 +80,11 @@ public class AspectRatioGridTile : UnityEngine.UIElements.Button, IDisposable
     public string Label
     {
         get => _label;
-        set => _label = value;
+        set
+        {
+            _label = value;
+            _isDirty = true;
+        }
     }
 
     public void ForceRedraw() => _isDirty = true;
@@ -93,6 +97,12 @@ public class AspectRatioGridTile : UnityEngine.UIElements.Button, IDisposable
     public AspectRatioGridTile()
     {
         RegisterCallback<AttachToPanelEvent>(OnAttachToPanelEvent);
+        RegisterCallback<DetachFromPanelEvent>(OnDetachFromPanelEvent);
+    }
+
+    private void OnDetachFromPanelEvent(DetachFromPanelEvent e)
+    {
+        _sizeDisposable.Disposable = null;
     }
 
 
@@ -106,7 +116,7 @@ public class AspectRatioGridTile : UnityEngine.UIElements.Button, IDisposable
     /// Polls every frame on the main thread; a redraw happens only after a change has set the dirty
     /// flag.
     /// </summary>
-    private void MonitorIsDirty() => Observable
+    private void MonitorIsDirty() => _sizeDisposable.Disposable = Observable
         .EveryUpdate()
         .ObserveOnMainThread()
         .Subscribe(_ =>
@@ -134,9 +144,8 @@ public class AspectRatioGridTile : UnityEngine.UIElements.Button, IDisposable
 
     private void Redraw()
     {
-        // The flag is cleared before the early returns, so a tile without a parent stays undrawn
-        // until something marks it dirty again.
-        _isDirty = false;
+        // The flag stays set through the early returns, so a tile without a parent or layout is
+        // redrawn on a later frame.
 
         //If the parent is not assigned then the size will be considered 0, 0 and will break things if we try to calculate the text using that size
         if (parent == null)
@@ -149,6 +158,8 @@ public class AspectRatioGridTile : UnityEngine.UIElements.Button, IDisposable
         {
             return;
         }
+
+        _isDirty = false;
 
         //If one side is larger than the other lets only care about the larger side!
         var consideredWidth = Mathf.Max(this.Size().x, this.Size().y);
@@ -198,7 +209,12 @@ public class AspectRatioGridTile : UnityEngine.UIElements.Button, IDisposable
         style.borderBottomRightRadius = scale;
     }
 
-    public void Dispose() => UnregisterCallback<AttachToPanelEvent>(OnAttachToPanelEvent);
+    public void Dispose()
+    {
+        UnregisterCallback<AttachToPanelEvent>(OnAttachToPanelEvent);
+        UnregisterCallback<DetachFromPanelEvent>(OnDetachFromPanelEvent);
+        _sizeDisposable.Disposable = null;
+    }
 
     #region UIBuilder
 
