@@ -15,10 +15,10 @@ namespace Assets.Scripts.SaveDataModels
         public string flex;
 
         /// <summary>
-        /// Hash comes from the object reference while Equals compares fields, so two equal clubs
-        /// can hash differently in a dictionary or set.
+        /// Hash combines the same eight fields that Equals compares, so two equal clubs
+        /// hash alike in a dictionary or set.
         /// </summary>
-        public override int GetHashCode() => base.GetHashCode();
+        public override int GetHashCode() => HashCode.Combine(id, brand, type, model, loft, shaft, hand, flex);
 
         /// <summary>
         /// Equal only when the runtime types match exactly and all eight string fields match by
