@@ -110,9 +110,9 @@ namespace Assets.Scripts.Zenlanix.PerformanceFitting.Controllers
             var viewData = ServiceLocator.Instance.ViewDataFactory;
             _optimalDistance = _optimalUiData.OptimalDistance;
             _playerAverageDistance = viewData.GetDataInfoFromShot(_averageData.averageShot, ShotParameter.TotalDistance).GetValue();
-            // The player value passed is the optimal distance itself, so this tile always shows
-            // the needle at optimal. Example: optimal 200 gives minimum 170 and mark 100.
-            _gaugeDataTile[0].SetupStandardIndicator(_parameterNames[0], _optimalDistance - MinDistanceOffset, _optimalDistance / 2, _optimalDistance, _optimalDistance);
+            // The player value passed is the player's average distance.
+            // Example: optimal 200 gives minimum 170 and mark 100.
+            _gaugeDataTile[0].SetupStandardIndicator(_parameterNames[0], _optimalDistance - MinDistanceOffset, _optimalDistance / 2, _optimalDistance, _playerAverageDistance);
         }
 
         /// <summary>
