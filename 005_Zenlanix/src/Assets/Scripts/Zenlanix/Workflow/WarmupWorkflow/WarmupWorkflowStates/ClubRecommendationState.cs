@@ -41,6 +41,7 @@ namespace Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates
     public class ClubRecommendationState : BaseSubWorkflowState
     {
         private List<ClubTestingModel> _clubs;
+        private List<ClubTestingModel> _allClubs;
         private RecommendationPFEWorkflowController _recommendationSFEWorkflowController;
         private PerformanceFittingClubRecommendationPageComponent _pageComponent;
         private List<Tag> _shotGroupTags;
@@ -143,9 +144,9 @@ namespace Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates
             
             // Clamped so a short optimal shot cannot give a negative threshold.
             maxDistance = maxDistance < 0 ? 0 : maxDistance;
-            // Takes the last session group, which here is the average-shot group added after the
-            // sorting and recommendation groups; Max throws if that group has no shots.
-            var average = shotGroups.LastOrDefault().Shots.Max(x => x.BallData.FlightTotalDistance_M);
+            // Takes the last comparison group, which is the average-shot group added after the
+            // recommendation groups; Max throws if that group has no shots.
+            var average = comparisonShotGroups.LastOrDefault().Shots.Max(x => x.BallData.FlightTotalDistance_M);
             var theoretical = _recommendationSFEWorkflowController.GetShots().Max(x => x.BallData.FlightTotalDistance_M);
             var maxTotalDistance = theoretical > average ? theoretical : average;
             // Distances are stored in metres and converted to yards only when the display is not
@@ -183,7 +184,9 @@ namespace Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates
 
         void Init()
         {
-            _clubs = _recommendationSFEWorkflowController.GetClubTestingModelsShots();
+            // The full candidate list is kept, since each run replaces the controller's list with its top three.
+            _allClubs ??= _recommendationSFEWorkflowController.GetClubTestingModelsShots();
+            _clubs = _allClubs;
             _shotGroupTags = new List<Tag>();
         }
         
@@ -209,6 +212,7 @@ namespace Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates
             var sessionDataSource = ((SignatureFitState)ServiceLocator.Instance.AppWorkflowManager.GetState()).GetSessionDataSource();
             // Cleared so groups from an earlier run are not compared again.
             comparisonShotGroups.Clear();
+            Init();
             _uiManager.CreatePage<CanvasLoadingPage>().Show();
             var sfeState = (SignatureFitState) ServiceLocator.Instance.AppWorkflowManager.GetState();
             var averageShot = sfeState.GetAverageShot();
@@ -281,8 +285,12 @@ namespace Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates
                 });
                 
                 // The one-second wait gives each simulated shot time to be added to the sorting
-                // group before it is read by index. If it arrives late, Shots[i] throws.
+                // group before it is read by index. If it arrives late, the run waits for it.
                 await Task.Delay(DelayBetweenShotsMS);
+                while (sortingShotGroup.Shots.Count <= i)
+                {
+                    await Task.Yield();
+                }
 
                 _clubs[i].total = sortingShotGroup.Shots[i].BallData.FlightTotalDistance_M;
             }
@@ -366,10 +374,14 @@ namespace Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates
                 // uses whatever shots the group holds at that point.
                 accuracyGaugeDataTiles[i].SetGoodHeatmapForRecommendedClubsSummaryPage(dispersionData.GetValue().ToString("0.0"));
                 await Task.Delay(DelayBetweenShotsMS);
+                while (shotGroup.Shots.Count == 0)
+                {
+                    await Task.Yield();
+                }
                 var recommendedShot = shotGroup.Shots[0];
                 var viewModel = sessionDataSource.GetShotViewModelByShot(recommendedShot);
                 // The shot types are set after the delay because the shot must already exist; a
-                // shot that has not arrived makes Shots[0] throw.
+                // shot that has not arrived is waited for.
                 viewModel.ShotType = ShotType.Theoretical;
                 var optimalShot = averageShotGroup.Shots[0];
                 var optimalViewModel = sessionDataSource.GetShotViewModelByShot(optimalShot);
