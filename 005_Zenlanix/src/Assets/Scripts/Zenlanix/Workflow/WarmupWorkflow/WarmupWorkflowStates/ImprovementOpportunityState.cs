@@ -85,7 +85,7 @@ namespace Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates
             SetFsxLiveOptimalValues();
         }
 
-        private void SetFsxLiveOptimalValues()
+        private async void SetFsxLiveOptimalValues()
         {
             string playerToken = ServiceLocator.Instance.NetworkManager.GetTokenOnLoggedInUser(_averageData
                 .questionnaireDataFacade.GetPlayer().FSXLiveUsername);
@@ -111,9 +111,9 @@ namespace Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates
             SytaTra.Models.ClubRecommendation.OptimalModel optimalData;
             try
             {
-                // Result blocks the calling thread until the service answers, and the int casts
+                // The service call is awaited so the calling thread is not blocked, and the int casts
                 // truncate, so 44.9 m/s is sent as 44.
-                var optimal = optimalApi.GetOptimalShotAsync((int)clubHeadSpeed, (int)attackAngle).Result;
+                var optimal = await optimalApi.GetOptimalShotAsync((int)clubHeadSpeed, (int)attackAngle);
                 optimalData = new SytaTra.Models.ClubRecommendation.OptimalModel
                 {
                     LaunchAngleDeg = optimal.LaunchAngleDeg,
@@ -122,16 +122,9 @@ namespace Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates
             }
             catch (Exception)
             {
-                // On any failure the request is retried with fixed values; 0.1 truncates to 0, so
-                // the request uses speed 0 and angle 0. An exception here is not caught.
-                clubHeadSpeed = 0.1f;
-                attackAngle = 0;
-                var optimal = optimalApi.GetOptimalShotAsync((int)clubHeadSpeed, (int)attackAngle).Result;
-                optimalData = new SytaTra.Models.ClubRecommendation.OptimalModel
-                {
-                    LaunchAngleDeg = optimal.LaunchAngleDeg,
-                    SpinRpm = optimal.SpinRpm
-                };
+                // On any failure the player is shown an error and no optimum is used.
+                HandleWorstCaseScenario();
+                return;
             }
             
             FindKeyImprovementParameter(optimalData);
