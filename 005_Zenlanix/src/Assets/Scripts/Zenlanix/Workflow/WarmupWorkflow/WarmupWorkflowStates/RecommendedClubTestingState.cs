@@ -50,6 +50,7 @@ namespace Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates
         /// never reset within one instance.
         /// </summary>
         private int _currentClubIndex;
+        private bool _awaitingNextClubConfirmation;
         protected CompositeDisposable _disposables = new CompositeDisposable();
 
         private const string NextClubTestingMessage = "Begin testing on ";
@@ -122,7 +123,7 @@ namespace Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates
 
         private void HandleOnCameraReturned()
         {
-            if (_clubs[_currentClubIndex].shots.Count >= ShotsCount)
+            if (_currentClubIndex < _clubs.Count && _clubs[_currentClubIndex].shots.Count >= ShotsCount)
             {
                 HandleLastShot();
             }
@@ -159,7 +160,7 @@ namespace Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates
         {
             // Shots past the limit are dropped, so a late shot cannot land in the next club's list
             // before the player confirms.
-            if (_clubs[_currentClubIndex].shots.Count < ShotsCount)
+            if (_currentClubIndex < _clubs.Count && !_awaitingNextClubConfirmation && _clubs[_currentClubIndex].shots.Count < ShotsCount)
             {
                 _clubs[_currentClubIndex].shots.Add(shot);
 
@@ -174,6 +175,7 @@ namespace Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates
         /// </summary>
         private void SetNextClubCallback()
         {
+            _awaitingNextClubConfirmation = false;
             EventManager.Instance.InvokeBool<OnSetCompareModeSfe>(false);
             CreateShotGroupAsync(_clubs[_currentClubIndex]);
             EventManager.Instance.GetEvent<DestroyPageEvent>().InvokeType<PerformanceFittingInformationPage>();
@@ -260,7 +262,7 @@ namespace Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates
 
         private void HandleOnBallLanding(bool isLanded)
         {
-            if (_clubs[_currentClubIndex].shots.Count >= ShotsCount)
+            if (_currentClubIndex < _clubs.Count && _clubs[_currentClubIndex].shots.Count >= ShotsCount)
             {
                 HandleLastShot();
             }
@@ -294,6 +296,7 @@ namespace Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates
             }
 
             EventManager.Instance.InvokeBool<OnSetCompareModeSfe>(true);
+            _awaitingNextClubConfirmation = true;
             // The next club's name is appended before localisation, so the whole sentence is the
             // lookup key.
             _uiManager.CreatePage<PerformanceFittingInformationPage>().SetActive(true, new InformationPanelUiData()
