@@ -50,6 +50,7 @@ namespace Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates
         /// </summary>
         private List<ShotGroup> comparisonShotGroups = new List<ShotGroup>();
         private const int ShotGenerationDelayMS = 1000;
+        private int _averageShotsRun;
         private const string TagLabel = "ResultsAfterTestingClubsShotGroup";
         private const string AverageShotTagLabel = "AverageShot";
 
@@ -112,6 +113,7 @@ namespace Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates
         private void SetNextButtonLogic()
         {
             var eventManager = EventManager.Instance;
+            _averageShotsRun++;
             eventManager.InvokeBool<OnSetCompareModeSfe>(false);
             eventManager.InvokeBool<LockCameraForSecondDisplayEvent>(true);
             eventManager.InvokeString<OnSelectViewEvent>("1613cdf2-eccb-43ad-97e2-3f91f7522683");
@@ -217,6 +219,7 @@ namespace Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates
         private async void GenerateAverageShotsAsync()
         {
 
+            int run = ++_averageShotsRun;
             comparisonShotGroups.Clear();
             var currentSession = _dataSystemFacade.GetActiveSession();
             var shotGroupConfiguration = new ShotGroupConfiguration(_dataSystemFacade).Current;
@@ -263,6 +266,10 @@ namespace Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates
                     shotCount++;
                     comparisonShotGroups.Add(shotGroup);
                     await _dataSystemFacade.AddShotGroupToSession(shotGroup, currentSession);
+                    if (run != _averageShotsRun)
+                    {
+                        return;
+                    }
 
                     var averageShot = ServiceLocator.Instance.ViewDataFactory.GetAverageShot(_clubs[i].shots);
 
@@ -283,6 +290,14 @@ namespace Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates
                     EventManager.Instance.GetEvent<SimulatePerformanceFittingShot>().shotEvent(optimalShotData, optimalUiData);
 
                     await Task.Delay(ShotGenerationDelayMS);
+                    while (run == _averageShotsRun && shotGroup.Shots.Count == 0)
+                    {
+                        await Task.Delay(ShotGenerationDelayMS);
+                    }
+                    if (run != _averageShotsRun)
+                    {
+                        return;
+                    }
 
                     var ballShot = shotGroup.Shots[0];
 
