@@ -231,12 +231,14 @@ namespace Assets.Scripts.Zenlanix.Workflow.WorkflowStates
         {
             EventManager.Instance.Invoke<OnHideLoadingCanvasEvent>();
             // The callback builds the questionnaire facade and controller. The controller and its
-            // PerformanceFittingPage are created only once per state. Later activations replace
-            // only the facade and reuse the existing controller, which still holds the facade it
-            // was built with.
+            // PerformanceFittingPage are created only once per state. Later activations keep the
+            // existing facade and controller, so both share the same facade.
             PerformanceFittingDatabaseController performanceFittingDatabaseController = new PerformanceFittingDatabaseController(publicationResponse , () =>
             {
-                _questionnaireDataFacade = new QuestionnaireDataFacade();
+                if (_questionnaireDataFacade == null)
+                {
+                    _questionnaireDataFacade = new QuestionnaireDataFacade();
+                }
                 _questionnaireDataFacade.SetPlayer(playerData);
                 if (_questionnaireWorkflowController == null)
                 {
