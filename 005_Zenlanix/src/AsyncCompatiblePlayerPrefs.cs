@@ -87,8 +87,11 @@ public class AsyncCompatiblePlayerPrefs
                     signal.SetResult(PlayerPrefs.HasKey(key));
                 });
             }
-            // When no dispatcher exists, nothing ever completes the signal and this wait never
-            // returns.
+            else
+            {
+                throw;
+            }
+            // When no dispatcher exists, the original exception is rethrown instead of waiting.
             returnBool = signal.Task.Result;
         }
         return returnBool;
