@@ -121,10 +121,13 @@ public class BallChaseToggleComponent : MonoBehaviour
     }
     private void HandleOnChaseCameraForMainDisplay(bool value)
     {
-        // The preference is saved on every change, then the visibility refresh pushes the value to
-        // the camera.
-        settingsDataModel.chaseCameraForMainScreen = value;
-        ServiceLocator.Instance.SaveLibrary.WriteJson(settingsDataModel);
+        // The preference is saved on every change when a settings model exists, then the visibility
+        // refresh pushes the value to the camera.
+        if (settingsDataModel)
+        {
+            settingsDataModel.chaseCameraForMainScreen = value;
+            ServiceLocator.Instance.SaveLibrary.WriteJson(settingsDataModel);
+        }
         UpdateToggleVisibility();
     }
     private void HandleOnChangeViewToggle(int viewType)
