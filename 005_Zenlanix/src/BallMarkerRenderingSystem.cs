@@ -144,8 +144,8 @@ public class BallMarkerRenderingSystem : RenderingSystem, IShotAnalysis, Zenlani
         {
             return;
         }
-        // Subscription lives in _disposables, which is not disposed in OnDisable, so re-enabling
-        // adds another subscription each time.
+        // Subscription lives in _disposables, which is cleared in OnDisable, so each enable holds
+        // a single subscription.
         Zenlanix.Flight.FlightSimulation.OnFlightEndedObservable.Subscribe(DrawMarker).AddTo(_disposables);
         EventManager.Instance.GetEvent<OnShotTaken>().objectEvent += WaitForSpin;
         EventManager.Instance.GetEvent<OnShotSpinProcessed>().objectEvent += HandleSpin;
@@ -168,6 +168,7 @@ public class BallMarkerRenderingSystem : RenderingSystem, IShotAnalysis, Zenlani
         {
             return;
         }
+        _disposables.Clear();
         EventManager.Instance.GetEvent<OnShotTaken>().objectEvent -= WaitForSpin;
         EventManager.Instance.GetEvent<OnShotSpinProcessed>().objectEvent -= HandleSpin;
 
