@@ -38,6 +38,10 @@ public class BallSelectionController : MonoBehaviour
     {
         var entryD = new EventTrigger.Entry { eventID = type };
         entryD.callback.AddListener(action.Invoke);
+        var trigger = _ballButton.GetComponent<EventTrigger>();
+        if (trigger == null)
+            trigger = _ballButton.gameObject.AddComponent<EventTrigger>();
+        trigger.triggers.Add(entryD);
     }
 
     private void UserClick()
