@@ -135,9 +135,9 @@ public class BallStatusUIComponent : MonoBehaviour
     {
        
         // Stores the latest event only; earlier events received while disabled are dropped.
+        currentHitZoneArgs = hitZoneArgs;
         if(!isReadyToShowBallStatus)
         {
-            currentHitZoneArgs = hitZoneArgs;
             Hide();
             return;
         }
@@ -290,8 +290,8 @@ public class BallStatusUIComponent : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns the component to place balls on. Unlike SetHitZoneUI it does not check the device
-    /// name, so sideHittingQuadZone always maps to a quad diagram here.
+    /// Returns the component to place balls on. Like SetHitZoneUI it checks the device name, so
+    /// sideHittingQuadZone maps to the same diagram that is shown.
     /// </summary>
     HitZoneComponent GetHitZoneComponent(BaseHitZoneArgs baseHitZoneArgs)
     {
@@ -311,6 +311,10 @@ public class BallStatusUIComponent : MonoBehaviour
                 
 
             case ZoneType.sideHittingQuadZone:
+                if (!SDKFacade.IsGCQuad((baseHitZoneArgs.deviceObject as PRIBEVIO.Device).Info.Name))
+                {
+                    return isRightHanded ? rightGc3HitZoneComponent : leftGc3HitZoneComponent;
+                }
                 if (isRightHanded)
                 {
                     return rightQuadHitZoneComponent;
