@@ -207,7 +207,7 @@ public class BrandImageComponent : MonoBehaviour
 			var texture = LoadImage(converted);
 
 			// The device override logo replaces any imported image when both flags are set.
-			if (_settingsDataModel.ZaldabexBuild && _isZaldabexOverride)
+			if (_settingsDataModel != null && _settingsDataModel.ZaldabexBuild && _isZaldabexOverride)
 			{
 				_imageSwap.sprite = Sprite.Create(_zaldabexLogoTexture,
 			new Rect(0, 0, _zaldabexLogoTexture.width, _zaldabexLogoTexture.height), (Vector2.one / 2f));
@@ -226,7 +226,7 @@ public class BrandImageComponent : MonoBehaviour
 			// unused.
 			LoadImage(converted);
 
-			if (_settingsDataModel.ZaldabexBuild && _isZaldabexOverride)
+			if (_settingsDataModel != null && _settingsDataModel.ZaldabexBuild && _isZaldabexOverride)
 			{
 				_imageSwap.sprite = Sprite.Create(_zaldabexLogoTexture,
 			new Rect(0, 0, _zaldabexLogoTexture.width, _zaldabexLogoTexture.height), (Vector2.one / 2f));
@@ -259,7 +259,7 @@ public class BrandImageComponent : MonoBehaviour
 	private void CheckForZaldabexBuild()
 	{
 		// Override builds lock branding edits by hiding delete and disabling settings.
-		if (_settingsDataModel.ZaldabexBuild && _isZaldabexOverride)
+		if (_settingsDataModel != null && _settingsDataModel.ZaldabexBuild && _isZaldabexOverride)
 		{
 			if (_deleteButton != null && _settingsButton != null)
 			{
@@ -286,6 +286,12 @@ public class BrandImageComponent : MonoBehaviour
 		if (obj.DeviceObject is PRIBEVIO.Device deviceObj)
 		{
 			_deviceObj = deviceObj;
+
+			if (_settingsDataModel != null)
+			{
+				CheckForLaunchPro();
+				HandleBrandingImage(_settingsDataModel.imageBranding, _settingsDataModel.imageBrandingBanner);
+			}
 		}
 	}
 	private void CheckForLaunchPro()
