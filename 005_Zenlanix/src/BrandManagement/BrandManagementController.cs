@@ -297,6 +297,7 @@ namespace BrandManagement
                     _saveLibrary.WriteJson(_brandManagementDataModel);
                 }
                 UpdateBrands();
+                UnityMainThreadDispatcher.Instance().Enqueue(() => _uiManager.DestroyPage<CanvasLoadingPage>());
             });
         }
 
@@ -319,9 +320,13 @@ namespace BrandManagement
                         },
                         () =>
                         {
-                            _downloadCounter++;
                             Logger.LogError("Can't get an image");
+                            OnBrandImageProcessed();
                         }));
+                }
+                else
+                {
+                    OnBrandImageProcessed();
                 }
             }
         }
@@ -336,9 +341,14 @@ namespace BrandManagement
                 }
             }
 
-            _downloadCounter++;
+            OnBrandImageProcessed();
+        }
+
+        private void OnBrandImageProcessed()
+        {
+            int count = System.Threading.Interlocked.Increment(ref _downloadCounter);
             
-            if (_downloadCounter >= _questionnaireDataFacade.GetUniqueBrands().Count)
+            if (count >= _questionnaireDataFacade.GetUniqueBrands().Count)
             {
                 UpdateBrands();
                 UnityMainThreadDispatcher.Instance().Enqueue(() =>
