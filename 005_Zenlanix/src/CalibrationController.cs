@@ -624,8 +624,11 @@ public class CalibrationController : MonoBehaviour
     {
         if (isConnected)
         {
-            // Advances before stopping polling; a later in-flight success can advance again.
-            HandleNext();
+            // Advances only while still on InternetCheck, so later in-flight successes are ignored.
+            if (currentPanelIndex == CalibrationPanel.InternetCheck)
+            {
+                HandleNext();
+            }
             keepCheckingInternetConnection = false;
         }
         else
