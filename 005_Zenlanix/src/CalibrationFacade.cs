@@ -158,8 +158,9 @@ internal class CalibrationFacade : MonoBehaviour
         try
         {
 
-            // This guard drops overlapping refreshes. DisplayDevices clears the flag, so if that
-            // method never runs, every later Refresh call returns here without doing anything.
+            // This guard drops overlapping refreshes. DisplayDevices clears the flag, as does the
+            // catch below on failure, so if neither runs, every later Refresh call returns here
+            // without doing anything.
             if (isRefreshing) return;
             isRefreshing = true;
 
@@ -186,6 +187,8 @@ internal class CalibrationFacade : MonoBehaviour
         catch (Exception e)
         {
             UnityEngine.Debug.Log(e);
+            isRefreshing = false;
+            FindObjectOfType<RefreshAnimatorComponent>()?.EndAnimation();
         }
 
     }
@@ -463,7 +466,7 @@ internal class CalibrationFacade : MonoBehaviour
             yield break;
         }
 
-        int index = wandSampleSetsAlreadyRendered;
+        int index = wandSampleSets.Take(wandSampleSetsAlreadyRendered).Sum(s => s.WorldPoints.Count);
 
         // Negative means the pool holds fewer transforms than needed. Each sample set is taken to
         // have WandSamplePoints points. For example, 3 sets with 10 transforms held gives 10 - 12
@@ -480,8 +483,8 @@ internal class CalibrationFacade : MonoBehaviour
         }
 
         // The loop resumes at wandSampleSetsAlreadyRendered, so sets drawn on an earlier pass are
-        // not placed again. The index into calibrationPositions starts at that same count, which
-        // is only correct if every earlier set had exactly WandSamplePoints points.
+        // not placed again. The index into calibrationPositions starts after the points of those
+        // earlier sets.
         for (int i = wandSampleSetsAlreadyRendered; i < wandSampleSets.Count; i++)
         {
             for (int j = 0; j < wandSampleSets[i].WorldPoints.Count; j++)
@@ -592,10 +595,11 @@ internal class CalibrationFacade : MonoBehaviour
 	{
 		for (int i = 0; i < deviceSlots.Count; i++)
 		{
-            // The slots are returned to the pool but deviceSlots is not cleared, so the list still
-            // holds their references.
+            // The slots are returned to the pool and deviceSlots is cleared afterwards, so the
+            // list no longer holds their references.
             deviceSlotPool.AddPoolable(deviceSlots[i]);
 		}
+        deviceSlots.Clear();
 	}
 
     public void SetSelectedDevice(string deviceSerial)
@@ -690,9 +694,11 @@ internal class CalibrationFacade : MonoBehaviour
     {
         List<ZoneProcessor.SubZone> subZones = GetSubZones();
 
-        // The outboard lists are appended to on every call and never cleared in this class. The
-        // IsFalcon writes below index into them from 0, so they hit the first entries in the list.
+        // The outboard lists are cleared and refilled on every call, so the IsFalcon writes below
+        // index the new entries from 0.
         outboardGridZoneTransforms = outboardGridPool.GetTransformOfPoolables(subZones.Count);
+        outboardGridZoneCalComponents.Clear();
+        outboardGridZoneMeshRenderer.Clear();
         bool isFalcon = calibrationSystem.GetSelectedDevice.IsFalcon;
         for (int i = 0; i < outboardGridZoneTransforms.Count; i++)
         {
@@ -727,6 +733,10 @@ internal class CalibrationFacade : MonoBehaviour
 
         leftGridZoneTransforms = inboardGridLeftPool.GetTransformOfPoolables(leftZoneProcessorSubZones.Count);
         rightGridZoneTransforms = inboardGridRightPool.GetTransformOfPoolables(rightZoneProcessorSubZones.Count);
+        leftGridZoneCalComponents.Clear();
+        leftGridZoneMeshRenderer.Clear();
+        rightGridZoneCalComponents.Clear();
+        rightGridZoneMeshRenderer.Clear();
 
 
         for (int i = 0; i < leftGridZoneTransforms.Count; i++)
