@@ -306,7 +306,7 @@ public class ClubsAndTagsSelectionMenuController : PrefabControllerBase
                     _clubsToggle.isOn = false;
                     _tagsToggle.isOn = false;
                     _ballsToggle.isOn = true;
-                    if (shotGroup.IsGroupNormalized())
+                    if (shotGroup != null && shotGroup.IsGroupNormalized())
                     {
                         _cancelButtonText.text = LanguageProcessor.GetString("REMOVE");
                     }
@@ -406,13 +406,20 @@ public class ClubsAndTagsSelectionMenuController : PrefabControllerBase
             }
         }
 
-        // Panels are reparented only on overflow; with no overflow, panels moved earlier stay in
-        // the more-tags container.
+        // Panels from the overflow index on go to the more-tags container; with no overflow, all
+        // panels return to the inline row.
         if (overflowIndex > 0)
         {
             for (var i = 0; i < _selectedTagsPanels.Count; i++)
             {
                 _selectedTagsPanels[i].SetParent(i >= overflowIndex ? _moreTagsContainer : _selectedTagsContainer);
+            }
+        }
+        else
+        {
+            for (var i = 0; i < _selectedTagsPanels.Count; i++)
+            {
+                _selectedTagsPanels[i].SetParent(_selectedTagsContainer);
             }
         }
 
