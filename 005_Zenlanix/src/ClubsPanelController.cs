@@ -111,7 +111,7 @@ public class ClubsPanelController : MonoBehaviour, IClubsSelectionActionHandler
         {
             toggle = _toggles
               .FirstOrDefault(x =>
-                    x.Club.ClubName == shotGroup.ClubName);
+                    shotGroup != null && x.Club.ClubName == shotGroup.ClubName);
         }
         else
         {
