@@ -10,12 +10,11 @@ public class ColorPicker : MonoBehaviour
     [SerializeField] private Transform colorButtonsContent;
     [SerializeField] private Color[] _possibleColors;
     /// <summary>
-    /// Read from the main button's Image component, which may differ from the ColorButton's colour
-    /// image.
+    /// Read from the main button's colour.
     /// </summary>
     public Color PickedColor
     {
-        get => mainColorButton.GetComponent<Image>().color;
+        get => mainColorButton.Color;
         set
         {
             // The lists are static, so setting a colour updates the buttons of every picker, and
