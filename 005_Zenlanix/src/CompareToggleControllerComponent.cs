@@ -100,6 +100,7 @@ public class CompareToggleControllerComponent : InjectableMonoBehaviour, ISessio
     {
         // The state is saved before forcing the toggle on, so closing reports can restore it.
         toggleStatus = toggleCompareMode.isOn;
+        activeShot = _dataSystemFacade.ActiveManager.ActiveShot;
 
         // Listeners are detached while forcing the toggle on. Opening reports therefore neither
         // emits on the subject nor toggles tracers.
