@@ -90,8 +90,8 @@ public class ComparisonSystem : IComparisonSystem, Zenlanix.Repositories.ISessio
       else
       {
         // For a session that was not enabled, this clears the active shot if it belongs to that
-        // session; it reads Current.SelectedShot, so Current must be set.
-        if (session != null && session.Shots.Count > 0 && session.Shots.Contains(Current.SelectedShot.Shot))
+        // session; it reads Current.SelectedShot only when Current is set.
+        if (session != null && Current != null && session.Shots.Count > 0 && session.Shots.Contains(Current.SelectedShot.Shot))
           _dataSystemFacade.SetActiveShot(null);
       }
     }
