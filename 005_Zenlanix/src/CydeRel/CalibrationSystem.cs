@@ -178,13 +178,14 @@ namespace CydeRel
 					{
 						return;
 					}
+					selectedDevice = null;
 					foreach (IDevice device in deviceManager.Devices)
 					{
 						try
 						{
 							GCHawk gChawk = device as GCHawk;
 							// A match needs the type, a live connection and an equal serial. If
-							// nothing matches, selectedDevice keeps its previous value.
+							// nothing matches, selectedDevice stays null.
 							if (gChawk != null && gChawk.Tcp.IsConnected && gChawk.DeviceInfo.SerialNumber == CurrentDeviceSerial)
 							{
 								selectedDevice = gChawk;
