@@ -59,26 +59,26 @@ namespace CydeRel.Services
                                                          $"method = " + $"" + $"{method} ",
                 isError: false);
 
-            // The body must be written before GetResponseAsync; once the request stream is
-            // disposed the request is sent.
-            if (data != null)
-            {
-                var json = JsonConvert.SerializeObject(data);
-                using (var sw = new StreamWriter(req.GetRequestStream()))
-                {
-                    sw.Write(json);
-                }
-            }
-            else
-            {
-                // A bodiless GET still declares a zero length explicitly.
-                req.ContentLength = 0;
-            }
-
             HttpWebResponse resp;
 
             try
             {
+                // The body must be written before GetResponseAsync; once the request stream is
+                // disposed the request is sent.
+                if (data != null)
+                {
+                    var json = JsonConvert.SerializeObject(data);
+                    using (var sw = new StreamWriter(await req.GetRequestStreamAsync()))
+                    {
+                        await sw.WriteAsync(json);
+                    }
+                }
+                else
+                {
+                    // A bodiless GET still declares a zero length explicitly.
+                    req.ContentLength = 0;
+                }
+
                 LogProcessor.Log(LogProcessor.DebugLevel.Verbose, $"{nameof(BaseApiService)}",
                     $"awaiting http response...", isError: false);
                 resp = (HttpWebResponse)await req.GetResponseAsync();
@@ -159,7 +159,7 @@ namespace CydeRel.Services
 
                     return JsonConvert.DeserializeObject<T>(result, jsonSettings);
                 }
-                catch (JsonSerializationException e)
+                catch (Exception e)
                 {
                     var apiException = new ApiException("Bay Manager is using an outdated version of the Data-Manager APIs",
                         e.Message, HttpStatusCode.InternalServerError);
