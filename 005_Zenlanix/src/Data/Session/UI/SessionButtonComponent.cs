@@ -198,14 +198,14 @@ namespace Data.Session.UI
             // set colors
             for (int i = 0; i < _backgroundImagesLoaded.Length; i++)
             {
-                // Both arrays follow the same flag, so the loaded and unloaded images are enabled
-                // together.
+                // The arrays follow opposite flags, so only the loaded or the unloaded images are
+                // enabled.
                 _backgroundImagesLoaded[i].enabled = selected;
             }
 
             for (int i = 0; i < _backgroundImagesUnloaded.Length; i++)
             {
-                _backgroundImagesUnloaded[i].enabled = selected;
+                _backgroundImagesUnloaded[i].enabled = !selected;
             }
         }
 
