@@ -134,6 +134,7 @@ public class DataManager
         _comparisonSystem.Recalculate();
         _ballNormalizationFactorFacade = ballNormalizationFactorFacade;
         _instance = this;
+        Instance = this;
 
     }
     private void Injection(INormalizationDataSource normalizationDataSource)
@@ -210,7 +211,7 @@ public class DataManager
         // A new session takes priority and also creates its first group. The group configuration
         // is only checked when no new session is made.
         if (_sessionConfigurator.ShouldCreateNewSession)
-            CreateNewSessionAndShotGroupUsingConfiguration();
+            await CreateNewSessionAndShotGroupUsingConfiguration();
         else if (
             _sessionConfigurator.ShouldCreateNewSession
             || _shotGroupConfiguration.ShouldCreateNewGroup
@@ -361,7 +362,7 @@ public class DataManager
     /// This method is called when the club is processed. 
     /// It is responsible for passing the club data to the PerformanceShot object.
     /// It recalculates the comparison system and invokes the OnShotUpdated action with the PerformanceShot object as a parameter.
-    /// If the shot has club data and a shot for normalization exists, that shot receives the same club data
+    /// If the shot has club data and it belongs to the shot being normalized, that shot receives the same club data
     /// and is passed to the UpdateShot method of the _facade object to update it in the database.
     /// </summary>
     /// <param name="shot"></param>
@@ -373,9 +374,9 @@ public class DataManager
         _shot.EndpointAfterRolling = shot.EndpointAfterRolling;
         _comparisonSystem.Recalculate();
         OnShotUpdated?.Invoke(_shot);
-        // Club data that arrives while a normalized copy exists is mirrored onto it and saved, so
+        // Club data of the shot being normalized is mirrored onto it and saved, so
         // both versions show the same club numbers.
-        if(_shot.ClubData != null && _shotForNormalization != null)
+        if(_shot.ClubData != null && _shotForNormalization != null && _shotForNormalization.Guid == shot.Guid)
         {
             _shotForNormalization.ClubData = shot.ClubData;
             _shotForNormalization.FaceToPath = shot.FaceToPath;
@@ -487,10 +488,10 @@ public class DataManager
                 {
                     data.shot[i].BallNormalizationData = null;
                     data.shot[i].ProjectilePositionsNormalization = null;
+                    _facade.UpdateShot(data.shot[i]);
+                    OnShotUpdated?.Invoke(data.shot[i]);
+                    _onMoveShotToGroupSubject.OnNext(data.shot[i]);
                 }
-                _facade.UpdateShot(_shotForNormalization);
-                OnShotUpdated?.Invoke(_shotForNormalization);
-                _onMoveShotToGroupSubject.OnNext(_shotForNormalization);
                 return;
             }
 
