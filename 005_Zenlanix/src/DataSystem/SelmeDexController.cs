@@ -524,25 +524,24 @@ namespace DataSystem
         /// <param name="originalPlayerIds"> List of Player Ids in their original state gathered during the migration</param>
         private async Task CorrectPerformanceSessionValuesAsync(List<PerformanceSession> sessionResults, List<int> originalPlayerIds)
         {
-            for(int sessionIndex = 0; sessionIndex < sessionResults.Count; sessionIndex++)
-            {
-                for(int playerIndex = 0; playerIndex < originalPlayerIds.Count; playerIndex++) 
-                {
-                    var playerId = sessionResults[sessionIndex].PlayerID;
-                    var comparisonId = originalPlayerIds[playerIndex];
+            var sessionPlayerIds = new HashSet<string>(sessionResults.Select(s => s.PlayerID));
+            var playerIndices = Enumerable.Range(0, originalPlayerIds.Count)
+                                          .OrderBy(i => originalPlayerIds[i]).ToList();
 
-                    // PlayerID is stored as a string on the session, so the integer ID is
-                    // converted before comparing.
-                    if(playerId == comparisonId.ToString())
-                    {
-                        int newPlayerId = playerIndex + 1;
-                        // The update is keyed on the old PlayerID value, so each matching session
-                        // row may be updated once for every session that has that player.
-                        await _client.UpdateSessionPlayerValues(nameof(PerformanceSession),
-                                                                sessionResults[sessionIndex].PlayerID, 
-                                                                newPlayerId).ConfigureAwait(false);
-                        break;
-                    }
+            foreach(int playerIndex in playerIndices)
+            {
+                var comparisonId = originalPlayerIds[playerIndex];
+                int newPlayerId = playerIndex + 1;
+
+                // PlayerID is stored as a string on the session, so the integer ID is
+                // converted before comparing.
+                if(sessionPlayerIds.Contains(comparisonId.ToString()))
+                {
+                    // The update is keyed on the old PlayerID value, so each old ID is remapped
+                    // once, in ascending order, so that moved rows are not matched again.
+                    await _client.UpdateSessionPlayerValues(nameof(PerformanceSession),
+                                                            comparisonId.ToString(), 
+                                                            newPlayerId).ConfigureAwait(false);
                 }
             }
         }   
@@ -686,8 +685,8 @@ namespace DataSystem
 
         public bool IsConnected()
         {
-            // This returns true when Database is null.
-            return _client.Database == null;
+            // This returns true when Database is not null.
+            return _client.Database != null;
         }
 
         public class TableName
