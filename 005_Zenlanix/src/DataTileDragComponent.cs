@@ -99,14 +99,15 @@ public class DataTileDragComponent : DragComponent, IPointerClickHandler
     }
 
     private void OnDestroy() {
-        // Every destroyed tile raises the parameters changed event, including removals made by
+        // Every destroyed tile raises the changed event of its screen, including removals made by
         // dragging.
-        EventManager.Instance.Invoke<OnDataTileParametersChangedEvent>();
+        if (isSecondScreen) EventManager.Instance.Invoke<OnSecondDisplayDataTileToggleChanged>();
+        else EventManager.Instance.Invoke<OnDataTileParametersChangedEvent>();
     }
 
     public override void OnBeginDrag(PointerEventData data)
     {
-        if (IsSFEMode()) return;
+        if (IsSFEMode() || !draggable) return;
         
         base.OnBeginDrag(data);
         
