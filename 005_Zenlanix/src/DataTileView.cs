@@ -45,6 +45,7 @@ public class DataTileView : ShotDataDisplay
     private const string TargetDistance = "HitTargetDistance";
     
     private CompositeDisposable _disposables = new();
+    private readonly SerialDisposable _activeShotDisposable = new SerialDisposable();
 
     private ISessionRepoDataSource _sessionRepoDataSource;
     private DataSystemFacade _dataSystemFacade;
@@ -140,6 +141,7 @@ public class DataTileView : ShotDataDisplay
     private void OnDestroy()
     {
         _disposables?.Dispose();
+        _activeShotDisposable.Dispose();
     }
 
     protected void InitializeTiles()
@@ -446,20 +448,21 @@ public class DataTileView : ShotDataDisplay
 
     /// <summary>
     /// Waits until the active shot's ClubData is non-null, then renders once. The inner
-    /// subscriptions are not disposed here.
+    /// subscriptions are disposed when another shot is set as active or the view is destroyed.
     /// </summary>
     private void OnShotSetAsActive(BehaviorSubject<ShotViewModel> viewSubject)
     {
         if (viewSubject == null)
             return;
         
-        Observable.Create<Unit>(observer =>
+        _activeShotDisposable.Disposable = Observable.Create<Unit>(observer =>
         {
-            viewSubject.Subscribe(model =>
+            var inner = new SerialDisposable();
+            var outer = viewSubject.Subscribe(model =>
             {
                 // TakeWhile completes on the first non-null ClubData, and that completion triggers
                 // the update.
-                viewSubject.Value.Value.ObserveEveryValueChanged(shot => shot.ClubData)
+                inner.Disposable = viewSubject.Value.Value.ObserveEveryValueChanged(shot => shot.ClubData)
                     .TakeWhile(clubData => clubData == null)
                     .Subscribe(clubData => { }, () =>
                     {
@@ -468,7 +471,7 @@ public class DataTileView : ShotDataDisplay
                     });
             });
 
-            return Disposable.Empty;
+            return new CompositeDisposable(outer, inner);
         }).Subscribe();
     }
 
