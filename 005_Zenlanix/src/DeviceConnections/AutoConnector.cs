@@ -23,6 +23,7 @@ namespace DeviceConnections
         private bool _isTryingToAutoConnect;
         private bool _isQuitting;
         private bool _onlyFoundOneDevice = false;
+        private int _autoConnectRunId;
 
         public bool IsAutoConnectOnForOnlyUSBDevice => GetIsAutoConnectOnForOnlyUSBDevice();
 
@@ -256,6 +257,7 @@ namespace DeviceConnections
         private async Task<bool> AutoConnectAsync(List<AutoConnectTarget> targets)
         {
             _isTryingToAutoConnect = true;
+            int runId = ++_autoConnectRunId;
 
             // Only one auto-connect run owns the targets at a time. Any targets from an earlier
             // run are switched off, awaiting each one, before the new list replaces them.
@@ -266,6 +268,8 @@ namespace DeviceConnections
                     await _connectionTargets[i].AutoConnectModeOffAsync();
                 }
             }
+
+            if (runId != _autoConnectRunId) { return false; }
 
             // Copies the caller's list, so targets added later by the solo-device path do not
             // change the caller's list.
@@ -285,12 +289,14 @@ namespace DeviceConnections
                 // Waits one second before each scan, including the first, so the slots shown in
                 // auto-connect mode get at least a second before any connection attempt.
                 await Task.Delay(1000);
+                if (runId != _autoConnectRunId) { return false; }
 
                 deviceList = await Task.Run(async () =>
                 {
                     Logger("AutoConnector - scanning...");
                     return await Connector.SearchForDevicesAsync().ConfigureAwait(false);
-                }).ConfigureAwait(false);
+                });
+                if (runId != _autoConnectRunId) { return false; }
 
                 // This flag is set once and never cleared here. After any scan that finds exactly
                 // one device it stays true for the life of this object.
@@ -324,6 +330,7 @@ namespace DeviceConnections
                             if (connectionTarget.SerialNumber != deviceList[0].DeviceSerial)
                             {
                                 await connectionTarget.AutoConnectModeOffAsync();
+                                if (runId != _autoConnectRunId) { return false; }
                             }
                         }
 
@@ -370,6 +377,7 @@ namespace DeviceConnections
                 // All active targets try the same scan result at the same time. The next scan
                 // waits until every one of them has finished.
                 await Task.WhenAll(tasks);
+                if (runId != _autoConnectRunId) { return false; }
 
                 // The loop ends only when no target wants to keep trying, whether because it
                 // succeeded, ran out of attempts or was disabled.
