@@ -70,6 +70,7 @@ namespace DeviceConnections
         }
 
         private bool _isInitialized;
+        private bool _viewStartPending;
 
         private const string RightHandedKey = "Right-Handed";
         private const string LeftHandedKey = "Left-Handed";
@@ -90,8 +91,13 @@ namespace DeviceConnections
         {
             if (_deviceMainPresenter == null)
             {
-                // Fallback for when InitializeAsync has not run yet; the model is built from
-                // whatever slot manager and auto-connector are set at this point.
+                // Fallback for when InitializeAsync has not run yet. Without a slot manager the
+                // view start is deferred until InitializeAsync builds the presenter.
+                if (_iSlotManager == null)
+                {
+                    _viewStartPending = true;
+                    return;
+                }
                 _deviceMainPresenter = new DeviceMainPresenter(this, new DeviceMainModel(_iSlotManager, _iAutoConnector));
             }
             _deviceMainPresenter.OnViewStart();
@@ -200,7 +206,6 @@ namespace DeviceConnections
             // run first.
             _deviceMainPresenter = new DeviceMainPresenter(this, new DeviceMainModel(_iSlotManager, _iAutoConnector));
 
-
             _listener = (value) => { _deviceMainPresenter.OnEnableDualDevicesToggled(value); };
 
             _leftSlot.OnSearch.AddListener(() => { _deviceMainPresenter.OnShowLeftSearch(); });
@@ -237,6 +242,12 @@ namespace DeviceConnections
             // Both SDK events are static and are unsubscribed in OnDestroy; without that, a
             // destroyed component would still receive callbacks.
             SDKFacade.OnDeviceConnectionEvent += UpdateClubTrackingModeToggleVisibility;
+
+            if (_viewStartPending)
+            {
+                _viewStartPending = false;
+                _deviceMainPresenter.OnViewStart();
+            }
         }
 
         /// <summary>
