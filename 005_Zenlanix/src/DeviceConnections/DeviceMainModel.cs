@@ -121,7 +121,7 @@ namespace DeviceConnections
         private void CheckIfOverheadDevice()
         {
             // With two slots, the list shrinks each time a slot is removed, so the left-side check
-            // that follows uses index 1 of the already-reduced list.
+            // that follows runs only while both slots are still there.
             if (SettingsState.Slots.Count == 2)
             {
                 if (SlotManager.Right.Description != null)
@@ -133,7 +133,7 @@ namespace DeviceConnections
                     }
                 }
 
-                if (SlotManager.Left.Description != null && (SlotManager.Left.IsHawk() || SlotManager.Left.IsFalcon()) && SlotManager.Left.IsConnectedOrDisconnecting())
+                if (SettingsState.Slots.Count == 2 && SlotManager.Left.Description != null && (SlotManager.Left.IsHawk() || SlotManager.Left.IsFalcon()) && SlotManager.Left.IsConnectedOrDisconnecting())
                 {
                     SettingsState.Remove.Add(SettingsState.Slots[1]);
                     SettingsState.Slots.Remove(SettingsState.Slots[1]);
