@@ -38,8 +38,7 @@ namespace DeviceConnections
         /// </summary>
         public async void OnConnectToDeviceAsync(DeviceItem device)
         {
-            // Shown before the slot check, so a slot that is not free leaves the connecting text
-            // up.
+            // Shown before the slot check; cleared again when the slot is not free.
             _view.ShowConnecting();
 
             try
@@ -58,6 +57,7 @@ namespace DeviceConnections
                 else
                 {
                     Zenlanix.Tools.Logger.Log("p - OnConnectToDevice Slot not available");
+                    _view?.StopShowingConnecting();
                 }
             }
             catch (Exception e)
@@ -86,15 +86,22 @@ namespace DeviceConnections
         }
 
         /// <summary>
-        /// async void with no catch, so a fetch failure, e.g. an unsupported connection type, skips
-        /// DisplayItems and HideRefreshing.
+        /// async void: a fetch failure, e.g. an unsupported connection type, goes to the handler
+        /// and the refreshing indicator is still hidden.
         /// </summary>
         private async void RefreshAsync()
         {
             _view.ShowRefreshing();
-            var devices = await _model.FetchDevicesAsync();
+            try
+            {
+                var devices = await _model.FetchDevicesAsync();
 
-            _view?.DisplayItems(devices);
+                _view?.DisplayItems(devices);
+            }
+            catch (Exception e)
+            {
+                _errorHandler.OnException(e);
+            }
 
             _view?.HideRefreshing();
         }
