@@ -99,7 +99,7 @@ namespace DeviceConnections
                 default:
                 {
                     // If the serial matches neither slot, this falls back to Right. If it matches
-                    // both, the Right check runs last and Right is chosen.
+                    // both, Dual is chosen and both slots are cleared.
                     ConnectionType type = ConnectionType.Right;
 
                     if (_left.DeviceSerial == connectedDevice.DeviceSerial)
@@ -109,7 +109,7 @@ namespace DeviceConnections
 
                     if (_right.DeviceSerial == connectedDevice.DeviceSerial)
                     {
-                        type = ConnectionType.Right;
+                        type = type == ConnectionType.Left ? ConnectionType.Dual : ConnectionType.Right;
                     }
 
                     switch (type)
