@@ -393,7 +393,8 @@ namespace DeviceConnections
         public virtual void AddActionListeners()
         {
             // AddTo(this) disposes the subscription when this GameObject is destroyed.
-            _actionButton.OnClickAsObservable().Subscribe(_ =>
+            _actionClickSubscription?.Dispose();
+            _actionClickSubscription = _actionButton.OnClickAsObservable().Subscribe(_ =>
             {
                 _slotViewPresenter.OnActionClickedAsync();
             }).AddTo(this);
@@ -593,6 +594,7 @@ namespace DeviceConnections
         [SerializeField, FoldoutGroup("Background Graphics")]
         protected Image _slotBackground = default;
         private SlotViewPresenter _slotViewPresenter = default;
+        private IDisposable _actionClickSubscription;
         [SerializeField, FoldoutGroup("Backgrounds")]
         private Sprite _gcQuadImage = default;
         [SerializeField, FoldoutGroup("Backgrounds")]
