@@ -103,7 +103,10 @@ namespace DeviceConnections
             }
             // Subscribing after the invoke means an HMT change raised during the listeners'
             // handling is not forwarded.
-            _description.PropertyChanged += HmtChange;
+            if (_description != null)
+            {
+                _description.PropertyChanged += HmtChange;
+            }
         }
 
         /// <summary>
