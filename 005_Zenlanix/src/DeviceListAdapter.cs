@@ -63,6 +63,12 @@ public class DeviceListAdapter : RecycleViewAdapter<DeviceListAdapter.DeviceItem
         // Rows are reused, so old listeners are cleared before adding the one for this index;
         // otherwise one toggle would fire for several indexes.
         viewHolder.ItemComponent.Toggle.onValueChanged.RemoveAllListeners();
+        viewHolder.ItemComponent.Toggle.SetIsOnWithoutNotify(index == _selectedId);
+        if (index == _selectedId)
+        {
+            selectedToggle = viewHolder.ItemComponent.Toggle;
+            selectedRow = viewHolder.ItemComponent;
+        }
         viewHolder.ItemComponent.Toggle.onValueChanged.AddListener((value) =>
         {
             // Clicking the row that is already selected forces its toggle back on, so the
