@@ -142,13 +142,16 @@ public class DeviceResponderComponent : MonoBehaviour
     private void HandleOnDeviceAssert(PRIBEVIO.DeviceAssertDataArgs args)
     {
         //Handle Device Assert Data
-        for (int i = 0; i < _deviceIcons.Count; i++)
+        UnityMainThreadDispatcher.Instance().Enqueue(() =>
         {
-            _deviceIcons[i].SetActive(false);
-        }
+            for (int i = 0; i < _deviceIcons.Count; i++)
+            {
+                _deviceIcons[i].SetActive(false);
+            }
 
-        _deviceWarningIcon.SetActive(true);
-        _isDeviceAssertGenerated = true;
+            _deviceWarningIcon.SetActive(true);
+            _isDeviceAssertGenerated = true;
+        });
     }
 
     private void Unsubscribe()
