@@ -69,6 +69,12 @@ public class DistanceMarkerRenderingSystem : RenderingSystem, IShotAnalysis
         ToggleDistance(config.distance);
     }
 
+    private void OnDestroy()
+    {
+        if (unitModel != null)
+            unitModel.NotifyUnitSystemChange -= RespondToUnitChange;
+    }
+
     private void OnEnable()
     {
         ServiceLocator.Instance.ComparisonSystem.OnComparisonOfShotGroups += HandleComparisonOfShotGroups;
@@ -149,6 +155,7 @@ public class DistanceMarkerRenderingSystem : RenderingSystem, IShotAnalysis
                 Transform lineTransform = line.GetTransform();
                 line.InitializePooledObject(true);
                 lineTransform.SetParent(linesParent);
+                lineTransform.gameObject.SetActive(ShowMarkers);
                 LineRenderer lr =  line.GetTransform().GetComponent<LineRenderer>();
                 lr.colorGradient = gradient;
                 lr.transform.position = center;
@@ -258,10 +265,10 @@ public class DistanceMarkerRenderingSystem : RenderingSystem, IShotAnalysis
 
     private void DisplayMarkers(bool show)
     {
-        // Lines returned to the pool may still sit under linesParent, so they are toggled as well.
+        // Lines returned to the pool may still sit under linesParent, so they are kept hidden.
         foreach (Transform line in linesParent)
         {
-            line.gameObject.SetActive(show);
+            line.gameObject.SetActive(show && lineComponents.Exists(p => p.GetTransform() == line));
         }
     }
     
