@@ -21,7 +21,7 @@ public class DropdownAnimationComponent : MonoBehaviour
     /// </summary>
     public void HandleOnDropdownSelect(bool expand)
     {
-        Transform canvasTransform = dropdown.transform.GetChild(transform.childCount - 1);
+        Transform canvasTransform = dropdown.transform.GetChild(dropdown.transform.childCount - 1);
         dropdownRect = canvasTransform.GetComponent<RectTransform>();
         if (expand)
         {
