@@ -71,7 +71,7 @@ public class DualDeviceResponderComponent : MonoBehaviour
     {
         // Subscriptions happen only once a slot manager exists, so events raised before then are
         // missed; the first UpdateDeviceButtons call catches up on the current state.
-        yield return new WaitUntil(() => deviceSlotManagerProvider != null);
+        yield return new WaitUntil(() => (deviceSlotManagerProvider = ServiceLocator.Instance.DeviceMainComponent?.SlotManagerProvider) != null);
         yield return new WaitUntil(() => deviceSlotManagerProvider.SlotManager != null);
 
         // subscribe to events
@@ -169,14 +169,16 @@ public class DualDeviceResponderComponent : MonoBehaviour
             if (dataSource.HasLeftConnectedDevice())
             {
                 // set left handed device
-                if (!dualDevicesEnabled)
-                    DisableDevice(DeviceRightSide);
-                else
-                    SetDualDevices();
                 if (setConnected)
                 {
                     SetLeftHandedDevice(dataSource.LeftDevice);
                 }
+                if (!dualDevicesEnabled && dataSource.HasRightConnectedDevice())
+                    SetSingleDevice();
+                else if (!dualDevicesEnabled)
+                    DisableDevice(DeviceRightSide);
+                else
+                    SetDualDevices();
             }
             else
             {
