@@ -98,8 +98,7 @@ public class EditSessionPanelView : MonoBehaviour
     }
 
     /// <summary>
-    /// Notes are not filled from the session here, so the notes field keeps whatever it held
-    /// before.
+    /// Fills the name and notes fields from the session.
     /// </summary>
     public void HandleOnPanelOpen(PerformanceSession session)
     {
@@ -107,6 +106,7 @@ public class EditSessionPanelView : MonoBehaviour
 
         string sessionName = session.Name;
         nameInputField.text = sessionName;
+        notesInputField.text = session.Notes;
 
         if (dateText) dateText.text = CreatedToDate(session);
     }
