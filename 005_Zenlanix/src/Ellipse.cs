@@ -22,8 +22,8 @@ public class Ellipse
         //primary axis is +x axis rotated by angle
 
         PrimaryAxisDirection = rotationDir;
-        // Vector2.Angle is unsigned, from 0 to 180, so (0,1) and (0,-1) both give 90.
-        RotationAngleDegrees = Vector2.Angle(Vector2.right, rotationDir);
+        // Signed angle measured clockwise from +x, matching SetRotationAngleDegrees, so (0,-1) gives 90 and (0,1) gives -90.
+        RotationAngleDegrees = -Vector2.SignedAngle(Vector2.right, rotationDir);
     }
     private void SetRotationAngleDegrees(float rotationAngleDegrees)
     {
