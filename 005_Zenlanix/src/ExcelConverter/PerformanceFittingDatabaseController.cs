@@ -205,8 +205,7 @@ namespace ExcelConverter
                 // stored one is not fetched.
                 if (date.Date > lastPublished.Date || !CheckFiles())
                 {
-                    // The version is written before the download starts.
-                    UpdateVersion(date);
+                    // The version is written after the downloaded database has been stored.
                     GetDatabase(url);
                 }
                 else
@@ -216,7 +215,6 @@ namespace ExcelConverter
             }
             else
             {
-                UpdateVersion(date);
                 GetDatabase(url);
             }
         }
@@ -251,6 +249,7 @@ namespace ExcelConverter
                 .StartCoroutine(ServiceLocator.Instance.NetworkManager.GetPerformanceFittingDatabaseRequest(uri, (string path) =>
                 {
                     UpdateClubsDB(path);
+                    UpdateVersion(_publicationResponse.Published);
                     _callback?.Invoke();
                 }));
         }
