@@ -60,6 +60,7 @@ public class ExitAppPageComponent : PageComponent
             page = exitPage;
             exitPage = (ExitApplicationPage)page;
             cancelButton.onClick.AddListener(ClearState);
+            exitButton.onClick.RemoveListener(QuitGame);
             exitButton.onClick.AddListener(QuitGame);
         }
     }
