@@ -106,6 +106,10 @@ public class FadeOn : MonoBehaviour, IFade
             }
             yield return null;
         }
+        if (image)
+            image.color = originalColor;
+        else
+            deviceImages[0].color = deviceImages[1].color = originalColor;
         if (buttonEnabler)
             parentButton.interactable = true;
         UnlockAfterFade();
