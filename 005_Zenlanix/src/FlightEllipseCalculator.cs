@@ -83,7 +83,7 @@ public class FlightEllipseCalculator
         theta = Mathf.Atan((modifiedPosition2.x - modifiedPosition1.x) / (modifiedPosition2.z - modifiedPosition1.z)) * Mathf.Rad2Deg;
 
         List<Vector3> modifiedPositions = new();
-        float maxSemiMajorAxis = float.MinValue;
+        float maxSemiMajorAxis = 0f;
         for (int i = 0; i < shotEndpoints.Count; i++)
         {
             // Rotating by -theta and subtracting the centre moves the furthest pair onto the local
@@ -109,7 +109,7 @@ public class FlightEllipseCalculator
             }
         }
         // With exactly two endpoints the loop skips both and the second value stays
-        // float.MinValue.
+        // zero.
         return new Vector2(semiMinorAxis, maxSemiMajorAxis);
     }
 
