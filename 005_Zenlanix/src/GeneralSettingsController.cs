@@ -71,8 +71,11 @@ public class GeneralSettingsController : ResettableSetting
         EventManager.Instance.GetEvent<OnBrandImageImport>().boolEvent += HandleBrandingImageDimension;
         // Broadcasts the saved branding right after subscribing, so this object's own handlers
         // receive it too and write the same values back.
-        EventManager.Instance.GetEvent<OnBrandImageImport>().InvokeDoubleObject(settingsDataModel.imageBranding, settingsDataModel.imageBrandingBanner, true, true);
-        EventManager.Instance.GetEvent<OnBrandImageImport>().InvokeBool(settingsDataModel.brandIsSquare);
+        if (settingsDataModel != null)
+        {
+            EventManager.Instance.GetEvent<OnBrandImageImport>().InvokeDoubleObject(settingsDataModel.imageBranding, settingsDataModel.imageBrandingBanner, true, true);
+            EventManager.Instance.GetEvent<OnBrandImageImport>().InvokeBool(settingsDataModel.brandIsSquare);
+        }
     }
 
 
