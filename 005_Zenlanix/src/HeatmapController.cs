@@ -104,6 +104,7 @@ public class HeatmapController
         EventManager.Instance.GetEvent<OnToggleTracersEvent>().boolEvent -= SetCompareMode;
         EventManager.Instance.GetEvent<OnCloseReportsEvent>().simpleEvent -= OnCloseReport;
         EventManager.Instance.GetEvent<OnOpenReportsEvent>().simpleEvent -= OnOpenReport;
+        _disposables.Dispose();
     }
 
     public void AddHitPoint(Vector2 hitPosition)
@@ -164,8 +165,6 @@ public class HeatmapController
         {
             _currentClub = clubType - 1;
         }
-        // This line runs after the branch above and replaces whatever the branch set.
-        _currentClub = clubType - 1;
         ChangeActiveTexture();
     }
 
