@@ -8,13 +8,18 @@ public class HideLayoutWhenSFEComponent : MonoBehaviour
 {
     private void OnEnable()
     {
+        EventManager.Instance.GetEvent<OnShowHideDefaultLayoutUI>().simpleEvent -= ToggleDisplay;
         EventManager.Instance.GetEvent<OnShowHideDefaultLayoutUI>().simpleEvent += ToggleDisplay;
     }
 
     private void OnDisable()
     {
-        // Because the handler is removed in OnDisable, hiding the object also stops it from
-        // receiving the event that would show it again.
+        // The handler stays subscribed while the object is hidden, so it still
+        // receives the event that would show it again.
+    }
+
+    private void OnDestroy()
+    {
         EventManager.Instance.GetEvent<OnShowHideDefaultLayoutUI>().simpleEvent -= ToggleDisplay;
     }
 
