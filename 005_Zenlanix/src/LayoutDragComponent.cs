@@ -537,6 +537,7 @@ public class LayoutDragComponent : DragComponent
             if (!TilesHidden) return;
 
             StopAllCoroutines();
+            _isHidding = false;
             StartCoroutine(ShowTiles());
         }
         else
@@ -544,6 +545,7 @@ public class LayoutDragComponent : DragComponent
             if (TilesHidden) return;
 
             StopAllCoroutines();
+            _isHidding = false;
             StartCoroutine(HideTiles());
         }
     }
@@ -1282,6 +1284,7 @@ public class LayoutDragComponent : DragComponent
     public virtual void TweenDownLeft()
     {
         StopAllCoroutines();
+        _isHidding = false;
 
         if (dragMode == DragMode.Vertical)
             StartCoroutine(MaximizeTop());
@@ -1294,6 +1297,7 @@ public class LayoutDragComponent : DragComponent
     public virtual void TweenUpRight()
     {
         StopAllCoroutines();
+        _isHidding = false;
 
         if (dragMode == DragMode.Vertical)
         {
