@@ -223,7 +223,7 @@ public class LayoutSizeLimiter : MonoBehaviour
         float newMaxY = splitPosition - splitHeight * .5f + splitOffset;
         Vector2 maxOffset = new Vector2(myCanvas.offsetMax.x, newMaxY);
         myCanvas.offsetMax = maxOffset;
-        float delta = Mathf.Abs(myCanvas.rect.size.y);
+        float delta = Mathf.Abs(myCanvas.rect.size.y) - GetMinimumSize;
 
         if (delta < 0)
         {
