@@ -924,7 +924,7 @@ public class LineRenderingSystem : RenderingSystem, IShotAnalysis, Zenlanix.Tool
     /// <param name="index"></param>
     private void ProcessSingleShot(PerformanceShot shot, AnimationCurve thickness, int index = 0)
     {
-        if (shot == null || shot?.ProjectilePositions == null)
+        if (shot == null || shot?.ProjectilePositions == null || shot.ProjectilePositions.Count == 0)
         {
             _lastSimulatedShotID = null;
             return;
