@@ -91,8 +91,9 @@ public class LoadedSessionsPathTreeController : NodeController
 
         if (tree == null)
         {
-            // Starts a rebuild that finishes later, so tree can still be null at the lines below.
+            // Starts a rebuild that finishes later; the rebuild adds the selected sessions itself.
             ConstructTreeAsync().ConfigureAwait(false);
+            return;
         }
         else if (tree.Root.FindChild(session) != null)
         {
@@ -120,9 +121,10 @@ public class LoadedSessionsPathTreeController : NodeController
         if (tree == null)
         {
             ConstructTreeAsync().ConfigureAwait(false);
+            return;
         }
 
-        // Goes ahead even when the rebuild above has not finished yet.
+        // Only reached once a tree exists.
         tree.Root.RemoveChild(session);
     }
 
