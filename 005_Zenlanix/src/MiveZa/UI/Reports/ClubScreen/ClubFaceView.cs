@@ -130,6 +130,7 @@ namespace MiveZa.UI.Reports.ClubScreen
 
         private string _currentClubName;
         private ShotViewModel _shotViewModel;
+        private readonly SerialDisposable _activeShotSubscription = new SerialDisposable();
 
         #region Inheritance
         /// <summary>Start is called before the first frame update.</summary>
@@ -144,11 +145,11 @@ namespace MiveZa.UI.Reports.ClubScreen
             // remove handlers re-fetch the event each time, and AddTo ties the subscription to
             // this object's lifetime.
             Observable.FromEvent<Action>(
-                    handler => (Action)ClearData,
+                    handler => handler,
                     handler => EventManager.Instance.GetEvent<OnSessionEndedEvent>().simpleEvent += handler,
                     handler => EventManager.Instance.GetEvent<OnSessionEndedEvent>().simpleEvent -= handler)
                 .ObserveOnMainThread()
-                .Subscribe().AddTo(this);
+                .Subscribe(_ => ClearData()).AddTo(this);
 
             _ballImpactMarkerPool.InitializePool();
 
@@ -178,10 +179,8 @@ namespace MiveZa.UI.Reports.ClubScreen
 
             //If the club types differ to what we already have... A.K.A We have a club set. Update using club set.
             var activeShotGroup = _sessionDataSource.GetActiveShotGroup();
-            if (activeShotGroup != null)
+            if (activeShotGroup?.Club != null)
             {
-                // The cast from a nullable throws when the group has no Club, because
-                // Club?.ClubType is then null.
                 Club.ClubTypes clubToSet = (Club.ClubTypes)activeShotGroup.Club?.ClubType;
                 // The literal passed here is the text "DriverName", not the DriverName constant.
                 // After lower-casing it never equals "dr", so the club type alone picks the image.
@@ -201,6 +200,9 @@ namespace MiveZa.UI.Reports.ClubScreen
 
         private void OnShotSetAsActive(BehaviorSubject<ShotViewModel> subject)
         {
+            var shotSubscriptions = new CompositeDisposable();
+            _activeShotSubscription.Disposable = shotSubscriptions;
+
             if (subject == null)
             {
                 ClearData();
@@ -212,6 +214,7 @@ namespace MiveZa.UI.Reports.ClubScreen
             // update when club data arrives later than the shot.
             Observable.Create<Unit>(observer =>
                 {
+                    var clubDataSubscription = new SerialDisposable().AddTo(shotSubscriptions);
                     subject.Subscribe(model =>
                     {
                         _shotViewModel = subject.Value;
@@ -219,7 +222,7 @@ namespace MiveZa.UI.Reports.ClubScreen
                         // TakeWhile completes at the first non-null ClubData. If ClubData is
                         // already set, the completion handler runs at once and draws a second
                         // time.
-                        Observable.TakeWhile(subject.Value.Value.ObserveEveryValueChanged(shot => shot.ClubData),
+                        clubDataSubscription.Disposable = Observable.TakeWhile(subject.Value.Value.ObserveEveryValueChanged(shot => shot.ClubData),
                                 clubData => clubData == null)
                             .Subscribe(clubData =>
                             {
@@ -229,12 +232,12 @@ namespace MiveZa.UI.Reports.ClubScreen
                                     HandleShotAnalysis();
                                     observer.OnCompleted();
                                 });
-                    });
+                    }).AddTo(shotSubscriptions);
 
-                    // Disposable.Empty is returned, so these inner subscriptions are not tied to
-                    // this object's lifetime.
+                    // Disposable.Empty is returned, so completing this observable leaves the inner
+                    // subscriptions alive until the next active shot or destroy.
                     return Disposable.Empty;
-                }).Subscribe();
+                }).Subscribe().AddTo(shotSubscriptions);
         }
 
         /// <summary>
@@ -252,6 +255,7 @@ namespace MiveZa.UI.Reports.ClubScreen
         {
           
             ServiceLocator.Instance.SubscriptionManager.OnSubscriptionChanged -= CheckSubscription;
+            _activeShotSubscription.Dispose();
             ResetPoolableMarkerObjects();
             DestroyAllObjects();
             ResetEllipses();
@@ -532,7 +536,7 @@ namespace MiveZa.UI.Reports.ClubScreen
 
                     // The scale difference converts millimetres into the club head's local units
                     // for the average cross.
-                    float scaleDifference = _activeClubFace.GetScaleDifference();
+                    float scaleDifference = _activeClubFace.GetScaleDifference() * _activeClubFace.m_WidthOfRectWhenPolygonWasDefined / _activeClubFace.m_RealLifeWidthOfClubFaceInMM;
 
                     ResetEllipses();
                     // Exactly two ellipse poolables are taken, [0] for the horizontal line and [1]
@@ -668,7 +672,7 @@ namespace MiveZa.UI.Reports.ClubScreen
                 if (iHorizImpact == 0)
                 {
                     _textHImpactAmount.text = "0";
-                    _textVImpactAmount.text = "0";
+                    _textVImpactAmount.text = iVertImpact == 0 ? "0" : (leftRight ? iAbsVertImpact.ToString() : (iVertImpact > 0 ? PlusSymbol : MinusSymbol) + iAbsVertImpact.ToString());
                 }
                 //LR shows the absolute value
                 else if (leftRight)
@@ -912,9 +916,8 @@ namespace MiveZa.UI.Reports.ClubScreen
 
             if (selectedShotGroup != null)
             {
-                // Club is dereferenced here before the null check on the next line, so a group
-                // without a Club throws before reaching the try block.
-                Club.ClubTypes clubType = (Club.ClubTypes)selectedShotGroup.Club.ClubType;
+                // A group without a Club keeps the current club type and uses the group club name.
+                Club.ClubTypes clubType = selectedShotGroup.Club != null ? (Club.ClubTypes)selectedShotGroup.Club.ClubType : _currentClubType;
                 string clubName =
                     selectedShotGroup.Club == null ? selectedShotGroup.ClubName : selectedShotGroup.Club.ClubName;
                 bool lefty = !ServiceLocator.Instance.UnitDisplaySettings.IsPlayerRightHanded();
@@ -924,8 +927,8 @@ namespace MiveZa.UI.Reports.ClubScreen
                     if (selectedShot != null)
                     {
                         var shotGroup = selectedShot.ShotGroup;
-                        Club.ClubTypes eClubType = (Club.ClubTypes)shotGroup.Club.ClubType;
-                        string clubTypeName = shotGroup.Club.ClubName;
+                        Club.ClubTypes eClubType = shotGroup.Club != null ? (Club.ClubTypes)shotGroup.Club.ClubType : clubType;
+                        string clubTypeName = shotGroup.Club != null ? shotGroup.Club.ClubName : clubName;
                         // Markers are returned and the face is reset to the group's club first.
                         // SetValuesForShotGroup then redraws from a clean pool.
                         ResetValuesForShot(lefty, clubType, clubName);
