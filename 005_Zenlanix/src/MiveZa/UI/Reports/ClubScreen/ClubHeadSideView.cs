@@ -196,11 +196,11 @@ namespace MiveZa.UI.Reports.ClubScreen
             // The session-ended event may fire off the main thread. ObserveOnMainThread makes sure
             // ClearData touches the UI only on Unity's main thread.
             Observable.FromEvent<Action>(
-                    handler => ClearData,
+                    handler => handler,
                     h => EventManager.Instance.GetEvent<OnSessionEndedEvent>().simpleEvent += h,
                     h => EventManager.Instance.GetEvent<OnSessionEndedEvent>().simpleEvent -= h)
                 .ObserveOnMainThread()
-                .Subscribe()
+                .Subscribe(_ => ClearData())
                 .AddTo(this);
 
             ServiceLocator.Instance.UnitDisplaySettings.OnPolarityChangeObservable
@@ -239,15 +239,16 @@ namespace MiveZa.UI.Reports.ClubScreen
             }
             // Redraws with the subject's current value each time it emits. Completing the observer
             // does not remove the inner subscription.
+            _disposable?.Dispose();
             Observable.Create<Unit>(observer =>
             {
-                subject.Subscribe(model =>
+                _disposable = subject.Subscribe(model =>
                 {
                     _shotViewModel = subject.Value;
                     HandleShotAnalysis();
                     observer.OnCompleted();
 
-                });
+                }).AddTo(this);
                 return Disposable.Empty;
             }).Subscribe();
 
