@@ -236,9 +236,8 @@ namespace MiveZa.UI.Reports.ClubScreen
             _usedForReports = true;
             _clubFaceView.UsedForScreenshot = true;
             ShotGroup firstShotGroup = shotGroups[0];
-            // This cast dereferences Club before the null check on the next line, so a group
-            // without a Club fails here.
-            ClubTypes clubType = (ClubTypes)firstShotGroup.Club.ClubType;
+            // A group without a Club falls back to the driver type and its own ClubName.
+            ClubTypes clubType = firstShotGroup.Club != null ? (ClubTypes)firstShotGroup.Club.ClubType : ClubTypes.Driver;
             string clubName = firstShotGroup.Club == null ? firstShotGroup.ClubName : firstShotGroup.Club.ClubName;
             bool isPlayerLeftHanded = !_serviceLocatorInstance.UnitDisplaySettings.IsPlayerRightHanded();
 
@@ -255,9 +254,9 @@ namespace MiveZa.UI.Reports.ClubScreen
             }
             else
             {
-                _clubFaceView.SetClubType((ClubTypes)firstShotGroup.Club.ClubType, firstShotGroup.ClubName);
-                _clubHeadSideView.SetClubType((ClubTypes)firstShotGroup.Club.ClubType, firstShotGroup.ClubName);
-                _clubHeadTopView.SetClubType((ClubTypes)firstShotGroup.Club.ClubType, firstShotGroup.ClubName);
+                _clubFaceView.SetClubType(clubType, firstShotGroup.ClubName);
+                _clubHeadSideView.SetClubType(clubType, firstShotGroup.ClubName);
+                _clubHeadTopView.SetClubType(clubType, firstShotGroup.ClubName);
             }
 
             // Groups with no shots are skipped, so this list can be shorter than shotGroups.
@@ -448,14 +447,14 @@ namespace MiveZa.UI.Reports.ClubScreen
             // selectedShotGroup can still be null here when the comparison list was empty.
             if (_heatmapController.IsReportOpened)
             {
-                _heatmapController.UpdateClub(selectedShotGroup.Club.ClubType, selectedShotGroup.ClubName);
+                _heatmapController.UpdateClub(selectedShotGroup.Club?.ClubType ?? (int)ClubTypes.Driver, selectedShotGroup.ClubName);
             }
 
             // comparisonSettings is dereferenced here; it can only be null when an active group
             // existed, because the null case returned above.
             if (comparisonSettings.ShotGroups == null || comparisonSettings.ShotGroups.Count <= 0)
             {
-                ClubTypes clubType = selectedShotGroup != null ? (ClubTypes)selectedShotGroup.Club.ClubType : ClubTypes.Driver;
+                ClubTypes clubType = selectedShotGroup?.Club != null ? (ClubTypes)selectedShotGroup.Club.ClubType : ClubTypes.Driver;
                 string clubName = selectedShotGroup != null ? selectedShotGroup.Club == null ? selectedShotGroup.ClubName : selectedShotGroup.Club.ClubName : "";
 
                 ResetValuesForShot(isPlayerLeftHanded, clubType, clubName); 
@@ -550,7 +549,7 @@ namespace MiveZa.UI.Reports.ClubScreen
             ShotGroup lastShotGroup = _dataSystemFacade.ActiveManager.ActiveShotGroup;
             if (lastShotGroup != null)
             {
-                _heatmapController.UpdateClub(lastShotGroup.Club.ClubType, lastShotGroup.ClubName);
+                _heatmapController.UpdateClub(lastShotGroup.Club?.ClubType ?? (int)ClubTypes.Driver, lastShotGroup.ClubName);
             }
 
             _isInitialized = true;
