@@ -93,7 +93,7 @@ namespace MiveZa.UI.Reports.ClubScreen
 			{
 				ClearData();
 			}).AddTo(this);
-			Observable.FromEvent((Action handler) => new Action(ClearData), delegate(Action h)
+			Observable.FromEvent((Action handler) => handler, delegate(Action h)
 			{
 				EventManager.Instance.GetEvent<OnSessionEndedEvent>().simpleEvent += h;
 			}, delegate(Action h)
@@ -120,7 +120,8 @@ namespace MiveZa.UI.Reports.ClubScreen
 			}
 			Observable.Create(delegate(IObserver<Unit> observer)
 			{
-				subject.Subscribe(delegate(ShotViewModel model)
+				_disposable?.Dispose();
+				_disposable = subject.Subscribe(delegate(ShotViewModel model)
 				{
 					// Reads subject.Value rather than the pushed model, so the latest value is
 					// always used. OnCompleted stops further work through this observer.
@@ -207,6 +208,13 @@ namespace MiveZa.UI.Reports.ClubScreen
 				{
 					SetTotalSpinRPM(0f, isSideBackSpin, backSpinRpm);
 				}
+			}
+			else
+			{
+				m_fCurrSpinAxisAngle = 0f;
+				m_fCurrTotalSpin = 0f;
+				m_fCurrSideSpin = 0f;
+				m_fCurrBackSpin = 0f;
 			}
 			// Re-renders both texts from the cached m_fCurr values, so this call must come after
 			// the Set calls that store them.
@@ -389,19 +397,20 @@ namespace MiveZa.UI.Reports.ClubScreen
 			bool isSideBackSpin = ServiceLocator.Instance.UnitDisplaySettings.SelectedSpinDisplay == SpinDisplay.SideBack;
 			PerformanceShot averageShotForClubView = ClubReportScreen.GetAverageShotForClubView(shotGroup.Shots);
 			// Replaces BallData with an object where only side and total spin are averaged; any
-			// other ball fields keep their defaults. Average throws on an empty Shots list.
+			// other ball fields keep their defaults. Shots without BallData are skipped.
 			averageShotForClubView.BallData = new BallData
 			{
-				SideSpin_RPM = shotGroup.Shots.Average((PerformanceShot x) => x.BallData.SideSpin_RPM),
-				TotalSpin_RPM = shotGroup.Shots.Average((PerformanceShot x) => x.BallData.TotalSpin_RPM)
+				SideSpin_RPM = shotGroup.Shots.Where((PerformanceShot x) => x.BallData != null).Select((PerformanceShot x) => x.BallData.SideSpin_RPM).DefaultIfEmpty().Average(),
+				TotalSpin_RPM = shotGroup.Shots.Where((PerformanceShot x) => x.BallData != null).Select((PerformanceShot x) => x.BallData.TotalSpin_RPM).DefaultIfEmpty().Average()
 			};
 			ViewDataFactory viewDataFactory = ServiceLocator.Instance.ViewDataFactory;
 			float sideSpinRPM = viewDataFactory.GetDataInfoFromGroup(shotGroup, ShotParameter.SideSpin, CalculationType.Average).GetValue();
 			float fAngDegs = viewDataFactory.GetDataInfoFromGroup(shotGroup, ShotParameter.SpinAxis, CalculationType.Average).GetValue();
 			SetSpinAxisAngle(fAngDegs, isSideBackSpin, sideSpinRPM);
-			// Total spin always comes from this averaged BallData and back spin is passed as 0, so
-			// in side/back mode the back spin slot shows "0".
-			SetTotalSpinRPM(averageShotForClubView.BallData.TotalSpin_RPM, isSideBackSpin, 0f);
+			// Total spin always comes from this averaged BallData and back spin is the group
+			// average.
+			float backSpinRPM = viewDataFactory.GetDataInfoFromGroup(shotGroup, ShotParameter.BackSpin, CalculationType.Average).GetValue();
+			SetTotalSpinRPM(averageShotForClubView.BallData.TotalSpin_RPM, isSideBackSpin, backSpinRPM);
 		}
 	}
 }
