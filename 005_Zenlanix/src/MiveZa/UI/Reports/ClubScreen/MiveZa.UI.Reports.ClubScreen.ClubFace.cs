@@ -70,7 +70,7 @@ namespace MiveZa.UI.Reports.ClubScreen
 		public float GetScaleDifference()
 		{
 			// Ratio of current width to design width. For example, a rect 200 wide over a design
-			// width of 100 gives 2, so 10 mm maps to 20 local units.
+			// width of 100 gives 2, so 10 polygon units map to 20 local units.
 			return m_MyRectTransform.rect.width / m_WidthOfRectWhenPolygonWasDefined;
 		}
 
@@ -86,7 +86,7 @@ namespace MiveZa.UI.Reports.ClubScreen
 
 		private IEnumerator PositionImpactPointCoroutine(Image xMarker, float fHorizMM, float fVertMM, bool isUsedForHeatmap)
 		{
-			Vector2 xRealWorldPos = new Vector2(fHorizMM, fVertMM);
+			Vector2 xRealWorldPos = new Vector2(fHorizMM, fVertMM) * (m_WidthOfRectWhenPolygonWasDefined / m_RealLifeWidthOfClubFaceInMM);
 			// Delayed, presumably so layout has sized the rect before it is read; the marker moves
 			// 0.1 s after the call.
 			yield return new WaitForSeconds(PositionDelay);
