@@ -58,7 +58,7 @@ public class MultiMonitorDragComponent : DragComponent
         if (Camera.main != null)
         {
             Vector3 pos = Camera.main.ScreenToWorldPoint(mousePos) + _dragOffset;
-            _hoverObject.transform.localPosition = -pos;
+            _hoverObject.transform.position = pos;
         }
     }
 
