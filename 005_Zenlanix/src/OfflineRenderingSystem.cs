@@ -99,7 +99,7 @@ public class OfflineRenderingSystem : RenderingSystem, IShotAnalysis
         // completing.
         Observable.Create<Unit>(observer =>
         {
-            _sessionDataSource.OnShotGroupsForComparisonObservable.Subscribe(comparison =>
+            IDisposable inner = _sessionDataSource.OnShotGroupsForComparisonObservable.Subscribe(comparison =>
             {
                 if (comparison?.ShotGroups == null)
                 {
@@ -108,8 +108,8 @@ public class OfflineRenderingSystem : RenderingSystem, IShotAnalysis
                 HandleComparisonOfShotGroups(comparison);
                 observer.OnCompleted();
             });
-            return Disposable.Empty;
-        }).Subscribe();
+            return inner;
+        }).Subscribe().AddTo(this);
 
     }
 
@@ -131,6 +131,14 @@ public class OfflineRenderingSystem : RenderingSystem, IShotAnalysis
         EventManager.Instance.GetEvent<OnShotTaken>().objectEvent -= WaitForSpin;
         EventManager.Instance.GetEvent<OnShotSpinProcessed>().objectEvent -= HandleSpin;
         EventManager.Instance.GetEvent<OnResetViewportPositionEvent>().floatEvent -= SetOfflineSize;
+    }
+
+    private void OnDestroy()
+    {
+        if (unitModel != null)
+        {
+            unitModel.NotifyUnitSystemChange -= RespondToUnitChange;
+        }
     }
 
     public override void HandleComparisonOfShotGroups(
