@@ -183,9 +183,9 @@ public class ParameterToggleComponent : MonoBehaviour
             string paramValue = dataInfo.DisplayValue();
             double rawValue = dataInfo.GetValue();
 
-            // Matches the localized name against fixed English strings, so the special formats
-            // apply only when the localized text equals them.
-            switch (paramName)
+            // Matches the untranslated parameter name against fixed strings, so the special
+            // formats apply in every language.
+            switch (dataInfo.GetName())
             {
                 case Offline:
                     var rounded = Math.Round(rawValue, 1);
@@ -205,10 +205,16 @@ public class ParameterToggleComponent : MonoBehaviour
                     break;
             }
 
-            label.text = paramName;
-            // Assumes unitLabel exists whenever valueLabel does; otherwise the exception is caught
-            // and only an error is logged.
-            unitLabel.text = paramUnit;
+            // Without a separate unit label the name and unit combine as "Name (unit)".
+            if (unitLabel != null)
+            {
+                label.text = paramName;
+                unitLabel.text = paramUnit;
+            }
+            else
+            {
+                label.text = paramName + " (" + paramUnit + ")";
+            }
             valueLabel.text = paramValue;
         }
         catch (Exception)
