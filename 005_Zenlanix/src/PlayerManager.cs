@@ -9,10 +9,9 @@ public class PlayerManager {
     }
 
     /// <summary>
-    /// Instance method on a private-constructor class, so it can only be reached from inside this
-    /// class.
+    /// Static accessor for the single shared instance, created on first use.
     /// </summary>
-    public PlayerManager Instance() {
+    public static PlayerManager Instance() {
         if (instance == null) {
             instance = new PlayerManager();
         }
