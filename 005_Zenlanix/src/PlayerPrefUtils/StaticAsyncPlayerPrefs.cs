@@ -71,7 +71,7 @@ namespace PlayerPrefUtils
                 TaskCompletionSource<int> tcs = new TaskCompletionSource<int>();
                 UnityMainThreadDispatcher.Instance().Enqueue(() =>
                 {
-                    int result = PlayerPrefs.GetInt(key);
+                    int result = PlayerPrefs.GetInt(key, defaultValue);
                     tcs.SetResult(result);
                 });
 
@@ -163,6 +163,10 @@ namespace PlayerPrefUtils
                     {
                         tcs.SetResult(PlayerPrefs.HasKey(key));
                     });
+                }
+                else
+                {
+                    throw;
                 }
 
                 result = tcs.Task.Result;
