@@ -60,6 +60,7 @@ public class PrefabControllerBase : UITKControllerBase
         {
             if (_uiDocument != null)
             {
+                _uiDocument.rootVisualElement.style.display = DisplayStyle.Flex;
                 _uiDocument.rootVisualElement.FadeToAndSetInteractive(1f, true, ref _tween);
             }
             else
@@ -77,7 +78,14 @@ public class PrefabControllerBase : UITKControllerBase
             return;
         }
 
-        // A non-faded show ignores the UI document and goes straight to the CanvasGroup.
+        // A non-faded show displays the UI document if present, otherwise the CanvasGroup.
+        if (_uiDocument != null)
+        {
+            _uiDocument.rootVisualElement.style.display = DisplayStyle.Flex;
+            _uiDocument.rootVisualElement.style.opacity = 1f;
+            return;
+        }
+
         _canvasGroup.ShowAndActivate();
     }
 
@@ -100,6 +108,12 @@ public class PrefabControllerBase : UITKControllerBase
                 _onCanvasFadeCompleteSubject.OnNext(Unit.Default);
                 _tween = null;
             });
+            return;
+        }
+
+        if (_uiDocument != null)
+        {
+            _uiDocument.rootVisualElement.style.display = DisplayStyle.None;
             return;
         }
 
