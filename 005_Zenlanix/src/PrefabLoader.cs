@@ -18,8 +18,8 @@ public class PrefabLoader
     private readonly Dictionary<string, PrefabCoordinatorBase> _popupList = new Dictionary<string, PrefabCoordinatorBase>();
     private readonly CanvasManagement.CanvasCoordinator _canvasCoordinator;
     /// <summary>
-    /// Keys are taken from the open pop-up count at the moment each one is added, so the highest
-    /// key is the most recent stacked pop-up.
+    /// Each new key is one above the current highest key, so the highest key is the most recent
+    /// stacked pop-up.
     /// </summary>
     private readonly SortedList<int, string> _popupStackList = new SortedList<int, string>();
     private readonly PrefabLoaderFactory _prefabLoaderFactory;
@@ -63,14 +63,13 @@ public class PrefabLoader
 
     public IObservable<T> LoadPopupAsObservable<T>(PrefabModelBase model)
     {
-        // An already open pop-up is handed back again instead of being created a second time;
-        // Convert.ChangeType throws if the coordinator can't be converted to T.
+        // An already open pop-up is handed back again instead of being created a second time.
         if (_popupList.TryGetValue(model.Prefab, out var coordinator))
         {
             Debug.Log(("Popup already exists: " + model.Prefab).AsWarning());
             return Observable.Create<T>(observer =>
             {
-                observer.OnNext((T) Convert.ChangeType(coordinator, typeof(T)));
+                observer.OnNext((T) (object) coordinator);
                 observer.OnCompleted();
                 return Disposable.Empty;
             });
@@ -96,9 +95,9 @@ public class PrefabLoader
             {
                 if (model.AddToViewStack)
                 {
-                    // Add throws if the key already exists, which can happen when the open count
-                    // drops after an unload and then reaches a key still held by a stacked entry.
-                    _popupStackList.Add(_popupList.Count, model.Prefab);
+                    // The new key is placed above the highest key still on the stack.
+                    var stackKey = _popupStackList.Count == 0 ? 0 : _popupStackList.Keys[_popupStackList.Count - 1] + 1;
+                    _popupStackList.Add(stackKey, model.Prefab);
                 }
                 
                 var instanceReference = coordinatorInstance as PrefabCoordinatorBase;
@@ -143,9 +142,15 @@ public class PrefabLoader
             {
                 prefabCoordinator.Close();
                 _popupList.Remove(popup);
-                // Runs before the stack entry is removed, so CurrentPrefab can still name the
-                // pop-up being closed; in that case it is missing from _popupList and the overlay
-                // gets hidden.
+                if (_popupStackList.ContainsValue(popup))
+                {
+                    var key = _popupStackList.First(x => x.Value == popup).Key;
+
+                    Logger.Log(("removing from stack list: " + popup).AsWarning());
+                    _popupStackList.Remove(key);
+                }
+
+                // Runs after the stack entry is removed, so CurrentPrefab names the pop-up now on top.
                 if (CurrentPrefab != null)
                 {
                     _backgroundController.SetVisibility(CurrentPrefab.Model, CurrentPrefab.CanvasSortingLayer);
@@ -154,17 +159,6 @@ public class PrefabLoader
                 {
                     _backgroundController.Hide();    
                 }
-
-                
-                if (!_popupStackList.ContainsValue(popup))
-                {
-                    return;
-                }
-                var key = _popupStackList.First(x => x.Value == popup).Key;
-                
-                Logger.Log(("removing from stack list: " + popup).AsWarning());
-                _popupStackList.Remove(key);
-                
             }
             
         }
@@ -179,7 +173,7 @@ public class PrefabLoader
     private void OnPopupManageCanvasReceived(Canvas canvas) { _popupCanvas = canvas; }
 
     /// <summary>
-    /// Instantiates the prefab under the given parent, runs Setup with the model, then converts the
+    /// Instantiates the prefab under the given parent, runs Setup with the model, then casts the
     /// coordinator to T.
     /// </summary>
     public IObservable<T> CreatePrefabWithCoordinator<T>(PrefabModelBase model, Transform _popupParent)
@@ -188,7 +182,7 @@ public class PrefabLoader
                                    .Select(popupCoordinatorBase =>
                                    {
                                        popupCoordinatorBase.Setup(model);
-                                       return (T) Convert.ChangeType(popupCoordinatorBase, typeof(T));
+                                       return (T) (object) popupCoordinatorBase;
                                    });
     }
 }
