@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class RandomShotConfiguration
@@ -42,7 +43,7 @@ public class RandomShotConfiguration
         // changed last name driver to a short version
         columnHeaders[columnHeaders.Length - 1] = DriverName; 
         // foreach row pair: a value row followed by its range row
-        for(int club = 1; club < textFileRows.Length; club+=2)
+        for(int club = 1; club + 1 < textFileRows.Length; club+=2)
         {
             string[] clubArray = textFileRows[club].Split(','),
                 clubRange = textFileRows[club + 1].Split(',');
@@ -52,8 +53,8 @@ public class RandomShotConfiguration
             {
                 var propertyName = columnHeaders[parameter];
                 // A cell that fails to parse becomes 0.
-                float.TryParse(clubArray[parameter], out float min);
-                float.TryParse(clubRange[parameter], out float max);
+                float.TryParse(clubArray[parameter], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out float min);
+                float.TryParse(clubRange[parameter], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out float max);
                 
                 // The outer key is the column header and the inner key is the row's first cell.
                 AddToDictionary(propertyName, clubName, min, max);
