@@ -201,8 +201,11 @@ public class SessionLoadingScrollRectController : MonoBehaviour, LoopScrollPrefa
 						async (task) =>
 						{
 							// The continuation runs only after the task has finished, so Wait
-							// returns at once, or throws the stored exception if the task faulted.
-							task.Wait();
+							// returns at once; a faulted task is left to the check below.
+							if (!task.IsFaulted)
+							{
+								task.Wait();
+							}
 						
 							if (task.IsFaulted)
 							{
