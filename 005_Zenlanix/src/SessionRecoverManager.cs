@@ -110,7 +110,7 @@ public class SessionRecoverManager : Injectable
                 }
                 Logger.Log(2, "Session Recovery: session recovered...");
                 if(sessionRoutine.ShotGroups.Count > 0)
-                    RecoverSessionData(sessionRoutine);
+                    await RecoverSessionData(sessionRoutine);
                 SetUI();
                 Logger.Log(3, "Session Recovery: set UI...");
                 FinishRecovery(sessionRoutine);
@@ -141,7 +141,7 @@ public class SessionRecoverManager : Injectable
                 }
                 Logger.Log(1, "Session Resume: session found...");               
                 if (sessionRoutine.ShotGroups.Count > 0)
-                    RecoverSessionData(sessionRoutine);
+                    await RecoverSessionData(sessionRoutine);
                 SetUI();
                 Logger.Log(2, "Session Recovery: set UI...");
                 FinishRecovery(sessionRoutine);
