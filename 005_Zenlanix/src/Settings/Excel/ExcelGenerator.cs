@@ -165,6 +165,10 @@ namespace Settings.Excel
 								await _textWriter.WriteLineAsync($" ");
 								await _textWriter.WriteLineAsync($" ");
 							}	
+							else
+							{
+								await _textWriter.WriteLineAsync($" ");
+							}
 						
 						}	
 					}
