@@ -145,11 +145,13 @@ namespace Settings.Room
                 inputFieldWhole.text = texts.Split(',')[0];
                 try
                 {
-                    // Decimals of two characters or fewer are not copied; a value with no second
+                    // Decimals longer than two characters are cut to two; a value with no second
                     // part lands in the catch, which clears the decimal field.
                     var decimals = texts.Split(',')[1];
                     if (decimals.Length > 2)
                         inputFieldDecimal.text = decimals.Substring(0, 2);
+                    else if (decimals.Length > 0)
+                        inputFieldDecimal.text = decimals;
                 }
                 catch
                 {
