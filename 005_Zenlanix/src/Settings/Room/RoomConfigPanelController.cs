@@ -68,8 +68,8 @@ namespace Settings.Room
         private const int CmIn1Meter = 100;
         private const float RefreshDelaySeconds = 0.2f;
         /// <summary>
-        /// Every displayed or entered value is clamped to 0..999, so negative offsets and angles
-        /// cannot be entered or shown as negative.
+        /// Displayed and entered values are clamped to 0..999, except the X offset and azimuth,
+        /// which may go down to -999.
         /// </summary>
         private const int ClampMin = 0;
         private const int ClampMax = 999;
@@ -171,6 +171,9 @@ namespace Settings.Room
         }
 
         private void SaveDevice(DeviceType type) => PlayerPrefs.SetInt(SaveKey, (int)type);
+
+        private static float GetClampMin(InputType type) =>
+            type == InputType.DX || type == InputType.Azimuth ? -ClampMax : ClampMin;
 
         private DeviceType GetLastDevice()
         {
@@ -347,7 +350,7 @@ namespace Settings.Room
                 _value = FSXMath.UnitConversion.IN2M((float)_value);
             }
 
-            _value = Mathf.Clamp((float)_value, ClampMin, ClampMax);
+            _value = Mathf.Clamp((float)_value, GetClampMin(input.Type), ClampMax);
 
             switch (input.Type)
             {
@@ -393,6 +396,8 @@ namespace Settings.Room
             // foot.
             double.TryParse(input.InputWhole.text ?? "", out var feetValue);
             double.TryParse(input.InputDecimal.text ?? "", out var inchValue);
+            // A negative value carries its sign on the whole field only.
+            if ((input.InputWhole.text ?? "").StartsWith("-")) inchValue = -inchValue;
             var footToInch = feetValue * InchToFoot;
 
             // The += only produces the sum. For example, 5 ft and 6 in give "66".
@@ -404,6 +409,7 @@ namespace Settings.Room
             // The second field holds whole centimeters. For example, 1 and 50 give 1.5 m.
             double.TryParse(input.InputWhole.text ?? "", out var meterValue);
             double.TryParse(input.InputDecimal.text ?? "", out var centimeterValue);
+            if ((input.InputWhole.text ?? "").StartsWith("-")) centimeterValue = -centimeterValue;
 
             return $"{meterValue + centimeterValue / CmIn1Meter}";
         }
@@ -478,22 +484,23 @@ namespace Settings.Room
                         break;
                 }
 
-                _value = Mathf.Clamp((float)_value, ClampMin, ClampMax);
+                _value = Mathf.Clamp((float)_value, GetClampMin(input.Type), ClampMax);
                 _value = Math.Round(_value, RoundDigitAmount);
 
                 switch (_unitType)
                 {
                     case UnitType.Meters:
                         var meters = _value;
-                        meters = Mathf.Clamp((float)meters, ClampMin, ClampMax);
+                        meters = Mathf.Clamp((float)meters, GetClampMin(input.Type), ClampMax);
                         meters = Math.Round(meters, RoundDigitAmount);
                         try
                         {
-                            double floor = Math.Floor(meters);
-                            // For example, 2.35 m gives floor 2 and 0.35 * 100, which is 35 cm.
+                            double floor = Math.Floor(Math.Abs(meters));
+                            // For example, 2.35 m gives floor 2 and 0.35 * 100, which is 35 cm;
+                            // -2.35 m shows as -2 and 35 cm.
                             // Floating-point error can show a value such as 35.00000000000001.
-                            double centerMeter = Math.Round(meters - floor, RoundDigitAmount) * CmIn1Meter;
-                            input.InputWhole.text = $"{floor}";
+                            double centerMeter = Math.Round(Math.Abs(meters) - floor, RoundDigitAmount) * CmIn1Meter;
+                            input.InputWhole.text = (meters < 0 ? "-" : "") + $"{floor}";
                             input.InputDecimal.text = $"{centerMeter}";
                         }
                         catch (Exception e)
@@ -507,7 +514,7 @@ namespace Settings.Room
                         break;
                     case UnitType.Feet:
                         var feet = _value;
-                        feet = Mathf.Clamp((float)feet, ClampMin, ClampMax);
+                        feet = Mathf.Clamp((float)feet, GetClampMin(input.Type), ClampMax);
                         feet = Math.Round(feet, RoundDigitAmount);
                         try
                         {
@@ -539,9 +546,9 @@ namespace Settings.Room
             // Rounds to whole inches first, so feet and inches can never show 12 inches. For
             // example, 1.68 m is about 66 in, which shows as 5 ft 6 in.
             double inch = Math.Round(FSXMath.UnitConversion.M2IN((float)meters));
-            double wholeFoot = Math.Floor(inch / InchToFoot);
-            double inchModFoot = inch - (wholeFoot * InchToFoot);
-            footString = $"{wholeFoot}";
+            double wholeFoot = Math.Floor(Math.Abs(inch) / InchToFoot);
+            double inchModFoot = Math.Abs(inch) - (wholeFoot * InchToFoot);
+            footString = (inch < 0 ? "-" : "") + $"{wholeFoot}";
             inchString = $"{inchModFoot}";
         }
     }
