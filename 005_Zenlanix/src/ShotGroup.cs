@@ -321,7 +321,7 @@ public class ShotGroup : IGroupData<PerformanceShot>, IChildData, System.Compone
     public Color32 HexToColor(string hexColor)
     {
         Color color = default(Color);
-        UnityMainThreadDispatcher.Instance().Enqueue(() => ColorUtility.TryParseHtmlString(hexColor, out color));
+        ColorUtility.TryParseHtmlString(hexColor, out color);
         return color;
     }
     
