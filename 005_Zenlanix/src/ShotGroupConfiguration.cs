@@ -116,8 +116,7 @@ public class ShotGroupConfiguration : IShotGroupConfiguration
 	}
 
 	/// <summary>
-	/// Unlike SetConfiguration, this keeps the target mode fields, but CarryTargetMode is not
-	/// copied.
+	/// Unlike SetConfiguration, this keeps the target mode fields.
 	/// </summary>
 	public ShotGroupConfiguration.Configuration ConfigFromShot(ShotGroup shotGroup)
 	{
@@ -135,14 +134,14 @@ public class ShotGroupConfiguration : IShotGroupConfiguration
 			TargetMinDistance = shotGroup.TargetMinDistance,
 			TargetMaxDistance = shotGroup.TargetMaxDistance,
 			IsStaticTargetMode = shotGroup.IsStaticTargetMode,
+			CarryTargetMode = shotGroup.CarryTargetMode,
 			TargetModeRadius = shotGroup.TargetModeRadius,
 			TargetModeRadiusPercentage = shotGroup.TargetModeRadiusPercentage
 		};
 	}
 
 	/// <summary>
-	/// TargetModeRadiusPercentage is not set here, so it is lost when converting a configuration
-	/// back into a ShotGroup.
+	/// Copies the configuration, including the target mode fields, back into a ShotGroup.
 	/// </summary>
 	public ShotGroup ShotFromConfig(ShotGroupConfiguration.Configuration config)
 	{
@@ -161,7 +160,8 @@ public class ShotGroupConfiguration : IShotGroupConfiguration
 			TargetPosition = config.TargetPosition,
 			TargetMinDistance = config.TargetMinDistance,
 			TargetMaxDistance = config.TargetMaxDistance,
-			TargetModeRadius = config.TargetModeRadius
+			TargetModeRadius = config.TargetModeRadius,
+			TargetModeRadiusPercentage = config.TargetModeRadiusPercentage
 		};
 	}
 
