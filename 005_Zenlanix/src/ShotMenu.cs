@@ -106,9 +106,10 @@ public class ShotMenu : MonoBehaviour
         }
         else
         {
-            // Captures the static field, so the shot deleted is whichever is current when the
-            // confirmation is accepted.
-            OnClickDelete = () => { _dataSystemFacade.DeleteShot(CurrentlyEditedShot, false); };
+            // Captures the shot that is current now, so the shot deleted is the one shown in the
+            // confirmation.
+            PerformanceShot shotToDelete = CurrentlyEditedShot;
+            OnClickDelete = () => { _dataSystemFacade.DeleteShot(shotToDelete, false); };
         }
 
         string body = "";
