@@ -164,8 +164,8 @@ public class ShotNodeToggleComponent : MonoBehaviour
 
     private void SetColor()
     {
-        ApplyColorWithAlpha(isOnImage, ServiceLocator.Instance.ColorChangeController.GetColor<DefaultLayoutPage>(ContentTypes.activeEyeSelected));
-        ApplyColorWithAlpha(isSelectedImage, ServiceLocator.Instance.ColorChangeController.GetColor<DefaultLayoutPage>(ContentTypes.activeEyeUnselected));
+        ApplyColorWithAlpha(isOnImage, ServiceLocator.Instance.ColorChangeController.GetColor<DefaultLayoutPage>(ContentTypes.activeEyeUnselected));
+        ApplyColorWithAlpha(isSelectedImage, ServiceLocator.Instance.ColorChangeController.GetColor<DefaultLayoutPage>(ContentTypes.activeEyeSelected));
         ApplyColorWithAlpha(isDisabledImage, ServiceLocator.Instance.ColorChangeController.GetColor<DefaultLayoutPage>(ContentTypes.unactiveEyeUnselected));
         ApplyColorWithAlpha(isDisabledSelectedImage, ServiceLocator.Instance.ColorChangeController.GetColor<DefaultLayoutPage>(ContentTypes.unactiveEyeSelected));
     }
