@@ -66,6 +66,7 @@ public class ShotTreeLayoutDragComponent : LayoutDragComponent, ILeftMenuLayoutA
         try
         {
             EventManager.Instance.GetEvent<MaximizeSidebarAfterSfe>().simpleEvent -= ShowSideBar;
+            EventManager.Instance.GetEvent<OnResizeDataTileStripEvent>().boolEvent -= HideShowShotTree;
         }
         catch (Exception e)
         {
