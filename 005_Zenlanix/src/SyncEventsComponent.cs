@@ -125,7 +125,7 @@ public class SyncEventsComponent : MonoBehaviour, ISynchronizable
             }
         }
 
-        SynchronizeDynamic(syncWithThis);
+        SynchronizeDynamic(siblingSyncComponent ? siblingSyncComponent : syncWithThis);
 
         // Only the lists are cleared. Listeners already attached to the elements stay in place.
         yield return new WaitForFixedUpdate();
