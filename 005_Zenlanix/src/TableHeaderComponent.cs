@@ -111,6 +111,10 @@ public class TableHeaderComponent : MonoBehaviour
             {
                 unitText.SetDefaultText(unitValue);
             }
+            else
+            {
+                itemComponent.SetUnitValue(unitValue);
+            }
         }
     }
 
