@@ -30,6 +30,8 @@ public class TableLoadedSessionsPathTreeController : NodeController
 
     private bool constructingTree;
 
+    private Task _constructTreeTask;
+
     public ShotParameterEventSetter ShotTreeEvents;
 
     DataSystemFacade _dataSystemFacade;
@@ -71,7 +73,7 @@ public class TableLoadedSessionsPathTreeController : NodeController
         ServiceLocator.Instance.SessionCoordinatorLoadingController.OnSessionLoaded += HandleSessionLoaded;
         ServiceLocator.Instance.SessionCoordinatorLoadingController.OnSessionUnloaded += HandleSessionUnloaded;
 
-        ConstructTreeAsync().ConfigureAwait(false);
+        _constructTreeTask = ConstructTreeAsync();
     }
 
     private void OnDisable()
@@ -92,16 +94,22 @@ public class TableLoadedSessionsPathTreeController : NodeController
         ConstructTree(sessions);
     }
 
-    private void HandleSessionLoaded(PerformanceSession session)
+    private async void HandleSessionLoaded(PerformanceSession session)
     {
         if (session == null)
             return;
 
+        if (tree == null && _constructTreeTask != null)
+            await _constructTreeTask;
+
         AddSessionToTree(session, true);
     }
 
-    private void HandleSessionUnloaded(PerformanceSession session)
+    private async void HandleSessionUnloaded(PerformanceSession session)
     {
+        if (tree == null && _constructTreeTask != null)
+            await _constructTreeTask;
+
         RemoveSessionFromTree(session, true);
     }
 
@@ -161,11 +169,11 @@ public class TableLoadedSessionsPathTreeController : NodeController
         }
 
         tree = new PathTreeViewModel(transformChildContainer);
+        _loadedSessions.Clear();
 
         Initialize(tree.Root, transformChildContainer, new EventContainer(tree.Root, ShotTreeEvents));
 
-        // _loadedSessions is not cleared on rebuild, so sessions whose ids it already holds get no
-        // new node in the new tree.
+        // _loadedSessions is cleared on rebuild, so every session gets a node in the new tree.
         foreach (var session in sessions)
         {
             AddSessionToTree(session);
