@@ -43,7 +43,7 @@ public class TablePathTreeController : NodeController
         _dataSystemFacade = dataSystemFacade;
         
         // Repository notifications go through the same insert path as facade events, so a group
-        // may arrive twice; nothing here filters duplicates.
+        // may arrive twice; InsertShotGroup skips groups already in the tree.
         sessionRepoDataSource.OnAddShotGroupToSessionObservable.Subscribe(NewShotGroupCreated).AddTo(this);
     }
     
@@ -264,6 +264,10 @@ public class TablePathTreeController : NodeController
     
     private void InsertShotGroup(ShotGroup group)
     {
+        if (tree.Root.FindChild(group) != null)
+        {
+            return;
+        }
         var tableClubGroup = new TableClubGroupNodeViewModel(tree.Root, childNodeGameObjectFactory, group, tableParameters);
         tableClubGroup.SetTableHorizontalScrollbar(_tableView.GetHorizontalScrollbar());
         tableClubGroup.SetTableParentScrollRect(_parentScrollRect);
