@@ -53,8 +53,8 @@ public class TagContainerComponent : MonoBehaviour
     }
 
     /// <summary>
-    /// Places chips in list order; index only grows, so a chip never returns to an earlier row. The
-    /// list needs one more row than there are wraps, or indexing runs past its end.
+    /// Places chips in list order; index only grows, so a chip never returns to an earlier row. Once
+    /// the last row is reached, any further chips stay in that row.
     /// </summary>
     private void AddElements()
     {
@@ -72,7 +72,7 @@ public class TagContainerComponent : MonoBehaviour
             tagElementButton.GetComponent<RectTransform>().ForceUpdateRectTransforms();
 
 
-            if (tagElementButton.RightSide.position.x > _rightCornter.position.x)
+            if (index + 1 < _horizontalLoyauts.Count && tagElementButton.RightSide.position.x > _rightCornter.position.x)
             {
                 // The chip leaves the full row and the layout is rebuilt before it moves, so that
                 // row shrinks back first.
