@@ -166,7 +166,7 @@ public class TagMenuDragComponent : DragComponent,
 
     private void SelectTile(bool select)
     {
-        selectedTileBlockerPanel.SetActive(true);
+        selectedTileBlockerPanel.SetActive(select);
     }
 
     private void RemoveParameter()
