@@ -162,13 +162,13 @@ public class TagsPanelController : MonoBehaviour
     {
         CheckPanelsCount(tagConstructionElement.Count);
         
-        // Counts only groups with tags, but enables the first count tabs by index; with 3 groups
-        // where only the last has tags, tab 0 is shown and tab 2 hidden.
-        var count = tagConstructionElement.Where(x => x.Tags != null && x.Tags.Count > 0).ToList().Count;
+        // Spare tabs beyond the list are hidden; each used tab is shown only if its group has tags.
+        var count = tagConstructionElement.Count;
         SetEnabledPanels(count);
         
         for (var i = 0; i < tagConstructionElement.Count; i++)
         {
+            _tabs[i].SetActive(tagConstructionElement[i].Tags != null && tagConstructionElement[i].Tags.Count > 0);
             _tabs[i].UpdateTags(tagConstructionElement[i], _toggleGroup);
         }
     }
