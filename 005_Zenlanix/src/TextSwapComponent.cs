@@ -20,6 +20,8 @@ public class TextSwapComponent : MonoBehaviour
     [SerializeField]
     bool _initInRuntime;
 
+    private string _appliedText;
+
 
     void Awake()
     {
@@ -62,7 +64,7 @@ public class TextSwapComponent : MonoBehaviour
     public void RespondToLanguageChange(string language)
     {
         // Re-reads the current text as the key, so text set at runtime is what gets translated.
-        if (_initInRuntime)
+        if (_initInRuntime && textToSwap.text != _appliedText)
         {
             defaultText = textToSwap.text;
         }
@@ -87,6 +89,7 @@ public class TextSwapComponent : MonoBehaviour
         {
             textToSwap?.SetText(startSymbol + parsedText + endSymbol);
         }
+        _appliedText = textToSwap != null ? textToSwap.text : null;
     }
 
     public void SetDefaultText(string str)
