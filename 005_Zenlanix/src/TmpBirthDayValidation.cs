@@ -90,13 +90,13 @@ public class TmpBirthDayValidation : MonoBehaviour
             {
                 var day = SetDays(splittedString[0]);
                 var month = SetMonth(splittedString[1]);
-                dateString = day + month + "/" + splittedString[2];
+                dateString = day + month.TrimEnd('/') + "/" + splittedString[2];
             }
             else
             {
                 var day = SetDays(splittedString[0]);
                 var month = SetMonth(splittedString[1]);
-                dateString = day + month + "/" + splittedString[3];
+                dateString = day + month.TrimEnd('/') + "/" + splittedString[3];
             }
             input.text = dateString;
         }
