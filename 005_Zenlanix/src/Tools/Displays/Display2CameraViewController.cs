@@ -53,6 +53,11 @@ namespace Tools.Displays
         {
             var width = Screen.width;
             var height = Screen.height;
+            if (_renderTexture != null)
+            {
+                _renderTexture.Release();
+                Destroy(_renderTexture);
+            }
             _renderTexture = new RenderTexture(width, height,RenderTextureDepth);
             _renderTexture.Create();
             _camera.targetTexture = _renderTexture;
