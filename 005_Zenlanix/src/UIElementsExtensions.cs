@@ -390,7 +390,7 @@ public static class UIElementsExtensions
                 // A click exactly on the midpoint counts as BottomOrLeft, because the test is a
                 // strict less-than.
                 _subject.OnNext(
-                    IsPointAboveMidpoint(container.localBound, localPosition)
+                    IsPointAboveMidpoint(new Rect(Vector2.zero, container.layout.size), localPosition)
                         ? ClickPosition.TopOrRight
                         : ClickPosition.BottomOrLeft
                 );
@@ -726,8 +726,14 @@ public static class UIElementsExtensions
 
     public static void SetPosition(this VisualElement container, Vector2 position, bool worldSpace = false)
     {
-        // The worldSpace flag is not used. The given values are always written as inline left and
-        // top in pixels.
+        // The given values are written as inline left and top in pixels. In world space, the
+        // position is first turned into the matching left and top offsets.
+        if (worldSpace)
+        {
+            Vector2 current = container.parent.WorldToLocal(container.LocalToWorld(Vector2.zero));
+            position = container.Position() + container.parent.WorldToLocal(position) - current;
+        }
+
         container.style.left = position.x;
         container.style.top = position.y;
     }
@@ -971,9 +977,9 @@ public static class UIElementsExtensions
         // ratio of min(2, 5) = 2, so the scale is multiplied by 1.8.
         fontScale *= ratio * fontPadding;
 
-        if (float.IsNaN(fontScale))
+        if (float.IsNaN(fontScale) || float.IsInfinity(fontScale))
         {
-            // NaN resets the scale to 1 and leaves the font size untouched.
+            // NaN or Infinity resets the scale to 1 and leaves the font size untouched.
             return 1;
         }
 
@@ -1154,19 +1160,20 @@ public static class UIElementsExtensions
             tweener.Pause();
         }
 
+        var keepX = moveTo.x == -1;
+        var keepY = moveTo.y == -1;
         tweener = DOTween.To(
                 () => container.Position(), // Which value are we modifying
                 position =>
                 {
-                    // The -1 check applies to the interpolated values, not to the target. An axis
-                    // passes through -1 only by chance, so passing -1 does not reliably keep an
-                    // axis still.
-                    if (position.x != -1)
+                    // The -1 check applies to the target, so an axis passed as -1 is never written
+                    // and stays put.
+                    if (!keepX)
                     {
                         container.style.left = position.x;
                     }
 
-                    if (position.y != -1)
+                    if (!keepY)
                     {
                         container.style.top = position.y;
                     }
