@@ -76,12 +76,13 @@ public class UIEndpointRender : Graphic
             degreeVariable += degreePerVariable;
         }
 
-        // Fans from vertex 0 and from vertex 36 fill both discs, with reversed winding on the
-        // inner one; the two circles are not joined by any triangle.
-        for (int i = 1; i < verticesInCircle - 1; i++)
+        // Two triangles per segment join each outer vertex pair to the matching inner pair,
+        // so only the band between the two circles is filled.
+        for (int i = 0; i < verticesInCircle; i++)
         {
-            vh.AddTriangle(0, i, i + 1);
-            vh.AddTriangle(verticesInCircle, verticesInCircle + i + 1, verticesInCircle + i);
+            int next = (i + 1) % verticesInCircle;
+            vh.AddTriangle(i, next, verticesInCircle + i);
+            vh.AddTriangle(next, verticesInCircle + next, verticesInCircle + i);
         }
     }
 
