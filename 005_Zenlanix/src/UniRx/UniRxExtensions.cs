@@ -47,14 +47,13 @@ namespace UniRx
         /// </summary>
         public static IObservable<T> WaitForSeconds<T>(this IObservable<T> observable, double seconds)
         {
-            T value = default;
             return observable
                 .SelectMany(x =>
                 {
-                    value = x;
-                    return Observable.Timer(TimeSpan.FromSeconds(seconds));
-                })
-                .Select(_ => value);
+                    T value = x;
+                    return Observable.Timer(TimeSpan.FromSeconds(seconds))
+                        .Select(_ => value);
+                });
         }
 
         /// <summary>
