@@ -49,9 +49,6 @@ public class UnitDisplayController : ResettableSetting
     void OnValidate()
     {
         this.CheckForSerializeFieldNulls();
-
-        // Runs on every editor validation as well, so the listener can be added more than once.
-        _togglePolarity.onValueChanged.AddListener(TogglePolarity);
     }
 
     void Awake()
@@ -104,6 +101,7 @@ public class UnitDisplayController : ResettableSetting
         _buttonMPH.onClick.AddListener(OnMPHButtonClick);
         _buttonKPH.onClick.AddListener(OnKPHButtonClick);
         _buttonMS.onClick.AddListener(OnMSButtonClick);
+        _togglePolarity.onValueChanged.AddListener(TogglePolarity);
     }
 
     private void UnsubscribeButtonListeners()
