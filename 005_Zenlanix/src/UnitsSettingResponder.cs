@@ -116,7 +116,7 @@ public class UnitsSettingResponder : MonoBehaviour
 
     protected virtual void RespondToDistanceUnitSystem(UnitSystem system)
     {
-        savedDistanceUnits = system;
+        savedDistanceUnits = display.SelectedDistanceUnits;
     }
 
     /// <summary>
