@@ -22,7 +22,7 @@ namespace Utils
             int width = renderTexture.width;
             int height = renderTexture.height;
             // A depth of 0 is raised to 1 so the product never becomes zero.
-            int depth = Math.Max(renderTexture.depth, 1);
+            int depth = Math.Max(renderTexture.volumeDepth, 1);
 
             int bitsPerPixel;
             switch (renderTexture.format)
@@ -43,8 +43,8 @@ namespace Utils
             }
 
             // Calculate the size
-            int size = width * height * depth * bitsPerPixel / 8; // Convert bits to bytes
-            return size;
+            long size = (long)width * height * depth * bitsPerPixel / 8; // Convert bits to bytes
+            return (int)Math.Min(size, int.MaxValue);
         }
     }
 }

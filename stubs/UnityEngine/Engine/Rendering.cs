@@ -55,6 +55,7 @@ namespace UnityEngine
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format, RenderTextureReadWrite readWrite) : this(width, height, depth, format) { }
         public static RenderTexture active { get; set; }
         public int depth { get; set; }
+        public int volumeDepth { get; set; } = 1;
         public RenderTextureFormat format { get; set; }
         public Experimental.Rendering.GraphicsFormat graphicsFormat { get; set; }
         public bool isCreated { get; private set; }
