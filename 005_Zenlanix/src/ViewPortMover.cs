@@ -323,5 +323,6 @@ public class ViewPortMover : MonoBehaviour, IDragHandler, IBeginDragHandler, IEn
 
   public void OnEndDrag(PointerEventData eventData)
   {
+    IsClicked = false;
   }
 }
