@@ -72,30 +72,30 @@ public class WorkflowShotProcessor
             .Subscribe().AddTo(_disposables);
         // The later stages are moved onto the main thread; the launch stage is not, so its subject
         // may fire on the thread that raised it.
-        Observable.FromEvent<Action<IShot>>(
-            handler => new Action<IShot>(OnShotUpdateFromSpin),
+        Observable.FromEvent<Action<IShot>, IShot>(
+            handler => new Action<IShot>(handler),
             h => sps.OnSpinProcessed += h,
             h => sps.OnSpinProcessed -= h)
             .ObserveOnMainThread()
-            .Subscribe().AddTo(_disposables);
-        Observable.FromEvent<Action<IShot>>(
-            handler => new Action<IShot>(OnShotUpdateFromClub),
+            .Subscribe(OnShotUpdateFromSpin).AddTo(_disposables);
+        Observable.FromEvent<Action<IShot>, IShot>(
+            handler => new Action<IShot>(handler),
             h => sps.OnClubProcessed += h,
             h => sps.OnClubProcessed -= h)
             .ObserveOnMainThread()
-            .Subscribe().AddTo(_disposables);
-        Observable.FromEvent<Action<IShot>>(
-            handler => new Action<IShot>(OnShotUpdateFromTotal),
+            .Subscribe(OnShotUpdateFromClub).AddTo(_disposables);
+        Observable.FromEvent<Action<IShot>, IShot>(
+            handler => new Action<IShot>(handler),
             h => sps.OnTotalDistanceProcessed += h,
             h => sps.OnTotalDistanceProcessed -= h)
             .ObserveOnMainThread()
-            .Subscribe().AddTo(_disposables);        
-        Observable.FromEvent<Action<IShot>>(
-            handler => new Action<IShot>(OnShotUpdateFromSimulatedTotal),
+            .Subscribe(OnShotUpdateFromTotal).AddTo(_disposables);        
+        Observable.FromEvent<Action<IShot>, IShot>(
+            handler => new Action<IShot>(handler),
             h => sps.OnSimulatedTotalDistanceProcessed += h,
             h => sps.OnSimulatedTotalDistanceProcessed -= h)
             .ObserveOnMainThread()
-            .Subscribe().AddTo(_disposables);
+            .Subscribe(OnShotUpdateFromSimulatedTotal).AddTo(_disposables);
     }
     
     /// <summary>
