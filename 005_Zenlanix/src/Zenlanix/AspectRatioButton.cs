@@ -173,9 +173,12 @@ namespace Zenlanix
 
         private bool _isDirty;
 
+        private IDisposable _updateSubscription;
+
         public AspectRatioButton()
         {
             RegisterCallback<AttachToPanelEvent>(OnAttachToPanelEvent);
+            RegisterCallback<DetachFromPanelEvent>(OnDetachFromPanelEvent);
         }
 
         private void OnAttachToPanelEvent(AttachToPanelEvent e)
@@ -186,11 +189,18 @@ namespace Zenlanix
             MonitorIsDirty();
         }
 
+        private void OnDetachFromPanelEvent(DetachFromPanelEvent e)
+        {
+            _updateSubscription?.Dispose();
+            _updateSubscription = null;
+        }
+
         private void MonitorIsDirty()
         {
             // Runs every frame, so several geometry events in one frame produce a single redraw;
-            // the subscription is neither kept nor disposed here.
-            Observable.EveryUpdate()
+            // the subscription is kept and replaced on each attach.
+            _updateSubscription?.Dispose();
+            _updateSubscription = Observable.EveryUpdate()
                 .ObserveOnMainThread()
                 .Subscribe(_ =>
                 {
@@ -279,6 +289,9 @@ namespace Zenlanix
             // another parent, that parent keeps no handler.
             parent?.UnregisterCallback<GeometryChangedEvent>(OnGeometryChangedEvent);
             UnregisterCallback<AttachToPanelEvent>(OnAttachToPanelEvent);
+            UnregisterCallback<DetachFromPanelEvent>(OnDetachFromPanelEvent);
+            _updateSubscription?.Dispose();
+            _updateSubscription = null;
         }
     }
 }
