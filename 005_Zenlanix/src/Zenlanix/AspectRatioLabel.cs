@@ -184,6 +184,7 @@ namespace Zenlanix
 
         private int _maxCharacters = 20;
         private bool _isDirty;
+        private IDisposable _updateSubscription;
 
         public int MaxCharacters
         {
@@ -199,6 +200,13 @@ namespace Zenlanix
         public AspectRatioLabel()
         {
             RegisterCallback<AttachToPanelEvent>(OnAttachToPanelEvent);
+            RegisterCallback<DetachFromPanelEvent>(OnDetachFromPanelEvent);
+        }
+
+        private void OnDetachFromPanelEvent(DetachFromPanelEvent e)
+        {
+            _updateSubscription?.Dispose();
+            _updateSubscription = null;
         }
 
         private void OnAttachToPanelEvent(AttachToPanelEvent e)
@@ -221,8 +229,9 @@ namespace Zenlanix
         private void MonitorIsDirty()
         {
             // Runs every frame, so several geometry events in one frame produce a single redraw;
-            // the subscription is neither kept nor disposed here.
-            Observable.EveryUpdate()
+            // the subscription is kept and replaced on each attach.
+            _updateSubscription?.Dispose();
+            _updateSubscription = Observable.EveryUpdate()
                 .ObserveOnMainThread()
                 .Subscribe(_ =>
                 {
@@ -295,6 +304,9 @@ namespace Zenlanix
             // another parent, that parent keeps no handler.
             parent?.UnregisterCallback<GeometryChangedEvent>(OnGeometryChangedEvent);
             UnregisterCallback<AttachToPanelEvent>(OnAttachToPanelEvent);
+            UnregisterCallback<DetachFromPanelEvent>(OnDetachFromPanelEvent);
+            _updateSubscription?.Dispose();
+            _updateSubscription = null;
         }
     }
 }
