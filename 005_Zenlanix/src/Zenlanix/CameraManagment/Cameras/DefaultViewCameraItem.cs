@@ -20,8 +20,7 @@ namespace Zenlanix.CameraManagment.Cameras
         private IDisposable _disposable;
 
         /// <summary>
-        /// The second subscription replaces the first in _disposable, so only the layout-2
-        /// subscription is reachable through it.
+        /// Both camera subscriptions are held together in _disposable.
         /// </summary>
         public DefaultViewCameraItem(IUiManager uiManager, CameraLocationCoordinator cameraLocationCoordinator)
         {
@@ -30,8 +29,9 @@ namespace Zenlanix.CameraManagment.Cameras
             // Each subscription fires right away with the current value, which is null when the
             // camera is not yet registered, and fires again with null when the camera is
             // destroyed.
-            _disposable = _cameraLocationCoordinator.GetCamera("CameraDefaultLayout1").Subscribe(OnCamera1Received);
-            _disposable = _cameraLocationCoordinator.GetCamera("CameraDefaultLayout2").Subscribe(OnCamera2Received);
+            _disposable = new CompositeDisposable(
+                _cameraLocationCoordinator.GetCamera("CameraDefaultLayout1").Subscribe(OnCamera1Received),
+                _cameraLocationCoordinator.GetCamera("CameraDefaultLayout2").Subscribe(OnCamera2Received));
         }
 
         /// <summary>
@@ -50,8 +50,9 @@ namespace Zenlanix.CameraManagment.Cameras
         private void OnCamera2Received(Camera camera)
         {
             _secondDisplayCamera = camera;
-            // Runs on every emission, including null ones, so the display-change handler is added
-            // again each time. Dispose removes only one subscription.
+            // Runs on every emission, including null ones; the display-change handler is removed
+            // before it is added, so it stays registered only once.
+            EventManager.Instance.GetEvent<OnCameraTargetDisplayChangedEvent>().simpleEvent -= HandleOnDisplayChanged;
             EventManager.Instance.GetEvent<OnCameraTargetDisplayChangedEvent>().simpleEvent += HandleOnDisplayChanged;
             SetCameraResolutions();
         }
@@ -62,6 +63,10 @@ namespace Zenlanix.CameraManagment.Cameras
             // height of 1080 at an aspect of 16/9 gives a width of 1920.
             var page = _uiManager.GetElement<DefaultLayoutPage>().page;
             var rt = page.GetComponent<RectTransform>();
+            if (_camera == null)
+            {
+                return;
+            }
             float aspectWidth = rt.rect.height * _camera.aspect;
             rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, aspectWidth);
         }
@@ -110,11 +115,11 @@ namespace Zenlanix.CameraManagment.Cameras
         }
 
         /// <summary>
-        /// Removes one handler registration only; the camera subscription in _disposable is not
-        /// disposed here.
+        /// Removes the handler registration and disposes the camera subscriptions in _disposable.
         /// </summary>
         public override void Dispose()
         {
+            _disposable?.Dispose();
             EventManager.Instance.GetEvent<OnCameraTargetDisplayChangedEvent>().simpleEvent -= HandleOnDisplayChanged;
         }
     }
