@@ -22,9 +22,8 @@ namespace Zenlanix.CameraManagment.Cameras
         {
             _cameraLocationCoordinator = cameraLocationCoordinator;
 
-            // The lookup always uses this literal id, so the serialized camera id does not pick
-            // the base camera.
-            _cameraLocationCoordinator.GetCamera("UICameraDisplay1")
+            // The lookup uses the serialized camera id to pick the base camera.
+            _cameraLocationCoordinator.GetCamera(_cameraId)
                .Subscribe(OnCameraReceived)
                .AddTo(this);
         }
