@@ -27,15 +27,16 @@ namespace Zenlanix.CameraManagment.Cameras
             OnOpenReportsEvent openEvt = EventManager.Instance.GetEvent<OnOpenReportsEvent>();
             OnCloseReportsEvent closeEvt = EventManager.Instance.GetEvent<OnCloseReportsEvent>();
             
-            // The handlers are attached directly and the subscriptions are not stored. They stay
-            // attached for the life of the event source.
+            // The handlers are attached directly. Both subscriptions are released when this object
+            // is destroyed.
             UniRx.Observable
                 .FromEvent<System.Action>(
                     handler => OnReportsOpen,
                     h => openEvt.simpleEvent += OnReportsOpen,
                     h => openEvt.simpleEvent -= OnReportsOpen)
                 .ObserveOnMainThread()
-                .Subscribe();
+                .Subscribe()
+                .AddTo(this);
 
             UniRx.Observable
                 .FromEvent<System.Action>(
@@ -43,7 +44,8 @@ namespace Zenlanix.CameraManagment.Cameras
                     h => closeEvt.simpleEvent += OnReportClosed,
                     h => closeEvt.simpleEvent -= OnReportClosed)
                 .ObserveOnMainThread()
-                .Subscribe();
+                .Subscribe()
+                .AddTo(this);
         }
 
         private void OnValidate()
