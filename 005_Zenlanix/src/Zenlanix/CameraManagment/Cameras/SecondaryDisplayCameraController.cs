@@ -105,11 +105,11 @@ namespace Zenlanix.CameraManagment.Cameras
             // priorities.
             Observable
                 .FromEvent<System.Action>(
-                    handler => HandleSessionEnded,
+                    handler => handler,
                     h => EventManager.Instance.GetEvent<OnSessionEndedEvent>().simpleEvent += h,
                     h => EventManager.Instance.GetEvent<OnSessionEndedEvent>().simpleEvent -= h)
                 .ObserveOnMainThread()
-                .Subscribe()
+                .Subscribe(_ => HandleSessionEnded())
                 .AddTo(_disposables);
 
             SettingsDataModel settingsDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2") as SettingsDataModel;
