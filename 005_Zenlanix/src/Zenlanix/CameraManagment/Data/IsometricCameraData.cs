@@ -149,12 +149,20 @@ namespace Zenlanix.CameraManagment.Data
         private RenderTexture _isometricSecondDisplayRenderTexture;
 
         /// <summary>
-        /// Each instance creates two new textures here. They are not released in the code shown.
+        /// Each instance creates two new textures here. They are released and destroyed in OnDestroy.
         /// </summary>
         private void Awake()
         {
             _isometricRenderTexture = CreateRenderTexture(RenderTextureName);
             _isometricSecondDisplayRenderTexture = CreateRenderTexture(SecondDisplayRenderTextureName);
+        }
+
+        private void OnDestroy()
+        {
+            _isometricRenderTexture.Release();
+            Destroy(_isometricRenderTexture);
+            _isometricSecondDisplayRenderTexture.Release();
+            Destroy(_isometricSecondDisplayRenderTexture);
         }
 
         // Hack: For the love of god.
