@@ -200,10 +200,9 @@ namespace Zenlanix.Components.ClubsAndTagsSelectionMenu
         {
             PerformanceSession currentSession = _dataSource.GetActiveSession();
 
-            // Target mode is read from the current active group. This throws if there is no active
-            // group.
+            // Target mode is read from the current active group, if there is one.
             ShotGroup shotGroup =
-                _dataSource.GetActiveShotGroup().IsTargetMode && ServiceLocator.Instance.TargetModeManager != null
+                _dataSource.GetActiveShotGroup()?.IsTargetMode == true && ServiceLocator.Instance.TargetModeManager != null
                     ? _dataAggregator.CreateShotGroupTarget()
                     : _dataAggregator.CreateNewShotGroup();
 
@@ -238,8 +237,8 @@ namespace Zenlanix.Components.ClubsAndTagsSelectionMenu
                 bool success = false;
                 int retryCount = 0;
                 // An add that throws is retried up to MaxSQLiteConnectionRetries (3) times. After
-                // three failures the error is dropped, the dirty flag stays set, and the menu
-                // still closes.
+                // three failures the error is logged, the dirty flag stays set, and the menu
+                // stays open.
                 while (!success && retryCount < MaxSQLiteConnectionRetries)
                 {
                     try
@@ -247,14 +246,18 @@ namespace Zenlanix.Components.ClubsAndTagsSelectionMenu
                         await _dataSystemFacade.AddShotGroupToSession(shotGroup, currentSession);
                         success = true;
                     }
-                    catch
+                    catch (Exception e)
                     {
                         retryCount++;
+                        if (retryCount >= MaxSQLiteConnectionRetries)
+                            Debug.LogException(e);
                     }
                 }
                 
                 if (success)
                     _dataAggregator.MarkShotGroupDataAsDirty(false);
+                else
+                    return;
             }
             
             OnCloseMenu();
@@ -307,10 +310,10 @@ namespace Zenlanix.Components.ClubsAndTagsSelectionMenu
                     shotGroupConfig.Color = _shotGroupColorRotator.NewShotGroupColor(isEmpty ? 0 : shotGroupCount);
                 }
                 
-                // CreateTheShotGroup is async void and is not awaited, so the active group read on
-                // the next line may come before the database add has finished.
+                // CreateTheShotGroup is async void and is not awaited; it sets the active group
+                // and closes the menu itself.
                 CreateTheShotGroup(tagUpdate);
-                shotGroup = _dataSource.GetActiveShotGroup();
+                return;
             }
             else
             {
@@ -381,8 +384,13 @@ namespace Zenlanix.Components.ClubsAndTagsSelectionMenu
 
         private void RemoveNormalizationTag()
         {
-            // This throws if there is no active shot group.
+            // With no active shot group there is nothing to remove, so the menu just closes.
             var shotGroup = _sessionDataAggregator.GetActiveShotGroup();
+            if (shotGroup == null)
+            {
+                OnCloseMenu();
+                return;
+            }
             
             List<Tag> tagUpdate = new List<Tag>(shotGroup.Tags);
             
