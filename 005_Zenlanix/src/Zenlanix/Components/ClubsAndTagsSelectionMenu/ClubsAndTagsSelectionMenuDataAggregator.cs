@@ -30,6 +30,7 @@ namespace Zenlanix.Components.ClubsAndTagsSelectionMenu
 		private ShotGroup _shotGroupCache;
 		private PerformanceShot _shotCache;
         private Color _selectedColor;
+        private bool _isColorSelected;
         private CompositeDisposable _disposables = new CompositeDisposable();
 		private Club _selectedClub;
 
@@ -113,6 +114,7 @@ namespace Zenlanix.Components.ClubsAndTagsSelectionMenu
         public void SetShotGroupCache(ShotGroup shotGroup, bool isEditingShotGroup)
         {
             _isEditing = isEditingShotGroup;
+            _isColorSelected = false;
 			_shotGroupCache = shotGroup;
 			if (_shotGroupCache != null)
             {
@@ -202,8 +204,8 @@ namespace Zenlanix.Components.ClubsAndTagsSelectionMenu
 				if (_selectedTags == null)
 					_selectedTags = new List<Tag>();
 
-                // The cache is non-null inside this branch, so the group keeps its current colour.
-                _shotGroupCache.Color = _shotGroupCache != null ? _shotGroupCache.Color : (Color32)GetGroupColor();
+                // The group takes the colour chosen in the colour selector since the menu opened, else keeps its own.
+                _shotGroupCache.Color = _isColorSelected ? (Color32)_selectedColor : _shotGroupCache.Color;
                 _shotGroupCache.Club = _selectedClub;
                 _shotGroupCache.Name = _selectedClub.ClubName;
                 _shotGroupCache.ClubName = _selectedClub.ClubName;
@@ -369,14 +371,14 @@ namespace Zenlanix.Components.ClubsAndTagsSelectionMenu
 				BallType = shotGroupConfiguration.BallType,
 				Ball = shotGroupConfiguration.Ball,
                 Color = _shotGroupCache != null ? _shotGroupCache.Color : (Color32)GetGroupColor(),
-                TargetPosition = targetManager.TargetData.targetDistance,
-                TargetMinDistance = targetManager.TargetData.minimumTargetDistance,
-                TargetMaxDistance = targetManager.TargetData.targetDistance,
-                TargetModeRadius = targetManager.TargetData.targetRadius,
-                TargetModeRadiusPercentage = targetManager.TargetData.targetRadiusPercentage,
+                TargetPosition = targetManager?.TargetData.targetDistance ?? default,
+                TargetMinDistance = targetManager?.TargetData.minimumTargetDistance ?? default,
+                TargetMaxDistance = targetManager?.TargetData.targetDistance ?? default,
+                TargetModeRadius = targetManager?.TargetData.targetRadius ?? default,
+                TargetModeRadiusPercentage = targetManager?.TargetData.targetRadiusPercentage ?? default,
                 IsTargetMode = targetManager != null,
-                IsStaticTargetMode = targetManager.TargetData.isStaticMode,
-                CarryTargetMode = targetManager.TargetData.isCarryMode,
+                IsStaticTargetMode = targetManager?.TargetData.isStaticMode ?? default,
+                CarryTargetMode = targetManager?.TargetData.isCarryMode ?? default,
             };
         }
 
@@ -566,6 +568,7 @@ namespace Zenlanix.Components.ClubsAndTagsSelectionMenu
 		private void SetSelectedColor(Color color)
         {
 			_selectedColor = color;
+			_isColorSelected = true;
 			_onShotGroupColorChangedSubject.OnNext(_selectedColor);
         }
 
