@@ -733,7 +733,7 @@ namespace Zenlanix.Components.FlightView
                 outlierShot,
                 stretchingAxis, panelAspectRatio, lowestXValues, highestXValues);
 
-            if (outlierShot?.ProjectilePositions != null)
+            if (outlierShot?.ProjectilePositions != null && outlierShot.ProjectilePositions.Count > 0)
             {
                 // The last projectile position is taken as the landing. Forward distance over
                 // camera span gives the fraction of the panel covered by grass up to that point.
@@ -781,16 +781,14 @@ namespace Zenlanix.Components.FlightView
                 maxOffline = currentShotOffline;
             }
             
-            if (outlierShot != null)
+            if (outlierShot?.ProjectilePositions != null && outlierShot.ProjectilePositions.Count > 0)
             {
-                // Unlike the side view, this branch does not check ProjectilePositions for null.
+                // The last projectile position is taken as the landing.
                 var projectilePosition = (Vector3) outlierShot.ProjectilePositions[outlierShot.ProjectilePositions.Count - 1];
                 _topViewHorizontalCameraShrinkAmount = (projectilePosition.z - _originPoint.z) / cameraProperties.CameraDimensions.y;
             }
 
             SetTopViewBackground(cameraProperties.CameraDimensions, maxOffline, outlierShot);
-            SetTracers(shotGroupsForComparison, cameraProperties.OrthographicCameraSize,
-                cameraProperties.CameraDimensions, false);
 
             // Ellipses are drawn only in compare mode with an outlier shot. In every other case,
             // stale ones are removed.
@@ -802,6 +800,9 @@ namespace Zenlanix.Components.FlightView
             {
                 ClearEllipses();
             }
+
+            SetTracers(shotGroupsForComparison, cameraProperties.OrthographicCameraSize,
+                cameraProperties.CameraDimensions, false);
         }
 
         private void SetEllipsesTopView(ShotGroupDataModel.ShotGroupsForComparison shotGroupsForComparison,
@@ -1032,10 +1033,10 @@ namespace Zenlanix.Components.FlightView
         private void SetTracers(ShotGroupDataModel.ShotGroupsForComparison shotGroupsForComparison, float orthographicSize,
             Vector2 cameraDimensions, bool isSideView)
         {
-            // World units per panel pixel, using the height recorded by Update. It is 0 until
-            // Update has seen the panel, which makes this value infinite.
+            // World units per panel pixel, using the height recorded by Update. Until Update has
+            // seen the panel, the current view height is used instead.
             var getHeightOfOrthoCamera =
-                (orthographicSize * 2) / _lastHeightOfPanel; // how much world space per pixel on screen
+                (orthographicSize * 2) / (_lastHeightOfPanel > 0 ? _lastHeightOfPanel : GetViewSize().y); // how much world space per pixel on screen
             var activeShot = _dataSystemFacade.GetActiveShot();
 
             int shotCount = 0;
