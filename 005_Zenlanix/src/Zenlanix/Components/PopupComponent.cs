@@ -27,8 +27,9 @@ namespace Zenlanix.Components
 			popupText.text = description;
 			buttonText.text = button;
 			
-			// A listener is added on each open and removed only on confirm, so reopening after a
-			// cancel adds another, and the earlier onConfirm calls also run on the next confirm.
+			// Listeners from earlier opens are cleared here, so only the latest onConfirm
+			// runs on the next confirm.
+			confirmButton.onClick.RemoveAllListeners();
 			confirmButton.onClick.AddListener(() =>
 			{
 				gameObject.SetActive(false);
