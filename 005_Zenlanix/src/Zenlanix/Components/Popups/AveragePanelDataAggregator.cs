@@ -26,8 +26,8 @@ namespace Zenlanix.Components.Popups
         private ViewDataFactory _factory;
         public IObservable<Dictionary<string, AveragePanelDataModel>> OnCategoriesReceivedObservable => _onCategoriesReceivedSubject.AsObservable();
         /// <summary>
-        /// Starts at Carry, and the shown code never loads the saved AvgParameter into it, so Carry
-        /// is the value reported until SetChosenAverage runs.
+        /// Starts at Carry, and is loaded from the saved AvgParameter once the save model is
+        /// available during injection.
         /// </summary>
         private BehaviorSubject<ShotParameter> _onParameterSelectedObservable = new BehaviorSubject<ShotParameter>(ShotParameter.Carry);
         IObservable<ShotParameter> ILeftMenuDAAverageDataSource.OnParameterSelectedObservable => _onParameterSelectedObservable.AsObservable();
@@ -52,6 +52,8 @@ namespace Zenlanix.Components.Popups
             // The as cast yields null if the save model is another type, and SetChosenAverage
             // would then throw when it sets AvgParameter.
             shotTreeConfigDataModel = saveDataModel as ShotTreeConfigDataModel;
+            if (shotTreeConfigDataModel != null)
+                _onParameterSelectedObservable.OnNext(shotTreeConfigDataModel.AvgParameter);
 
             // The first category build is emitted here, only after the initializer injection has
             // completed.
