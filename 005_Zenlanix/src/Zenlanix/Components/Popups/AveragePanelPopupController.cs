@@ -162,9 +162,12 @@ namespace Zenlanix.Components.Popups
         private void UpdateView()
         {
             _panelTitle.Text = LanguageProcessor.GetString("AVERAGE PARAMETER");
-            // The list is replaced on each call, but buttons already added to the content
-            // containers are never removed, so repeated data such as a language change appends
-            // another set.
+            // The list and the content containers are rebuilt on each call, so repeated data such
+            // as a language change replaces the previous set.
+            _clubDataContent.Clear();
+            _ballLaunchDataContent.Clear();
+            _ballFlightDataContent.Clear();
+            _groupDataContent.Clear();
             _buttonsList = new List<AveragePanelToggleController>();
             
             foreach (var kvp in _models)
