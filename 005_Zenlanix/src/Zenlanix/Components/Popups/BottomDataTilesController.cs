@@ -273,8 +273,8 @@ namespace Zenlanix.Components.Popups
         }
 
         /// <summary>
-        /// Moves shotParameter next to target in the saved order. sortBefore moves the index back
-        /// one and otherwise forward one, measured after the moved item is removed, and the result
+        /// Moves shotParameter next to target in the saved order. sortBefore inserts at the target's
+        /// index and otherwise one after it, measured after the moved item is removed, and the result
         /// is clamped to the list bounds. Both values must already be in _sortOrder, because
         /// IndexOf returns -1 for a missing value and indexing with -1 throws.
         /// </summary>
@@ -284,11 +284,10 @@ namespace Zenlanix.Components.Popups
             var targetIndex = _sortOrder.IndexOf(target);
             var tileOrder = _sortOrder[currentIndex];
             _sortOrder.RemoveAt(currentIndex);
-            targetIndex = sortBefore ? targetIndex - 1 : targetIndex + 1;
+            targetIndex = (sortBefore ? targetIndex : targetIndex + 1) - (currentIndex < targetIndex ? 1 : 0);
 
-            // The clamp uses Count - 1 and not Count, so an insert can never land at the end of
-            // the list.
-            targetIndex = Mathf.Clamp(targetIndex, 0, _sortOrder.Count - 1);
+            // The clamp uses Count, so an insert can land at the end of the list.
+            targetIndex = Mathf.Clamp(targetIndex, 0, _sortOrder.Count);
             _sortOrder.Insert(targetIndex, tileOrder);
             SaveSortOrder();
         }
@@ -345,7 +344,7 @@ namespace Zenlanix.Components.Popups
             }
 
             _addParametersButton.style.display = showAddParams ? DisplayStyle.Flex : DisplayStyle.None;
-            _buttonContainer.style.display = _isSfeMode ? DisplayStyle.Flex : DisplayStyle.None;
+            _buttonContainer.style.display = _isSfeMode ? DisplayStyle.None : DisplayStyle.Flex;
 
             _addParametersButton.SetEnabled(showAddParams);
             _buttonContainer.SetEnabled(!_isSfeMode);
@@ -614,6 +613,7 @@ namespace Zenlanix.Components.Popups
                 }
                 else
                 {
+                    _dataTileController.DragDeleted = false;
                     _draggedTile.SetOpacity(OpaqueAlpha);
                     _indexBefore = false;
                 }
@@ -995,8 +995,13 @@ namespace Zenlanix.Components.Popups
 
         public override void Hide(bool fade = true)
         {
-            // Any running hide tween is finished first, so two tweens never drive the container
-            // top at once.
+            // Any running hide tween is finished first and a running show tween is stopped, so two
+            // tweens never drive the container top at once.
+            if (_showTween != null && _showTween.IsActive())
+            {
+                _showTween.Kill();
+            }
+
             if (_hideTween != null && _hideTween.IsActive())
             {
                 _hideTween.Pause();
@@ -1017,6 +1022,11 @@ namespace Zenlanix.Components.Popups
 
         public override void Show(bool fade = false, bool instant = false)
         {
+            if (_hideTween != null && _hideTween.IsActive())
+            {
+                _hideTween.Kill();
+            }
+
             if (_showTween != null && _showTween.IsActive())
             {
                 _showTween.Pause();
