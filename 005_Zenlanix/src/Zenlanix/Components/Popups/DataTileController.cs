@@ -219,6 +219,7 @@ namespace Zenlanix.Components.Popups
             Container.SetDisplay(false);
 
             _inputCoordinator.OnLeftMouseDownObservable.Subscribe(OnLeftMouseDown).AddTo(_compositeDisposable);
+            _viewSubjectDisposable.AddTo(_compositeDisposable);
             _sessionDataSource
                 .OnShotSetAsActiveObservable.ObserveOnMainThread()
                 .Subscribe(OnShotSetAsActive)
@@ -298,6 +299,7 @@ namespace Zenlanix.Components.Popups
         private void OnDetachFromPanel(DetachFromPanelEvent evt)
         {
             Container.UnregisterCallback<DetachFromPanelEvent>(OnDetachFromPanel);
+            _shotViewModelDisposable?.Dispose();
             Dispose();
         }
 
@@ -441,6 +443,9 @@ namespace Zenlanix.Components.Popups
                 return;
             }
 
+            var subscriptions = new CompositeDisposable();
+            _viewSubjectDisposable.Disposable = subscriptions;
+
             Observable.Create<Unit>(observer =>
             {
                 viewSubject.Subscribe(model =>
@@ -457,11 +462,14 @@ namespace Zenlanix.Components.Popups
                                {
                                    SetShotViewModel(viewSubject.Value);
                                    observer.OnCompleted();
-                               });
-                });
+                               })
+                               .AddTo(subscriptions);
+                }).AddTo(subscriptions);
                 return Disposable.Empty;
-            }).Subscribe();
+            }).Subscribe().AddTo(subscriptions);
         }
+
+        private readonly SerialDisposable _viewSubjectDisposable = new SerialDisposable();
 
         private IDisposable _shotViewModelDisposable;
 
