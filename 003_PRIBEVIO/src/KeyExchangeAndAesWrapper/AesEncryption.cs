@@ -46,7 +46,7 @@ namespace KeyExchangeAndAesWrapper
     {
       int blockSize = this.secondCEncrypt.GetBlockSize();
 
-      byte[] output = new byte[CipherHelpers.RoundUpToBlockMultiple(inputLength, blockSize)];
+      byte[] output = new byte[Math.Max(blockSize, CipherHelpers.RoundUpToBlockMultiple(inputLength, blockSize))];
 
       int outOffset = 0;
 
