@@ -127,6 +127,11 @@ public class CurveRenderingSystem : RenderingSystem, IShotAnalysis
         onResetViewportPositionEvent.floatEvent -= SetCurveSize;
     }
 
+    private void OnDestroy()
+    {
+        unitModel.NotifyUnitSystemChange -= RespondToUnitChange;
+    }
+
     /// <summary>
     /// A null update is ignored, so the last received groups stay in use for later redraws from
     /// unit or comparison changes.
