@@ -23,6 +23,7 @@ namespace DeviceConnections
 
         [SerializeField] private TMPro.TMP_Text _falconAssertionWarningErrorCode;
         [SerializeField] private TMPro.TMP_Text _falconAssertionWarningUserMessage;
+        private IDisposable _calibrationClickSubscription;
 
         private const string DisconnectingKey = "Disconnecting";
         private const string AssertWarningUserMessagePrefix = "     :";
@@ -107,11 +108,13 @@ namespace DeviceConnections
         public override void AddActionListeners()
         {
             base.AddActionListeners();
-            _calibrationToolButton
+            _calibrationClickSubscription?.Dispose();
+            _calibrationClickSubscription = _calibrationToolButton
                 .OnClickAsObservable()
                 .Subscribe(_ => OpenCalibrationTool())
                 .AddTo(this);
 
+            Zenlanix.Tools.CoreServiceLocator.Instance.DeviceEvents.OnHandleOnDeviceAssertData -= HandleOnDeviceAssertion;
             Zenlanix.Tools.CoreServiceLocator.Instance.DeviceEvents.OnHandleOnDeviceAssertData += HandleOnDeviceAssertion;
         }
         public override void RemoveActionListeners()
@@ -126,9 +129,12 @@ namespace DeviceConnections
         /// </summary>
         private void HandleOnDeviceAssertion(DeviceAssertDataArgs args) 
         {
-            _falconAssertionWarningErrorCode.text = args.Data.DeviceAssertString;
-            _falconAssertionWarningUserMessage.text = AssertWarningUserMessagePrefix + args.Data.DeviceAssertEndUserString;
-            _falconAssertionWarningPanel.gameObject.SetActive(true);
+            Zenlanix.Tools.UnityMainThreadDispatcher.Instance().Enqueue(() =>
+            {
+                _falconAssertionWarningErrorCode.text = args.Data.DeviceAssertString;
+                _falconAssertionWarningUserMessage.text = AssertWarningUserMessagePrefix + args.Data.DeviceAssertEndUserString;
+                _falconAssertionWarningPanel.gameObject.SetActive(true);
+            });
         }
 
         /// <summary>
