@@ -134,6 +134,7 @@ namespace MiveZa.UI.Reports.ClubScreen
         private ClubType _activeGroupClubType;
         private static bool m_bFaceToTarget = true;
         private ShotViewModel _shotViewModel;
+        private IDisposable _disposable;
         /// <summary>
         /// Total spin display means showing the spin axis angle instead of side spin RPM.
         /// </summary>
@@ -176,12 +177,12 @@ namespace MiveZa.UI.Reports.ClubScreen
                 .Subscribe().AddTo(this);
 
             Observable.FromEvent<Action>(
-                handler => ClearData,
+                handler => handler,
                 h => EventManager.Instance.GetEvent<OnSessionEndedEvent>().simpleEvent += h,
                 h => EventManager.Instance.GetEvent<OnSessionEndedEvent>().simpleEvent -= h
                 )
                 .ObserveOnMainThread()
-                .Subscribe().AddTo(this);
+                .Subscribe(_ => ClearData()).AddTo(this);
             
             ServiceLocator.Instance.UnitDisplaySettings.OnPolarityChangeObservable
                 .ObserveOnMainThread()
@@ -237,9 +238,10 @@ namespace MiveZa.UI.Reports.ClubScreen
                 return;
             }
             
+            _disposable?.Dispose();
             Observable.Create<Unit>(observer =>
             {
-                subject.Subscribe(model =>
+                _disposable = subject.Subscribe(model =>
                 {
                     _shotViewModel = subject.Value;
                     HandleShotAnalysis();
@@ -254,7 +256,7 @@ namespace MiveZa.UI.Reports.ClubScreen
                             HandleShotAnalysis();
                             observer.OnCompleted();
                         });
-                });
+                }).AddTo(this);
                 return Disposable.Empty;
             }).Subscribe();
         }
