@@ -97,6 +97,7 @@ public class TextFade : MonoBehaviour, IFade
             text.color = Color.Lerp(Color.clear, originalStart, Mathf.Min(1, t / time));
             yield return null;
         }
+        text.color = originalStart;
         // Unlock happens only after a full fade-in; stopping it early skips this call.
         UnlockAfterFade();
     }
