@@ -138,7 +138,7 @@ public class ExampleTileUnitResponder : UnitsSettingResponder
     protected override void RespondToDistanceUnitSystem(UnitSystem system)
     {
         base.RespondToDistanceUnitSystem(system);
-        switch (system)
+        switch (savedDistanceUnits)
         {
             case UnitSystem.Imperial:
                 // The sign prefix is only added in Sign polarity, so switching units keeps the
