@@ -59,6 +59,10 @@ namespace SytaTra.Tests
             var optimal = await service.GetOptimalShotAsync(100.4 / MphPerMps, -5);
             Assert.Equal(10.0, optimal.LaunchAngleDeg, 6);
             Assert.Equal(2900, optimal.SpinRpm, 6);
+            // An angle of attack between the chart's whole degrees takes the nearest one.
+            optimal = await service.GetOptimalShotAsync(100.4 / MphPerMps, -4.8);
+            Assert.Equal(10.0, optimal.LaunchAngleDeg, 6);
+            Assert.Equal(2900, optimal.SpinRpm, 6);
         }
 
         [Fact]
