@@ -96,6 +96,24 @@ namespace SelmeDex.Tests
         }
 
         [Fact]
+        public async Task ClubDataForAShotQueuedBeforeARestartIsSentAfterIt()
+        {
+            using var db = new TempDatabase();
+            var dex = db.Open();
+            var player = await SignIn(dex, "hal");
+            await dex.AddShotToSessionForActivePlayerAndSyncPool(await dex.AddSessionToActivePlayerAndSyncPool(new FsxMobileSession()), Shot(60f));
+
+            var next = await db.Reopen(dex);
+            await next.AddClubDataToLastShotSyncPool(new ClubData { ClubSpeed_MS = 40f }, next.activeDataManager.ActivePlayer.sessions.Single());
+            await next.SyncService.SyncAsync();
+
+            Assert.Equal(0, next.SyncService.QueueCount);
+            var stored = (await db.Reopen(next)).activeDataManager.ActivePlayer.sessions.Single();
+            var remote = (await ServerSession(player, stored.SessionGUID)).GetProperty("Shots").EnumerateArray().Single();
+            Assert.Equal(40f, remote.GetProperty("ClubData").GetProperty("ClubSpeed_MS").GetSingle());
+        }
+
+        [Fact]
         public async Task NotFSXLiveShotOfAnOnlinePlayerIsStoredButNotQueued()
         {
             using var db = new TempDatabase();
