@@ -130,6 +130,18 @@ namespace PRIBEVIO.Tests
             StatusData status = new StatusChangedNotice(statusBytes).GetStatus();
             Assert.Equal(StatusData.ShotDirection.LeftHanded, status.Handedness);
             Assert.Equal(StatusData.ClubMode.BallAndClub, status.BallClubMode);
+
+            // Five balls and putting on, written and read back.
+            var written = new StatusChangedNotice();
+            written.SetStatus(new StatusData
+            {
+                Balls = Enumerable.Range(1, 5).Select(i => new HitZoneData.PixelPoint { X = (ushort)(100 * i), Y = (ushort)(10 * i) }).ToList(),
+                PuttingMode = StatusData.PuttMode.Enabled,
+            });
+            StatusData read = new StatusChangedNotice(written.Data()).GetStatus();
+            Assert.Equal(StatusData.PuttMode.Enabled, read.PuttingMode);
+            Assert.Equal(500, read.Balls[4].X);
+            Assert.Equal(50, read.Balls[4].Y);
         }
 
         [Fact]
