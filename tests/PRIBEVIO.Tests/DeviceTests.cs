@@ -145,6 +145,13 @@ namespace PRIBEVIO.Tests
         }
 
         [Fact]
+        public void A_device_of_unknown_type_has_no_capabilities()
+        {
+            Assert.False(new DeviceInfo().HasCapability(DeviceInfo.Capability.Slot1));
+            Assert.True(DeviceInfo.HasCapability(DeviceInfo.DeviceTypes.GC3, DeviceInfo.Capability.Slot1));
+        }
+
+        [Fact]
         public void Reply_codes_of_the_settings_requests()
         {
             SetSleepModeResponseResult Sleep(byte code)
