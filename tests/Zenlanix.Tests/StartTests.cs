@@ -60,6 +60,8 @@ namespace Zenlanix.Tests
             var services = output.Split('\n').Single(line => line.Contains("services the initializer registered"));
             Assert.DoesNotContain(nameof(ServiceLocator.DataManager), services);
             Assert.DoesNotContain(nameof(ServiceLocator.AppWorkflowManager), services);
+            // The settings page's device panel starts before its set-up, which the stopped pages never run: its view waits for it.
+            Assert.DoesNotContain("DeviceMainModel..ctor", output + errors.Result);
         }
     }
 }
