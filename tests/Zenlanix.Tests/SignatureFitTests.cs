@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Assets.Scripts.SaveDataModels;
@@ -47,9 +48,19 @@ namespace Zenlanix.Tests
                 menu.AddSfeToMainMenu();
                 var published = new TaskCompletionSource<PublicationResponse>();
                 ServiceLocator.Instance.NetworkManager.GetLatestPublication(token, published.SetResult, () => published.SetException(new Exception("no publication")));
+                var publication = AppScene.Wait(published.Task);
+                // A day-older publication's database is stored; the next one's download fails (its address answers 404),
+                // so the latest is fetched at the next check and its files rewritten, not skipped as already stored.
                 var made = false;
-                new PerformanceFittingDatabaseController(AppScene.Wait(published.Task), () => made = true);
+                new PerformanceFittingDatabaseController(new PublicationResponse { Published = publication.Published.AddDays(-1), Url = publication.Url }, () => made = true);
                 CloudAppTests.FramesUntil(() => made);
+                new PerformanceFittingDatabaseController(new PublicationResponse { Published = publication.Published, Url = publication.Url + ".missing" }, () => { });
+                var heads = Application.persistentDataPath + "/PerformanceFitting/PerformanceFittingHeads.csv";
+                var stored = File.GetLastWriteTimeUtc(heads);
+                made = false;
+                new PerformanceFittingDatabaseController(publication, () => made = true);
+                CloudAppTests.FramesUntil(() => made);
+                Assert.True(File.GetLastWriteTimeUtc(heads) > stored);
                 inventory.Add(driver);
                 SessionWithShots.Wait(facade.CreatePlayer("fitter"));
                 try
