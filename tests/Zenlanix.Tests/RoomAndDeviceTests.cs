@@ -60,6 +60,17 @@ namespace Zenlanix.Tests
                     Save();
                     Assert.Equal(-999, ScreenAPI.GetRoomConfigCurrent().GC2Config.RightHandRoomOffset_m.Z);
                     Assert.Equal(-999, (double)JObject.Parse(File.ReadAllText(path))["GC2Config"]["RightHandRoomOffset_m"]["Z"]);
+
+                    // A negative X offset in the SDK's room (the device 1 ft 6 in to the other side) is shown as such and
+                    // kept when the page redraws its fields, here as its GC2 toggle is switched off and on, and saved.
+                    ScreenAPI.GetRoomConfigCurrent().GC2Config.RightHandRoomOffset_m.X = -18 * 0.0254;
+                    var gc2 = SessionWithShots.Field<Toggle[]>(room, "_deviceToggles")[(int)Zenlanix.SDK.SDKDataModel.DeviceType.GC2];
+                    gc2.isOn = false;
+                    gc2.isOn = true;
+                    Assert.Equal(("-1", "6"), (fields[InputType.DX].InputWhole.text, fields[InputType.DX].InputDecimal.text));
+                    Save();
+                    Assert.Equal(-18 * 0.0254, ScreenAPI.GetRoomConfigCurrent().GC2Config.RightHandRoomOffset_m.X, 4);
+                    Assert.Equal(-18 * 0.0254, (double)JObject.Parse(File.ReadAllText(path))["GC2Config"]["RightHandRoomOffset_m"]["X"], 4);
                 }
                 finally
                 {
