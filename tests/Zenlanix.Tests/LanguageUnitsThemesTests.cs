@@ -107,6 +107,14 @@ namespace Zenlanix.Tests
                 }
                 Assert.Equal("yds", units.GetSelectedParamUnitString(ShotParameter.Carry));
                 Assert.Equal(units.GetSpeedUnitsString(SpeedUnits.MPH), units.GetSelectedParamUnitString(ShotParameter.BallSpeed));
+
+                // The units page's polarity toggle (on: left/right) switches the polarity shown, and back.
+                var page = UnityEngine.Object.FindObjectOfType<UnitDisplayController>(true);
+                var polarity = SessionWithShots.Field<UnityEngine.UI.Toggle>(page, "_togglePolarity");
+                SessionWithShots.Click(polarity);
+                Assert.Equal(Polarity.LR, units.SelectedPolarity);
+                SessionWithShots.Click(polarity);
+                Assert.Equal(Polarity.Sign, units.SelectedPolarity);
             });
         }
 
