@@ -124,6 +124,24 @@ namespace Zenlanix.Tests
                     Assert.Null(Panel());
                     Assert.Equal(ShotParameter.BallSpeed, Open().Single(button => button.IsSelected).ShotParameter);
                     Close();
+
+                    // The next start: the shipped save library reads the app's files again, and the averages' aggregator the app
+                    // binds, made as the start makes it, reports the average chosen; then the running start's save library again.
+                    var running = ServiceLocator.Instance.SaveLibrary;
+                    var nextStart = Host.BootstrapScene.Asset<Zenlanix.Saving.SaveLibrary>("SaveLibrary");
+                    nextStart.Initialize();
+                    ServiceLocator.Instance.SaveLibrary = nextStart;
+                    Zenlanix.Components.Popups.AveragePanelDataAggregator averages;
+                    try
+                    {
+                        averages = _app.Scene.Context.Container.Instantiate<Zenlanix.Components.Popups.AveragePanelDataAggregator>();
+                    }
+                    finally
+                    {
+                        ServiceLocator.Instance.SaveLibrary = running;
+                    }
+                    averages.Cleanup();
+                    Assert.Equal(ShotParameter.BallSpeed, ((Zenlanix.Tools.Components.LeftMenu.ILeftMenuDAAverageDataSource)averages).GetCurrentShotParameter());
                 }
                 finally
                 {
