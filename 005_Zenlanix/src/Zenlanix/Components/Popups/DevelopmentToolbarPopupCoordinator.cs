@@ -127,8 +127,8 @@ namespace Zenlanix.Components.Popups
     private IObservable<Unit> SimulateShot(bool isNormalized = false)
     {
       // Readings go out in a fixed order: ball launch, spin, then club, each 0.1 s apart, followed
-      // by 10 frames, or 20 when isNormalized is true. Every caller here leaves isNormalized
-      // false, so the tail is always 10 frames.
+      // by _delayBetweenShots frames, or 20 when isNormalized is true. Every caller here leaves
+      // isNormalized false, so the tail is always _delayBetweenShots frames.
       return Observable.Return(Unit.Default)
                        .Do(_ => { _shotSettings = _shot.GetAllArgs(); })
                        .Concat(Observable.Return(Unit.Default)
@@ -139,7 +139,7 @@ namespace Zenlanix.Components.Popups
                                                            .Concat(Observable.Timer(TimeSpan.FromSeconds(_delayBetweenData)).Select(_ => Unit.Default))
                                                            .Concat(Observable.Return(Unit.Default)
                                                                              .Do(_ => FakeClub())
-                                                                             .Concat(Observable.TimerFrame(isNormalized ? _normalizedDelayBetweenShots : 10).Select(_ => Unit.Default)))));
+                                                                             .Concat(Observable.TimerFrame(isNormalized ? _normalizedDelayBetweenShots : _delayBetweenShots).Select(_ => Unit.Default)))));
     }
 
     /// <summary>
@@ -162,7 +162,7 @@ namespace Zenlanix.Components.Popups
                                                            .Concat(Observable.Timer(TimeSpan.FromSeconds(_delayBetweenData)).Select(_ => Unit.Default))
                                                            .Concat(Observable.Return(Unit.Default)
                                                                              .Do(_ => FakeClub())
-                                                                             .Concat(Observable.TimerFrame(isNormalized ? _normalizedDelayBetweenShots : 10).Select(_ => Unit.Default)))));
+                                                                             .Concat(Observable.TimerFrame(isNormalized ? _normalizedDelayBetweenShots : _delayBetweenShots).Select(_ => Unit.Default)))));
     }
 
     private void FakeBallLaunch()
