@@ -31,6 +31,7 @@ namespace Zenlanix.Components.SessionRightMenu
             {
                 _model.IsActive = isActive;
                 SetViewToType();
+                UpdateViewToState();
             }).AddTo(this);
         }
 
