@@ -222,7 +222,9 @@ namespace Zenlanix.Components.SessionRightMenu
             // fully off screen, matching Show, which refuses to open in this state.
             if(IsSignatureFitState())
             {
+                _mouseCheckSubscription?.Dispose();
                 HideMenuFromScreen(instant: false);
+                _uiManager.OnHideComponentView("RightHandMenu");
                 return;
             }
 
