@@ -130,23 +130,23 @@ namespace Zenlanix.Components.SessionRightMenu
             var closeEvt = EventManager.Instance.GetEvent<OnCloseReportsEvent>();
             var sessionBrowserEvent = EventManager.Instance.GetEvent<OnOpenSessionBrowserEvent>();
 
-            // These bridges are subscribed once and their subscriptions are never kept or
-            // disposed, so the handlers stay attached after Cleanup.
+            // These bridges are subscribed once and their subscriptions are kept in _disposables,
+            // so the handlers are detached on Cleanup.
             Observable.FromEvent<Action<Type>>(handler => SetAppState,
                                                h => EventManager.Instance.GetEvent<OnSetAppState>().applicationStateEvent += SetAppState,
-                                               h => EventManager.Instance.GetEvent<OnSetAppState>().applicationStateEvent -= SetAppState).ObserveOnMainThread().Subscribe();
+                                               h => EventManager.Instance.GetEvent<OnSetAppState>().applicationStateEvent -= SetAppState).ObserveOnMainThread().Subscribe().AddTo(_disposables);
 
             Observable.FromEvent<Action>(handler => HideFromScreen,
                                             h => sessionBrowserEvent.simpleEvent += HideFromScreen,
-                                            h => sessionBrowserEvent.simpleEvent -= HideFromScreen).ObserveOnMainThread().Subscribe();
+                                            h => sessionBrowserEvent.simpleEvent -= HideFromScreen).ObserveOnMainThread().Subscribe().AddTo(_disposables);
 
             Observable.FromEvent<Action>(handler => OnDisableView,            
                                         h => openEvt.simpleEvent += OnDisableView,
-                                        h => openEvt.simpleEvent -= OnDisableView).ObserveOnMainThread().Subscribe();
+                                        h => openEvt.simpleEvent -= OnDisableView).ObserveOnMainThread().Subscribe().AddTo(_disposables);
 
             Observable.FromEvent<Action>(handler => OnEnableView,
                                         h => closeEvt.simpleEvent += OnEnableView,
-                                        h => closeEvt.simpleEvent -= OnEnableView).ObserveOnMainThread().Subscribe();
+                                        h => closeEvt.simpleEvent -= OnEnableView).ObserveOnMainThread().Subscribe().AddTo(_disposables);
 
             // The dark and light settings arrive by field injection after the constructor runs, so
             // the first theme push waits until both are set; before that, colour subscribers see
@@ -331,16 +331,16 @@ namespace Zenlanix.Components.SessionRightMenu
         }
 
         /// <summary>
-        /// Only the handlers attached with += in the constructor are removed here; the UniRx
-        /// bridges above are not.
+        /// The handlers attached with += in the constructor are removed here; the UniRx
+        /// bridges above are released through _disposables.
         /// </summary>
         protected override void Cleanup()
         {
             ServiceLocator.Instance.ColorChangeController.OnChangeColorTheme -= SetColorMode;
             EventManager.Instance.GetEvent<OnShowMainMenuEvent>().simpleEvent -= HideFromScreen;
-            // HideFromScreen was added to this event's simpleEvent only through the bridge, and
-            // its boolEvent handler OnMainMenuView is not removed here.
+            // HideFromScreen was added to this event's simpleEvent only through the bridge.
             EventManager.Instance.GetEvent<OnOpenSessionBrowserEvent>().simpleEvent -= HideFromScreen;
+            EventManager.Instance.GetEvent<OnOpenSessionBrowserEvent>().boolEvent -= OnMainMenuView;
 
             _disposables?.Dispose();
             // Cleared so that a second Cleanup call is a no-op through the null-conditional.
