@@ -411,7 +411,7 @@ namespace Zenlanix.Components.SessionRightMenu
                 
                 // This save runs for every model type, including ones that changed no flight
                 // setting.
-                _repository.SaveIsoConfigModel(flightConfigModel);
+                _repository.SaveFlightConfigModel(flightConfigModel);
             });
         }
 
@@ -425,7 +425,7 @@ namespace Zenlanix.Components.SessionRightMenu
             {
                 flightConfigModel.GetFlightConfig().type = FlightViewType.Top;
                 
-                _repository.SaveIsoConfigModel(flightConfigModel);
+                _repository.SaveFlightConfigModel(flightConfigModel);
                 
                 _repository.GetObservableForButtonType(MenuButtonType.TopFlightView).OnNext(
                     _repository.ButtonModels[MenuButtonType.TopFlightView]);
