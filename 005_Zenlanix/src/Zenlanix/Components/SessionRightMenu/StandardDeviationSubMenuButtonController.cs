@@ -34,7 +34,7 @@ namespace Zenlanix.Components.SessionRightMenu
             // it is destroyed.
             _dataSource.OnSubMenuSelectedObservable.Subscribe(OnSubMenuSelected).AddTo(this);
             _dataSource.OnStandardDeviationSubMenuSelectedByTypeObservable.Subscribe(OnSelectByType).AddTo(this);
-            _dataSource.OnMenuEnabledObservable.Subscribe(OnMenuEnabled).AddTo(this);
+            _dataSource.OnMenuEnabledObservable.Subscribe(_ => OnMenuEnabled()).AddTo(this);
         }
         
 
