@@ -194,15 +194,10 @@ namespace Zenlanix.Components.TargetPractice
 
         void SetGreenScale(float targetRadius)
         {
-            var isDistanceMetric = ServiceLocator.Instance.UnitDisplaySettings.IsDistanceMetric();
-
-            if (isDistanceMetric is false)
-            { targetRadius = FSXMath.UnitConversion.M2YDS(targetRadius); }
-
-            // Fringe widening: in metric the radius grows by 15%, so a 10 m target becomes 11.5 m
-            // and the green is scaled to 23 across. In imperial both the radius and the fringe
-            // factor are converted, so the growth is the converted factor times the radius.
-            targetRadius += targetRadius * (isDistanceMetric ? FringeOffset : FSXMath.UnitConversion.M2YDS(FringeOffset));
+            // Fringe widening: the radius grows by 15% in world units, so a 10 m target becomes
+            // 11.5 m and the green is scaled to 23 across. The display units do not change the
+            // world-space size.
+            targetRadius += targetRadius * FringeOffset;
 
             // localScale takes a full width, so the radius is doubled on X and Z while Y stays at
             // DefaultYScale.
