@@ -114,9 +114,9 @@ namespace Zenlanix.Components.TargetPractice
         {
             PerformanceShot shot = _dataSystemFacade.GetActiveShot();
 
-            if (shot != null)
+            if (shot != null && shot.ShotGroup != null)
             {
-                // Assumes the active shot has a ShotGroup; a shot without one would throw here.
+                // Only a shot that belongs to a ShotGroup has a hit count to publish.
                 int numberOfShotsOnTarget = shot.ShotGroup.Shots.Count(shot => shot.TargetHit);
                 EventManager.Instance.GetEvent<OnTargetModeShotOnTarget>().InvokeInt(numberOfShotsOnTarget);
             }
