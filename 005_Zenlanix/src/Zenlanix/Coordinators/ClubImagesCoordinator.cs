@@ -167,6 +167,10 @@ namespace Zenlanix.Coordinators
                                                 observer.OnError(error);
                                             }
                                         }
+                                    }, error =>
+                                    {
+                                        observer.OnNext(false);
+                                        observer.OnCompleted();
                                     });
                             });
                             return Disposable.Empty;
