@@ -51,16 +51,14 @@ namespace Zenlanix.Coordinators
                         // Each new Show replaces the previous popup subscription, so only the
                         // latest dialog reports its choice.
                         _disposable.Disposable = _prefabLoader.LoadPopupAsObservable<ConfirmationPopupCoordinator>(_model)
-                        .Subscribe(coordinator =>
+                        .SelectMany(coordinator => coordinator.OnButtonSelectedObservable)
+                        .Subscribe(isConfirmed =>
                         {
-                            coordinator.OnButtonSelectedObservable.Subscribe(isConfirmed =>
-                            {
-                                observer.OnNext(isConfirmed);
-                                observer.OnCompleted();
-                                _disposable.Disposable = null;
+                            observer.OnNext(isConfirmed);
+                            observer.OnCompleted();
+                            _disposable.Disposable = null;
 
-                                _prefabLoader.UnloadUnstackedPopup(_model.Prefab);
-                            });
+                            _prefabLoader.UnloadUnstackedPopup(_model.Prefab);
                         });
                         return Disposable.Empty;
                     });
