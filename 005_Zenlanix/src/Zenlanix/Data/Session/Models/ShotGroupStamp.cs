@@ -36,7 +36,7 @@ namespace Zenlanix.Data.Session.Models
         
         /// <summary>
         /// Passing null throws instead of returning false. Club is matched by name, ball by type,
-        /// and tags as a set of equal size; null fields on the other stamp throw.
+        /// and tags as a set of equal size; null fields on either stamp make them unequal.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -49,9 +49,9 @@ namespace Zenlanix.Data.Session.Models
             if (obj is ShotGroupStamp)
             {
                 var tempStamp = (ShotGroupStamp) obj;
-                var clubsEqual = club != null && club.ClubName.Equals(tempStamp.club.ClubName);
-                var ballTypeValue = ball != null && ball.BallType.Equals(tempStamp.ball.BallType);
-                var tagsCount = tags != null && tags.Count == tempStamp.tags.Count;
+                var clubsEqual = club != null && tempStamp.club != null && club.ClubName.Equals(tempStamp.club.ClubName);
+                var ballTypeValue = ball != null && tempStamp.ball != null && ball.BallType.Equals(tempStamp.ball.BallType);
+                var tagsCount = tags != null && tempStamp.tags != null && tags.Count == tempStamp.tags.Count;
 
                 if (tagsCount)
                 {
