@@ -5,12 +5,15 @@ namespace Zenlanix.DebugComponents
     public abstract class DebugComponent : MonoBehaviour
     {
         /// <summary>
-        /// Every debug component removes its GameObject on Start, so subclasses take effect only
-        /// for the first frame.
+        /// Every debug component removes its GameObject on Start in non-debug builds, so subclasses
+        /// take effect only in debug builds.
         /// </summary>
         private void Start()
         {
-            Destroy(this.gameObject);
+            if (!UnityEngine.Debug.isDebugBuild)
+            {
+                Destroy(this.gameObject);
+            }
         }
     }
 }
