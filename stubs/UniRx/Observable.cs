@@ -140,6 +140,9 @@ namespace UniRx
 
         public static IObservable<T> SubscribeOn<T>(this IObservable<T> source, System.Reactive.Concurrency.IScheduler scheduler) => Rx.SubscribeOn(source, scheduler);
 
+        /// <summary>Subscribes to the source in the dispatcher's next Update, on the frame loop's thread.</summary>
+        public static IObservable<T> SubscribeOnMainThread<T>(this IObservable<T> source) => Rx.SubscribeOn(source, MainThreadScheduler.Instance);
+
         /// <summary>Lets a stream be awaited: the await ends with its last item when it completes (an error if it completes empty).</summary>
         public static System.Reactive.Subjects.AsyncSubject<T> GetAwaiter<T>(this IObservable<T> source) => Rx.GetAwaiter(source);
 

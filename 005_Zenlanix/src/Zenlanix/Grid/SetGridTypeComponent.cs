@@ -76,7 +76,7 @@ namespace Zenlanix.Grid
                     observer.OnCompleted();
                     return Disposable.Empty;
                 })
-                .ObserveOnMainThread()
+                .SubscribeOnMainThread()
                 .Subscribe();
         }
     }
