@@ -33,8 +33,9 @@ namespace Zenlanix.Licensing
                     // This happens when all checks fail - no base file, no backup file, no temp file
                     // Needs to be made
                     ZenlanixConfigDataModel.GetConfigFile();
-                    // GetConfigFile only writes when nothing is cached, so when the config is
-                    // already cached this call returns with newJsonFile unsaved.
+                    // GetConfigFile only writes when nothing is cached, so newJsonFile is
+                    // written here as well.
+                    SafeWrite(dataPathTemp, fullDataPath, dataPathBackup, newJsonFile);
                     return;
                 }
                 else
@@ -124,7 +125,10 @@ namespace Zenlanix.Licensing
                 }
 
                 // Copy the source to the target as backup, and delete the source file
-                File.Replace(tempDataPath, baseDataPath, backupDataPath);
+                if (File.Exists(baseDataPath))
+                    File.Replace(tempDataPath, baseDataPath, backupDataPath);
+                else
+                    File.Move(tempDataPath, baseDataPath);
             }
             catch (Exception e)
             {
