@@ -306,7 +306,7 @@ namespace Zenlanix.Networking
         /// Unity coroutine: it must be run with StartCoroutine so the request can yield across
         /// frames. The download is parsed as an Excel package and saved again under
         /// persistentDataPath, encrypted with the key from EncryptionController. The callback gets
-        /// the saved path.
+        /// the saved path, or null when the download fails.
         /// </summary>
         public IEnumerator GetPerformanceFittingDatabaseRequest(string uri, Action<string>? callback)
         {
@@ -314,8 +314,15 @@ namespace Zenlanix.Networking
             {
                 yield return webRequest.SendWebRequest();
 
-                // The request result is not checked before the bytes are used, so the package is
-                // built from whatever the handler received.
+                // The request result is checked before the bytes are used, so the package is
+                // only built from a successful download.
+                if (webRequest.result != UnityWebRequest.Result.Success)
+                {
+                    Logger.LogError($"Performance fitting database download failed: {webRequest.error}");
+                    callback?.Invoke(null!);
+                    yield break;
+                }
+
                 var responseBytes = webRequest.downloadHandler.data;
                 var filepath = Application.persistentDataPath + PerformanceFittingDatabasePath;
                 var encryptionController = new EncryptionController();
