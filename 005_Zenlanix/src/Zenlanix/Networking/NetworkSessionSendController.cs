@@ -70,8 +70,18 @@ namespace Zenlanix.Networking
             // Set before the await and cleared after it, so later callers keep yielding for the
             // whole update.
             _isUpdatingSession = true;
-            await _dataSystemFacade.UpdateSessionAsync(sessionToUpdate);
-            _isUpdatingSession = false;
+            try
+            {
+                await _dataSystemFacade.UpdateSessionAsync(sessionToUpdate);
+            }
+            catch (Exception e)
+            {
+                Logger.Log($"Session update failed: {e}");
+            }
+            finally
+            {
+                _isUpdatingSession = false;
+            }
         }
         
         /// <summary>
@@ -244,17 +254,14 @@ namespace Zenlanix.Networking
         /// <summary>
         /// Sends all shots in parallel. The counter starts at the shot count, and each club-data
         /// success decrements it; the session ends when it reaches 0. For example, 3 shots give 3,
-        /// 2, 1, 0, then EndSession. GetOrAdd keeps an existing count if the session is already in
-        /// flight.
+        /// 2, 1, 0, then EndSession. Each send sets the count to the current shot count, so a
+        /// retried session starts from the full count.
         /// </summary>
         private void SendShots(FsxLivePlayer<PerformanceSession, PerformanceShot> player, PerformanceSession session)
         {
             if(session != null && session.Shots != null)
             {
-                if (!_shotRequestCounter.ContainsKey(session.Id))
-                {
-                    _shotRequestCounter.GetOrAdd(session.Id, session.Shots.Count);
-                }
+                _shotRequestCounter[session.Id] = session.Shots.Count;
 
                 foreach (var shot in session.Shots)
                 {
