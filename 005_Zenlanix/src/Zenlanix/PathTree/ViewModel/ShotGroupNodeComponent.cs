@@ -186,9 +186,8 @@ namespace Zenlanix.PathTree.ViewModel
                 }
                 else
                 {
-                    // When the shot has its own club, its club name is used, but the club type
-                    // still comes from the group's club.
-                    _heatmapController.UpdateClub(activeShot.ShotGroup.Club.ClubType, activeShot.ClubName);
+                    // When the shot has its own club, its club name and club type are used.
+                    _heatmapController.UpdateClub(activeShot.Club.ClubType, activeShot.ClubName);
                 }
             }
             else if (activeGroup != null && activeGroup.Club != null)
