@@ -606,9 +606,6 @@ namespace Zenlanix.PathTree.ViewModel
             _uiManager
                 .GetElement<DefaultLayoutPage>().page.GetComponent<ConfirmPanelController>()
                 .CreateConfirmPanel(title, desc, confStr, cancelStr, onClickConfirm, null);
-            _uiManager
-                .GetElement<DefaultLayoutPage>().page.GetComponent<ConfirmPanelController>()
-                .CreateConfirmPanel(title, desc, confStr, cancelStr, onClickConfirm, null);
         }
 
         private void EditButtonClicked()
