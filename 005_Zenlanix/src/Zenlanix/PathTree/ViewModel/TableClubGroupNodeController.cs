@@ -136,7 +136,7 @@ namespace Zenlanix.PathTree.ViewModel
 
                 // Loading turns off on the tick that empties the queue.
                 EventManager.Instance.InvokeBool<TableLoadingStateEvent>(!_shotQueue.IsNullOrEmpty());
-            });
+            }).AddTo(this);
         }
 
         private void Subscribe(Toggle toggleCaret, TableClubGroupNodeEventContainer tableClubGroupNodeEventContainer)
