@@ -317,9 +317,8 @@ namespace Zenlanix.PathTree.ViewModel
 
         private void SetEnabled(bool enabled)
         {
-            // The argument is ignored, and the view model's IsEnabled decides the alpha: 1 when
-            // enabled, 0.25 when disabled.
-            var isEnable = tableShotNodeViewModel.IsEnabled;
+            // The argument decides the alpha: 1 when enabled, 0.25 when disabled.
+            var isEnable = enabled;
             SetAllTextAlpha(isEnable ? 1.0f : 0.25f);
         }
 
