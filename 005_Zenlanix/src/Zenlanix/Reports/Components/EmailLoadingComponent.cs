@@ -59,6 +59,7 @@ namespace Zenlanix.Reports.Components
         
         public void ChangeStateToSending()
         {
+            StopAllCoroutines();
             SetActiveSending(true);
             SetActiveSuccess(false);
             SetActiveFailure(false);
