@@ -30,7 +30,7 @@ namespace Zenlanix.Reports.Components.EmailPopup
       /// </summary>
       public Dictionary< int, EmailDictionaryData> UpdateEmails()
       {
-         FetchPlayersEmailsAsync().Wait();
+         Task.Run(() => FetchPlayersEmailsAsync()).Wait();
 
          if (_dataSystemFacade.ActiveManager != null)
          {
