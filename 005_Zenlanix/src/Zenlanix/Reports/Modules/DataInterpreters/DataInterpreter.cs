@@ -45,10 +45,10 @@ namespace Zenlanix.Reports.Modules.DataInterpreters
 
             foreach (var key in stringToDataList)
             {
-                var result = GetDataFromString(key);
+                var found = TryGetDataFromString(key, out var result);
                 // A key found in neither this dictionary nor any parent throws, so one unknown
                 // token fails the whole lookup.
-                if (result == null)
+                if (!found || result == null)
                     throw new MissingFieldException("data was null with property: " + key);
                 
                 retVal.Add(result);
@@ -57,24 +57,26 @@ namespace Zenlanix.Reports.Modules.DataInterpreters
             return retVal;
         }
 
-        protected T GetDataFromString(string propertyName)
+        protected bool TryGetDataFromString(string propertyName, out T data)
         {
+            data = default;
             if (propertyName == null)
-                return default;
+                return false;
             
             // A null dictionary, which the constructor only logs, makes this throw on the first
             // lookup.
             if (stringToDataDict.ContainsKey(propertyName))
             {
-                return stringToDataDict[propertyName];
+                data = stringToDataDict[propertyName];
+                return true;
             }
             
             if (parent != null)
             {
-                return parent.GetDataFromString(propertyName);
+                return parent.TryGetDataFromString(propertyName, out data);
             }
 
-            return default;
+            return false;
         }
 
         /// <summary>
