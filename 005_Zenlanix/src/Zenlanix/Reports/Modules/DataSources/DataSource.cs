@@ -100,13 +100,12 @@ namespace Zenlanix.Reports.Modules.DataSources
             this.sessionDataAggregator = sessionDataAggregator;
             //////////////////// Session Data
             SessionToShotGroupData = new SessionShotGroupData[0];
-            // AddShotGroupToSingleSession only merges with the first entry, so groups from one
-            // session that are not adjacent to the first entry each get their own entry. With
-            // sessions A, B, A the result is [A:{1,3}, B:{2}] only because both A groups match
-            // entry zero; with B, A, A it is [B:{1}, A:{2}, A:{3}].
+            // AddShotGroup searches every entry for a matching session, so each session gets one
+            // entry. With sessions A, B, A the result is [A:{1,3}, B:{2}]; with B, A, A it is
+            // [B:{1}, A:{2,3}].
             for (int i = 0; i < shotGroupsForComparison.ShotGroups.Count; i++)
             {
-                AddShotGroupToSingleSession(shotGroupsForComparison.ShotGroups[i]);
+                AddShotGroup(shotGroupsForComparison.ShotGroups[i]);
             }
 
             _sessions = new PerformanceSession[SessionToShotGroupData.Length];
