@@ -196,13 +196,14 @@ namespace Zenlanix.Reports.Modules.Table
 
             List<ShotGroup> shotGroups = sessionDataSource.ShotGroups;
 
-            // Writes the clamp back into the field, so the first call fixes endIndex for later
-            // calls on this asset. For example, with endIndex -1 and 5 groups, it becomes 5.
-            if (this.endIndex < 0 || this.endIndex >= shotGroups.Count)
+            // Clamps into a local, so the field keeps its configured value for later calls on
+            // this asset. For example, with endIndex -1 and 5 groups, the local becomes 5.
+            int clampedEndIndex = this.endIndex;
+            if (clampedEndIndex < 0 || clampedEndIndex >= shotGroups.Count)
             {
-                this.endIndex = shotGroups.Count;
+                clampedEndIndex = shotGroups.Count;
             }
-            for (int rowIndex = this.startIndex; rowIndex < this.endIndex; rowIndex++)
+            for (int rowIndex = this.startIndex; rowIndex < clampedEndIndex; rowIndex++)
             {
                 var shotGroup = shotGroups[rowIndex];
                 var shotGroupDataSource = new ShotGroupDataSource(sessionDataSource, shotGroup, sessionDataSource.sessionDataAggregator);
@@ -251,14 +252,15 @@ namespace Zenlanix.Reports.Modules.Table
             ShotGroup shotGroup = shotGroupDataSource.ShotGroup;
             Collection<PerformanceShot> shots = shotGroup.Shots;
 
-            if (this.endIndex < 0 || this.endIndex >= shots.Count)
+            int clampedEndIndex = this.endIndex;
+            if (clampedEndIndex < 0 || clampedEndIndex >= shots.Count)
             {
-                this.endIndex = shots.Count;
+                clampedEndIndex = shots.Count;
             }
 
             // The row parity comes from the index in the full shot list, so disabled shots that
             // are skipped can leave two rows of the same colour next to each other.
-            for (int rowIndex = this.startIndex; rowIndex < this.endIndex; rowIndex++)
+            for (int rowIndex = this.startIndex; rowIndex < clampedEndIndex; rowIndex++)
             {
                 var shot = shots[rowIndex];
 
