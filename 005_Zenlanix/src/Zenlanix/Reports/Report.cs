@@ -33,7 +33,14 @@ namespace Zenlanix.Reports
         /// </summary>
         public Report(string jsonString)
         {
-            SetFields(JsonUtility.FromJson<Report>(jsonString));
+            SetFields(JsonUtility.FromJson<ReportSettings>(jsonString));
+        }
+
+        [System.Serializable]
+        private class ReportSettings
+        {
+            public Orientation orientation;
+            public Margins margins;
         }
         /// <summary>
         /// When a marginals module is set it is always first, so headers and footers are in place
@@ -103,10 +110,10 @@ namespace Zenlanix.Reports
                     return 0;
             }
         }
-        private void SetFields(Report report)
+        private void SetFields(ReportSettings settings)
         {
-            orientation = report.orientation;
-            margins = report.margins;
+            orientation = settings.orientation;
+            margins = settings.margins;
         }
     }
 }
