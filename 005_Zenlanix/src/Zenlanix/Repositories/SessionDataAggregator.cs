@@ -89,7 +89,7 @@ namespace Zenlanix.Repositories
 
         /// <summary>
         /// Minimum gap in milliseconds between two comparison rebuilds. Calls inside the window are
-        /// dropped, not queued, so a burst of notifications leaves the first one's result in place.
+        /// deferred to one rebuild after the window, so a burst of notifications ends with the latest state.
         /// </summary>
         private const int SpamDelayMS = 10;
 
@@ -144,6 +144,8 @@ namespace Zenlanix.Repositories
         /// SpamDelayMS in UpdateShotGroupsForComparison.
         /// </summary>
         private DateTime _staleTime = DateTime.Now;
+
+        private bool _isRebuildPending;
 
         private BehaviorSubject<ShotGroupDataModel.ShotGroupsForComparison> _onShotGroupsForComparisonSubject =
             new BehaviorSubject<ShotGroupDataModel.ShotGroupsForComparison>(null);
@@ -725,7 +727,7 @@ namespace Zenlanix.Repositories
         /// <summary>
         /// Rebuilds the list of comparable shot groups in loaded sessions and pushes it to the
         /// comparison handler and subscribers. It is skipped before injection unless force is set,
-        /// and it is skipped within SpamDelayMS of the last rebuild.
+        /// and within SpamDelayMS of the last rebuild it is deferred until the window has passed.
         /// </summary>
         private void UpdateShotGroupsForComparison(bool force = false)
         {
@@ -736,6 +738,15 @@ namespace Zenlanix.Repositories
 
             if (DateTime.Now - _staleTime < TimeSpan.FromMilliseconds(SpamDelayMS))
             {
+                if (!_isRebuildPending)
+                {
+                    _isRebuildPending = true;
+                    Observable.Timer(TimeSpan.FromMilliseconds(SpamDelayMS)).ObserveOnMainThread().Subscribe(_ =>
+                    {
+                        _isRebuildPending = false;
+                        UpdateShotGroupsForComparison(force);
+                    }).AddTo(disposable);
+                }
                 return;
             }
 
@@ -771,7 +782,7 @@ namespace Zenlanix.Repositories
                 {
                     _currentLoadedSessions = new List<PerformanceSession>();
                     _comparisonData.ShotGroups = new List<ShotGroup>();
-                    _comparisonActionHandler.SetCurrentShotGroupsForComparisionData(_comparisonData);
+                    _comparisonActionHandler?.SetCurrentShotGroupsForComparisionData(_comparisonData);
                     _onShotGroupsForComparisonSubject?.OnNext(_comparisonData);
                     _onClearViewSubject?.OnNext();
                     return;
@@ -790,7 +801,7 @@ namespace Zenlanix.Repositories
                     _comparisonData.ShotCount = shotCount;
                     _comparisonData.SelectedShot = selectedShot;
                     _onShotGroupsForComparisonSubject?.OnNext(_comparisonData);
-                    _comparisonActionHandler.SetCurrentShotGroupsForComparisionData(_comparisonData);
+                    _comparisonActionHandler?.SetCurrentShotGroupsForComparisionData(_comparisonData);
                 }
             }
         }
