@@ -542,10 +542,9 @@ namespace Zenlanix.SDK
                         if (_sdkDataSource.RightDevice.DeviceSerial == deviceSerial)
                             _sdkDataSource.SetRightDevice(deviceInfo);
 
-                        // deviceInfo.DeviceSerial is null at this point, so this lookup gives Dual
-                        // when both slots are now empty, and otherwise Left or Right. It gives the
-                        // slot that was held only when the device was alone in the data source.
-                        OnDeviceDisconnected?.Invoke(deviceInfo, GetDeviceConnectionType(deviceInfo));
+                        // connectionType was read before the slots were cleared, so listeners
+                        // receive the slot the device held.
+                        OnDeviceDisconnected?.Invoke(deviceInfo, connectionType);
                     }
                     else if (sender is Zenlanix.SDK.GC2.GC2Device gc2Device)
                     {
@@ -563,7 +562,7 @@ namespace Zenlanix.SDK
                         if (_sdkDataSource.RightDevice.DeviceSerial == deviceSerial)
                             _sdkDataSource.SetRightDevice(deviceInfo);
 
-                        OnDeviceDisconnected?.Invoke(deviceInfo, GetDeviceConnectionType(deviceInfo));
+                        OnDeviceDisconnected?.Invoke(deviceInfo, connectionType);
                     }
                 }
                 catch (Exception e)
