@@ -80,6 +80,7 @@ namespace Zenlanix.Saving.Components
             }
             catch (Exception e)
             {
+                initialized = false;
                 Debug.LogError(e);
             }
         }
