@@ -165,9 +165,9 @@ namespace Zenlanix.Saving.Components
 
                     var toggleParameter = toggle.GetParameter();
                     var isCurrentlyOn = selectedParameters.Contains(toggleParameter);
-                    // Setting isOn notifies listeners, so a toggle whose state actually changes
-                    // runs UpdateParameters and saves again.
-                    toggleComponent.isOn = isCurrentlyOn;
+                    // SetIsOnWithoutNotify keeps UpdateParameters from running, since the saved
+                    // list already holds the state being applied.
+                    toggleComponent.SetIsOnWithoutNotify(isCurrentlyOn);
                     toggle.SetToggleUIState(isCurrentlyOn);
                 }
             }
