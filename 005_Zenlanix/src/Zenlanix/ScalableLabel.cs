@@ -91,8 +91,8 @@ namespace Zenlanix
         private void ResizeFont()
         {
             var scaleRatio = localBound.size.magnitude;
-            // Font size comes from MaxCharacters × FontScale, not from CharacterSize: 20 × 1 = 20.
-            float newSize = MaxCharacters * FontScale;
+            // Font size comes from CharacterSize × FontScale: 12 × 1 = 12.
+            float newSize = CharacterSize * FontScale;
             style.fontSize = new StyleLength(newSize);
             // Width follows the stored, already shortened or padded text: 20 characters × 12 × 1 =
             // 240.
@@ -125,12 +125,12 @@ namespace Zenlanix
 
                 if (visualElement is ScalableLabel scalableLabel)
                 {
-                    // TextValue is set before MaxCharacters, so it is shortened against the limit
-                    // in force at that moment. Changing MaxCharacters later only resizes and never
+                    // MaxCharacters is set before TextValue, so the text is shortened against the
+                    // configured limit. Changing MaxCharacters later only resizes and never
                     // shortens the text again.
-                    scalableLabel.TextValue = textValue.GetValueFromBag(attributes, creationContext);
                     scalableLabel.FontScale = fontScale.GetValueFromBag(attributes, creationContext);
                     scalableLabel.MaxCharacters = maxCharacters.GetValueFromBag(attributes, creationContext);
+                    scalableLabel.TextValue = textValue.GetValueFromBag(attributes, creationContext);
                     scalableLabel.CharacterSize = characterSize.GetValueFromBag(attributes, creationContext);
 
                     scalableLabel.ResizeFont();
