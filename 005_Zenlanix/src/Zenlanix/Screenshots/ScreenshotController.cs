@@ -72,11 +72,13 @@ namespace Zenlanix.Screenshots
             // ReadPixels copies from RenderTexture.active. The caller's texture takes precedence
             // over the serialized one.
             RenderTexture.active = (rt == null) ? screenshotRenderTexture : rt;
+            ApplyGammaCorrection(gammaCorrectionType);
             screenshotCamera.Render();
 
             Texture2D screenShot = new Texture2D((int)screenshotRect.width, (int)screenshotRect.height, TextureFormat.RGBA32, false, false);
             screenShot.ReadPixels(screenshotRect, 0, 0, true);
             byte[] bytes = screenShot.EncodeToImage(imageType);
+            Destroy(screenShot);
 
             this.Log($"TakeScreenshot memory AFTER: {GC.GetTotalMemory(false)}");
 
