@@ -78,6 +78,7 @@ namespace Zenlanix.Screenshots
         bool _prevTracers = false;
         bool _prevElipses = false;
         bool _prevApex = false;
+        bool _prevIsoCamEnabled = true;
         
         [Inject] 
         void Constructor(
@@ -187,6 +188,7 @@ namespace Zenlanix.Screenshots
             // The flight view capture also needs the 3D range camera drawing into the report
             // texture. disabledIsoCam is not used here. The camera is restored when generation
             // ends, through HandleReportGenerationStartAndEnd.
+            _camerasController.SetupCameraType(_camerasController.GetIsometricCameraType());
             SetIsometricViewState(shotGroups, out bool disabledIsoCam);
 
             await Task.Delay(200);
@@ -360,9 +362,8 @@ namespace Zenlanix.Screenshots
                 return;
             }
 
-            // This passes whether the camera is currently enabled, not whether it was disabled
-            // before capture. So when the camera is on, RestoreIsometricViewState turns it off.
-            bool disabledIsoCam = _camerasController.GetCamerasByType<IsometricViewCameraItem>().GetCamera().enabled;
+            // This passes whether the camera was disabled when reports opened, before capture.
+            bool disabledIsoCam = !_prevIsoCamEnabled;
             
             RestoreIsometricViewState(disabledIsoCam);
         }
@@ -375,6 +376,7 @@ namespace Zenlanix.Screenshots
         {
             LineRenderingSystem.GeneratingReport = true;
             prevType = _camerasController.GetIsometricCameraType();
+            _prevIsoCamEnabled = _camerasController.GetCamerasByType<IsometricViewCameraItem>().GetCamera().enabled;
             
             _prevDistance = _distanceSystem.ShowMarkers;
             // The tracer state is recorded but never restored.
@@ -410,8 +412,9 @@ namespace Zenlanix.Screenshots
                 _camerasController.GetCamerasByType<IsometricViewCameraItem>().GetCamera().enabled = true;
             }
 
-            // Must run after the target texture is set. The position offsets stack on each call
-            // and are only undone by SetupCameraType(prevType) during restore.
+            // Must run after the target texture is set. The position offsets stack on each call,
+            // so each capture resets the camera with SetupCameraType first, and restore does so
+            // with prevType.
             AdjustIsometricScreenshot();
 
             _camerasController.HandleComparisonOfShotGroups(shotGroups);
@@ -512,11 +515,11 @@ namespace Zenlanix.Screenshots
             _defaultView.SetActive(false);
             _tagsView.SetActive(true);
 
-            // Destroy is deferred, so old tag entries may still be present in this same-frame
+            // Old tag entries are removed at once, so they are gone before this same-frame
             // capture.
-            foreach (Transform item in _tagsContent.transform)
+            for (int i = _tagsContent.transform.childCount - 1; i >= 0; i--)
             {
-                Destroy(item.gameObject);
+                DestroyImmediate(_tagsContent.transform.GetChild(i).gameObject);
             }
             _tagsView.GetComponent<TagController>().SetShotGroup(shotGroup);
             
