@@ -42,8 +42,8 @@ namespace Zenlanix.ShotTree {
         public void Load() {
             view.ShowLoading();
             // The continuation runs on a thread-pool thread by default, so these view calls are
-            // not on Unity's main thread unless the view marshals them.
-            model.FetchData().ContinueWith(data => {
+            // queued onto Unity's main thread.
+            model.FetchData().ContinueWith(data => main(() => {
                 view.HideLoading();
                 // On a faulted task the selection is never calculated, leaving the view without an
                 // initial selection.
@@ -55,7 +55,7 @@ namespace Zenlanix.ShotTree {
                 // The initial selection comes from CalculateSelection, which also activates items,
                 // not from the -1 returned by FetchData.
                 view.SetInitialSelection(model.CalculateSelection());
-            });
+            }));
         }
         public void OnDestroy() {
             model.Destroy();
