@@ -127,10 +127,12 @@ namespace Zenlanix.ShotTree
 
             // Captures the handlers and objects of this bind, so a later call removes exactly
             // these even after the fields change.
+            var boundItem = shotNavigatorItem;
+            var boundBallData = shot.BallData;
             Unsubscribe = () =>
             {
-                shotNavigatorItem.PropertyChanged -= navigatorHandler;
-                shot.BallData.PropertyChanged -= shotHandler;
+                boundItem.PropertyChanged -= navigatorHandler;
+                boundBallData.PropertyChanged -= shotHandler;
             };
         }
 
