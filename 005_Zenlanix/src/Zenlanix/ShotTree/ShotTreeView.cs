@@ -1086,7 +1086,7 @@ namespace Zenlanix.ShotTree
                             // gap, or to the parent itself when the marker was first.
                             if (index2 != parent.ChildItems.Count)
                             {
-                                if (index2 > 0)
+                                if (index2 >= 0)
                                 {
                                     sib = parent.ChildItems[index2];
                                 }
