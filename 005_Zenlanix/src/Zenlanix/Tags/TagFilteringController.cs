@@ -225,10 +225,13 @@ namespace Zenlanix.Tags {
                 UpdateTagContainerLabel(LanguageProcessor.GetString(AllTranslationLabel));
                 _selectedGroup = null;
                 var filteredTagGroups = new List<List<Tag>>();
-                // Sort modes are checked in the order date, alphabet, most-used. The star flag
-                // only narrows whichever sort is active. The all-groups view merges every group
-                // into one list.
-                if (_filteredByDate) {
+                // A keyword search comes first, as in GetFilteredGroup. Sort modes are then checked
+                // in the order date, alphabet, most-used. The star flag only narrows whichever sort
+                // is active. The all-groups view merges every group into one list.
+                if (_filteredByKeyword) {
+                    filteredTagGroups.Add(GetTagsWithKeyword(_searchField.text));
+                }
+                else if (_filteredByDate) {
                     var recentGroups = GetAllTags(_allGroups)
                         .OrderByDescending(t => t == null ? System.DateTime.MinValue : t.LastUsed)
                         .ToList();
@@ -473,6 +476,12 @@ namespace Zenlanix.Tags {
                 tags[i].Selected = false;
             }
 
+            foreach (var chip in _activeParent.GetComponentsInChildren<TagToggleComponent>(true)) {
+                Destroy(chip.gameObject);
+            }
+
+            _activeTags.Clear();
+            CheckForSelectedTags();
             TagManager.SaveLibrary();
             // Runs OnAddTag for its reload side effect: the rows are rebuilt so row toggles show
             // the cleared state.
