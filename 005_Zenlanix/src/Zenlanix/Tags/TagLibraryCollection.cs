@@ -51,11 +51,11 @@ namespace Zenlanix.Tags
         /// </summary>
         public void Initialize()
         {
+            tagLibraryDictionary.Clear();
             for (int i = 0; i < tagLibraries.Count; i++)
             {
                 tagLibraries[i].Initialize();
-                // Add throws on a repeated Guid, so every library needs its own key, and calling
-                // Initialize twice throws on the first entry.
+                // Add throws on a repeated Guid, so every library needs its own key.
                 tagLibraryDictionary.Add(tagLibraries[i].GetGuidKey(), tagLibraries[i]);
             }
         }
