@@ -88,6 +88,12 @@ namespace Zenlanix.Tags
         private void Constructor(TagComponentFactory tagComponentFactory)
         {
             _tagComponentFactory = tagComponentFactory;
+
+            // Tabs built at Awake got no factory; rebuild them now that it is available.
+            if (_groupTabsLayout != null && _groupTabsLayout.transform.childCount > 0)
+            {
+                ResetVisualization();
+            }
         }
 
         /// <summary>
