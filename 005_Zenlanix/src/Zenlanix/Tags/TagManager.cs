@@ -267,9 +267,19 @@ namespace Zenlanix.Tags
             {
                 _serializedLibraries.Add(_serializedLibrary);
             }
-            // This replaces the data model's list with the static one, so libraries loaded from
-            // disk but never saved through this path are dropped from the next write.
-            _tagCollectionDataModel.Libraries = _serializedLibraries;
+            // The stored entry with the same guid is replaced in the data model's list, so other
+            // libraries loaded from disk are kept in the next write.
+            int index = -1;
+            for (int i = 0; i < _tagCollectionDataModel.Libraries.Count; i++)
+            {
+                if (_tagCollectionDataModel.Libraries[i].guid == _serializedLibrary.guid)
+                {
+                    index = i;
+                    break;
+                }
+            }
+            if (index >= 0) _tagCollectionDataModel.Libraries[index] = _serializedLibrary;
+            else _tagCollectionDataModel.Libraries.Add(_serializedLibrary);
             ServiceLocator.Instance.SaveLibrary.WriteJson(_tagCollectionDataModel);
         }
     }
