@@ -145,7 +145,8 @@ namespace Zenlanix.Tags
         {
             TMP_Text nameText = GetComponentInChildren<TMP_Text>();
             // Includes inactive parents; the nearest TagFilteringController is used.
-            TagFilteringController tfc = GetComponentsInParent<TagFilteringController>(true)[0];
+            TagFilteringController[] tfcs = GetComponentsInParent<TagFilteringController>(true);
+            TagFilteringController tfc = tfcs.Length > 0 ? tfcs[0] : null;
 
             if (isOn)
             {
