@@ -135,7 +135,7 @@ namespace Zenlanix.Tags
             {
                 if (_trackedTags[i] != null)
                 {
-                    // Once InstantiateTagGroupTags has set _tagGroup, this branch is taken instead
+                    // While InstantiateTagGroupTags has set _tagGroup, this branch is taken instead
                     // of the shot-group one.
                     if (_tagGroup != null)
                     {
@@ -199,6 +199,7 @@ namespace Zenlanix.Tags
             // A null shot group leaves the current entries in place.
             if (_shotGroup != null)
             {
+                _tagGroup = null;
                 List<Tag> tags = _shotGroup.Tags;
                 InstantiateTags(tags);
             }
