@@ -10,11 +10,11 @@ namespace Zenlanix.Tags
     {
         public void OnImport(Action<bool, string> result)
         {
-            // When permission is denied, the method returns without invoking result, so the
-            // caller's callback never runs.
+            // When permission is denied, the method reports false to result and returns.
             if (NativeFilePicker.CheckPermission() == NativeFilePicker.Permission.Denied)
             {
                 OnDeniedPermission();
+                result?.Invoke(false, null);
                 return;
             }
             
