@@ -61,13 +61,13 @@ namespace Zenlanix.Tools.CanvasManagement
             }
 
             _camera = camera;
-            // Overlay by default; _keepOriginalRenderMode instead selects ScreenSpaceCamera. The
-            // camera is stored but not assigned to the canvas here.
-            _canvas.renderMode = RenderMode.ScreenSpaceOverlay;
-            if (_keepOriginalRenderMode)
+            // ScreenSpaceCamera by default; _keepOriginalRenderMode keeps the canvas's own render
+            // mode. The camera is assigned to the canvas here.
+            if (!_keepOriginalRenderMode)
             {
                 _canvas.renderMode = RenderMode.ScreenSpaceCamera;
             }
+            _canvas.worldCamera = _camera;
         }
         
     }
