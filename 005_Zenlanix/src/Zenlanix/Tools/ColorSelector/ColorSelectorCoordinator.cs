@@ -50,14 +50,14 @@ namespace Zenlanix.Tools.ColorSelector
             _viewController.OnRenderTextureObservable;
 
         /// <summary>
-        /// Both images are driven by the final colour stream, not by _onInitialColorSubject, so
-        /// SetInitialColor reaches neither image.
+        /// Both images are driven by _onInitialColorSubject, so SetInitialColor reaches both
+        /// images.
         /// </summary>
         IObservable<Color> IColorSelectorImageDataSource.OnInitialColorChangeObservable =>
-            _onFinalColorSubject.AsObservable();
+            _onInitialColorSubject.AsObservable();
 
         IObservable<Color> IGradientSelectorImageDataSource.OnInitialColorChangeObservable =>
-            _onFinalColorSubject.AsObservable();
+            _onInitialColorSubject.AsObservable();
 
         IObservable<Color> IGradientSelectorImageDataSource.OnHexColorChangeObservable =>
             _onHexColorSubject.AsObservable();
