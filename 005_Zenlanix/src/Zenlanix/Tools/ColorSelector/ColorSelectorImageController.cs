@@ -127,7 +127,8 @@ namespace Zenlanix.Tools.ColorSelector
         }
 
         /// <summary>
-        /// Null textures are ignored. A new Texture2D is allocated on each update.
+        /// Null textures are ignored. A new Texture2D is allocated on each update and the previous
+        /// one is destroyed.
         /// </summary>
         protected void OnRenderTextureUpdate(RenderTexture renderTexture)
         {
@@ -142,6 +143,11 @@ namespace Zenlanix.Tools.ColorSelector
             _vectorScale = GetScaleForDragging();
             // ReadPixels copies from the active render texture, so it must be set before the read.
             RenderTexture.active = _renderTexture;
+            if (_Texture2D != null)
+            {
+                Destroy(_Texture2D);
+            }
+
             _Texture2D = new Texture2D(_renderTexture.width, _renderTexture.height, TextureFormat.RGB24, false);
             _Texture2D.ReadPixels(new Rect(0, 0, _renderTexture.width, _renderTexture.height), 0, 0);
             _Texture2D.Apply();
