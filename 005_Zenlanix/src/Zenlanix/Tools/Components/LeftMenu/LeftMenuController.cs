@@ -399,6 +399,7 @@ namespace Zenlanix.Tools.Components.LeftMenu
             _currentPlayerName = playerName;
             _currentPlayerIsRightHanded = isRightHanded;
             _currentDate = date;
+            _nameLabel.Text = _isHistoricalOnly ? HISTORICAL_TITLE : _currentPlayerName;
             _dateLabel.Text = _currentDate;
             // The handedness is sent through the action handler and not applied directly, so it
             // flows back through the same path as a user click.
