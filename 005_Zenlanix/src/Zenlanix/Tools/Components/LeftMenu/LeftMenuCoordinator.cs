@@ -279,7 +279,7 @@ namespace Zenlanix.Tools.Components.LeftMenu
         {
             if(!model.HasShotGroups)
             {
-                _viewController.Show();
+                Show();
                 
                 ObserveSessionShotGroup(model);
                 
