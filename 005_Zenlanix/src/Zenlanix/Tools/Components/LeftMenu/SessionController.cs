@@ -263,7 +263,8 @@ namespace Zenlanix.Tools.Components.LeftMenu
         {
             foreach (var shotGroupController in _shotGroupsControllers.Where(shotGroupsController => shotGroupsController.ShotGroupViewModel.IsActive))
             {
-                _container.Insert(0, shotGroupController.Container);
+                var parent = ViewModel.SessionViewType == SessionViewType.Historical ? _shotsContainer : _container;
+                parent.Insert(0, shotGroupController.Container);
                 break;
             }
         }
