@@ -177,10 +177,7 @@ namespace Zenlanix.Tools
                         observer.OnCompleted();
                     }
                     
-                    if (SceneManager.GetActiveScene() == scene)
-                        return;
-                    
-                    if (SceneManager.SetActiveScene(scene))
+                    if (SceneManager.GetActiveScene() == scene || SceneManager.SetActiveScene(scene))
                     {
                         _onSceneActivatedSubject.OnNext(model);
                         _camerasController?.RenderCameras();
