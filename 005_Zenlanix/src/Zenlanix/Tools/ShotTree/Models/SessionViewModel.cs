@@ -107,11 +107,8 @@ namespace Zenlanix.Tools.ShotTree.Models
             shotGroups = shotGroups.Where(shotGroup => shotGroup.Tags.Count > 0).ToList();
             if (shotGroups.Count == 0)
                 return "-";
-            string tagsString = "";
-            // Each pass overwrites tagsString, so only the last group's tags are returned, joined
-            // by a comma with no space.
-            shotGroups.ForEach(shotGroup => tagsString = string.Join(",", shotGroup.Tags.Select(tag => tag.name)));
-            return tagsString;
+            // The tags of every group are returned, joined by a comma with no space.
+            return string.Join(",", shotGroups.SelectMany(shotGroup => shotGroup.Tags.Select(tag => tag.name)));
         }
     }
 }
