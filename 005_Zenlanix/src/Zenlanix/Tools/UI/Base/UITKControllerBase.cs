@@ -28,6 +28,8 @@ namespace Zenlanix.Tools.UI.Base
             _screenCoordinator = screenCoordinator;
             _screenCoordinator.OnScreenChangeObservable.Subscribe(OnScreenChange).AddTo(this);
 
+            _themeCoordinator = themeCoordinator;
+
             _sceneCoordinator = sceneCoordinator;
             _sceneCoordinator.OnSceneActivatedObservable.Subscribe(OnSceneActivated).AddTo(this);
             _sceneCoordinator.OnSceneUnloadedObservable.Subscribe(OnSceneUnloaded).AddTo(this);
