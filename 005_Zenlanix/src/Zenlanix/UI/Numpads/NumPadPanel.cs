@@ -56,7 +56,7 @@ namespace Zenlanix.UI.Numpads
                             // A key press that would exceed the field's character limit is
                             // ignored, and text that no longer parses as a float is rolled back,
                             // so "1." is kept but "1.2." is refused.
-                            if (Input.text.Length < Input.characterLimit)
+                            if (Input.characterLimit <= 0 || Input.text.Length < Input.characterLimit)
                             {
                                 var prevText = Input.text;
                                 Input.text += text.text;
