@@ -175,6 +175,14 @@ namespace Zenlanix.UiManagment.PageComponents
 			HandlePageDisplay();
 		}
 
+		private void OnDisable()
+		{
+			foreach (var animationInfo in _swapperAnimationInfos.Values)
+			{
+				animationInfo.inProgress = false;
+			}
+		}
+
 		private void OnSetIsometricView(string guid)
 		{
 			// Only the isometric view id re-runs the page display. Every other view id is ignored
