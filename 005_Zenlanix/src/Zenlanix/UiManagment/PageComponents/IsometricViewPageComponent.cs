@@ -68,6 +68,7 @@ namespace Zenlanix.UiManagment.PageComponents
             EventManager.Instance.GetEvent<OnBottomPanelHideShowStateChangedEvent>().boolEvent += PanelBottomChanged;
 
             _maximizeToggle.onValueChanged.AddListener(OnMaximizePanel);
+            _cameraButton.onClick.AddListener(OnIsometricCameraChangedButtonHandler);
         }
 
         private void OnValidate()
@@ -99,6 +100,7 @@ namespace Zenlanix.UiManagment.PageComponents
             EventManager.Instance.GetEvent<OnBottomPanelHideShowStateChangedEvent>().boolEvent -= PanelBottomChanged;
             
             _maximizeToggle.onValueChanged.RemoveAllListeners();
+            _cameraButton.onClick.RemoveListener(OnIsometricCameraChangedButtonHandler);
         }
 
         public GameObject GetPage()
