@@ -326,11 +326,12 @@ namespace Zenlanix.UiManagment.PageComponents
                 _errorMessageText.gameObject.SetActive(false);
                 _loadingObject.SetActive(true);
 
-                // The flag stays set on this early return, so the button does nothing further
-                // until a network callback or completion clears it.
+                // The flag is cleared on this early return, so the button works again once the
+                // fields are filled in.
                 if (!CheckLoginData())
                 {
                     _loadingObject.SetActive(false);
+                    _currentlyCreatingPlayer = false;
                     return;
                 }
 
