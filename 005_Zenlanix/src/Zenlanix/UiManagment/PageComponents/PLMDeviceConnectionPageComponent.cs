@@ -87,12 +87,12 @@ namespace Zenlanix.UiManagment.PageComponents
             _mainPanel.SetActive(true);
             _licenseLoadingPanel.SetActive(false);
 
-            // Start is disabled when either slot is connected or disconnected; it stays enabled
-            // only when neither slot is in those states.
+            // Start is enabled when either slot is connected; otherwise it is disabled when either
+            // slot is disconnected, and stays enabled only when neither slot is in those states.
             if (_leftDevice.ConnectionState == DeviceConnectionState.CONNECTED ||
                 _rightDevice.ConnectionState == DeviceConnectionState.CONNECTED)
             {
-                _startButton.interactable = false;
+                _startButton.interactable = true;
             }
             else if (_leftDevice.ConnectionState == DeviceConnectionState.DISCONNECTED ||
                      _rightDevice.ConnectionState == DeviceConnectionState.DISCONNECTED)
