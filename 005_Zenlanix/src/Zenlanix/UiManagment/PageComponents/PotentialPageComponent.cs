@@ -74,6 +74,12 @@ namespace Zenlanix.UiManagment.PageComponents
 	        _shotDisposable?.Dispose();
         }
         
+        private void OnDestroy()
+        {
+	        _shotDisposable?.Dispose();
+	        EventManager.Instance.GetEvent<SetImprovementOpportunityEvent>().boolEvent -= SetupKeyImprovementLabel;
+        }
+        
 		
 		public void SetButtonCallback(UnityAction action)
 		{
