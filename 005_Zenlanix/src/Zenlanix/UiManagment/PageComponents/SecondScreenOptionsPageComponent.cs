@@ -100,9 +100,9 @@ namespace Zenlanix.UiManagment.PageComponents
             _curveToggleOnOff.onValueChanged.AddListener(OnCurveDataTilesToggleChanged);
             _multiMonitorTilesToggle.onValueChanged.AddListener(OnMultiMonitorDataTilesToggleChanged);
             _clubViewToggle.onValueChanged.AddListener(OnClubViewTilesToggleChanged);
-            // Sets the checkmark graphic directly, which shows the saved state without firing
+            // Sets the toggle state directly, which shows the saved state without firing
             // onValueChanged during setup.
-            _multiMonitorTilesToggle.graphic.gameObject.SetActive(_settingsDataModel
+            _multiMonitorTilesToggle.SetIsOnWithoutNotify(_settingsDataModel
                 .secondDisplayEnableMultimonitorTiles);
             // Two listeners on the same toggle: this one raises the chase-camera event, the next
             // stores and writes the setting.
