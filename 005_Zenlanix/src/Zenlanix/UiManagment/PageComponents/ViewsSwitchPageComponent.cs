@@ -61,8 +61,8 @@ namespace Zenlanix.UiManagment.PageComponents
             onCloseViewOptions.simpleEvent += Hide;
             var onOpenAnalysis = (EventManager.Instance.GetEvent<OnOpenAnalysisCanvasEvent>());
             onOpenAnalysis.simpleEvent += SetDefaultViewTab;
-            // containerComponent is looked up only in the overlay mode, so Hide guards it against
-            // null, but CheckAvailableViews and AllowViewSwap assume it is set.
+            // containerComponent is looked up only in the overlay mode, so Show and Hide guard it
+            // against null, but AllowViewSwap assumes it is set.
             if (_hideView)
             {
                 _backButton.OnClickAsObservable().Subscribe(_ => HideClick()).AddTo(this);
@@ -74,14 +74,17 @@ namespace Zenlanix.UiManagment.PageComponents
         private void OnEnable()
         {
             // In the non-overlay mode the same handlers were already added in Awake, so each
-            // enable adds one more copy, while OnDestroy removes only one.
+            // enable removes them before adding them again, keeping a single copy.
             if (!_hideView)
             {
                 var onSelectView = (EventManager.Instance.GetEvent<OnSelectViewEvent>());
+                onSelectView.stringEvent -= OnViewSelected;
                 onSelectView.stringEvent += OnViewSelected;
                 var onOpenViewOptions = (EventManager.Instance.GetEvent<OnOpenViewOptionsEvent>());
+                onOpenViewOptions.simpleEvent -= Show;
                 onOpenViewOptions.simpleEvent += Show;
                 var onCloseViewOptions = (EventManager.Instance.GetEvent<OnCloseViewOptionsEvent>());
+                onCloseViewOptions.simpleEvent -= Hide;
                 onCloseViewOptions.simpleEvent += Hide;
             }
         }
@@ -138,7 +141,10 @@ namespace Zenlanix.UiManagment.PageComponents
         #region public event handlers
         public void Show()
         {
-            CheckAvailableViews();
+            if (containerComponent != null)
+            {
+                CheckAvailableViews();
+            }
             gameObject.SetActive(true);
         }
         
