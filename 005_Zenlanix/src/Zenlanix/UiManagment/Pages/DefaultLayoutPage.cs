@@ -94,21 +94,21 @@ namespace Zenlanix.UiManagment.Pages
             {
                 case IsometricViewName:
                     _currentViewType = ConfiguredViewType.IsometricView;
-                    // The new container is not added to subpages here, so a later RemoveSubpage by
-                    // this id removes nothing.
-                    new IsometricViewSubpageContainer(container, id);
+                    // The new container is added to subpages here, so a later RemoveSubpage by
+                    // this id removes it.
+                    subpages.Add(new IsometricViewSubpageContainer(container, id));
                     break;
                 case FlightViewName:
                     _currentViewType = ConfiguredViewType.FlightView;
-                    new FlightViewSubpageContainer(container, id);
+                    subpages.Add(new FlightViewSubpageContainer(container, id));
                     break;
                 case ClubViewName:
                     _currentViewType = ConfiguredViewType.ClubView;
-                    new ClubViewSubpageContainer(container, id);
+                    subpages.Add(new ClubViewSubpageContainer(container, id));
                     break;
                 case TableViewName:
                     _currentViewType = ConfiguredViewType.TableView;
-                    new TableViewSubpageContainer(container, id);
+                    subpages.Add(new TableViewSubpageContainer(container, id));
                     break;
             }
             
