@@ -137,9 +137,12 @@ namespace Zenlanix.UiManagment.Pages
                 // the same object held by the session, not a copy, so the change stays on the
                 // session. An empty session gives null here.
                 ShotGroup shotGroup = orderedShotGroups.FirstOrDefault();
-                shotGroup.Name = shotGroup.ClubName + PlayerClubName;
-                shotGroup.Color = _initialColor;
-                shotGroups.Add(shotGroup);
+                if (shotGroup != null)
+                {
+                    shotGroup.Name = shotGroup.ClubName + PlayerClubName;
+                    shotGroup.Color = _initialColor;
+                    shotGroups.Add(shotGroup);
+                }
 
                 // The player group is added last, after all the matched test groups.
                 EventManager.Instance.GetEvent<OnCreateShotGroupForPFE>().InvokeShotGroupList(shotGroups);
