@@ -18,13 +18,16 @@ namespace Zenlanix.UiManagment.Pages
         #region Popup Methods
 
         /// <summary>
-        /// The page is always made active, even when state is false, and the data is passed on
-        /// unchecked.
+        /// The page is made active or hidden according to state; when shown, the data is passed
+        /// on unchecked.
         /// </summary>
         public override void SetActive(bool state, IUiData data)
         {
-            _pageComponent.ShowPlayerToDelete(data);
-            page.SetActive(true);
+            if (state)
+            {
+                _pageComponent.ShowPlayerToDelete(data);
+            }
+            page.SetActive(state);
         }
 
         #endregion Popup Methods
