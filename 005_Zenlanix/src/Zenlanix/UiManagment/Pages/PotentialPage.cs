@@ -349,6 +349,10 @@ namespace Zenlanix.UiManagment.Pages
         /// </summary>
         private void HandleOnUnitSystemChange(UnitSystem system)
         {
+            if (_shortShotAverageData == null)
+            {
+                return;
+            }
             SetPanelsData(_shortShotAverageData);
             SetOptimalValuesLocal();
             // Reads _cachedDistanceShot, which HandleShot sets only once the simulated shot has
