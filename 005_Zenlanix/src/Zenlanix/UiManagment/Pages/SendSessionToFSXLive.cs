@@ -74,6 +74,10 @@ namespace Zenlanix.UiManagment.Pages
                 var networkManager = ServiceLocator.Instance.NetworkManager;
                 networkManager.SendSessionToServer(activePlayer, session, isQuitAppState, action);
             }
+            else
+            {
+                action?.Invoke();
+            }
 
             Hide();
             // Written on both Yes and No, so any answer on this page records the flag.
