@@ -578,12 +578,12 @@ namespace Zenlanix.UiManagment
 
         public void DestroyAllPageOfType<T>()
         {
-            // The loop ends only when every page of type T is removed. Because the handler skips
-            // non-destructible pages without removing them, such a page keeps the loop from
-            // finishing.
-            while (_uiElements.Any(x => x.GetType() == typeof(T)))
+            // Every destructible page of type T is torn down; non-destructible pages are kept.
+            foreach (var page in _uiElements.Where(x => x.GetType() == typeof(T) && x.IsDestructible).ToList())
             {
-                OnDestroyPageHandler(typeof(T));
+                ((IDisposable) page).Dispose();
+                _uiElements.Remove(page);
+                Object.Destroy(page.GetPageObject());
             }
         }
 
