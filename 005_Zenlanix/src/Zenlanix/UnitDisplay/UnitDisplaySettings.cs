@@ -472,7 +472,7 @@ namespace Zenlanix.UnitDisplay
         /// checks if up-to-date distance unit is metric
         /// </summary>
         /// <returns>if up-to-date distance unit is metric</returns>
-        public bool IsDistanceMetric() { return SelectedDistanceUnits == UnitSystem.Metric; }
+        public bool IsDistanceMetric() { return SelectedDistanceUnits == UnitSystem.Metric || SelectedDistanceUnits == UnitSystem.MetricAsia; }
 
         /// <summary>
         /// checks if up-to-date speed unit is metric
