@@ -394,8 +394,8 @@ namespace Zenlanix.UnitDisplay
                         break;
                     }
 
-                    // Accuracy, range and spray below are called without the normalized flag in
-                    // this method, unlike the group path in GetShotGroupFloat.
+                    // Accuracy, range and spray below also take the normalized flag, as in the
+                    // group path in GetShotGroupFloat.
                     mainValue = ellipseCalculator.CalculateDispersion(shot.ShotGroup, normalized);
                     set       = true;
                     break;
@@ -422,7 +422,7 @@ namespace Zenlanix.UnitDisplay
                     {
                         break;
                     }
-                    mainValue = ellipseCalculator.CalculatePrecision(shot.ShotGroup); 
+                    mainValue = ellipseCalculator.CalculatePrecision(shot.ShotGroup, normalized); 
                     set = true;
                     break;
                 case ShotParameter.ARange:
@@ -431,7 +431,7 @@ namespace Zenlanix.UnitDisplay
                         break;
                     }
 
-                    mainValue = ellipseCalculator.CalculateRange(shot.ShotGroup);
+                    mainValue = ellipseCalculator.CalculateRange(shot.ShotGroup, normalized);
                     set       = true;
                     break;
                 case ShotParameter.ASpray:
@@ -440,7 +440,7 @@ namespace Zenlanix.UnitDisplay
                         break;
                     }
 
-                    mainValue = ellipseCalculator.CalculateSpray(shot.ShotGroup);
+                    mainValue = ellipseCalculator.CalculateSpray(shot.ShotGroup, normalized);
                     set       = true;
                     break;
                 case ShotParameter.ImpactConsistency:
@@ -487,11 +487,11 @@ namespace Zenlanix.UnitDisplay
                         var delta = win - lose;
                         // This is linear interpolation across the last sample step toward height
                         // 0, added as a fraction of the step. Example: heights 0.3 and -0.1 give
-                        // 0.3 / 0.4 = 0.75. That value is added directly to the seconds without
-                        // scaling by the 0.01 s step.
+                        // 0.3 / 0.4 = 0.75. That value is scaled by the 0.01 s step before
+                        // being added to the seconds.
                         var ratio = win / delta;
 
-                        mainValue = TIME_INTERVAL_SEC + ratio;
+                        mainValue = TIME_INTERVAL_SEC + ratio / 100.0f;
                     }
                     set = true;
                     break;
@@ -558,11 +558,8 @@ namespace Zenlanix.UnitDisplay
                     break;
 
                 case CalculationType.Ellipse:
-                    PerformanceShot activeDispersionShot = _dataSystemFacade.GetActiveShot();
-                    // An active shot anywhere in the data system allows the ellipse branch even if
-                    // this group has no enabled shots. In that case the range and spray helpers
-                    // return -Infinity - (+Infinity).
-                    if (group.Shots.Where(x => x.Enabled).ToList().Count > 0 || activeDispersionShot != null)
+                    // The ellipse figures need at least one enabled shot in this group.
+                    if (group.Shots.Where(x => x.Enabled).ToList().Count > 0)
                     {
                         bool normalized = false;
                         INormalizationSessionDataSource normalizeData = _normalizationSessionDataSource;
