@@ -54,6 +54,12 @@ namespace Zenlanix.Workflows
             int stepIndex = steps.IndexOf(CurrentStep);
             stepIndex++;
 
+            // Calling this on the last step leaves the branch on that step.
+            if (stepIndex >= steps.Count)
+            {
+                return;
+            }
+
             if (CurrentStep)
             {
                 CurrentStep.OnDeactivate();
@@ -61,7 +67,6 @@ namespace Zenlanix.Workflows
                 previousStep = CurrentStep;
             }
 
-            // Calling this on the last step throws ArgumentOutOfRangeException.
             CurrentStep = steps[stepIndex];
             CurrentStep.PreviousStep = previousStep;
 
