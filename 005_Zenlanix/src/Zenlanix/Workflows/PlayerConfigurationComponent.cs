@@ -742,7 +742,7 @@ namespace Zenlanix.Workflows
             {
                 // An email left unchanged while editing is not checked against the others, so the
                 // player is not counted as a duplicate of itself.
-                if (email != _currentEmail)
+                if (!string.Equals(email, _currentEmail, StringComparison.OrdinalIgnoreCase))
                 {
                     isValid = !CheckExistingPlayers(email);
                 }
@@ -766,8 +766,7 @@ namespace Zenlanix.Workflows
             try
             {
                 emailExists = _players.Where(player => player.Info != null)
-                    .ToList().Any(player => player.Info.Email.Contains(email, CompareOptions.IgnoreCase,
-                        CultureInfo.CurrentCulture));
+                    .ToList().Any(player => string.Equals(player.Info.Email, email, StringComparison.OrdinalIgnoreCase));
 
                 if (emailExists)
                 {
@@ -836,6 +835,7 @@ namespace Zenlanix.Workflows
             EventManager.Instance.Invoke<OnUpdatePlayerSelectionData>();
             // Firing the edit event makes the other non-mirror instances run their save path. This
             // instance destroys itself next.
+            EventManager.Instance.GetEvent<OnEditPlayerEvent>().simpleEvent -= EditPlayerData;
             EventManager.Instance.Invoke<OnEditPlayerEvent>();
             
             Destroy(gameObject);
