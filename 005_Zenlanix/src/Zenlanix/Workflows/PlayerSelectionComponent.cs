@@ -231,9 +231,10 @@ namespace Zenlanix.Workflows
                 
             }
             _eventManager.GetEvent<OnEnableBallLaunch>().InvokeBool(true);
-            // In analysis mode MoveToPerformanceConfigurationPanel may already have subscribed, so
-            // the same handler can end up registered twice.
-            _dataSystemFacade.SubscribeToActiveChanges(OnActiveChangedArgs);
+            // In analysis mode MoveToPerformanceConfigurationPanel subscribes itself, and no change
+            // arrives when the selected player is already active.
+            if (!_isPerformanceAnalysisMode && SelectedPlayer != null && _dataSystemFacade.GetActivePlayer()?.ID != SelectedPlayer.ID)
+                _dataSystemFacade.SubscribeToActiveChanges(OnActiveChangedArgs);
             SetActivePlayer();
         }
 
@@ -251,7 +252,7 @@ namespace Zenlanix.Workflows
                 _eventManager.Invoke<OnHideLoadingCanvasEvent>();     
                 _uiManager.DestroyPage<PlayerSelectionPage>();
 
-                if (_isPerformanceAnalysisMode)
+                if (_isPerformanceAnalysisMode && !FeatureFlagController.UseNewClubSelection)
                 {
                     _eventManager.Invoke<OnNewSessionOpenEvent>();
                 }
@@ -325,8 +326,8 @@ namespace Zenlanix.Workflows
                 UnityEngine.Debug.Log(ex.Message);
             }
 
-            // The three steps are queued in order on the main thread. The second one is async, so
-            // the third can run before the shot group has been added.
+            // The steps are queued in order on the main thread. The UI refresh runs only after the
+            // session update and the shot group have completed.
             UnityMainThreadDispatcher.Instance().Enqueue(() =>
             {
                 _dataSystemFacade.SetActiveSession(tempSession);
@@ -336,10 +337,7 @@ namespace Zenlanix.Workflows
             {
                 await _dataSystemFacade.UpdateSessionAsync(tempSession);
                 await CreateShotGroupAsync();
-            });
 
-            UnityMainThreadDispatcher.Instance().Enqueue(() =>
-            {
                 _eventManager.GetEvent<OnCloseDropDownMenu>().Invoke();
                 ServiceLocator.Instance.AppWorkflowManager.IsFromActiveSession = true;
 
@@ -410,8 +408,7 @@ namespace Zenlanix.Workflows
             else
                 Logger.LogError($"The current player [{SelectedPlayer.FSXLiveUsername}] does not have a password stored to the database.");
 
-            // If there is no password, nothing more happens: no login, no flow, and the loading
-            // ball stays visible.
+            // If there is no password, the loading ball is hidden and the manual login page opens.
             if (!string.IsNullOrEmpty(password))
             {
                 ServiceLocator.Instance.NetworkManager.Login(SelectedPlayer.FSXLiveUsername, password, (string login, string authToken) => {
@@ -441,7 +438,11 @@ namespace Zenlanix.Workflows
                 });
             }
             else
+            {
                 Logger.LogError($"The current player [{SelectedPlayer.FSXLiveUsername}] has a password that is null or empty.");
+                _loadingBall.SetActive(false);
+                ManualLogin();
+            }
 
         }
 
