@@ -114,10 +114,6 @@ namespace Zenlanix.Workflows
                 .Subscribe(handler => { ReloadAfterUpdatingListAsync(); }
                 )
                 .AddTo(this);
-            // This also attaches the handler directly, so one event runs
-            // ReloadAfterUpdatingListAsync twice, and the direct handler is never detached.
-            EventManager.Instance.GetEvent<OnUpdatePlayerSelectionData>().simpleEvent += ReloadAfterUpdatingListAsync;
-
             _playerRepository.OnPlayerLoggedInObservable
                 .ObserveOnMainThread()
                 .Subscribe(_ => ReloadAfterUpdatingListAsync())
@@ -280,15 +276,16 @@ namespace Zenlanix.Workflows
             }
             catch (Exception e)
             {
-                // After an exception is logged the method carries on, and a null result then fails
-                // in the loops below.
+                // After an exception is logged the method returns, and the lists keep the data they
+                // already had.
                 this.LogInc(e, Color.red);
+                return;
             }
 
 
             for (int i = 0; i < playersCountData.Count; i++)
             {
-                FsxLivePlayer<PerformanceSession, PerformanceShot> playerData = fetchedPlayers.FirstOrDefault(x => x.ID == playersCountData[i].PlayerId);
+                FsxLivePlayer<PerformanceSession, PerformanceShot> playerData = fetchedPlayers.FirstOrDefault(x => x != null && x.ID == playersCountData[i].PlayerId);
 
                 if (playerData != null)
                 {
@@ -338,6 +335,11 @@ namespace Zenlanix.Workflows
 
                 for (int i = 0; i < fetchedPlayers.Count; ++i)
                 {
+                    if (fetchedPlayers[i] == null)
+                    {
+                        continue;
+                    }
+
                     Player playerButtonComponent = new Player { PlayerInfo = fetchedPlayers[i] };
 
                     // When an ID appears more than once, only its first occurrence is kept.
@@ -382,12 +384,10 @@ namespace Zenlanix.Workflows
                 UpdateAllPlayersDictionaryAsync().ContinueWith(
                     async task =>
                     {
-                        task.Wait();
-
                         if (task.IsFaulted)
                         {
-                            observer.OnError(task.Exception);
                             this.Log($"Error in awaited task: {task.Exception}".AsError());
+                            observer.OnError(task.Exception);
                         }
                         else
                         {
