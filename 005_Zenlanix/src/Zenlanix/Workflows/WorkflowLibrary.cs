@@ -12,6 +12,8 @@ namespace Zenlanix.Workflows
         private Workflow[] workflows;
 
         private Dictionary<Guid, Workflow> workflowDictionary = new Dictionary<Guid, Workflow>();
+
+        private bool initialized;
         
         public Workflow GetWorkflow(string key)
         {
@@ -21,11 +23,16 @@ namespace Zenlanix.Workflows
         }
 
         /// <summary>
-        /// Must run once only; a second call re-adds the same GUIDs and Dictionary.Add throws. Each
+        /// Runs once only; later calls return without re-adding the same GUIDs. Each
         /// workflow also initializes its branches here.
         /// </summary>
         public void Initialize()
         {
+            if (initialized)
+            {
+                return;
+            }
+            initialized = true;
             for (int i = 0; i < workflows.Length; i++)
             {
                 workflows[i].Initialize();
