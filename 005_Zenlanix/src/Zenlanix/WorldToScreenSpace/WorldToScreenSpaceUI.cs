@@ -68,6 +68,15 @@ namespace Zenlanix.WorldToScreenSpace
         }
 
         //UNITY-LIFECYCLE
+        private void OnEnable()
+        {
+            if (_anchorTransform != null)
+            {
+                StartCoroutine(StartFollowCoroutine());
+            }
+        }
+
+        //UNITY-LIFECYCLE
         private void OnDestroy()
         {
             EventManager.Instance.GetEvent<OnWorldToScreenSpaceAnchorAddedEvent>().objectEvent -= OnWorldToScreenSpaceAnchorAdded;
@@ -136,7 +145,7 @@ namespace Zenlanix.WorldToScreenSpace
                 }
 
                 //START CO-ROUTINE
-                StopCoroutine(StartFollowCoroutine());
+                StopAllCoroutines();
                 StartCoroutine(StartFollowCoroutine());
             }
         }
