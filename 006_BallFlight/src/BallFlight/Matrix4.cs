@@ -44,10 +44,11 @@ namespace BallFlight
         public override bool Equals(System.Object obj)
         {
             Matrix4 mat = obj as Matrix4;
-            return Columns[0] == mat.Columns[0]
-                && Columns[1] == mat.Columns[1]
-                && Columns[2] == mat.Columns[2]
-                && Columns[3] == mat.Columns[3];
+            for (int i = 0; i < 4; i++)
+                for (int j = 0; j < 4; j++)
+                    if (Columns[i][j] != mat.Columns[i][j])
+                        return false;
+            return true;
         }
 
         public override int GetHashCode()
