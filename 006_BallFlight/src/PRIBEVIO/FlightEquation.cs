@@ -170,6 +170,9 @@ namespace PRIBEVIO
             m_maxPoints = maxPoints;
             m_minY_m = minY_m;
             m_launch = launch;
+            t_noSpinElapsed = 0;
+            t_spinElapsed = 0;
+            m_spinModel = null;
             // Created on the calling thread before the worker starts, so the field is already set
             // when this method returns and the wait in SetSpin ends at once.
             m_noSpinModel = CreateModel();
