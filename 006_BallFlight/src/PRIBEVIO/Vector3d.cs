@@ -232,12 +232,12 @@ namespace PRIBEVIO
             // gives 45. A zero-length v throws here, while the horizontal part uses the
             // non-throwing form.
             Vector3d tempNorm = v.Normalize(true);
-            Vector3d v3 = new Vector3d(v.x, v.y, 0);
+            Vector3d v3 = new Vector3d(tempNorm.x, tempNorm.y, 0);
             v3 = v3.Normalize();
             double dot = tempNorm.DotProduct(v3);
             // atan2 of the cross magnitude and the dot product keeps precision at small and
             // near-right angles where acos would lose it.
-            double angle = Math.Atan2(tempNorm.CrossProduct(v3).Magnitude, dot);
+            double angle = (v3.MagnitudeSquared == 0) ? Math.PI / 2 : Math.Atan2(tempNorm.CrossProduct(v3).Magnitude, dot);
 
             angle = angle * 180 / Math.PI;
             if (logit)
