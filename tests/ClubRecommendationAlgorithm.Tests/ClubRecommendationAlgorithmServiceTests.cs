@@ -52,9 +52,10 @@ namespace ClubRecommendationAlgorithm.Tests
             Assert.Equal(151, best.TotalDistance, 6);
             Assert.Equal(141, best.CarryDistance, 6);
 
-            // Scores favour the launch closest to zero after the gain: B (10.5), C (11.5), A (12.5).
+            // Scores favour the smallest gains over the baseline: C and B both move launch by 0.5 deg,
+            // C moves spin less (400 against 500 rpm); A2 (1.0 deg) and A (1.5 deg) follow.
             var byScore = await service.GenerateClubRecommendationsAsync(Shot(x => { x.ExcludedBrands = new[] { "Dropco" }; x.NumberOfDesiredPredictions = 2; }), SortBy.TotalScore);
-            Assert.Equal(new[] { "B", "C" }, byScore.ClubRecommendations.Select(x => x.ClubHeadReferenceId));
+            Assert.Equal(new[] { "C", "B" }, byScore.ClubRecommendations.Select(x => x.ClubHeadReferenceId));
         }
 
         [Fact]

@@ -192,14 +192,14 @@ namespace ClubRecommendationAlgorithm.Services
                 scoredClub.SpinRatesScore.GainDelta = gamerInput.TotalSpin_rpm + scoredClub.SpinRatesScore.PotentialGain;
                 // Spin is scaled by 1/100 so rpm differences land in the same range as degrees for
                 // the S-curve; e.g. a 125 rpm delta scores 0.5.
-                scoredClub.SpinRatesScore.CalculatedScore = CalculateScore(scoredClub.SpinRatesScore.GainDelta / 100d);
+                scoredClub.SpinRatesScore.CalculatedScore = CalculateScore(scoredClub.SpinRatesScore.PotentialGain / 100d);
 
                 double launchAngleDeg = testedAverages.AvgLaunchAngleDeg.GetValueOrDefault();
                 // Launch figures are rounded to one decimal; spin is left unrounded.
                 scoredClub.LaunchAngleScore.AverageFromTesting = Math.Round(launchAngleDeg, 1);
                 scoredClub.LaunchAngleScore.PotentialGain = Math.Round(launchAngleDeg - gamerClubAverageLaunchAngleDeg, 1);
                 scoredClub.LaunchAngleScore.GainDelta = gamerInput.LaunchAngle_deg + scoredClub.LaunchAngleScore.PotentialGain;
-                scoredClub.LaunchAngleScore.CalculatedScore = CalculateScore(scoredClub.LaunchAngleScore.GainDelta);
+                scoredClub.LaunchAngleScore.CalculatedScore = CalculateScore(scoredClub.LaunchAngleScore.PotentialGain);
 
                 scoredClub.TotalScore = CalculateTotalScore(scoredClub, gamerInput, gamerClubAverageLaunchAngleDeg, gamerClubAverageSpinRpm);
 
