@@ -150,16 +150,9 @@ public class ShotGroupTargetGreenController : Injectable, IDisposable
     // The height should always stay at default
     private void SetGreenScale (float targetRadius)
     {
-        var isMetric = ServiceLocator.Instance.UnitDisplaySettings.IsDistanceMetric();
-        if (!isMetric)
-        {
-            // Radius is converted from meters to yards when the display is not metric.
-            targetRadius = FSXMath.UnitConversion.M2YDS(targetRadius);
-        }
-        
-        // The fringe grows the radius by a fraction, 0.15 when metric: radius 10 gives 11.5 and a
-        // diameter of 23.
-        targetRadius += targetRadius * (isMetric ? FringeOffset : FSXMath.UnitConversion.M2YDS(FringeOffset)); //adds your fringe surround. Just switch one of these values to yards instead of meters or vice versa to swap it's unit
+        // The fringe grows the radius by a fraction, 0.15 in world units whatever the display
+        // units: radius 10 gives 11.5 and a diameter of 23.
+        targetRadius += targetRadius * FringeOffset; //adds your fringe surround
 
         float targetDiameter = targetRadius * 2;
         
