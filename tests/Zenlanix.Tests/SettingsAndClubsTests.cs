@@ -49,6 +49,9 @@ namespace Zenlanix.Tests
                     SessionWithShots.Field<UnityEngine.UI.Button>(playerManagement, "_deleteFSXButton").onClick.Invoke();
                     AppScene.Frames(2);
                     var popup = UnityEngine.Object.FindObjectOfType<Zenlanix.Components.Popups.ConfirmationPopupController>();
+                    // Pressed again while the popup shows: the one popup's yes still opens the page once.
+                    SessionWithShots.Field<UnityEngine.UI.Button>(playerManagement, "_deleteFSXButton").onClick.Invoke();
+                    AppScene.Frames(2);
                     Assert.Empty(opened);
 
                     SessionWithShots.Field<UnityEngine.UIElements.Button>(popup, "_yesButton").SendEvent(new UnityEngine.UIElements.ClickEvent());
