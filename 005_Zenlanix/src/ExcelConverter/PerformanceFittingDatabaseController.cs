@@ -248,8 +248,12 @@ namespace ExcelConverter
             UnityMainThreadDispatcher.Instance()
                 .StartCoroutine(ServiceLocator.Instance.NetworkManager.GetPerformanceFittingDatabaseRequest(uri, (string path) =>
                 {
-                    UpdateClubsDB(path);
-                    UpdateVersion(_publicationResponse.Published);
+                    // A failed download gives no path: the stored database stays, as when offline.
+                    if (path != null)
+                    {
+                        UpdateClubsDB(path);
+                        UpdateVersion(_publicationResponse.Published);
+                    }
                     _callback?.Invoke();
                 }));
         }
