@@ -50,11 +50,14 @@ namespace Zenlanix.Tests
                 ServiceLocator.Instance.NetworkManager.GetLatestPublication(token, published.SetResult, () => published.SetException(new Exception("no publication")));
                 var publication = AppScene.Wait(published.Task);
                 // A day-older publication's database is stored; the next one's download fails (its address answers 404),
-                // so the latest is fetched at the next check and its files rewritten, not skipped as already stored.
+                // its caller is still called back, and the latest is fetched at the next check and its files rewritten, not
+                // skipped as already stored.
                 var made = false;
                 new PerformanceFittingDatabaseController(new PublicationResponse { Published = publication.Published.AddDays(-1), Url = publication.Url }, () => made = true);
                 CloudAppTests.FramesUntil(() => made);
-                new PerformanceFittingDatabaseController(new PublicationResponse { Published = publication.Published, Url = publication.Url + ".missing" }, () => { });
+                made = false;
+                new PerformanceFittingDatabaseController(new PublicationResponse { Published = publication.Published, Url = publication.Url + ".missing" }, () => made = true);
+                CloudAppTests.FramesUntil(() => made);
                 var heads = Application.persistentDataPath + "/PerformanceFitting/PerformanceFittingHeads.csv";
                 var stored = File.GetLastWriteTimeUtc(heads);
                 made = false;
