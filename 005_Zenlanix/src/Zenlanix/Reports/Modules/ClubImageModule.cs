@@ -1,6 +1,7 @@
 using Zenlanix.DataStructures.Club;
 using Zenlanix.Reports.Modules.DataSources;
 using System;
+using System.Linq;
 using UnityEngine;
 
 namespace Zenlanix.Reports.Modules
@@ -30,7 +31,7 @@ namespace Zenlanix.Reports.Modules
             {
                 try
                 {
-                    return SessionDataSource.TryCast(moduleDataSource).ShotGroups[0];
+                    return SessionDataSource.TryCast(moduleDataSource).ShotGroups.FirstOrDefault();
                 }
                 catch (InvalidCastException ex2)
                 {
