@@ -10,6 +10,7 @@ namespace Zenlanix.Tests
     public class SettingsAndClubsTests
     {
         private const string SettingsKey = "4a8bebcb-535a-4e04-a8e9-33dbdee411e2";
+        private const string TagsKey = "383837a4-15b6-4c40-a349-3cb40a1f7efc";
         private readonly AppScene _app;
 
         public SettingsAndClubsTests(AppScene app) { _app = app; }
@@ -107,6 +108,50 @@ namespace Zenlanix.Tests
                 finally
                 {
                     SessionWithShots.End();
+                }
+            });
+        }
+
+        /// <summary>The tag save file holds a second tag library beside the current one; at the next start a tag group added with
+        /// the settings page's add-group button is saved, and the file still holds the second library.</summary>
+        [Fact]
+        public void A_second_stored_tag_library_is_kept_when_a_settings_tag_group_is_saved()
+        {
+            _app.Main(() =>
+            {
+                var running = ServiceLocator.Instance.SaveLibrary;
+                var tagLibrary = UnityEngine.Object.FindObjectOfType<Zenlanix.UiManagment.PageComponents.MainSettingsComponent>(true).TagLibraryController;
+                var settingsTags = UnityEngine.Object.FindObjectOfType<Zenlanix.Tags.TagLibraryVisualizer>(true);
+                void StartWith(SaveLibrary saveLibrary)
+                {
+                    ServiceLocator.Instance.SaveLibrary = saveLibrary;
+                    tagLibrary.InitializeAsync();
+                    settingsTags.ResetVisualization();
+                    AppScene.Frames(1);
+                }
+                SaveLibrary ReadBack()
+                {
+                    var saveLibrary = Host.BootstrapScene.Asset<SaveLibrary>("SaveLibrary");
+                    saveLibrary.Initialize();
+                    return saveLibrary;
+                }
+                const string otherGuid = "6f2d0c1e-9a4b-4e57-8c3d-2b1a0f9e7d65";
+                var written = ReadBack();
+                var file = (TagCollectionDataModel)written.GetSaveDataModel(TagsKey);
+                file.Libraries.Add(new Zenlanix.Tags.SerializableTagLibrary { name = "Fitting days", guid = otherGuid });
+                written.WriteJson(file);
+                StartWith(ReadBack());
+                try
+                {
+                    SessionWithShots.Field<UnityEngine.UI.Button>(settingsTags, "_addButton").onClick.Invoke();
+                    var tabs = SessionWithShots.Field<UnityEngine.GameObject>(settingsTags, "_groupTabsLayout").transform;
+                    Zenlanix.Tags.TagManager.RemoveTagGroup(tabs.GetChild(tabs.childCount - 1).GetComponent<Zenlanix.Tags.TagGroupComponent>().TagGroup);
+                    Assert.Contains(((TagCollectionDataModel)ReadBack().GetSaveDataModel(TagsKey)).Libraries, library => library.guid == otherGuid);
+                }
+                finally
+                {
+                    StartWith(running);
+                    Zenlanix.Tags.TagManager.SaveLibrary();
                 }
             });
         }
