@@ -145,10 +145,12 @@ namespace Zenlanix.ShotTree
             // refresh.
             groupDataInfo = dataFactory.GetDataInfoFromGroup(shotGroup, chosenParameter, CalculationType.Average);
 
+            var boundShotGroup = shotGroup;
+            var boundItem = shotGroupNavigatorItem;
             Unsubscribe = () =>
                           {
-                              shotGroup.PropertyChanged -= handler;
-                              shotGroupNavigatorItem.PropertyChanged -= activator;
+                              boundShotGroup.PropertyChanged -= handler;
+                              boundItem.PropertyChanged -= activator;
                           };
         }
 
