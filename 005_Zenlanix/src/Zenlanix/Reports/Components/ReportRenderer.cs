@@ -283,7 +283,9 @@ namespace Zenlanix.Reports.Components
 		tempTexture2D.ReadPixels(new Rect(0, 0, renderTexture.width, renderTexture.height), 0, 0);
                 // Apply uploads the pixels just read, so later GPU use of this texture sees them.
                 tempTexture2D.Apply(); // Apply all changes to processed texture
-                return new MemoryStream(tempTexture2D.EncodeToPNG());
+                MemoryStream stream = new MemoryStream(tempTexture2D.EncodeToPNG());
+                Destroy(tempTexture2D);
+                return stream;
             }
             catch (Exception)
             {
