@@ -22,9 +22,12 @@ namespace Zenlanix.UiManagment.Pages
 
         public override void SetActive(bool state, IUiData data)
         {
-            // The state is ignored: any call shows the popup with the given data.
-            _pageComponent.ShowSessionToDelete(data);
-            page.SetActive(true);
+            // The popup is shown with the given data, or hidden when state is false.
+            if (state)
+            {
+                _pageComponent.ShowSessionToDelete(data);
+            }
+            page.SetActive(state);
         }
     }
 }
