@@ -336,6 +336,10 @@ namespace Host
                 var canvas = ScenePlaceholders.Prefab("Prefabs/OldUiSystem/" + page);
                 ScenePlaceholders.Carrying(path == "" ? canvas : ScenePlaceholders.At(canvas, path), type);
             }
+            // The login page's username and password fields carry the state display (normal, error) the page looks up on them.
+            var loginPage = ScenePlaceholders.Prefab("Prefabs/OldUiSystem/LoginCreatePlayerPage").GetComponent<Zenlanix.UiManagment.PageComponents.LoginCreatePlayerPageComponent>();
+            foreach (var input in new[] { "_loginInput", "_passwordInput" })
+                ScenePlaceholders.Carrying<Zenlanix.Components.UI.InputFieldWithStates>(Get<TMPro.TMP_InputField>(loginPage, input).gameObject);
             // The edit-target menu's slider ranges, in the distance unit it shows (yards, or metres: OnDistanceChanged). Its
             // distance slider and the double slider's two (whose line masks take the distance slider's range,
             // SetBottomAndTopMaskRandomTargetMode) run from its minimum distance (MinimumTargetDistanceDefaultValue, where

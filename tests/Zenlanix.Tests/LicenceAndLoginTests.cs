@@ -134,11 +134,13 @@ namespace Zenlanix.Tests
         }
 
         /// <summary>With player management on (the settings' toggle), the main menu's Play on performance analysis opens the
-        /// player selection; its add button, the login page's sign-up and two different passwords on the create-player page
-        /// bring up the information popup, and no account is made.</summary>
+        /// player selection; its add button opens the login page, where Login with the fields empty only marks them and, filled
+        /// in then with a wrong password, signs in again: the cloud refuses it and the page shows its error. The login page's
+        /// sign-up and two different passwords on the create-player page bring up the information popup, and no account is made.</summary>
         [Fact]
-        public void A_password_mismatch_on_the_create_player_page_shows_the_information_popup()
+        public void A_refused_login_and_a_password_mismatch_on_the_create_player_page_are_reported()
         {
+            var username = NewAccount();
             _app.Main(() =>
             {
                 var uiManager = _app.Scene.Context.Container.Resolve<IUiManager>();
@@ -151,7 +153,13 @@ namespace Zenlanix.Tests
                     MainMenuButtons.Play("PERFORMANCE ANALYSIS");
                     selection = uiManager.GetElement<PlayerSelectionPage>().GetPageComponent<PlayerSelectionPageComponent>().GetPlayerSelectionComponent();
                     SessionWithShots.Field<Button>(selection, "_addPlayer").onClick.Invoke();
-                    SessionWithShots.Field<Button>(uiManager.GetElement<LoginCreatePlayerPage>().GetPageComponent<LoginCreatePlayerPageComponent>(), "_signupButton").onClick.Invoke();
+                    var login = uiManager.GetElement<LoginCreatePlayerPage>().GetPageComponent<LoginCreatePlayerPageComponent>();
+                    SessionWithShots.Field<Button>(login, "_loginButton").onClick.Invoke();
+                    SessionWithShots.Field<TMP_InputField>(login, "_loginInput").text = username;
+                    SessionWithShots.Field<TMP_InputField>(login, "_passwordInput").text = "not-" + Password;
+                    SessionWithShots.Field<Button>(login, "_loginButton").onClick.Invoke();
+                    CloudAppTests.FramesUntil(() => SessionWithShots.Field<TMP_Text>(login, "_errorMessageText").gameObject.activeSelf);
+                    SessionWithShots.Field<Button>(login, "_signupButton").onClick.Invoke();
                     var create = uiManager.GetElement<CreateFsxLivePlayerPage>().GetPageComponent<CreateFsxLivePlayerPageComponent>();
                     SessionWithShots.Field<TMP_InputField>(create, "_userNameInput").text = "mismatch-player";
                     SessionWithShots.Field<TMP_InputField>(create, "_passwordInput").text = Password;
