@@ -158,10 +158,7 @@ namespace Zenlanix.Workflows
             {
                 await _dataSystemFacade.UpdateSessionAsync(tempSession);
                 await CreateShotGroupAsync();
-            });
 
-            UnityMainThreadDispatcher.Instance().Enqueue(() =>
-            {
                 _eventManager.GetEvent<OnCloseDropDownMenu>().Invoke();
                 ServiceLocator.Instance.AppWorkflowManager.IsFromActiveSession = true;
                
