@@ -271,6 +271,41 @@ namespace Zenlanix.Tests
             });
         }
 
+        /// <summary>With player management on (the settings' toggle), Play on performance analysis opens the player selection;
+        /// the player's row and Next start the session, and the analysis screen opens on it with its driver's group.</summary>
+        [Fact]
+        public void A_session_started_from_the_player_selection_opens_the_analysis_screen_with_its_drivers_group()
+        {
+            _app.Main(() =>
+            {
+                var uiManager = _app.Scene.Context.Container.Resolve<Zenlanix.UiManagment.IUiManager>();
+                // The settings' toggle is on while player management is off.
+                var playerManagementOff = SessionWithShots.Field<UnityEngine.UI.Toggle>(UnityEngine.Object.FindObjectOfType<PlayerManagementController>(true), "_playerManagementToggle");
+                playerManagementOff.isOn = false;
+                SessionWithShots.Wait(Facade.CreatePlayer("selection player"));
+                var groupsOnOpen = new List<int>();
+                Action opened = () => groupsOnOpen.Add(Facade.GetActiveSession().ShotGroups.Count);
+                Zenlanix.EventSystem.EventManager.Instance.GetEvent<Zenlanix.EventSystem.OnOpenAnalysisCanvasEvent>().simpleEvent += opened;
+                try
+                {
+                    MainMenuButtons.Play("PERFORMANCE ANALYSIS");
+                    var selection = uiManager.GetElement<Zenlanix.UiManagment.Pages.PlayerSelectionPage>()
+                        .GetPageComponent<Zenlanix.UiManagment.PageComponents.PlayerSelectionPageComponent>().GetPlayerSelectionComponent();
+                    selection.SetSelectedPlayer(AppScene.Wait(Facade.FetchPlayerByUsernameAsync("selection player")));
+                    SessionWithShots.Field<UnityEngine.UI.Button>(selection, "_nextButton").onClick.Invoke();
+                    CloudAppTests.FramesUntil(() => groupsOnOpen.Count > 0);
+                    Assert.Equal(1, groupsOnOpen[0]);
+                }
+                finally
+                {
+                    Zenlanix.EventSystem.EventManager.Instance.GetEvent<Zenlanix.EventSystem.OnOpenAnalysisCanvasEvent>().simpleEvent -= opened;
+                    SessionWithShots.End();
+                    playerManagementOff.isOn = true;
+                    AppScene.Frames(2);
+                }
+            });
+        }
+
         [Fact]
         public void The_end_session_dialogs_confirm_ends_the_session_and_shows_the_main_menu()
         {
