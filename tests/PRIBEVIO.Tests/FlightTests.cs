@@ -154,5 +154,23 @@ namespace PRIBEVIO.Tests
             Assert.True(Math.Abs(blended - withSpin) < 0.05 * Math.Abs(withSpin - withoutSpin));
             Assert.Throws<Exception>(() => flight.SetSpin(null));
         }
+
+        [Fact]
+        public void A_new_background_shot_drops_the_last_spin_path()
+        {
+            var flight = new FlightEquation();
+            var done = new SemaphoreSlim(0);
+            flight.FlightComplete += (s, e) => done.Release();
+            flight.GetTrajectoryAsynchronous(Drive());
+            flight.SetSpin(new SpinData { BackSpinRPM = 3000, SideSpinRPM = 0, ShotNumber = 1 });
+            Assert.True(done.Wait(10000) && done.Wait(10000));
+            double drive = flight.GetCarry();
+
+            flight.GetTrajectoryAsynchronous(new BallLaunch { ShotNumber = 2, BallSpeedMPH = 70, LaunchAngleDeg = 20, BackSpinRPM = 6000 });
+            Assert.True(done.Wait(10000));
+
+            Assert.Empty(flight.GetAllPositions(FlightEquation.PathType.WithSpin));
+            Assert.True(flight.GetCarry() < drive / 2, "the carry is the new shot's");
+        }
     }
 }
