@@ -22,8 +22,8 @@ namespace Zenlanix.UiManagment.Pages
         private const string BrandManagement = "BrandManagement";
         private const string PlayerManagement = "PlayerManagement";
         /// <summary>
-        /// Must equal the position of BrandManagement in InitSubpages: zero-based, it is the eighth
-        /// entry.
+        /// Must equal SettingsTabName.BRAND_MANAGEMENT_ADMIN, which TabGroup.SetSubpage reads the
+        /// tab index as.
         /// </summary>
         private const int BrandManagementIndex = 8;
 
@@ -33,8 +33,8 @@ namespace Zenlanix.UiManagment.Pages
         { }
 
         /// <summary>
-        /// Tab indices follow this list order; the device tab 4 and BrandManagementIndex 8 depend
-        /// on it.
+        /// Tab indices follow SettingsTabName, not this list order; the device tab 4 and
+        /// BrandManagementIndex 8 are its values.
         /// </summary>
         protected override void InitSubpages()
         {
@@ -95,7 +95,7 @@ namespace Zenlanix.UiManagment.Pages
 
             // Calls base.Show directly, skipping this class's Show and its brand tab refresh.
             base.Show();
-            // Index 4 is DeviceConnectionSettingsSubpage in the list order above.
+            // Index 4 is SettingsTabName.DEVICE_CONNECTION.
             _pageComponent.TabGroup.SelectTab(4);
             _pageComponent.UnitDisplayController.GetSaveDataModel();
         }
