@@ -112,52 +112,9 @@ namespace Zenlanix.Tests
             });
         }
 
-        /// <summary>The tag save file holds a second tag library beside the current one; at the next start a tag group added with
-        /// the settings page's add-group button is saved, and the file still holds the second library.</summary>
-        [Fact]
-        public void A_second_stored_tag_library_is_kept_when_a_settings_tag_group_is_saved()
-        {
-            _app.Main(() =>
-            {
-                var running = ServiceLocator.Instance.SaveLibrary;
-                var tagLibrary = UnityEngine.Object.FindObjectOfType<Zenlanix.UiManagment.PageComponents.MainSettingsComponent>(true).TagLibraryController;
-                var settingsTags = UnityEngine.Object.FindObjectOfType<Zenlanix.Tags.TagLibraryVisualizer>(true);
-                void StartWith(SaveLibrary saveLibrary)
-                {
-                    ServiceLocator.Instance.SaveLibrary = saveLibrary;
-                    tagLibrary.InitializeAsync();
-                    settingsTags.ResetVisualization();
-                    AppScene.Frames(1);
-                }
-                SaveLibrary ReadBack()
-                {
-                    var saveLibrary = Host.BootstrapScene.Asset<SaveLibrary>("SaveLibrary");
-                    saveLibrary.Initialize();
-                    return saveLibrary;
-                }
-                const string otherGuid = "6f2d0c1e-9a4b-4e57-8c3d-2b1a0f9e7d65";
-                var written = ReadBack();
-                var file = (TagCollectionDataModel)written.GetSaveDataModel(TagsKey);
-                file.Libraries.Add(new Zenlanix.Tags.SerializableTagLibrary { name = "Fitting days", guid = otherGuid });
-                written.WriteJson(file);
-                StartWith(ReadBack());
-                try
-                {
-                    SessionWithShots.Field<UnityEngine.UI.Button>(settingsTags, "_addButton").onClick.Invoke();
-                    var tabs = SessionWithShots.Field<UnityEngine.GameObject>(settingsTags, "_groupTabsLayout").transform;
-                    Zenlanix.Tags.TagManager.RemoveTagGroup(tabs.GetChild(tabs.childCount - 1).GetComponent<Zenlanix.Tags.TagGroupComponent>().TagGroup);
-                    Assert.Contains(((TagCollectionDataModel)ReadBack().GetSaveDataModel(TagsKey)).Libraries, library => library.guid == otherGuid);
-                }
-                finally
-                {
-                    StartWith(running);
-                    Zenlanix.Tags.TagManager.SaveLibrary();
-                }
-            });
-        }
-
         /// <summary>A tag group made with the settings page's add-group button takes a tag typed in the clubs-and-tags menu's tags
-        /// panel; the tag chosen and applied, the active group carries it and takes the next shot; the next start offers both.</summary>
+        /// panel; the tag chosen and applied, the active group carries it and takes the next shot; the next start offers both, and a
+        /// second tag library stored beside the current one stays in the file when the library is saved again.</summary>
         [Fact]
         public void A_tag_made_in_a_settings_tag_group_is_applied_to_the_next_shots_group_and_offered_again_at_the_next_start()
         {
@@ -206,18 +163,30 @@ namespace Zenlanix.Tests
                     settingsTags.ResetVisualization();
                     AppScene.Frames(1);
                 }
+                SaveLibrary ReadBack()
+                {
+                    var saveLibrary = Host.BootstrapScene.Asset<SaveLibrary>("SaveLibrary");
+                    saveLibrary.Initialize();
+                    return saveLibrary;
+                }
+                const string otherGuid = "6f2d0c1e-9a4b-4e57-8c3d-2b1a0f9e7d65";
+                var written = ReadBack();
+                var file = (TagCollectionDataModel)written.GetSaveDataModel(TagsKey);
+                file.Libraries.Add(new Zenlanix.Tags.SerializableTagLibrary { name = "Fitting days", guid = otherGuid });
+                written.WriteJson(file);
                 try
                 {
-                    var nextStart = Host.BootstrapScene.Asset<SaveLibrary>("SaveLibrary");
-                    nextStart.Initialize();
-                    StartWith(nextStart);
+                    StartWith(ReadBack());
                     var offered = tabs.GetComponentsInChildren<Zenlanix.Tags.TagGroupComponent>().Single(tab => tab.TagGroup.GetName() == group.GetName()).TagGroup;
                     Assert.NotSame(group, offered);
                     Assert.Equal(new[] { "Windy" }, offered.GetTags().Select(tag => tag.name));
+                    Zenlanix.Tags.TagManager.RemoveTagGroup(offered);
+                    Assert.Contains(((TagCollectionDataModel)ReadBack().GetSaveDataModel(TagsKey)).Libraries, library => library.guid == otherGuid);
                 }
                 finally
                 {
                     StartWith(running);
+                    Zenlanix.Tags.TagManager.SaveLibrary();
                 }
             });
         }
