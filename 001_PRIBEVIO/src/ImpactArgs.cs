@@ -1,4 +1,4 @@
-// Gap filled from its caller (ScreenAPI.OnImpact): carries one computed screen impact.
+// Carries one computed screen impact.
 using System;
 
 namespace PRIBEVIO

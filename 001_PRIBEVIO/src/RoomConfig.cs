@@ -1,5 +1,4 @@
-// Gap filled from its caller (ScreenAPI): the room layout, read from and written to the room
-// configuration JSON file.
+// The room layout, read from and written to the room configuration JSON file.
 using PRIBEVIO.ScreenAPIMath;
 
 namespace PRIBEVIO

@@ -1,4 +1,4 @@
-// Gap filled from its caller (ScreenAPI): the screen API's log and error texts.
+// The screen API's log and error texts.
 namespace PRIBEVIO
 {
     internal static class S

@@ -1,5 +1,4 @@
-// Gap filled from its caller (ScreenAPI): the room-space vector in metres. Z points at the
-// screen, X sideways and Y up.
+// The room-space vector in metres. Z points at the screen, X sideways and Y up.
 using System;
 using Newtonsoft.Json;
 

@@ -1,4 +1,4 @@
-// Gap filled from its callers: a grid layout that fits its column count and cell size to its width (DataTileBackgroundScaler reads constraintCount and cellSize).
+// A grid layout that fits its column count and cell size to its width (DataTileBackgroundScaler reads constraintCount and cellSize).
 using UnityEngine;
 using UnityEngine.UI;
 

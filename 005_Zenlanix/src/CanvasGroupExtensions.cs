@@ -1,4 +1,4 @@
-// Gap filled from its callers: show, hide, fade, move, resize and rotate a uGUI CanvasGroup together with its interactivity (the CanvasGroup counterparts of UIElementsExtensions).
+// Show, hide, fade, move, resize and rotate a uGUI CanvasGroup together with its interactivity (the CanvasGroup counterparts of UIElementsExtensions).
 using DG.Tweening;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// Gap filled from its callers: the asset that lists the colours offered for shot groups (ClubsAndTagsSelectionMenuInstaller and FSXInstaller seed their colour rotators with them, ColorLibraryVisualizer shows one swatch each).
+// The asset that lists the colours offered for shot groups (ClubsAndTagsSelectionMenuInstaller and FSXInstaller seed their colour rotators with them, ColorLibraryVisualizer shows one swatch each).
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// Gap filled from its callers: the app's date and time format strings and the formatter that writes English month names (the keys the language tables translate).
+// The app's date and time format strings and the formatter that writes English month names (the keys the language tables translate).
 using System;
 using System.Globalization;
 

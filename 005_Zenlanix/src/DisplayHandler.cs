@@ -1,4 +1,4 @@
-// Gap filled from its callers: the displays that a camera or canvas can be sent to (MobileCameraDisplayHandler, MobileCanvasDisplayHandler); each value is the display index it is cast to.
+// The displays that a camera or canvas can be sent to (MobileCameraDisplayHandler, MobileCanvasDisplayHandler); each value is the display index it is cast to.
 public static class DisplayHandler
 {
     public enum Display

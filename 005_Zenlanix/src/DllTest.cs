@@ -1,4 +1,4 @@
-// Gap filled from its callers: opens the system's open and save file dialogs (BrandImageImporter, TagsExporter). The dialogs exist on Windows only; elsewhere no dialog can be shown and the call answers as a cancelled dialog.
+// Opens the system's open and save file dialogs (BrandImageImporter, TagsExporter). The dialogs exist on Windows only; elsewhere no dialog can be shown and the call answers as a cancelled dialog.
 using System.Runtime.InteropServices;
 
 public static class DllTest

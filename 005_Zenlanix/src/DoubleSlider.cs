@@ -1,4 +1,4 @@
-// Gap filled from its callers: a range slider with a lower and an upper handle (TargetModeEditTargetMenuController, random target distance).
+// A range slider with a lower and an upper handle (TargetModeEditTargetMenuController, random target distance).
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

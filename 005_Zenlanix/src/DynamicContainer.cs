@@ -1,4 +1,4 @@
-// Gap filled from its callers: marks the scene object whose transform holds the pages created at run time (UIScreenCollector, Step get it injected).
+// Marks the scene object whose transform holds the pages created at run time (UIScreenCollector, Step get it injected).
 using UnityEngine;
 
 public class DynamicContainer : MonoBehaviour

@@ -1,4 +1,4 @@
-// Gap filled from its callers: a ground ellipse drawn by the LineRenderer on the same object (EllipseFactory creates it, DashedLineRenderer reads its radii).
+// A ground ellipse drawn by the LineRenderer on the same object (EllipseFactory creates it, DashedLineRenderer reads its radii).
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,4 @@
-// Gap filled from its callers: the FSX scene's installer. It binds the scene's views, cameras, rendering systems, UI and session data that FSXProInitializer and the scene's components [Inject], and names the line rendering systems that are injected by id.
+// The FSX scene's installer. It binds the scene's views, cameras, rendering systems, UI and session data that FSXProInitializer and the scene's components [Inject], and names the line rendering systems that are injected by id.
 using System;
 using UnityEngine;
 using UnityEngine.UIElements;

@@ -1,4 +1,4 @@
-// Gap filled from its callers: the physical-camera settings of the hitting view camera that the impact display tunes (ImpactDisplay): sensor size, lens shift and near plane.
+// The physical-camera settings of the hitting view camera that the impact display tunes (ImpactDisplay): sensor size, lens shift and near plane.
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,4 @@
-// Gap filled from its callers: one pooled shot tracer line (LineRenderingSystem, ShotViewModel); it wraps the LineRenderer that draws it.
+// One pooled shot tracer line (LineRenderingSystem, ShotViewModel); it wraps the LineRenderer that draws it.
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,4 @@
-// Gap filled from its callers: the colour gradients of a shot tracer and of its ground shadow (ShotViewModel); the alpha values follow LineRenderingSystem.DisplayLine.
+// The colour gradients of a shot tracer and of its ground shadow (ShotViewModel); the alpha values follow LineRenderingSystem.DisplayLine.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

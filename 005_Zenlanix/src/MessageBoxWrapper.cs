@@ -1,4 +1,4 @@
-// Gap filled from its callers: asks the user a question in the system's message box and answers with the pressed button's name (TagsExporter asks before it overwrites a file). The message box exists on Windows only; elsewhere no box can be shown and the answer is "NO".
+// Asks the user a question in the system's message box and answers with the pressed button's name (TagsExporter asks before it overwrites a file). The message box exists on Windows only; elsewhere no box can be shown and the answer is "NO".
 using System;
 using System.Runtime.InteropServices;
 

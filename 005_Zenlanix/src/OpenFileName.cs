@@ -1,4 +1,4 @@
-// Gap filled from its callers: the Win32 OPENFILENAME block that the system's open and save file dialogs fill in (BrandImageImporter, TagsExporter, through DllTest).
+// The Win32 OPENFILENAME block that the system's open and save file dialogs fill in (BrandImageImporter, TagsExporter, through DllTest).
 using System;
 using System.Runtime.InteropServices;
 

@@ -1,4 +1,4 @@
-// Gap filled from its callers: the app-wide holder of the services that FSXProInitializer builds in Awake and every component reads through ServiceLocator.Instance.
+// The app-wide holder of the services that FSXProInitializer builds in Awake and every component reads through ServiceLocator.Instance.
 using Assets.Scripts.Zenlanix.Workflow.WorkflowStates;
 using Zenlanix.Components.TargetPractice;
 using Zenlanix.ColorChangeSystem;

@@ -1,4 +1,4 @@
-// Gap filled from its callers: TablePathTreeController keeps one in a field and calls nothing on it yet, so it holds nothing.
+// TablePathTreeController keeps one in a field and calls nothing on it yet, so it holds nothing.
 public class TablePathTreeNodeParameterSetter
 {
 }

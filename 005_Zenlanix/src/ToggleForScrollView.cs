@@ -1,4 +1,4 @@
-// Gap filled from its callers: a toggle placed inside a scroll view (ClubButtonsKeyboardListener); drags and wheel scrolls that start on it still move the scroll view.
+// A toggle placed inside a scroll view (ClubButtonsKeyboardListener); drags and wheel scrolls that start on it still move the scroll view.
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 

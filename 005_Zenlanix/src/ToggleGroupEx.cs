@@ -1,4 +1,4 @@
-// Gap filled from its callers: a toggle group that also lists all of its toggles, not only the active ones (EditShotGroupUIController).
+// A toggle group that also lists all of its toggles, not only the active ones (EditShotGroupUIController).
 using System.Collections.Generic;
 using UnityEngine.UI;
 

@@ -1,4 +1,4 @@
-// Gap filled from its callers: the grid that UILineRender's lines are laid on; GridSize is the number of cells on each axis (UILineRender).
+// The grid that UILineRender's lines are laid on; GridSize is the number of cells on each axis (UILineRender).
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,4 @@
-// Gap filled from its callers: the on-screen touch keyboard that KeyboardInterfaceComponent shows, hides and places. The system's keyboard is not on this machine, so this keeps the keyboard's state (shown, placement) only.
+// The on-screen touch keyboard that KeyboardInterfaceComponent shows, hides and places. The system's keyboard is not on this machine, so this keeps the keyboard's state (shown, placement) only.
 using UnityEngine;
 
 /// <summary>

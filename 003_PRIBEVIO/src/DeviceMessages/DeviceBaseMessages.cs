@@ -1,6 +1,6 @@
-// Gaps filled from their caller (DeviceBase's requests): the short names DeviceBase gives the
-// messages it sends and reads, joined to the existing message classes of the same messages.
-// The first constructor argument is the sequence slot DeviceBase always passes as 0.
+// The short names DeviceBase gives the messages it sends and reads, joined to the existing
+// message classes of the same messages. The first constructor argument is the sequence slot
+// DeviceBase always passes as 0.
 using System;
 using DeviceMessages2;
 using Newtonsoft.Json.Linq;

@@ -1,6 +1,6 @@
-// Gaps filled from their caller (Device.2): the typed requests Device.WriteAsync sends and the
-// typed replies it returns. Each request is one of the existing *Message2 messages, named with
-// the reply type it waits for; each reply is made from the value HandleMessage emits for it.
+// The typed requests Device.WriteAsync sends and the typed replies it returns. Each request is
+// one of the existing *Message2 messages, named with the reply type it waits for; each reply
+// is made from the value HandleMessage emits for it.
 using System;
 using System.Text;
 using DeviceMessages;

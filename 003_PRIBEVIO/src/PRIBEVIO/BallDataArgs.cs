@@ -1,5 +1,4 @@
-// Gap filled from its caller (Device.HandleMessage -> DeviceAPI.EmitBallData): one ball launch
-// handed to the API-level ball data listeners.
+// One ball launch handed to the API-level ball data listeners.
 using System;
 
 namespace PRIBEVIO

@@ -1,5 +1,5 @@
-// Gap filled from its callers (DeviceInfo, DeviceAggregator, TcpDevice): how a device is reached.
-// The default value is "undefined", which TcpDevice.Refresh treats as Wi-Fi. Callers in 005 also name BLUETOOTH.
+// How a device is reached. The default value is "undefined", which TcpDevice.Refresh treats as Wi-Fi. Callers in
+// 005 also name BLUETOOTH.
 namespace PRIBEVIO
 {
     public enum ConnectionType

@@ -1,5 +1,4 @@
-// Gaps of PRIBEVIO.Device filled from their callers (Device.2, Device.3, DeviceBase, TcpDevice,
-// HidConnection): the one send-and-wait helper and the names that call it (WriteAsync,
+// The one send-and-wait helper and the names that call it (WriteAsync,
 // SendAndGetResponse, Transport.WriteAsync/WriteAsyncForResponse, SendRequestWaitForResponseAsync),
 // EmitActionResult, and the small members the other parts read.
 using System;

@@ -1,5 +1,4 @@
-// Gaps of DeviceAPI filled from their callers (Device.HandleMessage, Device.2): the API-wide
-// events a device's data is handed to, and the request-trace switch.
+// The API-wide events a device's data is handed to, and the request-trace switch.
 using System;
 
 namespace PRIBEVIO

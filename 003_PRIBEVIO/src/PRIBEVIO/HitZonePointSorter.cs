@@ -1,6 +1,5 @@
-// Gap filled from its caller (Device.GetHitZoneDataAsync with sort): puts the corner points of a
-// hit zone in ring order, clockwise around their centre starting from the point nearest the
-// top-left, so a polygon drawn through them does not cross itself.
+// Puts the corner points of a hit zone in ring order, clockwise around their centre starting
+// from the point nearest the top-left, so a polygon drawn through them does not cross itself.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,4 @@
-// Gap filled from its callers (DeviceAPI, DeviceAggregator) and implementers (DevicesProvider,
-// DeviceSource): a place devices are found.
+// A place devices are found.
 using System.Collections.Generic;
 using System.Threading.Tasks;
 

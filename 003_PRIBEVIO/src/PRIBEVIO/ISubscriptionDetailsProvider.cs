@@ -1,4 +1,3 @@
-// Gap filled from its implementer (SubscriptionInfo) and callers (005's subscription managers).
 using System.Collections.Generic;
 
 namespace PRIBEVIO

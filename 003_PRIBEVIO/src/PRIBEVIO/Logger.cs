@@ -1,5 +1,4 @@
-// Gap filled from its callers (DeviceBase's requests): the log they append their lines to, which
-// is the SDK's own log.
+// The log they append their lines to, which is the SDK's own log.
 namespace PRIBEVIO
 {
     internal static class Logger

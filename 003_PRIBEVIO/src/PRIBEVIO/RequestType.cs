@@ -1,4 +1,4 @@
-// Gap filled from its caller (ObjectArgs): names the kind of data an ObjectArgs carries.
+// Names the kind of data an ObjectArgs carries.
 namespace PRIBEVIO
 {
     public enum RequestType

@@ -1,5 +1,5 @@
-// Gap filled from its callers (SubscriptionInfo, TrackingStatus, TrialStatus): the JSON keys of
-// the subscription data, its date formats and the display texts of these classes.
+// The JSON keys of the subscription data, its date formats and the display texts of these
+// classes.
 namespace PRIBEVIO
 {
     internal static class Strings

@@ -1,6 +1,4 @@
-// Gap filled from its callers (TrackingStatus, TrialStatus, GetTrackModeResponse2,
-// SetTrackModeRequest, SetTrackModeResponse2): the device's tracking (operating) modes and the
-// result codes of a set-track-mode request.
+// The device's tracking (operating) modes and the result codes of a set-track-mode request.
 namespace PRIBEVIO
 {
     public enum TrackingMode : byte

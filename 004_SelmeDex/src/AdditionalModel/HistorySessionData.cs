@@ -1,4 +1,4 @@
-// Gap filled from its callers: one row of the session history query (SelmeDex.GetSessionsForHistorySessionAsync),
+// One row of the session history query (SelmeDex.GetSessionsForHistorySessionAsync),
 // which the app merges per session Id into its HistorySession list.
 namespace Sessions.sessions.AdditionalModel
 {

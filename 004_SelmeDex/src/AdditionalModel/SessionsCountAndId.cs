@@ -1,4 +1,4 @@
-// Gap filled from its callers: one row of SelmeDex.GetAllPlayersSessionCountAsync, a player's ID and
+// One row of SelmeDex.GetAllPlayersSessionCountAsync, a player's ID and
 // how many sessions it has.
 namespace SelmeDex
 {

@@ -1,5 +1,5 @@
 // The async connection that 004 and 005 open their database with, over sqlite-net's
-// SQLiteAsyncConnection (a gap of the first commit: no file held it).
+// SQLiteAsyncConnection.
 using System;
 using System.Collections;
 using System.Threading.Tasks;

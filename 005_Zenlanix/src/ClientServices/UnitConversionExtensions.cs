@@ -1,5 +1,4 @@
-// Gap filled from its callers (AreaParameterTemplate, DistanceParameterTemplate): the metric-to-imperial conversions
-// called on a float value, handed on to FSXMath.UnitConversion.
+// The metric-to-imperial conversions called on a float value, handed on to FSXMath.UnitConversion.
 using FSXMath;
 
 namespace ClientServices

@@ -1,4 +1,4 @@
-// Gap filled from its callers: something that gives a colour (PerformanceActiveDataTargetManager gives the active shot group's).
+// Something that gives a colour (PerformanceActiveDataTargetManager gives the active shot group's).
 using UnityEngine;
 
 namespace DataSystem

@@ -1,5 +1,5 @@
-// Gap filled from its caller (DeviceSearchPresenter): the connect attempts that the device search turns down, which
-// the presenter tells apart to clear its connecting text.
+// The connect attempts that the device search turns down, which the presenter tells apart to clear its connecting
+// text.
 using System;
 
 namespace DeviceConnections

@@ -1,7 +1,6 @@
-// Gap filled from its interface (IDeviceConnector) and the other part of this partial class: what the editor's mock
-// connector lacks. Its devices never drop by themselves, so it raises no disconnect of its own and needs no set-up;
-// the connect checks follow DeviceConnectionHandler's rules: a shared (Single) connection blocks both slots and needs
-// both free, and only the dual-only models may take it.
+// The IDeviceConnector members of the editor's mock connector. Its devices never drop by themselves, so it raises no disconnect of its own
+// and needs no set-up; the connect checks follow DeviceConnectionHandler's rules: a shared (Single) connection blocks
+// both slots and needs both free, and only the dual-only models may take it.
 using System;
 using Zenlanix.SDK.SDKDataModel;
 using DeviceType = Zenlanix.SDK.SDKDataModel.DeviceType;

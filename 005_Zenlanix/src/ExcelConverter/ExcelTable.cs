@@ -1,4 +1,4 @@
-// Gap filled from its callers: one worksheet of an Excel workbook as rows of cells (Excel, ExcelHelper, PerformanceFittingDatabaseController).
+// One worksheet of an Excel workbook as rows of cells (Excel, ExcelHelper, PerformanceFittingDatabaseController).
 using System.Collections.Generic;
 using OfficeOpenXml;
 

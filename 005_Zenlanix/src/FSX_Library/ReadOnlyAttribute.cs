@@ -1,4 +1,4 @@
-// Gap filled from its callers: the inspector attribute that shows a serialized field without letting it be edited (TagLibrary); it has no effect at run time.
+// The inspector attribute that shows a serialized field without letting it be edited (TagLibrary); it has no effect at run time.
 using System;
 using UnityEngine;
 

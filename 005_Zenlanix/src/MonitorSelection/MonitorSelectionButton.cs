@@ -1,4 +1,4 @@
-// Gap filled from its callers: one monitor in the monitor selection panel; dragging it to another place reorders the monitors (MultiMonitorDragComponent).
+// One monitor in the monitor selection panel; dragging it to another place reorders the monitors (MultiMonitorDragComponent).
 using UnityEngine;
 
 namespace MonitorSelection

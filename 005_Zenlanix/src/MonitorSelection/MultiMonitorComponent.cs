@@ -1,4 +1,4 @@
-// Gap filled from its callers: tells the UI which display each window is on (UICanvasCameraController, LeftMenuController, AveragePanelPopupController, BottomDataTilesController, DisplaySettingsController, LicensingPageComponent).
+// Tells the UI which display each window is on (UICanvasCameraController, LeftMenuController, AveragePanelPopupController, BottomDataTilesController, DisplaySettingsController, LicensingPageComponent).
 using System;
 using UniRx;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Gap filled from its callers: the panel of monitor buttons; their order gives the main and the secondary display (MultiMonitorDragComponent, MonitorSelectionButton).
+// The panel of monitor buttons; their order gives the main and the secondary display (MultiMonitorDragComponent, MonitorSelectionButton).
 using System.Collections.Generic;
 using UnityEngine;
 using Zenject;

@@ -1,4 +1,4 @@
-// Gap filled from its callers: the vertical recycling scroll view of the Mosframe folder that DeviceList extends; it shows totalItemCount rows with only as many row objects as fit in the viewport, and asks the subclass to create and bind them (DeviceList, Adapter).
+// The vertical recycling scroll view of the Mosframe folder that DeviceList extends; it shows totalItemCount rows with only as many row objects as fit in the viewport, and asks the subclass to create and bind them (DeviceList, Adapter).
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;

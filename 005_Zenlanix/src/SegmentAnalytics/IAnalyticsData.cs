@@ -1,4 +1,4 @@
-// Gap filled from its callers: the data handed to AnalyticsCoordinator.TrackAnalytics, which sends its GetJSon object.
+// The data handed to AnalyticsCoordinator.TrackAnalytics, which sends its GetJSon object.
 using Segment.Serialization;
 
 namespace SegmentAnalytics

@@ -1,4 +1,4 @@
-// Gap filled from its callers: view model over one ShotGroup in the left menu, in the manner of SessionViewModel and ShotViewModel.
+// View model over one ShotGroup in the left menu, in the manner of SessionViewModel and ShotViewModel.
 using Zenlanix.ShotTree.Models;
 using Zenlanix.UnitDisplay;
 

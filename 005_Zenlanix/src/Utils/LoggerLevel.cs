@@ -1,4 +1,4 @@
-// Gap filled from its callers: the severity of a Futil message; each level is one bit so an ignore mask can drop several.
+// The severity of a Futil message; each level is one bit so an ignore mask can drop several.
 using System;
 
 namespace Utils

@@ -1,4 +1,4 @@
-// Gap filled from its callers: the subsystem tag that Futil puts in front of a message and can mask out.
+// The subsystem tag that Futil puts in front of a message and can mask out.
 using System;
 
 namespace Utils

@@ -1,4 +1,4 @@
-// Gap filled from its callers: a UI Toolkit panel that keeps its aspect ratio to its parent and shows a text (the left menu, context menu and average panel controllers).
+// A UI Toolkit panel that keeps its aspect ratio to its parent and shows a text (the left menu, context menu and average panel controllers).
 using System;
 using UniRx;
 using UnityEngine.UIElements;

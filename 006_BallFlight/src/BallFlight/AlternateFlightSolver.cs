@@ -1,6 +1,6 @@
-// Gap filled from its caller (FlightEquation.CreateModel): the flight model for the balls that
-// are not golf balls. A point mass under gravity, drag and Magnus lift, integrated in SI units
-// in 0.01 s steps with the ball's own drag and lift coefficients, wind taken from the settings.
+// The flight model for the balls that are not golf balls. A point mass under gravity, drag and
+// Magnus lift, integrated in SI units in 0.01 s steps with the ball's own drag and lift
+// coefficients, wind taken from the settings.
 using System;
 
 namespace BallFlight

@@ -1,5 +1,5 @@
-// Gap filled from its callers (FlightEquation.SetEnvironment, TrajectorySimulator): the wind and
-// air the ball flies through. EnvironmentSettings is the name FlightEquation gives the same thing.
+// The wind and air the ball flies through. EnvironmentSettings is the name FlightEquation gives
+// the same thing.
 using System;
 
 namespace BallFlight

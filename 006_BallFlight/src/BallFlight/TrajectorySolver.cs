@@ -1,6 +1,5 @@
-// Gap filled from its callers (FlightEquation, TrajectorySimulator): the base of the flight
-// models. FlightEquation holds models as TrajectorySolver, TrajectorySimulator derives from the
-// same thing under the name TrajectoryBase.
+// The base of the flight models. FlightEquation holds models as TrajectorySolver,
+// TrajectorySimulator derives from the same thing under the name TrajectoryBase.
 using System;
 
 namespace BallFlight

@@ -1,5 +1,5 @@
-// Gap filled from its callers (FlightEquation, TrajectorySimulator, Vector3d): one sample of a
-// trajectory. Z is forward, X sideways and Y up, in metres, metres per second and rpm.
+// One sample of a trajectory. Z is forward, X sideways and Y up, in metres, metres per second
+// and rpm.
 namespace PRIBEVIO
 {
     public class BallPosition

@@ -1,5 +1,5 @@
-// Gap filled from its callers (FlightEquation): raised when a background trajectory run ends,
-// with false for the no-spin path and true for the spin path.
+// Raised when a background trajectory run ends, with false for the no-spin path and true for
+// the spin path.
 using System;
 
 namespace PRIBEVIO

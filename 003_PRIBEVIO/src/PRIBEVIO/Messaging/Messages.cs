@@ -1,7 +1,7 @@
-// Gap filled from its callers: the 16-bit message numbers of the device protocol. The numbers the
-// code gives are kept (0xF00D multi-packet, bit 0x8000 encrypted, 56, 4363, 0x1236, 4378, 4612);
-// a response is its request | 0x1000 (Ping 0x0200 -> 0x1200, as 005's DeviceNet MessageID shows).
-// Names that stand for the same message share its number.
+// The 16-bit message numbers of the device protocol. The numbers the code gives are kept (0xF00D
+// multi-packet, bit 0x8000 encrypted, 56, 4363, 0x1236, 4378, 4612); a response is its request |
+// 0x1000 (Ping 0x0200 -> 0x1200, as 005's DeviceNet MessageID shows). Names that stand for the
+// same message share its number.
 namespace PRIBEVIO.Messaging
 {
     public enum Messages : ushort

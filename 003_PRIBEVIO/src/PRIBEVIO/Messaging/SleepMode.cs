@@ -1,5 +1,4 @@
-// Gap filled from its callers (SleepModeRequest, GetSleepModeResponse2, SetSleepModeResponse2,
-// Device): the device's sleep mode and the result of setting it. On the wire 1 is sleep off, 2
+// The device's sleep mode and the result of setting it. On the wire 1 is sleep off, 2
 // sleep on.
 namespace PRIBEVIO.Messaging
 {

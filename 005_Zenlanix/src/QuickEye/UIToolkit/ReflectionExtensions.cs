@@ -1,4 +1,4 @@
-// Gap filled from its callers: the reflection helpers of the [Q] binder (the members marked [Q], and the generic element finder it closes over a member's runtime type).
+// The reflection helpers of the [Q] binder (the members marked [Q], and the generic element finder it closes over a member's runtime type).
 using System;
 using System.Collections.Generic;
 using System.Linq;

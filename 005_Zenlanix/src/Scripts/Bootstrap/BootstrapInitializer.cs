@@ -1,4 +1,4 @@
-// Gap filled from its callers: the Bootstrap scene's notice to IBootstrapActionHandler (SceneCoordinator, which then loads the app's scenes) once the scene's context has initialized.
+// The Bootstrap scene's notice to IBootstrapActionHandler (SceneCoordinator, which then loads the app's scenes) once the scene's context has initialized.
 using Zenject;
 
 namespace Scripts.Bootstrap

@@ -1,4 +1,4 @@
-// Gap filled from its callers: which room setting a room configuration input field edits (RoomConfigInputField, RoomConfigPanelController).
+// Which room setting a room configuration input field edits (RoomConfigInputField, RoomConfigPanelController).
 namespace Settings.Room
 {
     /// <summary>

@@ -1,4 +1,4 @@
-// Gap filled from its callers: the app-wide installer. It keeps the application facts that other threads read (company, product, streaming assets path, main thread) and binds the app-wide services and settings assets that the scenes [Inject].
+// The app-wide installer. It keeps the application facts that other threads read (company, product, streaming assets path, main thread) and binds the app-wide services and settings assets that the scenes [Inject].
 using System.Threading;
 using UnityEngine;
 

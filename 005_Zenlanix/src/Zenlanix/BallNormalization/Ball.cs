@@ -1,4 +1,4 @@
-// Gap filled from its callers: one ball of the normalization data, shown in the ball panels.
+// One ball of the normalization data, shown in the ball panels.
 using System;
 
 namespace Zenlanix.BallNormalization

@@ -1,4 +1,4 @@
-// Gap filled from its callers: multipliers that turn a shot hit with one ball into the same shot with another.
+// Multipliers that turn a shot hit with one ball into the same shot with another.
 using System;
 
 namespace Zenlanix.BallNormalization

@@ -1,4 +1,4 @@
-// Gap filled from its callers: ball families; the numbers are the group ids stored on shot groups (BallsPanelController reads them back).
+// Ball families; the numbers are the group ids stored on shot groups (BallsPanelController reads them back).
 namespace Zenlanix.BallNormalization
 {
     public enum BallGroup

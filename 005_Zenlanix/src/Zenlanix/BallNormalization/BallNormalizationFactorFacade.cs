@@ -1,4 +1,4 @@
-// Gap filled from its callers: the ball normalization data (balls and per-club factors) and its look-ups.
+// The ball normalization data (balls and per-club factors) and its look-ups.
 using System;
 using System.Collections.Generic;
 using System.Linq;

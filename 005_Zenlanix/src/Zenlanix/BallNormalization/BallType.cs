@@ -1,4 +1,4 @@
-// Gap filled from its callers: id of a ball a player hits (ShotGroup.CurrentBallId); the balls themselves come from the normalization data.
+// Id of a ball a player hits (ShotGroup.CurrentBallId); the balls themselves come from the normalization data.
 namespace Zenlanix.BallNormalization
 {
     public enum BallType

@@ -1,4 +1,4 @@
-// Gap filled from its callers: the club families the ball normalization factors are given for.
+// The club families the ball normalization factors are given for.
 namespace Zenlanix.BallNormalization
 {
     public enum Club

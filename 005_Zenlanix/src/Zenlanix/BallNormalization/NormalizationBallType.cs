@@ -1,4 +1,4 @@
-// Gap filled from its callers: id of a reference ball shots are normalized to (ShotGroup.NormalizeToBallId); the balls come from the normalization data.
+// Id of a reference ball shots are normalized to (ShotGroup.NormalizeToBallId); the balls come from the normalization data.
 namespace Zenlanix.BallNormalization
 {
     public enum NormalizationBallType

@@ -1,6 +1,5 @@
-// Gap filled from its caller (BallStatusManager.HandleStatusDataReceived): the in-hit-zone status, the one the manager
-// maps to a handler that the first commit does not hold. Like the other statuses it fills the base arguments, and it
-// hands on the place of every ball the device sees.
+// The in-hit-zone status, which the manager maps to this handler. Like the other
+// statuses it fills the base arguments, and it hands on the place of every ball the device sees.
 using System.Collections.Generic;
 using PRIBEVIO;
 using Zenlanix.SDK;

@@ -1,4 +1,4 @@
-// Gap filled from its callers: the base of every event handed out by EventManager. It holds the delegate
+// The base of every event handed out by EventManager. It holds the delegate
 // channels that listeners join with += / -= and the Invoke methods that call them; channels that only one
 // event uses live on that event.
 using System;

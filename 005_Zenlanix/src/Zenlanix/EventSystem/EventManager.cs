@@ -1,4 +1,4 @@
-// Gap filled from its callers: the app-wide event hub. One instance of each event type is made on first use
+// The app-wide event hub. One instance of each event type is made on first use
 // and handed out for every later GetEvent, so listeners added and removed through it meet the same delegates.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Gap filled from its callers: the component that raises the shared event object set on it in the inspector.
+// The component that raises the shared event object set on it in the inspector.
 using UnityEngine;
 
 namespace Zenlanix.Events

@@ -1,4 +1,4 @@
-// Gap filled from its callers: the shared event object an EventRaiser raises (an asset set in the inspector).
+// The shared event object an EventRaiser raises (an asset set in the inspector).
 // Raisers write the values to send into it just before raising; listeners read them from the event they receive.
 using System;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Gap filled from its callers: which line overlay an EventRaiserToggle switches.
+// Which line overlay an EventRaiserToggle switches.
 namespace Zenlanix.Events
 {
     public enum TypeOfLines

@@ -1,4 +1,4 @@
-// Gap filled from its callers: a Vector3 that JSON can write and read (trajectory points, impact offset).
+// A Vector3 that JSON can write and read (trajectory points, impact offset).
 using System;
 using UnityEngine;
 

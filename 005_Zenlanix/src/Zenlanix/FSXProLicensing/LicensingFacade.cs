@@ -1,6 +1,6 @@
-// Gap filled from its caller (LicensingController): the licence calls of the cloud web API, through 002's account and
-// licensing services for the environment the app routes to, and the description of this machine that a licence is
-// bound to. Validation takes the server's word only: offline, no licence is valid.
+// The licence calls of the cloud web API, through 002's account and licensing services for the environment the app
+// routes to, and the description of this machine that a licence is bound to. Validation takes the server's word only:
+// offline, no licence is valid.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

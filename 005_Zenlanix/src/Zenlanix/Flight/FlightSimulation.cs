@@ -1,4 +1,4 @@
-// Gap filled from its callers: flies each launched shot along the trajectory that the shot processing system worked
+// Flies each launched shot along the trajectory that the shot processing system worked
 // out with the SDK's flight model (PRIBEVIO.FlightEquation), and announces the flight's stages.
 using System;
 using System.Collections.Generic;

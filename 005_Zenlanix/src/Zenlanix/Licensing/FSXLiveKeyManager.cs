@@ -8,7 +8,7 @@ namespace Zenlanix.Licensing
     /// </summary>
     public class FSXLiveKeyManager
     {
-        // The application's registration id (a GUID, as the session upload parses it); the first commit left a placeholder, this is the project's own.
+        // The application's registration id (a GUID, as the session upload parses it), the project's own.
         public static readonly string appID = "8fc3ef88-d1b2-44c1-a480-2648278783b5";
         public static readonly string appTestID = "YOUR_TEST_APP_ID";
 

@@ -1,4 +1,4 @@
-// Gap filled from its callers: a scene pool of IPoolable instances of one prefab (taken with GetPoolables, given back with AddPoolable).
+// A scene pool of IPoolable instances of one prefab (taken with GetPoolables, given back with AddPoolable).
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// Gap filled from its callers: which tab of the clubs and tags menu SessionDataAggregator opens; sent as the menu index, so each value is that tab's TabsType.
+// Which tab of the clubs and tags menu SessionDataAggregator opens; sent as the menu index, so each value is that tab's TabsType.
 using Zenlanix.Components.ClubsAndTagsSelectionMenu;
 
 namespace Zenlanix.Repositories

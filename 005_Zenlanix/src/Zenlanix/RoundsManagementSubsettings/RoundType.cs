@@ -1,4 +1,4 @@
-// Gap filled from its callers: the kind of round a shot group is played as; putting is the putter's club type.
+// The kind of round a shot group is played as; putting is the putter's club type.
 using Zenlanix.DataStructures.Club;
 
 namespace Zenlanix.RoundsManagementSubsettings

@@ -1,5 +1,4 @@
-// Gap filled from its callers (BallStatusManager, the ball status components, GC2PixelPointDebugger, CoreServiceLocator):
-// keeps the hit zone a device reports, works out which zone diagram applies from the device model and club mode, and
+// Keeps the hit zone a device reports, works out which zone diagram applies from the device model and club mode, and
 // hands each status report on to the listeners that subscribed.
 using System;
 using PRIBEVIO;

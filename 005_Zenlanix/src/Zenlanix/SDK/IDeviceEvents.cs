@@ -1,5 +1,5 @@
-// Gap filled from its callers (device responders, slots, cameras, the left menu): what the device layer reports.
-// Plain delegate properties, as SecondaryDisplayCameraController chains them with Delegate.Combine.
+// What the device layer reports. Plain delegate properties, as SecondaryDisplayCameraController chains them with
+// Delegate.Combine.
 using System;
 using PRIBEVIO;
 using Zenlanix.SDK.SDKDataModel;

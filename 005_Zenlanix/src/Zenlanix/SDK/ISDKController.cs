@@ -1,5 +1,4 @@
-// Gap filled from its callers (DeviceConnectionHandler): the device layer's search, connect and disconnect, for the
-// SDK's devices and for GC2 units.
+// The device layer's search, connect and disconnect, for the SDK's devices and for GC2 units.
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using PRIBEVIO;

@@ -1,5 +1,4 @@
-// Gap filled from its callers (DeviceConnectionHandler, the left menu, cameras, shot repositories and recovery): what
-// the app reads from, and hands to, the device layer: the devices in the left and right slots, the last status
+// What the app reads from, and hands to, the device layer: the devices in the left and right slots, the last status
 // reported, and the shot data worked out from a stored shot.
 using System;
 using PRIBEVIO;

@@ -1,8 +1,7 @@
-// Gap filled from its callers (the Initializer, DeviceConnectionHandler, PLMSubscriptionManager, AutoConnector, the
-// device screens, the left menu and the development toolbar): the app's one bridge to the device SDK. It searches,
-// connects and disconnects devices (a DeviceAPI is made on the first search; the SDK's own key check decides whether
-// it may run), keeps the devices of the left and right slots, passes the devices' reports on as IDeviceEvents, hands
-// launches, spin and club data to the shot processing system, and sends club mode to the devices.
+// The app's one bridge to the device SDK. It searches, connects and disconnects devices (a DeviceAPI is made on the
+// first search; the SDK's own key check decides whether it may run), keeps the devices of the left and right slots,
+// passes the devices' reports on as IDeviceEvents, hands launches, spin and club data to the shot processing system,
+// and sends club mode to the devices.
 using System;
 using System.Collections.Generic;
 using System.IO;

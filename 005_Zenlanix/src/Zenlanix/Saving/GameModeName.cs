@@ -1,4 +1,4 @@
-// Gap filled from its callers: the container ids under which IsoConfigDataModel keeps a game mode's isometric view settings.
+// The container ids under which IsoConfigDataModel keeps a game mode's isometric view settings.
 namespace Zenlanix.Saving
 {
     public static class GameModeName

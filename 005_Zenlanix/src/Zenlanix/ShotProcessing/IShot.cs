@@ -1,4 +1,4 @@
-// Gap filled from its callers: one shot as the shot processing stages hand it on (PerformanceShot is the stored form).
+// One shot as the shot processing stages hand it on (PerformanceShot is the stored form).
 using System;
 using System.Collections.Generic;
 using Zenlanix.Extensions;

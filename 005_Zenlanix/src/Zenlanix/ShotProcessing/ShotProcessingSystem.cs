@@ -1,7 +1,5 @@
-// Gap filled from its callers (CoreServiceLocator, WorkflowShotProcessor, DataManager, DataTileView, PotentialPage, the
-// warm-up states, TargetModeShotController) and SDKFacade, which hands it the device's data: turns a ball launch into a
-// shot, works out its flight with the SDK's flight model, and adds the spin and club data that the device sends after
-// the launch. Each stage is announced.
+// Turns a ball launch that SDKFacade hands on into a shot, works out its flight with the SDK's flight model, and adds
+// the spin and club data that the device sends after the launch. Each stage is announced.
 using System;
 using System.Collections.Generic;
 using PRIBEVIO;

@@ -1,4 +1,4 @@
-// Gap filled from its callers: a first-in first-out queue that keeps only its newest items (WorkflowShotProcessor remembers the last shots it released early).
+// A first-in first-out queue that keeps only its newest items (WorkflowShotProcessor remembers the last shots it released early).
 using System.Collections.Generic;
 
 namespace Zenlanix.Tools

@@ -1,4 +1,4 @@
-// Gap filled from its callers: the container ids under which the warm-up states read and change the saved isometric and data-tile configurations.
+// The container ids under which the warm-up states read and change the saved isometric and data-tile configurations.
 namespace Zenlanix.Tools
 {
     /// <summary>

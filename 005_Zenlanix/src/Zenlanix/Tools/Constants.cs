@@ -1,4 +1,4 @@
-// Gap filled from its callers: shared names of the app; the warm-up states write the flight view settings of the right-hand (player's) group under GroupAndPlayerNames.RightGroup.
+// Shared names of the app; the warm-up states write the flight view settings of the right-hand (player's) group under GroupAndPlayerNames.RightGroup.
 namespace Zenlanix.Tools
 {
     public static class Constants

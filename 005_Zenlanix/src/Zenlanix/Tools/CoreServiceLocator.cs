@@ -1,4 +1,4 @@
-// Gap filled from its callers: the holder of the device-level services (SDK data source and events, hit-zone and shot processing, the per-frame updater) that the Initializer registers before the app services.
+// The holder of the device-level services (SDK data source and events, hit-zone and shot processing, the per-frame updater) that the Initializer registers before the app services.
 using Zenlanix.SDK;
 using Zenlanix.ShotProcessing;
 

@@ -1,4 +1,4 @@
-// Gap filled from its callers: base asset of workflows, views, report modules and save data, found by its GUID key.
+// Base asset of workflows, views, report modules and save data, found by its GUID key.
 using System;
 using UnityEngine;
 

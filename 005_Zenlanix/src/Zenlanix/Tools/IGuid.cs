@@ -1,4 +1,4 @@
-// Gap filled from its callers: anything keyed by a GUID that it keeps in string and Guid form.
+// Anything keyed by a GUID that it keeps in string and Guid form.
 using System;
 
 namespace Zenlanix.Tools

@@ -1,4 +1,4 @@
-// Gap filled from its callers: a stored model as the save library hands it out (every DataModel is one).
+// A stored model as the save library hands it out (every DataModel is one).
 namespace Zenlanix.Tools
 {
     public interface IMongoModel

@@ -1,4 +1,4 @@
-// Gap filled from its callers: the base of the scene's composition root (FSXProInitializer). Its Awake makes the device SDK facade and registers the core services; each frame it ticks the core Updater.
+// The base of the scene's composition root (FSXProInitializer). Its Awake makes the device SDK facade and registers the core services; each frame it ticks the core Updater.
 using UnityEngine;
 using Zenlanix.SDK;
 using Zenlanix.ShotProcessing;

@@ -1,4 +1,4 @@
-// Gap filled from its callers: the app's console logger (Log/LogWarning/LogError with a prefix tag, numbered trace levels, warning and error switches set at start-up).
+// The app's console logger (Log/LogWarning/LogError with a prefix tag, numbered trace levels, warning and error switches set at start-up).
 using System;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// Gap filled from its callers: the description of one scene load that SceneCoordinator carries out (SceneCoordinator, SceneModelFactory, the scene models).
+// The description of one scene load that SceneCoordinator carries out (SceneCoordinator, SceneModelFactory, the scene models).
 using System;
 using UniRx;
 

@@ -1,4 +1,4 @@
-// Gap filled from its callers: queues actions from any thread and runs them on the main thread when the core Updater ticks it.
+// Queues actions from any thread and runs them on the main thread when the core Updater ticks it.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

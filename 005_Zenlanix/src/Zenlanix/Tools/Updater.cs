@@ -1,4 +1,4 @@
-// Gap filled from its callers: the core per-frame updater that ticks every registered ITickable (CoreServiceLocator.Instance.Updater.Tickables).
+// The core per-frame updater that ticks every registered ITickable (CoreServiceLocator.Instance.Updater.Tickables).
 using System.Collections.Generic;
 
 namespace Zenlanix.Tools

@@ -1,4 +1,4 @@
-// Gap filled from its callers: the kind of application a shot group is made for (ResultsAfterTestingClubsState stores it as the group's ClubType).
+// The kind of application a shot group is made for (ResultsAfterTestingClubsState stores it as the group's ClubType).
 namespace Assets.Scripts.Gamer
 {
     /// <summary>

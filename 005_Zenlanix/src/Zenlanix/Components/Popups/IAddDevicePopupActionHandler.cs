@@ -1,4 +1,4 @@
-// Gap filled from its callers: the handler role of the add device popup's coordinator (AddDevicePopupCoordinator implements it); its view is handed the coordinator as IAddDeviceActions.
+// The handler role of the add device popup's coordinator (AddDevicePopupCoordinator implements it); its view is handed the coordinator as IAddDeviceActions.
 namespace Zenlanix.Components.Popups
 {
     public interface IAddDevicePopupActionHandler

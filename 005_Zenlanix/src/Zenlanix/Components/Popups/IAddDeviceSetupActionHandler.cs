@@ -1,4 +1,4 @@
-// Gap filled from its callers: the handler that the add device setup view controller is given by its coordinator (AddDeviceSetupCoordinator implements it, AddDeviceSetupController.SetActionHandler keeps it).
+// The handler that the add device setup view controller is given by its coordinator (AddDeviceSetupCoordinator implements it, AddDeviceSetupController.SetActionHandler keeps it).
 namespace Zenlanix.Components.Popups
 {
     /// <summary>

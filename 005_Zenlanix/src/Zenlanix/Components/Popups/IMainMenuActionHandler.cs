@@ -1,4 +1,4 @@
-// Gap filled from its callers: the handler that the main menu view controller is given by its coordinator (MainMenuCoordinator implements it, MainMenuController.SetActionHandler keeps it).
+// The handler that the main menu view controller is given by its coordinator (MainMenuCoordinator implements it, MainMenuController.SetActionHandler keeps it).
 namespace Zenlanix.Components.Popups
 {
     /// <summary>

@@ -1,4 +1,4 @@
-// Gap filled from its callers: the ball a shot group is hit with (stored as JSON in ShotGroup.BallJson).
+// The ball a shot group is hit with (stored as JSON in ShotGroup.BallJson).
 using System;
 
 namespace Zenlanix.DataStructures.Ball

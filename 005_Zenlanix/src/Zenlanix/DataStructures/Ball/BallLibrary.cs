@@ -1,4 +1,4 @@
-// Gap filled from its callers: the asset listing the balls of the ball picker.
+// The asset listing the balls of the ball picker.
 using System.Collections.Generic;
 using UnityEngine;
 

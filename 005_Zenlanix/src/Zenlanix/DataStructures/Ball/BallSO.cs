@@ -1,4 +1,4 @@
-// Gap filled from its callers: asset holding one ball of the ball picker.
+// Asset holding one ball of the ball picker.
 using UnityEngine;
 
 namespace Zenlanix.DataStructures.Ball

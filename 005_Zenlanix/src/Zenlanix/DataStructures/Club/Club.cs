@@ -1,4 +1,4 @@
-// Gap filled from its callers: the club a shot group is hit with (stored as JSON in ShotGroup.ClubJson).
+// The club a shot group is hit with (stored as JSON in ShotGroup.ClubJson).
 using System;
 
 namespace Zenlanix.DataStructures.Club

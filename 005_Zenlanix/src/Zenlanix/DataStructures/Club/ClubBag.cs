@@ -1,4 +1,4 @@
-// Gap filled from its callers: the set of clubs switched on in the club picker, sent with the club bag event.
+// The set of clubs switched on in the club picker, sent with the club bag event.
 using System.Collections.Generic;
 
 namespace Zenlanix.DataStructures.Club

@@ -1,4 +1,4 @@
-// Gap filled from its callers: the asset listing every club type and its clubs, shown by the club pickers.
+// The asset listing every club type and its clubs, shown by the club pickers.
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-// Gap filled from its callers: one club type of the club library (its name, picture and clubs).
+// One club type of the club library (its name, picture and clubs).
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,6 +1,5 @@
-// Gap filled from its callers: the EventManager events of cameras and views. The summary of each
-// names the channels its callers raise and listen on, with their payload: the types passed in, or the names of
-// the listeners' parameters.
+// The EventManager events of cameras and views. The summary of each names the channels its callers raise and
+// listen on, with their payload: the types passed in, or the names of the listeners' parameters.
 using System;
 
 namespace Zenlanix.EventSystem

@@ -1,4 +1,4 @@
-// Gap filled from its callers: the EventManager events of reports and analysis. The summary of each
+// The EventManager events of reports and analysis. The summary of each
 // names the channels its callers raise and listen on, with their payload: the types passed in, or the names of
 // the listeners' parameters.
 namespace Zenlanix.EventSystem

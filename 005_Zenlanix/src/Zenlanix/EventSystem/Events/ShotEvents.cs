@@ -1,4 +1,4 @@
-// Gap filled from its callers: the EventManager events of shot processing and flight simulation. The summary of each
+// The EventManager events of shot processing and flight simulation. The summary of each
 // names the channels its callers raise and listen on, with their payload: the types passed in, or the names of
 // the listeners' parameters.
 using System;

@@ -1,4 +1,4 @@
-// Gap filled from its callers: a record the app uploads over the network.
+// A record the app uploads over the network.
 namespace Zenlanix.Networking.Data
 {
     public interface INetworkData

@@ -1,6 +1,5 @@
-// Gap filled from its callers (DeviceConnectionHandler, SDKFacade, device slots and responders): a GC2 unit as the
-// device layer keeps it: its serial, firmware, the link it was found on, whether a club head unit (HMT) is attached,
-// and the disconnect it reports. No GC2 transport is part of the SDK here, so none is ever found.
+// A GC2 unit as the device layer keeps it: its serial, firmware, the link it was found on, whether a club head unit
+// (HMT) is attached, and the disconnect it reports. No GC2 transport is part of the SDK here, so none is ever found.
 using System;
 using System.ComponentModel;
 

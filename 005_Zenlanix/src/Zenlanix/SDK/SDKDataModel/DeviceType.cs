@@ -1,5 +1,4 @@
-// Gap filled from its callers (DeviceConnectionHandler, SDKFacade.DetermineDeviceType, the device lists, slots and room
-// settings): the app's model of a connected device. The first block are the SDK's launch monitors (GC2 takes the GC2
+// The app's model of a connected device. The first block are the SDK's launch monitors (GC2 takes the GC2
 // path); callers naming the same models otherwise are pointed at these names. The rest are devices the SDK does not
 // report, named by the app's screens.
 namespace Zenlanix.SDK.SDKDataModel

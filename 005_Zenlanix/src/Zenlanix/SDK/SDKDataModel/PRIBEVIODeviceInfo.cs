@@ -1,6 +1,5 @@
-// Gap filled from its callers (DeviceConnectionHandler, the connectors, slots and device lists): one found or connected
-// device as the app keeps it: the SDK's device object (a PRIBEVIO.Device or a GC2Device), its serial and its model.
-// A value type: a default value is the empty slot.
+// One found or connected device as the app keeps it: the SDK's device object (a PRIBEVIO.Device or a GC2Device), its
+// serial and its model. A value type: a default value is the empty slot.
 namespace Zenlanix.SDK.SDKDataModel
 {
     public struct PRIBEVIODeviceInfo

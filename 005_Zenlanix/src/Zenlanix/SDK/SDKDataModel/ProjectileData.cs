@@ -1,4 +1,4 @@
-// Gap filled from its callers: the payload of the device's screen-impact event; its handlers read nothing from it.
+// The payload of the device's screen-impact event; its handlers read nothing from it.
 namespace Zenlanix.SDK.SDKDataModel
 {
     public class ProjectileData

@@ -1,4 +1,4 @@
-// Gap filled from its callers: the editor index that DefaultLayoutPageComponent sends with OnEditClubEvent; the same index as the clubs and tags menu tabs (ShotTreeSessionConfigurationComponent sends 0, 1, 2).
+// The editor index that DefaultLayoutPageComponent sends with OnEditClubEvent; the same index as the clubs and tags menu tabs (ShotTreeSessionConfigurationComponent sends 0, 1, 2).
 using Zenlanix.Components.ClubsAndTagsSelectionMenu;
 
 namespace Zenlanix.UiManagment.PageComponents

@@ -1,4 +1,4 @@
-// Gap filled from its callers: the loading-delay component that the second display's cover page exposes (CoverPageDisplay2PageComponent); nothing calls into it yet.
+// The loading-delay component that the second display's cover page exposes (CoverPageDisplay2PageComponent); nothing calls into it yet.
 using UnityEngine;
 
 namespace Zenlanix.UiManagment.PageComponents

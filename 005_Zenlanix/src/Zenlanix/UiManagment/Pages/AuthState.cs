@@ -1,4 +1,4 @@
-// Gap filled from its callers: the outcome of a password reset request that ResetPasswordPage sends with OnResetPasswordEvent; ResetPasswordPageComponent reads the number as its MessageType.
+// The outcome of a password reset request that ResetPasswordPage sends with OnResetPasswordEvent; ResetPasswordPageComponent reads the number as its MessageType.
 using Zenlanix.UiManagment.PageComponents;
 
 namespace Zenlanix.UiManagment.Pages

@@ -1,4 +1,4 @@
-// Gap filled from its callers: static access to the app's page manager for components that are not injected (DefaultLayoutPageComponent).
+// Static access to the app's page manager for components that are not injected (DefaultLayoutPageComponent).
 namespace Zenlanix.UiManagment.Service
 {
     /// <summary>

@@ -1,4 +1,4 @@
-// Gap filled from its callers: marks the club view subpages (all, top, side, spin, impact), one of which BasePage.SetActiveSubpage<T, S> shows at a time (TabGroup).
+// Marks the club view subpages (all, top, side, spin, impact), one of which BasePage.SetActiveSubpage<T, S> shows at a time (TabGroup).
 namespace Zenlanix.UiManagment.SubPages
 {
     /// <summary>

@@ -1,4 +1,4 @@
-// Gap filled from its callers: marks the flight view subpages (all, side, top), one of which BasePage.SetActiveSubpage<T, S> shows at a time (TabGroup).
+// Marks the flight view subpages (all, side, top), one of which BasePage.SetActiveSubpage<T, S> shows at a time (TabGroup).
 namespace Zenlanix.UiManagment.SubPages
 {
     /// <summary>

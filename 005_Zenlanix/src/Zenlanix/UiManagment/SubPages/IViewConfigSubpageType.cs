@@ -1,4 +1,4 @@
-// Gap filled from its callers: marks the view configuration subpages (iso, flight, club, table), one of which BasePage.SetActiveSubpage<T, S> shows at a time (TabGroup).
+// Marks the view configuration subpages (iso, flight, club, table), one of which BasePage.SetActiveSubpage<T, S> shows at a time (TabGroup).
 namespace Zenlanix.UiManagment.SubPages
 {
     /// <summary>

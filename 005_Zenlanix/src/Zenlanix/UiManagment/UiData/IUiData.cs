@@ -1,4 +1,4 @@
-// Gap filled from its callers: marker for the data objects that UiManager hands to a page (SetActive/SetData).
+// Marker for the data objects that UiManager hands to a page (SetActive/SetData).
 namespace Zenlanix.UiManagment.UiData
 {
     /// <summary>

@@ -1,6 +1,5 @@
-// Gap filled from its callers (DeviceSearchModel, DeviceConnector, SlotDescription, DropDownPanelComponent): what the
-// app reads off a found or connected device: its name, the link it is reached by, and whether a club head unit (HMT)
-// is attached (a GC2's own flag; for the SDK's devices, the club mode of their last status).
+// What the app reads off a found or connected device: its name, the link it is reached by, and whether a club head
+// unit (HMT) is attached (a GC2's own flag; for the SDK's devices, the club mode of their last status).
 using PRIBEVIO;
 using Zenlanix.SDK;
 using Zenlanix.SDK.GC2;

@@ -1,4 +1,4 @@
-// Gap filled from its callers: marker for the data that a questionnaire workflow state is handed (ISubWorkflowState.SetData, QuestionnaireDataFacade).
+// Marker for the data that a questionnaire workflow state is handed (ISubWorkflowState.SetData, QuestionnaireDataFacade).
 namespace Assets.Scripts.Zenlanix.PerformanceFitting
 {
     /// <summary>

@@ -1,4 +1,4 @@
-// Gap filled from its callers: indexes of the club head images, first one per club type (in ClubTypes order), then the iron sets.
+// Indexes of the club head images, first one per club type (in ClubTypes order), then the iron sets.
 namespace MiveZa.UI.Reports.ClubScreen
 {
     public enum ClubHeadPaths

@@ -1,4 +1,4 @@
-// Gap filled from its callers: the redraw of a shot group row that ShotGroupsController calls after every model, unit, polarity or normalization change (UpdateView), drawn as ShotController.UpdateView draws a shot row.
+// The redraw of a shot group row that ShotGroupsController calls after every model, unit, polarity or normalization change (UpdateView), drawn as ShotController.UpdateView draws a shot row.
 using System.Collections.Generic;
 using System.Linq;
 using Zenlanix.ShotTree.Models;

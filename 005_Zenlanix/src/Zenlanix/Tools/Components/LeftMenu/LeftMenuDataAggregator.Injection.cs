@@ -1,4 +1,4 @@
-// Gap filled from its callers: the rest of LeftMenuDataAggregator, the handler that InjectionCoordinator calls once the FSXPro initializer is bound (LeftMenuDataAggregator.Inject); it keeps the initializer, reads the settings and follows the brand image.
+// The rest of LeftMenuDataAggregator, the handler that InjectionCoordinator calls once the FSXPro initializer is bound (LeftMenuDataAggregator.Inject); it keeps the initializer, reads the settings and follows the brand image.
 using FSXPro;
 using Zenlanix.EventSystem;
 using Zenlanix.Saving;

@@ -1,4 +1,4 @@
-// Gap filled from its callers: the background indices of the information popup (InformationPopupPageComponent.SetBackground).
+// The background indices of the information popup (InformationPopupPageComponent.SetBackground).
 namespace Assets.Scripts.Zenlanix.UiManagment.PageComponents
 {
     /// <summary>
