@@ -436,9 +436,7 @@ namespace ClubRecommendationAlgorithm.Services
             var spinRateWeightedScore = (scoredClub.SpinRatesScore.CalculatedScore * spinRateRatio);
             // Infinite weights from a zero baseline make this NaN; if both are zero the result is
             // NaN too.
-            var totalScore = (launchAngleWeightedScore + spinRateWeightedScore) / (spinRateRatio + launchAngleRatio);
-
-            return totalScore;
+            return (launchAngleWeightedScore + spinRateWeightedScore) / (spinRateRatio + launchAngleRatio);
         }
 
         private ShaftFlex GetAcceptableShaftFlex(GamerInput gamerInput, IEnumerable<ClubModel> clubCandidates)
