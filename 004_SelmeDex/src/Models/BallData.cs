@@ -26,7 +26,7 @@ namespace SelmeDex.Models
             }
             set
             {
-                this._flightCarryDistance_M = (float)value;
+                this._flightCarryDistance_M = value;
                 OnPropertyChanged(nameof(FlightCarryDistance_M));
             }
         }
@@ -41,7 +41,7 @@ namespace SelmeDex.Models
             }
             set
             {
-                this._flightTotalDistance_M = (float)value;
+                this._flightTotalDistance_M = value;
                 OnPropertyChanged(nameof(FlightTotalDistance_M));
             }
         }
@@ -57,7 +57,7 @@ namespace SelmeDex.Models
             }
             set
             {
-                this._flightTotalOfflineDistance_M = (float)value;
+                this._flightTotalOfflineDistance_M = value;
                 OnPropertyChanged(nameof(FlightTotalOfflineDistance_M));
             }
         }
