@@ -73,7 +73,7 @@ namespace SelmeDex
             {
                 // Removals run concurrently, but each waits on the connection lock. The int
                 // results are discarded.
-                tasks.Add((Task)RemoveSessionFromOfflineAvailblity(session));
+                tasks.Add(RemoveSessionFromOfflineAvailblity(session));
             }
             await Task.WhenAll(tasks.ToArray());
         }
