@@ -95,8 +95,7 @@ namespace SelmeDex
             // Throws when no row has this Id, so nothing is deleted and the exception reaches the
             // caller.
             TSessionModel session = await query.FirstAsync();
-            var delete = _database.DeleteAsync(session, true);
-            await delete;
+            await _database.DeleteAsync(session, true);
 
         }
 
@@ -108,16 +107,14 @@ namespace SelmeDex
             // Throws when no row has this GUID, so nothing is deleted and the exception reaches
             // the caller.
             TSessionModel session = await query.FirstAsync();
-            var delete = _database.DeleteAsync(session, true);
-            await delete;
+            await _database.DeleteAsync(session, true);
 
         }
 
         public async Task<TSessionModel> GetSessionByPrimaryKey(int id)
         {
             // Loads the session together with its Shots.
-            var result = await _database.GetWithChildrenAsync<TSessionModel>(id, true).ConfigureAwait(false);
-            return result;
+            return await _database.GetWithChildrenAsync<TSessionModel>(id, true).ConfigureAwait(false);
         }
 
         internal async Task<int> UpdateSessionGuid(TSessionModel session)
@@ -125,8 +122,7 @@ namespace SelmeDex
             // Assumes the table is named after the model type. Values are bound as parameters. The
             // result is the number of rows changed, which is 0 when the Id is absent.
             string statement = $"UPDATE {typeof(TSessionModel).Name} SET SessionGUID = ? WHERE Id = ?";
-            var result = await _database.ExecuteAsync(statement, session.SessionGUID, session.Id).ConfigureAwait(false);
-            return result;
+            return await _database.ExecuteAsync(statement, session.SessionGUID, session.Id).ConfigureAwait(false);
 
 
         }
@@ -302,10 +298,8 @@ namespace SelmeDex
             {
                 // The new session id is read from the FS-SessionID header, and the body is
                 // ignored. First throws if the header is absent.
-                var sessionID = response.Headers.Where(x => x.Name == "FS-SessionID")
-                                                .Select(x => (string)x.Value).First();
-
-                return sessionID;
+                return response.Headers.Where(x => x.Name == "FS-SessionID")
+                                       .Select(x => (string)x.Value).First();
             }
             else
             {
