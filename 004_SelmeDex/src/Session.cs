@@ -352,7 +352,6 @@ namespace SelmeDex
 
             request.AddHeader("Content-Type", "application/json");
             request.AddHeader("Authorization", "FS-Authorization-Token " + authToken);
-            var meme = Newtonsoft.Json.JsonConvert.SerializeObject(new GetSessionRequest(guid));
             request.AddQueryParameter("sessionGuid", guid);
 
             var response = await client.ExecuteTaskAsync<GetSessionByGuidResponse>(request).ConfigureAwait(false);
