@@ -56,8 +56,7 @@ namespace SelmeDex
         internal async Task<TShotModel> GetShotByPrimaryKey(int id)
         {
             // Loads the shot together with its related objects.
-            var results = await db.GetWithChildrenAsync<TShotModel>(id, true);
-            return results;
+            return await db.GetWithChildrenAsync<TShotModel>(id, true);
 
         }
     }
