@@ -477,8 +477,7 @@ namespace SelmeDex
 
         public async Task<FsxLivePlayer<TSessionModel, TShotModel>> FetchPlayer(FsxLivePlayer<TSessionModel, TShotModel> player)
         {
-            var pData = localPlayers.GetPlayerByPrimaryKeyNonRecursive(player.ID);
-            return await pData;
+            return await localPlayers.GetPlayerByPrimaryKeyNonRecursive(player.ID);
         }
 
         /// <summary>
