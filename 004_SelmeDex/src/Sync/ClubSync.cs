@@ -91,8 +91,8 @@ namespace SelmeDex.Sync
                 // All three lookups start before any await, so they run concurrently. The await
                 // order below does not make them run one after another.
                 Task<string> guidTask = syncService.CheckSessionGuid(SendClubCommand.SessionPrimaryKey);
-                Task<TShotModel> ballGuidTask = syncService.localShots.GetShotByPrimaryKey(SendClubCommand.ShotPrimaryKey);
-                var shot = await ballGuidTask;
+                Task<TShotModel> shotTask = syncService.localShots.GetShotByPrimaryKey(SendClubCommand.ShotPrimaryKey);
+                var shot = await shotTask;
                 var sessionGuid = await guidTask;
                 var auth = await authTask;
 
