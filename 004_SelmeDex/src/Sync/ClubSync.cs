@@ -148,8 +148,7 @@ namespace SelmeDex.Sync
         {
             // Runs the send on the thread pool under this sync's token. If the token is already
             // cancelled before the task starts, the await throws a cancellation exception.
-            Task SendClubTask = Task.Run(async () => await GetSendClubTask(syncService), CancellationToken.Token);
-            await SendClubTask;          
+            await Task.Run(async () => await GetSendClubTask(syncService), CancellationToken.Token);
         }
 
         /// <summary>
