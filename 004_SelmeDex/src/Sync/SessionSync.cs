@@ -84,7 +84,7 @@ namespace SelmeDex.Sync
                 session.SessionGUID = guid;
                 _sessionGuid = guid;
                 _loggerAction?.Invoke("Send Start Session 2: guid " + session.SessionGUID + " ");
-                var save = await syncService.localSessions.UpdateSessionGuid(session);
+                await syncService.localSessions.UpdateSessionGuid(session);
                 
             return guid;
             }
@@ -275,12 +275,11 @@ namespace SelmeDex.Sync
         {
             try
             {
-                var authTask = syncService.CheckAuth(DeleteSessionCommand.PlayerId);
-                var auth = await authTask;
+                var auth = await syncService.CheckAuth(DeleteSessionCommand.PlayerId);
 
                 // This uses CancellationToken.None, so Cancel() does not stop a delete that is
                 // already in flight.
-                var result = await syncService.sessionsApi.DeleteSession(DeleteSessionCommand.PlayerId, _sessionGuid, auth, System.Threading.CancellationToken.None);
+                await syncService.sessionsApi.DeleteSession(DeleteSessionCommand.PlayerId, _sessionGuid, auth, System.Threading.CancellationToken.None);
                 IsDeleteCompleted = true;
                 OnDeleteComplete();
             }
@@ -468,8 +467,7 @@ namespace SelmeDex.Sync
                 try
                 {
 
-                var guidTask = service.CheckSessionGuid(SendBallSyncCommand.SessionPrimaryKey);
-                guid = await guidTask;
+                guid = await service.CheckSessionGuid(SendBallSyncCommand.SessionPrimaryKey);
                 
                 }
                 catch (Exception e)
@@ -529,8 +527,7 @@ namespace SelmeDex.Sync
         {
             try
             {
-                var authTask = service.CheckAuth(DeleteShotSyncCommand.PlayerPrimaryKey);
-                var auth = await authTask;
+                var auth = await service.CheckAuth(DeleteShotSyncCommand.PlayerPrimaryKey);
                 _loggerAction?.Invoke($"Delete Ball00: guid>{DeleteShotSyncCommand.ShotGuid}< ");
                 var confirmation = service.shotsApi.DeleteShot(DeleteShotSyncCommand.ShotGuid, auth, CancellationToken.Token, (response) => {
                     service.NotificationCenterPropogation?.Invoke(DeleteShotSyncCommand.PlayerPrimaryKey, response);
