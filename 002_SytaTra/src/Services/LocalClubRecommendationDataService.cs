@@ -33,7 +33,7 @@ internal sealed class LocalClubRecommendationDataService : IClubRecommendationDa
 
         // Averages launch angle and spin over all test shots of each clubhead. For example, shots
         // at 10 and 14 degrees give 12. Clubheads with no test shots get no dictionary entry.
-        var avgLaunchAnglesAndDebugSpinRates = _localClubDbReaderService.GetTestShots()
+        var avgLaunchAnglesAndSpinRates = _localClubDbReaderService.GetTestShots()
                                              .Where(x => applicableClubHeadReferenceIds.Contains(x.ClubHeadId))
                                              .GroupBy(x => x.ClubHeadId)
                                              .Select(x => new
@@ -46,7 +46,7 @@ internal sealed class LocalClubRecommendationDataService : IClubRecommendationDa
                                              })
                                              .ToDictionary(x => x.ClubHeadReferenceId, x => x.Values);
 
-        return new ValueTask<IReadOnlyDictionary<string, AvgLaunchAngleSpinRate>>(avgLaunchAnglesAndDebugSpinRates);
+        return new ValueTask<IReadOnlyDictionary<string, AvgLaunchAngleSpinRate>>(avgLaunchAnglesAndSpinRates);
     }
 
     public ValueTask<IEnumerable<ClubModel>> GetClubCandidatesAsync(GamerInput gamerInput, IEnumerable<DirectionTendency> desiredDirectionTendencies, IEnumerable<HandicapRange> acceptableHandicapRanges)
