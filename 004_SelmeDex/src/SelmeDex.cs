@@ -734,23 +734,23 @@ namespace SelmeDex
                 session.Ended = response.Ended.ToString();
             }
 
-            int oldSession = -1;
-            oldSession = player.sessions.ToList().FindIndex(s => session.SessionGUID == s.SessionGUID);
+            int oldSessionIndex = -1;
+            oldSessionIndex = player.sessions.ToList().FindIndex(s => session.SessionGUID == s.SessionGUID);
 
             // A session already known by GUID keeps its local Id. Its old shots and row are
             // deleted and then written again from the downloaded data.
-            if (oldSession > -1)
+            if (oldSessionIndex > -1)
             // replace existing in DB and list with downloaded representation.
             {
-                session.Id = player.sessions[oldSession].Id;
+                session.Id = player.sessions[oldSessionIndex].Id;
 
-                foreach (var shot in player.sessions[oldSession].Shots)
+                foreach (var shot in player.sessions[oldSessionIndex].Shots)
                 {
                     await localShots.DeleteShot(shot);
                 }
-                await localSessions.DeleteSession(player.sessions[oldSession]);
+                await localSessions.DeleteSession(player.sessions[oldSessionIndex]);
 
-                player.sessions[oldSession] = session;
+                player.sessions[oldSessionIndex] = session;
 
                 await localSessions.CreateOrUpdateSession(session);
             }
