@@ -35,9 +35,7 @@ namespace SQLiteNetExtensionsAsync.Extensions
                 {
                     cancellationToken.ThrowIfCancellationRequested();
 
-                    var readData = connection.GetAllWithChildren(filter, recursive);
-
-                    return readData;
+                    return connection.GetAllWithChildren(filter, recursive);
                 }
             }, cancellationToken);
         }
