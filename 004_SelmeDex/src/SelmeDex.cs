@@ -724,8 +724,8 @@ namespace SelmeDex
             }).ToList());
 
             // An Ended value equal to this string is taken as not ended and stored as null.
-            var isEnd = response.Ended.Equals("0001-01-01T00:00:00");
-            if (isEnd)
+            var notEnded = response.Ended.Equals("0001-01-01T00:00:00");
+            if (notEnded)
             {
                 session.Ended = null;
             }
