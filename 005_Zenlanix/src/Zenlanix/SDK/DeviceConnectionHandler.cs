@@ -265,11 +265,11 @@ namespace Zenlanix.SDK
 
         public void CancelDevicesAutoReconnection()
         {
-            foreach (DeviceConectJob pribevioDeviceInfoKeyValuePair in _lastDeviceConnectionType.Values)
+            foreach (DeviceConectJob job in _lastDeviceConnectionType.Values)
             {
                 // Existing jobs are invalidated by bumping their ids. Any reconnect logic that
                 // compares ids will treat older jobs as stale.
-                pribevioDeviceInfoKeyValuePair.reconnectJobId++;
+                job.reconnectJobId++;
             }
 
             _cancelledReconnectionJob = true;
@@ -728,53 +728,53 @@ namespace Zenlanix.SDK
             List<SDKDataModel.PRIBEVIODeviceInfo> destroy = new List<SDKDataModel.PRIBEVIODeviceInfo>();
 
             //undo what we are connecting to right now, it could be temporarily out of sync
-            foreach (var a in condensedContainers)
+            foreach (var candidate in condensedContainers)
             {
-                if (connectingContains(a.DeviceSerial))
+                if (connectingContains(candidate.DeviceSerial))
                 {
-                    destroy.Add(a);
+                    destroy.Add(candidate);
                 }
             }
 
             //undo what is already connected as it could be out of sync, this mean until the device disconnects, you can not get anything in the list that is already connected
             if (_sdkDataSource.HasLeftConnectedDevice())
             {
-                foreach (var b in condensedContainers)
+                foreach (var candidate in condensedContainers)
                 {
-                    var c = GetConnectedDevice(SDKDataModel.ConnectionType.Left);
+                    var connected = GetConnectedDevice(SDKDataModel.ConnectionType.Left);
 
                     // The serial match runs both ways with Contains, so a serial that is a
                     // substring of the connected one also counts as connected. If the connected
                     // serial is null, Contains throws and the whole search result is lost.
-                    if (c.DeviceSerial.Contains(b.DeviceSerial) || b.DeviceSerial.Contains(c.DeviceSerial))
+                    if (connected.DeviceSerial.Contains(candidate.DeviceSerial) || candidate.DeviceSerial.Contains(connected.DeviceSerial))
                     {
-                        destroy.Add(b);
+                        destroy.Add(candidate);
                     }
                 }
             }
 
             if (_sdkDataSource.HasRightConnectedDevice())
             {
-                foreach (var b in condensedContainers)
+                foreach (var candidate in condensedContainers)
                 {
-                    var c = GetConnectedDevice(SDKDataModel.ConnectionType.Right);
+                    var connected = GetConnectedDevice(SDKDataModel.ConnectionType.Right);
 
-                    if (c.DeviceSerial.Contains(b.DeviceSerial) || b.DeviceSerial.Contains(c.DeviceSerial))
+                    if (connected.DeviceSerial.Contains(candidate.DeviceSerial) || candidate.DeviceSerial.Contains(connected.DeviceSerial))
                     {
-                        destroy.Add(b);
+                        destroy.Add(candidate);
                     }
                 }
             }
 
             if (_sdkDataSource.HasDualConnectedDevice())
             {
-                foreach (var b in condensedContainers)
+                foreach (var candidate in condensedContainers)
                 {
-                    var c = GetConnectedDevice(SDKDataModel.ConnectionType.Dual);
+                    var connected = GetConnectedDevice(SDKDataModel.ConnectionType.Dual);
 
-                    if (c.DeviceSerial.Contains(b.DeviceSerial) || b.DeviceSerial.Contains(c.DeviceSerial))
+                    if (connected.DeviceSerial.Contains(candidate.DeviceSerial) || candidate.DeviceSerial.Contains(connected.DeviceSerial))
                     {
-                        destroy.Add(b);
+                        destroy.Add(candidate);
                     }
                 }
             }
@@ -789,21 +789,20 @@ namespace Zenlanix.SDK
 
         private void MarkConnectedDevice(string deviceSerial, SDKDataModel.ConnectionType ConnectionType)
         {
-            DeviceConectJob val;
-            if (!_lastDeviceConnectionType.TryGetValue(deviceSerial, out val))
+            DeviceConectJob job;
+            if (!_lastDeviceConnectionType.TryGetValue(deviceSerial, out job))
             {
-                var key = deviceSerial;
-                val = new DeviceConectJob
+                job = new DeviceConectJob
                 {
                     deviceSerial = deviceSerial,
                     ConnectionType = ConnectionType,
                     reconnectJobId = 777,
                 };
-                _lastDeviceConnectionType.Add(key, val);
+                _lastDeviceConnectionType.Add(deviceSerial, job);
             }
             else
             {
-                val.reconnectJobId++;
+                job.reconnectJobId++;
             }
         }
     }
