@@ -230,19 +230,19 @@ namespace Zenlanix.Tags
                 // Empty lines are dropped and the first line is treated as the header. For
                 // example, "TagGroup,TagName,Favorite\r\nA,x,True\r\n" gives one data row.
                 string[] lines = text.Split(_newLine, StringSplitOptions.RemoveEmptyEntries).Skip(1).ToArray();
-                bool b = false;
+                bool favorite = false;
 
                 for (int i = 0; i < lines.Length; i++) 
                 {
                     // Splitting into at most three parts keeps any further commas inside the
                     // Favorite field, which then fails to parse.
                     string[] tokens = lines[i].Split(_comma, 3, StringSplitOptions.None);
-                    // b is declared outside the loop, so a row with only two columns takes the
+                    // favorite is declared outside the loop, so a row with only two columns takes the
                     // previous row's Favorite value; a row with a single column throws on
                     // tokens[1].
                     if (tokens.Length > 2) {
-                        if (!bool.TryParse(tokens[2], out b)) {
-                            b = false;
+                        if (!bool.TryParse(tokens[2], out favorite)) {
+                            favorite = false;
                             Logger.LogError($"Unable to parse tag line: {lines[i]}");
                         }
                     }
@@ -250,7 +250,7 @@ namespace Zenlanix.Tags
                     {
                         GroupName = tokens[0],
                         TagName = tokens[1],
-                        Favorite = b
+                        Favorite = favorite
                     };
                     dataRowList.Add(dataRow);
                 }
@@ -309,8 +309,7 @@ namespace Zenlanix.Tags
             try
             {
                 StringBuilder outputText = new StringBuilder(CsvHeaderContent);
-                var tagGroups = new System.Collections.Generic.List<TagGroup>();
-                tagGroups = TagManager.CurrentLibrary.GetTagGroups();
+                var tagGroups = TagManager.CurrentLibrary.GetTagGroups();
                 int tagCount = 0;
                 for (int i = 0; i < tagGroups.Count; i++)
                 {
