@@ -252,8 +252,8 @@ namespace Zenlanix.CameraManagment.Cameras
         /// </summary>
         public void SetRenderTexture(ref RenderTexture targetTexture, Camera camera, int width, int height, string rttName = RenderTextureFlightViewCameraItemName)
         {
-            var w = ((float)width) * 1f;
-            var h = ((float)height) * 1f;
+            var w = (float)width;
+            var h = (float)height;
 
 
             w = Math.Max(1, w);
