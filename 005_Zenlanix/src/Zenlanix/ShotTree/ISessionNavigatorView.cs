@@ -34,9 +34,9 @@ namespace Zenlanix.ShotTree
         /// <summary>
         /// SetInitialSelection is for the first load; SetSelection is for later changes.
         /// </summary>
-        void SetInitialSelection(int obj);
+        void SetInitialSelection(int index);
 
-        void SetSelection(int obj);
+        void SetSelection(int index);
         
         /// <summary>
         /// Re-links an item to its parent after the tree structure changes.

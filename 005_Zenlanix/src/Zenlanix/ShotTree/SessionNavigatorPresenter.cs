@@ -21,8 +21,8 @@ namespace Zenlanix.ShotTree {
             model.OnChildrenOfGroupDelete += OnShotsOfSessionDeleted;
             model.OnSelectionChanged += OnSelectionChanged;
         }
-        private void OnSelectionChanged(int obj) {
-            view.SetSelection(obj);
+        private void OnSelectionChanged(int index) {
+            view.SetSelection(index);
         }
         private void OnSessionsAdded(List<IGroupItem> list) {
             view.AddData(list);

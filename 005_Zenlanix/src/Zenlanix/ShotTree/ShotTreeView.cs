@@ -1144,7 +1144,7 @@ namespace Zenlanix.ShotTree
             Zenlanix.Tools.Logger.Log($"SHOT TREE ERROR: {exception}");
         }
 
-        public void SetInitialSelection(int obj)
+        public void SetInitialSelection(int index)
         {
 
             main(() =>
@@ -1152,7 +1152,7 @@ namespace Zenlanix.ShotTree
                 // The handler is detached so this selection, set on request of the presenter, is
                 // not reported back to it.
                 TreeView.SelectionChanged -= OnSelectionChanged;
-                TreeView.SelectedIndex = obj;
+                TreeView.SelectedIndex = index;
                 TreeView.SelectionChanged += OnSelectionChanged;
             });
 
@@ -1162,12 +1162,12 @@ namespace Zenlanix.ShotTree
         /// Same as SetInitialSelection: the index is applied without reporting back to the
         /// presenter.
         /// </summary>
-        public void SetSelection(int obj)
+        public void SetSelection(int index)
         {
             main(() =>
             {
                 TreeView.SelectionChanged -= OnSelectionChanged;
-                TreeView.SelectedIndex = obj;
+                TreeView.SelectedIndex = index;
                 TreeView.SelectionChanged += OnSelectionChanged;
             });
         }
