@@ -105,32 +105,32 @@ namespace Zenlanix.DevOnly
             foreach (var fontAsset in _fonts.OrderBy(x => x.name))
             {
                 Logger.Log($"fontAsset: {fontAsset.name}".AsBool());
-                var obj = Instantiate(_fontPrefab, _darkParent);
-                var obj2 = Instantiate(_fontPrefab, _lightParent);
+                var darkCell = Instantiate(_fontPrefab, _darkParent);
+                var lightCell = Instantiate(_fontPrefab, _lightParent);
 
-                var script1 = obj.GetComponent<FontPrefabController>();
-                var script2 = obj2.GetComponent<FontPrefabController>();
+                var darkController = darkCell.GetComponent<FontPrefabController>();
+                var lightController = lightCell.GetComponent<FontPrefabController>();
 
-                var values = fontAsset.name;
+                var sampleText = fontAsset.name;
                 // Fonts whose name mentions a language show that language's sample characters
                 // instead of their own name; the match ignores case.
-                if (values.ToLower().Contains("japanese"))
+                if (sampleText.ToLower().Contains("japanese"))
                 {
                     // First throws if no entry with this language exists, so each language font in
                     // the list needs a matching sample entry.
-                    values = LanguageCharacters.First(x => x.Language == FontCharacterModel.JAPANESE).Characters;
+                    sampleText = LanguageCharacters.First(x => x.Language == FontCharacterModel.JAPANESE).Characters;
                 }
-                else if (values.ToLower().Contains("chinese"))
+                else if (sampleText.ToLower().Contains("chinese"))
                 {
-                    values = LanguageCharacters.First(x => x.Language == FontCharacterModel.CHINESE).Characters;
+                    sampleText = LanguageCharacters.First(x => x.Language == FontCharacterModel.CHINESE).Characters;
                 }
-                else if (values.ToLower().Contains("korean"))
+                else if (sampleText.ToLower().Contains("korean"))
                 {
-                    values = LanguageCharacters.First(x => x.Language == FontCharacterModel.KOREAN).Characters;
+                    sampleText = LanguageCharacters.First(x => x.Language == FontCharacterModel.KOREAN).Characters;
                 }
                 
-                script1.Setup(fontAsset.name, values, _darkSideColor, fontAsset, _darkSideFrameColor, _darkSideBackgroundColor);
-                script2.Setup(fontAsset.name, values, _lightSideColor, fontAsset, _lightSideFrameColorColor, _lightSideBackgroundColor);
+                darkController.Setup(fontAsset.name, sampleText, _darkSideColor, fontAsset, _darkSideFrameColor, _darkSideBackgroundColor);
+                lightController.Setup(fontAsset.name, sampleText, _lightSideColor, fontAsset, _lightSideFrameColorColor, _lightSideBackgroundColor);
             }
         }
     }
