@@ -884,12 +884,12 @@ namespace Zenlanix.ShotTree
 
             if (nulls != null)
             {
-               foreach(var null_ in nulls)
+               foreach(var placeholder in nulls)
                {
-                    if((null_ as NullNavigatorItem).GetParentItem().ShotGroup.Shots.Count > 0)
+                    if((placeholder as NullNavigatorItem).GetParentItem().ShotGroup.Shots.Count > 0)
                     {
-                        TreeView.RemoveChild(sessionItem, null_);
-                        sessionItem.ChildItems.Remove(null_);
+                        TreeView.RemoveChild(sessionItem, placeholder);
+                        sessionItem.ChildItems.Remove(placeholder);
                     }
                }
             }
@@ -1078,30 +1078,29 @@ namespace Zenlanix.ShotTree
                             Debugger($"5ca:==: " + StringOfGroupChildren(parent));
                             Debugger($"5cc:==: Tree " + StringOfTreeView());
 
-                            var index2 = index;
-                            var index2Minus = index - 1;
-                            object sib = null;
+                            var previousIndex = index - 1;
+                            object nextItem = null;
                             // After removal, the item at the old index, if there is one, is the
                             // item that followed the marker; it is linked to the item before the
                             // gap, or to the parent itself when the marker was first.
-                            if (index2 != parent.ChildItems.Count)
+                            if (index != parent.ChildItems.Count)
                             {
-                                if (index2 >= 0)
+                                if (index >= 0)
                                 {
-                                    sib = parent.ChildItems[index2];
+                                    nextItem = parent.ChildItems[index];
                                 }
-                                object sib2 = null;
-                                if (index2Minus >= 0)
+                                object previousItem = null;
+                                if (previousIndex >= 0)
                                 {
-                                    sib2 = parent.ChildItems[index2Minus];
+                                    previousItem = parent.ChildItems[previousIndex];
                                 }
                                 else
                                 {
-                                    sib2 = parent;
+                                    previousItem = parent;
                                 }
 
-                                Debugger($"5cb:==: setting prev sibling - sib {{{index2}}} {sib}  to {{{index2Minus}}} {sib2}");
-                                TreeView.SetPrevSibling(sib, sib2);
+                                Debugger($"5cb:==: setting prev sibling - sib {{{index}}} {nextItem}  to {{{previousIndex}}} {previousItem}");
+                                TreeView.SetPrevSibling(nextItem, previousItem);
                             }
 
 
