@@ -238,8 +238,7 @@ namespace Zenlanix.Saving.Components
 
         private int GetSelectedCount(List<ShotParameter> selectedParameters)
         {
-            var count = selectedParameters.Count;
-            return count;
+            return selectedParameters.Count;
         }
 
         private List<ShotParameter> RemoveFirstSelectedTile(List<ShotParameter> selectedParameters)
