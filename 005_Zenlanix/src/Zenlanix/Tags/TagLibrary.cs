@@ -162,8 +162,7 @@ namespace Zenlanix.Tags
 
                 }
 
-                var data = new SerializableTagGroup(group.name, group.libraryKey, group.tagGroupColor);
-                return data;
+                return new SerializableTagGroup(group.name, group.libraryKey, group.tagGroupColor);
 
         }
 
