@@ -19,8 +19,7 @@ namespace Zenlanix.Workflow
 
         public override BaseAppState Create(Type type)
         {
-            var state = (BaseAppState)_container.Instantiate(type);
-            return state;
+            return (BaseAppState)_container.Instantiate(type);
         }
     }
 }
