@@ -823,22 +823,22 @@ namespace Zenlanix.CameraManagment.Cameras
             // and 250 or more gives 110. Carries between 175 and 250 fall into the 70 step.
             if (value >= ViewIsometricCarry4)
             {
-                return 110f;
+                return DefaultCarryValue;
             }
             if (value < ViewIsometricCarry1)
             {
-                return 20f;
+                return MinCarryValue;
             }
             if (value < ViewIsometricCarry2)
             {
-                return 35f;
+                return MidCarryValue;
             }
             if (value < ViewIsometricCarry4)
             {
-                return 70f;
+                return MaxCarryValue;
             }
 
-            return 110f;
+            return DefaultCarryValue;
         }
 
         /// <summary>
