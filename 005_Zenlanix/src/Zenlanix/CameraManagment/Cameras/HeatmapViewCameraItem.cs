@@ -43,7 +43,7 @@ namespace Zenlanix.CameraManagment.Cameras
         /// Ignores delay. The render is deferred to the end of the frame through the heatmap data
         /// object, so AddCamera must have set the controller.
         /// </summary>
-        public override void Render(float delay = 0.1f)
+        public override void Render(float delay = RenderCameraDelay)
         {
             _camerasController.HeatmapCameraData.StartCoroutine(DelayRenderCamera());
         }
