@@ -363,12 +363,11 @@ namespace Zenlanix.Networking
                 ServiceLocator.Instance.NetworkManager.ClubData(CopyClubData(clubDataModel, player.authToken),
                     () =>
                     {
-                        int val;
                         // Only the callback that brings the count to 0 and also removes the entry
                         // ends the session, so EndSession runs once. If the entry is missing,
                         // AddOrUpdate inserts 0 and also ends the session.
                         if (_shotRequestCounter.AddOrUpdate(session.Id, 0, (key, value) => value - 1) == 0 &&
-                            _shotRequestCounter.TryRemove(session.Id, out val))
+                            _shotRequestCounter.TryRemove(session.Id, out _))
                         {
                             SendEndSession(player, session);
                         }
