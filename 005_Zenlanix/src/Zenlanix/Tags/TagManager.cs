@@ -254,8 +254,8 @@ namespace Zenlanix.Tags
             _serializedLibrary.groups.Clear();
             for (int i = 0; i < CurrentLibrary.GetTagGroups().Count; i++)
             {
-                string s = JsonUtility.ToJson(CurrentLibrary.GetTagGroups()[i]);
-                _serializedLibrary.groups.Add(s);
+                string groupJson = JsonUtility.ToJson(CurrentLibrary.GetTagGroups()[i]);
+                _serializedLibrary.groups.Add(groupJson);
             }
             _serializedLibrary.name = CurrentLibrary.GetName();
             _serializedLibrary.guid = CurrentLibrary.GetStringKey();
