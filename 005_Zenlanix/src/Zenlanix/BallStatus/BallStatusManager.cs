@@ -143,8 +143,8 @@ namespace Zenlanix.BallStatus
         }
 
         public Vector2 GetHitZoneDimensions => CoreServiceLocator.Instance.HitZoneDataProcessor.GetHitZoneDimensions();
-        public HitZoneDataProcessor.ZoneType GetZoneType => ((HitZoneDataProcessor)CoreServiceLocator.Instance.HitZoneDataProcessor).SelectedZoneType;
-        public StatusData.ClubMode GetClubType => ((HitZoneDataProcessor)CoreServiceLocator.Instance.HitZoneDataProcessor).ClubTrackingType;
+        public HitZoneDataProcessor.ZoneType GetZoneType => CoreServiceLocator.Instance.HitZoneDataProcessor.SelectedZoneType;
+        public StatusData.ClubMode GetClubType => CoreServiceLocator.Instance.HitZoneDataProcessor.ClubTrackingType;
     }
 
     public class BaseHitZoneArgs : EventArgs
