@@ -476,9 +476,9 @@ namespace Zenlanix.SDK
             return null;
         }
 
-        private void HandleOnDeviceConnected(SDKDataModel.PRIBEVIODeviceInfo obj)
+        private void HandleOnDeviceConnected(SDKDataModel.PRIBEVIODeviceInfo deviceInfo)
         {
-            var originalSerial = obj.DeviceSerial;
+            var originalSerial = deviceInfo.DeviceSerial;
             var manualDisconnectedSerial = manualDisconnectedDevicesContains(originalSerial);
             if (manualDisconnectedSerial != null)
             {
