@@ -138,12 +138,12 @@ namespace Zenlanix.CameraManagment.Cameras
             _disposables?.Dispose();
         }
 
-        private void HandleOnHitZoneDataReceived(PRIBEVIO.HitZoneData.PixelPoint obj)
+        private void HandleOnHitZoneDataReceived(PRIBEVIO.HitZoneData.PixelPoint pixelPoint)
         {
             HandleLinePositionForHandedness(_dataSource.LastStatusDeviceModel, _dataSource.IsDeviceRightHanded);
         }
 
-        private void HandleOnDeviceDisconnected(object arg1, System.EventArgs arg2)
+        private void HandleOnDeviceDisconnected(object sender, System.EventArgs args)
         {
             SwapToIdleCamera();
         }
