@@ -128,7 +128,7 @@ namespace Zenlanix.Tags {
         /// Check if any group is toggled on under the Tag Library.
         /// </summary>
         private TagGroup GetSelectedTagGroup() {
-            TagGroup g = null;
+            TagGroup selected = null;
 
             // With the all-groups tab on, this returns null even if a group toggle is still on. If
             // several toggles are on, the last one in hierarchy order wins.
@@ -137,12 +137,12 @@ namespace Zenlanix.Tags {
                 for (var i = 0; i < tagGroupComponents.Length; i++) {
                     var tagGroupComponent = tagGroupComponents[i];
                     if (tagGroupComponent.GetComponent<Toggle>().isOn) {
-                        g = tagGroupComponent.TagGroup;
+                        selected = tagGroupComponent.TagGroup;
                     }
                 }
             }
 
-            return g;
+            return selected;
         }
 
         private void ReloadTags() {
