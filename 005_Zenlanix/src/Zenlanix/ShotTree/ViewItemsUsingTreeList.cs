@@ -296,8 +296,7 @@ namespace Zenlanix.ShotTree {
             } else {
                 // Fallback for a group not in the visible list: its item is taken from the data,
                 // and the active shot is found among its children by reference.
-                var g = args?.ActiveShotGroup?.NavigatorItem as ShotGroupNavigatorItem;
-                activeShotGroupItem = g ?? null;
+                activeShotGroupItem = args?.ActiveShotGroup?.NavigatorItem as ShotGroupNavigatorItem;
                 if (activeShotGroupItem != null) {
                     activeShotGroupItem.Activated = true;
                     activeShotGroupItem.ChildItems.ForEach(item => {
