@@ -278,10 +278,10 @@ namespace Zenlanix.Networking
 
         public string GetTokenOnLoggedInUser(string name)
         {
-            var userToRemove = _loggedInUsers.FirstOrDefault(x => x.Username == name);
-            if (userToRemove != null)
+            var user = _loggedInUsers.FirstOrDefault(x => x.Username == name);
+            if (user != null)
             {
-                return userToRemove.Token;
+                return user.Token;
             }
 
             return "";
@@ -758,8 +758,8 @@ namespace Zenlanix.Networking
                 await CheckInternetConnectionAsync();
 
                 var service = GetService<RecommendationService>(ServiceType.Recommendation);
-                var getSubscriptionDataResult = await service.GetLatestPublicationAsync(authorizationToken);
-                success?.Invoke(getSubscriptionDataResult);
+                var publication = await service.GetLatestPublicationAsync(authorizationToken);
+                success?.Invoke(publication);
             }
             catch (Exception e)
             {
@@ -827,8 +827,8 @@ namespace Zenlanix.Networking
                 await CheckInternetConnectionAsync();
 
                 var service = GetService<RecommendationService>(ServiceType.Recommendation);
-                var clubLogoPath = await service.GetClubBrandsAsync(authorizationToken);
-                success?.Invoke(clubLogoPath.ToList());
+                var clubBrands = await service.GetClubBrandsAsync(authorizationToken);
+                success?.Invoke(clubBrands.ToList());
             }
             catch (Exception e)
             {
@@ -844,8 +844,8 @@ namespace Zenlanix.Networking
                 await CheckInternetConnectionAsync();
 
                 var service = GetService<RecommendationService>(ServiceType.Recommendation);
-                var clubLogoPath = await service.GetClubImagesAsync(authorizationToken, clubReferenceId);
-                success?.Invoke(clubLogoPath.ToList());
+                var clubImages = await service.GetClubImagesAsync(authorizationToken, clubReferenceId);
+                success?.Invoke(clubImages.ToList());
             }
             catch (Exception e)
             {
