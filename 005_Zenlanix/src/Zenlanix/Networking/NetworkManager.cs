@@ -450,7 +450,7 @@ namespace Zenlanix.Networking
             try
             {
                 var service = GetService<AccountService>(ServiceType.Account);
-                var loginResult = await ((IAccountService) service).LoginAsync(new LoginParams
+                var loginResult = await service.LoginAsync(new LoginParams
                 {
                     Login = login,
                     Password = password,
