@@ -208,7 +208,7 @@ namespace Zenlanix.Networking
                         SendStartSession(player, session);
                     });
                 },
-                test =>
+                errorMessage =>
                 {
                     UploadSessionLater(player, session);
                     // This runs right after UploadSessionLater only queues its work, so the queued
