@@ -854,7 +854,7 @@ namespace Zenlanix.Repositories
         /// </summary>
         private void RemoveShotGroup(ShotGroup shotGroup)
         {
-            var shotViewModels = GetShotViewModelsForSession(shotGroup.Id);
+            var shotViewModels = GetShotViewModelsForShotGroup(shotGroup.Id);
             if (shotViewModels.Count > 0)
             {
                 shotViewModels.ForEach(shot => { _shotViewModelsById.Remove(shot.Value.Guid); });
@@ -1017,9 +1017,9 @@ namespace Zenlanix.Repositories
         }
 
         /// <summary>
-        /// Despite the name, this matches shots by the Id of their shot group, not of a session.
+        /// Matches shots by the Id of their shot group.
         /// </summary>
-        private List<ShotViewModel> GetShotViewModelsForSession(int shotGroupId)
+        private List<ShotViewModel> GetShotViewModelsForShotGroup(int shotGroupId)
         {
             return _shotViewModelsById.Values.Where(x => x.Value.Value.ShotGroup.Id == shotGroupId).Select(x => x.Value)
                 .ToList();
