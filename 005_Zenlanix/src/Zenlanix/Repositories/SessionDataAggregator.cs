@@ -1581,7 +1581,7 @@ namespace Zenlanix.Repositories
                 && x.Value.Value.ClubName == clubType
                 && x.Value.Value.Tags.SequenceEqual(shotGroup.Tags)).Select(x => x.Value.Value).ToList();
 
-            PerformanceSession activeSession = ((IGenericSessionDataSource) this).GetActiveSession();
+            PerformanceSession activeSession = GetActiveSession();
 
             foreach (ShotGroup activeShotGroup in shotGroupsLoaded)
             {
@@ -1621,7 +1621,7 @@ namespace Zenlanix.Repositories
 
             shotGroupFound = shotGroupsLoaded.FirstOrDefault();
 
-            PerformanceSession activeSession = ((IGenericSessionDataSource) this).GetActiveSession();
+            PerformanceSession activeSession = GetActiveSession();
 
             foreach (ShotGroup activeShotGroup in shotGroupsLoaded)
             {
