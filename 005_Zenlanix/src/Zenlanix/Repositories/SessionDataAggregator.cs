@@ -1334,7 +1334,7 @@ namespace Zenlanix.Repositories
         private void UpdateShotData(PerformanceShot shot)
         {
             // attempt to update shot
-            var shotVM = GetOrCreateSubjectForShotModel(shot, false);
+            GetOrCreateSubjectForShotModel(shot, false);
         }
 
         /// <summary>
