@@ -1352,7 +1352,7 @@ namespace Zenlanix.CameraManagment.Cameras
             if (_currentViewType == IsometricViewType.Back)
                 position = _sfeComparePosition;
             if (_currentViewType == IsometricViewType.Side)
-                position += new Vector3(50, 0, 0);
+                position += new Vector3(SideViewOffsetX, 0, 0);
 
             _moveTween = _camera.transform.DOMove(position, time);
             _rotateTween = _camera.transform.DORotate(cameraAngle.eulerAngles, time);
