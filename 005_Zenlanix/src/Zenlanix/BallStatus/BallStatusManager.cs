@@ -70,8 +70,8 @@ namespace Zenlanix.BallStatus
             var zoneType = Instance.GetZoneType;
             var clubType = Instance.GetClubType;
             var ballStatus = statusData.Status;
-            // The in-hit-zone case maps to a handler not shown here; any status outside these four
-            // throws before CurrentStatus is updated.
+            // The in-hit-zone handler is in BallStatusManager.InHitZone.cs; any status outside these
+            // four throws before CurrentStatus is updated.
             Action<object, StatusData, HitZoneDataProcessor.ZoneType> processStatusFunc = ballStatus switch
             {
                 StatusData.BallStatus.NoBalls      => ProcessStatusNone,
