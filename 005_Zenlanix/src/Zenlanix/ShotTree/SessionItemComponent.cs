@@ -193,10 +193,10 @@ namespace Zenlanix.ShotTree
             SetBackground(BackgroundImage as Image, isSelected, activated);
         }
 
-        public void OnActivation(bool selected, bool act)
+        public void OnActivation(bool selected, bool activated)
         {
             // if the selection state is false but activated is true, we still want to show the selection.
-            SetBackground(BackgroundImage as Image, selected, act);
+            SetBackground(BackgroundImage as Image, selected, activated);
         }
 
         public void OnCarretPressed(bool isExpanded)

@@ -250,10 +250,10 @@ namespace Zenlanix.ShotTree
             SetBackground(BackgroundImage, isSelected, activated);
         }
 
-        public void OnActivation(bool selected, bool act)
+        public void OnActivation(bool selected, bool activated)
         {
             // if the selection state is false but activated is true, we still want to show the selection.
-            SetBackground(BackgroundImage, selected, act);
+            SetBackground(BackgroundImage, selected, activated);
         }
 
         public void OnCarretPressed(bool isExpanded)

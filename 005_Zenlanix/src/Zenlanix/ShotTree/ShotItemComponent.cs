@@ -206,13 +206,13 @@ namespace Zenlanix.ShotTree
             SetBackground(BackgroundImage, selected, activated);
         }
 
-        public void OnActivation(bool selected, bool act)
+        public void OnActivation(bool selected, bool activated)
         {
             // Selection drives the full highlight; activation alone gives the half highlight in
             // SetBackground.
             var active = selected;
 
-            SetBackground(BackgroundImage, active, act);
+            SetBackground(BackgroundImage, active, activated);
         }
 
         // Hide and show backgrounds of the shot items
