@@ -205,14 +205,12 @@ namespace Zenlanix.ShotTree
             // counts as having no children.
             bool hasChildren = session?.ShotGroups?.Count > 0;
 
-            bool expanded = isExpanded;
-
             // The collapsed caret shows only when there are groups to expand. An expanded caret
             // shows whenever isExpanded is set.
             bool regular = !isExpanded && hasChildren;
 
             CaretExpanded.enabled = isExpanded;
-            SetBackground(CaretExpanded, expanded);
+            SetBackground(CaretExpanded, isExpanded);
             SetBackground(CaretRegular, regular);
 
             if (sessionNavigatorItem != null)

@@ -210,9 +210,7 @@ namespace Zenlanix.ShotTree
         {
             // Selection drives the full highlight; activation alone gives the half highlight in
             // SetBackground.
-            var active = selected;
-
-            SetBackground(BackgroundImage, active, activated);
+            SetBackground(BackgroundImage, selected, activated);
         }
 
         // Hide and show backgrounds of the shot items
