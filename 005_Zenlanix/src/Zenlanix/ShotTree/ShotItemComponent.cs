@@ -193,17 +193,15 @@ namespace Zenlanix.ShotTree
 
         public void OnSelection(bool isSelected, bool activated)
         {
-            var selected = isSelected;
-
             // Some row prefabs have no background toggle; only the image is updated then.
             if(BackgroundToggle != null)
             {
                 // A selected row cannot be clicked again to deselect itself.
-                BackgroundToggle.interactable = !selected;
-                BackgroundToggle.isOn = selected;
+                BackgroundToggle.interactable = !isSelected;
+                BackgroundToggle.isOn = isSelected;
             }
 
-            SetBackground(BackgroundImage, selected, activated);
+            SetBackground(BackgroundImage, isSelected, activated);
         }
 
         public void OnActivation(bool selected, bool activated)
