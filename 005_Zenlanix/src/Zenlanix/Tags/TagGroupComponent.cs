@@ -160,10 +160,10 @@ namespace Zenlanix.Tags
                 TagController controller = GetComponentInParent<TagController>();
                 if (controller)
                 {
-                    var grpName = controller.TagGroup;
+                    var controllerGroup = controller.TagGroup;
                     // The General group keeps its name and cannot be deleted, so this undoes what
                     // the lines above enabled.
-                    if (grpName != null && string.Equals(grpName.GetName(), GeneralGroupName)) //Don't rename or delete general group tags
+                    if (controllerGroup != null && string.Equals(controllerGroup.GetName(), GeneralGroupName)) //Don't rename or delete general group tags
                     {
                         if (_deleteButton.activeInHierarchy)
                         {
