@@ -94,7 +94,7 @@ namespace Zenlanix.Coordinators
             }
 
             var directoryPath = Path.Combine(Application.persistentDataPath, PerformanceFittingFolder, ImagesFolder);
-            var existingClubs = new Dictionary<string, string>(_allClubs);
+            var clubsToDownload = new Dictionary<string, string>(_allClubs);
 
             if (Directory.Exists(directoryPath))
             {
@@ -104,14 +104,14 @@ namespace Zenlanix.Coordinators
 
                 // Skip downloading when file already exists
                 var existingClubImages = _allClubs
-                    .Where(url => existingFiles.Contains(url.Value))
+                    .Where(club => existingFiles.Contains(club.Value))
                     .ToDictionary(t => t.Key, t => t.Value);
 
-                existingClubs = _allClubs.Except(existingClubImages)
+                clubsToDownload = _allClubs.Except(existingClubImages)
                     .ToDictionary(kvp => kvp.Key, kvp => kvp.Value);
 
                 // With nothing left to fetch, completion is reported as success straight away.
-                if (existingClubs.Count == 0)
+                if (clubsToDownload.Count == 0)
                 {
                     _onImageDownloadCompleteSubject.OnNext(true);
                     return;
@@ -123,7 +123,7 @@ namespace Zenlanix.Coordinators
             Directory.CreateDirectory(Path.Combine(directoryPath));
             var clubImages = new List<IObservable<bool>>();
 
-            foreach (var pair in existingClubs)
+            foreach (var pair in clubsToDownload)
             {
                 var path = Path.Combine(Application.persistentDataPath, PerformanceFittingFolder, ImagesFolder, $"{pair.Key}{PngExtension}");
                 var observable = Observable.Create<bool>(
