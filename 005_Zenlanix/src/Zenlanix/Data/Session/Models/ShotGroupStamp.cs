@@ -48,26 +48,26 @@ namespace Zenlanix.Data.Session.Models
             var equal = false;
             if (obj is ShotGroupStamp)
             {
-                var tempStamp = (ShotGroupStamp) obj;
-                var clubsEqual = club != null && tempStamp.club != null && club.ClubName.Equals(tempStamp.club.ClubName);
-                var ballTypeValue = ball != null && tempStamp.ball != null && ball.BallType.Equals(tempStamp.ball.BallType);
-                var tagsCount = tags != null && tempStamp.tags != null && tags.Count == tempStamp.tags.Count;
+                var other = (ShotGroupStamp) obj;
+                var clubsEqual = club != null && other.club != null && club.ClubName.Equals(other.club.ClubName);
+                var ballsEqual = ball != null && other.ball != null && ball.BallType.Equals(other.ball.BallType);
+                var tagCountsEqual = tags != null && other.tags != null && tags.Count == other.tags.Count;
 
-                if (tagsCount)
+                if (tagCountsEqual)
                 {
                     // Count plus containment treats duplicates loosely: [a, a] equals [a, b] only
                     // if b is in this list, so, e.g., [a, b] vs [a, a] returns true from this
                     // side.
                     foreach (var tag in tags)
                     {
-                        if (!tempStamp.tags.Contains(tag))
+                        if (!other.tags.Contains(tag))
                         {
                             return false;
                         }
                     }
                 }
                 
-                equal = clubsEqual && ballTypeValue && tagsCount;
+                equal = clubsEqual && ballsEqual && tagCountsEqual;
             }
 
             return equal;
