@@ -372,9 +372,9 @@ namespace Zenlanix.ShotTree
 
             // When editOptions is unassigned, edit mode is read as off, but the next line still
             // reads the chosen parameter from it.
-            bool inEUI = editOptions != null ? editOptions.InEditMode : false;
+            bool inEditMode = editOptions != null ? editOptions.InEditMode : false;
             Zenlanix.UnitDisplay.ShotParameter param = editOptions.GetChosenParameter;
-            navItem.Bind(e, inEUI, param);
+            navItem.Bind(e, inEditMode, param);
             
         }
 
