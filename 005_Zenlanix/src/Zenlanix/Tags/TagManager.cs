@@ -30,7 +30,7 @@ namespace Zenlanix.Tags
         /// Builds a default tab name from the localized "Tab" string, falling back to an empty base
         /// name when no translation is returned, then makes it unique among existing groups.
         /// </summary>
-        private static string TabNameSerialize()
+        private static string UniqueDefaultTabName()
         {
             var tabName = LanguageProcessor.GetString(TabName) ?? "";
 
@@ -135,7 +135,7 @@ namespace Zenlanix.Tags
         /// <returns>The tag group.</returns>
         public static TagGroup CreateTagGroup(string libraryKey, Color color)
         {
-            return CreateTagGroupNamed(libraryKey, color, TabNameSerialize());
+            return CreateTagGroupNamed(libraryKey, color, UniqueDefaultTabName());
         }
 
         /// <summary>
