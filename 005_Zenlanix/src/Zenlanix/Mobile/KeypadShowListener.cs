@@ -107,8 +107,8 @@ namespace Zenlanix.Mobile
                 return true;
             }
 
-            var inputFieldErrors = inputFields.ToArray();
-            ExtensionMethods.HandleNullChecks(inputFieldErrors);
+            var inputFieldArray = inputFields.ToArray();
+            ExtensionMethods.HandleNullChecks(inputFieldArray);
             return false;
         }
     }
