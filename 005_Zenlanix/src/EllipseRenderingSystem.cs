@@ -88,14 +88,14 @@ public class EllipseRenderingSystem : RenderingSystem, IShotAnalysis, Zenlanix.T
 
     private void OnEnable()
     {
-        OnShotTaken @event = EventManager.Instance.GetEvent<OnShotTaken>();
+        OnShotTaken shotTakenEvent = EventManager.Instance.GetEvent<OnShotTaken>();
         // Handlers are added here and removed in OnDisable, so a disabled component receives no
         // events and re-enabling does not add duplicates.
-        @event.objectEvent = (Action<object>)Delegate.Combine(@event.objectEvent, new Action<object>(WaitForSpin));
-        OnShotSpinProcessed event2 = EventManager.Instance.GetEvent<OnShotSpinProcessed>();
-        event2.objectEvent = (Action<object>)Delegate.Combine(event2.objectEvent, new Action<object>(HandleSpin));
-        OnToggleTracersEvent event3 = EventManager.Instance.GetEvent<OnToggleTracersEvent>();
-        event3.boolEvent = (Action<bool>)Delegate.Combine(event3.boolEvent, new Action<bool>(HandleCompareMode));
+        shotTakenEvent.objectEvent = (Action<object>)Delegate.Combine(shotTakenEvent.objectEvent, new Action<object>(WaitForSpin));
+        OnShotSpinProcessed spinProcessedEvent = EventManager.Instance.GetEvent<OnShotSpinProcessed>();
+        spinProcessedEvent.objectEvent = (Action<object>)Delegate.Combine(spinProcessedEvent.objectEvent, new Action<object>(HandleSpin));
+        OnToggleTracersEvent toggleTracersEvent = EventManager.Instance.GetEvent<OnToggleTracersEvent>();
+        toggleTracersEvent.boolEvent = (Action<bool>)Delegate.Combine(toggleTracersEvent.boolEvent, new Action<bool>(HandleCompareMode));
     }
 
     private void HandleCompareMode(bool compareMode)
@@ -106,14 +106,14 @@ public class EllipseRenderingSystem : RenderingSystem, IShotAnalysis, Zenlanix.T
 
     private void OnDisable()
     {
-        OnShotTaken @event = EventManager.Instance.GetEvent<OnShotTaken>();
+        OnShotTaken shotTakenEvent = EventManager.Instance.GetEvent<OnShotTaken>();
         // Delegate.Remove matches by target and method, so a new delegate wrapping the same method
         // removes the one added in OnEnable.
-        @event.objectEvent = (Action<object>)Delegate.Remove(@event.objectEvent, new Action<object>(WaitForSpin));
-        OnShotSpinProcessed event2 = EventManager.Instance.GetEvent<OnShotSpinProcessed>();
-        event2.objectEvent = (Action<object>)Delegate.Remove(event2.objectEvent, new Action<object>(HandleSpin));
-        OnToggleTracersEvent event3 = EventManager.Instance.GetEvent<OnToggleTracersEvent>();
-        event3.boolEvent = (Action<bool>)Delegate.Remove(event3.boolEvent, new Action<bool>(HandleCompareMode));
+        shotTakenEvent.objectEvent = (Action<object>)Delegate.Remove(shotTakenEvent.objectEvent, new Action<object>(WaitForSpin));
+        OnShotSpinProcessed spinProcessedEvent = EventManager.Instance.GetEvent<OnShotSpinProcessed>();
+        spinProcessedEvent.objectEvent = (Action<object>)Delegate.Remove(spinProcessedEvent.objectEvent, new Action<object>(HandleSpin));
+        OnToggleTracersEvent toggleTracersEvent = EventManager.Instance.GetEvent<OnToggleTracersEvent>();
+        toggleTracersEvent.boolEvent = (Action<bool>)Delegate.Remove(toggleTracersEvent.boolEvent, new Action<bool>(HandleCompareMode));
     }
 
     public override void HandleComparisonOfShotGroups(ShotGroupDataModel.ShotGroupsForComparison shotGroupsForComparison)
