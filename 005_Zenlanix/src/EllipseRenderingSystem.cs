@@ -127,32 +127,30 @@ public class EllipseRenderingSystem : RenderingSystem, IShotAnalysis, Zenlanix.T
     /// </summary>
     public static Matrix<double> GetCovarianceMatrix(Matrix<double> matrix)
     {
-        Vector<double> vector = matrix.ColumnSums() / (double)matrix.RowCount;
-        DenseMatrix denseMatrix = DenseMatrix.OfColumnVectors(matrix.EnumerateColumns().Zip(vector, (Vector<double> col, double avg) => col - avg));
+        Vector<double> columnMeans = matrix.ColumnSums() / (double)matrix.RowCount;
+        DenseMatrix centredMatrix = DenseMatrix.OfColumnVectors(matrix.EnumerateColumns().Zip(columnMeans, (Vector<double> col, double avg) => col - avg));
         // With a single row the divisor becomes 1 instead of 0, so a lone sample yields a zero
         // matrix rather than a division by zero.
-        int num = ((matrix.RowCount == 1) ? 1 : (matrix.RowCount - 1));
-        return denseMatrix.TransposeThisAndMultiply(denseMatrix) / (double)num;
+        int divisor = ((matrix.RowCount == 1) ? 1 : (matrix.RowCount - 1));
+        return centredMatrix.TransposeThisAndMultiply(centredMatrix) / (double)divisor;
     }
 
     private RotatedRect CalculateRotatedRect(float chiSquare, Vector2 mean, Matrix<double> covarianceMatrix)
     {
-        Matrix<double> matrix = covarianceMatrix;
-        Matrix<double> matrix2 = covarianceMatrix;
-        double num = Mathf.Atan2((float)matrix2.At(0, 1), (float)matrix2.At(0, 0));
+        double angle = Mathf.Atan2((float)covarianceMatrix.At(0, 1), (float)covarianceMatrix.At(0, 0));
         // Atan2 returns values in (-π, π]; adding 2π maps the angle into [0, 2π) before it is
         // converted to degrees.
-        if (num < 0.0)
+        if (angle < 0.0)
         {
-            num += System.Math.PI * 2.0;
+            angle += System.Math.PI * 2.0;
         }
-        num = 180.0 * num / System.Math.PI;
-        float x = chiSquare * Mathf.Sqrt((float)matrix.At(0, 0));
-        float y = chiSquare * Mathf.Sqrt((float)matrix.At(1, 0));
+        angle = 180.0 * angle / System.Math.PI;
+        float x = chiSquare * Mathf.Sqrt((float)covarianceMatrix.At(0, 0));
+        float y = chiSquare * Mathf.Sqrt((float)covarianceMatrix.At(1, 0));
         RotatedRect result = default(RotatedRect);
         result.Mean = mean;
         result.Axis = new Vector2(x, y);
-        result.Angle = (float)num;
+        result.Angle = (float)angle;
         Logger.Log($"Mean{result.Mean}, Axis{result.Axis}, Angle{result.Angle}");
         return result;
     }
