@@ -31,7 +31,7 @@ public class CheckHandicapComponent : MonoBehaviour
 	/// </summary>
 	public void CheckHandicapValue()
 	{
-		float num = 0f;
+		float handicap = 0f;
 
 		try
 		{
@@ -40,27 +40,27 @@ public class CheckHandicapComponent : MonoBehaviour
 			{
 				// Parsing uses the current culture; unparsable text falls to the catch and resets
 				// to 0.
-				num = float.Parse(text);
+				handicap = float.Parse(text);
 
 				//When the value is greater than 54, set to 54
-				if (num > TopHandicapValue)
+				if (handicap > TopHandicapValue)
 				{
-					num = TopHandicapValue;
+					handicap = TopHandicapValue;
 				}
 				//When the value is lower than 0, set to 0
-				else if (num < LowHandicapValue)
+				else if (handicap < LowHandicapValue)
 				{
-					num = LowHandicapValue;
+					handicap = LowHandicapValue;
 				}
 			}
 			else
 			{
 				// Empty input becomes 0.
-				num = 0f;
+				handicap = 0f;
 			}
 
 			// Writes the clamped value back, e.g. 60 becomes 54 and -3 becomes 0.
-			handicapInput.text = num.ToString();
+			handicapInput.text = handicap.ToString();
 		}
 		catch (System.Exception e)
 		{
