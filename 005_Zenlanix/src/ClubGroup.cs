@@ -34,16 +34,16 @@ public class ClubGroup : Zenlanix.ShotTree.IChildData, Zenlanix.ShotTree.IGroupD
     /// </summary>
     public int GetTotalChildCount()
     {
-        var num = 0;
+        var shotCount = 0;
         foreach (var combo in Combos)
         {
             foreach (var shot in combo.Shots)
             {
-                num++;
+                shotCount++;
             }
         }
 
-        return num;
+        return shotCount;
     }
 
     public IEnumerable<ShotGroup> GetChildren() => Combos;
