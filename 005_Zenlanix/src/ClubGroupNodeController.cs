@@ -145,11 +145,11 @@ public class ClubGroupNodeController : NodeController
 
     private void SetPartialToggle()
     {
-        int num = NumberOfSelectedChildren();
+        int selectedCount = NumberOfSelectedChildren();
 
         if (AllChildrenSelected())
             threeStateToggle.HandleOnFullImageSwap();
-        else if (num > 0)
+        else if (selectedCount > 0)
             threeStateToggle.HandleOnPartialImageSwap();
         else
             threeStateToggle.HandleOnEmptyImageSwap();
@@ -157,14 +157,14 @@ public class ClubGroupNodeController : NodeController
 
     private int NumberOfSelectedChildren()
     {
-        int num = 0;
+        int selectedCount = 0;
         foreach (var item in clubGroupNodeViewModel.Children)
         {
             if (item is ClubNodeViewModel clubViewModel && clubViewModel.IsSelected)
-                num++;
+                selectedCount++;
         }
 
-        return num;
+        return selectedCount;
     }
 
     private bool AllChildrenSelected()
