@@ -104,9 +104,9 @@ public class DeviceCompatibilityComponent : MonoBehaviour
 	{
 		// The flag is fixed to false, so this path always hides the canvas, loads the bootstrap
 		// scene and destroys this object.
-		bool flag = false;
-		Zenlanix.Tools.Logger.Log($"DeviceCompatiblityComponent - blocking... {flag}");
-		if (flag)
+		bool isBlocking = false;
+		Zenlanix.Tools.Logger.Log($"DeviceCompatiblityComponent - blocking... {isBlocking}");
+		if (isBlocking)
 		{
 			CanvasGroup.alpha = 1f;
 			return;
