@@ -63,8 +63,8 @@ public class AsyncCompatiblePlayerPrefs
             var signal = new TaskCompletionSource<bool>();
             Zenlanix.Tools.UnityMainThreadDispatcher.Instance().Enqueue(() =>
             {
-                var isGreater = PlayerPrefs.GetInt(key, defaultValue: 0) == 1;
-                signal.SetResult(isGreater);
+                var storedValue = PlayerPrefs.GetInt(key, defaultValue: 0) == 1;
+                signal.SetResult(storedValue);
             });
             return signal.Task.Result;
         }
@@ -161,8 +161,8 @@ public class AsyncCompatiblePlayerPrefs
             var signal = new TaskCompletionSource<int>();
             Zenlanix.Tools.UnityMainThreadDispatcher.Instance().Enqueue(() =>
             {
-                var isGreater = PlayerPrefs.GetInt(key, defaultValue);
-                signal.SetResult(isGreater);
+                var storedValue = PlayerPrefs.GetInt(key, defaultValue);
+                signal.SetResult(storedValue);
             });
             return signal.Task.Result;
         }
