@@ -16,10 +16,8 @@ public class FlightEllipseCalculator
     /// </summary>
     public float CalculateDispersion(ShotGroup shotGroup, bool isNormalized = false)
     {
-        float _;
-        Vector3 _2;
-        Vector2 calculateStandardDeviationFromEndpoints = GetDispersionAxis(shotGroup, out _2, out _, isNormalized);
-        return calculateStandardDeviationFromEndpoints.x * calculateStandardDeviationFromEndpoints.y * math.PI;
+        Vector2 dispersionAxis = GetDispersionAxis(shotGroup, out _, out _, isNormalized);
+        return dispersionAxis.x * dispersionAxis.y * math.PI;
     }
 
     /// <summary>
