@@ -16,7 +16,6 @@ public class DataTilesFactory : PlaceholderFactory<GameObject, Transform, DataTi
 
     public override DataTileComponent Create(GameObject prefab, Transform parent)
     {
-        var dataTile = _container.InstantiatePrefabForComponent<DataTileComponent>(prefab, parent);
-        return dataTile;
+        return _container.InstantiatePrefabForComponent<DataTileComponent>(prefab, parent);
     }
 }
