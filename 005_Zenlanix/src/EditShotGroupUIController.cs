@@ -396,7 +396,7 @@ public class EditShotGroupUIController
 
         (configuration.ClubType, configuration.Club) = ClubTypeFromToggles();
         (configuration.BallType, configuration.Ball) = BallTypeFromToggles();
-        string clubName2 = string.Empty;
+        string clubTypeName = string.Empty;
 
         // This throws when no club toggle is on, because Club is then null.
         configuration.ClubTypeName = configuration.Club.ClubName;
@@ -405,16 +405,16 @@ public class EditShotGroupUIController
             case (int)Club.ClubTypes.DRIVER:
             default:
             {
-                clubName2 = ClubNameDriver;
+                clubTypeName = ClubNameDriver;
                 break;
             }
             case (int)Club.ClubTypes.FAIRWAY_WOOD:
             {
-                clubName2 = ClubNameFairwayWood;
+                clubTypeName = ClubNameFairwayWood;
                 // A club named "dr" that is typed as a fairway wood is reclassified as a driver.
                 if (configuration.Club.ClubName.ToLower() == "dr")
                 {
-                    clubName2 = ClubNameDriver;
+                    clubTypeName = ClubNameDriver;
                     configuration.ClubType = (int)Club.ClubTypes.DRIVER;
                 }
 
@@ -422,27 +422,27 @@ public class EditShotGroupUIController
             }
             case (int)Club.ClubTypes.HYBRID:
             {
-                clubName2 = ClubNameHybrid;
+                clubTypeName = ClubNameHybrid;
                 break;
             }
             case (int)Club.ClubTypes.IRON:
             {
-                clubName2 = ClubNameIron;
+                clubTypeName = ClubNameIron;
                 break;
             }
             case (int)Club.ClubTypes.PUTTER:
             {
-                clubName2 = ClubNamePutter;
+                clubTypeName = ClubNamePutter;
                 break;
             }
             case (int)Club.ClubTypes.WEDGE:
             {
-                clubName2 = ClubNameWedge;
+                clubTypeName = ClubNameWedge;
                 break;
             }
         }
 
-        configuration.ClubName = clubName2;
+        configuration.ClubName = clubTypeName;
 
         // Ball type 2 takes the fixed name "Consumer". Other types use their enum name.
         if (configuration.BallType == 2)
