@@ -445,7 +445,7 @@ public class EditShotGroupUIController
         configuration.ClubName = clubTypeName;
 
         // Ball type 2 takes the fixed name "Consumer". Other types use their enum name.
-        if (configuration.BallType == 2)
+        if (configuration.BallType == (int)Zenlanix.DataStructures.Ball.Ball.BallTypes.CONSUMER)
         {
             configuration.BallName = ConsumerBallName;
         }
