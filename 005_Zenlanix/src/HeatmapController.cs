@@ -150,7 +150,7 @@ public class HeatmapController
     /// </summary>
     public void UpdateClub(int clubType, string clubName)
     {
-        if (clubType == 2)
+        if (clubType == (int)Zenlanix.DataStructures.Club.Club.ClubTypes.Fairway)
         {
             if (clubName == DriverName || clubName == DriverNameShort)
             {
