@@ -94,7 +94,7 @@ public class ApexGridRenderingSystem : RenderingSystem, IShotAnalysis
         CreateApexGrid(units);
 
         // The grid's initial visibility comes from the saved iso config named by this guid.
-        var isoConfigModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("a9ba63bd-40c9-4bb2-892f-47002222e5e4") as IsoConfigDataModel;
+        var isoConfigModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.IsoConfigGuid) as IsoConfigDataModel;
         var data = isoConfigModel.GetIsoConfig();
         ToggleApex(data.apexGrid);
     }
