@@ -70,7 +70,7 @@ public class BallChaseToggleComponent : MonoBehaviour
     private void InitializeToggle()
     {
         // The cast yields null when no model is stored under this id or it has another type.
-        settingsDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2") as SettingsDataModel;
+        settingsDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.SettingsDataModelGuid) as SettingsDataModel;
         if (settingsDataModel)
         {
             toggle.isOn = settingsDataModel.chaseCameraForMainScreen;
@@ -94,7 +94,7 @@ public class BallChaseToggleComponent : MonoBehaviour
     private void CheckView(string guid)
     {
         // The isometric view is recognised only by this id; any other id clears the flag.
-        _isIsometricViewActive = guid == "1613cdf2-eccb-43ad-97e2-3f91f7522683";
+        _isIsometricViewActive = guid == SystemGuids.IsometricViewGuid;
         UpdateToggleVisibility();
     }
     private void RespondToReportsOpened()
