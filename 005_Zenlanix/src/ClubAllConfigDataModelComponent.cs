@@ -71,7 +71,7 @@ public class ClubAllConfigDataModelComponent : SaveDataModelComponent
         // The settings model is looked up by this fixed identifier; the cast gives null if it is
         // not a SettingsDataModel, and the next line then throws.
         var settings = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(
-        "4a8bebcb-535a-4e04-a8e9-33dbdee411e2") as SettingsDataModel;
+        SystemGuids.SettingsDataModelGuid) as SettingsDataModel;
         HandleOnSpinDisplayChanged((SpinDisplay)settings.spinDisplay);
         // Subscribed here and removed in OnDestroy, so the handler lives for the whole object
         // life, not just while enabled.
