@@ -18,7 +18,7 @@ public class ClubViewDragComponent : DragComponent {
 
         // Fetched by a fixed key; the "as" cast yields null for a missing entry or another type,
         // and Start then throws.
-        clubConfigDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("94ae6fee-db28-4598-8bd2-317aac9acd79") as ClubConfigDataModel;
+        clubConfigDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.ClubConfig) as ClubConfigDataModel;
 
         if (clubConfigDataModel == null) {
             throw new Exception("ClubConfigDataModel is null!");
