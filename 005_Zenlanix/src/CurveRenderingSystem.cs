@@ -84,7 +84,7 @@ public class CurveRenderingSystem : RenderingSystem, IShotAnalysis
         unitModel.NotifyUnitSystemChange += new UnitDisplaySettings.UnitChange(RespondToUnitChange);
         units = unitModel.GetUnitSystemString(unitModel.SelectedDistanceUnits);
         viewDataFactory = ServiceLocator.Instance.ViewDataFactory;
-        IMongoModel data = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("a9ba63bd-40c9-4bb2-892f-47002222e5e4");
+        IMongoModel data = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.IsoConfigGuid);
         IsoConfig config = (data as IsoConfigDataModel).GetIsoConfig("");
         ShowCurve = config.curve;
     }
