@@ -85,7 +85,7 @@ public class DataTileDragComponent : DragComponent, IPointerClickHandler
             }
             // Fixed GUID of the shared tile config model; a missing model throws, so the tiles
             // cannot run without it.
-            tileConfigDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("32d9eb4e-337d-4e0c-9ab8-b2b209ae2228") as DataTileConfigDataModel;
+            tileConfigDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.DataTileConfig) as DataTileConfigDataModel;
 
             if (tileConfigDataModel == null)
             {
