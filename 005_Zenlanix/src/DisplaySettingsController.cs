@@ -213,7 +213,7 @@ public class DisplaySettingsController : ResettableSetting
 
         try
         {
-            _settingsDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2") as SettingsDataModel;
+            _settingsDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.SettingsDataModelGuid) as SettingsDataModel;
             SetTogglesFromSettings();
         }
         catch (Exception e) { Debug.LogError(e); }
