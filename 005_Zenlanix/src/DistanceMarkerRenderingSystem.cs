@@ -64,7 +64,7 @@ public class DistanceMarkerRenderingSystem : RenderingSystem, IShotAnalysis
         units = unitModel.GetUnitSystemString(unitModel.SelectedDistanceUnits);
         linePoolingController.InitializePool();
         CreateDistanceMarkers(units);
-        IMongoModel data = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("a9ba63bd-40c9-4bb2-892f-47002222e5e4");
+        IMongoModel data = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.IsoConfigGuid);
         IsoConfig config = (data as IsoConfigDataModel).GetIsoConfig("");
         ToggleDistance(config.distance);
     }
