@@ -438,7 +438,7 @@ public class DropDownPanelComponent : MonoBehaviour
         if (_dropdownType == DropDownPanel.DropdownType.Default)
         {
             var showBlackColor = viewGuid ==
-                                 "1613cdf2-eccb-43ad-97e2-3f91f7522683";
+                                 SystemGuids.IsometricViewGuid;
 
             bool isWhiteColor = ServiceLocator.Instance
                 .ColorChangeController.CheckTheme<WhiteColorTheme>();
@@ -457,7 +457,7 @@ public class DropDownPanelComponent : MonoBehaviour
     /// </summary>
     private void GetSettingsData()
     {
-        _settingsDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2") as SettingsDataModel;
+        _settingsDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.SettingsDataModelGuid) as SettingsDataModel;
         _helpSystemToggle.SetIsOnWithoutNotify(_settingsDataModel.helpSystem);
     }
     #endregion Misc Methods
