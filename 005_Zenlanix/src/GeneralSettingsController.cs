@@ -46,7 +46,7 @@ public class GeneralSettingsController : ResettableSetting
         {
             // Loads the settings model by its fixed save key; if the stored model is not a
             // SettingsDataModel the cast yields null.
-            SaveDataModel saveDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2");
+            SaveDataModel saveDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.SettingsDataModelGuid);
             settingsDataModel = saveDataModel as SettingsDataModel;
             // Subscribing before setting the toggles means setting isOn fires the handlers and
             // writes the values back.
