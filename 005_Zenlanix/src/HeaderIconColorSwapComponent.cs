@@ -86,7 +86,7 @@ public class HeaderIconColorSwapComponent : MonoBehaviour
             // Either identifier counts as the shot dispersion view. That view always takes
             // colors[0] whatever the theme. With useTransparency it gets alpha 0.01 instead of
             // being fully transparent. Every other view gets alpha 1.
-            var isShotDispersion = currentViewString == "1613cdf2-eccb-43ad-97e2-3f91f7522683" || currentViewString == ViewName;
+            var isShotDispersion = currentViewString == SystemGuids.IsometricViewGuid || currentViewString == ViewName;
         
             var imageColor = isShotDispersion ? colors[0] : image.color;
             imageColor.a = isShotDispersion && useTransparency ? 0.01f : 1f;
