@@ -150,16 +150,16 @@ public class LayoutContainerComponent : MonoBehaviour
             GetComponentInChildren<ClubConfigDataModelComponent>(true).Initialize();
             switch (view.GetGuidKey().ToString())
             {
-                case "1613cdf2-eccb-43ad-97e2-3f91f7522683":
+                case SystemGuids.IsometricViewGuid:
                     GetComponentInChildren<IsoConfigDataModelComponent>(true).Initialize();
                     break;
-                case "bce4fe41-833b-4286-b712-3e4ffe5d3ec9":
+                case SystemGuids.FlightViewString:
                     GetComponentInChildren<FlightConfigDataModelComponent>(true).Initialize();
                     break;
-                case "73b1d555-a02f-4828-9120-b1b8d1191deb":
+                case SystemGuids.TableViewGuid:
                     GetComponentInChildren<TableConfigDataModelComponent>(true).Initialize();
                     break;
-                case "c19b5f03-fa22-471f-994f-a572c3beda8b":
+                case SystemGuids.ClubViewGuid:
                     GetComponentInChildren<ClubConfigDataModelComponent>(true).Initialize();
                     break;
                 default:
@@ -188,7 +188,7 @@ public class LayoutContainerComponent : MonoBehaviour
     {
         isSwappingView = true;
 
-        UpdateView("1613cdf2-eccb-43ad-97e2-3f91f7522683");
+        UpdateView(SystemGuids.IsometricViewGuid);
     }
 
     private void SetParentForTheCurrentView(object parent)
@@ -203,7 +203,7 @@ public class LayoutContainerComponent : MonoBehaviour
 
 			// For this view key, the right and top edges are inset by 30 and tracers are switched
 			// on.
-			if (currentView.GetKey() == "bce4fe41-833b-4286-b712-3e4ffe5d3ec9")
+			if (currentView.GetKey() == SystemGuids.FlightViewString)
 			{
 				rect.offsetMin = new Vector2(0, PanelOffset);
 				rect.offsetMax = new Vector2(-PanelOffset, -PanelOffset);
