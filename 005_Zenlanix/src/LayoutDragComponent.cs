@@ -303,7 +303,7 @@ public class LayoutDragComponent : DragComponent
         // The save model cast is not checked for null. A missing model throws here, and again in
         // the identical lookup at the end of Awake.
         _dataTileConfigDataModel =
-            _saveLibrary.GetSaveDataModel("32d9eb4e-337d-4e0c-9ab8-b2b209ae2228") as
+            _saveLibrary.GetSaveDataModel(SystemGuids.DataTileConfig) as
                 DataTileConfigDataModel;
         _dataTileConfig = _dataTileConfigDataModel.GetConfig("") as DataTileConfig;
 
@@ -355,7 +355,7 @@ public class LayoutDragComponent : DragComponent
             .AddTo(this);
 
         _dataTileConfigDataModel =
-            _saveLibrary.GetSaveDataModel("32d9eb4e-337d-4e0c-9ab8-b2b209ae2228") as
+            _saveLibrary.GetSaveDataModel(SystemGuids.DataTileConfig) as
                 DataTileConfigDataModel;
         _dataTileConfig = _dataTileConfigDataModel.GetConfig("") as DataTileConfig;
     }
@@ -1118,7 +1118,7 @@ public class LayoutDragComponent : DragComponent
 
     private LayoutConfigDataModel GetLayoutConfigDataModel()
     {
-        return (ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("f15e6c8d-c409-41f2-98af-1cc89d271a2b") as
+        return (ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.LayoutConfigDataModelGuid) as
             LayoutConfigDataModel);
     }
 
