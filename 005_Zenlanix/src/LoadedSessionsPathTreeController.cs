@@ -204,7 +204,7 @@ public class LoadedSessionsPathTreeController : NodeController
     private void SetDefaultShotParameterValue()
     {
         var configObject = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(
-            "1f179441-2d0d-4cf2-935c-fc76308b49db") as ShotTreeConfigDataModel;
+            SystemGuids.ShotTreeConfig) as ShotTreeConfigDataModel;
         if (configObject != null)
             SetShotParameter((int)configObject.AvgParameter);
     }
