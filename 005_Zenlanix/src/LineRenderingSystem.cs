@@ -657,7 +657,7 @@ public class LineRenderingSystem : RenderingSystem, IShotAnalysis, Zenlanix.Tool
                         var keyList = alphaKeys.ToList();
                         // The nearly invisible key sits at the clip point, so the part of the
                         // tracer nearest the hitting camera fades out.
-                        keyList.Insert(1, new GradientAlphaKey(0.05f, hitViewClippingPoint));
+                        keyList.Insert(1, new GradientAlphaKey(NearlyInvisibleAlpha, hitViewClippingPoint));
                         alphaKeys = keyList.ToArray();
                     }
                         
@@ -666,7 +666,7 @@ public class LineRenderingSystem : RenderingSystem, IShotAnalysis, Zenlanix.Tool
                 {
                     alphaKeys = isFlatLine 
                         ? new[] {new GradientAlphaKey(MedGradientAlpha, 0f), new GradientAlphaKey(MedGradientAlpha, 1f)} 
-                        : new[] {new GradientAlphaKey(0.2f, 0f), new GradientAlphaKey(0.2f, 1f)};
+                        : new[] {new GradientAlphaKey(MinGradientAlpha, 0f), new GradientAlphaKey(MinGradientAlpha, 1f)};
                 }
 
 
@@ -1131,9 +1131,9 @@ public class LineRenderingSystem : RenderingSystem, IShotAnalysis, Zenlanix.Tool
                 // start.
                 gradientAlphaKeys = new[]
                 {
-                    new GradientAlphaKey(0.05f, 0f), 
+                    new GradientAlphaKey(NearlyInvisibleAlpha, 0f), 
                     new GradientAlphaKey(MedGradientAlpha, (elapsedRatio - 0.01f) / 8f),
-                    new GradientAlphaKey(0.5f, elapsedRatio - 0.01f), 
+                    new GradientAlphaKey(HalfGradientAlpha, elapsedRatio - 0.01f), 
                     new GradientAlphaKey(0f, elapsedRatio)
                 };
                 flatGradientAlphaKeys = new[]
@@ -1211,9 +1211,9 @@ public class LineRenderingSystem : RenderingSystem, IShotAnalysis, Zenlanix.Tool
             
             gradientAlphaKeys = new[]
                 {
-                    new GradientAlphaKey(0.05f, 0f), 
+                    new GradientAlphaKey(NearlyInvisibleAlpha, 0f), 
                     new GradientAlphaKey(MedGradientAlpha, (elapsedRatio - 0.01f) / 4f), 
-                    new GradientAlphaKey(0.5f, elapsedRatio - 0.01f), 
+                    new GradientAlphaKey(HalfGradientAlpha, elapsedRatio - 0.01f), 
                     new GradientAlphaKey(0f, elapsedRatio)
                 };
             flatGradientAlphaKeys = new[]
