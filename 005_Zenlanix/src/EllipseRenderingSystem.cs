@@ -56,8 +56,8 @@ public class EllipseRenderingSystem : RenderingSystem, IShotAnalysis, Zenlanix.T
     /// </summary>
     private GradientAlphaKey[] _selectedAlphaKeys = new GradientAlphaKey[2]
     {
-        new GradientAlphaKey(0.7f, 0f),
-        new GradientAlphaKey(0.7f, 1f)
+        new GradientAlphaKey(SelectedStartAlpha, 0f),
+        new GradientAlphaKey(SelectedEndAlpha, 1f)
     };
 
     [Inject]
