@@ -86,7 +86,7 @@ public class HeatmapController
         // Renderer.material gives a per-renderer material instance, so the shader arrays set here
         // stay off the shared asset.
         _material = _mesh.material;
-        _points = new float[CapacityOfHeatmapDots * 3];
+        _points = new float[CapacityOfHeatmapDots * ShaderArrayOffset];
 
         _sessionDataSource.OnShotGroupsForComparisonObservable.Subscribe(HandleOnBalllaunch).AddTo(_disposables);
     }
