@@ -128,7 +128,7 @@ public class EditShotGroupUIController
     /// <summary>
     /// Lower-case tag keywords that mark target-mode tags.
     /// </summary>
-    private readonly List<string> _targetModeTagKeyWords = new List<string> {"target", "radius", "carry", "total"};
+    private readonly List<string> _targetModeTagKeyWords = new List<string> {Target, Radius, Carry, Total};
 
     private IGenericSessionDataSource _dataSource;
     
