@@ -216,8 +216,8 @@ public class ApexGridRenderingSystem : RenderingSystem, IShotAnalysis
 
         // Counts include the line on the far edge, e.g. 50 / 10 + 1 = 6; float rounding can drop
         // that last line when height is not an exact multiple.
-        int horizontalLines = (int)((float)height / (float)yCellSize) + 1;
-        int verticalLines = (int)((float)width / (float)zCellSize) + 1;
+        int horizontalLines = (int)(height / yCellSize) + 1;
+        int verticalLines = (int)(width / zCellSize) + 1;
 
         // Resizes the pool to exactly the lines needed, so a unit change that needs fewer lines
         // returns the extras.
