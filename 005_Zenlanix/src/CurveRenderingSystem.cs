@@ -195,9 +195,9 @@ public class CurveRenderingSystem : RenderingSystem, IShotAnalysis
     /// </summary>
     private void HandleLineRendering(LineConfiguration lineConfiguration)
     {
-        Vector3[] temp = lineConfiguration.LineToDisplay;
-        temp[1] = RotateAroundPivot(temp[1], temp[0], new Vector3(0,lineConfiguration.AzimuthAngle, 0));
-        lineConfiguration.LineToDisplay = temp;
+        Vector3[] linePoints = lineConfiguration.LineToDisplay;
+        linePoints[1] = RotateAroundPivot(linePoints[1], linePoints[0], new Vector3(0,lineConfiguration.AzimuthAngle, 0));
+        lineConfiguration.LineToDisplay = linePoints;
         DisplayLine(lineConfiguration.Index + 1, lineConfiguration);
     }
 
