@@ -161,10 +161,10 @@ public class GeneralSettingsController : ResettableSetting
     private void HandleBrandingImage(object value1, object value2)
     {
         // A value that is not a byte array is stored as null.
-        byte[] tempVal1 = value1 as byte[];
-        byte[] tempVal2 = value2 as byte[];
-        settingsDataModel.imageBranding = tempVal1;
-        settingsDataModel.imageBrandingBanner = tempVal2;
+        byte[] brandImage = value1 as byte[];
+        byte[] bannerImage = value2 as byte[];
+        settingsDataModel.imageBranding = brandImage;
+        settingsDataModel.imageBrandingBanner = bannerImage;
         ServiceLocator.Instance.SaveLibrary.WriteJson(settingsDataModel);
     }
 
