@@ -36,12 +36,12 @@ public class BallSelectionController : MonoBehaviour
     
     public void AddEventTrigger(EventTriggerType type, System.Action<BaseEventData> action)
     {
-        var entryD = new EventTrigger.Entry { eventID = type };
-        entryD.callback.AddListener(action.Invoke);
+        var entry = new EventTrigger.Entry { eventID = type };
+        entry.callback.AddListener(action.Invoke);
         var trigger = _ballButton.GetComponent<EventTrigger>();
         if (trigger == null)
             trigger = _ballButton.gameObject.AddComponent<EventTrigger>();
-        trigger.triggers.Add(entryD);
+        trigger.triggers.Add(entry);
     }
 
     private void UserClick()
