@@ -281,9 +281,9 @@ public class BrandImageComponent : MonoBehaviour
 			_poweredByZenlanix.enabled = state;
 		}
 	}
-	private void HandleOnDeviceConnected(PRIBEVIODeviceInfo obj)
+	private void HandleOnDeviceConnected(PRIBEVIODeviceInfo deviceInfo)
 	{
-		if (obj.DeviceObject is PRIBEVIO.Device deviceObj)
+		if (deviceInfo.DeviceObject is PRIBEVIO.Device deviceObj)
 		{
 			_deviceObj = deviceObj;
 
