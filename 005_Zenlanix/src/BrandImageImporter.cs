@@ -182,11 +182,11 @@ public class BrandImageImporter : MonoBehaviour
         UnityMainThreadDispatcher.Instance().Enqueue(() => { this.JobEnded(); });
     }
 
-    private void HandleBrandingImage(object obj1, object obj2)
+    private void HandleBrandingImage(object squareImage, object bannerImage)
     {
         if (isSquare)
         {
-            if (obj1 != null && obj1 is byte[] arr && arr.Length > 0)
+            if (squareImage != null && squareImage is byte[] arr && arr.Length > 0)
             {
                 buttonDelete.interactable = true;
                 buttonDelete.gameObject.SetActive(true);
@@ -199,7 +199,7 @@ public class BrandImageImporter : MonoBehaviour
         }
         else
         {
-            if (obj2 != null && obj2 is byte[] arr && arr.Length > 0)
+            if (bannerImage != null && bannerImage is byte[] arr && arr.Length > 0)
             {
                 buttonDelete.interactable = true;
                 buttonDelete.gameObject.SetActive(true);
