@@ -75,8 +75,8 @@ public class DisplaySettingsController : ResettableSetting
 
         for (int i = 1; i < monitorCount + 1; i++)
         {
-            var obj = Instantiate(_screenPrefab, _screenHolder.transform);
-            obj.name = DisplayGameObjectName;
+            var screenObject = Instantiate(_screenPrefab, _screenHolder.transform);
+            screenObject.name = DisplayGameObjectName;
         }
 
         // Called from Awake so the settings model is loaded before OnEnable reads it; Initalize
