@@ -93,8 +93,7 @@ public class EditSessionPanelView : MonoBehaviour
         int lastColon = time.LastIndexOf(':');
         if (lastColon > firstColon) time = time.Remove(lastColon);
 
-        string newDateFormat = date + " " + day + ", " + year + " - " + time + " " + dateTime[2];
-        return newDateFormat;
+        return date + " " + day + ", " + year + " - " + time + " " + dateTime[2];
     }
 
     /// <summary>
