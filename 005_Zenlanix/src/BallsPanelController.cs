@@ -301,7 +301,7 @@ public class BallsPanelController : InjectableMonoBehaviour, OnNormalizationData
         // group id not listed here leaves the toggles and the stored group untouched.
         switch (_selectedBallGroupId)
         {
-            case 1: // Premium
+            case (int)BallGroup.PremiumRange: // Premium
                 _currentLimitedFlightToggle.SetIsOnWithoutNotify(false);
                 _currentRrangeToggle.SetIsOnWithoutNotify(false);
                 _selectedBallNormalizationGroup = CurrentBallNormalizationlGroup.PremiumRange;
@@ -309,13 +309,13 @@ public class BallsPanelController : InjectableMonoBehaviour, OnNormalizationData
                 // assigned above.
                 _currentPremiumToggle.isOn = true;
                 break;
-            case 4: // Limited Flight
+            case (int)BallGroup.LimitedFlight: // Limited Flight
                 _currentPremiumToggle.SetIsOnWithoutNotify(false);
                 _currentRrangeToggle.SetIsOnWithoutNotify(false);
                 _selectedBallNormalizationGroup = CurrentBallNormalizationlGroup.LimitedFlight;
                 _currentLimitedFlightToggle.isOn = true;
                 break;
-            case 2: // Range
+            case (int)BallGroup.Range: // Range
                 _currentPremiumToggle.SetIsOnWithoutNotify(false);
                 _currentLimitedFlightToggle.SetIsOnWithoutNotify(false);
                 _selectedBallNormalizationGroup = CurrentBallNormalizationlGroup.Range;
@@ -336,12 +336,12 @@ public class BallsPanelController : InjectableMonoBehaviour, OnNormalizationData
 
         switch (_normalizedToBallGroupId)
         {
-            case 0: // Premium
+            case (int)BallGroup.GreenPremium: // Premium
                 _normalizedDistanceToggle.SetIsOnWithoutNotify(false);
                 _normalizeToBallType = NormalizeToBallType.Premium; 
                 _normalizedPremiumToggle.isOn = true;
                 break;
-            case 3: // Distance
+            case (int)BallGroup.Distance: // Distance
                 _normalizedPremiumToggle.SetIsOnWithoutNotify(false);
                 _normalizeToBallType = NormalizeToBallType.Distance;
                 _normalizedDistanceToggle.isOn = true;
