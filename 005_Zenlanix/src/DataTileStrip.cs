@@ -102,18 +102,18 @@ public class DataTileStrip : DataTileView
 
     public override List<ShotParameter> SendDataSelection()
     {
-        List<ShotParameter> params_ = new List<ShotParameter>();
+        List<ShotParameter> shotParameters = new List<ShotParameter>();
         foreach (DataTileComponent tile in dataTiles)
         {
             // activeInHierarchy also drops tiles whose parent is inactive, so a fully hidden strip
             // reports no parameters.
             if (tile.gameObject.activeInHierarchy)
             {
-                params_.Add(tile.MyParameter());
+                shotParameters.Add(tile.MyParameter());
             }
         }
 
-        return params_;
+        return shotParameters;
     }
 
     public void HandleParametersChangedEvent()
