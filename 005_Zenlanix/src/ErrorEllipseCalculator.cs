@@ -110,12 +110,12 @@ public class ErrorEllipseCalculator : IEllipseCalculator
 
         radius = new Vector2();
         // Scaling by 2 gives two-sigma radii rather than the one-sigma radii described above.
-        var onesigma_x = 2f;
-        var onesigma_y = 2f;
+        var sigmaMultiplierX = 2f;
+        var sigmaMultiplierY = 2f;
         // Magnitude is taken because Evd returns complex eigenvalues; for a symmetric matrix the
         // imaginary part is zero.
-        radius.x = Mathf.Sqrt((float)eigenValues[0].Magnitude) * onesigma_x;
-        radius.y = Mathf.Sqrt((float)eigenValues[1].Magnitude) * onesigma_y;
+        radius.x = Mathf.Sqrt((float)eigenValues[0].Magnitude) * sigmaMultiplierX;
+        radius.y = Mathf.Sqrt((float)eigenValues[1].Magnitude) * sigmaMultiplierY;
         // Only the x radius has a floor of 1, so a tight group still draws a visible ellipse.
         if (radius.x <= 1)
         {
