@@ -63,22 +63,22 @@ public class FlightEllipseCalculator
         // With a single endpoint both indices stay 0, the two points are equal, and the
         // equal-coordinate check below returns zero.
         int[] indeciesOfPositionsInGroup = GetFurthestPositionsInGroup(shotEndpoints);
-        Vector3 modifiedPosition1 = shotEndpoints[indeciesOfPositionsInGroup[0]];
-        Vector3 modifiedPosition2 = shotEndpoints[indeciesOfPositionsInGroup[1]];
+        Vector3 furthestPosition1 = shotEndpoints[indeciesOfPositionsInGroup[0]];
+        Vector3 furthestPosition2 = shotEndpoints[indeciesOfPositionsInGroup[1]];
         // Equal z would divide by zero in the Atan below; equal x also returns zero, so pairs
         // aligned with either axis give no ellipse.
-        if (modifiedPosition1.x == modifiedPosition2.x || modifiedPosition1.z == modifiedPosition2.z)
+        if (furthestPosition1.x == furthestPosition2.x || furthestPosition1.z == furthestPosition2.z)
         {
             theta = 0;
             elipseCenter = Vector3.zero;
             return Vector2.zero;
         }
-        elipseCenter = new Vector3(modifiedPosition1.x + (modifiedPosition2.x - modifiedPosition1.x) / 2,
+        elipseCenter = new Vector3(furthestPosition1.x + (furthestPosition2.x - furthestPosition1.x) / 2,
                                    0,
-                                   modifiedPosition1.z + (modifiedPosition2.z - modifiedPosition1.z) / 2);
+                                   furthestPosition1.z + (furthestPosition2.z - furthestPosition1.z) / 2);
         // Atan of dx/dz measures the pair's direction from the z axis and stays within -90 to 90
         // degrees.
-        theta = Mathf.Atan((modifiedPosition2.x - modifiedPosition1.x) / (modifiedPosition2.z - modifiedPosition1.z)) * Mathf.Rad2Deg;
+        theta = Mathf.Atan((furthestPosition2.x - furthestPosition1.x) / (furthestPosition2.z - furthestPosition1.z)) * Mathf.Rad2Deg;
 
         List<Vector3> modifiedPositions = new();
         float maxSemiMajorAxis = 0f;
