@@ -125,9 +125,9 @@ namespace MiveZa.UI.Reports.TableScreen
         public void AggregateCalculation(ShotGroup shotGroup, List<ShotParameter> parameters)
         {
             AddDivider(dividerColors[0]);
-            var obj = Instantiate(aggRowPrefab, tableRowParent.transform);
-            var aggRow = obj.GetComponent<TableBaseRow>();
-            obj.transform.SetAsFirstSibling();
+            var accuracyRowObject = Instantiate(aggRowPrefab, tableRowParent.transform);
+            var aggRow = accuracyRowObject.GetComponent<TableBaseRow>();
+            accuracyRowObject.transform.SetAsFirstSibling();
             if (null != aggRow)
             {
                 aggRow.Initialize(shotGroup);
@@ -135,9 +135,9 @@ namespace MiveZa.UI.Reports.TableScreen
             }
 
             AddDivider(dividerColors[1]);
-            var obj2 = Instantiate(aggRowPrefab, tableRowParent.transform);
-            aggRow = obj2.GetComponent<TableBaseRow>();
-            obj2.transform.SetAsFirstSibling();
+            var averageRowObject = Instantiate(aggRowPrefab, tableRowParent.transform);
+            aggRow = averageRowObject.GetComponent<TableBaseRow>();
+            averageRowObject.transform.SetAsFirstSibling();
             if (null != aggRow)
             {
                 aggRow.Initialize(shotGroup);
