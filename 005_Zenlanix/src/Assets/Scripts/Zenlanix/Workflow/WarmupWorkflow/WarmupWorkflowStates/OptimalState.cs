@@ -38,9 +38,9 @@ namespace Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates
 
             // The as cast gives null for any other controller type, and the next line would then
             // throw.
-            SignatureFitResultsWorkflowController tmp = _baseSubStateController as SignatureFitResultsWorkflowController;
-            _averageData = tmp.GetShotsAverageData();
-            _questionnaireDataFacade = tmp.GetDataFacade();
+            SignatureFitResultsWorkflowController resultsController = _baseSubStateController as SignatureFitResultsWorkflowController;
+            _averageData = resultsController.GetShotsAverageData();
+            _questionnaireDataFacade = resultsController.GetDataFacade();
 
             // The facade is attached to the average data because the potential page receives only
             // that object.
