@@ -37,9 +37,9 @@ namespace DeviceConnections
             // twice notifies once.
             set 
             {
-                bool temp = _hmtConnected;
+                bool wasConnected = _hmtConnected;
                 _hmtConnected = value;
-                if (temp != _hmtConnected)
+                if (wasConnected != _hmtConnected)
                 {
                     OnPropertyChanged(PropertyName);
                 }
