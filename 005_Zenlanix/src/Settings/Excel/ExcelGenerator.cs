@@ -108,42 +108,42 @@ namespace Settings.Excel
 							if (dataSourceAllShotGroup.Enabled)
 							{
 								//write all of the shot parameters
-								for (int i2 = 0; i2 < shotParameters.Count; i2++)
+								for (int parameterIndex = 0; parameterIndex < shotParameters.Count; parameterIndex++)
 								{
-									ShotParameter shotParameter = shotParameters[i2];
+									ShotParameter shotParameter = shotParameters[parameterIndex];
 									var shotParamName = factory.GetDisplayInfo(shotParameter).Name;
 									await _textWriter.WriteAsync($"{shotParamName},");
 								}
 	                    		
 								await _textWriter.WriteLineAsync($" ");	
 								
-								for (int i1 = 0; i1 < session.Shots.Count; i1++)
+								for (int shotIndex = 0; shotIndex < session.Shots.Count; shotIndex++)
 								{
-									PerformanceShot performanceShot = session.Shots[i1];
+									PerformanceShot performanceShot = session.Shots[shotIndex];
 									if (performanceShot.ShotGroup?.Id == dataSourceAllShotGroup.Id && performanceShot.Enabled)
 									{
 										// The first column is the shot's index among all session
 										// shots, so numbers can skip between groups.
-										await _textWriter.WriteAsync($"{i1 + 1}" + ",");
+										await _textWriter.WriteAsync($"{shotIndex + 1}" + ",");
 										if (DateTime.TryParse(performanceShot.Created.ToShortDateString(), out var dateTime))
 										{
-											var date1 = performanceShot.Created.ToLocalTime();
-											var formattedDate = date1.ToString(DateTimeHelper.DATE_FORMAT_SHOT_EXCEL);
-											var formattedTime = date1.ToString(DateTimeHelper.TIME_FORMAT_SHOT_EXCEL, CultureInfo.InvariantCulture);
+											var localCreated = performanceShot.Created.ToLocalTime();
+											var formattedDate = localCreated.ToString(DateTimeHelper.DATE_FORMAT_SHOT_EXCEL);
+											var formattedTime = localCreated.ToString(DateTimeHelper.TIME_FORMAT_SHOT_EXCEL, CultureInfo.InvariantCulture);
 											await _textWriter.WriteAsync($"{formattedDate.Trim()},");
 											await _textWriter.WriteAsync($"{formattedTime} {TimeZoneInfo.Local.StandardName},");	
 										}
 										
-										for (int i2 = 0; i2 < shotParameters.Count; i2++)
+										for (int parameterIndex = 0; parameterIndex < shotParameters.Count; parameterIndex++)
 										{
-											ShotParameter shotParameter = shotParameters[i2];
+											ShotParameter shotParameter = shotParameters[parameterIndex];
 											var data = factory.GetDataInfoFromShot(performanceShot, shotParameter);
-											var x = data.DisplayValue();
+											var displayValue = data.DisplayValue();
                         					
 											// Commas in displayed values would split CSV cells, so
 											// they are replaced with dots.
-											x = x.Replace(",", ".");
-											await _textWriter.WriteAsync($"{x},");
+											displayValue = displayValue.Replace(",", ".");
+											await _textWriter.WriteAsync($"{displayValue},");
 										}
 										await _textWriter.WriteLineAsync($" ");
 									}		
@@ -152,15 +152,15 @@ namespace Settings.Excel
 								// Three commas skip the number, date and time columns so the
 								// averages line up with the parameters.
 								await _textWriter.WriteAsync($"{AverageLabel},,,");	
-								for (int i1 = 0; i1 < shotParameters.Count; i1++)
+								for (int parameterIndex = 0; parameterIndex < shotParameters.Count; parameterIndex++)
 								{
-									ShotParameter shotParameter = shotParameters[i1];
+									ShotParameter shotParameter = shotParameters[parameterIndex];
 									var data = factory.GetDataInfoFromGroup(dataSourceAllShotGroup, shotParameter, CalculationType.Average);
 									
-									var x = data.DisplayValue();
+									var displayValue = data.DisplayValue();
                         					
-									x = x.Replace(",", ".");
-									await _textWriter.WriteAsync($"{x},");
+									displayValue = displayValue.Replace(",", ".");
+									await _textWriter.WriteAsync($"{displayValue},");
 								}
 								await _textWriter.WriteLineAsync($" ");
 								await _textWriter.WriteLineAsync($" ");
