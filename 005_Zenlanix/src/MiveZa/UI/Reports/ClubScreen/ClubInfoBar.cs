@@ -62,7 +62,7 @@ namespace MiveZa.UI.Reports.ClubScreen
 
         private const string ClosureRateKey = "CLOSURE RATE";
 
-        private const string zzz = "";
+        private const string EmptyValueText = "";
 
         public void SetValuesForShot(PerformanceShot xShotData, bool bIsPlayerLeftHanded, Zenlanix.DataStructures.Club.Club.ClubTypes eClubType)
         {
@@ -177,37 +177,37 @@ namespace MiveZa.UI.Reports.ClubScreen
         private void ResetBallSpeedMps()
         {
             // Clearing uses the shared constant so every value field is reset to the same text.
-            m_BallSpeedValue.text = zzz;
+            m_BallSpeedValue.text = EmptyValueText;
         }
 
         private void ResetClubHeadSpeedMps()
         {
-            m_ClubHeadValue.text = zzz;
+            m_ClubHeadValue.text = EmptyValueText;
         }
 
         private void ResetEfficiency()
         {
-            m_EfficiencyValue.text = zzz;
+            m_EfficiencyValue.text = EmptyValueText;
         }
 
         private void ResetCarryM()
         {
-            m_CarryValue.text = zzz;
+            m_CarryValue.text = EmptyValueText;
         }
 
         private void ResetTotalDistanceM()
         {
-            m_TotalValue.text = zzz;
+            m_TotalValue.text = EmptyValueText;
         }
 
         private void ResetOfflineM()
         {
-            m_OfflineValue.text = zzz;
+            m_OfflineValue.text = EmptyValueText;
         }
 
         private void ResetClosureRateDegsPerSec()
         {
-            m_ClosureRateValue.text = zzz;
+            m_ClosureRateValue.text = EmptyValueText;
         }
     }
 
