@@ -38,7 +38,7 @@ namespace DeviceConnections
             // A list with one or two slots is assumed; an empty list makes slot null and the
             // IsRight call fails.
             ISlot slot = _model.SettingsState.Slots.FirstOrDefault();
-            if (_model.SettingsState.Slots.Count == 2)
+            if (_model.SettingsState.Slots.Count == MaxDeviceSlots)
             {
                 Debugger("MainPresenter OnViewStart - show both");
                 _view.AddLeftDeviceSlot();
