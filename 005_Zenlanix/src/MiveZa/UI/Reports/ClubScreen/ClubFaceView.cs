@@ -105,8 +105,7 @@ namespace MiveZa.UI.Reports.ClubScreen
 
         #region Constants
         /// <summary>
-        /// The half-range in millimetres beyond which an impact reading is treated as absent. The
-        /// negative bound is written out as -300 directly.
+        /// The half-range in millimetres beyond which an impact reading is treated as absent.
         /// </summary>
         private const float BaseSize = 300.0f;
         private const float ClubHeadAngleArcExtraDegs = 8.0f;
@@ -612,8 +611,8 @@ namespace MiveZa.UI.Reports.ClubScreen
             // Any impact at or beyond 300 mm either way counts as no reading. The out-of-range
             // value is kept in the trackers, but the marker and labels use 0, so the face shows a
             // centred point with "-" amounts instead of a point off the club head.
-            bool isImposterShot = fHorizMM >= BaseSize || fHorizMM <= -300.0f ||
-                                    fVertMM >= BaseSize || fVertMM <= -300.0f;
+            bool isImposterShot = fHorizMM >= BaseSize || fHorizMM <= -BaseSize ||
+                                    fVertMM >= BaseSize || fVertMM <= -BaseSize;
 
             _fCurrImpactH = fHorizMM;
             _fCurrImpactV = fVertMM;
