@@ -140,8 +140,7 @@ namespace Assets.Scripts.Zenlanix.PerformanceFitting
 
         public async Task<string[,]> GetArrayFromString(string data)
         {
-            var arrayResult = await CSVReader.Get2DArrayFromDataString(data);
-            return arrayResult;
+            return await CSVReader.Get2DArrayFromDataString(data);
         }
 
         private string GetHeadsData()
