@@ -1000,8 +1000,7 @@ namespace MiveZa.UI.Reports.ClubScreen
             }
             try
             {
-                var bangledInColor = _colorsForClubs[_currentClubType];
-                return bangledInColor;
+                return _colorsForClubs[_currentClubType];
             }
             catch
             {
