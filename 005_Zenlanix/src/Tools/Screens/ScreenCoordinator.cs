@@ -53,8 +53,7 @@ namespace Tools.Screens
         {
             var gameView = System.Type.GetType("UnityEditor.GameView,UnityEditor");
             var getSizeOfMainGameView = gameView.GetMethod("GetSizeOfMainGameView", BindingFlags.NonPublic | BindingFlags.Static);
-            var Res = (Vector2)getSizeOfMainGameView.Invoke(null, null);
-            return Res;
+            return (Vector2)getSizeOfMainGameView.Invoke(null, null);
         }
 
         private void OnResolutionChange(Vector2 res)
