@@ -383,7 +383,7 @@ namespace MiveZa.UI.Reports.ClubScreen
 			// Resets only while a player is active; otherwise the last values stay on screen.
 			// m_fCurrSideSpin is not zeroed here, so a later SetLeftHanded in side/back mode
 			// redraws the old side spin.
-			if (bdr?.ActiveManager?.ActivePlayer != null)
+			if (_dataSystemFacade?.ActiveManager?.ActivePlayer != null)
 			{
 				m_fCurrSpinAxisAngle = 0f;
 				m_fCurrTotalSpin = 0f;

@@ -1169,7 +1169,7 @@ namespace MiveZa.UI.Reports.ClubScreen
         {
             // Nothing is cleared while no active player is found. The last drawn values then stay
             // on screen.
-            if (bdr?.ActiveManager?.ActivePlayer == null)
+            if (_dataSystemFacade?.ActiveManager?.ActivePlayer == null)
                 return;
             m_fCurrClubFaceAngle = 0;
             m_fCurrClubPathAngle = 0f;

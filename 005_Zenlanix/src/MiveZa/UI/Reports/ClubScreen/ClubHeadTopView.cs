@@ -884,7 +884,7 @@ namespace MiveZa.UI.Reports.ClubScreen
 
         private void SetFaceToPath()
         {
-            PerformanceShot shot = bdr.GetActiveShot();
+            PerformanceShot shot = _dataSystemFacade.GetActiveShot();
             if (shot != null)
             {
                 string faceToPathValue = ServiceLocator.Instance.ViewDataFactory.GetDataInfoFromShot(shot, ShotParameter.FaceToPath).DisplayValue();
@@ -1185,7 +1185,7 @@ namespace MiveZa.UI.Reports.ClubScreen
         public override void ClearData()
         {
             // Resets only while a player is active; otherwise the current labels stay.
-            if (bdr?.ActiveManager?.ActivePlayer != null)
+            if (_dataSystemFacade?.ActiveManager?.ActivePlayer != null)
             {
                 m_fCurrClubFaceAngle = 0;
                 m_fCurrClubPathAngle = 0;

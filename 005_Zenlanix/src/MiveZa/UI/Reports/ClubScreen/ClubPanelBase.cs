@@ -36,14 +36,14 @@ namespace MiveZa.UI.Reports.ClubScreen
 
         private Vector2 m_ParentDims = new Vector2(0f, 0f);
 
-        protected DataSystem.DataSystemFacade bdr;
+        protected DataSystem.DataSystemFacade _dataSystemFacade;
 
         protected IGenericSessionDataSource _sessionDataSource;
 
         [Inject]
         private void Constructor(DataSystem.DataSystemFacade dataSystemFacade, IGenericSessionDataSource sessionDataSource)
         {
-            this.bdr = dataSystemFacade;
+            this._dataSystemFacade = dataSystemFacade;
             this._sessionDataSource = sessionDataSource;
         }
 
