@@ -20,7 +20,7 @@ namespace Assets.Scripts.Zenlanix.Workflow.WorkflowStates
         protected IUiManager _uiManager;
         protected CamerasController _camerasController;
         protected SignatureFitState _signatureFitState;
-        protected DataSystem.DataSystemFacade brn;
+        protected DataSystem.DataSystemFacade _dataSystemFacadeForStates;
 
         public BaseSubStateController(IUiManager uiManager, CamerasController camerasController, SignatureFitState signatureFitState, DataSystem.DataSystemFacade dataSystemFacade)
         {
@@ -29,11 +29,11 @@ namespace Assets.Scripts.Zenlanix.Workflow.WorkflowStates
             _uiManager = uiManager;
             _camerasController = camerasController;
 
-            // Subclasses fill _states here. brn is assigned only after this call, so any state
+            // Subclasses fill _states here. _dataSystemFacadeForStates is assigned only after this call, so any state
             // built inside InitStates or from a Subscribe handler gets a null data facade.
             InitStates();
             Subscribe();
-            brn = dataSystemFacade;
+            _dataSystemFacadeForStates = dataSystemFacade;
         }
 
         public virtual void SetDefaultState()
@@ -193,7 +193,7 @@ namespace Assets.Scripts.Zenlanix.Workflow.WorkflowStates
         {
             // Every state type needs a public constructor taking exactly these four arguments in
             // this order, or creation fails at runtime.
-            return (ISubWorkflowState)Activator.CreateInstance(stateType, this, _uiManager, _camerasController, brn);
+            return (ISubWorkflowState)Activator.CreateInstance(stateType, this, _uiManager, _camerasController, _dataSystemFacadeForStates);
         }
 
         private int GetStateIndex(ISubWorkflowState state)
