@@ -88,30 +88,30 @@ namespace Belterix.DevOnly
                 cell.Target.sizeDelta = newSize;
 
                 var position = Vector2.zero;
-                var p = cell.Target.pivot;
-                var a = new Vector2(cell.Target.anchorMin.x, cell.Target.anchorMin.y);
+                var pivot = cell.Target.pivot;
+                var anchor = new Vector2(cell.Target.anchorMin.x, cell.Target.anchorMin.y);
 
                 // Exact float compare: only anchors of exactly 0, 0.5 or 1 are handled, and any
                 // other anchor leaves that axis at 0.
-                switch (a.x)
+                switch (anchor.x)
                 {
                     case 0:
-                        position.x = p.x * cell.Target.sizeDelta.x; break;
+                        position.x = pivot.x * cell.Target.sizeDelta.x; break;
                     case 0.5f:
                         position.x = 0.5f * size.x; break;
                     case 1:
                         // Right edge: parent width 400, cell width 200, pivot 0.5 gives 400 - 100
                         // = 300.
-                        position.x = size.x - p.x * cell.Target.sizeDelta.x; break;
+                        position.x = size.x - pivot.x * cell.Target.sizeDelta.x; break;
                 }
-                switch (a.y)
+                switch (anchor.y)
                 {
                     case 0:
-                        position.y = p.y * cell.Target.sizeDelta.y; break;
+                        position.y = pivot.y * cell.Target.sizeDelta.y; break;
                     case 0.5f:
                         position.y = 0.5f * size.y; break;
                     case 1:
-                        position.y = size.y - p.y * cell.Target.sizeDelta.y; break;
+                        position.y = size.y - pivot.y * cell.Target.sizeDelta.y; break;
                 }
 
                 // Padding multiplies the computed position rather than adding an offset, so the
