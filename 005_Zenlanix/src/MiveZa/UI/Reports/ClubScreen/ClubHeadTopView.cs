@@ -788,13 +788,13 @@ namespace MiveZa.UI.Reports.ClubScreen
                     }
                     else
                     {
-                        string s = "";
+                        string sign = "";
                         if (fAngDegs > 0)
                         {
-                            s = "+";
+                            sign = "+";
                         }
 
-                        textClubFaceAngleAmount.text = s + fAngDegs.ToString("F1") + "°";
+                        textClubFaceAngleAmount.text = sign + fAngDegs.ToString("F1") + "°";
                     }
                 }
             }
@@ -820,12 +820,12 @@ namespace MiveZa.UI.Reports.ClubScreen
             // as zero.
             int iDisplayValueTimes10 = (int)(fAngDegs * 10); //For verifying if its zero.
 
-            var z = m_ClubPathAngleRedLine.eulerAngles;
-            z.z = m_fLeftHandScalar * fAngDegs;
+            var rot = m_ClubPathAngleRedLine.eulerAngles;
+            rot.z = m_fLeftHandScalar * fAngDegs;
             // The left-hand scalar is applied twice, on z and on the whole vector, so the sign
             // cancels and the line rotates by -fAngDegs for both hands; mirroring comes from the
             // flipped root.
-            m_ClubPathAngleRedLine.eulerAngles = m_fLeftHandScalar * -1 * z;
+            m_ClubPathAngleRedLine.eulerAngles = m_fLeftHandScalar * -1 * rot;
 
             bool polarityIsLR = ServiceLocator.Instance.UnitDisplaySettings.SelectedPolarity == Polarity.LR;
 
@@ -856,14 +856,14 @@ namespace MiveZa.UI.Reports.ClubScreen
                     }
                     else
                     {
-                        string s = "";
+                        string sign = "";
                         if (fAngDegs > 0)
                         {
-                            s = "+";
+                            sign = "+";
                         }
 
                         if (setAngle)
-                            textClubPathAmount.text = s + fAngDegs.ToString("F1") + "°";
+                            textClubPathAmount.text = sign + fAngDegs.ToString("F1") + "°";
                         else
                             textClubPathAmount.text = "";
                     }
@@ -953,12 +953,12 @@ namespace MiveZa.UI.Reports.ClubScreen
                 }
                 else
                 {
-                    string s = "";
+                    string sign = "";
                     if (fAngDegs > 0)
                     {
-                        s = "+";
+                        sign = "+";
                     }
-                    textPullAmount.text = s + fAngDegs.ToString("F1") + "°";
+                    textPullAmount.text = sign + fAngDegs.ToString("F1") + "°";
                 }
             }
             
@@ -1034,12 +1034,12 @@ namespace MiveZa.UI.Reports.ClubScreen
                     }
                     else
                     {
-                        string s = "";
+                        string sign = "";
                         if (iDisplayValueTimes10 > 0)
                         {
-                            s = "+";
+                            sign = "+";
                         }
-                        textBallSpinAmount.text = s + iDisplayValueTimes10.ToString();
+                        textBallSpinAmount.text = sign + iDisplayValueTimes10.ToString();
                     }
                 }
             }
@@ -1062,12 +1062,12 @@ namespace MiveZa.UI.Reports.ClubScreen
                     }
                     else
                     {
-                        string s = "";
+                        string sign = "";
                         if (tiltAxis > 0)
                         {
-                            s = "+";
+                            sign = "+";
                         }
-                        textBallSpinAmount.text = s + tiltAxis.ToString("F1");
+                        textBallSpinAmount.text = sign + tiltAxis.ToString("F1");
                     }
                 }
             }
