@@ -54,15 +54,15 @@ namespace MiveZa.UI.Reports.TableScreen
             // Add Aggregate Info
             for (int i = 0; i < parameters.Count; i++) {
                 var parameter = parameters[i];         
-                GameObject obj = Instantiate(tableItem, rowLayout.transform);
+                GameObject cell = Instantiate(tableItem, rowLayout.transform);
                 // Index i + 1 keeps the label at child 0, ahead of the value cells.
-                obj.transform.SetSiblingIndex(i + 1);
+                cell.transform.SetSiblingIndex(i + 1);
 
                 var dispInfo = ServiceLocator.Instance.ViewDataFactory.GetDataInfoFromGroup(group, parameter, CalculationType.Average);
                 dispInfo.SetCalculation(CalculationType.Average);
                 var stringValue = dispInfo.DisplayValue();
                 
-                var text = obj.GetComponentInChildren<TMP_Text>();
+                var text = cell.GetComponentInChildren<TMP_Text>();
                 text.text = stringValue;
                 text.font= aggFont;
                 text.fontStyle = FontStyles.Italic;
@@ -87,8 +87,8 @@ namespace MiveZa.UI.Reports.TableScreen
             // Add Aggregate Info
             for (int i = 0; i < parameters.Count; i++) {
                 var parameter = parameters[i];         
-                GameObject obj = Instantiate(tableItem, rowLayout.transform);
-                obj.transform.SetSiblingIndex(i + 1);
+                GameObject cell = Instantiate(tableItem, rowLayout.transform);
+                cell.transform.SetSiblingIndex(i + 1);
 
                 var displayInfo = ServiceLocator.Instance.ViewDataFactory.GetDisplayInfo(parameter);
                 var dataInfo = ServiceLocator.Instance.ViewDataFactory.GetDataInfoFromGroup(group, parameter, CalculationType.StdDev);
@@ -96,7 +96,7 @@ namespace MiveZa.UI.Reports.TableScreen
                 var stringValue = dataInfo.GetValue().ToString(displayInfo.Rounding);
                 // Add the + - 
                 var withPlusMinus = "±" + stringValue;
-                var text = obj.GetComponentInChildren<TMP_Text>();
+                var text = cell.GetComponentInChildren<TMP_Text>();
                 text.text = withPlusMinus;
                 text.font= aggFont;
                 text.fontStyle = FontStyles.Italic;
@@ -116,8 +116,8 @@ namespace MiveZa.UI.Reports.TableScreen
             
             for (int i = 0; i < parameters.Count; i++) {
                 var parameter = parameters[i];         
-                GameObject obj = Instantiate(tableItem, rowLayout.transform);
-                obj.transform.SetSiblingIndex(i + 1);
+                GameObject cell = Instantiate(tableItem, rowLayout.transform);
+                cell.transform.SetSiblingIndex(i + 1);
                     
                 var displayInfo = ServiceLocator.Instance.ViewDataFactory.GetDisplayInfo(parameter);
                 var dataInfo = ServiceLocator.Instance.ViewDataFactory.GetDataInfoFromGroup(group, parameter, calcType);
@@ -126,7 +126,7 @@ namespace MiveZa.UI.Reports.TableScreen
                 
                 // Looks for the text on the cell root itself, while the other methods search its
                 // children.
-                var text = obj.GetComponent<TMP_Text>();
+                var text = cell.GetComponent<TMP_Text>();
                 text.text = stringValue;
                 text.font= aggFont;
                 text.fontStyle = FontStyles.Italic;
