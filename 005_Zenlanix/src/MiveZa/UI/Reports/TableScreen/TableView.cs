@@ -171,12 +171,12 @@ namespace MiveZa.UI.Reports.TableScreen
             EventManager.Instance.InvokeFloat<OnTableScrolledHorizontally>(position);
         }
 
-        void HandleSessionLoaded(PerformanceSession obj)
+        void HandleSessionLoaded(PerformanceSession session)
         {
             CheckLoadedSessions();
         }
 
-        void HandleSessionUnloaded(PerformanceSession obj)
+        void HandleSessionUnloaded(PerformanceSession session)
         {
             CheckLoadedSessions();
         }
