@@ -86,29 +86,29 @@ namespace MiveZa.UI.Reports.TableScreen
         public GameObject AddClubData(ShotGroup group)
         {
             AddDivider(dividerColors[0]);
-            var obj = Instantiate(clubRowPrefab, tableRowParent.transform);
-            var clubRow = obj.GetComponent<TableBaseRow>();
+            var clubRowObject = Instantiate(clubRowPrefab, tableRowParent.transform);
+            var clubRow = clubRowObject.GetComponent<TableBaseRow>();
             if (clubRow != null)
             {
                 clubRow.Initialize(group);
                 clubRow.SetClubValuesFromData(group);
             }
-            obj.transform.SetAsFirstSibling();
+            clubRowObject.transform.SetAsFirstSibling();
 
             AddDivider(dividerColors[0]);
-            return obj;
+            return clubRowObject;
         }
 
         public GameObject AddShotData(PerformanceShot shot, List<ShotParameter> parameters)
         {
-            var obj = Instantiate(shotRowPrefab, tableRowParent);
-            var shotRow = obj.GetComponent<TableBaseRow>();
+            var shotRowObject = Instantiate(shotRowPrefab, tableRowParent);
+            var shotRow = shotRowObject.GetComponent<TableBaseRow>();
             if (null != shotRow)
             {
                 shotRow.m_TheShot = shot;
                 shotRow.SetShotValuesFromData(shot, parameters);
             }
-            return obj;
+            return shotRowObject;
         }
 
         public void AddDivider(Color32 color)
