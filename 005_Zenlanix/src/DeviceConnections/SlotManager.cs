@@ -166,17 +166,17 @@ namespace DeviceConnections
                 case ConnectionType.Any:
                     // True when the right slot does not hold an Hmt or PhoneManager, including
                     // when it has no description.
-                    var isHMTConnected = Right.Description?.DeviceModel != DeviceType.Hmt
+                    var rightIsNotHmt = Right.Description?.DeviceModel != DeviceType.Hmt
                                          && Right.Description?.DeviceModel != DeviceType.PhoneManager;
                     // Any needs a free left slot, plus either a free right slot or a right slot
                     // that is not handheld.
-                    return !LeftUsed && (!RightUsed || isHMTConnected);
+                    return !LeftUsed && (!RightUsed || rightIsNotHmt);
                 case ConnectionType.Right:
-                    var isLeftHmt = Left.Description?.DeviceModel != DeviceType.Hmt
+                    var leftIsNotHmt = Left.Description?.DeviceModel != DeviceType.Hmt
                                     && Left.Description?.DeviceModel != DeviceType.PhoneManager;
                     // Right needs a free right slot, plus either a free left slot or a left slot
                     // that is not handheld.
-                    return !RightUsed && (!LeftUsed || isLeftHmt);
+                    return !RightUsed && (!LeftUsed || leftIsNotHmt);
                 case ConnectionType.Left:
                     return !LeftUsed && !RightUsed;
                 default:
