@@ -197,8 +197,8 @@ namespace DeviceConnections
 
                 if (SettingsState.Slots.Count == 1)
                 {
-                    var info = SettingsState.Slots[0].SlotType;
-                    switch (info)
+                    var slotType = SettingsState.Slots[0].SlotType;
+                    switch (slotType)
                     {
                         case ConnectionType.Left:
                             {
@@ -219,7 +219,7 @@ namespace DeviceConnections
                             throw new Exception(
                                 "dual devices cannot be enabled if a dual device is already connected. this should be thrown to a higher level");
                         default:
-                            throw new Exception($"Unhandled connection type: {info}");
+                            throw new Exception($"Unhandled connection type: {slotType}");
                     }
 
                 }
