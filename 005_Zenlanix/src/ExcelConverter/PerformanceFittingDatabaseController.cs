@@ -118,7 +118,7 @@ namespace ExcelConverter
                 text += row[6].value + Separator + "\n"; //active*
             }
 
-            WriteDateToCSV(text, ClubsTable);
+            WriteDataToCSV(text, ClubsTable);
         }
         
         private void SetHeadData(ExcelTable table)
@@ -142,7 +142,7 @@ namespace ExcelConverter
                 text += row[6].value + Separator + "\n"; //active*
             }
 
-            WriteDateToCSV(text, HeadsTable);
+            WriteDataToCSV(text, HeadsTable);
         }
 
         private void SetShaftsData(ExcelTable table)
@@ -160,10 +160,10 @@ namespace ExcelConverter
                 text += row[7].value + Separator + "\n"; //active*
             }
             
-            WriteDateToCSV(text, ShaftTable);
+            WriteDataToCSV(text, ShaftTable);
         }
 
-        private void WriteDateToCSV(string data, string fileName)
+        private void WriteDataToCSV(string data, string fileName)
         {
             var path = Application.persistentDataPath + @"/PerformanceFitting";
             // For example, "Heads" gives PerformanceFittingHeads.csv, the name CheckFiles looks
