@@ -213,7 +213,7 @@ namespace DeviceConnections
                 // entry, so the device that dropped is sought again, with 90 attempts instead of
                 // the default 3.
                 AutoConnectTarget target = new AutoConnectTarget(desc, slot, slotType, Connector, 90);
-                var res = await AutoConnectAsync(new List<AutoConnectTarget> { target }).ConfigureAwait(false);
+                await AutoConnectAsync(new List<AutoConnectTarget> { target }).ConfigureAwait(false);
             });
         }
 
