@@ -175,12 +175,12 @@ namespace Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates
 
         protected override void Subscribe()
         {
-            ((BaseEvent)EventManager.Instance.GetEvent<OnShotInitialSingleFrameTotalProcessed>()).objectEvent += HandleShotTotalProcessed;
+            EventManager.Instance.GetEvent<OnShotInitialSingleFrameTotalProcessed>().objectEvent += HandleShotTotalProcessed;
         }
 
         protected override void Unsubscribe()
         {
-            ((BaseEvent)EventManager.Instance.GetEvent<OnShotInitialSingleFrameTotalProcessed>()).objectEvent -= HandleShotTotalProcessed;
+            EventManager.Instance.GetEvent<OnShotInitialSingleFrameTotalProcessed>().objectEvent -= HandleShotTotalProcessed;
         }
 
         private void HandleShotTotalProcessed(object shotObject)
