@@ -158,7 +158,7 @@ namespace DeviceConnections
 
                 _autoConnectProvider.AutoConnector = connectionManager.AutoConnector;
 
-                _iSlotManager = (ISlotManager)_slotManagerProvider.SlotManager;
+                _iSlotManager = _slotManagerProvider.SlotManager;
                 _slotManagerProvider.Initialize();
                 _iAutoConnector = connectionManager.AutoConnector;
             }
