@@ -657,7 +657,7 @@ namespace BrandManagement
 
             var flex = new List<string>();
             flex = _questionnaireDataFacade.GetShaftsFlexModel(shaftIdList[selectedShaft]);
-            List<string> convertedFlexes = onvertedFlexes(flex);
+            List<string> convertedFlexes = ConvertFlexes(flex);
 
             _flexDropdown.ClearOptions();
             if (convertedFlexes.Count == 0)
@@ -668,7 +668,7 @@ namespace BrandManagement
             return _flexDropdown.options[_flexDropdown.value].text;
         }
         
-        private List<string> onvertedFlexes(List<string> targetFlexes)
+        private List<string> ConvertFlexes(List<string> targetFlexes)
         {
             var list = new List<string>();
 
