@@ -10,18 +10,18 @@ using PRIBEVIO.Messaging;
 namespace DeviceMessages
 {
     /// <summary>Set sleep mode.</summary>
-    class b : SleepModeRequest
+    class SetSleepModeCommand : SleepModeRequest
     {
-        public b(int sequence, byte mode) : base()
+        public SetSleepModeCommand(int sequence, byte mode) : base()
         {
             buffer[6] = mode;
         }
     }
 
     /// <summary>Set sleep mode reply.</summary>
-    class c : SetSleepModeResponse2
+    class SetSleepModeReply : SetSleepModeResponse2
     {
-        public c(byte[] data) : base(data)
+        public SetSleepModeReply(byte[] data) : base(data)
         {
         }
 
@@ -29,18 +29,18 @@ namespace DeviceMessages
     }
 
     /// <summary>Set putting mode.</summary>
-    class f : SetPuttingModeMessage2
+    class SetPuttingModeCommand : SetPuttingModeMessage2
     {
-        public f(int sequence, bool enabled) : base()
+        public SetPuttingModeCommand(int sequence, bool enabled) : base()
         {
             PuttingModeEnabled(enabled);
         }
     }
 
     /// <summary>Set putting mode reply.</summary>
-    class g : SetPuttingModeResponse2
+    class SetPuttingModeReply : SetPuttingModeResponse2
     {
-        public g(byte[] data) : base(data)
+        public SetPuttingModeReply(byte[] data) : base(data)
         {
         }
 
@@ -48,18 +48,18 @@ namespace DeviceMessages
     }
 
     /// <summary>Set track mode.</summary>
-    class h : SetTrackModeRequest
+    class SetTrackModeCommand : SetTrackModeRequest
     {
-        public h(int sequence, byte mode) : base()
+        public SetTrackModeCommand(int sequence, byte mode) : base()
         {
             TrackMode = (TrackingMode)mode;
         }
     }
 
     /// <summary>Set track mode reply.</summary>
-    class i : SetTrackModeResponse2
+    class SetTrackModeReply : SetTrackModeResponse2
     {
-        public i(byte[] data) : base(data)
+        public SetTrackModeReply(byte[] data) : base(data)
         {
         }
 
@@ -67,9 +67,9 @@ namespace DeviceMessages
     }
 
     /// <summary>Get track mode.</summary>
-    class j : GetTrackModeMessage2
+    class GetTrackModeCommand : GetTrackModeMessage2
     {
-        public j(int sequence) : base()
+        public GetTrackModeCommand(int sequence) : base()
         {
         }
     }
@@ -78,9 +78,9 @@ namespace DeviceMessages
     /// Tracking state flags: track mode asked by the API and set in hardware, then one byte each
     /// for FTP active, device reboot and the MSP, cut and pod tamper switches.
     /// </summary>
-    class k : Message
+    class TrackingStatusReply : Message
     {
-        public k(byte[] data) : base(data)
+        public TrackingStatusReply(byte[] data) : base(data)
         {
         }
 
@@ -118,9 +118,9 @@ namespace DeviceMessages
     }
 
     /// <summary>Set network info.</summary>
-    class n : SetNetworkInfoMessage2
+    class SetNetworkInfoCommand : SetNetworkInfoMessage2
     {
-        public n(int sequence, byte networkInterface, bool disable, string ssid, string password, bool remove) : base()
+        public SetNetworkInfoCommand(int sequence, byte networkInterface, bool disable, string ssid, string password, bool remove) : base()
         {
             SetInterface((Device.NetworkInterface)networkInterface);
             SetEnabled(!disable);
@@ -138,9 +138,9 @@ namespace DeviceMessages
             byte[] data = msg.Data();
             switch (msg.TypeFromHeader())
             {
-                case Messages.SetSleepModeResponse: return new c(data);
-                case Messages.SetPuttingModeResponse: return new g(data);
-                case Messages.SetTrackModeResponse: return new i(data);
+                case Messages.SetSleepModeResponse: return new SetSleepModeReply(data);
+                case Messages.SetPuttingModeResponse: return new SetPuttingModeReply(data);
+                case Messages.SetTrackModeResponse: return new SetTrackModeReply(data);
                 case Messages.GetSubscriptionInfoResponse: return new m(data);
                 case Messages.SetNetworkInfoResponse: return new SetNetworkInfoResponse(data);
                 default: return msg;

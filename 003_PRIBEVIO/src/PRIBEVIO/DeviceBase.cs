@@ -32,7 +32,7 @@ namespace PRIBEVIO
                     try
                     {
                         Logger.logr.Append(Localization.t.r().am() + ToString(false) + Localization.t.R().am() + SleepMode_B(mode) + Localization.t.s().am());
-                        var message = new DeviceMessages.b(0, (byte)mode);
+                        var message = new DeviceMessages.SetSleepModeCommand(0, (byte)mode);
                         var msgtosend = EncryptMessage(message);
                         var resp = SendAndGetResponse(msgtosend, Messages.SetSleepModeResponse, waitEvent);
                         // Error is the result unless a reply arrives and has the expected type.
@@ -41,7 +41,7 @@ namespace PRIBEVIO
                         // but both leave the default result in place.
                         if (resp != null)
                         {
-                            var msg = resp as DeviceMessages.c;
+                            var msg = resp as DeviceMessages.SetSleepModeReply;
                             if (msg != null)
                             {
                                 result = msg.Result_e;
@@ -85,7 +85,7 @@ namespace PRIBEVIO
                     try
                     {
                         Logger.logr.Append(Localization.t.V().am() + ToString(false) + Localization.t.W().am() + isPuttingEnabled + Localization.t.X().am());
-                        var msg = new DeviceMessages.f(0, isPuttingEnabled);
+                        var msg = new DeviceMessages.SetPuttingModeCommand(0, isPuttingEnabled);
                         var msgtosend = EncryptMessage(msg);
                         var resp = SendAndGetResponse(msgtosend, Messages.SetPuttingModeResponse, waitEvent);
                         // 0xFFFFFFFF is the no-reply marker, so callers cannot tell it apart from
@@ -93,10 +93,10 @@ namespace PRIBEVIO
                         uint rc = 0xFFFFFFFF;
                         if (resp != null)
                         {
-                            var srfrm = resp as DeviceMessages.g;
+                            var srfrm = resp as DeviceMessages.SetPuttingModeReply;
                             if (srfrm != null)
                             {
-                                // Only a reply of type DeviceMessages.g replaces the marker.
+                                // Only a reply of type DeviceMessages.SetPuttingModeReply replaces the marker.
                                 rc = srfrm.Mode_;
                                 Logger.logr.Append(Localization.t.Y().am() + ToString(false) + Localization.t.Z().am() + rc + Localization.t.aa().am());
                             }
@@ -138,13 +138,13 @@ namespace PRIBEVIO
                     try
                     {
                         Logger.logr.Append(Localization.t.af().am() + ToString(false) + Localization.t.ag().am() + mode.ToString() + Localization.t.ah().am());
-                        var message = new DeviceMessages.h(0, (byte)mode);
+                        var message = new DeviceMessages.SetTrackModeCommand(0, (byte)mode);
                         var msgtosend = EncryptMessage(message);
                         var resp = SendAndGetResponse(msgtosend, Messages.TrackModeMessageResponse, waitEvent);
                         TrackModeResponse? respResult = null;
                         if (resp != null)
                         {
-                            var msg = resp as DeviceMessages.i;
+                            var msg = resp as DeviceMessages.SetTrackModeReply;
                             if (msg != null)
                             {
                                 respResult = msg.Result();
@@ -197,16 +197,16 @@ namespace PRIBEVIO
                     try
                     {
                         Logger.logr.Append(Localization.t.at().am() + ToString(false));
-                        var message = new DeviceMessages.j(0);
+                        var message = new DeviceMessages.GetTrackModeCommand(0);
                         var msgtosend = EncryptMessage(message);
                         var resp = SendAndGetResponse(msgtosend, Messages.SetTrackModeResponse, waitEvent);
                         // A fresh, empty status is returned when there is no reply or the reply
-                        // has the wrong type. Data is filled in only from a DeviceMessages.k
+                        // has the wrong type. Data is filled in only from a DeviceMessages.TrackingStatusReply
                         // reply.
                         TrackingStatus trackingStatus = new TrackingStatus();
                         if (resp != null)
                         {
-                            var status = resp as DeviceMessages.k;
+                            var status = resp as DeviceMessages.TrackingStatusReply;
                             if (status != null)
                             {
                                 trackingStatus.Data = new TrackingStatus.MessageData()
@@ -317,7 +317,7 @@ namespace PRIBEVIO
                         // written to the log.
                         Logger.logr.Append(Localization.t.aH().am() + ToString(false) + Localization.t.aI().am() + networkInterface.ToString() + Localization.t.aJ().am()
                             + disable + Localization.t.aK().am() + ssid.Length + Localization.t.aL().am());
-                        var message = new DeviceMessages.n(0, (byte)networkInterface, disable, ssid, password, remove);
+                        var message = new DeviceMessages.SetNetworkInfoCommand(0, (byte)networkInterface, disable, ssid, password, remove);
                         var msgtosend = EncryptMessage(message);
                         var resp = SendAndGetResponse(msgtosend, Messages.SetNetworkInfoResponse, waitEvent);
                         // This stays null unless the reply is itself a SetNetworkInfoResponse, so
