@@ -25,7 +25,7 @@ namespace DeviceMessages
         {
         }
 
-        public SetSleepModeResponseResult Result_e => ReadSleepModeResult();
+        public SetSleepModeResponseResult Result => ReadSleepModeResult();
     }
 
     /// <summary>Set putting mode.</summary>
@@ -44,7 +44,7 @@ namespace DeviceMessages
         {
         }
 
-        public uint Mode_ => PuttingModeValue();
+        public uint PuttingMode => PuttingModeValue();
     }
 
     /// <summary>Set track mode.</summary>

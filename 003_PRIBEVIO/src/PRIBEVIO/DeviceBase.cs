@@ -44,7 +44,7 @@ namespace PRIBEVIO
                             var msg = resp as DeviceMessages.SetSleepModeReply;
                             if (msg != null)
                             {
-                                result = msg.Result_e;
+                                result = msg.Result;
                                 Logger.logr.Append(Localization.t.S().am() + ToString(false) + Localization.t.T().am() + result.ToString() + Localization.t.U().am());
                             }
                             else
@@ -97,7 +97,7 @@ namespace PRIBEVIO
                             if (srfrm != null)
                             {
                                 // Only a reply of type DeviceMessages.SetPuttingModeReply replaces the marker.
-                                rc = srfrm.Mode_;
+                                rc = srfrm.PuttingMode;
                                 Logger.logr.Append(Localization.t.Y().am() + ToString(false) + Localization.t.Z().am() + rc + Localization.t.aa().am());
                             }
                             else
