@@ -93,11 +93,11 @@ namespace PRIBEVIO
                         uint rc = 0xFFFFFFFF;
                         if (resp != null)
                         {
-                            var srfrm = resp as DeviceMessages.SetPuttingModeReply;
-                            if (srfrm != null)
+                            var reply = resp as DeviceMessages.SetPuttingModeReply;
+                            if (reply != null)
                             {
                                 // Only a reply of type DeviceMessages.SetPuttingModeReply replaces the marker.
-                                rc = srfrm.PuttingMode;
+                                rc = reply.PuttingMode;
                                 Logger.logr.Append(Localization.t.Y().am() + ToString(false) + Localization.t.Z().am() + rc + Localization.t.aa().am());
                             }
                             else
