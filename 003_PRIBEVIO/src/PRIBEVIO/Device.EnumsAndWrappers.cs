@@ -160,8 +160,8 @@ namespace PRIBEVIO
         #endregion Public methods
 
 #if DEVICE_OTHER_VERSION
-        // Other versions of HandleMessage and ExchangeKeysAsync; the ones built are in Device.3.cs
-        // (the full message switch) and Device.2.cs (the key exchange Connect uses). This
+        // Other versions of HandleMessage and ExchangeKeysAsync; the ones built are in Device.HandleMessage.cs
+        // (the full message switch) and Device.ConnectAndRequests.cs (the key exchange Connect uses). This
         // version needs message classes of another protocol generation that are not here.
         /// <summary>
         /// Handles one incoming message: raises events for notifications, stamps the last-message
