@@ -174,13 +174,13 @@ namespace Devices2
 			return GetHidDevice() != null && GetStream() != null && this.isOpen;
 		}
 
-		protected internal override void Send(Message ah)
+		protected internal override void Send(Message message)
 		{
-			Messages messages = ah.TypeFromHeader();
+			Messages messages = message.TypeFromHeader();
 			if (DeviceAPI.logMessages)
 			{
 				if (messages != Messages.PingRequest || DeviceAPI.logDeviceDetails)
-					WriteLog(string.Format(HI(), ah, ToString(false)));
+					WriteLog(string.Format(HI(), message, ToString(false)));
 			}
 
 			try
@@ -190,73 +190,73 @@ namespace Devices2
 				// Wire length is the payload size from the header plus the 6-byte message header.
 				// A message whose wire length fits in 63 bytes goes out as one report; anything
 				// longer is split into 57-byte chunks.
-				uint num = 6 + ah.SizeFromHeader();
-				uint num2 = 1 + num / 57;
-				uint num3;
-				if (num <= 63)
+				uint wireLength = 6 + message.SizeFromHeader();
+				uint estimatedPacketCount = 1 + wireLength / 57;
+				uint packetCount;
+				if (wireLength <= 63)
 				{
-					num3 = 1;
+					packetCount = 1;
 				}
 				else
 				{
-					// Ceiling division by 57. For example, a 100-byte payload gives num = 106, so
-					// num3 = 1 + 105/57 = 2 packets, the first carrying 57 bytes and the second
-					// 49.
-					num3 = 1 + (num - 1) / 57;
+					// Ceiling division by 57. For example, a 100-byte payload gives wireLength = 106,
+					// so packetCount = 1 + 105/57 = 2 packets, the first carrying 57 bytes and the
+					// second 49.
+					packetCount = 1 + (wireLength - 1) / 57;
 				}
-				// num2 is the plain 1 + num/57 estimate. It disagrees with num3 at exact multiples
-				// of 57 and for lengths 58 to 63, so a mismatch is only logged and num3 is the
-				// count actually used.
-				if (num3 != num2)
+				// estimatedPacketCount is the plain 1 + wireLength/57 estimate. It disagrees with
+				// packetCount at exact multiples of 57 and for lengths 58 to 63, so a mismatch is
+				// only logged and packetCount is the count actually used.
+				if (packetCount != estimatedPacketCount)
 				{
-					WriteLog(string.Format(Hi(), num2, num3));
+					WriteLog(string.Format(Hi(), estimatedPacketCount, packetCount));
 				}
-				if (num3 == 1)
+				if (packetCount == 1)
 				{
-					GetStream().Write(BuildReport(ah));
+					GetStream().Write(BuildReport(message));
 					return;
 				}
 
-				byte[] array = ah.Data();
-				byte[] array2 = new byte[64];
+				byte[] messageBytes = message.Data();
+				byte[] report = new byte[64];
 				// Byte 0 of every outgoing report is the report ID 63, which leaves 63 bytes for
 				// the message. Those 63 bytes are a 6-byte packet header (bytes 1 to 6) followed
 				// by up to 57 bytes of data starting at byte 7.
-				array2[0] = 63;
+				report[0] = 63;
 
-				int bytesLeft = 0;
+				int bytesSent = 0;
 				int i = 0;
-				while (i < num3)
+				while (i < packetCount)
 				{
 					// Each packet header carries type 61453 at offset 1 and the packet index at
 					// offset 3. The receiver reads the field at offset 3 as the sequence number.
-					Message.SetField(61453, array2, 1);
-					Message.SetField((uint)i, array2, 3);
-					int num5;
-					if (num - bytesLeft < 57L)
+					Message.SetField(61453, report, 1);
+					Message.SetField((uint)i, report, 3);
+					int chunkLength;
+					if (wireLength - bytesSent < 57L)
 					{
-						num5 = (int)(num - bytesLeft);
+						chunkLength = (int)(wireLength - bytesSent);
 					}
 					else
 					{
-						num5 = 57;
+						chunkLength = 57;
 					}
-					// The copy covers num bytes of ah.Data(), which includes the inner message's
-					// own 6-byte header. The first packet therefore carries the enclosed type and
-					// size that the reader looks for at report offset 7.
-					Buffer.BlockCopy(array, bytesLeft, array2, 7, num5);
-					if (num5 < 57L)
+					// The copy covers wireLength bytes of message.Data(), which includes the inner
+					// message's own 6-byte header. The first packet therefore carries the enclosed
+					// type and size that the reader looks for at report offset 7.
+					Buffer.BlockCopy(messageBytes, bytesSent, report, 7, chunkLength);
+					if (chunkLength < 57L)
 					{
 						// A short final chunk is padded with 254 up to the end of the 64-byte
-						// report. The array is reused for every packet, so without the padding,
+						// report. The report is reused for every packet, so without the padding,
 						// bytes from the previous chunk would be sent again.
-						for (int j = 7 + num5; j < 64; j++)
+						for (int j = 7 + chunkLength; j < 64; j++)
 						{
-							array2[j] = 254;
+							report[j] = 254;
 						}
 					}
-					bytesLeft += num5;
-					GetStream().Write(array2);
+					bytesSent += chunkLength;
+					GetStream().Write(report);
 					i++;
 				}
 			}
