@@ -33,7 +33,7 @@ namespace Devices2
 		private byte[] readBuffer = new byte[64];
 		private int lastSequence = int.MaxValue;
 
-		internal HidConnection(DeviceInfo ah) : base(ah, 2000)
+		internal HidConnection(DeviceInfo info) : base(info, 2000)
 		{
 			this.age = Device.instanceCount = Device.instanceCount + 1;
 			WriteLog(StringTable.Ha() + this.ToString(false));
@@ -271,11 +271,11 @@ namespace Devices2
 			return;
 		}
 
-		protected override bool Refresh(int ah = 5000)
+		protected override bool Refresh(int timeoutMs = 5000)
 		{
-			if (ah < 2000)
+			if (timeoutMs < 2000)
 			{
-				ah = 2000;
+				timeoutMs = 2000;
 			}
 
 			bool locked = false;
@@ -291,13 +291,13 @@ namespace Devices2
 						WriteLog(string.Format(Hk(), state_, this.ToString(false)));
 						return true;
 					}
-					foreach (DeviceInfo ai in HidConnection.CheckLinkAsync().Result)
+					foreach (DeviceInfo found in HidConnection.CheckLinkAsync().Result)
 					{
-						if (ai.Equals(this.Info))
+						if (found.Equals(this.Info))
 						{
-							SetHidDevice(ai.Aux1 as HidDevice);
-							SetStream(ai.Aux2 as HidStream);
-							WriteLog(HL() + this.ToString(false) + Hl() + ai.ToString(false));
+							SetHidDevice(found.Aux1 as HidDevice);
+							SetStream(found.Aux2 as HidStream);
+							WriteLog(HL() + this.ToString(false) + Hl() + found.ToString(false));
 							return true;
 						}
 					}
@@ -325,27 +325,27 @@ namespace Devices2
 			return false;
 		}
 
-		private void ReadCallback(IAsyncResult ah)
+		private void ReadCallback(IAsyncResult result)
 		{
 			if (!IsTransportOpen() || !ValidStateForIO()) { return; }
 			int counter = 0;
 			try
 			{
 				++counter;
-				var num = GetStream().EndRead(ah);
+				var bytesRead = GetStream().EndRead(result);
 				++counter;
-				if (num <= 0) { return; }
+				if (bytesRead <= 0) { return; }
 				// The report ID byte is dropped, so the message header starts at offset 0 of data,
 				// which is 63 bytes long.
 				var data = StripReportId(readBuffer);
 				++counter;
-				var ai = Message.TypeFromHeader(data, 0);
+				var type = Message.TypeFromHeader(data, 0);
 				++counter;
-				var num2 = (int)Message.SizeFromHeader(data, 0);
+				var sizeField = (int)Message.SizeFromHeader(data, 0);
 				++counter;
 				++counter;
 
-				if (ai == 0)
+				if (type == 0)
 				{
 					++counter;
 					WriteLog(string.Format(HN(), this.Serial, this.ConnectionType), false, false, false, false, false);
@@ -353,35 +353,35 @@ namespace Devices2
 				}
 
 				++counter;
-				if (ai == Messages.MultiPacket)
+				if (type == Messages.MultiPacket)
 				{
 					++counter;
 					// A sequence number that does not follow the previous one discards the partial
 					// buffer. This restarts assembly at the new packet and drops packets that
 					// arrive out of order. lastSequence starts at int.MaxValue, so the very first
 					// packet always resets the buffer.
-					if (num2 != this.lastSequence + 1)
+					if (sizeField != this.lastSequence + 1)
 					{
 						++counter;
 						multiPacketBuffer = new byte[0];
 						++counter;
 					}
-					this.lastSequence = num2;
+					this.lastSequence = sizeField;
 					++counter;
 					this.multiPacketBuffer = concat(this.multiPacketBuffer, data, 6);
 					++counter;
 					// After the reset, the buffer begins with the first packet's data, which is
 					// the enclosed message header. The size is therefore re-read from the
 					// accumulated buffer rather than from the packet header.
-					num2 = (int)Message.SizeFromHeader(this.multiPacketBuffer, 0);
+					sizeField = (int)Message.SizeFromHeader(this.multiPacketBuffer, 0);
 					++counter;
-					if (this.multiPacketBuffer.Length >= 6 + num2)
+					if (this.multiPacketBuffer.Length >= 6 + sizeField)
 					{
 						++counter;
 						// The tail of the last packet carries the 254 padding, so the buffer is
 						// trimmed to exactly the header plus the declared size before it is
 						// parsed.
-						this.multiPacketBuffer = substr(this.multiPacketBuffer, 0, 6 + num2);
+						this.multiPacketBuffer = substr(this.multiPacketBuffer, 0, 6 + sizeField);
 						++counter;
 						var message_1 = new Message(multiPacketBuffer);
 						++counter;
@@ -397,15 +397,15 @@ namespace Devices2
 					++counter;
 					// Single packets are trimmed only when shorter than the 63-byte report body. A
 					// message that exactly fills the body is already the right length.
-					if (6 + num2 < 63)
+					if (6 + sizeField < 63)
 					{
-						data = substr(data, 0, 6 + num2);
+						data = substr(data, 0, 6 + sizeField);
 					}
 					counter += 20;
-					var mesage = new Message(data);
+					var message = new Message(data);
 					++counter;
 
-					MessageEventArgs readStatus = new MessageEventArgs(mesage);
+					MessageEventArgs readStatus = new MessageEventArgs(message);
 					++counter;
 					OnDataReceived(this, readStatus);
 					++counter;
@@ -416,8 +416,8 @@ namespace Devices2
 			}
 
 			// The next read is re-armed after every callback, including parse failures and
-			// zero-type packets. The early returns inside the try (num <= 0 and type 0) skip it,
-			// and reception stops after those.
+			// zero-type packets. The early returns inside the try (bytesRead <= 0 and type 0)
+			// skip it, and reception stops after those.
 			try
 			{
 				GetStream().BeginRead(this.readBuffer, 0, 64, ReadCallback, null);
@@ -533,25 +533,25 @@ namespace Devices2
 			return devices;
 		}
 
-		internal static bool IsCompleteDevice(HidDevice ah)
+		internal static bool IsCompleteDevice(HidDevice device)
 		{
-			if (ah.Manufacturer == null) return false;
-			if (ah.ProductName == null) return false;
-			if (ah.SerialNumber == null) return false;
+			if (device.Manufacturer == null) return false;
+			if (device.ProductName == null) return false;
+			if (device.SerialNumber == null) return false;
 			return true;
 		}
 
-		private static async Task WriteMintHIDAsync(HidStream ah, Messages ai)
+		private static async Task WriteMintHIDAsync(HidStream stream, Messages type)
 		{
-			Message message = new Message(ai, 0);
+			Message message = new Message(type, 0);
 			var data = BuildReport(message);
-			await ah.WriteAsync(data, 0, data.Length).ConfigureAwait(false);
+			await stream.WriteAsync(data, 0, data.Length).ConfigureAwait(false);
 		}
 
-		private static async Task WriteMintHIDAsync(HidStream ah, Message ai)
+		private static async Task WriteMintHIDAsync(HidStream stream, Message message)
 		{
-			var data = BuildReport(ai);
-			await ah.WriteAsync(data, 0, data.Length).ConfigureAwait(false);
+			var data = BuildReport(message);
+			await stream.WriteAsync(data, 0, data.Length).ConfigureAwait(false);
 		}
 
 		private static async Task<Messages> ReadMintHIDPacketAsync(HidStream hs, Messages expectedMessage, uint numPackets, byte[] readbuffer)
@@ -701,35 +701,35 @@ namespace Devices2
 
 		private static byte[] BuildReport(Message message)
 		{
-			int num = message.Data().Length;
-			if (num < 6)
+			int length = message.Data().Length;
+			if (length < 6)
 			{
 				throw new Exception(HO());
 			}
 			// Single reports carry at most 63 message bytes after the report ID. Longer messages
 			// must go through the multi-packet path in Send.
-			if (num > 63)
+			if (length > 63)
 			{
 				throw new Exception(Ho());
 			}
-			byte[] array = new byte[64];
-			array[0] = 63;
-			Buffer.BlockCopy(message.Data(), 0, array, 1, num);
-			return array;
+			byte[] report = new byte[64];
+			report[0] = 63;
+			Buffer.BlockCopy(message.Data(), 0, report, 1, length);
+			return report;
 		}
 
-		private static byte[] StripReportId(byte[] ah)
+		private static byte[] StripReportId(byte[] report)
 		{
-			int num = ah.Length;
+			int length = report.Length;
 			// Only full 64-byte reports are accepted. readBuffer is always allocated at that size.
-			if (num != 64)
+			if (length != 64)
 			{
 				throw new Exception(HP());
 			}
-			int num2 = num - 1;
-			byte[] array = new byte[num2];
-			Buffer.BlockCopy(ah, 1, array, 0, num2);
-			return array;
+			int messageLength = length - 1;
+			byte[] data = new byte[messageLength];
+			Buffer.BlockCopy(report, 1, data, 0, messageLength);
+			return data;
 		}
 
 		/// <summary>
