@@ -433,7 +433,7 @@ namespace Devices2
 		{
 			if (DeviceAPI.logMessages) { WriteLog("PRIBEVIO_DEV_USB::Devices >>>"); }
 
-			var list = new HidDeviceLoader();
+			var loader = new HidDeviceLoader();
 			List<DeviceInfo> devices = new List<DeviceInfo>();
 
 			foreach (var pid in PIDs)
@@ -441,7 +441,7 @@ namespace Devices2
 				// Wait for OS to recognize device connected, just in case
 				for (int r = 1; r <= 20; r++)
 				{
-					var found = list.GetDevices(VID, pid);
+					var found = loader.GetDevices(VID, pid);
 					await Task.Delay(enumerationDelay).ConfigureAwait(false);
 
 					bool incompleteDev = false;
@@ -459,7 +459,7 @@ namespace Devices2
 					}
 				}
 
-				foreach (HidDevice d in list.GetDevices(VID, pid))
+				foreach (HidDevice d in loader.GetDevices(VID, pid))
 				{
 					try
 					{
@@ -486,8 +486,8 @@ namespace Devices2
 						{
 							// We got a DeviceInfoResponse packet, which has identified the Mint product name.
 
-							GetDeviceInfoResponse2 d1 = new GetDeviceInfoResponse2(readBuffer);
-							DeviceInfo di = d1.ReadDeviceInfo();
+							GetDeviceInfoResponse2 deviceInfoResponse = new GetDeviceInfoResponse2(readBuffer);
+							DeviceInfo di = deviceInfoResponse.ReadDeviceInfo();
 							di.ConnectionType = ConnectionType.USB;
 							di.Aux1 = d;
 							di.Aux2 = stream;
@@ -506,8 +506,8 @@ namespace Devices2
 							if (result == Messages.GetVersionResponse)
 							{
 								// We got a Got a Version Response packet, which has identified the firmware version
-								VersionResponse b = new VersionResponse(readBuffer);
-								VersionData versionData = b.GetVersion();
+								VersionResponse versionResponse = new VersionResponse(readBuffer);
+								VersionData versionData = versionResponse.GetVersion();
 								di.Firmware = versionData.ToString(false);
 								di.FirmwareLong = versionData.ToString(true);
 
