@@ -14,7 +14,7 @@ namespace DeviceMessages2
     {
         public Task<List<DeviceInfo>> FetchDevices()
         {
-            return TcpDevice.CheckLinkAsync();
+            return TcpDevice.FindDevicesAsync();
         }
 
         async Task<List<Device>> IDevicesSource.GetDevicesAsync(int vid)

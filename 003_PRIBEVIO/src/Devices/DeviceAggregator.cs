@@ -96,7 +96,7 @@ namespace Devices
 
                     // The USB check starts here and runs while the next log line is written; it is
                     // awaited just below.
-                    var hid_search = HidConnection.CheckLinkAsync().ConfigureAwait(false);
+                    var hid_search = HidConnection.FindDevicesAsync().ConfigureAwait(false);
 
                     PRIBEVIO.DeviceAPI.WriteLog("<Message><Result>即插即用设备检测结束。</Result>" + StopWatchInfo(), false, false, false, false, false);
 

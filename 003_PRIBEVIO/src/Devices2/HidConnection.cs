@@ -291,7 +291,7 @@ namespace Devices2
 						WriteLog(string.Format(Hk(), state_, this.ToString(false)));
 						return true;
 					}
-					foreach (DeviceInfo found in HidConnection.CheckLinkAsync().Result)
+					foreach (DeviceInfo found in HidConnection.FindDevicesAsync().Result)
 					{
 						if (found.Equals(this.Info))
 						{
@@ -429,7 +429,7 @@ namespace Devices2
 			}
 		}
 
-		public static async Task<List<DeviceInfo>> CheckLinkAsync()
+		public static async Task<List<DeviceInfo>> FindDevicesAsync()
 		{
 			if (DeviceAPI.logMessages) { WriteLog("PRIBEVIO_DEV_USB::Devices >>>"); }
 
@@ -734,7 +734,7 @@ namespace Devices2
 
 		/// <summary>
 		/// The HID device and its open stream are kept on Info's Aux1 and Aux2, which is how
-		/// Refresh hands over the handles found by CheckLinkAsync.
+		/// Refresh hands over the handles found by FindDevicesAsync.
 		/// </summary>
 		private HidDevice GetHidDevice() { return this.Info.Aux1 as HidDevice; }
 		private void SetHidDevice(HidDevice hs) { this.Info.Aux1 = hs; }

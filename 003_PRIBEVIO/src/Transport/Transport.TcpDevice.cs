@@ -786,7 +786,7 @@ namespace Transport
                     }
                     else if (connectionType == ConnectionType.WifiDirect)
                     {
-                        list = CheckLinkAsync().Result;
+                        list = FindDevicesAsync().Result;
                     }
 
                     // A matching device's Aux1, Aux2 and Aux3 are copied onto this instance so
@@ -883,7 +883,7 @@ namespace Transport
                     }
 
                     // Wi-Fi Direct devices found through LAN discovery are skipped. They are
-                    // reached only through CheckLinkAsync.
+                    // reached only through FindDevicesAsync.
                     if (deviceInfo.ConnectionType == ConnectionType.WifiDirect)
                     {
                         DeviceAPI.WriteLog(StringTable.GetString1122() + deviceInfo.ToString(true));
@@ -911,7 +911,7 @@ namespace Transport
         /// Discover Devices on a _Wi-Fi Direct Peer to Peer network
         /// </summary>
         /// <returns>List of Device Instances on the Wi-Fi network</returns>
-        public static async Task<List<DeviceInfo>> CheckLinkAsync()
+        public static async Task<List<DeviceInfo>> FindDevicesAsync()
         {
             var list = new List<DeviceInfo>();
             if (!DeviceDiscovery.IsOnTargetNetwork())
