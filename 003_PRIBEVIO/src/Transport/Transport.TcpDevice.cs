@@ -458,7 +458,7 @@ namespace Transport
             // Connecting needs both an address (Aux1) and at least one port (Aux2). The check runs
             // before the semaphore is taken, so an unconfigured device fails at once without
             // waiting.
-            if (ReadShotDataAsync().Length == 0 || GetPorts().Count == 0)
+            if (GetHostAddress().Length == 0 || GetPorts().Count == 0)
             {
                 DeviceAPI.WriteLog(string.Format(StringTable.GetString890(), state_, ToString(false)));
                 return false;
@@ -493,11 +493,11 @@ namespace Transport
                     }
 
                     var num = GetPorts()[0];
-                    DeviceAPI.WriteLog(string.Format(StringTable.GetString897(), ReadShotDataAsync(), num));
+                    DeviceAPI.WriteLog(string.Format(StringTable.GetString897(), GetHostAddress(), num));
                     // This constructor connects synchronously and throws when the device cannot be
                     // reached. The throw lands in the catch, which closes and sets the Error state
                     // because the semaphore was taken.
-                    client = new TcpClient(ReadShotDataAsync(), num);
+                    client = new TcpClient(GetHostAddress(), num);
                     if (!client.Connected)
                     {
                         client.Close();
@@ -565,7 +565,7 @@ namespace Transport
         /// <returns>True (connected) or False (not connected)</returns>
         public override async Task<bool> ConnectAsync()
         { 
-            if (ReadShotDataAsync().Length == 0 || GetPorts().Count == 0)
+            if (GetHostAddress().Length == 0 || GetPorts().Count == 0)
             {
                 DeviceAPI.WriteLog(string.Format(StringTable.GetString1108(), state_, ToString(false)));
                 return false;
@@ -596,7 +596,7 @@ namespace Transport
                     }
 
                     var num = GetPorts()[0];
-                    client = new TcpClient(ReadShotDataAsync(), num);
+                    client = new TcpClient(GetHostAddress(), num);
                     if (!client.Connected)
                     {
                         client.Close();
@@ -802,7 +802,7 @@ namespace Transport
                         var text = StringTable.GetString915() + ToString(true) + StringTable.GetString751() + deviceInfo.ToString(true);
 
                         var text2 = deviceInfo.Aux1 as string; 
-                        if (ReadShotDataAsync() != text2)
+                        if (GetHostAddress() != text2)
                         {
                             text += StringTable.GetString916();
                         }
@@ -819,7 +819,7 @@ namespace Transport
 
                         // The values are copied even when the address and ports are unchanged. The
                         // text above only records in the log what differed.
-                        SetSsid(deviceInfo.Aux1 as string);
+                        SetHostAddress(deviceInfo.Aux1 as string);
                         SetPorts(deviceInfo.Aux2 as List<int>);
                         SetAddress(deviceInfo.Aux3 as IPAddress);
 
@@ -1207,7 +1207,7 @@ namespace Transport
         /// Successful Discover Devices on a _ Wi-Fi Direct Peer to Peer network
         /// Valid IP Address for this device
         /// </summary>
-        internal string ReadShotDataAsync()
+        internal string GetHostAddress()
         {
             return Info.Aux1 as string;
         }
@@ -1216,7 +1216,7 @@ namespace Transport
         /// Successfully Discover Device on a _ Wi-Fi network
         /// Valid IP Address for this device
         /// </summary>
-        internal void SetSsid(string value)
+        internal void SetHostAddress(string value)
         {
             Info.Aux1 = value;
         }
