@@ -110,9 +110,9 @@ namespace Transport
                         readDone.WaitOne();
                     }
                 }
-                catch (Exception ex2)
+                catch (Exception ex)
                 {
-                    DeviceAPI.WriteLog(string.Format(StringTable.GetString1092(), ex2)); 
+                    DeviceAPI.WriteLog(string.Format(StringTable.GetString1092(), ex)); 
                     Shutdown();
                 }
 
@@ -133,24 +133,24 @@ namespace Transport
 
                 try
                 {
-                    int num = stream.EndRead(result);
+                    int bytesRead = stream.EndRead(result);
                     // A zero-byte read means the peer closed the connection, so the channel is
                     // shut down.
-                    if (num <= 0)
+                    if (bytesRead <= 0)
                     {
-                        DeviceAPI.WriteLog(string.Format(StringTable.GetString1094(), num));
+                        DeviceAPI.WriteLog(string.Format(StringTable.GetString1094(), bytesRead));
                         Shutdown();
                         return;
                     }
 
                     // The data is copied out of the shared buffer before the handlers run. The
                     // next read reuses the buffer, so a Message must not hold a reference to it.
-                    var array = new byte[num];
-                    Buffer.BlockCopy(buffer, 0, array, 0, num);
+                    var data = new byte[bytesRead];
+                    Buffer.BlockCopy(buffer, 0, data, 0, bytesRead);
 
-                    var g = new MessageEventArgs(new Message(array));
+                    var args = new MessageEventArgs(new Message(data));
 
-                    OnMessage(g);
+                    OnMessage(args);
 
                     // readDone is set only after the handlers return, so a slow handler delays the
                     // next read. On the error paths, Shutdown sets readDone so that ReadLoop wakes
@@ -167,9 +167,9 @@ namespace Transport
                     DeviceAPI.WriteLog(string.Format(StringTable.GetString1096(), device.state_, ex));
                     Shutdown();
                 }
-                catch (Exception ex3)
+                catch (Exception ex)
                 {
-                    DeviceAPI.WriteLog(string.Format(StringTable.GetString1097(), device.state_, ex3));
+                    DeviceAPI.WriteLog(string.Format(StringTable.GetString1097(), device.state_, ex));
                     Shutdown();
                 }
             }
@@ -281,14 +281,14 @@ namespace Transport
                             { 
                                 continue;
                             }
-                            var messages = Message.TypeFromHeader(item);
-                            var num = Message.SizeFromHeader(item);
+                            var type = Message.TypeFromHeader(item);
+                            var size = Message.SizeFromHeader(item);
                             // Ping requests are logged only when device-detail logging is on,
                             // which keeps the periodic pings out of the TCP log.
-                            var flag = messages != Messages.PingRequest || DeviceAPI.logDeviceDetails;
-                            if (DeviceAPI.tcpLoggingFlag & flag)
+                            var logIt = type != Messages.PingRequest || DeviceAPI.logDeviceDetails;
+                            if (DeviceAPI.tcpLoggingFlag & logIt)
                             { 
-                                DeviceAPI.WriteLog(string.Format(StringTable.GetString1103(), Message.ToString(messages), num));
+                                DeviceAPI.WriteLog(string.Format(StringTable.GetString1103(), Message.ToString(type), size));
                             }
 
                             // Write blocks until the data has been sent or the socket fails. A
@@ -298,9 +298,9 @@ namespace Transport
                         while (item is not null);
                     }
                 }
-                catch (Exception ex2)
+                catch (Exception ex)
                 { 
-                    DeviceAPI.WriteLog(string.Format(StringTable.GetString1104(), device.state_, ex2));
+                    DeviceAPI.WriteLog(string.Format(StringTable.GetString1104(), device.state_, ex));
                     Shutdown();
                 }
 
@@ -463,16 +463,16 @@ namespace Transport
                 DeviceAPI.WriteLog(string.Format(StringTable.GetString890(), state_, ToString(false)));
                 return false;
             }
-            var obj = false; 
+            var locked = false; 
             try
             {
                 DeviceAPI.WriteLog(string.Format(StringTable.GetString891(), state_, ToString(false)), true, false, true, false, false);
                 // writeSemaphore is shared through DeviceAPI, so connects and refreshes are
                 // serialized. The wait gives up after 20 s and returns false without changing the
                 // state.
-                obj = DeviceAPI.writeSemaphore.Wait(20000);
+                locked = DeviceAPI.writeSemaphore.Wait(20000);
 
-                if (obj)
+                if (locked)
                 {
                     DeviceAPI.WriteLog(StringTable.GetString892() + ToString(false), false, false, true, false, false); 
                     if (IsStateConnected())
@@ -492,12 +492,12 @@ namespace Transport
                         CloseProtocol();
                     }
 
-                    var num = GetPorts()[0];
-                    DeviceAPI.WriteLog(string.Format(StringTable.GetString897(), GetHostAddress(), num));
+                    var port = GetPorts()[0];
+                    DeviceAPI.WriteLog(string.Format(StringTable.GetString897(), GetHostAddress(), port));
                     // This constructor connects synchronously and throws when the device cannot be
                     // reached. The throw lands in the catch, which closes and sets the Error state
                     // because the semaphore was taken.
-                    client = new TcpClient(GetHostAddress(), num);
+                    client = new TcpClient(GetHostAddress(), port);
                     if (!client.Connected)
                     {
                         client.Close();
@@ -518,9 +518,9 @@ namespace Transport
                     DeviceAPI.WriteLog(StringTable.GetString899() + ToString(false));
                     // base.Connect runs the device-level handshake over the reader and writer
                     // created just above, so they must exist before this call.
-                    var flag = base.Connect();
-                    DeviceAPI.WriteLog(string.Format(StringTable.GetString900(), flag, ToString(false)));
-                    if (flag)
+                    var connected = base.Connect();
+                    DeviceAPI.WriteLog(string.Format(StringTable.GetString900(), connected, ToString(false)));
+                    if (connected)
                     {
                         StateTransition(Action.Connected, StringTable.GetString894());
                     }
@@ -530,7 +530,7 @@ namespace Transport
                         CloseProtocol();
                     }
 
-                    return flag;
+                    return connected;
                 }
 
                 DeviceAPI.WriteLog(StringTable.GetString902() + ToString(false));
@@ -538,11 +538,11 @@ namespace Transport
             }
             catch (Exception ex)
             {
-                DeviceAPI.WriteLog(string.Format(StringTable.GetString903(), obj, ToString(false), ex));
+                DeviceAPI.WriteLog(string.Format(StringTable.GetString903(), locked, ToString(false), ex));
 
                 // Cleanup runs only when the semaphore was taken. A failure before that point has
                 // not touched the connection state.
-                if (obj)
+                if (locked)
                 {
                     CloseProtocol();
                     StateTransition(Action.Error, StringTable.GetString904());
@@ -551,7 +551,7 @@ namespace Transport
             }
             finally
             {
-                if (obj)
+                if (locked)
                 {
                     DeviceAPI.WriteLog(StringTable.GetString905() + ToString(false));
                     DeviceAPI.writeSemaphore.Release();
@@ -570,15 +570,15 @@ namespace Transport
                 DeviceAPI.WriteLog(string.Format(StringTable.GetString1108(), state_, ToString(false)));
                 return false;
             }
-            var flag = false; 
+            var locked = false; 
             try
             {
                 DeviceAPI.WriteLog(string.Format(StringTable.GetString1109(), state_, ToString(false)));
                 // The async form mirrors Connect, with the same 20 s limit and the same shared
                 // semaphore. The finally block releases it even after the await.
-                flag = await DeviceAPI.writeSemaphore.WaitAsync(20000).ConfigureAwait(false);
+                locked = await DeviceAPI.writeSemaphore.WaitAsync(20000).ConfigureAwait(false);
 
-                if (flag)
+                if (locked)
                 {
                     DeviceAPI.WriteLog(StringTable.GetString1110() + ToString(false), true, false, false, false, false);
                     if (IsStateConnected())
@@ -595,8 +595,8 @@ namespace Transport
                         CloseProtocol();
                     }
 
-                    var num = GetPorts()[0];
-                    client = new TcpClient(GetHostAddress(), num);
+                    var port = GetPorts()[0];
+                    client = new TcpClient(GetHostAddress(), port);
                     if (!client.Connected)
                     {
                         client.Close();
@@ -612,9 +612,9 @@ namespace Transport
                     reader.AddMessageReceived(OnDataReceived);
 
                     DeviceAPI.WriteLog(StringTable.GetString1115() + ToString(false));
-                    var flag2 = await base.ConnectAsync().ConfigureAwait(false);
-                    DeviceAPI.WriteLog(string.Format(StringTable.GetString1116(), flag2, ToString(false)));
-                    if (flag2)
+                    var connected = await base.ConnectAsync().ConfigureAwait(false);
+                    DeviceAPI.WriteLog(string.Format(StringTable.GetString1116(), connected, ToString(false)));
+                    if (connected)
                     {
                         StateTransition(Action.Connected, StringTable.GetString1112());
                     }
@@ -624,7 +624,7 @@ namespace Transport
                         CloseProtocol();
                     }
 
-                    return flag2;
+                    return connected;
                 }
 
                 DeviceAPI.WriteLog(StringTable.GetString1118() + ToString(false));
@@ -632,9 +632,9 @@ namespace Transport
             }
             catch (Exception ex)
             {
-                DeviceAPI.WriteLog(string.Format(StringTable.GetString1119(), flag, ToString(false), ex));
+                DeviceAPI.WriteLog(string.Format(StringTable.GetString1119(), locked, ToString(false), ex));
 
-                if (flag)
+                if (locked)
                 {
                     CloseProtocol();
                     StateTransition(Action.Error, StringTable.GetString1112());
@@ -643,7 +643,7 @@ namespace Transport
             }
             finally
             {
-                if (flag)
+                if (locked)
                 {
                     DeviceAPI.WriteLog(StringTable.GetString1120() + ToString(false));
                     DeviceAPI.writeSemaphore.Release();
@@ -666,24 +666,24 @@ namespace Transport
             {
                 // Each field is read and set to null before its Shutdown runs, so the nested
                 // CloseProtocol or Shutdown calls find nothing left to close.
-                var obj = writer;
+                var oldWriter = writer;
                 writer = null;
-                if (obj is not null)
+                if (oldWriter is not null)
                 {
                     text += StringTable.GetString906();
-                    obj.Shutdown();
+                    oldWriter.Shutdown();
                 }
 
-                var obj2 = reader;
+                var oldReader = reader;
                 reader = null;
-                if (obj2 is not null)
+                if (oldReader is not null)
                 {
                     text += StringTable.GetString907();
                     // The handlers are removed before Shutdown so that no message is forwarded
                     // from a channel that is being torn down.
-                    obj2.RemoveMessageReceived(OnDataReceived);
-                    obj2.RemoveMessageReceived(ForwardMessage);
-                    obj2.Shutdown();
+                    oldReader.RemoveMessageReceived(OnDataReceived);
+                    oldReader.RemoveMessageReceived(ForwardMessage);
+                    oldReader.Shutdown();
                 }
 
                 var networkStream = stream;
@@ -758,13 +758,13 @@ namespace Transport
         /// <returns>True (device Refresh Success)/False (failure)</returns>
         protected override bool Refresh(int timeout = 5000)
         {
-            var flag = false;
+            var locked = false;
             try
             {
                 DeviceAPI.WriteLog(string.Format(StringTable.GetString912(), state_, ToString(false)));
-                flag = DeviceAPI.writeSemaphore.Wait(20000);
+                locked = DeviceAPI.writeSemaphore.Wait(20000);
 
-                if (flag)
+                if (locked)
                 {
                     DeviceAPI.WriteLog(StringTable.GetString913() + ToString(false), true, false, false, false, false);
                     if (IsStateConnected())
@@ -801,16 +801,16 @@ namespace Transport
 
                         var text = StringTable.GetString915() + ToString(true) + StringTable.GetString751() + deviceInfo.ToString(true);
 
-                        var text2 = deviceInfo.Aux1 as string; 
-                        if (GetHostAddress() != text2)
+                        var newAddress = deviceInfo.Aux1 as string; 
+                        if (GetHostAddress() != newAddress)
                         {
                             text += StringTable.GetString916();
                         }
 
-                        var list2 = deviceInfo.Aux2 as List<int>; 
-                        var flag2 = GetPorts().SequenceEqual(list2);
-                        var flag3 = GetPorts() != list2;
-                        if (!flag2 || !flag3)
+                        var newPorts = deviceInfo.Aux2 as List<int>; 
+                        var samePorts = GetPorts().SequenceEqual(newPorts);
+                        var otherPortList = GetPorts() != newPorts;
+                        if (!samePorts || !otherPortList)
                         {
                             text += StringTable.GetString917();
                         }
@@ -836,8 +836,8 @@ namespace Transport
             }
             catch (Exception ex)
             {
-                DeviceAPI.WriteLog(string.Format(StringTable.GetString919(), flag, ToString(false), ex));
-                if (flag)
+                DeviceAPI.WriteLog(string.Format(StringTable.GetString919(), locked, ToString(false), ex));
+                if (locked)
                 {
                     CloseProtocol();
                 }
@@ -845,7 +845,7 @@ namespace Transport
             }
             finally
             {
-                if (flag)
+                if (locked)
                 {
                     DeviceAPI.WriteLog(StringTable.GetString920() + ToString(false));
                     DeviceAPI.writeSemaphore.Release();
@@ -922,7 +922,7 @@ namespace Transport
 
             DeviceAPI.WriteLog(StringTable.GetString1128());
 
-            var array = new byte[1024];
+            var reply = new byte[1024];
             // Only ports 5001 and 5002 are probed. The loop breaks at the first device that
             // answers and is not booting, so the list never holds more than one entry.
             for (var i = 5001; i <= 5002; i++)
@@ -945,21 +945,21 @@ namespace Transport
                     {
                         try
                         {
-                            var obj = new GetDeviceInfoMessage2();
+                            var request = new GetDeviceInfoMessage2();
 
                             DeviceAPI.WriteLog(string.Format(StringTable.GetString1129(), wifiDirectAddress, i));
 
-                            await probe.client.GetStream().WriteAsync(obj.Data(), 0, obj.Data().Length).ConfigureAwait(
+                            await probe.client.GetStream().WriteAsync(request.Data(), 0, request.Data().Length).ConfigureAwait(
                                 false
                             );
 
-                            var num = 0;
+                            var bytesRead = 0;
 
                             // OnTimeout may have set client to null while the write was pending,
                             // so it is checked again before the read.
                             if (probe.client is not null)
                             {
-                                num = await probe.client.GetStream().ReadAsync(array, 0, array.Length).ConfigureAwait(false);
+                                bytesRead = await probe.client.GetStream().ReadAsync(reply, 0, reply.Length).ConfigureAwait(false);
                             }
 
                             probe.client?.GetStream().Close();
@@ -969,10 +969,10 @@ namespace Transport
                             // A zero-byte read leaves no device for this port. The whole 1024-byte
                             // buffer is handed to Message, so a byte count above zero is the only
                             // check on the reply.
-                            if (num > 0)
+                            if (bytesRead > 0)
                             {
                                 var iPEndPoint = new IPEndPoint(IPAddress.Parse(wifiDirectAddress), i);
-                                var deviceInfo = CreateDeviceInfo(new Message(array), iPEndPoint);
+                                var deviceInfo = CreateDeviceInfo(new Message(reply), iPEndPoint);
 
                                 if (deviceInfo is null)
                                 {
@@ -1033,11 +1033,11 @@ namespace Transport
             try
             { 
                 var deviceInfo = response.Key.ReadDeviceInfo();
-                var value = response.Value; 
+                var endPoint = response.Value; 
                 // Aux1 holds the address as text and is what Connect passes to TcpClient. Aux3
                 // keeps the IPAddress form, which Refresh later copies back.
-                deviceInfo.Aux1 = value.Address.ToString();
-                deviceInfo.Aux3 = value.Address;
+                deviceInfo.Aux1 = endPoint.Address.ToString();
+                deviceInfo.Aux3 = endPoint.Address;
 
                 // Discovered endpoint is a Rebooting Device
                 if (deviceInfo.SystemState == DeviceInfo.SystemStates.SystemBooting)
@@ -1048,7 +1048,7 @@ namespace Transport
                 // Only the first advertised port is used for the version request. A null or empty
                 // Aux2 throws, and the catch turns that into a null result, so the caller skips
                 // the entry.
-                var versionData = RequestVersion(deviceInfo, value.Address.MapToIPv4().ToString(), (deviceInfo.Aux2 as List<int>)[0]);
+                var versionData = RequestVersion(deviceInfo, endPoint.Address.MapToIPv4().ToString(), (deviceInfo.Aux2 as List<int>)[0]);
                 if (versionData is not null)
                 {
                     deviceInfo.Firmware = versionData.ToString(false);
@@ -1084,10 +1084,10 @@ namespace Transport
         /// <returns>Version Data (or null for a failure)</returns> 
         private static VersionData RequestVersion(DeviceInfo info, string address, int port)
         {
-            var num = 0;
-            var messages = Messages.InvalidMessage;
-            var num2 = 0u;
-            var num3 = 0; 
+            var bytesRead = 0;
+            var replyType = Messages.InvalidMessage;
+            var replySize = 0u;
+            var steps = 0; 
             try
             {
                 TcpClient tcpClient;
@@ -1103,50 +1103,50 @@ namespace Transport
                     DeviceAPI.WriteLog(string.Format(StringTable.GetString925(), info, address, port, ex));
                     return null;
                 }
-                // num3 counts the steps reached, so the final log shows how far the exchange got
+                // steps counts the stages reached, so the final log shows how far the exchange got
                 // before it failed.
-                num3++;
+                steps++;
 
                 var request = new GetVersionRequest();
-                num3++; 
+                steps++; 
                 tcpClient.GetStream().Write(request.Data(), 0, request.Data().Length);
-                num3++;
+                steps++;
 
-                var array = new byte[1024];
+                var reply = new byte[1024];
                 tcpClient.ReceiveTimeout = 5000;
-                num = tcpClient.GetStream().Read(array, 0, array.Length);
-                num3++;
+                bytesRead = tcpClient.GetStream().Read(reply, 0, reply.Length);
+                steps++;
 
                 // The client is closed before the reply is parsed, so the socket is released even
                 // when parsing throws. A throw from Write or Read skips this close.
                 tcpClient.Close();
-                num3++;
+                steps++;
 
                 // Fewer than 6 bytes is treated as too short for TypeFromHeader and SizeFromHeader
                 // to read a header, so no decode is tried.
-                if (num < 6)
+                if (bytesRead < 6)
                 {
-                    DeviceAPI.WriteLog(string.Format(StringTable.GetString926(), info, address, port, num));
+                    DeviceAPI.WriteLog(string.Format(StringTable.GetString926(), info, address, port, bytesRead));
                     return null;
                 }
 
-                messages = Message.TypeFromHeader(array);
-                num2 = Message.SizeFromHeader(array);
-                num3++;
+                replyType = Message.TypeFromHeader(reply);
+                replySize = Message.SizeFromHeader(reply);
+                steps++;
                 // Only a GetVersionResponse whose header size is exactly 20 is decoded. Any other
                 // reply falls through to the summary log and returns null.
-                if (messages == Messages.GetVersionResponse && num2 == 20)
+                if (replyType == Messages.GetVersionResponse && replySize == 20)
                 { 
-                    var variables = new VersionResponse(array);
-                    return variables.GetVersion();
+                    var versionResponse = new VersionResponse(reply);
+                    return versionResponse.GetVersion();
                 }
             }
-            catch (Exception ex2)
+            catch (Exception ex)
             {
-                DeviceAPI.WriteLog(string.Format(StringTable.GetString927(), info, address, port, ex2));
+                DeviceAPI.WriteLog(string.Format(StringTable.GetString927(), info, address, port, ex));
             }
 
-            DeviceAPI.WriteLog(string.Format(StringTable.GetString928(), info, address, port, num3, num, messages, num2));
+            DeviceAPI.WriteLog(string.Format(StringTable.GetString928(), info, address, port, steps, bytesRead, replyType, replySize));
             return null;
         }
 
@@ -1162,11 +1162,11 @@ namespace Transport
             {
                 // Only a GetDeviceInfoResponse is accepted. Any other header type is logged and
                 // the port is treated as having no device.
-                var num = message.TypeFromHeader();
-                if (num == Messages.GetDeviceInfoResponse)
+                var type = message.TypeFromHeader();
+                if (type == Messages.GetDeviceInfoResponse)
                 {
-                    var variables = new GetDeviceInfoResponse2(message.Data());
-                    var deviceInfo = variables.ReadDeviceInfo();
+                    var infoResponse = new GetDeviceInfoResponse2(message.Data());
+                    var deviceInfo = infoResponse.ReadDeviceInfo();
                     // Wi-Fi Direct entries take the fixed static address as Aux1 and a one-element
                     // port list taken from the probed endpoint. Aux3 is built from the static byte
                     // array rather than from the endpoint.
@@ -1192,7 +1192,7 @@ namespace Transport
                     return deviceInfo;
                 }
 
-                DeviceAPI.WriteLog(string.Format(StringTable.GetString929(), num));
+                DeviceAPI.WriteLog(string.Format(StringTable.GetString929(), type));
                 return null;
             }
             catch (Exception ex)
