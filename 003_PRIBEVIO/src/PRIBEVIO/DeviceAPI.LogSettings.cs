@@ -325,27 +325,27 @@ namespace PRIBEVIO
         /// </summary>
         private static string LogSpaceUsage( uint sum, bool iskb = false )
         {
-            float num;
+            float amount;
             string size = StringTable.GetString57();
             if ( sum < 1048576u )
             {
-                num = ( float )sum / 1024f;
+                amount = ( float )sum / 1024f;
                 size = StringTable.GetString578();
             }
             else
             {
-                num = ( float )sum / 1048576f;
+                amount = ( float )sum / 1048576f;
                 size = StringTable.GetString579();
             }
 
             string str = StringTable.GetString57();
             if ( iskb )
             {
-                str = string.Format( StringTable.GetString580(), num, size );
+                str = string.Format( StringTable.GetString580(), amount, size );
             }
             else
             {
-                str = string.Format( StringTable.GetString581(), num, size );
+                str = string.Format( StringTable.GetString581(), amount, size );
             }
 
             return str;
@@ -360,13 +360,13 @@ namespace PRIBEVIO
             DirectoryInfo directory = new DirectoryInfo( g_logFileFolder );
             FileInfo[] messageLogFiles = directory.GetFiles( messageLogPattern );
             string str = StringTable.GetString57();
-            uint num = 0u;
+            uint totalBytes = 0u;
 
             foreach ( FileInfo fileInfo in messageLogFiles )
             {
                 // Sizes are added as uint, so the total wraps around once the archives reach 4
                 // GiB.
-                num += ( uint )fileInfo.Length;
+                totalBytes += ( uint )fileInfo.Length;
             }
 
             FileNameComparer logFileFilesComparer = new FileNameComparer();
@@ -375,13 +375,13 @@ namespace PRIBEVIO
             string format = StringTable.GetString582();
             // The name ends in KB, but the value is multiplied by 1 MiB, so the default of 100
             // gives a limit of 100 MiB.
-            uint num2 = autoLogClearKB * 1048576u;
-            float num3 = ( float )num * 100f / ( float )num2;
-            string size1 = LogSpaceUsage( num, false );
-            string size2 = LogSpaceUsage( num2, false );
+            uint limitBytes = autoLogClearKB * 1048576u;
+            float percentUsed = ( float )totalBytes * 100f / ( float )limitBytes;
+            string size1 = LogSpaceUsage( totalBytes, false );
+            string size2 = LogSpaceUsage( limitBytes, false );
 
-            str += string.Format( StringTable.GetString583(), size1, size2, num3 );
-            bool autoLogClear = num > num2;
+            str += string.Format( StringTable.GetString583(), size1, size2, percentUsed );
+            bool autoLogClear = totalBytes > limitBytes;
             if ( autoLogClear )
             {
                 str += StringTable.GetString584();
@@ -404,11 +404,11 @@ namespace PRIBEVIO
                 // Deletion stops at the first file that fails to delete. After that, later files
                 // only have their size taken off the running total and are left in place, so the
                 // final total can be lower than what is really on disk.
-                if ( num > num2 )
+                if ( totalBytes > limitBytes )
                 {
                     if ( !firstremove )
                     {
-                        num -= ( uint )fileInfo.Length;
+                        totalBytes -= ( uint )fileInfo.Length;
                         str += StringTable.GetString592();
                         continue;
                     }
@@ -416,14 +416,14 @@ namespace PRIBEVIO
                     try
                     {
                         fileInfo.Delete();
-                        num -= ( uint )fileInfo.Length;
-                        size1 = LogSpaceUsage( num, false );
+                        totalBytes -= ( uint )fileInfo.Length;
+                        size1 = LogSpaceUsage( totalBytes, false );
                         str += StringTable.GetString590() + size1;
                     }
-                    catch ( Exception e2 )
+                    catch ( Exception ex )
                     {
-                        str += string.Format( StringTable.GetString591(), e2 );
-                        num -= ( uint )fileInfo.Length;
+                        str += string.Format( StringTable.GetString591(), ex );
+                        totalBytes -= ( uint )fileInfo.Length;
                         firstremove = false;
                     }
                 }
@@ -436,9 +436,9 @@ namespace PRIBEVIO
                     str += StringTable.GetString593();
                 }
 
-                num3 = ( float )num * 100f / ( float )num2;
+                percentUsed = ( float )totalBytes * 100f / ( float )limitBytes;
 
-                str += string.Format( StringTable.GetString594(), LogSpaceUsage( num, false ), size2, num3 );
+                str += string.Format( StringTable.GetString594(), LogSpaceUsage( totalBytes, false ), size2, percentUsed );
             }
 
             str += StringTable.GetString585();
@@ -482,14 +482,14 @@ namespace PRIBEVIO
                         {
                             uint logFileSize = ( uint )new FileInfo( LogFileFullPath ).Length;
 
-                            uint logFileSizeMB1KB = m_logFileMaxMB * 1024u * 1024u;
+                            uint logFileMaxBytes = m_logFileMaxMB * 1024u * 1024u;
 
-                            float pct = ( float )logFileSize * 100f / ( float )logFileSizeMB1KB;
+                            float pct = ( float )logFileSize * 100f / ( float )logFileMaxBytes;
 
-                            messageFileError = logFileSize >= logFileSizeMB1KB;
+                            messageFileError = logFileSize >= logFileMaxBytes;
 
                             string logActualSize = LogSpaceUsage( logFileSize, false );
-                            string logMaximumSize = LogSpaceUsage( logFileSizeMB1KB, false );
+                            string logMaximumSize = LogSpaceUsage( logFileMaxBytes, false );
 
                             s += string.Format( StringTable.GetString598(), logActualSize, logMaximumSize, pct );
 
