@@ -327,14 +327,14 @@ namespace PRIBEVIO
         {
             float amount;
             string size = StringTable.GetString57();
-            if ( sum < 1048576u )
+            if ( sum < BytesPerMB )
             {
-                amount = ( float )sum / 1024f;
+                amount = ( float )sum / BytesPerKB;
                 size = StringTable.GetString578();
             }
             else
             {
-                amount = ( float )sum / 1048576f;
+                amount = ( float )sum / BytesPerMB;
                 size = StringTable.GetString579();
             }
 
@@ -375,7 +375,7 @@ namespace PRIBEVIO
             string format = StringTable.GetString582();
             // The name ends in KB, but the value is multiplied by 1 MiB, so the default of 100
             // gives a limit of 100 MiB.
-            uint limitBytes = autoLogClearKB * 1048576u;
+            uint limitBytes = autoLogClearKB * BytesPerMB;
             float percentUsed = ( float )totalBytes * 100f / ( float )limitBytes;
             string size1 = LogSpaceUsage( totalBytes, false );
             string size2 = LogSpaceUsage( limitBytes, false );
@@ -482,7 +482,7 @@ namespace PRIBEVIO
                         {
                             uint logFileSize = ( uint )new FileInfo( LogFileFullPath ).Length;
 
-                            uint logFileMaxBytes = m_logFileMaxMB * 1024u * 1024u;
+                            uint logFileMaxBytes = m_logFileMaxMB * BytesPerMB;
 
                             float pct = ( float )logFileSize * 100f / ( float )logFileMaxBytes;
 
