@@ -94,14 +94,14 @@ namespace BallFlight
             Matrix4 mat = new Matrix4(null, null, null, null);
             for (int iter = 0; iter <= 2; iter++)
             {
-                for (int num2 = 0; num2 <= 2; num2++)
+                for (int column = 0; column <= 2; column++)
                 {
-                    double num = 0.0;
-                    for (int num3 = 0; num3 <= 2; num3++)
+                    double sum = 0.0;
+                    for (int k = 0; k <= 2; k++)
                     {
-                        num += a[iter][num3] * b[num3][num2];
+                        sum += a[iter][k] * b[k][column];
                     }
-                    mat[iter][num2] = num;
+                    mat[iter][column] = sum;
                 }
             }
             return mat;
