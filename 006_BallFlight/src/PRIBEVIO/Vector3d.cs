@@ -82,10 +82,10 @@ namespace PRIBEVIO
         /// <param name="v1">Source vector.</param>
         public static Vector3d Normalize(Vector3d v1, bool throwException = false)
         {
-            double num = v1.Magnitude;
+            double magnitude = v1.Magnitude;
             // NaN fails every comparison, so a NaN magnitude passes this test and is caught by the
             // check below. The order of the two tests matters.
-            if (num < MinMagnitude)
+            if (magnitude < MinMagnitude)
             {
                 if (throwException)
                     throw new Exception(k_Normalize_ERROR_MagnitudeTooSmall);
@@ -95,7 +95,7 @@ namespace PRIBEVIO
             }
             else
             {
-                if (double.IsNaN(num))
+                if (double.IsNaN(magnitude))
                 {
                     if (throwException)
                         throw new Exception(k_Normalize_ERROR_MagnitudeIsNaN);
@@ -105,8 +105,8 @@ namespace PRIBEVIO
                 {
                     // Multiplies by the reciprocal, so (3, 4, 0) with magnitude 5 becomes (0.6,
                     // 0.8, 0).
-                    num = 1.0 / num;
-                    return new Vector3d(v1.x * num, v1.y * num, v1.z * num);
+                    magnitude = 1.0 / magnitude;
+                    return new Vector3d(v1.x * magnitude, v1.y * magnitude, v1.z * magnitude);
                 }
             }
         }
