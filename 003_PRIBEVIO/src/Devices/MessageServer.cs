@@ -41,31 +41,31 @@ namespace Devices
 
         private int tcpListenerPort;
 
-        public MessageServer(string IP, int p, int t = 5000)
+        public MessageServer(string IP, int port, int timeout = 5000)
         {
-            TimeOutSpan = t;
+            TimeOutSpan = timeout;
 
             // An empty IP binds to the first IPv4 address of the host, because tcpListener is
-            // still null while localAddress runs. Accepting begins at once, so CarryOut can run
+            // still null while localAddress runs. Accepting begins at once, so OnClientAccepted can run
             // before the constructor returns.
-            tcpListenerPort = p; tcpListener = new TcpListener(IP.Length == 0 ? localAddress() : IPAddress.Parse(IP), p); tcpListener.Start(); tcpListener.BeginAcceptTcpClient(CarryOut, null);
+            tcpListenerPort = port; tcpListener = new TcpListener(IP.Length == 0 ? localAddress() : IPAddress.Parse(IP), port); tcpListener.Start(); tcpListener.BeginAcceptTcpClient(OnClientAccepted, null);
         }
 
-        private void CarryOut(IAsyncResult p)
+        private void OnClientAccepted(IAsyncResult result)
         {
             try
             {
                 // If EndAcceptTcpClient throws, for example after Stop disposes the listener,
                 // accepting is not re-armed and no further clients are taken.
-                TcpClient acceptedClient = tcpListener.EndAcceptTcpClient(p); tcpListener.BeginAcceptTcpClient(CarryOut, null);
+                TcpClient acceptedClient = tcpListener.EndAcceptTcpClient(result); tcpListener.BeginAcceptTcpClient(OnClientAccepted, null);
 
                 TcpDevice serverClient = new TcpDevice(acceptedClient, TimeOutSpan, true); serverClient.AddMessageReceived(RePackage);
 
                 lock (remoteGuard) { remoteClients.Add(serverClient); }
             }
-            catch (Exception p1)
+            catch (Exception ex)
             {
-                Console.WriteLine(p1.ToString());
+                Console.WriteLine(ex.ToString());
             }
         }
 
