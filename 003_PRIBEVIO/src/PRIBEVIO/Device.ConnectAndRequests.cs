@@ -676,7 +676,7 @@ namespace PRIBEVIO
 			if (state_ == Device.State.Closed) return;
 			if (DeviceAPI.tcpLoggingFlag)
 			{
-				DeviceAPI.WriteLog(string.Format(StringTable.GetString320(), state_, IsTransportOpen(), closeRequested, ToString(false)), false, false, false, false, false);
+				DeviceAPI.WriteLog(string.Format(StringTable.GetString320(), state_, IsTransportOpen(), messageSeen, ToString(false)), false, false, false, false, false);
 			}
 
 			lock (closeLock)
@@ -685,7 +685,7 @@ namespace PRIBEVIO
 				// state moved on does nothing but log.
 				if (state_ == Device.State.Closing || state_ == Device.State.TryReconnect)
 				{
-					DeviceAPI.WriteLog(string.Format(StringTable.GetString321(), state_, IsTransportOpen(), closeRequested, ToString(false)), false, false, false, false, false);
+					DeviceAPI.WriteLog(string.Format(StringTable.GetString321(), state_, IsTransportOpen(), messageSeen, ToString(false)), false, false, false, false, false);
 					keyExchange = null;
 
 					connectionWorker?.StopWorkers();
@@ -701,12 +701,12 @@ namespace PRIBEVIO
 				}
 				else if (state_ != Device.State.Closed)
 				{
-					DeviceAPI.WriteLog(string.Format(StringTable.GetString323(), state_, IsTransportOpen(), closeRequested, ToString(false)), false, false, false, false, false);
+					DeviceAPI.WriteLog(string.Format(StringTable.GetString323(), state_, IsTransportOpen(), messageSeen, ToString(false)), false, false, false, false, false);
 				}
 			}
 			if (DeviceAPI.tcpLoggingFlag)
 			{
-				DeviceAPI.WriteLog(string.Format(StringTable.GetString324(), state_, IsTransportOpen(), closeRequested, ToString(false)), false, false, false, false, false);
+				DeviceAPI.WriteLog(string.Format(StringTable.GetString324(), state_, IsTransportOpen(), messageSeen, ToString(false)), false, false, false, false, false);
 			}
 		}
 

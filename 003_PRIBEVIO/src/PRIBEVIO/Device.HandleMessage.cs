@@ -51,7 +51,7 @@ namespace PRIBEVIO
 			bool logIt2 = ((type != Messages.PingResponse || DeviceAPI.logDeviceDetails) &&
 						(type != Messages.StatusChangedMessage || DeviceAPI.logAssemblies));
 
-			closeRequested = true;
+			messageSeen = true;
 
 			if (logIt2)
 			{

@@ -181,12 +181,12 @@ namespace PRIBEVIO
         /// </summary>
         private volatile bool refreshPending;
         /// <summary>
-        /// ackReceived, awaitingAck, closeRequested, isVersionChecked and rightHanded start true.
+        /// ackReceived, awaitingAck, messageSeen, isVersionChecked and rightHanded start true.
         /// Every other flag starts false.
         /// </summary>
         private volatile bool ackReceived = true;
         private volatile bool awaitingAck = true;
-        private volatile bool closeRequested = true;
+        private volatile bool messageSeen = true;
         private volatile bool isVersionChecked = true;
         private volatile bool rightHanded = true;
         private volatile bool ballAndClubMode;

@@ -451,20 +451,20 @@ namespace PRIBEVIO
                         }
                         // Next, attempt to confirm connection by testing ping
                         int timeout = 250;
-                        // closeRequested is cleared just before the ping. Seeing it set within the
+                        // messageSeen is cleared just before the ping. Seeing it set within the
                         // wait window counts as the ping being answered.
-                        closeRequested = false;
+                        messageSeen = false;
                         Send(new DeviceMessages.PingRequest2());
                         // The ping window is 250 ms in 50 ms steps, so at most 5 sleeps. It ends
                         // early if the link drops or the answer arrives.
-                        while (timeout > 0 && IsStateConnected() && IsTransportOpen() && !closeRequested)
+                        while (timeout > 0 && IsStateConnected() && IsTransportOpen() && !messageSeen)
                         {
                             var i = 250 - timeout;
                             // Slow answers are logged only once at least 100 ms has passed, so
                             // after the second step.
                             if (i >= 100)
                             {
-                                DeviceAPI.WriteLog(string.Format(Localization.StringTable.GetString348(),i, closeRequested), false, false, false, false, false);
+                                DeviceAPI.WriteLog(string.Format(Localization.StringTable.GetString348(),i, messageSeen), false, false, false, false, false);
                             }
 
                             Thread.Sleep(50);
@@ -477,7 +477,7 @@ namespace PRIBEVIO
                         {
                             // The device has gone away (unplugged or something drastic) so let's reset everything
                             DeviceAPI.WriteLog(Localization.StringTable.GetString349() + string.Format(Localization.StringTable.GetString350(),
-                                state_, IsTransportOpen(), closeRequested, ToString(false)), false, false, false, false, false);
+                                state_, IsTransportOpen(), messageSeen, ToString(false)), false, false, false, false, false);
                             StateTransition(Action.Error, Localization.StringTable.GetString351());
                             CloseProtocol();
                             // Closing the protocol may move the state to Closed. That ends the
@@ -486,7 +486,7 @@ namespace PRIBEVIO
                             continue;
                         }
 
-                        if (closeRequested)
+                        if (messageSeen)
                         {
                             if (DeviceAPI.logDeviceDetails) DeviceAPI.WriteLog(Localization.StringTable.GetString352(), false, false, false, false, false);
                             // Normal operation
@@ -504,7 +504,7 @@ namespace PRIBEVIO
                         else
                         {
                             DeviceAPI.WriteLog(string.Format(Localization.StringTable.GetString354(),
-                                state_, IsTransportOpen(), closeRequested, ToString(false)), false, true, true, false, false);
+                                state_, IsTransportOpen(), messageSeen, ToString(false)), false, true, true, false, false);
                             StateTransition(Action.Error, Localization.StringTable.GetString355());
                             CloseProtocol();
                             if (state_ == State.Closed) break;
@@ -514,7 +514,7 @@ namespace PRIBEVIO
                     else if (state_ == State.Connected)
                     {
                         DeviceAPI.WriteLog(Localization.StringTable.GetString356() + string.Format(Localization.StringTable.GetString350(),
-                            state_, IsTransportOpen(), closeRequested, ToString(false)), false, false, false, false, false);
+                            state_, IsTransportOpen(), messageSeen, ToString(false)), false, false, false, false, false);
                         StateTransition(Action.Error, Localization.StringTable.GetString357());
                         CloseProtocol();
                         if (state_ == State.Closed) break;
@@ -524,7 +524,7 @@ namespace PRIBEVIO
                     if (state_ != State.ReFindDevice)
                     {
                         DeviceAPI.WriteLog(Localization.StringTable.GetString358() + string.Format(Localization.StringTable.GetString350(),
-                            state_, IsTransportOpen(), closeRequested, ToString(false)), false, false, false, false, false);
+                            state_, IsTransportOpen(), messageSeen, ToString(false)), false, false, false, false, false);
                         StateTransition(Action.Error, Localization.StringTable.GetString359());
                         break;
                     }
@@ -534,7 +534,7 @@ namespace PRIBEVIO
                         break;
                     }
 
-                    DeviceAPI.WriteLog(string.Format(Localization.StringTable.GetString361(), state_, IsTransportOpen(), closeRequested, ToString(false)), false, false, false, false, false);
+                    DeviceAPI.WriteLog(string.Format(Localization.StringTable.GetString361(), state_, IsTransportOpen(), messageSeen, ToString(false)), false, false, false, false, false);
                     if (Refresh(refreshTimeoutMs))
                     {
                         StateTransition(Action.FoundDevice, Localization.StringTable.GetString362());
