@@ -582,10 +582,10 @@ namespace PRIBEVIO
 
         #region HIT_DATA 
         /// <summary>
-        /// This is a shared zero-length array, kept so an empty payload can be passed without
-        /// allocating a new one.
+        /// Received bytes not yet cut into whole frames. It starts empty; OnDataReceived appends
+        /// each chunk and takes complete frames off its front.
         /// </summary>
-        private byte[] emptyBuffer = new byte[0];
+        private byte[] receiveBuffer = new byte[0];
         private byte[] hostPublicKey;
         private DeviceKeyExchange keyExchange;
         /// <summary>

@@ -586,15 +586,15 @@ namespace PRIBEVIO
         /// <param name="ar">Event arguments holding the received message</param>
         internal void OnDataReceived(object sender, Devices.MessageEventArgs ar)
         {
-            // Transport chunks do not line up with messages. Bytes are collected in emptyBuffer
+            // Transport chunks do not line up with messages. Bytes are collected in receiveBuffer
             // until at least one whole frame is present.
             var m = ar.GetMessage();
 
             // Add last received bytes to buffer
-            var cbBeg = emptyBuffer.Length;
+            var cbBeg = receiveBuffer.Length;
             var cbAdded = m.Data().Length;
-            emptyBuffer = concat(emptyBuffer, m.Data(), 0);
-            var cbEnd = emptyBuffer.Length;
+            receiveBuffer = concat(receiveBuffer, m.Data(), 0);
+            var cbEnd = receiveBuffer.Length;
 
             // Each frame starts with a 6-byte header that holds the type and payload size. Fewer
             // than 6 bytes cannot be parsed yet, so they stay buffered.
@@ -610,8 +610,8 @@ namespace PRIBEVIO
             // aspect anyway.
             while (cbEnd >= 6)
             {
-                var stid = Message.TypeFromHeader(emptyBuffer, 0);
-                var nsize = Message.SizeFromHeader(emptyBuffer, 0);
+                var stid = Message.TypeFromHeader(receiveBuffer, 0);
+                var nsize = Message.SizeFromHeader(receiveBuffer, 0);
                 // The comparison is done in long, so a huge size read from the header cannot
                 // overflow the sum. A partial frame stays buffered for the next call.
                 if ((long)cbEnd < 6 + (long)nsize)
@@ -634,13 +634,13 @@ namespace PRIBEVIO
                     false;
                 
                 if (show) DeviceAPI.WriteLog(string.Format(Localization.StringTable.GetString270(),
-                    Message.ToString(emptyBuffer), 6 + nsize, cbEnd), false, false, false, false, false);
+                    Message.ToString(receiveBuffer), 6 + nsize, cbEnd), false, false, false, false, false);
 
                 // The frame is cut out and the rest kept. For example, with nsize 10 and 20 bytes
                 // buffered, the first 16 bytes form the message and 4 stay for the next frame.
-                Message mTmp = new Message(substr(emptyBuffer, 0, (int)(6 + nsize)));
+                Message mTmp = new Message(substr(receiveBuffer, 0, (int)(6 + nsize)));
                 cbEnd -= 6 + (int)nsize;
-                emptyBuffer = substr(emptyBuffer, 6 + (int)nsize, cbEnd);
+                receiveBuffer = substr(receiveBuffer, 6 + (int)nsize, cbEnd);
 
                 // The frame has already been removed from the buffer, so skipping it here drops it
                 // for good. Parsing then goes on with the following frame.
