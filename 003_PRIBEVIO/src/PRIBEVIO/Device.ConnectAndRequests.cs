@@ -925,9 +925,9 @@ namespace PRIBEVIO
 		/// <returns></returns>
 		public async Task<BallLaunch> GetLatestShotAsync()
 		{
-			RequestLatestBallDataV5 obj = new RequestLatestBallDataV5();
-			var b = await WriteAsync(obj);
-			return b.BallLaunch;
+			RequestLatestBallDataV5 request = new RequestLatestBallDataV5();
+			var reply = await WriteAsync(request);
+			return reply.BallLaunch;
 		}
 
 		/// <summary>
