@@ -223,11 +223,11 @@ namespace Devices
                     // any reply wait finishes.
                     receiveTasks.Add(this.ReceiveRepliesAsync(client, interfaceAddress, multicastEndPoint, timeoutMs));
                 }
-                catch (Exception ex2)
+                catch (Exception ex)
                 {
                     if (DeviceAPI.logSummary)
                     {
-                        string arg = Message.DescribeException(ex2);
+                        string arg = Message.DescribeException(ex);
                         DeviceAPI.WriteLog(StringTable.GetString957() + stage + StringTable.GetString119() + arg, false, false, false, false, false);
                     }
                 }
@@ -247,9 +247,9 @@ namespace Devices
                 // NullReferenceException out of this method.
                 results = await Task.WhenAll<Dictionary<DeviceAliveMessage2, IPEndPoint>>(receiveTasks.ToArray()).ConfigureAwait(false);
             }
-            catch (Exception ex3)
+            catch (Exception ex)
             {
-                DeviceAPI.WriteLog(StringTable.GetString958() + Message.DescribeException(ex3), false, false, false, false, false);
+                DeviceAPI.WriteLog(StringTable.GetString958() + Message.DescribeException(ex), false, false, false, false, false);
             }
             Dictionary<DeviceAliveMessage2, IPEndPoint> devices = new Dictionary<DeviceAliveMessage2, IPEndPoint>();
             foreach (Dictionary<DeviceAliveMessage2, IPEndPoint> replies in results)
@@ -268,9 +268,9 @@ namespace Devices
                         }
                     }
                 }
-                catch (Exception ex4)
+                catch (Exception ex)
                 {
-                    DeviceAPI.WriteLog(StringTable.GetString959() + Message.DescribeException(ex4), false, false, false, false, false);
+                    DeviceAPI.WriteLog(StringTable.GetString959() + Message.DescribeException(ex), false, false, false, false, false);
                 }
             }
             if (DeviceAPI.logLoadedModules)
