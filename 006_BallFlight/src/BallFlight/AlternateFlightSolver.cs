@@ -65,11 +65,11 @@ namespace BallFlight
                 points.Add(sample);
                 if (i > 1 && sample.Vy_mps <= 0.0 && points[i - 1].Vy_mps >= 0.0)
                 {
-                    af = sample;
+                    apex = sample;
                 }
-                if (ag == null && i > 0 && sample.Y_meters <= 0.0 && sample.Vy_mps < 0.0)
+                if (landing == null && i > 0 && sample.Y_meters <= 0.0 && sample.Vy_mps < 0.0)
                 {
-                    ag = sample;
+                    landing = sample;
                 }
                 if (i > 0 && sample.Y_meters <= minimumHeight)
                 {

@@ -213,12 +213,12 @@ namespace BallFlight
                 this.trajectory[this.currentIndex].Vy_mps = velocityUp * 0.304799999536704;
                 this.trajectory[this.currentIndex].Vz_mps = velocityForward * 0.304799999536704;
                 this.trajectory[this.currentIndex].Index = this.currentIndex;
-                // The apex is where vertical velocity turns from 0 or more to 0 or less. af is
+                // The apex is where vertical velocity turns from 0 or more to 0 or less. apex is
                 // overwritten each time this holds, and this call leaves it unchanged when
                 // vertical velocity never passes through zero after index 1.
                 if (this.currentIndex > 1 && this.trajectory[this.currentIndex].Vy_mps <= 0.0 && this.trajectory[this.currentIndex - 1].Vy_mps >= 0.0)
                 {
-                    this.af = this.trajectory[this.currentIndex];
+                    this.apex = this.trajectory[this.currentIndex];
                 }
                 this.trajectory[this.currentIndex].Spin_revminute = (ushort)currentSpin;
                 PRIBEVIO.BallPosition ballPosition = this.trajectory[this.currentIndex];
@@ -229,7 +229,7 @@ namespace BallFlight
                     carry = Math.Sqrt(ballPosition.Z_meters * ballPosition.Z_meters + ballPosition.X_meters * ballPosition.X_meters);
                     total = carry;
                     landed = true;
-                    this.ag = ballPosition;
+                    this.landing = ballPosition;
                 }
                 this.currentIndex++;
                 // With roll, flight stops once the ball is not rising and is at or below ground.

@@ -10,9 +10,9 @@ namespace BallFlight
         protected SimulationSettings ad;
         private BallProperties ball;
         /// <summary>Apex sample, set while the flight is computed.</summary>
-        protected PRIBEVIO.BallPosition af;
+        protected PRIBEVIO.BallPosition apex;
         /// <summary>Landing sample (first one at or below ground while descending).</summary>
-        protected PRIBEVIO.BallPosition ag;
+        protected PRIBEVIO.BallPosition landing;
         protected PRIBEVIO.BallPosition[] trajectory;
         protected int pointCount;
         protected double minimumHeight;
@@ -43,8 +43,8 @@ namespace BallFlight
 
         public PRIBEVIO.BallPosition[] Trajectory(PRIBEVIO.BallLaunch launch, int maxPoints, double minY_m)
         {
-            af = null;
-            ag = null;
+            apex = null;
+            landing = null;
             return SimulateLaunch(launch, maxPoints, minY_m);
         }
 
@@ -82,17 +82,17 @@ namespace BallFlight
 
         public PRIBEVIO.BallPosition GetPeakPosition()
         {
-            return af ?? new PRIBEVIO.BallPosition();
+            return apex ?? new PRIBEVIO.BallPosition();
         }
 
         /// <summary>Horizontal distance from the origin to the landing sample, 0 before landing.</summary>
         public double GetCarry()
         {
-            if (ag == null)
+            if (landing == null)
             {
                 return 0;
             }
-            return Math.Sqrt(ag.Z_meters * ag.Z_meters + ag.X_meters * ag.X_meters);
+            return Math.Sqrt(landing.Z_meters * landing.Z_meters + landing.X_meters * landing.X_meters);
         }
     }
 
