@@ -15,12 +15,12 @@ namespace BallFlight
 
         protected override double DragCoefficient(double spinFactor, double speed)
         {
-            return D().DragBase * D().DragScale + D().DragPowerCoefficient * Math.Pow(spinFactor, D().DragPowerExponent);
+            return Ball().DragBase * Ball().DragScale + Ball().DragPowerCoefficient * Math.Pow(spinFactor, Ball().DragPowerExponent);
         }
 
         protected override double LiftCoefficient(double spinFactor)
         {
-            return D().SpinScale * (D().SpinBase + D().SpinQuadraticCoefficient * spinFactor);
+            return Ball().SpinScale * (Ball().SpinBase + Ball().SpinQuadraticCoefficient * spinFactor);
         }
 
         internal override PRIBEVIO.BallPosition[] SimulateLaunch(PRIBEVIO.BallLaunch launch, int pointCount, double minimumHeight)
@@ -30,17 +30,17 @@ namespace BallFlight
             int maxPoints = Math.Min(pointCount, TrajectorySimulator.MaxTrajectoryPoints);
             var points = new System.Collections.Generic.List<PRIBEVIO.BallPosition>();
 
-            double radius = D().Diameter / 2.0;
+            double radius = Ball().Diameter / 2.0;
             double area = Math.PI * radius * radius;
-            double density = b();
+            double density = AirDensityKilogramsPerCubicMeter();
             double speed = launch.BallSpeedMPH * 0.44704;
             double elevation = launch.LaunchAngleDeg * Math.PI / 180.0;
             double azimuth = launch.AzimuthDeg * Math.PI / 180.0;
             // Z forward, X sideways, Y up.
             Vector4 velocity = new Vector4(speed * Math.Cos(elevation) * Math.Sin(azimuth), speed * Math.Sin(elevation), speed * Math.Cos(elevation) * Math.Cos(azimuth));
             Vector4 position = new Vector4(launch.WorldStartXmm / 1000.0, launch.WorldStartYmm / 1000.0, launch.WorldStartZmm / 1000.0);
-            double windDir = ad.be() * Math.PI / 180.0;
-            Vector4 wind = new Vector4(ad.A() * Math.Sin(windDir), 0.0, ad.A() * Math.Cos(windDir));
+            double windDir = environment.be() * Math.PI / 180.0;
+            Vector4 wind = new Vector4(environment.A() * Math.Sin(windDir), 0.0, environment.A() * Math.Cos(windDir));
             // Back spin about -X lifts a ball moving along +Z; side spin about Y curves it.
             Vector4 spinAxis = new Vector4(-launch.BackSpinRPM, launch.SideSpinRPM, 0.0);
             double spinRpm = spinAxis.Length();
@@ -59,7 +59,7 @@ namespace BallFlight
                     Vx_mps = velocity.X,
                     Vy_mps = velocity.Y,
                     Vz_mps = velocity.Z,
-                    Spin_revminute = (ushort)Math.Min(spinRpm * Math.Exp(-t / D().ScaleHeight), ushort.MaxValue),
+                    Spin_revminute = (ushort)Math.Min(spinRpm * Math.Exp(-t / Ball().ScaleHeight), ushort.MaxValue),
                     Index = i
                 };
                 points.Add(sample);
@@ -84,7 +84,7 @@ namespace BallFlight
                     position = position + velocity * Step;
                     continue;
                 }
-                double currentOmega = omega * Math.Exp(-t / D().ScaleHeight);
+                double currentOmega = omega * Math.Exp(-t / Ball().ScaleHeight);
                 double spinFactor = Math.Max(currentOmega * radius / relSpeed, 1e-6);
                 double q = 0.5 * density * relSpeed * relSpeed * area;
                 Vector4 drag = relative.Normalized() * (-DragCoefficient(spinFactor, relSpeed) * q);
@@ -94,7 +94,7 @@ namespace BallFlight
                     Vector4 liftDirection = spinAxis.Normalized().Cross(relative.Normalized());
                     lift = liftDirection * (LiftCoefficient(spinFactor) * q);
                 }
-                Vector4 acceleration = (drag + lift) / D().Mass + gravity;
+                Vector4 acceleration = (drag + lift) / Ball().Mass + gravity;
                 velocity = velocity + acceleration * Step;
                 position = position + velocity * Step;
             }

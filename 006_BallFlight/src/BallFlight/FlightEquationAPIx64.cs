@@ -31,14 +31,14 @@ namespace BallFlight
         private double MassPounds
         {
             // Converts kg to lb: golf 0.04592619 kg is about 0.1013 lb.
-            get { return base.D().Mass * 2.20462; }
+            get { return base.Ball().Mass * 2.20462; }
         }
 
         private double CrossSectionArea
         {
             get
             {
-                double diameterFeet = base.D().Diameter * 3.2808399;
+                double diameterFeet = base.Ball().Diameter * 3.2808399;
                 // The golf diameter of 0.042672 m is 0.14 ft, giving an area of about 0.0154 ft².
                 return 3.141592653589793 * (diameterFeet * diameterFeet) / 4.0;
             }
@@ -47,7 +47,7 @@ namespace BallFlight
         private double MomentOfInertia
         {
             // Solid sphere 2/5·m·r², with r² = d²/4, in kg·m². Golf gives about 8.36e-6.
-            get { return 0.4 * base.D().Mass * base.D().Diameter * base.D().Diameter / 4.0; }
+            get { return 0.4 * base.Ball().Mass * base.Ball().Diameter * base.Ball().Diameter / 4.0; }
         }
 
         private double AirDensity
@@ -81,7 +81,7 @@ namespace BallFlight
         private double AirDensityPoundsPerCubicFoot()
         {
             // 0.062427961 converts kg/m³ to lb/ft³, so 1.225 becomes about 0.0765.
-            return base.b() * 0.062427961;
+            return base.AirDensityKilogramsPerCubicMeter() * 0.062427961;
         }
 
         private void RotateAboutVertical(double angleDeg, ref double forward, ref double up, ref double side)
@@ -124,11 +124,11 @@ namespace BallFlight
             double currentHeight = 0.0;
             double previousHeight = 0.0;
             double lastStepTime = 0.0;
-            double windX = this.ad.A() * Math.Cos(this.ad.be() * 3.141592653589793 / 180.0) * 3.2808399;
-            double windZ = this.ad.A() * Math.Sin(this.ad.be() * 3.141592653589793 / 180.0) * 3.2808399;
+            double windX = this.environment.A() * Math.Cos(this.environment.be() * 3.141592653589793 / 180.0) * 3.2808399;
+            double windZ = this.environment.A() * Math.Sin(this.environment.be() * 3.141592653589793 / 180.0) * 3.2808399;
             // surfaceSpeed is the equator speed in ft/s. Example: 0.14 ft diameter at 3000 rpm (50
             // rev/s) gives π·0.14·50, about 22 ft/s.
-            double diameterFeet = base.D().Diameter / 2.0 * 2.0 * 3.2808399;
+            double diameterFeet = base.Ball().Diameter / 2.0 * 2.0 * 3.2808399;
             double revolutionsPerSecond = spinRpm / 60.0;
             double surfaceSpeed = 3.141592653589793 * diameterFeet * revolutionsPerSecond;
             double spinAxisSin = Math.Sin(spinAxisDeg * 3.141592653589793 / 180.0);
@@ -150,7 +150,7 @@ namespace BallFlight
             // Spin decays with path length state[7] (feet) over the radius Diameter/2. At launch
             // state[7] is 0, so this equals spinRpm. Example: golf radius 0.021336 after 600 ft
             // gives exp(-0.5624), about 0.57, so 3000 rpm falls to about 1710.
-            double currentSpin = spinRpm * Math.Exp(-2.0 * Math.Pow(10.0, -5.0) * state[7] / (base.D().Diameter / 2.0));
+            double currentSpin = spinRpm * Math.Exp(-2.0 * Math.Pow(10.0, -5.0) * state[7] / (base.Ball().Diameter / 2.0));
             double elapsedTime = 0.0;
 
             this.currentIndex = 0;
@@ -190,8 +190,8 @@ namespace BallFlight
                     // step from here.
                     previousState[i] = state[i];
                 }
-                this.RungeKuttaStep(this.CrossSectionArea, airDensity, surfaceSpeed, base.D().ScaleHeight, this.MassPounds, spinAxisSin, spinAxisCos, windX, windZ, 0.01, elapsedTime, ref state);
-                currentSpin = spinRpm * Math.Exp(-2.0 * Math.Pow(10.0, -5.0) * state[7] / (base.D().Diameter / 2.0));
+                this.RungeKuttaStep(this.CrossSectionArea, airDensity, surfaceSpeed, base.Ball().ScaleHeight, this.MassPounds, spinAxisSin, spinAxisCos, windX, windZ, 0.01, elapsedTime, ref state);
+                currentSpin = spinRpm * Math.Exp(-2.0 * Math.Pow(10.0, -5.0) * state[7] / (base.Ball().Diameter / 2.0));
                 double offsetForward = state[4] - startZFeet;
                 double offsetUp = state[5] - startYFeet;
                 double offsetSide = state[6] - startXFeet;
@@ -266,9 +266,9 @@ namespace BallFlight
                     {
                         state[i] = previousState[i];
                     }
-                    this.RungeKuttaStep(this.CrossSectionArea, airDensity, surfaceSpeed, base.D().ScaleHeight, this.MassPounds, spinAxisSin, spinAxisCos, windX, windZ, deltaTime, elapsedTime, ref state);
+                    this.RungeKuttaStep(this.CrossSectionArea, airDensity, surfaceSpeed, base.Ball().ScaleHeight, this.MassPounds, spinAxisSin, spinAxisCos, windX, windZ, deltaTime, elapsedTime, ref state);
                 }
-                double landingSpin = spinRpm * Math.Exp(-2.0 * Math.Pow(10.0, -5.0) * state[7] / (base.D().Diameter / 2.0));
+                double landingSpin = spinRpm * Math.Exp(-2.0 * Math.Pow(10.0, -5.0) * state[7] / (base.Ball().Diameter / 2.0));
                 double landingForward = state[4];
                 double landingUp = state[5];
                 double landingSide = state[6];
@@ -442,12 +442,12 @@ namespace BallFlight
             // The tangential rebound uses 5/7 of the incoming surface-parallel speed and 2/7 of
             // r·ω, the solid-sphere weights that leave the ball rolling without slipping. Normal
             // velocity is reversed and scaled by restitution.
-            Vector4 bouncedVelocity = new Vector4(-0.2857142857142857 * (base.D().Diameter / 2.0) * spin.A(2) + 0.7142857142857143 * localVelocity.A(0), -restitution * localVelocity.A(1), 0.0, 0.0);
+            Vector4 bouncedVelocity = new Vector4(-0.2857142857142857 * (base.Ball().Diameter / 2.0) * spin.A(2) + 0.7142857142857143 * localVelocity.A(0), -restitution * localVelocity.A(1), 0.0, 0.0);
             Matrix4 combinedRotation = headingRotation * impactRotation;
             velocity = combinedRotation * bouncedVelocity;
             // After the bounce, spin is set to the rolling value -v/r so it matches the new
             // surface speed.
-            Vector4 localSpin = new Vector4(0.0, 0.0, -velocity.A(0) / (base.D().Diameter / 2.0), 0.0);
+            Vector4 localSpin = new Vector4(0.0, 0.0, -velocity.A(0) / (base.Ball().Diameter / 2.0), 0.0);
             spin = combinedRotation * localSpin;
             position.A(1, 0.0);
             // Each call makes one bounce, then steps until the ball is below ground, time reaches
@@ -483,8 +483,8 @@ namespace BallFlight
             density = density * 14.594 / Math.Pow(0.3048, 3.0);
             Vector4 relativeVelocity = velocity + wind;
             double relativeSpeed = relativeVelocity.Length();
-            double reynolds = 2.0 * relativeSpeed * (base.D().Diameter / 2.0) / viscosity;
-            double spinRatio = spin.Length() * (base.D().Diameter / 2.0) / relativeSpeed;
+            double reynolds = 2.0 * relativeSpeed * (base.Ball().Diameter / 2.0) / viscosity;
+            double spinRatio = spin.Length() * (base.Ball().Diameter / 2.0) / relativeSpeed;
             double dragCoefficient = 0.0;
             double liftCoefficient = 0.0;
             double dragSpinFactor = 0.0;
@@ -517,10 +517,10 @@ namespace BallFlight
             Vector4 spinDirection = spin.Normalized();
             Vector4 liftDirection = spinDirection.Cross(velocityDirection);
             double speedSquared = relativeVelocity.Dot(relativeVelocity);
-            Vector4 liftForce = liftDirection * liftCoefficient * 0.5 * density * speedSquared * 3.141592653589793 * Math.Pow(base.D().Diameter / 2.0, 2.0);
-            Vector4 dragForce = velocityDirection * -1.0 * dragCoefficient * 0.5 * density * speedSquared * 3.141592653589793 * Math.Pow(base.D().Diameter / 2.0, 2.0);
-            Vector4 liftAcceleration = liftForce / base.D().Mass;
-            Vector4 dragAcceleration = dragForce / base.D().Mass + gravityVector;
+            Vector4 liftForce = liftDirection * liftCoefficient * 0.5 * density * speedSquared * 3.141592653589793 * Math.Pow(base.Ball().Diameter / 2.0, 2.0);
+            Vector4 dragForce = velocityDirection * -1.0 * dragCoefficient * 0.5 * density * speedSquared * 3.141592653589793 * Math.Pow(base.Ball().Diameter / 2.0, 2.0);
+            Vector4 liftAcceleration = liftForce / base.Ball().Mass;
+            Vector4 dragAcceleration = dragForce / base.Ball().Mass + gravityVector;
             Vector4 acceleration = liftAcceleration + dragAcceleration;
             Vector4 velocityChange = step * acceleration;
             Vector4 newVelocity = velocity + velocityChange;
@@ -538,7 +538,7 @@ namespace BallFlight
                 case 1:
                     {
                         Vector4 currentRelativeVelocity = velocity + wind;
-                        double spinTorque = -0.0125 * spinRatio * 0.5 * density * currentRelativeVelocity.Dot(currentRelativeVelocity) * 3.141592653589793 * Math.Pow(base.D().Diameter / 2.0, 2.0) * 2.0 * (base.D().Diameter / 2.0) / this.MomentOfInertia;
+                        double spinTorque = -0.0125 * spinRatio * 0.5 * density * currentRelativeVelocity.Dot(currentRelativeVelocity) * 3.141592653589793 * Math.Pow(base.Ball().Diameter / 2.0, 2.0) * 2.0 * (base.Ball().Diameter / 2.0) / this.MomentOfInertia;
                         spin += spinTorque * step * spinDirection;
                         break;
                     }
@@ -566,7 +566,7 @@ namespace BallFlight
 
         private double SpinFactor(double time, double surfaceSpeed, double speed)
         {
-            return surfaceSpeed * Math.Exp(-0.5 * Math.Pow(10.0, -5.0) * time / (base.D().Diameter / 2.0)) * (base.D().Diameter / 2.0) / speed;
+            return surfaceSpeed * Math.Exp(-0.5 * Math.Pow(10.0, -5.0) * time / (base.Ball().Diameter / 2.0)) * (base.Ball().Diameter / 2.0) / speed;
         }
 
         protected override double DragCoefficient(double spinFactor, double speed)
@@ -574,8 +574,8 @@ namespace BallFlight
             // The Reynolds number uses diameter in feet and kinematicViscosity in ft²/s, scaled by
             // 1e-5 before the log. Example: golf at 146.67 ft/s gives about 131,600, scaled to
             // 1.316, log squared about 0.075.
-            double reynoldsLogSquared = Math.Pow(Math.Log(base.D().Diameter / 2.0 * 2.0 * 3.2808399 * speed / this.kinematicViscosity * Math.Pow(10.0, -5.0)), 2.0);
-            return (base.D().DragBase - base.D().DragSlope * reynoldsLogSquared + base.D().DragPowerCoefficient * Math.Pow(spinFactor, base.D().DragPowerExponent) + base.D().DragLogCoefficient * Math.Log(spinFactor)) * base.D().DragScale;
+            double reynoldsLogSquared = Math.Pow(Math.Log(base.Ball().Diameter / 2.0 * 2.0 * 3.2808399 * speed / this.kinematicViscosity * Math.Pow(10.0, -5.0)), 2.0);
+            return (base.Ball().DragBase - base.Ball().DragSlope * reynoldsLogSquared + base.Ball().DragPowerCoefficient * Math.Pow(spinFactor, base.Ball().DragPowerExponent) + base.Ball().DragLogCoefficient * Math.Log(spinFactor)) * base.Ball().DragScale;
         }
 
         /// <summary>
@@ -584,7 +584,7 @@ namespace BallFlight
         /// </summary>
         protected override double LiftCoefficient(double spinFactor)
         {
-            return base.D().SpinScale * (base.D().SpinBase - base.D().SpinLogCoefficient * spinFactor * Math.Log(spinFactor) + base.D().SpinQuadraticCoefficient * spinFactor * spinFactor);
+            return base.Ball().SpinScale * (base.Ball().SpinBase - base.Ball().SpinLogCoefficient * spinFactor * Math.Log(spinFactor) + base.Ball().SpinQuadraticCoefficient * spinFactor * spinFactor);
         }
 
         private void Run()

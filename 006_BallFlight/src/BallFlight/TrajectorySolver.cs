@@ -7,7 +7,7 @@ namespace BallFlight
     abstract class TrajectorySolver
     {
         /// <summary>Wind and air.</summary>
-        protected SimulationSettings ad;
+        protected SimulationSettings environment;
         private BallProperties ball;
         /// <summary>Apex sample, set while the flight is computed.</summary>
         protected PRIBEVIO.BallPosition apex;
@@ -19,20 +19,20 @@ namespace BallFlight
 
         protected TrajectorySolver(SimulationSettings settings, BallProperties ballProperties)
         {
-            ad = settings ?? new SimulationSettings();
+            environment = settings ?? new SimulationSettings();
             ball = ballProperties ?? BallProperties.CreateForBallType();
         }
 
         /// <summary>The ball being flown.</summary>
-        protected BallProperties D()
+        protected BallProperties Ball()
         {
             return ball;
         }
 
         /// <summary>Air density in kg/m³.</summary>
-        protected double b()
+        protected double AirDensityKilogramsPerCubicMeter()
         {
-            return ad.AirDensity();
+            return environment.AirDensity();
         }
 
         protected abstract double DragCoefficient(double spinFactor, double speed);
