@@ -39,8 +39,8 @@ namespace BallFlight
             // Z forward, X sideways, Y up.
             Vector4 velocity = new Vector4(speed * Math.Cos(elevation) * Math.Sin(azimuth), speed * Math.Sin(elevation), speed * Math.Cos(elevation) * Math.Cos(azimuth));
             Vector4 position = new Vector4(launch.WorldStartXmm / 1000.0, launch.WorldStartYmm / 1000.0, launch.WorldStartZmm / 1000.0);
-            double windDir = environment.be() * Math.PI / 180.0;
-            Vector4 wind = new Vector4(environment.A() * Math.Sin(windDir), 0.0, environment.A() * Math.Cos(windDir));
+            double windDir = environment.WindDirection() * Math.PI / 180.0;
+            Vector4 wind = new Vector4(environment.WindSpeed() * Math.Sin(windDir), 0.0, environment.WindSpeed() * Math.Cos(windDir));
             // Back spin about -X lifts a ball moving along +Z; side spin about Y curves it.
             Vector4 spinAxis = new Vector4(-launch.BackSpinRPM, launch.SideSpinRPM, 0.0);
             double spinRpm = spinAxis.Length();

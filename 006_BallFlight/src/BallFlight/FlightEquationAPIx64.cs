@@ -124,8 +124,8 @@ namespace BallFlight
             double currentHeight = 0.0;
             double previousHeight = 0.0;
             double lastStepTime = 0.0;
-            double windX = this.environment.A() * Math.Cos(this.environment.be() * 3.141592653589793 / 180.0) * 3.2808399;
-            double windZ = this.environment.A() * Math.Sin(this.environment.be() * 3.141592653589793 / 180.0) * 3.2808399;
+            double windX = this.environment.WindSpeed() * Math.Cos(this.environment.WindDirection() * 3.141592653589793 / 180.0) * 3.2808399;
+            double windZ = this.environment.WindSpeed() * Math.Sin(this.environment.WindDirection() * 3.141592653589793 / 180.0) * 3.2808399;
             // surfaceSpeed is the equator speed in ft/s. Example: 0.14 ft diameter at 3000 rpm (50
             // rev/s) gives π·0.14·50, about 22 ft/s.
             double diameterFeet = base.Ball().Diameter / 2.0 * 2.0 * 3.2808399;

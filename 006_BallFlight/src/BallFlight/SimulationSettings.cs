@@ -13,13 +13,13 @@ namespace BallFlight
         public double Humidity_pcnt { get; set; } = 70;
 
         /// <summary>Wind speed in m/s.</summary>
-        public double A()
+        public double WindSpeed()
         {
             return Speed_mps;
         }
 
         /// <summary>Wind direction in degrees.</summary>
-        public double be()
+        public double WindDirection()
         {
             return Direction_degrees;
         }
