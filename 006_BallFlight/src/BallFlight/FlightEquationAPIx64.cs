@@ -414,7 +414,7 @@ namespace BallFlight
             double step = 0.01;
             double impactAngle = 0.0;
             double restitution = 0.0;
-            Vector4 reflected = new Vector4(0.0, -velocity.A(1) * 0.5, 0.0, 0.0);
+            Vector4 reflected = new Vector4(0.0, -velocity.Component(1) * 0.5, 0.0, 0.0);
             Vector4 zero = new Vector4(0.0, 0.0, 0.0, 0.0);
             velocity = reflected + zero;
             if (useImpactAngle)
@@ -422,15 +422,15 @@ namespace BallFlight
                 velocity = reflected + zero;
                 // impactAngle and restitution are linear in impact speed: 26.7° at a tangential 75
                 // and 0.24 at a normal 54.5, shifting by 0.3° and -0.003 per unit.
-                impactAngle = 0.017453292519943295 * (26.7 + 0.3 * (velocity.Length() * Math.Cos(Math.Atan(velocity.A(1) / zero.Length())) - 75.0));
-                restitution = 0.24 - 0.003 * (velocity.Length() * Math.Sin(Math.Atan(velocity.A(1) / zero.Length())) - 54.5);
+                impactAngle = 0.017453292519943295 * (26.7 + 0.3 * (velocity.Length() * Math.Cos(Math.Atan(velocity.Component(1) / zero.Length())) - 75.0));
+                restitution = 0.24 - 0.003 * (velocity.Length() * Math.Sin(Math.Atan(velocity.Component(1) / zero.Length())) - 54.5);
             }
             else
             {
                 impactAngle = 0.3839724354387525;
-                restitution = 0.24 - 0.003 * (velocity.Length() * Math.Sin(Math.Atan(velocity.A(1) / zero.Length())) - 54.5);
+                restitution = 0.24 - 0.003 * (velocity.Length() * Math.Sin(Math.Atan(velocity.Component(1) / zero.Length())) - 54.5);
             }
-            double heading = Math.Atan(velocity.A(2) / velocity.A(0));
+            double heading = Math.Atan(velocity.Component(2) / velocity.Component(0));
             // impactRotation tilts by impactAngle in the forward-up plane, and headingRotation
             // turns about vertical by heading. Velocity goes into that frame through impactInverse
             // and headingInverse, and back through combinedRotation.
@@ -442,17 +442,17 @@ namespace BallFlight
             // The tangential rebound uses 5/7 of the incoming surface-parallel speed and 2/7 of
             // r·ω, the solid-sphere weights that leave the ball rolling without slipping. Normal
             // velocity is reversed and scaled by restitution.
-            Vector4 bouncedVelocity = new Vector4(-0.2857142857142857 * (base.Ball().Diameter / 2.0) * spin.A(2) + 0.7142857142857143 * localVelocity.A(0), -restitution * localVelocity.A(1), 0.0, 0.0);
+            Vector4 bouncedVelocity = new Vector4(-0.2857142857142857 * (base.Ball().Diameter / 2.0) * spin.Component(2) + 0.7142857142857143 * localVelocity.Component(0), -restitution * localVelocity.Component(1), 0.0, 0.0);
             Matrix4 combinedRotation = headingRotation * impactRotation;
             velocity = combinedRotation * bouncedVelocity;
             // After the bounce, spin is set to the rolling value -v/r so it matches the new
             // surface speed.
-            Vector4 localSpin = new Vector4(0.0, 0.0, -velocity.A(0) / (base.Ball().Diameter / 2.0), 0.0);
+            Vector4 localSpin = new Vector4(0.0, 0.0, -velocity.Component(0) / (base.Ball().Diameter / 2.0), 0.0);
             spin = combinedRotation * localSpin;
-            position.A(1, 0.0);
+            position.SetComponent(1, 0.0);
             // Each call makes one bounce, then steps until the ball is below ground, time reaches
             // 20 s, or pointIndex reaches maxPoints.
-            while (position.A(1) >= 0.0 && time < 20.0 && pointIndex < maxPoints)
+            while (position.Component(1) >= 0.0 && time < 20.0 && pointIndex < maxPoints)
             {
                 this.StepGroundPhase(ref time, ref position, ref velocity, ref spin, pointIndex, ref models, ref atmosphere, ref wind, useImpactAngle);
                 time += step;
@@ -470,9 +470,9 @@ namespace BallFlight
         private void StepGroundPhase(ref double time, ref Vector4 position, ref Vector4 velocity, ref Vector4 spin, int index, ref Vector4 models, ref Vector4 atmosphere, ref Vector4 wind, bool useImpactAngle)
         {
             Vector4 gravityVector = new Vector4(0.0, -9.80665, 0.0, 0.0);
-            double humidity = atmosphere.A(0);
-            double pressure = atmosphere.A(1);
-            double temperature = atmosphere.A(2);
+            double humidity = atmosphere.Component(0);
+            double pressure = atmosphere.Component(1);
+            double temperature = atmosphere.Component(2);
             double step = 0.005;
             // Temperature is in °F, since 459.9 is added to reach Rankine. With the values passed
             // (72, 30, 50) the result is about 0.002315 slugs/ft³.
@@ -492,7 +492,7 @@ namespace BallFlight
             double liftFactor = 0.0;
             // Model values other than 2, 4 and 99 leave both coefficients at 0, so only gravity
             // acts.
-            switch ((int)models.A(0))
+            switch ((int)models.Component(0))
             {
                 case 2:
                     {
@@ -528,12 +528,12 @@ namespace BallFlight
             Vector4 displacement = step * velocity;
             Vector4 accelerationTerm = acceleration * 0.5 * Math.Pow(step, 2.0);
             Vector4 positionChange = displacement + accelerationTerm;
-            positionChange.A(2, -positionChange.A(2));
+            positionChange.SetComponent(2, -positionChange.Component(2));
             position = position + positionChange;
             double spinDecay = 0.0;
             // Spin model 1 applies a torque opposing spin and model 2 decays it exponentially. Any
             // other value leaves spin unchanged.
-            switch ((int)models.A(1))
+            switch ((int)models.Component(1))
             {
                 case 1:
                     {
@@ -548,12 +548,12 @@ namespace BallFlight
                     break;
             }
             this.trajectory[index].Time_seconds = time;
-            this.trajectory[index].X_meters = 1.09361 * position.A(0);
-            this.trajectory[index].Y_meters = 1.09361 * position.A(1);
-            this.trajectory[index].Z_meters = 1.09361 * position.A(2);
-            this.trajectory[index].Vx_mps = 0.44704 * velocity.A(0);
-            this.trajectory[index].Vy_mps = 0.44704 * velocity.A(1);
-            this.trajectory[index].Vz_mps = 0.44704 * velocity.A(2);
+            this.trajectory[index].X_meters = 1.09361 * position.Component(0);
+            this.trajectory[index].Y_meters = 1.09361 * position.Component(1);
+            this.trajectory[index].Z_meters = 1.09361 * position.Component(2);
+            this.trajectory[index].Vx_mps = 0.44704 * velocity.Component(0);
+            this.trajectory[index].Vy_mps = 0.44704 * velocity.Component(1);
+            this.trajectory[index].Vz_mps = 0.44704 * velocity.Component(2);
             this.trajectory[index].Index = index;
         }
 

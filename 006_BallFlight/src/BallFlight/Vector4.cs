@@ -181,11 +181,11 @@ namespace BallFlight
             return v * (1.0 / divisor);
         }
         /// <summary>Method form of the indexer, as the flight code calls it.</summary>
-        public double A(int index)
+        public double Component(int index)
         {
             return this[index];
         }
-        public void A(int index, double value)
+        public void SetComponent(int index, double value)
         {
             this[index] = value;
         }
