@@ -26,7 +26,7 @@ namespace BallFlight
 
         private PRIBEVIO.BallLaunch launch;
 
-        private double gravity = 32.174;
+        private double gravity = GravityImperial;
 
         private double MassPounds
         {
@@ -38,9 +38,9 @@ namespace BallFlight
         {
             get
             {
-                double diameterFeet = base.Ball().Diameter * 3.2808399;
+                double diameterFeet = base.Ball().Diameter * FeetPerMeter;
                 // The golf diameter of 0.042672 m is 0.14 ft, giving an area of about 0.0154 ft².
-                return 3.141592653589793 * (diameterFeet * diameterFeet) / 4.0;
+                return Pi * (diameterFeet * diameterFeet) / 4.0;
             }
         }
 
@@ -54,7 +54,7 @@ namespace BallFlight
         {
             // Ideal gas ρ = p/(R·T) with 2116.224 lbf/ft², R 53.34 and 540 °R gives about 0.0735
             // lb/ft³.
-            get { return 2116.224 / (this.gasConstant * this.temperatureRankine); }
+            get { return SeaLevelPressure / (this.gasConstant * this.temperatureRankine); }
         }
 
         /// <summary>
@@ -88,7 +88,7 @@ namespace BallFlight
         {
             // Turns the forward/side pair by angleDeg and leaves up unchanged. The originals are
             // copied because each output needs both inputs. At 90°, forward 1 becomes side 1.
-            double angle = angleDeg * 3.141592653589793 / 180.0;
+            double angle = angleDeg * Pi / 180.0;
             double originalForward = forward;
             double originalUp = up;
             double originalSide = side;
@@ -103,7 +103,7 @@ namespace BallFlight
             total = 0.0;
             // maxPoints is pointCount capped at 2000. The array has pointCount entries and the
             // loop always writes index 1 before testing the cap, so pointCount must be at least 2.
-            int maxPoints = (this.pointCount > 2000) ? 2000 : this.pointCount;
+            int maxPoints = (this.pointCount > MaxTrajectoryPoints) ? MaxTrajectoryPoints : this.pointCount;
             int usedPoints = 0;
             // Spin is held at 1 rpm or more so spinFactor stays positive. DragCoefficient takes
             // Math.Log(spinFactor), and LiftCoefficient multiplies spinFactor by its log, which
@@ -124,23 +124,23 @@ namespace BallFlight
             double currentHeight = 0.0;
             double previousHeight = 0.0;
             double lastStepTime = 0.0;
-            double windX = this.environment.WindSpeed() * Math.Cos(this.environment.WindDirection() * 3.141592653589793 / 180.0) * 3.2808399;
-            double windZ = this.environment.WindSpeed() * Math.Sin(this.environment.WindDirection() * 3.141592653589793 / 180.0) * 3.2808399;
+            double windX = this.environment.WindSpeed() * Math.Cos(this.environment.WindDirection() * Pi / 180.0) * FeetPerMeter;
+            double windZ = this.environment.WindSpeed() * Math.Sin(this.environment.WindDirection() * Pi / 180.0) * FeetPerMeter;
             // surfaceSpeed is the equator speed in ft/s. Example: 0.14 ft diameter at 3000 rpm (50
             // rev/s) gives π·0.14·50, about 22 ft/s.
-            double diameterFeet = base.Ball().Diameter / 2.0 * 2.0 * 3.2808399;
+            double diameterFeet = base.Ball().Diameter / 2.0 * 2.0 * FeetPerMeter;
             double revolutionsPerSecond = spinRpm / 60.0;
-            double surfaceSpeed = 3.141592653589793 * diameterFeet * revolutionsPerSecond;
-            double spinAxisSin = Math.Sin(spinAxisDeg * 3.141592653589793 / 180.0);
-            double spinAxisCos = Math.Cos(spinAxisDeg * 3.141592653589793 / 180.0);
+            double surfaceSpeed = Pi * diameterFeet * revolutionsPerSecond;
+            double spinAxisSin = Math.Sin(spinAxisDeg * Pi / 180.0);
+            double spinAxisCos = Math.Cos(spinAxisDeg * Pi / 180.0);
             // 88 ft/s equals 60 mph, so 100 mph is 146.67 ft/s.
             double speedFeetPerSecond = ballSpeedMph * 88.0 / 60.0;
-            state[1] = speedFeetPerSecond * Math.Cos(launchAngleDeg * 3.141592653589793 / 180.0);
-            state[2] = speedFeetPerSecond * Math.Sin(launchAngleDeg * 3.141592653589793 / 180.0);
+            state[1] = speedFeetPerSecond * Math.Cos(launchAngleDeg * Pi / 180.0);
+            state[2] = speedFeetPerSecond * Math.Sin(launchAngleDeg * Pi / 180.0);
             state[3] = 0.0;
-            double startXFeet = startX * 3.2808399;
-            double startYFeet = startY * 3.2808399;
-            double startZFeet = startZ * 3.2808399;
+            double startXFeet = startX * FeetPerMeter;
+            double startYFeet = startY * FeetPerMeter;
+            double startZFeet = startZ * FeetPerMeter;
             // Forward position comes from startZ and side from startX, matching the output fields
             // where Z_meters is forward and X_meters is sideways.
             state[4] = startZFeet;
@@ -155,16 +155,16 @@ namespace BallFlight
 
             this.currentIndex = 0;
             this.trajectory[this.currentIndex].Time_seconds = elapsedTime;
-            this.trajectory[this.currentIndex].X_meters = 0.304799999536704 * state[6];
-            this.trajectory[this.currentIndex].Y_meters = 0.304799999536704 * state[5];
-            this.trajectory[this.currentIndex].Z_meters = 0.304799999536704 * state[4];
+            this.trajectory[this.currentIndex].X_meters = MetersPerFoot * state[6];
+            this.trajectory[this.currentIndex].Y_meters = MetersPerFoot * state[5];
+            this.trajectory[this.currentIndex].Z_meters = MetersPerFoot * state[4];
             double velocitySide = state[3];
             double velocityUp = state[2];
             double velocityForward = state[1];
             this.RotateAboutVertical(azimuthDeg, ref velocityForward, ref velocityUp, ref velocitySide);
-            this.trajectory[this.currentIndex].Vx_mps = velocitySide * 0.304799999536704;
-            this.trajectory[this.currentIndex].Vy_mps = velocityUp * 0.304799999536704;
-            this.trajectory[this.currentIndex].Vz_mps = velocityForward * 0.304799999536704;
+            this.trajectory[this.currentIndex].Vx_mps = velocitySide * MetersPerFoot;
+            this.trajectory[this.currentIndex].Vy_mps = velocityUp * MetersPerFoot;
+            this.trajectory[this.currentIndex].Vz_mps = velocityForward * MetersPerFoot;
             // Spin is stored as whole rpm, and the fraction is dropped.
             this.trajectory[this.currentIndex].Spin_revminute = (ushort)currentSpin;
             this.trajectory[this.currentIndex].Index = this.currentIndex;
@@ -176,7 +176,7 @@ namespace BallFlight
             {
                 // Time is index × 0.01 rather than a running sum, so it does not drift: sample 150
                 // is exactly 1.5 s.
-                elapsedTime = (double)this.currentIndex * 0.01;
+                elapsedTime = (double)this.currentIndex * TimeStep;
                 // The previous and current time and height keep the last samples for the quadratic
                 // landing fit after the loop.
                 previousTime = currentTime;
@@ -190,7 +190,7 @@ namespace BallFlight
                     // step from here.
                     previousState[i] = state[i];
                 }
-                this.RungeKuttaStep(this.CrossSectionArea, airDensity, surfaceSpeed, base.Ball().ScaleHeight, this.MassPounds, spinAxisSin, spinAxisCos, windX, windZ, 0.01, elapsedTime, ref state);
+                this.RungeKuttaStep(this.CrossSectionArea, airDensity, surfaceSpeed, base.Ball().ScaleHeight, this.MassPounds, spinAxisSin, spinAxisCos, windX, windZ, TimeStep, elapsedTime, ref state);
                 currentSpin = spinRpm * Math.Exp(-2.0 * Math.Pow(10.0, -5.0) * state[7] / (base.Ball().Diameter / 2.0));
                 double offsetForward = state[4] - startZFeet;
                 double offsetUp = state[5] - startYFeet;
@@ -202,16 +202,16 @@ namespace BallFlight
                 offsetUp += startYFeet;
                 offsetSide += startXFeet;
                 this.trajectory[this.currentIndex].Time_seconds = elapsedTime;
-                this.trajectory[this.currentIndex].X_meters = 0.304799999536704 * offsetSide;
-                this.trajectory[this.currentIndex].Y_meters = 0.304799999536704 * offsetUp;
-                this.trajectory[this.currentIndex].Z_meters = 0.304799999536704 * offsetForward;
+                this.trajectory[this.currentIndex].X_meters = MetersPerFoot * offsetSide;
+                this.trajectory[this.currentIndex].Y_meters = MetersPerFoot * offsetUp;
+                this.trajectory[this.currentIndex].Z_meters = MetersPerFoot * offsetForward;
                 velocitySide = state[3];
                 velocityUp = state[2];
                 velocityForward = state[1];
                 this.RotateAboutVertical(azimuthDeg, ref velocityForward, ref velocityUp, ref velocitySide);
-                this.trajectory[this.currentIndex].Vx_mps = velocitySide * 0.304799999536704;
-                this.trajectory[this.currentIndex].Vy_mps = velocityUp * 0.304799999536704;
-                this.trajectory[this.currentIndex].Vz_mps = velocityForward * 0.304799999536704;
+                this.trajectory[this.currentIndex].Vx_mps = velocitySide * MetersPerFoot;
+                this.trajectory[this.currentIndex].Vy_mps = velocityUp * MetersPerFoot;
+                this.trajectory[this.currentIndex].Vz_mps = velocityForward * MetersPerFoot;
                 this.trajectory[this.currentIndex].Index = this.currentIndex;
                 // The apex is where vertical velocity turns from 0 or more to 0 or less. apex is
                 // overwritten each time this holds, and this call leaves it unchanged when
@@ -274,20 +274,20 @@ namespace BallFlight
                 double landingSide = state[6];
                 this.RotateAboutVertical(azimuthDeg, ref landingForward, ref landingUp, ref landingSide);
                 this.trajectory[this.currentIndex].Time_seconds = elapsedTime;
-                this.trajectory[this.currentIndex].X_meters = 0.304799999536704 * landingSide;
-                this.trajectory[this.currentIndex].Y_meters = 0.304799999536704 * landingUp;
-                this.trajectory[this.currentIndex].Z_meters = 0.304799999536704 * landingForward;
+                this.trajectory[this.currentIndex].X_meters = MetersPerFoot * landingSide;
+                this.trajectory[this.currentIndex].Y_meters = MetersPerFoot * landingUp;
+                this.trajectory[this.currentIndex].Z_meters = MetersPerFoot * landingForward;
                 this.trajectory[this.currentIndex].Spin_revminute = (ushort)landingSpin;
-                this.trajectory[this.currentIndex].Vx_mps = state[3] * 0.304799999536704;
-                this.trajectory[this.currentIndex].Vy_mps = state[2] * 0.304799999536704;
-                this.trajectory[this.currentIndex].Vz_mps = state[1] * 0.304799999536704;
+                this.trajectory[this.currentIndex].Vx_mps = state[3] * MetersPerFoot;
+                this.trajectory[this.currentIndex].Vy_mps = state[2] * MetersPerFoot;
+                this.trajectory[this.currentIndex].Vz_mps = state[1] * MetersPerFoot;
                 this.trajectory[this.currentIndex].Index = this.currentIndex;
                 this.currentIndex++;
                 // After the roll branch, carry is the forward position at landing alone.
-                carry = 0.304799999536704 * state[4];
-                Vector4 position = new Vector4(state[4], state[5], state[6], 0.0) * 0.304799999536704;
+                carry = MetersPerFoot * state[4];
+                Vector4 position = new Vector4(state[4], state[5], state[6], 0.0) * MetersPerFoot;
                 Vector4 velocity = new Vector4(state[1], state[2], state[3], 0.0) * 0.44704;
-                Vector4 spin = new Vector4(0.0, 0.0, landingSpin, 0.0) * 0.10471975511965977;
+                Vector4 spin = new Vector4(0.0, 0.0, landingSpin, 0.0) * RadiansPerSecondPerRpm;
                 // models selects drag/lift model 99 and spin model 1 in StepGroundPhase.
                 // atmosphere holds humidity, pressure and temperature in the order StepGroundPhase
                 // reads them.
@@ -397,9 +397,9 @@ namespace BallFlight
             // axialForce acts against the relative velocity. crossForce acts perpendicular to it,
             // in a direction set by spinAxisSin and spinAxisCos.
             derivatives[1] = forceScale * (-axialForce * relativeVx + crossForce * (relativeVz * spinAxisSin - vy * spinAxisCos));
-            // Vertical gravity uses the literal 32.174, so changing the gravity field affects
-            // forceScale only.
-            derivatives[2] = -32.174 - forceScale * (axialForce * vy - crossForce * relativeVx * spinAxisCos);
+            // Vertical gravity uses the constant GravityImperial, so changing the gravity field
+            // affects forceScale only.
+            derivatives[2] = -GravityImperial - forceScale * (axialForce * vy - crossForce * relativeVx * spinAxisCos);
             derivatives[3] = forceScale * (-axialForce * relativeVz - crossForce * relativeVx * spinAxisSin);
             derivatives[4] = state[1];
             derivatives[5] = state[2];
@@ -422,7 +422,7 @@ namespace BallFlight
                 velocity = reflected + zero;
                 // impactAngle and restitution are linear in impact speed: 26.7° at a tangential 75
                 // and 0.24 at a normal 54.5, shifting by 0.3° and -0.003 per unit.
-                impactAngle = 0.017453292519943295 * (26.7 + 0.3 * (velocity.Length() * Math.Cos(Math.Atan(velocity.Component(1) / zero.Length())) - 75.0));
+                impactAngle = RadiansPerDegree * (26.7 + 0.3 * (velocity.Length() * Math.Cos(Math.Atan(velocity.Component(1) / zero.Length())) - 75.0));
                 restitution = 0.24 - 0.003 * (velocity.Length() * Math.Sin(Math.Atan(velocity.Component(1) / zero.Length())) - 54.5);
             }
             else
@@ -469,7 +469,7 @@ namespace BallFlight
 
         private void StepGroundPhase(ref double time, ref Vector4 position, ref Vector4 velocity, ref Vector4 spin, int index, ref Vector4 models, ref Vector4 atmosphere, ref Vector4 wind, bool useImpactAngle)
         {
-            Vector4 gravityVector = new Vector4(0.0, -9.80665, 0.0, 0.0);
+            Vector4 gravityVector = new Vector4(0.0, -GravityMetric, 0.0, 0.0);
             double humidity = atmosphere.Component(0);
             double pressure = atmosphere.Component(1);
             double temperature = atmosphere.Component(2);
@@ -500,7 +500,7 @@ namespace BallFlight
                         dragSpinFactor = 0.18;
                         dragWaveAmplitude = 0.06;
                         liftFactor = 0.54;
-                        dragCoefficient = dragBase + dragSpinFactor * spinRatio + dragWaveAmplitude * Math.Sin(3.141592653589793 * (reynolds - 90000.0) / 200000.0);
+                        dragCoefficient = dragBase + dragSpinFactor * spinRatio + dragWaveAmplitude * Math.Sin(Pi * (reynolds - 90000.0) / 200000.0);
                         liftCoefficient = liftFactor * Math.Pow(spinRatio, 0.4);
                         break;
                     }
@@ -517,8 +517,8 @@ namespace BallFlight
             Vector4 spinDirection = spin.Normalized();
             Vector4 liftDirection = spinDirection.Cross(velocityDirection);
             double speedSquared = relativeVelocity.Dot(relativeVelocity);
-            Vector4 liftForce = liftDirection * liftCoefficient * 0.5 * density * speedSquared * 3.141592653589793 * Math.Pow(base.Ball().Diameter / 2.0, 2.0);
-            Vector4 dragForce = velocityDirection * -1.0 * dragCoefficient * 0.5 * density * speedSquared * 3.141592653589793 * Math.Pow(base.Ball().Diameter / 2.0, 2.0);
+            Vector4 liftForce = liftDirection * liftCoefficient * 0.5 * density * speedSquared * Pi * Math.Pow(base.Ball().Diameter / 2.0, 2.0);
+            Vector4 dragForce = velocityDirection * -1.0 * dragCoefficient * 0.5 * density * speedSquared * Pi * Math.Pow(base.Ball().Diameter / 2.0, 2.0);
             Vector4 liftAcceleration = liftForce / base.Ball().Mass;
             Vector4 dragAcceleration = dragForce / base.Ball().Mass + gravityVector;
             Vector4 acceleration = liftAcceleration + dragAcceleration;
@@ -538,7 +538,7 @@ namespace BallFlight
                 case 1:
                     {
                         Vector4 currentRelativeVelocity = velocity + wind;
-                        double spinTorque = -0.0125 * spinRatio * 0.5 * density * currentRelativeVelocity.Dot(currentRelativeVelocity) * 3.141592653589793 * Math.Pow(base.Ball().Diameter / 2.0, 2.0) * 2.0 * (base.Ball().Diameter / 2.0) / this.MomentOfInertia;
+                        double spinTorque = -0.0125 * spinRatio * 0.5 * density * currentRelativeVelocity.Dot(currentRelativeVelocity) * Pi * Math.Pow(base.Ball().Diameter / 2.0, 2.0) * 2.0 * (base.Ball().Diameter / 2.0) / this.MomentOfInertia;
                         spin += spinTorque * step * spinDirection;
                         break;
                     }
@@ -561,7 +561,7 @@ namespace BallFlight
         {
             // Density is in lb/ft³, and dividing by g gives slugs/ft³, so the result is in
             // lbf/ft². Example: 0.0765 lb/ft³ at 146.67 ft/s gives about 25.6.
-            return 0.5 * airDensity * speed * speed / 32.174;
+            return 0.5 * airDensity * speed * speed / GravityImperial;
         }
 
         private double SpinFactor(double time, double surfaceSpeed, double speed)
@@ -574,7 +574,7 @@ namespace BallFlight
             // The Reynolds number uses diameter in feet and kinematicViscosity in ft²/s, scaled by
             // 1e-5 before the log. Example: golf at 146.67 ft/s gives about 131,600, scaled to
             // 1.316, log squared about 0.075.
-            double reynoldsLogSquared = Math.Pow(Math.Log(base.Ball().Diameter / 2.0 * 2.0 * 3.2808399 * speed / this.kinematicViscosity * Math.Pow(10.0, -5.0)), 2.0);
+            double reynoldsLogSquared = Math.Pow(Math.Log(base.Ball().Diameter / 2.0 * 2.0 * FeetPerMeter * speed / this.kinematicViscosity * Math.Pow(10.0, -5.0)), 2.0);
             return (base.Ball().DragBase - base.Ball().DragSlope * reynoldsLogSquared + base.Ball().DragPowerCoefficient * Math.Pow(spinFactor, base.Ball().DragPowerExponent) + base.Ball().DragLogCoefficient * Math.Log(spinFactor)) * base.Ball().DragScale;
         }
 
@@ -592,11 +592,11 @@ namespace BallFlight
             double totalSpin = Math.Sqrt(Math.Pow((double)this.launch.BackSpinRPM, 2.0) + Math.Pow((double)this.launch.SideSpinRPM, 2.0));
             // Back and side spin combine into a magnitude and a signed axis tilt. Example: 3000
             // back and 400 side give about 3027 rpm at -7.6°.
-            double spinAxis = -Math.Atan2((double)this.launch.SideSpinRPM, (double)this.launch.BackSpinRPM) * 57.29577951308232;
+            double spinAxis = -Math.Atan2((double)this.launch.SideSpinRPM, (double)this.launch.BackSpinRPM) * DegreesPerRadian;
             double total = 0.0;
             double carry = 0.0;
             // Starts at the origin without roll, so only the flight loop runs.
-            this.ComputeFlight(0.0, 0.0, 0.0, (double)this.launch.BallSpeedMPH, (double)this.launch.LaunchAngleDeg, (double)this.launch.AzimuthDeg, totalSpin, spinAxis, false, ref carry, ref total);
+            this.ComputeFlight(StartX, StartY, StartZ, (double)this.launch.BallSpeedMPH, (double)this.launch.LaunchAngleDeg, (double)this.launch.AzimuthDeg, totalSpin, spinAxis, false, ref carry, ref total);
         }
 
         /// <summary>
