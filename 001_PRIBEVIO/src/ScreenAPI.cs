@@ -51,9 +51,9 @@ namespace PRIBEVIO
 
         #region Unit Conversions
 
-        private const double kMPHperMPS = 0.44704;
+        private const double kMPSperMPH = 0.44704;
         private const double kGravityMPS2 = 9.80665;
-        private const double kDegreesPerRadian = 3.14159 / 180.0;
+        private const double kRadiansPerDegree = 3.14159 / 180.0;
 
         #endregion
         #region Initialize/Teardown Methods
@@ -372,15 +372,15 @@ namespace PRIBEVIO
             Vector ballVector = new Vector(ballStartPosition[0], ballStartPosition[1], ballStartPosition[2]);
 
             // Example: 100 mph × 0.44704 = 44.704 m/s.
-            double ballSpeedMPS = launch.BallSpeedMPH * kMPHperMPS;
+            double ballSpeedMPS = launch.BallSpeedMPH * kMPSperMPH;
 
             // put them into an actual vector
             double launchAngleDeg;
             double azimuthDeg;
             ScreenSpaceLaunchAngle(model, rightHanded, launch, out launchAngleDeg, out azimuthDeg);
 
-            double motionBasisElevationRad = launchAngleDeg * kDegreesPerRadian;
-            double motionBasisAzimuthRad = azimuthDeg * kDegreesPerRadian;
+            double motionBasisElevationRad = launchAngleDeg * kRadiansPerDegree;
+            double motionBasisAzimuthRad = azimuthDeg * kRadiansPerDegree;
     
             // velocity
             Vector ballVelocityVec;
@@ -402,7 +402,7 @@ namespace PRIBEVIO
             double xzLength = Math.Sqrt(finalv.X * finalv.X + finalv.Z * finalv.Z);
             // Elevation at the screen is the angle of the final velocity above the horizontal XZ
             // plane, turned back into degrees.
-            double zeroDragElevationAtScreen = Math.Atan2(finalv.Y, xzLength) / kDegreesPerRadian;
+            double zeroDragElevationAtScreen = Math.Atan2(finalv.Y, xzLength) / kRadiansPerDegree;
 
             // fill in finalized impact data
             ImpactData datatoSend = new ImpactData()
