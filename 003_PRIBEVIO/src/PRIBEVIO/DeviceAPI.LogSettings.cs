@@ -610,7 +610,7 @@ namespace PRIBEVIO
                 WriteLog( string.Format( StringTable.GetString610(), value ), false, false, false, false, false );
                 DateLineLogMax = value;
                 dateEveryLine = DateLineLogMax == 1;
-                MultipleThreadSyncCount = DateLineLogMax;
+                stampsSinceDateLine = DateLineLogMax;
             }
         }
 
@@ -766,11 +766,11 @@ namespace PRIBEVIO
 
         private static uint DateLineLogMax = 50;
 
-        private static bool MultipleThreadSync = true;
+        private static bool firstTimeStamp = true;
 
         private static bool dateEveryLine = false;
 
-        private static uint MultipleThreadSyncCount = 0;
+        private static uint stampsSinceDateLine = 0;
 
         private static ulong calc2 = 17;
 

@@ -16,7 +16,7 @@ namespace PRIBEVIO
             DateTime local = DateTime.Now;
             string ts = string.Empty;
 
-            if ( MultipleThreadSync )
+            if ( firstTimeStamp )
             {
                 newline = true;
                 date = true;
@@ -28,14 +28,14 @@ namespace PRIBEVIO
                 ts += StringTable.GetString611();
             }
 
-            MultipleThreadSyncCount += 1;
-            if ( DateLineLogMax > 0 && MultipleThreadSyncCount >= DateLineLogMax )
+            stampsSinceDateLine += 1;
+            if ( DateLineLogMax > 0 && stampsSinceDateLine >= DateLineLogMax )
             {
                 date = true;
             }
             if ( date )
             {
-                MultipleThreadSyncCount = 0;
+                stampsSinceDateLine = 0;
             }
 
             string format;
@@ -81,9 +81,9 @@ namespace PRIBEVIO
             string str = local.ToString( format );
             ts += str;
 
-            if ( MultipleThreadSync )
+            if ( firstTimeStamp )
             {
-                MultipleThreadSync = false;
+                firstTimeStamp = false;
                 ts += StringTable.GetString618() + str;
             }
 
