@@ -40,7 +40,7 @@ namespace PRIBEVIO
 		}
 
 		/// <summary>handles data from devices</summary>
-		internal void HandleMessage(Message msg, bool logIt)
+		internal void HandleMessage(Message msg, bool encrypted)
 		{
 			var type = msg.TypeFromHeader();
 			OfferRawResponse(msg);
@@ -48,12 +48,12 @@ namespace PRIBEVIO
 			// PingResponse and StatusChangedMessage are frequent, so each is logged only when its
 			// own DeviceAPI flag is on. Every other type is always logged. The status case also
 			// reuses this value, so it logs a GetStatusResponse every time.
-			bool logIt2 = ((type != Messages.PingResponse || DeviceAPI.logDeviceDetails) &&
+			bool logIt = ((type != Messages.PingResponse || DeviceAPI.logDeviceDetails) &&
 						(type != Messages.StatusChangedMessage || DeviceAPI.logAssemblies));
 
 			messageSeen = true;
 
-			if (logIt2)
+			if (logIt)
 			{
 				DeviceAPI.WriteLog("DataReceivedCallback: " + msg.ToString() + "\n" + ToString(false), false, false, false, false, false);
 			}
@@ -372,7 +372,7 @@ namespace PRIBEVIO
 
 						bool statusChanged = (rightHanded != oldHanded) || (ballAndClubMode != oldClubMode);
 
-						if (logIt2 || statusChanged)
+						if (logIt || statusChanged)
 						{
 							DeviceAPI.WriteLog(String.Format("{0}:{1}", type, statusData), false, false, false, false, false);
 						}
@@ -708,7 +708,7 @@ namespace PRIBEVIO
 
 			// A message that passed the logging filter is logged a second time after handling, so
 			// the device state after the update can be seen next to the state before it.
-			if (logIt2)
+			if (logIt)
 			{
 				DeviceAPI.WriteLog("DataReceivedCallback: " + msg.ToString() + "\n" + ToString(false), false, false, false, false, false);
 			}
