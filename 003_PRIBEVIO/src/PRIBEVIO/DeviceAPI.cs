@@ -91,7 +91,7 @@ namespace PRIBEVIO
                 info += string.Format( StringTable.GetString477(), e );
             }
 
-            AppDomainSetup info1 = null;
+            AppDomainSetup setupInformation = null;
             try
             {
                 if ( appDomain == null )
@@ -100,7 +100,7 @@ namespace PRIBEVIO
                 }
                 else
                 {
-                    info1 = appDomain.SetupInformation;
+                    setupInformation = appDomain.SetupInformation;
                 }
             }
             catch ( Exception e )
@@ -111,14 +111,14 @@ namespace PRIBEVIO
             string tfn = StringTable.GetString57();
             try
             {
-                if ( info1 == null )
+                if ( setupInformation == null )
                 {
                     info += StringTable.GetString480();
                 }
                 else
                 {
-                    tfn = info1.TargetFrameworkName;
-                    info += StringTable.GetString481() + info1.ToString();
+                    tfn = setupInformation.TargetFrameworkName;
+                    info += StringTable.GetString481() + setupInformation.ToString();
                 }
             }
             catch ( Exception e )
