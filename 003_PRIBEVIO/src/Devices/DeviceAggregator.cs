@@ -62,7 +62,7 @@ namespace Devices
             stopwatch.Start();
 
             List<Device> devicesResult = new List<Device>();
-            bool scan_try = false;
+            bool locked = false;
 
             // Each call advances last_ts, so the braced part is the time since the previous call.
             // For example, at 1.5 s after a lap at 0.4 s it gives "[ 1秒500毫秒 ] - { 1秒100毫秒 }". The
@@ -79,11 +79,11 @@ namespace Devices
                 PRIBEVIO.DeviceAPI.WriteLog(string.Format("<Message><Result>{0}</Result><TimerInfo>开始执行【即插即用设备检测】方法，超时时间为：{0}。</TimerInfo></Message>", ms), false, false, true, false, false);
 
                 // The scan only runs if writeSemaphore is acquired within 20 seconds. On timeout
-                // scan_try stays false, the finally block skips Release, and an empty list is
+                // locked stays false, the finally block skips Release, and an empty list is
                 // returned.
-                scan_try = await PRIBEVIO.DeviceAPI.writeSemaphore.WaitAsync(20000).ConfigureAwait(false);
+                locked = await PRIBEVIO.DeviceAPI.writeSemaphore.WaitAsync(20000).ConfigureAwait(false);
 
-                if (scan_try)
+                if (locked)
                 {
                     PRIBEVIO.DeviceAPI.WriteLog("<Message><Result>设备扫描开始...</Result>" + StopWatchInfo(), false, false, false, false, false);
 
@@ -115,10 +115,10 @@ namespace Devices
 
                     // Throws if any source fails; the catch then returns whatever devicesResult
                     // held at that moment.
-                    var count_check = await Task.WhenAll(source_polling).ConfigureAwait(false);
-                    foreach (var c in count_check)
+                    var sourceResults = await Task.WhenAll(source_polling).ConfigureAwait(false);
+                    foreach (var sourceDevices in sourceResults)
                     {
-                        devices.AddRange(c);
+                        devices.AddRange(sourceDevices);
                     }
 
                     PRIBEVIO.DeviceAPI.WriteLog("<Message><Result>远程连接设备检测结束。</Result>" + StopWatchInfo(), false, false, false, false, false);
@@ -148,7 +148,7 @@ namespace Devices
             }
             catch (Exception ex)
             {
-                PRIBEVIO.DeviceAPI.WriteLog(string.Format("<Message><Result>捕获设备时出现错误：{0} 。</Result></Message>", scan_try, ex), false, false, false, false, false);
+                PRIBEVIO.DeviceAPI.WriteLog(string.Format("<Message><Result>捕获设备时出现错误：{0} 。</Result></Message>", locked, ex), false, false, false, false, false);
                 return devicesResult;
             }
             finally
@@ -156,9 +156,9 @@ namespace Devices
                 stopwatch.Stop();
                 // Release only when this call acquired the semaphore. Releasing after a failed
                 // wait would raise the count above what callers took.
-                if (scan_try)
+                if (locked)
                 {
-                    PRIBEVIO.DeviceAPI.WriteLog(string.Format(StringTable.GetString939(), scan_try, StopWatchInfo()), false, false, false, false, false);
+                    PRIBEVIO.DeviceAPI.WriteLog(string.Format(StringTable.GetString939(), locked, StopWatchInfo()), false, false, false, false, false);
                     PRIBEVIO.DeviceAPI.writeSemaphore.Release();
                 }
                 else
