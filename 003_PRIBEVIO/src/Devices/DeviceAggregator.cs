@@ -20,7 +20,7 @@ namespace Devices
         /// Set by StartRefresh before the background scan starts and cleared after its results are
         /// appended; while true, ReportDevices returns an empty list.
         /// </summary>
-        private volatile bool catch_scanning_try = false;
+        private volatile bool isScanning = false;
         private IDevicesSource[] deviceSources;
 
         /// <summary>
@@ -176,12 +176,12 @@ namespace Devices
         {
             // The check and the set below are not one atomic step, so two callers at once can both
             // start a scan.
-            if (catch_scanning_try)
+            if (isScanning)
             {
                 return;
             }
 
-            catch_scanning_try = true;
+            isScanning = true;
 
             PRIBEVIO.DeviceAPI.WriteLog(StringTable.GetString650(), false, false, false, false, false);
 
@@ -192,7 +192,7 @@ namespace Devices
             {
                 // ScanAsync itself prunes and extends scan_result with the devices it finds.
                 await ScanAsync(ms).ConfigureAwait(false);
-                catch_scanning_try = false;
+                isScanning = false;
             })).Start();
         }
 
@@ -202,7 +202,7 @@ namespace Devices
         /// <returns>设备列表</returns>
         public List<Device> ReportDevices()
         {
-            if (catch_scanning_try)
+            if (isScanning)
             {
                 return new List<Device>();
             }
