@@ -184,9 +184,9 @@ namespace PRIBEVIO
 				case Messages.GetAltimeterResponse:
 					{
 						GetAltimeterResponse2 alt = new GetAltimeterResponse2(msg.Data());
-						altimeterData2 = alt.ReadAltimeterData();
+						receivedAltimeterData = alt.ReadAltimeterData();
 
-						DeviceAPI.WriteLog("GetAltimeterResponse: " + altimeterData2.ToString(), false, false, false, false, false);
+						DeviceAPI.WriteLog("GetAltimeterResponse: " + receivedAltimeterData.ToString(), false, false, false, false, false);
 						ackReceived = true;
 
 						this.EmitActionResult(type,alt); // emit this result to any listeners

@@ -577,7 +577,7 @@ namespace PRIBEVIO
 
         #region ALTIMETER_DATA 
         private AltimeterData altimeterData;
-        private AltimeterData altimeterData2 = new AltimeterData();
+        private AltimeterData receivedAltimeterData = new AltimeterData();
         #endregion ALTIMETER_DATA
 
         #region HIT_DATA 
