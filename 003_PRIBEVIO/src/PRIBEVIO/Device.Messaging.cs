@@ -167,7 +167,7 @@ namespace PRIBEVIO
             }
         }
 
-        private static string SleepMode_B(SleepMode mode)
+        private static string SleepModeName(SleepMode mode)
         {
             return mode.ToString();
         }

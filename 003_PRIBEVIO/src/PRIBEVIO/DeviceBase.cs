@@ -31,7 +31,7 @@ namespace PRIBEVIO
                     isInitialized = true;
                     try
                     {
-                        Logger.logr.Append(Localization.t.r().am() + ToString(false) + Localization.t.R().am() + SleepMode_B(mode) + Localization.t.s().am());
+                        Logger.logr.Append(Localization.t.r().am() + ToString(false) + Localization.t.R().am() + SleepModeName(mode) + Localization.t.s().am());
                         var message = new DeviceMessages.SetSleepModeCommand(0, (byte)mode);
                         var msgtosend = EncryptMessage(message);
                         var resp = SendAndGetResponse(msgtosend, Messages.SetSleepModeResponse, waitEvent);
