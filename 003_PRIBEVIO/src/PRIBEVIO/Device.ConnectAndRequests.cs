@@ -246,8 +246,8 @@ namespace PRIBEVIO
 			// before, so a reconnect does not start a second loop.
 			if (!this.isInitialized)
 			{
-				var connectionLoopThread = new Thread(this.RunConnectionLoop);
-				connectionLoopThread.Start();
+				var deviceClosingTask = new Thread(this.RunConnectionLoop);
+				deviceClosingTask.Start();
 			}
 			time = GetDeviceTime();
 			DeviceAPI.WriteLog(string.Format(StringTable.GetString305(), ToString(true), time), false, false, true, false, false);
@@ -452,8 +452,8 @@ namespace PRIBEVIO
 
 			if (!this.isInitialized)
 			{
-				var connectionLoopThread = new Thread(this.RunConnectionLoop);
-				connectionLoopThread.Start();
+				var deviceClosingTask = new Thread(this.RunConnectionLoop);
+				deviceClosingTask.Start();
 			}
 
 			var time = await GetDeviceTimeAsync();
