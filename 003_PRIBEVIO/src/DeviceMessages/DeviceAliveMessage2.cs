@@ -78,38 +78,38 @@ namespace DeviceMessages
         public DeviceInfo ReadDeviceInfo()
         {
             DeviceInfo deviceInfo = new DeviceInfo();
-            byte[] s = new byte[20];
-            Buffer.BlockCopy(buffer, 6, s, 0, 20);
-            deviceInfo.Name = Encoding.UTF8.GetString(s).Replace(StringTable.GetString976(), string.Empty);
-            byte[] d = new byte[8];
-            Buffer.BlockCopy(buffer, 26, d, 0, 8);
-            deviceInfo.Serial = Encoding.UTF8.GetString(d).Replace(StringTable.GetString976(), string.Empty);
-            byte[] m = new byte[8];
-            Buffer.BlockCopy(buffer, 34, m, 0, 8);
-            deviceInfo.Model = Encoding.UTF8.GetString(m).Replace(StringTable.GetString976(), string.Empty);
-            byte[] t = new byte[9];
-            Buffer.BlockCopy(buffer, 42, t, 0, 9);
-            deviceInfo.Date = Encoding.UTF8.GetString(t).Replace(StringTable.GetString976(), string.Empty);
-            byte[] a = new byte[4];
-            Buffer.BlockCopy(buffer, 51, a, 0, 4);
+            byte[] nameBytes = new byte[20];
+            Buffer.BlockCopy(buffer, 6, nameBytes, 0, 20);
+            deviceInfo.Name = Encoding.UTF8.GetString(nameBytes).Replace(StringTable.GetString976(), string.Empty);
+            byte[] serialBytes = new byte[8];
+            Buffer.BlockCopy(buffer, 26, serialBytes, 0, 8);
+            deviceInfo.Serial = Encoding.UTF8.GetString(serialBytes).Replace(StringTable.GetString976(), string.Empty);
+            byte[] modelBytes = new byte[8];
+            Buffer.BlockCopy(buffer, 34, modelBytes, 0, 8);
+            deviceInfo.Model = Encoding.UTF8.GetString(modelBytes).Replace(StringTable.GetString976(), string.Empty);
+            byte[] dateBytes = new byte[9];
+            Buffer.BlockCopy(buffer, 42, dateBytes, 0, 9);
+            deviceInfo.Date = Encoding.UTF8.GetString(dateBytes).Replace(StringTable.GetString976(), string.Empty);
+            byte[] hardwareBytes = new byte[4];
+            Buffer.BlockCopy(buffer, 51, hardwareBytes, 0, 4);
             // The hardware bytes are text only if the first byte is printable and the rest are
             // printable or zero. Otherwise the first byte is taken as a system state code.
-            bool printable = IsPrintable(a[0]) && IsPrintableOrZero(a[1]) && IsPrintableOrZero(a[2]) && IsPrintableOrZero(a[3]);
+            bool printable = IsPrintable(hardwareBytes[0]) && IsPrintableOrZero(hardwareBytes[1]) && IsPrintableOrZero(hardwareBytes[2]) && IsPrintableOrZero(hardwareBytes[3]);
             deviceInfo.Hardware = string.Empty;
             deviceInfo.SystemState = DeviceInfo.SystemStates.SystemNa;
             if (printable)
             {
-                deviceInfo.Hardware = Encoding.UTF8.GetString(a).Replace(StringTable.GetString976(), string.Empty);
+                deviceInfo.Hardware = Encoding.UTF8.GetString(hardwareBytes).Replace(StringTable.GetString976(), string.Empty);
             }
             else
             {
-                deviceInfo.SystemState = (DeviceInfo.SystemStates)(a[0]);
+                deviceInfo.SystemState = (DeviceInfo.SystemStates)(hardwareBytes[0]);
             }
-            ConnectionType p = (ConnectionType)(buffer[55]);
+            ConnectionType connectionType = (ConnectionType)(buffer[55]);
             // Connection type values 5 and above are mapped to ConnectionUndefined.
-            if ((byte)p < 5)
+            if ((byte)connectionType < 5)
             {
-                deviceInfo.ConnectionType = p;
+                deviceInfo.ConnectionType = connectionType;
             }
             else
             {
@@ -133,9 +133,9 @@ namespace DeviceMessages
             {
                 if (bytesAvail >= 115)
                 {
-                    byte[] v = new byte[32];
-                    Buffer.BlockCopy(buffer, 89, v, 0, 32);
-                    deviceInfo.ModelVariant = Encoding.UTF8.GetString(v).Replace(StringTable.GetString976(), string.Empty);
+                    byte[] variantBytes = new byte[32];
+                    Buffer.BlockCopy(buffer, 89, variantBytes, 0, 32);
+                    deviceInfo.ModelVariant = Encoding.UTF8.GetString(variantBytes).Replace(StringTable.GetString976(), string.Empty);
                     // For this model the variant is always cleared to GetString57, whatever the
                     // bytes hold.
                     if (deviceInfo.Model == StringTable.GetString189())
