@@ -19,34 +19,34 @@ namespace DeviceMessages
         }
         public SpinData ReadSpinData()
         {
-            SpinData s = new SpinData();
+            SpinData spinData = new SpinData();
             // Fields start right after the 6-byte header.
-            int f = 6;
-            s.TimeSinceContact_ms = ToUInt32(f);
-            f += 4;
-            s.ShotNumber = ToUInt32(f);
-            f += 4;
-            s.BackSpinRPM = ToFloat(f);
-            f += 4;
-            s.SideSpinRPM = ToFloat(f);
-            f += 4;
-            s.SpinIsValid = ToUInt32(f);
-            f += 4;
-            return s;
+            int offset = 6;
+            spinData.TimeSinceContact_ms = ToUInt32(offset);
+            offset += 4;
+            spinData.ShotNumber = ToUInt32(offset);
+            offset += 4;
+            spinData.BackSpinRPM = ToFloat(offset);
+            offset += 4;
+            spinData.SideSpinRPM = ToFloat(offset);
+            offset += 4;
+            spinData.SpinIsValid = ToUInt32(offset);
+            offset += 4;
+            return spinData;
         }
         public void WriteSpinData(SpinData spinData)
         {
-            int f = 6;
-            SetField(spinData.TimeSinceContact_ms, f);
-            f += 4;
-            SetField(spinData.ShotNumber, f);
-            f += 4;
-            SetField(spinData.BackSpinRPM, f);
-            f += 4;
-            SetField(spinData.SideSpinRPM, f);
-            f += 4;
-            SetField(spinData.SpinIsValid, f);
-            f += 4;
+            int offset = 6;
+            SetField(spinData.TimeSinceContact_ms, offset);
+            offset += 4;
+            SetField(spinData.ShotNumber, offset);
+            offset += 4;
+            SetField(spinData.BackSpinRPM, offset);
+            offset += 4;
+            SetField(spinData.SideSpinRPM, offset);
+            offset += 4;
+            SetField(spinData.SpinIsValid, offset);
+            offset += 4;
         }
     }
 }
