@@ -564,7 +564,7 @@ namespace Devices2
 
 			Messages result = Messages.InvalidMessage;
 
-			uint fileSize = 0;
+			uint sizeField = 0;
 			int dataRead = 0;
 			Messages enclosedType = Messages.InvalidMessage;
 			uint enclosedSize = 0;
@@ -613,14 +613,14 @@ namespace Devices2
 
 					// Offset 1 skips the report ID byte.
 					result = Message.TypeFromHeader(report, 1);
-					fileSize = Message.SizeFromHeader(report, 1);
+					sizeField = Message.SizeFromHeader(report, 1);
 
 					// A valid packet header never declares more than 57 bytes, which is the data
 					// capacity of one report. For multi-packet headers this field is the sequence
 					// number, so more than 58 packets would also be rejected here.
-					if (fileSize > 57)
+					if (sizeField > 57)
 					{
-						WriteLog($"Device.ReadMintHIDPacket type {result} data size is not valid {fileSize}, readCount {readCount}");
+						WriteLog($"Device.ReadMintHIDPacket type {result} data size is not valid {sizeField}, readCount {readCount}");
 						return Messages.InvalidMessage;
 					}
 
@@ -631,10 +631,10 @@ namespace Devices2
 						return result;
 					}
 
-					string dstr = $"{Message.ToString(result)} DataSize {fileSize} PacketRead {readCount}";
+					string dstr = $"{Message.ToString(result)} DataSize {sizeField} PacketRead {readCount}";
 					if (result == Messages.MultiPacket)
 					{
-						if (fileSize == 0)
+						if (sizeField == 0)
 						{
 							// Only the first multi-packet, with sequence 0, carries the enclosed
 							// message header at report offset 7. That header is remembered for the
@@ -647,10 +647,10 @@ namespace Devices2
 							--j;
 						}
 
-						dstr += $"MultiPackheader. EnclosedType {Message.ToString(enclosedType)} FileSize {enclosedSize} Seq {fileSize} ExpectedSeq {numSeenPackets}";
+						dstr += $"MultiPackheader. EnclosedType {Message.ToString(enclosedType)} FileSize {enclosedSize} Seq {sizeField} ExpectedSeq {numSeenPackets}";
 
 						// Payload packet is the one we are waiting for, yay!
-						if (enclosedType == expectedMessage && fileSize == numSeenPackets)
+						if (enclosedType == expectedMessage && sizeField == numSeenPackets)
 						{
 							if (readbuffer.Length < (dataRead + 63))
 							{
