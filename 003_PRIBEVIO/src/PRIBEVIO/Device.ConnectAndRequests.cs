@@ -1136,8 +1136,8 @@ namespace PRIBEVIO
 		/// <returns></returns>
 		public async Task<bool> ResetDeviceAsync()
 		{
-			var val = await this.WriteAsync(new ResetDeviceRequest());
-			return val.success;
+			var reply = await this.WriteAsync(new ResetDeviceRequest());
+			return reply.success;
 		}
 
 		/// <summary>
