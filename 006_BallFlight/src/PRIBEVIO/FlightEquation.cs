@@ -117,7 +117,7 @@ namespace PRIBEVIO
                 AzimuthDeg = (float)impactData.AzimuthDegreesAtScreen,
                 BackSpinRPM = (float)impactData.BackSpinRpm,
                 SideSpinRPM = (float)impactData.SideSpinRpm,
-                RifleAxisDeg = (float)impactData.RifleAxisDeg
+                RifleAxisDeg = impactData.RifleAxisDeg
             };
 
             return ballLaunch;
