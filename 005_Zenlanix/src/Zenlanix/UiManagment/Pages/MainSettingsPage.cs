@@ -22,10 +22,9 @@ namespace Zenlanix.UiManagment.Pages
         private const string BrandManagement = "BrandManagement";
         private const string PlayerManagement = "PlayerManagement";
         /// <summary>
-        /// Must equal SettingsTabName.BRAND_MANAGEMENT_ADMIN, which TabGroup.SetSubpage reads the
-        /// tab index as.
+        /// TabGroup.SetSubpage reads the tab index as a SettingsTabName.
         /// </summary>
-        private const int BrandManagementIndex = 8;
+        private const int BrandManagementIndex = (int)TabGroup.SettingsTabName.BRAND_MANAGEMENT_ADMIN;
 
         private MainSettingsComponent _pageComponent;
 
@@ -33,8 +32,7 @@ namespace Zenlanix.UiManagment.Pages
         { }
 
         /// <summary>
-        /// Tab indices follow SettingsTabName, not this list order; the device tab 4 and
-        /// BrandManagementIndex 8 are its values.
+        /// Tab indices follow SettingsTabName, not this list order.
         /// </summary>
         protected override void InitSubpages()
         {
@@ -95,8 +93,7 @@ namespace Zenlanix.UiManagment.Pages
 
             // Calls base.Show directly, skipping this class's Show and its brand tab refresh.
             base.Show();
-            // Index 4 is SettingsTabName.DEVICE_CONNECTION.
-            _pageComponent.TabGroup.SelectTab(4);
+            _pageComponent.TabGroup.SelectTab((int)TabGroup.SettingsTabName.DEVICE_CONNECTION);
             _pageComponent.UnitDisplayController.GetSaveDataModel();
         }
 
