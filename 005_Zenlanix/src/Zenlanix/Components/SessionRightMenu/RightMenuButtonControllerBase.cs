@@ -110,30 +110,30 @@ public abstract class RightMenuButtonControllerBase : RightMenuButtonBase, IPoin
 		{
 			if (_label != null)
 			{
-				((Graphic)_label).color = _colorSettings.ActiveText;
+				_label.color = _colorSettings.ActiveText;
 			}
 			if (_icon != null)
 			{
-				((Graphic)_icon).color = _colorSettings.ActiveIcon;
+				_icon.color = _colorSettings.ActiveIcon;
 			}
 			if (_backgroundImage != null)
 			{
-				((Graphic)_backgroundImage).color = _colorSettings.ActiveBackground;
+				_backgroundImage.color = _colorSettings.ActiveBackground;
 			}
 		}
 		else
 		{
 			if (_label != null)
 			{
-				((Graphic)_label).color = (isHighlighted ? _colorSettings.HighlightedText : _colorSettings.NormalText);
+				_label.color = (isHighlighted ? _colorSettings.HighlightedText : _colorSettings.NormalText);
 			}
 			if (_icon != null)
 			{
-				((Graphic)_icon).color = (isHighlighted ? _colorSettings.HighlightedIcon : _colorSettings.NormalIcon);
+				_icon.color = (isHighlighted ? _colorSettings.HighlightedIcon : _colorSettings.NormalIcon);
 			}
 			if (_backgroundImage != null)
 			{
-				((Graphic)_backgroundImage).color = (isHighlighted ? _colorSettings.HighlightedBackground : Color.clear);
+				_backgroundImage.color = (isHighlighted ? _colorSettings.HighlightedBackground : Color.clear);
 			}
 		}
 	}
