@@ -218,7 +218,7 @@ public class RightMenuButtonDropdownToggleController : RightMenuButtonController
 	{
 		if (!(_colorSettings == null))
 		{
-			((Graphic)_infoIcon).color = (IsActive ? _colorSettings.ActiveText : ((!IsSelected) ? _colorSettings.NormalText : _colorSettings.SelectedText));
+			_infoIcon.color = (IsActive ? _colorSettings.ActiveText : ((!IsSelected) ? _colorSettings.NormalText : _colorSettings.SelectedText));
 			base.UpdateViewToState(isHighlighted, setActive);
 		}
 	}
