@@ -1,5 +1,3 @@
-using UnityEngine;
-
 namespace Zenlanix.Components.SessionRightMenu;
 
 public class RightMenuLinePositionButtonDropdownController : RightMenuButtonDropdownController
@@ -10,6 +8,6 @@ public class RightMenuLinePositionButtonDropdownController : RightMenuButtonDrop
 	/// </summary>
 	protected override void OnCameraTypeChange(bool isDownTheLineView)
 	{
-		((Component)this).gameObject.SetActive(isDownTheLineView);
+		gameObject.SetActive(isDownTheLineView);
 	}
 }
