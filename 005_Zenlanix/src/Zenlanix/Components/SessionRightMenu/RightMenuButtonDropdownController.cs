@@ -163,20 +163,20 @@ public class RightMenuButtonDropdownController : RightMenuButtonControllerBase
 	{
 		if (!(_colorSettings == null))
 		{
-			((Graphic)_arrowIcon).color = (IsActive ? _colorSettings.ActiveText : ((!IsSelected) ? _colorSettings.NormalText : _colorSettings.SelectedText));
+			_arrowIcon.color = (IsActive ? _colorSettings.ActiveText : ((!IsSelected) ? _colorSettings.NormalText : _colorSettings.SelectedText));
 			if (IsSelected)
 			{
 				if (_label != null)
 				{
-					((Graphic)_label).color = _colorSettings.SelectedText;
+					_label.color = _colorSettings.SelectedText;
 				}
 				if (_icon != null)
 				{
-					((Graphic)_icon).color = _colorSettings.SelectedIcon;
+					_icon.color = _colorSettings.SelectedIcon;
 				}
 				if (_backgroundImage != null)
 				{
-					((Graphic)_backgroundImage).color = _colorSettings.SelectedBackground;
+					_backgroundImage.color = _colorSettings.SelectedBackground;
 				}
 			}
 			else
