@@ -130,7 +130,7 @@ public class RightMenuButtonDropdownController : RightMenuButtonControllerBase
 		Vector2 sizeDelta = _rectTransform.sizeDelta;
 		sizeDelta.y = _dropdownHeight;
 		_canvasGroup.SetSizeAndInteractivity(sizeDelta, true, ref _sizeTweener, _duration, Ease.OutCubic);
-		_arrowCanvasGroup.SetRotationAndInteractivity(Vector3.forward * 270f, true, ref _rotationTweener, _duration, Ease.OutCubic);
+		_arrowCanvasGroup.SetRotationAndInteractivity(Vector3.forward * ROTATION, true, ref _rotationTweener, _duration, Ease.OutCubic);
 		_sizeTweener.OnUpdate(UpdateViewTransform);
 		_sizeTweener.OnComplete(UpdateViewTransform);
 		UpdateViewToState(isHighlighted: false, setActive: false);
