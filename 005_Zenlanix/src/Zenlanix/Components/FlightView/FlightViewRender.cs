@@ -575,8 +575,7 @@ namespace Zenlanix.Components.FlightView
             var reducedWidth = width - (width * ViewSizeWidth);
             var reducedHeight = height - (height * ViewSizeHeight);
 
-            var vector2 = new Vector2(reducedWidth, reducedHeight);
-            return vector2;
+            return new Vector2(reducedWidth, reducedHeight);
         }
 
         private void RespondToPolarityChange(Zenlanix.UnitDisplay.Polarity polarity)
