@@ -491,9 +491,7 @@ namespace Zenlanix.Components.FlightView
             var firstPart = splitString.FirstOrDefault();
             var lastPart = splitString.LastOrDefault();
 
-            string correctedString = firstPart + " " + LanguageProcessor.GetString(lastPart);
-
-            return correctedString;
+            return firstPart + " " + LanguageProcessor.GetString(lastPart);
         }
     }
 }
