@@ -742,8 +742,7 @@ namespace Zenlanix.Components.Popups
                 }
             }
 
-            var GIRValue = greensInRegCount.ToString();
-            return GIRValue;
+            return greensInRegCount.ToString();
         }
 
         /// <summary>
