@@ -219,13 +219,13 @@ namespace Zenlanix.Components.TargetPractice
                 {
                     // Tag text follows the display unit, but the configuration below always stores
                     // the raw TargetData values.
-                    var t = ServiceLocator.Instance.UnitDisplaySettings.IsDistanceMetric()
+                    var distance = ServiceLocator.Instance.UnitDisplaySettings.IsDistanceMetric()
                         ? targetModeManager.TargetData.targetDistance
                         : UnitConversion.M2YDS(targetModeManager.TargetData.targetDistance);
                     var min = ServiceLocator.Instance.UnitDisplaySettings.IsDistanceMetric()
                         ? targetModeManager.TargetData.minimumTargetDistance
                         : UnitConversion.M2YDS(targetModeManager.TargetData.minimumTargetDistance);
-                    var r = targetModeManager.TargetData.targetRadius;
+                    var radius = targetModeManager.TargetData.targetRadius;
                     var carry = targetModeManager.TargetData.CarryMode;
                     var setStatic = targetModeManager.TargetData.isStaticMode;
 
@@ -233,17 +233,17 @@ namespace Zenlanix.Components.TargetPractice
 
                     if (!setStatic)
                     {
-                        tags.Add(new Tag($"Target {min}-{t}", _viewModel.newTagGroup, false));
+                        tags.Add(new Tag($"Target {min}-{distance}", _viewModel.newTagGroup, false));
                         // In random mode the radius tag is a range taken from the percentage; for
                         // example min 50, max 150 and 10 percent gives "Radius 5-15".
                         tags.Add(new Tag(
-                            $"Radius {min * targetModeManager.TargetData.targetRadiusPercentage / 100}-{t * targetModeManager.TargetData.targetRadiusPercentage / 100}",
+                            $"Radius {min * targetModeManager.TargetData.targetRadiusPercentage / 100}-{distance * targetModeManager.TargetData.targetRadiusPercentage / 100}",
                             _viewModel.newTagGroup, false));
                     }
                     else
                     {
-                        tags.Add(new Tag($"Target {t}", _viewModel.newTagGroup, false));
-                        tags.Add(new Tag($"Radius {r}", _viewModel.newTagGroup, false));
+                        tags.Add(new Tag($"Target {distance}", _viewModel.newTagGroup, false));
+                        tags.Add(new Tag($"Radius {radius}", _viewModel.newTagGroup, false));
                     }
 
                     // The carry tag text is taken straight from TargetData.CarryMode.
