@@ -273,12 +273,12 @@ namespace Zenlanix.Components.TargetPractice
 
             EventManager.Instance.Invoke<OnTargetModeDistanceSet>();
 
-            var a = ServiceLocator.Instance.TargetModeManager.TargetData;
+            var targetData = ServiceLocator.Instance.TargetModeManager.TargetData;
             _analyticsCoordinator.TrackAnalytics(SegmentAnalytics.AnalyticsCoordinator.TrackingMethod.Track, "Target Added - Pro", new AnalyticsTrackTargetToggledData()
             {
-                distance = (int)a.targetDistance,
-                score_type = a.CarryMode,
-                size = (int)a.targetRadius
+                distance = (int)targetData.targetDistance,
+                score_type = targetData.CarryMode,
+                size = (int)targetData.targetRadius
             });
             // The page is destroyed, not hidden, so OnDisable removes the listeners.
             DeactivateEditTargetMenu();
