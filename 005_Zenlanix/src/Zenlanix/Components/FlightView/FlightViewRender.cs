@@ -1216,8 +1216,8 @@ namespace Zenlanix.Components.FlightView
             for (int i = 0; i < SideLabelsVerticalCount; i++)
             {
                 float positionX = labelSize * (i + 1);
-                var yearsToMeters = GetRoundedMeasurementLabel(positionX, _unitSystem);
-                var corrected = CorrectTranslation(yearsToMeters);
+                var measurementLabel = GetRoundedMeasurementLabel(positionX, _unitSystem);
+                var corrected = CorrectTranslation(measurementLabel);
 
                 _sideLabelsVertical[i] = corrected;
             }
@@ -1232,9 +1232,9 @@ namespace Zenlanix.Components.FlightView
             for (int i = 0; i < SideLabelsHorizontalCount; i++)
             {
                 float positionY = labelSize * (i + 1);
-                var yearsToMeters = GetRoundedMeasurementLabel(positionY, _unitSystem);
+                var measurementLabel = GetRoundedMeasurementLabel(positionY, _unitSystem);
 
-                var corrected = CorrectTranslation(yearsToMeters);
+                var corrected = CorrectTranslation(measurementLabel);
 
 
                 _sideLabelsHorizontal[i] = corrected;
@@ -1254,9 +1254,9 @@ namespace Zenlanix.Components.FlightView
                         // Yard values -20, -10, 10, 20 are turned into metres, because
                         // GetRoundedMeasurementLabel expects metres.
                         float positionX = (-20 + (i * 10)) / UnitLibrary.YDSConversionValue;
-                        var yearsToMeters = GetRoundedMeasurementLabel(positionX, _unitSystem);
+                        var measurementLabel = GetRoundedMeasurementLabel(positionX, _unitSystem);
 
-                        var corrected = CorrectTranslation(yearsToMeters);
+                        var corrected = CorrectTranslation(measurementLabel);
 
                         // Skipping i == 2 shifts the later labels down by one slot, so
                         // TopLabelsVerticalCount slots hold the five positions minus the centre.
@@ -1281,8 +1281,8 @@ namespace Zenlanix.Components.FlightView
                         var yards = i < 2 ? -maxOffsetLabelYard + ((i + 1) * 10) : maxOffsetLabelYard + ((i - 5) * 10);
                         var step = yards / UnitLibrary.YDSConversionValue;
 
-                        var yearsToMeters = GetRoundedMeasurementLabel(step, _unitSystem);
-                        var corrected = CorrectTranslation(yearsToMeters);
+                        var measurementLabel = GetRoundedMeasurementLabel(step, _unitSystem);
+                        var corrected = CorrectTranslation(measurementLabel);
 
                         _topLabelsVertical[i < 2 ? i : i - 1] = corrected;
                     }
@@ -1308,8 +1308,8 @@ namespace Zenlanix.Components.FlightView
             for (int i = 0; i < TopLabelsHorizontalCount; i++)
             {
                 float positionY = labelSize * (i + 1);
-                var yearsToMeters = GetRoundedMeasurementLabel(positionY, _unitSystem);
-                var corrected = CorrectTranslation(yearsToMeters);
+                var measurementLabel = GetRoundedMeasurementLabel(positionY, _unitSystem);
+                var corrected = CorrectTranslation(measurementLabel);
                 _topLabelsHorizontal[i] = corrected;
             }
         }
