@@ -29,10 +29,10 @@ namespace Zenlanix.UiManagment.PageComponents
             EventManager.Instance.GetEvent<OnCloseReportsEvent>().simpleEvent -= HandleOnReportsClosed;
         }
 
-        private void HandleComparison(bool obj)
+        private void HandleComparison(bool isComparisonOn)
         {
             // Comparison on hides the view; off shows it.
-            ballStatusUIComponent.EnableView(!obj);
+            ballStatusUIComponent.EnableView(!isComparisonOn);
         }
 
         private void HandleOnReportsOpened()
