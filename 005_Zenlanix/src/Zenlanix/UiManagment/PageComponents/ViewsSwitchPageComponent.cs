@@ -287,12 +287,12 @@ namespace Zenlanix.UiManagment.PageComponents
             // Setting isSwappingView to true marks a swap in progress, and Hide resets it to
             // false.
             containerComponent.isSwappingView = true;
-            // Locked buttons are skipped; if every button is locked, aux is empty and aux[0]
-            // throws.
-            var aux = viewButtons.Where(button => !button.GetComponent<LockableUiComponent>().IsLocked).ToList();
+            // Locked buttons are skipped; if every button is locked, unlockedButtons is empty and
+            // unlockedButtons[0] throws.
+            var unlockedButtons = viewButtons.Where(button => !button.GetComponent<LockableUiComponent>().IsLocked).ToList();
             // The match is on labelName against the current view's name, so button labels must
             // equal view names.
-            var current = aux.Find(x => x.labelName == containerComponent.currentView?.GetName());
+            var current = unlockedButtons.Find(x => x.labelName == containerComponent.currentView?.GetName());
             // Use the first view if the current was locked.
             if (current != null)
             {
@@ -301,7 +301,7 @@ namespace Zenlanix.UiManagment.PageComponents
             }
             else
             {
-                aux[0].onClick.Invoke();
+                unlockedButtons[0].onClick.Invoke();
             }
         }
         private void DisableViewOption(TabButton option)
