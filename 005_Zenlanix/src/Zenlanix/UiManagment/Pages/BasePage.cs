@@ -287,18 +287,18 @@ namespace Zenlanix.UiManagment.Pages
         public void RemoveSubpage<S>()
         {
             // Throws when no subpage of type S exists, because Dispose is called on null.
-            ISubpage csp = subpages?.FirstOrDefault(x => x.GetType() == typeof(S));
-            subpages.Remove(csp);
-            csp.Dispose();
+            ISubpage subpage = subpages?.FirstOrDefault(x => x.GetType() == typeof(S));
+            subpages.Remove(subpage);
+            subpage.Dispose();
         }
 
         public void RemoveSubpage(string id)
         {
-            ISubpage csp = subpages?.FirstOrDefault(x => x.GetSubpageId() == id);
-            if (csp != null)
+            ISubpage subpage = subpages?.FirstOrDefault(x => x.GetSubpageId() == id);
+            if (subpage != null)
             {
-                subpages.Remove(csp);
-                csp.Dispose();
+                subpages.Remove(subpage);
+                subpage.Dispose();
             }
         }
         
