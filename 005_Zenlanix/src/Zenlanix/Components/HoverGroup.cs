@@ -86,8 +86,8 @@ namespace Zenlanix.Components {
 				for(var i = 0; i < elementsToAddHoverTo.Length; i++) {
 					// Maps t to the curve input from 0 up to 1 minus the threshold. For example, a
 					// threshold of 0.2 at full t evaluates the curve at 0.8.
-					var temp = (1 - selectedHoverThreshold) * t / modifyDuration;
-					SetElementCOlor(elementsToAddHoverTo[i], Color.Lerp(startingColors[i], endColors[i], modifyCurve.Evaluate(temp)));
+					var curveTime = (1 - selectedHoverThreshold) * t / modifyDuration;
+					SetElementCOlor(elementsToAddHoverTo[i], Color.Lerp(startingColors[i], endColors[i], modifyCurve.Evaluate(curveTime)));
 				}
 
 				// Exact equality works here because the clamp above sets t to exactly one of these
