@@ -84,7 +84,7 @@ namespace Zenlanix.UiManagment.PageComponents
                     // BoolStateUiData set to true, and the app does not quit yet.
                     if (player.IsOnlineAccount && isLoadingType)
                     {
-                        _uiManager.CreatePage<SendSessionToFSXLive>().SetActive(true, (IUiData)new BoolStateUiData { Data = true});
+                        _uiManager.CreatePage<SendSessionToFSXLive>().SetActive(true, new BoolStateUiData { Data = true});
                         _uiManager.DestroyPage<ExitApplicationPage>();
                         return;
                     }
