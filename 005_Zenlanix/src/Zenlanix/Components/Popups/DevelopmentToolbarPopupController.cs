@@ -155,8 +155,8 @@ namespace Zenlanix.Components.Popups
 
             // Hide panels
             _shotControlsContainer.style.width = 0;
-            _shotCountSliderContainer.style.top = Length.Percent(-100);
-            _inputControlsContainer.style.top = Length.Percent(-100);
+            _shotCountSliderContainer.style.top = Length.Percent(_moreShotsTop);
+            _inputControlsContainer.style.top = Length.Percent(_inputFieldsTop);
 
             _configurator = new RandomShotConfiguration();
 
@@ -330,8 +330,8 @@ namespace Zenlanix.Components.Popups
             // the bar reopens.
             if (_shotControlsContainer.style.width == _shotControlsWidth)
             {
-                _shotCountSliderContainer.style.top = Length.Percent(-100);
-                _inputControlsContainer.style.top = Length.Percent(-100);
+                _shotCountSliderContainer.style.top = Length.Percent(_moreShotsTop);
+                _inputControlsContainer.style.top = Length.Percent(_inputFieldsTop);
             }
             
             // The width toggles only between 0 and _shotControlsWidth, so any other width set
@@ -437,11 +437,11 @@ namespace Zenlanix.Components.Popups
         {
             // A top of -100 (percent) means this panel is currently hidden and about to open, so
             // the other panel is closed first to keep only one visible.
-            if (_shotCountSliderContainer.style.top.value.value == _inputFieldsTop)
-                _inputControlsContainer.style.top = Length.Percent(-100);
+            if (_shotCountSliderContainer.style.top.value.value == _moreShotsTop)
+                _inputControlsContainer.style.top = Length.Percent(_inputFieldsTop);
             
             // A top of 0 means open. Any other value opens the panel.
-            _shotCountSliderContainer.style.top = _shotCountSliderContainer.style.top.value.value == 0 ? Length.Percent(-100) : Length.Percent(0);
+            _shotCountSliderContainer.style.top = _shotCountSliderContainer.style.top.value.value == 0 ? Length.Percent(_moreShotsTop) : Length.Percent(0);
         }
         
         private void OnInputFieldsSelected()
@@ -450,9 +450,9 @@ namespace Zenlanix.Components.Popups
             // This mirrors OnMoreShotsSelected: opening the input panel closes the shot count
             // panel.
             if (_inputControlsContainer.style.top.value.value == _inputFieldsTop)
-                _shotCountSliderContainer.style.top = Length.Percent(-100);
+                _shotCountSliderContainer.style.top = Length.Percent(_moreShotsTop);
 
-            _inputControlsContainer.style.top = _inputControlsContainer.style.top.value.value == 0 ? Length.Percent(-100) : Length.Percent(0);
+            _inputControlsContainer.style.top = _inputControlsContainer.style.top.value.value == 0 ? Length.Percent(_inputFieldsTop) : Length.Percent(0);
         }
 
         private void SetFieldsToClub(string club)
