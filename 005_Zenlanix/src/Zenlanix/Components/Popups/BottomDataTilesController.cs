@@ -570,10 +570,10 @@ namespace Zenlanix.Components.Popups
             var offsetX = _grid.localBound.xMin;
             var offsetY = _grid.localBound.yMin;
 
-            float width1 = _draggedTile.resolvedStyle.width;
-            float height1 = _draggedTile.resolvedStyle.height;
-            int column = (int) ((pos.x - offsetX) / width1);
-            int row = (int) ((pos.y - offsetY) / height1);
+            float tileWidth = _draggedTile.resolvedStyle.width;
+            float tileHeight = _draggedTile.resolvedStyle.height;
+            int column = (int) ((pos.x - offsetX) / tileWidth);
+            int row = (int) ((pos.y - offsetY) / tileHeight);
 
             return new Vector2Int(column, row);
         }
