@@ -481,11 +481,11 @@ namespace Zenlanix.Components.Popups
         {
             // Duplicates are found with MainMenuCarouselItem equality, which compares feature and
             // title key only. HashSet order is not guaranteed, so the card order may change.
-            var temporaryList = new HashSet<MainMenuCarouselItem>(_dynamicListOfItems);
+            var uniqueItems = new HashSet<MainMenuCarouselItem>(_dynamicListOfItems);
             _dynamicListOfItems.Clear();
-            _dynamicListOfItems.AddRange(temporaryList);
+            _dynamicListOfItems.AddRange(uniqueItems);
             _carouselItems.Clear();
-            _carouselItems.AddRange(temporaryList);
+            _carouselItems.AddRange(uniqueItems);
         }
 
         /// <summary>
