@@ -598,12 +598,12 @@ namespace Zenlanix.Components.FlightView
             }
         }
 
-        private void HandleSessionUnloaded(PerformanceSession obj)
+        private void HandleSessionUnloaded(PerformanceSession session)
         {
             HandleComparisonOfShotGroups();
         }
 
-        private void HandleSessionLoaded(PerformanceSession obj)
+        private void HandleSessionLoaded(PerformanceSession session)
         {
             HandleComparisonOfShotGroups();
         }
