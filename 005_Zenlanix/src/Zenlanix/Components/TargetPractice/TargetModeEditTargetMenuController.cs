@@ -490,7 +490,7 @@ namespace Zenlanix.Components.TargetPractice
                 minDistance = (float)Math.Round(minDistance, 1);
             }
 
-            float radius = ((float)maxDistance * percentRadius) / 100;
+            float radius = (maxDistance * percentRadius) / 100;
             radius = (float)Math.Round(radius, 1);
 
             string radiusValues = _staticToggle.isOn == true ? radius.ToString("0") : minDistance.ToString("0") + " - " + radius.ToString("0");
