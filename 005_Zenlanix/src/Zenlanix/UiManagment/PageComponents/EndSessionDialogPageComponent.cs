@@ -122,7 +122,7 @@ namespace Zenlanix.UiManagment.PageComponents
         {
             EventManager.Instance.Invoke<OnSessionEndedEvent>();
 
-            // CP-2830 save tile & viewport combination before exit
+            // Save tile & viewport combination before exit
             if (layoutContainerComponent == null){
                 // Falls back to the layout component on the default layout page when none was
                 // assigned in the inspector.
