@@ -1182,7 +1182,7 @@ namespace Zenlanix.Components.FlightView
         /// </summary>
         private string CorrectTranslation(string inputString)
         {
-            // LanguageProcessor.GetString() is case insensitive. See ticket #208356
+            // LanguageProcessor.GetString() is case insensitive.
             // Therefore we can end up translating strings that we don't intend to.
             // This splits the strings that we don't want translated from the ones that we do, translates the ones we do, and replaces the ones we don't.
             if (string.IsNullOrEmpty(inputString))
