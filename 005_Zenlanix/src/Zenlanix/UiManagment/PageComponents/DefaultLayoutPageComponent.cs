@@ -53,9 +53,9 @@ namespace Zenlanix.UiManagment.PageComponents
 		private Canvas _canvas;
 		private CamerasController _camerasController;
 		private EnvironmentController _environmentController;
-		private UnityEngine.Vector2 _vector2AvgParameter;
-		private UnityEngine.Vector2 _vector2ViewOptions;
-		private UnityEngine.Vector2 _vector2ViewSwitch;
+		private UnityEngine.Vector2 _avgParameterSize;
+		private UnityEngine.Vector2 _viewOptionsSize;
+		private UnityEngine.Vector2 _viewSwitchSize;
 
 		/// <summary>
 		/// Animation state keyed by animation name. An entry exists only while its coroutine runs,
@@ -138,11 +138,11 @@ namespace Zenlanix.UiManagment.PageComponents
 			SetCanvasResolution(_canvas.worldCamera);
 			// Sizes are captured once at start and become the full-open targets of the show
 			// animations. Later changes to the panel sizes are not picked up.
-			_vector2ViewOptions =
+			_viewOptionsSize =
 				viewsOptionPageComponent.
 				GetComponent<RectTransformParamsSetter>().
 				GetSizeDeltaAndSetParams;
-			_vector2ViewSwitch =
+			_viewSwitchSize =
 				viewsSwitchPageComponent.
 				GetComponent<RectTransformParamsSetter>().
 				GetSizeDeltaAndSetParams;
@@ -391,7 +391,7 @@ namespace Zenlanix.UiManagment.PageComponents
 			var rectTransform = viewsSwitchPageComponent.GetComponent<RectTransform>();
 			// The panel starts collapsed to zero width at full height, then widens to its cached
 			// size.
-			rectTransform.sizeDelta = new Vector2(0, _vector2ViewSwitch.y);
+			rectTransform.sizeDelta = new Vector2(0, _viewSwitchSize.y);
 			viewsSwitchPageComponent?.Show();
 			StartAnimation(
 				ShowViewSwitchAnimationName,
@@ -400,8 +400,8 @@ namespace Zenlanix.UiManagment.PageComponents
 				{
 					rectTransform.sizeDelta =
 						Vector2.Lerp(
-							new Vector2(0, _vector2ViewSwitch.y),
-							_vector2ViewSwitch, EaseOutBack(a));
+							new Vector2(0, _viewSwitchSize.y),
+							_viewSwitchSize, EaseOutBack(a));
 				},
 				delegate { },
 				delegate { },
@@ -465,12 +465,12 @@ namespace Zenlanix.UiManagment.PageComponents
 		public void ShowViewOptions()
 		{
 			var rectTransform = viewsOptionPageComponent.GetComponent<RectTransform>();
-			rectTransform.sizeDelta = new Vector2(0, _vector2ViewOptions.y);
+			rectTransform.sizeDelta = new Vector2(0, _viewOptionsSize.y);
 
 			// In view mode 2 the options panel opens 150 units wider than its cached size.
-			var vector2ViewOptionsLocal = viewsOptionPageComponent.GetView() == 2 ?
-				_vector2ViewOptions + new Vector2(150, 0) :
-				_vector2ViewOptions;
+			var viewOptionsTargetSize = viewsOptionPageComponent.GetView() == 2 ?
+				_viewOptionsSize + new Vector2(150, 0) :
+				_viewOptionsSize;
 			viewsOptionPageComponent?.Show();
 			StartAnimation(
 				ShowViewOptionsAnimationName,
@@ -479,8 +479,8 @@ namespace Zenlanix.UiManagment.PageComponents
 				{
 					rectTransform.sizeDelta =
 						Vector2.Lerp(
-							new Vector2(0, _vector2ViewOptions.y),
-							vector2ViewOptionsLocal, EaseOutBack(a));
+							new Vector2(0, _viewOptionsSize.y),
+							viewOptionsTargetSize, EaseOutBack(a));
 				},
 				delegate { },
 				delegate { },
@@ -517,12 +517,12 @@ namespace Zenlanix.UiManagment.PageComponents
 				PagesController.Instance.CreatePage<AvgParameterSelectionPage>(
 					this.layoutContainerComponent.transform);
 			avgParameterSelectionPage.GetPageObject().transform.SetAsLastSibling();
-			_vector2AvgParameter =
+			_avgParameterSize =
 				avgParameterSelectionPage.GetPageComponent<AvgParameterSelectionPageComponent>().
 					GetComponent<RectTransformParamsSetter>().GetSizeDeltaAndSetParams;
 			var rectTransform = avgParameterSelectionPage.GetPageComponent<AvgParameterSelectionPageComponent>().
 				GetComponent<RectTransform>();
-			rectTransform.sizeDelta = new Vector2(0, _vector2AvgParameter.y);
+			rectTransform.sizeDelta = new Vector2(0, _avgParameterSize.y);
 			avgParameterSelectionPage.SetActive(true);
 			StartAnimation(
 				ShowAvgParameterAnimationName,
@@ -531,8 +531,8 @@ namespace Zenlanix.UiManagment.PageComponents
 				{
 					rectTransform.sizeDelta =
 						Vector2.Lerp(
-							new Vector2(0, _vector2AvgParameter.y),
-							_vector2AvgParameter, EaseOutBack(a));
+							new Vector2(0, _avgParameterSize.y),
+							_avgParameterSize, EaseOutBack(a));
 				},
 				delegate { },
 				delegate { },
