@@ -224,10 +224,10 @@ namespace Zenlanix.Components.Popups
       // Setting fields on the returned Data objects only reaches the simulated shot if they are
       // the instances that _shot hands out again. SimulateShot calls GetAllArgs a second time when
       // it runs.
-      var (item1, item2, item3) = _shot.GetAllArgs();
-      var ball = item1.Data;
-      var spin = item2.Data;
-      var club = item3.Data;
+      var (ballArgs, spinArgs, clubArgs) = _shot.GetAllArgs();
+      var ball = ballArgs.Data;
+      var spin = spinArgs.Data;
+      var club = clubArgs.Data;
 
       // The ball values come from the optimal targets, while the spin side and most club values
       // are copied from the averaged shot.
