@@ -588,7 +588,7 @@ namespace Zenlanix.Components.Popups
             // Nullable ToString yields the enum member name, for example "TotalOffline". It is
             // compared with the string constants to pick the special formats.
             string paraString = _shotParameter.ToString();
-            double valueInt = factory.GetDataInfoFromShot(_currentShot, _shotParameter.Value).GetValue();
+            double rawValue = factory.GetDataInfoFromShot(_currentShot, _shotParameter.Value).GetValue();
             switch (paraString)
             {
                 case Offline:
@@ -596,10 +596,10 @@ namespace Zenlanix.Components.Popups
                     // Offline values are rounded to one decimal, for example 3.46 becomes "3.5".
                     // ImpactConsistency becomes a whole number, and GreensInReg is replaced by a
                     // count over the group.
-                    dataValue = Math.Round(valueInt, 1).ToString();
+                    dataValue = Math.Round(rawValue, 1).ToString();
                     break;
                 case ImpactConsistency:
-                    dataValue = ((int)Math.Round(valueInt)).ToString();
+                    dataValue = ((int)Math.Round(rawValue)).ToString();
                     break;
                 case GreensInRegulation:
                     dataValue = CalculateGreensInRegulation();
