@@ -519,9 +519,9 @@ namespace Zenlanix.Components.LeftMenu.ShotGroups
                 
                 // Math.Round rounds halves to the even number, so 108.5 gives 108, 109.5 gives
                 // 110, and 109.6 gives 110.
-                var flooredValue = (int) Math.Round(convertedValue);
+                var roundedValue = (int) Math.Round(convertedValue);
 
-                currentTag = $"{numberString} {flooredValue}";
+                currentTag = $"{numberString} {roundedValue}";
                 // The suffix is the lower-cased enum name of the selected distance unit.
                 currentTag = isImperial
                     ? currentTag.AppendSuffix(DistanceUnits.YDS.ToString().ToLower())
