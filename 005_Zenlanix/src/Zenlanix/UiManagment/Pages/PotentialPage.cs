@@ -326,15 +326,15 @@ namespace Zenlanix.UiManagment.Pages
             // With an optimum of 200, green starts at 150 and yellow at 100.
             if (currentDistance >= distanceOptimal - ColorIndicatorGapPercentage * distanceOptimal / 100f)
             {
-                return _indicatorColors[0];
+                return _indicatorColors[(int)IndicatorColorTypes.GoodResult];
             }
 
             if (currentDistance >= distanceOptimal / 2f)
             {
-                return _indicatorColors[1];
+                return _indicatorColors[(int)IndicatorColorTypes.AverageResult];
             }
 
-            return _indicatorColors[2];
+            return _indicatorColors[(int)IndicatorColorTypes.PoorResult];
         }
         
         private double CalculateParameterGap(float baseValue, bool isLower, float percent, int decimalStep = 0)
