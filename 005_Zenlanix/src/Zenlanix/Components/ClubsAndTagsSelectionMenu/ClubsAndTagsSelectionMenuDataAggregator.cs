@@ -260,12 +260,12 @@ namespace Zenlanix.Components.ClubsAndTagsSelectionMenu
             }
             else
             {
-                List<Tag> updatedList = _shotGroupCache.Tags;
-                List<Tag> newlist = _selectedTags;
+                List<Tag> oldTags = _shotGroupCache.Tags;
+                List<Tag> newTags = _selectedTags;
                 // In edit mode only the difference is reported. Sets are built from tag names, so
                 // tags with the same name in different groups count as one. For example, old {A,B}
                 // and new {B,C} give added [C] and removed [A].
-                if (!TagListCompare.AreTagListsEqual(updatedList, newlist))
+                if (!TagListCompare.AreTagListsEqual(oldTags, newTags))
                 {
                     HashSet<string> oldTagNamesSet = new HashSet<string>(_shotGroupCache.Tags.Select(tag => tag.name).ToArray());
                     HashSet<string> newTagNamesSet = new HashSet<string>(selectedTags);
