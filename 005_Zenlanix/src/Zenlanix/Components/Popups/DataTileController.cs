@@ -752,17 +752,17 @@ namespace Zenlanix.Components.Popups
         /// </summary>
         private bool CheckNormalizationState()
         {
-            var flagOne = CheckTileForNormalization(_shotParameter);
-            var flagTwo = false;
+            var isTileNormalizable = CheckTileForNormalization(_shotParameter);
+            var isGroupNormalized = false;
             if (_currentShot != null)
             {
-                flagTwo = _currentShot.ShotGroup.IsGroupNormalized();
+                isGroupNormalized = _currentShot.ShotGroup.IsGroupNormalized();
             }
             else if (_activeShotGroup != null)
             {
-                flagTwo = _activeShotGroup.IsGroupNormalized();
+                isGroupNormalized = _activeShotGroup.IsGroupNormalized();
             }
-            return flagOne && flagTwo && _isNormalizationToggleEnabled;
+            return isTileNormalizable && isGroupNormalized && _isNormalizationToggleEnabled;
         }
 
         private void SetActiveShotGroup(ShotGroup shotGroup)
