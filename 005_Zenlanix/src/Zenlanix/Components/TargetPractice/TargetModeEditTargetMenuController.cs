@@ -579,10 +579,10 @@ namespace Zenlanix.Components.TargetPractice
 
         private void SetRandomTargetFlagIcon()
         {
-            var randomFlagValue = _targetDistanceSlider.maxValue - _targetDistanceSlider.minValue;
+            var sliderRange = _targetDistanceSlider.maxValue - _targetDistanceSlider.minValue;
             // The flag goes at the midpoint of the random range, scaled onto a height of 230.
             // Example: range 0–200 and edges 50–100 give 75/200 × 230 = 86.25.
-            var newYPosition = ((_doubleSlider.MaxValue + _doubleSlider.MinValue) / 2 - _targetDistanceSlider.minValue) / randomFlagValue * TargetPositionMaxValue;
+            var newYPosition = ((_doubleSlider.MaxValue + _doubleSlider.MinValue) / 2 - _targetDistanceSlider.minValue) / sliderRange * TargetPositionMaxValue;
             _randomTargetFlag.anchoredPosition = new Vector2(_randomTargetFlag.anchoredPosition.x, newYPosition);
         }
 
