@@ -157,8 +157,8 @@ namespace Zenlanix.UiManagment.PageComponents
 				.GetComponent<RectTransform>();
 			// Width follows the camera aspect at the current height. For example, a height of 1080
 			// with a 16:9 camera gives a width of 1920.
-			var newWight = mainPanel.rect.height * camera.aspect;
-			mainPanel.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, newWight);
+			var newWidth = mainPanel.rect.height * camera.aspect;
+			mainPanel.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, newWidth);
 		}
 
 		private void OnDestroy()
