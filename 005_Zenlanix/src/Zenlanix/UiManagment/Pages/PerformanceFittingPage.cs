@@ -67,11 +67,11 @@ namespace Zenlanix.UiManagment.Pages
             // The prefab is matched by name. A name that is not found gives null to the factory.
             GameObject prefab = _performanceFitMain.prefabs.FirstOrDefault(x => x.name == data.PrefabName);
             GameObject questionnaireObject = _performanceFitHandicapInputFactory.Create(prefab, _performanceFitMain.GetHost());
-            var test = data.Data as QuestionnaireDataFacade;
+            var questionnaireData = data.Data as QuestionnaireDataFacade;
             var questionnairePanel = questionnaireObject.GetComponent<IQuestionnairePanel>();
             // Data is injected before PopulatePanel, which depends on it. A
             // non-QuestionnaireDataFacade payload injects null.
-            questionnairePanel.DataInject(test);
+            questionnairePanel.DataInject(questionnaireData);
             questionnairePanel.PopulatePanel();
         }
 
