@@ -917,8 +917,8 @@ namespace Zenlanix.Components.Popups
         private float GetTileSize(float w, float h, int n, int maxIterations = 1000)
         {
             // The search starts with low as the larger side and high as 0. The names are swapped
-            // against their values: a larger nTemp means j is too small, so high moves up towards
-            // it.
+            // against their values: a larger tileCount means side is too small, so high moves up
+            // towards it.
             var low = Math.Max(w, h);
             float high = 0;
             
@@ -926,26 +926,26 @@ namespace Zenlanix.Components.Popups
 
             for (var i = 0; i < maxIterations; i++)
             {
-                var j = (high + low) * 0.5f;
-                // This is the number of whole tiles of side j that fit the area. It can only stay
-                // the same or drop as j grows, and that is what makes the bisection valid.
-                var nTemp = Mathf.FloorToInt(w / j) * Mathf.FloorToInt(h / j);
+                var side = (high + low) * 0.5f;
+                // This is the number of whole tiles of this side that fit the area. It can only stay
+                // the same or drop as side grows, and that is what makes the bisection valid.
+                var tileCount = Mathf.FloorToInt(w / side) * Mathf.FloorToInt(h / side);
 
                 // Check for convergence
-                if (Math.Abs(low - high) < tolerance || nTemp == n)
+                if (Math.Abs(low - high) < tolerance || tileCount == n)
                 {
                     // Final fine-tuning to adjust width and height perfectly
-                    return Mathf.Min(w / Mathf.Floor(w / j),
-                        h / Mathf.Floor(h / j));
+                    return Mathf.Min(w / Mathf.Floor(w / side),
+                        h / Mathf.Floor(h / side));
                 }
 
-                if (nTemp > n)
+                if (tileCount > n)
                 {
-                    high = j;
+                    high = side;
                 }
                 else
                 {
-                    low = j;
+                    low = side;
                 }
             }
 
