@@ -731,11 +731,11 @@ namespace Zenlanix.Components.Popups
                 foreach (var shot in group.Shots)
                 {
                     float targetRadius = shot.TargetRadius;
-                    var val = ServiceLocator.Instance.ViewDataFactory.GetDataInfoFromShot(shot, ShotParameter.DistanceToTarget).GetValue();
+                    var distanceToTarget = ServiceLocator.Instance.ViewDataFactory.GetDataInfoFromShot(shot, ShotParameter.DistanceToTarget).GetValue();
                     if (units == UnitSystem.Imperial)
-                        val *= ImperialMetricConversionValue;
+                        distanceToTarget *= ImperialMetricConversionValue;
 
-                    if (val <= targetRadius)
+                    if (distanceToTarget <= targetRadius)
                     {
                         greensInRegCount++;
                     }
