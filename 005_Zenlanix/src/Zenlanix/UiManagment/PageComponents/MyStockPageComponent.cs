@@ -225,9 +225,9 @@ namespace Zenlanix.UiManagment.PageComponents
             // this column keeps its state. First click: the flag is false, so the result is
             // ascending with an unrotated arrow, and the flag becomes true. Second click:
             // descending with a rotated arrow, and the flag becomes false.
-            var descendingAuxiliaryBool = _brandAscending;
+            var savedAscending = _brandAscending;
             ResetOrder();
-            _brandAscending = descendingAuxiliaryBool;
+            _brandAscending = savedAscending;
 
             if (_brandAscending)
             {
@@ -247,9 +247,9 @@ namespace Zenlanix.UiManagment.PageComponents
         private void SetOrderByType()
         {
             var clubsInStock = _panelsClubInStock.OrderBy(panel => panel.GetPanelData().type).ToList();
-            var descendingAuxiliaryBool = _typeAscending;
+            var savedAscending = _typeAscending;
             ResetOrder();
-            _typeAscending = descendingAuxiliaryBool;
+            _typeAscending = savedAscending;
 
             if (_typeAscending)
             {
@@ -267,9 +267,9 @@ namespace Zenlanix.UiManagment.PageComponents
         private void SetOrderByModel()
         {
             var clubsInStock = _panelsClubInStock.OrderBy(panel => panel.GetPanelData().model).ToList();
-            var descendingAuxiliaryBool = _modelAscending;
+            var savedAscending = _modelAscending;
             ResetOrder();
-            _modelAscending = descendingAuxiliaryBool;
+            _modelAscending = savedAscending;
 
             if (_modelAscending)
             {
@@ -287,9 +287,9 @@ namespace Zenlanix.UiManagment.PageComponents
         private void SetOrderByShaft()
         {
             var clubsInStock = _panelsClubInStock.OrderBy(panel => panel.GetPanelData().shaft).ToList();
-            var descendingAuxiliaryBool = _shaftAscending;
+            var savedAscending = _shaftAscending;
             ResetOrder();
-            _shaftAscending = descendingAuxiliaryBool;
+            _shaftAscending = savedAscending;
 
             if (_shaftAscending)
             {
@@ -307,9 +307,9 @@ namespace Zenlanix.UiManagment.PageComponents
         private void SetOrderByHand()
         {
             var clubsInStock = _panelsClubInStock.OrderBy(panel => panel.GetPanelData().hand).ToList();
-            var descendingAuxiliaryBool = _handAscending;
+            var savedAscending = _handAscending;
             ResetOrder();
-            _handAscending = descendingAuxiliaryBool;
+            _handAscending = savedAscending;
 
             if (_handAscending)
             {
@@ -327,9 +327,9 @@ namespace Zenlanix.UiManagment.PageComponents
         private void SetOrderByFlex()
         {
             var clubsInStock = _panelsClubInStock.OrderBy(panel => panel.GetPanelData().flex).ToList();
-            var descendingAuxiliaryBool = _flexAscending;
+            var savedAscending = _flexAscending;
             ResetOrder();
-            _flexAscending = descendingAuxiliaryBool;
+            _flexAscending = savedAscending;
 
             if (_flexAscending)
             {
@@ -347,9 +347,9 @@ namespace Zenlanix.UiManagment.PageComponents
         private void SetOrderByLoft()
         {
             var clubsInStock = _panelsClubInStock.OrderBy(panel => panel.GetPanelData().loft).ToList();
-            var descendingAuxiliaryBool = _loftAscending;
+            var savedAscending = _loftAscending;
             ResetOrder();
-            _loftAscending = descendingAuxiliaryBool;
+            _loftAscending = savedAscending;
 
             if (_loftAscending)
             {
