@@ -1034,7 +1034,7 @@ namespace Zenlanix.Components.FlightView
         {
             // World units per panel pixel, using the height recorded by Update. Until Update has
             // seen the panel, the current view height is used instead.
-            var getHeightOfOrthoCamera =
+            var worldUnitsPerPixel =
                 (orthographicSize * 2) / (_lastHeightOfPanel > 0 ? _lastHeightOfPanel : GetViewSize().y); // how much world space per pixel on screen
             var activeShot = _dataSystemFacade.GetActiveShot();
 
@@ -1066,14 +1066,14 @@ namespace Zenlanix.Components.FlightView
             if (isSideView)
             {
                 _lineRenderingSystemSide.ReceiveShotsFromFlightView(shotGroupsForComparison,
-                    getHeightOfOrthoCamera);
+                    worldUnitsPerPixel);
                 _ballLandingsSide = new Vector2[shotCount];
                 _sideEndpointCorrectionFactors = new float[shotCount];
             }
             else
             {
                 _lineRenderingSystemTop.ReceiveShotsFromFlightView(shotGroupsForComparison,
-                    getHeightOfOrthoCamera);
+                    worldUnitsPerPixel);
                 _ballLandingsTop = new Vector2[shotCount];
                 _topEndpointCorrectionFactors = new float[shotCount];
             }
