@@ -770,10 +770,10 @@ namespace Zenlanix.Components.FlightView
             }
             // The largest comparison offline value is used when it is nonzero. Otherwise the
             // active shot's offline, converted to yards, sets the label range.
-            var getComparisons = (ServiceLocator.Instance.ComparisonSystem as ComparisonSystem).GetLargestOffline();
-            if (getComparisons != 0)
+            var largestComparisonOffline = (ServiceLocator.Instance.ComparisonSystem as ComparisonSystem).GetLargestOffline();
+            if (largestComparisonOffline != 0)
             {
-                maxOffline = getComparisons;
+                maxOffline = largestComparisonOffline;
             }
             else
             {
