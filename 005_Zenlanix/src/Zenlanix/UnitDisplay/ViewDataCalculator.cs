@@ -240,13 +240,13 @@ namespace Zenlanix.UnitDisplay
                         break;
                     }
 
-                    var clubToTarget = club.AngleOfAttack_DEG;
-                    if (Mathf.Abs(clubToTarget) > 1000)    //  Handle bad data filters out 3K club-speeds
+                    var angleOfAttack = club.AngleOfAttack_DEG;
+                    if (Mathf.Abs(angleOfAttack) > 1000)    //  Handle bad data filters out 3K club-speeds
                     {
                         break;
                     }
 
-                    mainValue = clubToTarget;
+                    mainValue = angleOfAttack;
                     set       = true;
                     break;
                 case ShotParameter.ClubPath:
@@ -333,13 +333,13 @@ namespace Zenlanix.UnitDisplay
                         break;
                     }
 
-                    var gearEffect = club.ClosureRate_DEGS;
-                    if (Mathf.Abs(gearEffect) > 8000)    //  Handle bad data filters out 3K club-speeds
+                    var closureRate = club.ClosureRate_DEGS;
+                    if (Mathf.Abs(closureRate) > 8000)    //  Handle bad data filters out 3K club-speeds
                     {
                         break;
                     }
 
-                    mainValue = gearEffect;
+                    mainValue = closureRate;
                     set       = true;
                     break;
                 case ShotParameter.ImpactLat:
@@ -482,14 +482,14 @@ namespace Zenlanix.UnitDisplay
                     }
                     else
                     {
-                        var win = shot.ProjectilePositions[shot.ProjectilePositions.Count - 2].y; 
-                        var lose = shot.ProjectilePositions[shot.ProjectilePositions.Count - 1].y; 
-                        var delta = win - lose;
+                        var secondLastHeight = shot.ProjectilePositions[shot.ProjectilePositions.Count - 2].y; 
+                        var lastHeight = shot.ProjectilePositions[shot.ProjectilePositions.Count - 1].y; 
+                        var delta = secondLastHeight - lastHeight;
                         // This is linear interpolation across the last sample step toward height
                         // 0, added as a fraction of the step. Example: heights 0.3 and -0.1 give
                         // 0.3 / 0.4 = 0.75. That value is scaled by the 0.01 s step before
                         // being added to the seconds.
-                        var ratio = win / delta;
+                        var ratio = secondLastHeight / delta;
 
                         mainValue = TIME_INTERVAL_SEC + ratio / 100.0f;
                     }
