@@ -120,8 +120,7 @@ namespace Zenlanix.Reports.Modules.Table
                 var pdfCell = cells[columnIndex].GetPdfCell(dataSource);
                 moduleCells.Add(pdfCell);
             }
-            PdfFlowTableRow pdfRow = moduleRow.GetPdfRow(dataSource, moduleCells);
-            return pdfRow;
+            return moduleRow.GetPdfRow(dataSource, moduleCells);
         }
 
         protected override List<PdfFlowTableRow> ConstructModuleHeaderRows(ModuleDataSource moduleDataSource)
