@@ -530,8 +530,7 @@ namespace Zenlanix.Reports.Components
             using (var memoryStream = new MemoryStream())
             {
                 pdfDocument.Save(memoryStream);
-                var bytes = memoryStream.ToArray();
-                return bytes;
+                return memoryStream.ToArray();
             }
         }
 
