@@ -183,8 +183,7 @@ namespace Zenlanix.Tools.DateTiles
         {
             // The config is read from the saved model under the empty key on every call, so the
             // result always reflects the latest write.
-            var isoConfigModel = GetDatTileConfigModel().GetConfig("") as DataTileConfig;
-            return isoConfigModel;
+            return GetDatTileConfigModel().GetConfig("") as DataTileConfig;
         }
 
         /// <summary>
