@@ -966,8 +966,7 @@ namespace Zenlanix.UnitDisplay
             // from where the ball lands, and otherwise from where it stops after rolling.
             var targetPosition = 245 + shot.TargetPosition;
             var targetPos           = new Vector2(430f, targetPosition);
-            var distance = Vector2.Distance(new Vector2(ballPos.x, ballPos.z), targetPos);
-            return distance;
+            return Vector2.Distance(new Vector2(ballPos.x, ballPos.z), targetPos);
         }
     }
 }
