@@ -233,8 +233,7 @@ namespace Zenlanix.UnitDisplay
             // Copies the group's shots to a list because the list-based path needs one.
             var shots = group.Shots.ToList();
 
-            var data = GetDataInfoFromListOfShots(shots, param, calculation);
-            return data;
+            return GetDataInfoFromListOfShots(shots, param, calculation);
         }
         public Dictionary<ShotParameter, DataInfo> GetAllDataInfoFromGroup(ShotGroup group, CalculationType calculation)
         {
@@ -252,15 +251,13 @@ namespace Zenlanix.UnitDisplay
         {
             var shots = groups.SelectMany(group => group.Shots).ToList();
 
-            var data = GetDataInfoFromListOfShots(shots, param, calculation);
-            return data;
+            return GetDataInfoFromListOfShots(shots, param, calculation);
         }
 
         public DataInfo GetDataInfoFromSession(PerformanceSession session, ShotParameter param, CalculationType calculation)
         {
             var shots = session.ShotGroups.SelectMany(group => group.Shots).ToList();
-            var data = GetDataInfoFromListOfShots(shots, param, calculation);
-            return data;
+            return GetDataInfoFromListOfShots(shots, param, calculation);
         }
         public Dictionary<ShotParameter, DataInfo> GetAllDataInfoFromSession(PerformanceSession session, CalculationType calculation)
         {
