@@ -270,22 +270,22 @@ namespace Zenlanix.PathTree.ViewModel
             // Every child is reordered, not only the new one, because an insert in the middle
             // shifts all later siblings. Child 2 gets slots 4 (row) and 5 (children).
             var count = Children.Count();
-            for (var index1 = 0; index1 < count; index1++)
+            for (var childIndex = 0; childIndex < count; childIndex++)
             {
-                var childNodeViewModel1 = Children.ElementAt(index1) as NodeViewModel;
-                if (childNodeViewModel1 != null)
+                var childViewModel = Children.ElementAt(childIndex) as NodeViewModel;
+                if (childViewModel != null)
                 {
                     // The child index is its index * 2, because each child has its own gameObject AND childContainerTransform.
-                    var childNodeSiblingIndex = index1 * 2;
+                    var childNodeSiblingIndex = childIndex * 2;
 
-                    if (childNodeViewModel1._nodeGameObject != null)
+                    if (childViewModel._nodeGameObject != null)
                     {
-                        childNodeViewModel1._nodeGameObject?.transform.SetSiblingIndex(childNodeSiblingIndex);
+                        childViewModel._nodeGameObject?.transform.SetSiblingIndex(childNodeSiblingIndex);
                     }
 
-                    if (childNodeViewModel1.childContainerTransform != null)
+                    if (childViewModel.childContainerTransform != null)
                     {
-                        childNodeViewModel1.childContainerTransform?.SetSiblingIndex(childNodeSiblingIndex + 1);
+                        childViewModel.childContainerTransform?.SetSiblingIndex(childNodeSiblingIndex + 1);
                     }
                 }
             }
