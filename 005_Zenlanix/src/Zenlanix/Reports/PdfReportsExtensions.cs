@@ -60,7 +60,7 @@ namespace Zenlanix.Reports
             Color32 newColor = Color.HSVToRGB(hue, saturation, brightness);
 
             // Output new color
-            return (Color32)newColor;
+            return newColor;
         }
 
         public static PdfRgbColor GetPdfColor(this Color color)
