@@ -772,7 +772,7 @@ namespace Zenlanix.Workflows
                 {
                     string message = LanguageProcessor.GetString(MessagePart1) + " " + email + " " + LanguageProcessor.GetString(MessagePart2);
 
-                    ((IUiManager)_uiManager).CreatePage<InformationPopup>(null).SetActive(
+                    _uiManager.CreatePage<InformationPopup>(null).SetActive(
                                                                                    true,
                                                                                    new ErrorMessageUiData
                                                                                                {
