@@ -44,7 +44,7 @@ namespace Zenlanix.Tools.ColorSelector
             _rect = _image.rectTransform.rect;
             // Maps rect x to texture x. For a 360 wide texture and a 180 wide rect this gives 2.
             _scale = _Texture2D.width >= _rectTransform.sizeDelta.x
-                ? (float)_Texture2D.width / _rectTransform.rect.width
+                ? _Texture2D.width / _rectTransform.rect.width
                 : _rectTransform.rect.width / _Texture2D.width;
             _initialDisposable = _gradientDataSource.OnInitialColorChangeObservable.Subscribe(SetToColorValue);
             _gradientDataSource.OnHexColorChangeObservable.Subscribe(OnHexColorUpdate).AddTo(this);
@@ -67,7 +67,7 @@ namespace Zenlanix.Tools.ColorSelector
             _initialDisposable?.Dispose();
             var position = GetColorPosition(color);
             var widthRatio = _Texture2D.width < _rectTransform.sizeDelta.x
-                ? (float)_Texture2D.width / _rectTransform.rect.width
+                ? _Texture2D.width / _rectTransform.rect.width
                 : _rectTransform.rect.width / _Texture2D.width;
 
             position.x *= widthRatio;
