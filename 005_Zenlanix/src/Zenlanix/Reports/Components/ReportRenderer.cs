@@ -240,13 +240,13 @@ namespace Zenlanix.Reports.Components
             // This flow document has no content, and its fixed pages are appended after the image
             // page.
             PdfFixedDocument adFixedDocument = new PdfFlowDocument(defaults).GetFixedDocument();
-            MemoryStream close = GetMemoryStream(_renderTexture);
+            MemoryStream pngStream = GetMemoryStream(_renderTexture);
             PdfImage image;
             // The PNG stream is disposed right after PdfPngImage reads it, so the image must be
             // fully loaded by its constructor.
-            using (close)
+            using (pngStream)
             {
-                image = new PdfPngImage(close);
+                image = new PdfPngImage(pngStream);
             }
 
             PdfFlowImageContent imageContent = new PdfFlowImageContent(image, _imageX, _imageY);
