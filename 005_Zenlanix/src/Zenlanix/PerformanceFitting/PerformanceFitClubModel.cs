@@ -57,9 +57,9 @@ namespace Zenlanix.PerformanceFitting
                 // The first loft of a model picks the club head whose image and id represent the
                 // whole model.
                 var lofts = questionnaireDataFacade.GetUniqueLofts(_clubModels[i], _clubBrand);
-                var clubHeadIdId =
+                var clubHeadId =
                     questionnaireDataFacade.GetClubHeadId(_clubBrand, _clubModels[i], lofts.FirstOrDefault());
-                var clubItem = questionnaireDataFacade.GetClubItemData(clubHeadIdId);
+                var clubItem = questionnaireDataFacade.GetClubItemData(clubHeadId);
 
                 // If no sprite exists for the club id, the first asset entry's image is shown and
                 // an empty id is passed.
