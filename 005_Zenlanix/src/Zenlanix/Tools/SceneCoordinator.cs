@@ -163,17 +163,17 @@ namespace Zenlanix.Tools
             if (!IsSceneLoaded(model.SceneId))
                 return;
             
-            var _disposable = new SerialDisposable();
+            var pollDisposable = new SerialDisposable();
 
             Observable.Create<Unit>(observer =>
             {
                  var scene = SceneManager.GetSceneByName(model.SceneId.ToString());
-                _disposable.Disposable = Observable.IntervalFrame(1).Subscribe(x =>
+                pollDisposable.Disposable = Observable.IntervalFrame(1).Subscribe(x =>
                 {
                     // If the scene is unloaded meanwhile, polling stops.
                     if (!IsSceneLoaded(model.SceneId))
                     {
-                        _disposable.Disposable = null;      
+                        pollDisposable.Disposable = null;      
                         observer.OnCompleted();
                     }
                     
@@ -181,7 +181,7 @@ namespace Zenlanix.Tools
                     {
                         _onSceneActivatedSubject.OnNext(model);
                         _camerasController?.RenderCameras();
-                        _disposable.Disposable = null;
+                        pollDisposable.Disposable = null;
                         observer.OnNext(Unit.Default);
                         observer.OnCompleted();
                     }
