@@ -374,18 +374,18 @@ namespace Zenlanix.Tools.ShotTree.Models
                 return;
             }
             float frameCount = 0f;
-            IDisposable _sub = null;
+            IDisposable pollSubscription = null;
             // Polls every frame until Carry is set or more than MaxFrameCount (100) frames have
             // passed; after the limit the data is loaded anyway, so values not yet set are read as
             // they stand.
-            _sub = Observable.IntervalFrame(1).Subscribe((_) =>
+            pollSubscription = Observable.IntervalFrame(1).Subscribe((_) =>
             {
                 //Kinda a hack, board drops ball metrics about 100 frames after we get ball speed.
                 if (ServiceLocator.Instance.ViewDataFactory.CheckIfSet(_value, ShotParameter.Carry) || ++frameCount > MaxFrameCount)
                 {
                     // The subscription disposes itself on the first frame the condition holds, so
                     // loading, initialization and the dirty mark happen once per call.
-                    _sub.Dispose();
+                    pollSubscription.Dispose();
                     _shotParameterToData = ServiceLocator.Instance.ViewDataFactory.GetAllDataInfoFromShot(Value);
                     SetIsInitialized();
                     SetAsDirty();
