@@ -209,11 +209,11 @@ namespace Zenlanix.Workflows
             }
             else
             {
-                var _performanceFittingInformationPage = _uiManager.CreatePage<PerformanceFittingInformationPage>(null);
+                var performanceFittingInformationPage = _uiManager.CreatePage<PerformanceFittingInformationPage>(null);
                 // The selection page is destroyed as soon as the information page opens, and the
                 // callback destroys it again once the questionnaire starts.
                 _uiManager.DestroyPage<PlayerSelectionPage>();
-                _performanceFittingInformationPage.SetActive(true,
+                performanceFittingInformationPage.SetActive(true,
                     //Callback is used to trigger the Questioning phase after it is done showing the long press information
                     new InformationPanelUiData()
                     {
