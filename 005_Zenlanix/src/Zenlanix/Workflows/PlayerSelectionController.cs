@@ -90,11 +90,11 @@ namespace Zenlanix.Workflows
             {
                 // If the lookup fails or the model has another type, _settingsDataModel stays null
                 // and HandlePlayeManagement will throw when it reads it.
-                SaveDataModel _settingsSaveDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2");
+                SaveDataModel settingsSaveDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2");
 
                 // and then (if needed) cast the save model that is returned into
                 // the correct type of model
-                _settingsDataModel = _settingsSaveDataModel as SettingsDataModel;
+                _settingsDataModel = settingsSaveDataModel as SettingsDataModel;
             }
             catch (System.Exception e)
             {
