@@ -358,7 +358,6 @@ namespace Zenlanix.Workflows
         {
             // Uses the session data source, not the facade, to read the active session; if that is
             // not set yet, no default group is made and only an error is logged.
-            var dataSystemFacade = _dataSystemFacade;
             var currentSession = _sessionDataSource.GetActiveSession();
 
             if (currentSession == null)
@@ -387,7 +386,7 @@ namespace Zenlanix.Workflows
                 },
                 Color = shotGroupSetupPage.Color
             };
-            await dataSystemFacade.AddShotGroupToSession(newShotGroup, currentSession);
+            await _dataSystemFacade.AddShotGroupToSession(newShotGroup, currentSession);
         }
 
         /// <summary>
