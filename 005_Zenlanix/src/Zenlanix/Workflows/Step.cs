@@ -93,19 +93,19 @@ namespace Zenlanix.Workflows
 
 			foreach (var panel in panels)
 			{
-				for (int d = 0; d < maxDisplayNumber; d++)
+				for (int displayIndex = 0; displayIndex < maxDisplayNumber; displayIndex++)
 				{
-					GameObject p = Instantiate(panel.GetPanel, _dynamicContainer.transform);
+					GameObject panelCopy = Instantiate(panel.GetPanel, _dynamicContainer.transform);
 					// spawnedSync only gathers the copies of the current panel and is emptied
 					// after each panel when syncing is on, so copies of different panels are never
 					// linked together.
-					spawnedSync.Add(p);
-					spawnedPanels.Add(p);
-					p.GetComponent<Canvas>().targetDisplay = d;
-					IMirroring mirroring = p.GetComponentInChildren<IMirroring>();
+					spawnedSync.Add(panelCopy);
+					spawnedPanels.Add(panelCopy);
+					panelCopy.GetComponent<Canvas>().targetDisplay = displayIndex;
+					IMirroring mirroring = panelCopy.GetComponentInChildren<IMirroring>();
 					// Only display 0 drives state; mirrors read shared state and skip mutations
 					// that would otherwise be applied once per copy.
-					if (d == 0)
+					if (displayIndex == 0)
 					{
 						if (mirroring != null)
 						{
@@ -121,10 +121,10 @@ namespace Zenlanix.Workflows
 					}
 
 					mirroring = null;
-					p.gameObject.SetActive(true);
+					panelCopy.gameObject.SetActive(true);
 					if (panel.isAddToUi)
 					{
-						_uiManager.CreatePage(p);
+						_uiManager.CreatePage(panelCopy);
 					}
 				}
 
