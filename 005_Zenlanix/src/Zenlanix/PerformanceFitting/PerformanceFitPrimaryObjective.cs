@@ -37,15 +37,15 @@ namespace Zenlanix.PerformanceFitting
                     continue;
                 }
 
-                ClubViewData temp = GetClubItem(objective);
+                ClubViewData objectiveItem = GetClubItem(objective);
 
-                if (temp == null)
+                if (objectiveItem == null)
                 {
                     continue;
                 }
 
-                PrimaryObjectiveSelectionButton tempButton = Instantiate(_objectiveButton, _host);
-                tempButton.PopulateButton(questionnaireDataFacade, objective, temp.clubImage);
+                PrimaryObjectiveSelectionButton instance = Instantiate(_objectiveButton, _host);
+                instance.PopulateButton(questionnaireDataFacade, objective, objectiveItem.clubImage);
             }
         }
         
