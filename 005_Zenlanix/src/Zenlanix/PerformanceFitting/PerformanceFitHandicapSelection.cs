@@ -39,8 +39,8 @@ namespace Zenlanix.PerformanceFitting
             // the list.
             for (int i = 0; i < _handicapValues.Length; i++)
             {
-                HandicapSelectionButton temp = Instantiate(_handicapButton, _host);
-                temp.PopulateButton(questionnaireDataFacade, _handicapValues[i]);      
+                HandicapSelectionButton instance = Instantiate(_handicapButton, _host);
+                instance.PopulateButton(questionnaireDataFacade, _handicapValues[i]);      
             }
         }
 

@@ -35,11 +35,11 @@ namespace Zenlanix.PerformanceFitting
                     continue;
                 }
 
-                ShotHeightSelectionButton temp = Instantiate(_shotHeightButton, _host);
+                ShotHeightSelectionButton instance = Instantiate(_shotHeightButton, _host);
                 // The new button's sibling index selects its tracer pair. Other children under
                 // _host would shift the index, and more heights than tracers would go out of
                 // range.
-                temp.PopulateButton(questionnaireDataFacade, height, _highlightedTracers[temp.transform.GetSiblingIndex()], _commonTracers[temp.transform.GetSiblingIndex()]);
+                instance.PopulateButton(questionnaireDataFacade, height, _highlightedTracers[instance.transform.GetSiblingIndex()], _commonTracers[instance.transform.GetSiblingIndex()]);
             }
         }
         private void Awake()

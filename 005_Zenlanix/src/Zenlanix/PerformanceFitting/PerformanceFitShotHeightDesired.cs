@@ -36,10 +36,10 @@ namespace Zenlanix.PerformanceFitting
                     continue;
                 }
 
-                ShotHeightDesiredSelectionButton temp = Instantiate(_shotHeightButton, _host);
+                ShotHeightDesiredSelectionButton instance = Instantiate(_shotHeightButton, _host);
                 // The tracers are indexed by sibling position, so _host must hold only these
                 // buttons and the arrays must cover every height except DontKnow.
-                temp.PopulateButton(questionnaireDataFacade, height, _highlightedTracers[temp.transform.GetSiblingIndex()], _commonTracers[temp.transform.GetSiblingIndex()]);
+                instance.PopulateButton(questionnaireDataFacade, height, _highlightedTracers[instance.transform.GetSiblingIndex()], _commonTracers[instance.transform.GetSiblingIndex()]);
             }
         }
         private void Awake()

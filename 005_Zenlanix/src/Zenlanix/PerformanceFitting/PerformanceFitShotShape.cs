@@ -35,13 +35,13 @@ namespace Zenlanix.PerformanceFitting
                     continue;
                 }
 
-                ShotShapeSelectionButton temp = Instantiate(_shotShapeButton, _host);
+                ShotShapeSelectionButton instance = Instantiate(_shotShapeButton, _host);
                 // Handedness comes from the player profile, so the label for the same shape can
                 // differ between right- and left-handed players.
                 string mainText = DefineButtonText(questionnaireDataFacade.GetPlayer().RightHanded, shape);
                 // The sibling index picks the tracer pair, so the array order must follow the enum
                 // order, with DontKnow excluded.
-                temp.PopulateButton(questionnaireDataFacade, shape, _highlightedTracers[temp.transform.GetSiblingIndex()], _blueTracers[temp.transform.GetSiblingIndex()], mainText);
+                instance.PopulateButton(questionnaireDataFacade, shape, _highlightedTracers[instance.transform.GetSiblingIndex()], _blueTracers[instance.transform.GetSiblingIndex()], mainText);
             }
         }
         

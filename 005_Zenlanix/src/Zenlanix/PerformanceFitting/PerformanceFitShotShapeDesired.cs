@@ -39,10 +39,10 @@ namespace Zenlanix.PerformanceFitting
                 // The label is built before the button is created. Only handedness and the shape
                 // affect it.
                 string mainText = DefineButtonText(questionnaireDataFacade.GetPlayer().RightHanded, shape);
-                ShotShapeDesiredSelectionButton temp = Instantiate(_shotShapeButton, _host);
+                ShotShapeDesiredSelectionButton instance = Instantiate(_shotShapeButton, _host);
                 // The tracers are paired by sibling index, so any extra child under _host would
                 // misalign them or go past the array bounds.
-                temp.PopulateButton(questionnaireDataFacade, shape, _highlightedTracers[temp.transform.GetSiblingIndex()], _blueTracers[temp.transform.GetSiblingIndex()], mainText);
+                instance.PopulateButton(questionnaireDataFacade, shape, _highlightedTracers[instance.transform.GetSiblingIndex()], _blueTracers[instance.transform.GetSiblingIndex()], mainText);
             }
         }
         
