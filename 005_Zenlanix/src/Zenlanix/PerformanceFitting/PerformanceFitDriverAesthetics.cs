@@ -25,11 +25,11 @@ namespace Zenlanix.PerformanceFitting
         /// </summary>
         protected override void GeneratePanel()
         {
-            AestheticsSelectionButton _AestheticsButtonTrue = Instantiate(_aestheticsButton, _host);
-            _AestheticsButtonTrue.PopulateButton(questionnaireDataFacade, true);
+            AestheticsSelectionButton aestheticsButtonTrue = Instantiate(_aestheticsButton, _host);
+            aestheticsButtonTrue.PopulateButton(questionnaireDataFacade, true);
             
-            AestheticsSelectionButton _AestheticsButtonFalse = Instantiate(_aestheticsButton, _host);
-            _AestheticsButtonFalse.PopulateButton(questionnaireDataFacade, false);
+            AestheticsSelectionButton aestheticsButtonFalse = Instantiate(_aestheticsButton, _host);
+            aestheticsButtonFalse.PopulateButton(questionnaireDataFacade, false);
         }
 
         private void Awake()
