@@ -84,15 +84,15 @@ namespace Zenlanix.Workflows
         {
             // This sorts by the length of the Sessions list, not by SessionsCount, which is set
             // from the fetched counts.
-            int session1 = player1.PlayerInfo.sessions.Count;
-            int session2 = player2.PlayerInfo.sessions.Count;
+            int sessionCount1 = player1.PlayerInfo.sessions.Count;
+            int sessionCount2 = player2.PlayerInfo.sessions.Count;
 
             if (_isAscending)
             {
-                return session1.CompareTo(session2);
+                return sessionCount1.CompareTo(sessionCount2);
             }
 
-            return session2.CompareTo(session1);
+            return sessionCount2.CompareTo(sessionCount1);
         }
 
         private int SortByLastActive(PlayerSelectionScrollRectController.Player player1, PlayerSelectionScrollRectController.Player player2)
