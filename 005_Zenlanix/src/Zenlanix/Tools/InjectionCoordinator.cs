@@ -98,15 +98,15 @@ namespace Zenlanix.Tools
         /// </summary>
         private void Internal_Install(object obj, Type interfaceReference = null)
         {
-            Type classInstance  = obj.GetType();
+            Type keyType  = obj.GetType();
             Subject<object> subject;
-            if (interfaceReference != null && classInstance.GetInterfaces().Length > 0)
+            if (interfaceReference != null && keyType.GetInterfaces().Length > 0)
             {
-                foreach (Type inter in classInstance.GetInterfaces())
+                foreach (Type inter in keyType.GetInterfaces())
                 {
                     if (inter == interfaceReference)
                     {
-                        classInstance = inter;
+                        keyType = inter;
                         break;
                     }
                 }
@@ -114,17 +114,17 @@ namespace Zenlanix.Tools
 
             // First registration wins: a later object of the same key is ignored, and waiting
             // callbacks are not notified again.
-            if (_classes.ContainsKey(classInstance))
+            if (_classes.ContainsKey(keyType))
             {
                 return;
             }
 
-            _classes.Add(classInstance, obj);
+            _classes.Add(keyType, obj);
             
-            if (!_injectedSubjectsList.TryGetValue(classInstance, out subject))
+            if (!_injectedSubjectsList.TryGetValue(keyType, out subject))
             {
                 subject = new Subject<object>();
-                _injectedSubjectsList.Add(classInstance, subject);
+                _injectedSubjectsList.Add(keyType, subject);
             }
             
             // Pushes the object to callbacks already waiting on this key. Callbacks that subscribe
