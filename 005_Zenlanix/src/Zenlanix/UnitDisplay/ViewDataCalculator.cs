@@ -510,9 +510,9 @@ namespace Zenlanix.UnitDisplay
             
             // MinValue and MaxValue are treated like NaN and infinity, as sentinels for missing
             // data. Any of them returns (0, false) even when the case had set the value.
-            var NaN = float.IsNaN(mainValue);
-            var Infinity = float.IsInfinity(mainValue);
-            if ((mainValue == float.MinValue) || (mainValue == float.MaxValue) || Infinity || NaN)
+            var isNaN = float.IsNaN(mainValue);
+            var isInfinity = float.IsInfinity(mainValue);
+            if ((mainValue == float.MinValue) || (mainValue == float.MaxValue) || isInfinity || isNaN)
             {
                 return (0f, false);
             }
