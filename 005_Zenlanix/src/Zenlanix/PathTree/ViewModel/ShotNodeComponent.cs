@@ -670,22 +670,22 @@ namespace Zenlanix.PathTree.ViewModel
             SetBackgroundColorTargetMode(targetHit ? Color.green : Color.white);
         }
 
-        private void SetElementPositionAndOpacity(GameObject obj, Vector3 startPosition,
+        private void SetElementPositionAndOpacity(GameObject element, Vector3 startPosition,
             Vector3 endPosition, AnimationCurve alphaCurve)
         {
-            obj.transform.position = Vector3.Lerp(startPosition, endPosition, _currentDragPercentile);
+            element.transform.position = Vector3.Lerp(startPosition, endPosition, _currentDragPercentile);
 
             // Only the alpha is used: an element is hidden when its curve gives 0 at the current
             // fraction and shown otherwise. Elements with neither an Image nor a
             // ShotNodeToggleComponent are moved but keep their active state.
             var newColor = new Color();
-            if (obj.GetComponent<Image>())
+            if (element.GetComponent<Image>())
             {
                 newColor.a = alphaCurve.Evaluate(_currentDragPercentile);
             }
-            else if (obj.GetComponent<ShotNodeToggleComponent>())
+            else if (element.GetComponent<ShotNodeToggleComponent>())
             {
-                var toggle = obj.GetComponent<ShotNodeToggleComponent>();
+                var toggle = element.GetComponent<ShotNodeToggleComponent>();
                 newColor.a = alphaCurve.Evaluate(_currentDragPercentile);
                 newColor.a = alphaCurve.Evaluate(_currentDragPercentile);
             }
@@ -694,7 +694,7 @@ namespace Zenlanix.PathTree.ViewModel
                 return;
             }
 
-            obj.SetActive(newColor.a > 0);
+            element.SetActive(newColor.a > 0);
         }
 
         private void HandleRightClick()
