@@ -662,7 +662,7 @@ namespace Zenlanix.PathTree.ViewModel
 
             if (ServiceLocator.Instance.UnitDisplaySettings.SelectedDistanceUnits == UnitSystem.Imperial)
             {
-                distanceToTargetYards *= 0.9144f;
+                distanceToTargetYards *= FSXMath.UnitLibrary.ImperialMetricConversionValue;
             }
 
             // Within the target radius, inclusive, counts as a hit.
