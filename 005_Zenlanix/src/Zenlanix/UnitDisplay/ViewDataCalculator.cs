@@ -359,7 +359,7 @@ namespace Zenlanix.UnitDisplay
                         // Face impact is stored in millimetres but returned in metres, so the
                         // distance conversion below can turn it into the chosen unit. Example: 12
                         // mm becomes 0.012.
-                        mainValue = impactHorizontal / 1000f;
+                        mainValue = impactHorizontal / UnitLibrary.MMConversionValue;
                         set       = true;
                     }
                     catch (Exception e)
@@ -380,7 +380,7 @@ namespace Zenlanix.UnitDisplay
                         break;
                     }
 
-                    mainValue = impactVertical / 1000f;
+                    mainValue = impactVertical / UnitLibrary.MMConversionValue;
                     set       = true;
                     break;
 
