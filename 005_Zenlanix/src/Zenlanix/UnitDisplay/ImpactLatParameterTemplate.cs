@@ -32,7 +32,7 @@ namespace Zenlanix.UnitDisplay
             {
                 // Millimetres become metres first, so the distance conversion gets the unit it
                 // expects. Example: 12 mm gives 0.012 m.
-                shotValue = clubData.FaceImpactHorizontal_MM / 1000;
+                shotValue = clubData.FaceImpactHorizontal_MM / FSXMath.UnitLibrary.MMConversionValue;
                 shotValue = ConvertValue(shotValue);
                 isShotDataGood = Mathf.Abs(shotValue) < 1000f && IsGoodData(shotValue);
                 // The sign is flipped only after the checks, so the checks see the unflipped

@@ -31,7 +31,7 @@ namespace Zenlanix.UnitDisplay
             {
                 // Millimetres become metres first, so the distance conversion gets the unit it
                 // expects. Example: 8 mm gives 0.008 m.
-                shotValue = clubData.FaceImpactVertical_MM / 1000;
+                shotValue = clubData.FaceImpactVertical_MM / FSXMath.UnitLibrary.MMConversionValue;
                 shotValue = ConvertValue(shotValue);
                 isShotDataGood = Mathf.Abs(shotValue) < 1000f && IsGoodData(shotValue);
             }
