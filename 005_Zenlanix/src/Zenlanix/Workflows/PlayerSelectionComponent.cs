@@ -376,7 +376,7 @@ namespace Zenlanix.Workflows
                 BallType = shotGroupSetupPage.BallType,
                 Club = new Club()
                 {
-                    ClubType = 2,
+                    ClubType = BaseShotGroupType,
                     ClubName = Driver
                 },
                 Ball = new Zenlanix.DataStructures.Ball.Ball()
