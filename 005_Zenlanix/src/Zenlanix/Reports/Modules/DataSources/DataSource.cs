@@ -120,10 +120,10 @@ namespace Zenlanix.Reports.Modules.DataSources
             int groupIterator = 0;
             for (int i = 0; i < SessionToShotGroupData.Length; i++)
             {
-                var v = SessionToShotGroupData[i];
-                for (int j = 0; j < v.shotGroupList.Count; j++)
+                var sessionShotGroupData = SessionToShotGroupData[i];
+                for (int j = 0; j < sessionShotGroupData.shotGroupList.Count; j++)
                 {
-                    _allShotGroups[groupIterator++] = v.shotGroupList[j];
+                    _allShotGroups[groupIterator++] = sessionShotGroupData.shotGroupList[j];
                 }
             }
 
