@@ -732,17 +732,16 @@ namespace Zenlanix.Tools.Components.LeftMenu
             // For example, a 800 px tree with the pointer at y = 200 gives 1 - 0.25 = 0.75, so the
             // historical panel gets 600 px and the active panel gets 200 px.
             float percentage = Mathf.Clamp(1 - (mouseY / shotTreeHeight), MinDragPercentage, MaxDragPercentage);
-            float newActiveHeight = shotTreeHeight * percentage;
-            float newHistoricalPercentage = shotTreeHeight * (1 - percentage);
-            // Despite the local names, the historical container gets shotTreeHeight * percentage
-            // and the active container gets the remainder, so the two heights always add up to the
-            // full tree height.
-            _historicalContainer.style.height = newActiveHeight;
-            _activeContainer.style.height = newHistoricalPercentage;
+            float newHistoricalHeight = shotTreeHeight * percentage;
+            float newActiveHeight = shotTreeHeight * (1 - percentage);
+            // The historical container gets shotTreeHeight * percentage and the active container
+            // gets the remainder, so the two heights always add up to the full tree height.
+            _historicalContainer.style.height = newHistoricalHeight;
+            _activeContainer.style.height = newActiveHeight;
             // These fields store pixel heights, not fractions. CalculateDragBarPosition reuses
             // them as-is once the user has resized.
-            _currentHistoricalPercentage = newActiveHeight;
-            _currentActivePercentage = newHistoricalPercentage;
+            _currentHistoricalPercentage = newHistoricalHeight;
+            _currentActivePercentage = newActiveHeight;
         }
 
         private void OnPointerUp(Vector2 pos)
