@@ -85,8 +85,8 @@ namespace Zenlanix.Tools.Components.LeftMenu
         private string _currentPlayerName;
         private string _currentDate;
         private ShotGroup _cachedShotGroup;
-        private float _currentActivePercentage;
-        private float _currentHistoricalPercentage;
+        private float _currentActiveHeight;
+        private float _currentHistoricalHeight;
         private float _defaultActiveHeight;
         private Dictionary<int, SessionController> _sessionViewModelsById = new Dictionary<int, SessionController>();
         private Dictionary<VisualElement, SessionController> _controllersByElement = new Dictionary<VisualElement, SessionController>();
@@ -627,11 +627,11 @@ namespace Zenlanix.Tools.Components.LeftMenu
             // After a manual resize with both panels present, the stored pixel heights are used.
             // Otherwise the heights come from the shot tree height times the chosen fractions.
             var activeHeight = _wasResize && isBothActive
-                ? _currentActivePercentage
+                ? _currentActiveHeight
                 : shotTreeHeight * activePercentage;
 
             var historicalHeight = _wasResize && isBothActive
-                ? _currentHistoricalPercentage
+                ? _currentHistoricalHeight
                 : shotTreeHeight * historicalPercentage;
 
             // Default fractions without a manual resize: historical-only mode gives the historical
@@ -654,11 +654,11 @@ namespace Zenlanix.Tools.Components.LeftMenu
             // Heights are worked out again here because the fractions may have changed in the
             // block above.
             historicalHeight = _wasResize && isBothActive
-                ? _currentHistoricalPercentage
+                ? _currentHistoricalHeight
                 : shotTreeHeight * historicalPercentage;
 
             activeHeight = _wasResize && isBothActive
-                ? _currentActivePercentage
+                ? _currentActiveHeight
                 : shotTreeHeight * activePercentage;
 
             _historicalContainer.style.height = historicalHeight;
@@ -740,8 +740,8 @@ namespace Zenlanix.Tools.Components.LeftMenu
             _activeContainer.style.height = newActiveHeight;
             // These fields store pixel heights, not fractions. CalculateDragBarPosition reuses
             // them as-is once the user has resized.
-            _currentHistoricalPercentage = newHistoricalHeight;
-            _currentActivePercentage = newActiveHeight;
+            _currentHistoricalHeight = newHistoricalHeight;
+            _currentActiveHeight = newActiveHeight;
         }
 
         private void OnPointerUp(Vector2 pos)
@@ -751,8 +751,8 @@ namespace Zenlanix.Tools.Components.LeftMenu
                 _isResizing = false;
                 // Takes the heights back from the resolved layout when the drag ends, so the
                 // stored sizes match what was actually laid out.
-                _currentHistoricalPercentage = _historicalContainer.resolvedStyle.height;
-                _currentActivePercentage = _activeContainer.resolvedStyle.height;
+                _currentHistoricalHeight = _historicalContainer.resolvedStyle.height;
+                _currentActiveHeight = _activeContainer.resolvedStyle.height;
             }
         }
 
