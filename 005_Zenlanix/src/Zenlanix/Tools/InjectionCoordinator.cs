@@ -74,12 +74,12 @@ namespace Zenlanix.Tools
         /// </summary>
         private void Internal_Uninstall(object obj)
         {
-            Type t = obj.GetType();
+            Type concreteType = obj.GetType();
 
-            if (_classes.ContainsKey(t))
+            if (_classes.ContainsKey(concreteType))
             {
-                _classes.Remove(t);
-                _injectedSubjectsList.Remove(t);
+                _classes.Remove(concreteType);
+                _injectedSubjectsList.Remove(concreteType);
             }
 
             foreach (Type inter in obj.GetType().GetInterfaces())
