@@ -136,12 +136,12 @@ public class ShotTreeSessionConfigurationComponent : MonoBehaviour
 		ServiceLocator.Instance.SessionCoordinatorLoadingController.OnSessionUnloaded -= HandleSessionUnloaded;
 	}
 
-	private void HandleSessionLoaded(PerformanceSession obj)
+	private void HandleSessionLoaded(PerformanceSession session)
 	{
 		CheckSessionState();
 	}
 
-	private void HandleSessionUnloaded(PerformanceSession obj)
+	private void HandleSessionUnloaded(PerformanceSession session)
 	{
 		CheckSessionState();
 	}
@@ -156,8 +156,8 @@ public class ShotTreeSessionConfigurationComponent : MonoBehaviour
 		}
 		bool isInSessionLoadingState = ServiceLocator.Instance.AppWorkflowManager.CheckStateLoadingType();
 		// This is true when at least one session is selected, and an empty selection gives false.
-		bool flag = ServiceLocator.Instance.SessionCoordinatorLoadingController.SelectedSessionsIds.Count > 0;
-		pathTreeStateController.SetPathTreeState(isInSessionLoadingState, flag);
+		bool hasSelectedSessions = ServiceLocator.Instance.SessionCoordinatorLoadingController.SelectedSessionsIds.Count > 0;
+		pathTreeStateController.SetPathTreeState(isInSessionLoadingState, hasSelectedSessions);
 		buttonClub.gameObject.SetActive(isInSessionLoadingState);
 		buttonTags.gameObject.SetActive(isInSessionLoadingState);
 		buttonBall.gameObject.SetActive(isInSessionLoadingState);
