@@ -20,14 +20,14 @@ public class ShotTreeElementsResizer : MonoBehaviour
     }
 
 
-    private void HandleSessionUnloaded(PerformanceSession obj)
+    private void HandleSessionUnloaded(PerformanceSession session)
     {
         // The size argument is ignored. Every caller just triggers a re-check of the padding.
         OnElementsCountChanged(Vector3.zero);
     }
 
 
-    private void HandleSessionLoaded(PerformanceSession obj)
+    private void HandleSessionLoaded(PerformanceSession session)
     {
         OnElementsCountChanged(Vector3.zero);
     }
