@@ -67,22 +67,22 @@ public class TableHeaderItemComponent : MonoBehaviour, IPoolable
         // Localises the name before splitting it, so the split follows the translated text.
         value = LanguageProcessor.GetString(value);
 
-        string text0;
+        string headerText;
         // Only the first space becomes a line break, e.g. "Ball Speed Max" shows as "Ball" and
         // then "Speed Max".
         var spaceIndex = value.IndexOf(" ");
         if (spaceIndex >= 0)
         {
-            var t0 = value.Substring(0, spaceIndex);
-            var t1 = value.Substring(spaceIndex + 1);
-            text0 = t0 + "\n" + t1;
+            var firstLine = value.Substring(0, spaceIndex);
+            var secondLine = value.Substring(spaceIndex + 1);
+            headerText = firstLine + "\n" + secondLine;
         }
         else
         {
-            text0 = value;
+            headerText = value;
         }
 
-        text.text = text0;
+        text.text = headerText;
         SetColor();
     }
 
