@@ -841,10 +841,10 @@ public static class UIElementsExtensions
         {
             float mid = (low + high) * 0.5f;
             // Example: w = 100, h = 50, mid = 25 gives 4 × 2 = 8 squares.
-            int num = Mathf.FloorToInt(w / mid) * Mathf.FloorToInt(h / mid);
+            int squareCount = Mathf.FloorToInt(w / mid) * Mathf.FloorToInt(h / mid);
             // The search stops early either on an exact count or when the interval collapses below
             // epsilon.
-            if (Math.Abs(high - low) < epsilon || num == n)
+            if (Math.Abs(high - low) < epsilon || squareCount == n)
             {
                 // Example: w = 100, h = 50, with n = 8 reached at mid = 25, gives min(100/4, 50/2)
                 // = 25. If mid is larger than w or h, Floor gives 0, and the division yields
@@ -853,7 +853,7 @@ public static class UIElementsExtensions
             }
 
             // Too many squares means the side is too small, so the lower bound moves up.
-            if (num > n)
+            if (squareCount > n)
             {
                 low = mid;
             }
