@@ -172,7 +172,7 @@ public class ReportEmailer
         isSendingEmail = true;
         
         string csvData = GenerateCsvData(dataSource);
-        byte[] byteArray1 = GetCsvBytes(csvData);
+        byte[] csvBytes = GetCsvBytes(csvData);
         
         var resource = "/api/alert/sendemail";
         
@@ -182,7 +182,7 @@ public class ReportEmailer
         request.AddHeader("Authorization", $"FS-Authorization-Token {authToken}");
         
         EmailAttachmentJson pdfAttachmentJson = new (byteArray, $"{reportName}.pdf", "pdf");
-        EmailAttachmentJson csvAttachmentJson = new (byteArray1, $"{reportName}.csv", "csv");
+        EmailAttachmentJson csvAttachmentJson = new (csvBytes, $"{reportName}.csv", "csv");
 
         List<EmailAttachmentJson> attachments = new()
         {
@@ -199,11 +199,11 @@ public class ReportEmailer
         client.PostAsync(request, OnResponse);
     }
 
-    private void OnResponse(IRestResponse arg1, RestRequestAsyncHandle arg2)
+    private void OnResponse(IRestResponse response, RestRequestAsyncHandle handle)
     {
         // Clears the in-flight flag before notifying, so handlers may start another send.
         isSendingEmail = false;
-        var args = new EmailResponseArgs(arg1);
+        var args = new EmailResponseArgs(response);
         
         OnEmailResponse?.Invoke(this,args);
     }
