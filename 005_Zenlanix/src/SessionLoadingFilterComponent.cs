@@ -135,9 +135,9 @@ public class SessionLoadingFilterComponent : MonoBehaviour
     /// The same event carries clubs and tags; the object's type decides which filter list it
     /// changes.
     /// </summary>
-    private void FilterByItem(object obj, bool on)
+    private void FilterByItem(object item, bool on)
     {
-        var club = obj as Club;
+        var club = item as Club;
         
         if(club != null)
         {
@@ -151,7 +151,7 @@ public class SessionLoadingFilterComponent : MonoBehaviour
             _resetClubsPlaceholderButton.gameObject.SetActive(!_filterByClubs);
         }
 
-        var tag = obj as Tag;
+        var tag = item as Tag;
 
         if(tag != null)
         {
