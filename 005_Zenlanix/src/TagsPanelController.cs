@@ -141,8 +141,8 @@ public class TagsPanelController : MonoBehaviour
     private void CreatePanels(int count)
     {
         for (var i = 0; i < count; i++) {
-            var obj = Instantiate(_tabPrefab, _container, false);
-            if (obj.TryGetComponent(out TabItemController tabItemController)) {
+            var tabObject = Instantiate(_tabPrefab, _container, false);
+            if (tabObject.TryGetComponent(out TabItemController tabItemController)) {
                 // Announced before behaviour and colour are set, so listeners see a tab that is
                 // not yet configured.
                 _onCreateTagGroupSubject.OnNext(tabItemController);
