@@ -263,7 +263,7 @@ public class TabGroup : MonoBehaviour
 
     private void AnimateSlideTabSelection(TabButton button)
     {
-        if ((bool) slider)
+        if (slider)
         {
             // Half-second DOTween slide of the marker to the selected button's local x position.
             slider.DOLocalMoveX(button.transform.localPosition.x, 0.5f);
