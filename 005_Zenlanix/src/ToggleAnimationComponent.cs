@@ -1,4 +1,3 @@
-using System;
 using DG.Tweening;
 using Zenlanix.ColorChangeSystem;
 using Zenlanix.ColorChangeSystem.ColorThemes;
@@ -129,7 +128,7 @@ public class ToggleAnimationComponent : MonoBehaviour
         IColorThemeController colorController = ServiceLocator.Instance.ColorChangeController;
         // Subscribes for the object's lifetime; OnDestroy removes the same method, so theme
         // changes keep recolouring the labels while it exists.
-        colorController.OnChangeColorTheme = (Action)Delegate.Combine(colorController.OnChangeColorTheme, new Action(UpdateColorTheme));
+        colorController.OnChangeColorTheme += UpdateColorTheme;
     }
 
     private void Init()
@@ -167,7 +166,7 @@ public class ToggleAnimationComponent : MonoBehaviour
     private void OnDestroy()
     {
         IColorThemeController colorController = ServiceLocator.Instance.ColorChangeController;
-        colorController.OnChangeColorTheme = (Action)Delegate.Remove(colorController.OnChangeColorTheme, new Action(UpdateColorTheme));
+        colorController.OnChangeColorTheme -= UpdateColorTheme;
     }
 
     private void Start()
