@@ -28,9 +28,9 @@ public class ShotGroupColorRotator
     {
         // Negative indices are clamped to 0, and larger ones wrap. Example: 7 colours with i=9
         // gives index 2. An empty list throws.
-        var n = Mathf.Max(0,i) % colors.Count;
-        _internalIndex = n;
-        return colors[n];
+        var index = Mathf.Max(0,i) % colors.Count;
+        _internalIndex = index;
+        return colors[index];
     }
 
     public UnityEngine.Color GetColorsUsingTheListOfExistingColors(List<UnityEngine.Color> colorsList, int groupsCount)
