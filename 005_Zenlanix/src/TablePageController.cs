@@ -112,15 +112,13 @@ public class TablePageController : MonoBehaviour
     {
         // If maxColumns is 0 the float division gives infinity or NaN, and CeilToInt of that is
         // not a valid count.
-        var pages = Mathf.CeilToInt((float)parameterCount / maxColumns);
-        return pages;
+        return Mathf.CeilToInt((float)parameterCount / maxColumns);
     }
 
     private int GetPagesCount()
     {
         // At least one page, so an empty table still counts as page 1.
-        var pages = Mathf.Max(Mathf.CeilToInt((float)parameterCount / maxColumns), 1);
-        return pages;
+        return Mathf.Max(Mathf.CeilToInt((float)parameterCount / maxColumns), 1);
     }
 
     private void CheckActive()
