@@ -15,7 +15,7 @@ public class TempShotNodeController : MonoBehaviour
     private DataSystem.DataSystemFacade _dataSystemFacade;
 
     void Start() {
-        ServiceLocator.Instance.ComparisonSystem.OnComparisonOfShotGroups += change;
+        ServiceLocator.Instance.ComparisonSystem.OnComparisonOfShotGroups += HandleOnComparisonOfShotGroups;
         shotComponents = new List<ShotNodeComponent>();
     }
 
@@ -27,7 +27,7 @@ public class TempShotNodeController : MonoBehaviour
     /// <summary>
     /// Any comparison change rebuilds rows from the active shot group; args is not read.
     /// </summary>
-    private void change(ShotGroupsForComparison args) {
+    private void HandleOnComparisonOfShotGroups(ShotGroupsForComparison args) {
         Logger.Log($"Rebuilding ShotList in {this}");
         // Terminate runs on every component before any Destroy is queued.
         if(shotComponents.Count > 0) {
