@@ -8,12 +8,12 @@ using Zenlanix.ShotTree;
 /// Forwards collection changes to the given action; Subscribe must run before Unsubscribe, or
 /// _shots is null.
 /// </summary>
-public class Subscriber2<Group, Child> : ISubscriber
+public class Subscriber<Group, Child> : ISubscriber
 {
     public Group Session;
     private System.Action<object, NotifyCollectionChangedEventArgs> action;
     private ObservableCollection<Child> _shots;
-    internal Subscriber2(Group session, System.Action<object, NotifyCollectionChangedEventArgs> action)
+    internal Subscriber(Group session, System.Action<object, NotifyCollectionChangedEventArgs> action)
     {
         Session = session;
         this.action = action;

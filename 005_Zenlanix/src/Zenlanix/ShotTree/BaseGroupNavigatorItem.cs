@@ -15,7 +15,7 @@ namespace Zenlanix.ShotTree
         public System.Action<IGroupItem, List<IChildItem<IGroupItem>>> ChildrenOfGroupAdded;
         public System.Action<IGroupItem, List<IChildItem<IGroupItem>>> ChildrenOfGroupDeleted;
 
-        private Subscriber2<Group,Child> _subscriber;
+        private Subscriber<Group,Child> _subscriber;
         public ISubscriber ItemBinding;
 
         public Group GroupData { get; private set; }
@@ -66,7 +66,7 @@ namespace Zenlanix.ShotTree
                 _subscriber.Unsubscribe();
             }
 
-            _subscriber = new Subscriber2<Group,Child>(GroupData, (sender, e) =>
+            _subscriber = new Subscriber<Group,Child>(GroupData, (sender, e) =>
             {
                 if (e.Action == NotifyCollectionChangedAction.Add)
                 {
