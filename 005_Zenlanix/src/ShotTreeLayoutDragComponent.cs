@@ -344,7 +344,7 @@ public class ShotTreeLayoutDragComponent : LayoutDragComponent, ILeftMenuLayoutA
         yield return null;
     }
 
-    protected override IEnumerator MinimizeLeft(bool minimize = false, float duration = .0075f)
+    protected override IEnumerator MinimizeLeft(bool minimize = false, float duration = HideMenuTime)
     {
         EventManager.Instance.GetEvent<OnShotTreeResizeEvent>().InvokeExpansion(false, true);
         yield return base.MinimizeLeft(minimize, duration);
@@ -353,7 +353,7 @@ public class ShotTreeLayoutDragComponent : LayoutDragComponent, ILeftMenuLayoutA
         yield return null;
     }
 
-    protected override IEnumerator MaximizeLeft(float maxValueOverride = 0, float duration = .085f)
+    protected override IEnumerator MaximizeLeft(float maxValueOverride = 0, float duration = ShowMenuTime)
     {
         yield return base.MaximizeLeft(maxValueOverride, duration);
         EventManager.Instance.GetEvent<OnShotTreeResizeEvent>().InvokeExpansion(true, false);
