@@ -89,7 +89,7 @@ public class OfflineRenderingSystem : RenderingSystem, IShotAnalysis
         offlineRenderer = GetComponent<LineRenderer>();
 
         IsoConfig isoConfig = (ServiceLocator.Instance.SaveLibrary
-            .GetSaveDataModel("a9ba63bd-40c9-4bb2-892f-47002222e5e4") as IsoConfigDataModel)
+            .GetSaveDataModel(SystemGuids.IsoConfigGuid) as IsoConfigDataModel)
             .GetIsoConfig();
 
         ShowOffline = isoConfig.offline;

@@ -72,13 +72,13 @@ public class PerformanceTopButtonsComponent : MonoBehaviour, IPageComponent
             {
                 // The first string identifies the view to select; the second names the saved
                 // flight config, whose type is changed in place here and not written out.
-                EventManager.Instance.InvokeString<OnSelectViewEvent>("bce4fe41-833b-4286-b712-3e4ffe5d3ec9");//Side table and Top
-                var flightConfig = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("5fae7443-2a5e-4aca-a3b6-fb39e1fabe6f") as Zenlanix.Saving.FlightConfigDataModel;
+                EventManager.Instance.InvokeString<OnSelectViewEvent>(SystemGuids.FlightViewString);//Side table and Top
+                var flightConfig = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.FlightConfig) as Zenlanix.Saving.FlightConfigDataModel;
                 flightConfig.GetFlightConfig().type = Zenlanix.Components.FlightView.FlightViewType.SideAndTop;
             }
             else
             {
-                EventManager.Instance.InvokeString<OnSelectViewEvent>("73b1d555-a02f-4828-9120-b1b8d1191deb"); // Table view 
+                EventManager.Instance.InvokeString<OnSelectViewEvent>(SystemGuids.TableViewGuid); // Table view 
             }
             SetParentObject();
         }
@@ -152,8 +152,8 @@ public class PerformanceTopButtonsComponent : MonoBehaviour, IPageComponent
         {
             if (isFlightViewOn)
             {
-                EventManager.Instance.InvokeString<OnSelectViewEvent>("bce4fe41-833b-4286-b712-3e4ffe5d3ec9");
-                var flightConfig = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("5fae7443-2a5e-4aca-a3b6-fb39e1fabe6f") as Zenlanix.Saving.FlightConfigDataModel;
+                EventManager.Instance.InvokeString<OnSelectViewEvent>(SystemGuids.FlightViewString);
+                var flightConfig = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.FlightConfig) as Zenlanix.Saving.FlightConfigDataModel;
                 flightConfig.GetFlightConfig().type = Zenlanix.Components.FlightView.FlightViewType.Side;
                 // Clears the active shot after the 0.5 s average-shot update has been queued from
                 // the same moment, so the order of the two coroutines decides the final shot.
@@ -161,7 +161,7 @@ public class PerformanceTopButtonsComponent : MonoBehaviour, IPageComponent
             }
             else
             {
-                EventManager.Instance.InvokeString<OnSelectViewEvent>("73b1d555-a02f-4828-9120-b1b8d1191deb"); // Table view 
+                EventManager.Instance.InvokeString<OnSelectViewEvent>(SystemGuids.TableViewGuid); // Table view 
             }
             SetParentObject();
         }

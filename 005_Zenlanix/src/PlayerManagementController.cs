@@ -87,7 +87,7 @@ public class PlayerManagementController : ResettableSetting
             // Settings are read from the save library under this fixed key and cast; a failed cast
             // leaves the model null and the toggle untouched.
             var tDataModel
-                = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2");
+                = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.SettingsDataModelGuid);
             _settingsDataModel = tDataModel as SettingsDataModel;
             
             SetTogglesFromDataModel();

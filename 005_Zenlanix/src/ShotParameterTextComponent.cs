@@ -17,7 +17,7 @@ public class ShotParameterTextComponent: MonoBehaviour
         parameterText = GetComponent<TextSwapComponent>();
         // If the model is missing or of another type, the cast gives null and
         // SetTextToShotParameter() leaves the text unchanged.
-        shotTreeConfigDataModel = (ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("1f179441-2d0d-4cf2-935c-fc76308b49db") as ShotTreeConfigDataModel); ;
+        shotTreeConfigDataModel = (ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.ShotTreeConfig) as ShotTreeConfigDataModel); ;
     }
     private void OnEnable()
     {

@@ -25,7 +25,7 @@ public class TableColumnDragComponent : DragComponent, IPointerClickHandler
         base.Start();
 
         // Key of the saved table layout; it must match the key the layout was saved under.
-        var dataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("2b789f9d-6950-4d15-a881-98f2b152eb4e");
+        var dataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.TableConfig);
         tableConfigDataModel = dataModel as TableConfigDataModel;
 
         if (tableConfigDataModel == null)

@@ -50,7 +50,7 @@ public class TagMenuDragComponent : DragComponent,
 
         base.Start();
 
-        tileConfigDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("32d9eb4e-337d-4e0c-9ab8-b2b209ae2228")
+        tileConfigDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.DataTileConfig)
                               as DataTileConfigDataModel;
 
         // Later saves write through this model, so a failed lookup stops here rather than failing

@@ -18,7 +18,7 @@ public class TopPanel : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
 
     private void CheckMultiMonitorStatus()
     {
-        var settingsDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2") as SettingsDataModel;
+        var settingsDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.SettingsDataModelGuid) as SettingsDataModel;
 
         if (settingsDataModel!.multiMonitor)
         {

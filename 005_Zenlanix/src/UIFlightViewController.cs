@@ -77,7 +77,7 @@ public class UIFlightViewController : ComponentViewBase
         _splitScreenButton.OnClickAsObservable().Subscribe(_ => OnSplitScreenButtonClick()).AddTo(this);
         _topScreenButton.OnClickAsObservable().Subscribe(_ => OnTopScreenButtonClick()).AddTo(this);
 
-        _flightConfigDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("5fae7443-2a5e-4aca-a3b6-fb39e1fabe6f") as FlightConfigDataModel;
+        _flightConfigDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.FlightConfig) as FlightConfigDataModel;
 
         // Routes the config-changed string event into SetView on the main thread, and unhooks it
         // when this object is destroyed.

@@ -227,7 +227,7 @@ public class UnitDisplayController : ResettableSetting
         try
         {
             // The same key is used in DelayedStartCoroutine; both must name the settings record.
-            var saveDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2");
+            var saveDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.SettingsDataModelGuid);
             _settingsDataModel = saveDataModel as SettingsDataModel;
             // A model of another type or a missing one gives null here, and the exception it
             // causes is logged.
@@ -341,10 +341,10 @@ public class UnitDisplayController : ResettableSetting
     /// </summary>
     IEnumerator DelayedStartCoroutine()
     {
-        yield return new WaitUntil(() => { return ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2") != null; });
+        yield return new WaitUntil(() => { return ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.SettingsDataModelGuid) != null; });
         try
         {
-            var saveDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2");
+            var saveDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.SettingsDataModelGuid);
             _settingsDataModel = saveDataModel as SettingsDataModel;
             UpdateTogglesFromSettingsDataModel(_settingsDataModel);
         }

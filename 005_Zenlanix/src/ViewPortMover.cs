@@ -85,7 +85,7 @@ public class ViewPortMover : MonoBehaviour, IDragHandler, IBeginDragHandler, IEn
     
     enableLineMoveButton.SetActive(CurrentViewType == 3);
     // The saved config must be loaded before SetPosition, which reads linePosition from it.
-    _isoConfigDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("a9ba63bd-40c9-4bb2-892f-47002222e5e4") as IsoConfigDataModel;
+    _isoConfigDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.IsoConfigGuid) as IsoConfigDataModel;
     _isoConfig = _isoConfigDataModel.GetIsoConfig();
     SetPosition();
   }

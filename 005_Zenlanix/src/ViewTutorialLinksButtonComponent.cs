@@ -76,7 +76,7 @@ public class ViewTutorialLinksButtonComponent : MonoBehaviour
       }
     }
 
-    var settings = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2") as SettingsDataModel;
+    var settings = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.SettingsDataModelGuid) as SettingsDataModel;
     // Visibility follows the saved help-system setting each time the object is enabled.
     gameObject.SetActive(settings.helpSystem);
   }
