@@ -1,4 +1,5 @@
 using DG.Tweening;
+using Zenlanix.CameraManagment;
 using Zenlanix.EventSystem;
 using Zenlanix.Extensions;
 using Zenlanix.Saving;
@@ -46,9 +47,9 @@ public class ViewPortMover : MonoBehaviour, IDragHandler, IBeginDragHandler, IEn
 
   private void Awake()
   {
-    // CurrentViewType is still its default here, so view type 3 is rechecked in Start and on each
+    // CurrentViewType is still its default here, so the back view is rechecked in Start and on each
     // view change.
-    enableLineMoveButton.SetActive(CurrentViewType == 3);
+    enableLineMoveButton.SetActive(CurrentViewType == (int)IsometricViewType.Back);
     _movingPanelRectTransform = activationImageObject.GetComponent<RectTransform>();
     _openButton.onClick.AddListener(OpenLineCenterPanel);
     _closeButton.onClick.AddListener(RevertToPreviouslySaved);
@@ -83,7 +84,7 @@ public class ViewPortMover : MonoBehaviour, IDragHandler, IBeginDragHandler, IEn
     EventManager.Instance.GetEvent<OnChangeViewFromBackView>().intEvent += SetViewType;
     EventManager.Instance.GetEvent<OnEnableLineMovingEvent>().boolEvent += ChangeEnableState;
     
-    enableLineMoveButton.SetActive(CurrentViewType == 3);
+    enableLineMoveButton.SetActive(CurrentViewType == (int)IsometricViewType.Back);
     // The saved config must be loaded before SetPosition, which reads linePosition from it.
     _isoConfigDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.IsoConfigGuid) as IsoConfigDataModel;
     _isoConfig = _isoConfigDataModel.GetIsoConfig();
@@ -182,7 +183,7 @@ public class ViewPortMover : MonoBehaviour, IDragHandler, IBeginDragHandler, IEn
 
   /// <summary>
   /// A view change cancels any drag in progress and turns line moving off; the line panel only
-  /// stays open in view 3.
+  /// stays open in the back view.
   /// </summary>
   private void SetViewType(int viewType)
   {
@@ -191,7 +192,7 @@ public class ViewPortMover : MonoBehaviour, IDragHandler, IBeginDragHandler, IEn
     CurrentViewType = viewType;
     ChangeEnableState(false);
     
-    if (viewType == 3)
+    if (viewType == (int)IsometricViewType.Back)
     {
       enableLineMoveButton.SetActive(true);
     }
@@ -264,7 +265,7 @@ public class ViewPortMover : MonoBehaviour, IDragHandler, IBeginDragHandler, IEn
     
     if (state)
     {
-      activationImageObject.SetActive(CurrentViewType == 3);
+      activationImageObject.SetActive(CurrentViewType == (int)IsometricViewType.Back);
     }
     else
     {
