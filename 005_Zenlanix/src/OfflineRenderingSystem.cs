@@ -237,14 +237,12 @@ public class OfflineRenderingSystem : RenderingSystem, IShotAnalysis
             // Any unit string other than "imperial" is labelled in metres.
             string unit = units == ImperialLabel ? Yards : Meters;
             //Midpoint between the two markers
-            float xx = Vector3.Distance(line.TargetLinePos, line.BallPos) / 2;
+            float position = Vector3.Distance(line.TargetLinePos, line.BallPos) / 2;
             Vector3 dir = (line.BallPos - line.TargetLinePos).normalized;
             if (dir.x < 0f)
             {
-                xx *= -1;
+                position *= -1;
             }
-
-            float position = xx;
 
             // The label is pushed 5 units away from the midpoint. Past a half-length of 1.4 it is
             // shifted left and the distance markers move to the other side, so the two sets of
