@@ -234,9 +234,9 @@ public class SessionRecoverManager : Injectable
             var player = await _dataSystemFacade.GetPlayerAsync(session.PlayerForeignKey);
 
             var oldShotCount = _dataSystemFacade.GetActiveSession()?.ShotGroups.Count;
-            int i = 0;
+            int loadedShotGroupCount = 0;
             ServiceLocator.Instance.SessionCoordinatorLoadingController?.LoadedSessions?.ForEach(loaded =>
-                i += loaded.ShotGroups.Count);
+                loadedShotGroupCount += loaded.ShotGroups.Count);
 
             foreach (var shotGroup in session.ShotGroups)
             {
