@@ -177,10 +177,10 @@ public class SessionLoadingFilterComponent : MonoBehaviour
 
     private int FindIndexOfActiveSession(List<SessionLoadingScrollRectController.Session> sessionList)
     {
-        var tmp = _dataSystemFacade.GetActiveSession();
+        var activeSession = _dataSystemFacade.GetActiveSession();
         for (int i = 0; i < sessionList.Count; i++)
         {
-            if (sessionList[i].PerformanceSession.Id == tmp.Id)
+            if (sessionList[i].PerformanceSession.Id == activeSession.Id)
             {
                 return i;
             }
