@@ -16,9 +16,9 @@ public class ProjectileTracker : MonoBehaviour
 
     private void OnCollisionEnter(Collision collision) {
         // Only collisions with a TargetBehavior deal damage; all other collisions are ignored.
-        TargetBehavior tb = collision.gameObject.GetComponent<TargetBehavior>();
-        if(tb != null) {
-            tb.TakeDamage(this, Damage);
+        TargetBehavior target = collision.gameObject.GetComponent<TargetBehavior>();
+        if(target != null) {
+            target.TakeDamage(this, Damage);
         }
     }
 
