@@ -64,10 +64,10 @@ public class MainMenuAnimation : MonoBehaviour {
         {
             foreach(GameObject go in Queue[qInd])
             {
-                var fad = go.GetComponent<IFade>();
+                var fade = go.GetComponent<IFade>();
                 // Objects without an IFade component are skipped silently.
-                if(fad != null)
-                    fad.FadeOnRun();
+                if(fade != null)
+                    fade.FadeOnRun();
             }
             yield return new WaitForSeconds(fadeOnTimer);
         }
@@ -98,9 +98,9 @@ public class MainMenuAnimation : MonoBehaviour {
         {
             foreach(GameObject set in Queue[q])
             {
-                var fad = set.GetComponent<IFade>();
-                if(fad != null)
-                    fad.Hide();
+                var fade = set.GetComponent<IFade>();
+                if(fade != null)
+                    fade.Hide();
             }
         }
         foreach(var b in Buttons)
