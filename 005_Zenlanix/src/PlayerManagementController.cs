@@ -86,9 +86,8 @@ public class PlayerManagementController : ResettableSetting
         {
             // Settings are read from the save library under this fixed key and cast; a failed cast
             // leaves the model null and the toggle untouched.
-            var tDataModel
-                = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.SettingsDataModelGuid);
-            _settingsDataModel = tDataModel as SettingsDataModel;
+            _settingsDataModel
+                = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.SettingsDataModelGuid) as SettingsDataModel;
             
             SetTogglesFromDataModel();
         }
