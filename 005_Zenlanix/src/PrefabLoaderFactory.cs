@@ -40,10 +40,10 @@ public class PrefabLoaderFactory
     public VisualElement CreateUIElement(string pathToPrefab)
     {
         var visTree = UnityEngine.Resources.Load<VisualTreeAsset>(pathToPrefab);
-        var createVisTree = visTree.CloneTree();
+        var clonedTree = visTree.CloneTree();
         // Returns only the first top-level element of the cloned tree; an empty tree makes First
         // throw.
-        return createVisTree.contentContainer.Children().First();
+        return clonedTree.contentContainer.Children().First();
 
     }
     
