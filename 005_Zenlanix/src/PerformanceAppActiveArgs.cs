@@ -113,9 +113,9 @@ public class PerformanceAppActiveArgs : OnActiveChangedArgs<PerformanceSession, 
         {
             if (session.ShotGroups.Count > 0)
             {
-                var seshGroup = session.ShotGroups.Last();
-                ActiveShotGroup = seshGroup;
-                if (seshGroup.Shots.Count > 0)
+                var lastGroup = session.ShotGroups.Last();
+                ActiveShotGroup = lastGroup;
+                if (lastGroup.Shots.Count > 0)
                 {
                     ActiveShot = session.ShotGroups.Last().Shots.Last();
                 }
