@@ -117,11 +117,11 @@ public class SyncEventsComponent : MonoBehaviour, ISynchronizable
         //Get all other used Sync Objects, save if it is not this one
         SyncEventsComponent[] syncObjects = FindObjectsOfType<SyncEventsComponent>();
         SyncEventsComponent syncWithThis = null;
-        foreach (var obj in syncObjects)
+        foreach (var syncObject in syncObjects)
         {
-            if (obj != this)
+            if (syncObject != this)
             {
-                syncWithThis = obj;
+                syncWithThis = syncObject;
             }
         }
 
