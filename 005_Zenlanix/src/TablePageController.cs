@@ -70,9 +70,7 @@ public class TablePageController : MonoBehaviour
     {
         // Two column widths are kept back from the usable width, e.g. 1000px gives floor(1000/120)
         // - 2 = 6 columns.
-        var maxValue = Mathf.FloorToInt((Mathf.Ceil(tableRectTransform.rect.width) / columnWidth)) - 2;
-
-        return maxValue;
+        return Mathf.FloorToInt((Mathf.Ceil(tableRectTransform.rect.width) / columnWidth)) - 2;
     }
 
     private void HandleParameterChange(object dataModel)
