@@ -288,9 +288,7 @@ public class ShotGroup : IGroupData<PerformanceShot>, IChildData, System.Compone
 
     public Zenlanix.Data.Session.Models.ShotGroupStamp GetStamp()
     {
-        var shotGroupStamp = new Zenlanix.Data.Session.Models.ShotGroupStamp(this);
-
-        return shotGroupStamp;
+        return new Zenlanix.Data.Session.Models.ShotGroupStamp(this);
     }
 
     /// <summary>
