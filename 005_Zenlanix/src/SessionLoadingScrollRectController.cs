@@ -246,14 +246,14 @@ public class SessionLoadingScrollRectController : MonoBehaviour, LoopScrollPrefa
 	/// <summary>
 	/// The int is used as a dictionary key. An id that is not present throws KeyNotFoundException.
 	/// </summary>
-	private void ReloadAfterUpdatingListAsync(int sessionIndex)
+	private void ReloadAfterUpdatingListAsync(int sessionId)
 	{
 		// Selections are cleared first, so the stored copies match the list entries and Remove can
 		// find them by value equality.
 		ResetAllSelections();
 		
-		Session sessionToDelete = _allSessionsDict[sessionIndex];
-		_allSessionsDict.Remove(sessionIndex);
+		Session sessionToDelete = _allSessionsDict[sessionId];
+		_allSessionsDict.Remove(sessionId);
 		_currentUnfilteredSessionsList.Remove(sessionToDelete);
 		_currentFirstFilteredSessionsList.Remove(sessionToDelete);
 		_currentSecondFilteredSessionsList.Remove(sessionToDelete);
