@@ -39,8 +39,8 @@ public class ShotGroupConfiguration : IShotGroupConfiguration
 		result.Tags = new List<Tag>();
 		result.ClubName = string.Empty;
 		result.BallName = string.Empty;
-		result.ClubType = 1;
-		result.BallType = 3;
+		result.ClubType = (int)Club.ClubTypes.Driver;
+		result.BallType = (int)Ball.BallTypes.TOUR;
 		result.Color = ShotGroupConfiguration.DefaultColor;
 		result.ShotGroupName = null;
 		result.IsStaticTargetMode = true;
