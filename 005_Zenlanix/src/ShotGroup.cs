@@ -245,7 +245,7 @@ public class ShotGroup : IGroupData<PerformanceShot>, IChildData, System.Compone
             Name = name,
             Tags = new List<Tag>(),
             ClubName = ClubNameText,
-            BallType = 3,
+            BallType = (int)Ball.BallTypes.TOUR,
             Color = DefaultColor
         };
     }
