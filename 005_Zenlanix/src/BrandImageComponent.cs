@@ -44,11 +44,11 @@ public class BrandImageComponent : MonoBehaviour
 	/// <summary>
 	/// Save-library key for the settings model; treated as an opaque identifier.
 	/// </summary>
-	private const string SettingsSaveKey = "4a8bebcb-535a-4e04-a8e9-33dbdee411e2";
+	private const string SettingsSaveKey = SystemGuids.SettingsDataModelGuid;
 	/// <summary>
 	/// Panel identifier for the flight view; the brand body shows only when this view is active.
 	/// </summary>
-	private const string FlightViewGuid = "1613cdf2-eccb-43ad-97e2-3f91f7522683";
+	private const string FlightViewGuid = SystemGuids.IsometricViewGuid;
 
 	#endregion
 

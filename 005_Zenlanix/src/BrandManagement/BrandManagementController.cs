@@ -167,7 +167,7 @@ namespace BrandManagement
             _modelToggles = new List<BrandManagementTypeModelToggle>();
 
             _saveLibrary = ServiceLocator.Instance.SaveLibrary;
-            _brandManagementDataModel = _saveLibrary.GetSaveDataModel("40a9102b-be8b-4732-a0c9-4ab29c4b4c47") as BrandManagementDataModel;
+            _brandManagementDataModel = _saveLibrary.GetSaveDataModel(SystemGuids.BrandManagement) as BrandManagementDataModel;
             if (_brandManagementDataModel.clubsInStock == null)
             {
                 _brandManagementDataModel.clubsInStock = new List<InventoryClubModel>();

@@ -658,7 +658,7 @@ namespace DataSystem
         private async void DeleteEmptySessionsAsync()
         {
             SaveLibrary saveLibrary = ServiceLocator.Instance.SaveLibrary;
-            SaveDataModel dataModel = saveLibrary.GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2");
+            SaveDataModel dataModel = saveLibrary.GetSaveDataModel(SystemGuids.SettingsDataModelGuid);
             SettingsDataModel settingsDataModel = (SettingsDataModel)dataModel;
 
             if(settingsDataModel == null)

@@ -245,7 +245,7 @@ namespace FSXPro
         {
             // The settings model is looked up by a fixed save key. If the cast fails, settings is
             // null and the next line throws.
-            var settings = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2") as SettingsDataModel;
+            var settings = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.SettingsDataModelGuid) as SettingsDataModel;
             ServiceLocator.Instance.ColorChangeController.ChangeColorTheme(settings.IsStudioModeEnabled);
         }
     }

@@ -38,7 +38,7 @@ namespace Zenlanix.Grid
             // not stop execution, so a missing locator, save library or model still fails here
             // with a null reference.
             var gameSettings =
-                ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2") as
+                ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.SettingsDataModelGuid) as
                     Zenlanix.Saving.SettingsDataModel;
             SetGridType(gameSettings.distanceUnitsOfMeasurement);
         }

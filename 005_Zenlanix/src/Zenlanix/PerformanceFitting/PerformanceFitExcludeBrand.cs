@@ -104,14 +104,14 @@ namespace Zenlanix.PerformanceFitting
             SaveLibrary saveLibrary = ServiceLocator.Instance.SaveLibrary;
             // The data model is fetched by a fixed key and cast with as; if it is missing or of
             // another type the result is null and the next line throws.
-            _brandManagementDataModel = saveLibrary.GetSaveDataModel("40a9102b-be8b-4732-a0c9-4ab29c4b4c47") as BrandManagementDataModel;
+            _brandManagementDataModel = saveLibrary.GetSaveDataModel(SystemGuids.BrandManagement) as BrandManagementDataModel;
 
             if (_brandManagementDataModel.clubsInStock == null)
             {
                 _brandManagementDataModel.clubsInStock = new List<InventoryClubModel>();
             }
 
-            _settingsDataModel = saveLibrary.GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2") as SettingsDataModel;
+            _settingsDataModel = saveLibrary.GetSaveDataModel(SystemGuids.SettingsDataModelGuid) as SettingsDataModel;
 
             // Store existing excluded brands SaveData
             _excludedBrands = questionnaireDataFacade.GetExcludedBrands();

@@ -419,7 +419,7 @@ namespace Zenlanix.Repositories
         {
             // Only this view reacts. It re-sends the current compare mode to the flight
             // configuration listeners.
-            if (viewGuid != "bce4fe41-833b-4286-b712-3e4ffe5d3ec9") return;
+            if (viewGuid != SystemGuids.FlightViewString) return;
             EventManager.Instance.InvokeBool<OnFlightConfigChangedEvent>(_onCompareModeToggleSubject.Value);
             EventManager.Instance.Invoke<OnFlightConfigChangedEvent>();
         }
@@ -829,7 +829,7 @@ namespace Zenlanix.Repositories
             });
 
             // The flight configuration is only notified while this view is shown.
-            if (_uiManager.CurrentViewGuid != "bce4fe41-833b-4286-b712-3e4ffe5d3ec9") return;
+            if (_uiManager.CurrentViewGuid != SystemGuids.FlightViewString) return;
             EventManager.Instance.InvokeBool<OnFlightConfigChangedEvent>(isCompareModeOn);
             EventManager.Instance.Invoke<OnFlightConfigChangedEvent>();
         }
@@ -1750,7 +1750,7 @@ namespace Zenlanix.Repositories
             _actionHandler.SetActiveShotGroup(null);
             UpdateShotGroupsForComparison();
                 
-            if (_uiManager.CurrentViewGuid != "bce4fe41-833b-4286-b712-3e4ffe5d3ec9") return;
+            if (_uiManager.CurrentViewGuid != SystemGuids.FlightViewString) return;
             EventManager.Instance.InvokeBool<OnFlightConfigChangedEvent>(true);
             EventManager.Instance.Invoke<OnFlightConfigChangedEvent>();
         }

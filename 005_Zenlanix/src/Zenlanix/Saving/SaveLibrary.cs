@@ -39,7 +39,7 @@ namespace Zenlanix.Saving
             // This cast gives null if the key is missing or the model is not a SettingsDataModel,
             // and the Assistant and Coach cases would then throw.
             SettingsDataModel settingsDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(
-                "4a8bebcb-535a-4e04-a8e9-33dbdee411e2") as SettingsDataModel; 
+                SystemGuids.SettingsDataModelGuid) as SettingsDataModel; 
             switch (subscriptionLevel)
             {
                 case PRIBEVIO.SubscriptionInfo.SubscriptionLevel.None:

@@ -161,7 +161,7 @@ namespace Zenlanix.Screenshots
 
             // The flight view prefab is looked up by its fixed library id. The same id must stay
             // registered in ViewLibrary.
-            var flightView = _viewLibrary.GetView("bce4fe41-833b-4286-b712-3e4ffe5d3ec9").GetViewPrefab;
+            var flightView = _viewLibrary.GetView(SystemGuids.FlightViewString).GetViewPrefab;
 
             var newView = _viewFactory.Create(flightView, _defaultView.transform);
             
@@ -214,7 +214,7 @@ namespace Zenlanix.Screenshots
             _defaultView.SetActive(true);
             _tagsView.SetActive(false);
 
-            var clubView = _viewLibrary.GetView("c19b5f03-fa22-471f-994f-a572c3beda8b").GetViewPrefab;
+            var clubView = _viewLibrary.GetView(SystemGuids.ClubViewGuid).GetViewPrefab;
 
             var newView = _viewFactory.Create(clubView, _defaultView.transform);
             
@@ -257,7 +257,7 @@ namespace Zenlanix.Screenshots
             _defaultView.SetActive(true);
             _tagsView.SetActive(false);
 
-            var clubView = _viewLibrary.GetView("c19b5f03-fa22-471f-994f-a572c3beda8b").GetViewPrefab;
+            var clubView = _viewLibrary.GetView(SystemGuids.ClubViewGuid).GetViewPrefab;
 
             var newView = _viewFactory.Create(clubView, _defaultView.transform);
             
@@ -480,7 +480,7 @@ namespace Zenlanix.Screenshots
             _defaultView.SetActive(true);
             _tagsView.SetActive(false);
 
-            var clubView = _viewLibrary.GetView("c19b5f03-fa22-471f-994f-a572c3beda8b").GetViewPrefab;
+            var clubView = _viewLibrary.GetView(SystemGuids.ClubViewGuid).GetViewPrefab;
 
             var newView = _viewFactory.Create(clubView, _defaultView.transform);
             
@@ -533,7 +533,7 @@ namespace Zenlanix.Screenshots
             _defaultView.SetActive(true);
             _tagsView.SetActive(false);
 
-            var clubView = _viewLibrary.GetView("c19b5f03-fa22-471f-994f-a572c3beda8b").GetViewPrefab;
+            var clubView = _viewLibrary.GetView(SystemGuids.ClubViewGuid).GetViewPrefab;
 
             var newView = _viewFactory.Create(clubView, _defaultView.transform);
             
@@ -569,7 +569,7 @@ namespace Zenlanix.Screenshots
             _defaultView.SetActive(true);
             _tagsView.SetActive(false);
 
-            var flightView = _viewLibrary.GetView("bce4fe41-833b-4286-b712-3e4ffe5d3ec9").GetViewPrefab;
+            var flightView = _viewLibrary.GetView(SystemGuids.FlightViewString).GetViewPrefab;
 
             var newView = _viewFactory.Create(flightView, _defaultView.transform);
             

@@ -141,7 +141,7 @@ namespace Zenlanix.Tags
                 // Reads the creation setting from the settings save model; when creation is off
                 // the field acts only as search and the add button is hidden.
                 bool adjustableTags = (ServiceLocator.Instance.SaveLibrary
-                    .GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2") as SettingsDataModel).allowCreationOfNewTagsDuringSelection;
+                    .GetSaveDataModel(SystemGuids.SettingsDataModelGuid) as SettingsDataModel).allowCreationOfNewTagsDuringSelection;
 
                 if (adjustableTags)
                 {

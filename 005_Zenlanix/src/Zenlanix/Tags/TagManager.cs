@@ -108,7 +108,7 @@ namespace Zenlanix.Tags
                 // would keep growing across reloads.
                 ColorIndex = 0;
                 CurrentLibrary = ScriptableObject.CreateInstance<TagLibrary>();
-                _tagCollectionDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("383837a4-15b6-4c40-a349-3cb40a1f7efc") as TagCollectionDataModel;
+                _tagCollectionDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.TagCollection) as TagCollectionDataModel;
                 TagLibrary temporalLibrary = ScriptableObject.CreateInstance<TagLibrary>();
                 // With no saved libraries, CurrentLibrary stays an empty instance with no name or
                 // key, and no General group is built.

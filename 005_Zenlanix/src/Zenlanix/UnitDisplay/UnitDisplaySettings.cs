@@ -50,7 +50,7 @@ namespace Zenlanix.UnitDisplay
         {
             // The fixed key selects the stored settings model. If the lookup does not return a
             // SettingsDataModel, model is null and the check below throws.
-            SettingsDataModel model = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2") as SettingsDataModel;
+            SettingsDataModel model = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.SettingsDataModelGuid) as SettingsDataModel;
             // The handedness from the left menu is the default. The connected device overrides it
             // only when the player's own setting is turned off and a device is present.
             bool rightHanded = _leftMenuDataAggregator.GetHandedness == PRIBEVIO.StatusData.ShotDirection.RightHanded;

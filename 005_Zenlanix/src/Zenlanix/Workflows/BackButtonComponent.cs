@@ -20,7 +20,7 @@ namespace Zenlanix.Workflows
         {
             // Settings are looked up under this fixed save id. A different model type gives null
             // after the cast and throws below.
-            SaveDataModel saveDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2");
+            SaveDataModel saveDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.SettingsDataModelGuid);
             settingsDataModel = saveDataModel as SettingsDataModel;
 
             if (settingsDataModel.enablePlayerManagement == false)

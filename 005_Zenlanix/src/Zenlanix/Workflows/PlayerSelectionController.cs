@@ -81,7 +81,7 @@ namespace Zenlanix.Workflows
                 _eventManager.Invoke<OnHideMainMenuEvent>();
                 // The workflow id string must match a workflow registered with the workflow
                 // selector.
-                _eventManager.InvokeString<OnSelectWorkflowEvent>("69b9253f-db26-4cf3-8408-68e308259177");
+                _eventManager.InvokeString<OnSelectWorkflowEvent>(SystemGuids.WorkflowGuid);
         }
 
         public void InitDataModels()
@@ -90,7 +90,7 @@ namespace Zenlanix.Workflows
             {
                 // If the lookup fails or the model has another type, _settingsDataModel stays null
                 // and HandlePlayeManagement will throw when it reads it.
-                SaveDataModel settingsSaveDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2");
+                SaveDataModel settingsSaveDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.SettingsDataModelGuid);
 
                 // and then (if needed) cast the save model that is returned into
                 // the correct type of model

@@ -39,7 +39,7 @@ namespace UI.Reports.ClubScreen{
         private void ReproduceState() {
             // Looks up the club config model by its fixed save key; if the model is not a
             // ClubConfigDataModel, the cast gives null.
-            var configData = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("94ae6fee-db28-4598-8bd2-317aac9acd79") as ClubConfigDataModel;
+            var configData = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.ClubConfig) as ClubConfigDataModel;
             _clubConfig = configData.GetClubConfig("");
             UpdateView();
         }

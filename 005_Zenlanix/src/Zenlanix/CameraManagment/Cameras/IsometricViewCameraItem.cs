@@ -371,8 +371,8 @@ namespace Zenlanix.CameraManagment.Cameras
 
             SetBackgroundColorToWhite();
 
-            SaveDataModel isoConfigDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("a9ba63bd-40c9-4bb2-892f-47002222e5e4");
-            _settingsDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2") as SettingsDataModel;
+            SaveDataModel isoConfigDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.IsoConfigGuid);
+            _settingsDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.SettingsDataModelGuid) as SettingsDataModel;
 
             if (isoConfigDataModel != null)
             {
@@ -789,9 +789,9 @@ namespace Zenlanix.CameraManagment.Cameras
 
         private void SetSaveDataModel()
         {
-            SaveDataModel isoConfigDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("a9ba63bd-40c9-4bb2-892f-47002222e5e4");
+            SaveDataModel isoConfigDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.IsoConfigGuid);
 
-            _settingsDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2") as SettingsDataModel;
+            _settingsDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.SettingsDataModelGuid) as SettingsDataModel;
 
             _isoConfigDataModel = isoConfigDataModel as IsoConfigDataModel;
             _isoConfig = _isoConfigDataModel.GetIsoConfig("");

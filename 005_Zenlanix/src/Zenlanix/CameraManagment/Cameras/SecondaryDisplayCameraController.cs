@@ -112,7 +112,7 @@ namespace Zenlanix.CameraManagment.Cameras
                 .Subscribe(_ => HandleSessionEnded())
                 .AddTo(_disposables);
 
-            SettingsDataModel settingsDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2") as SettingsDataModel;
+            SettingsDataModel settingsDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.SettingsDataModelGuid) as SettingsDataModel;
             _enableChaseForSecondaryDisplay = settingsDataModel.chaseCamSecondaryDisplay;
             
             // These subscriptions go into _disposables, which OnDestroy disposes.

@@ -59,8 +59,8 @@ namespace Zenlanix.Components.FlightView
         private const string SideRenderTextureName = "RTT_FV_Side";
         private const string TopRenderTextureName = "RTT_FV_Top";
 
-        private const string FlightViewGuid = "bce4fe41-833b-4286-b712-3e4ffe5d3ec9";
-        private const string FlightConfigSaveDataModelGuid = "5fae7443-2a5e-4aca-a3b6-fb39e1fabe6f";
+        private const string FlightViewGuid = SystemGuids.FlightViewString;
+        private const string FlightConfigSaveDataModelGuid = SystemGuids.FlightConfig;
         private const int FlightViewToReportsLayer = 15;
 
         private const int SpamDelayMS = 10;

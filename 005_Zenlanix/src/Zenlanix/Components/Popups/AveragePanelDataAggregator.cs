@@ -46,7 +46,7 @@ namespace Zenlanix.Components.Popups
             // so a disposed aggregator stops rebuilding.
             ServiceLocator.Instance.LangugageDataModel.NotifyLanguageChange += OnLanguageChange;
             
-            var dataModelId = "1f179441-2d0d-4cf2-935c-fc76308b49db";
+            var dataModelId = SystemGuids.ShotTreeConfig;
             saveDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(dataModelId);
             
             // The as cast yields null if the save model is another type, and SetChosenAverage

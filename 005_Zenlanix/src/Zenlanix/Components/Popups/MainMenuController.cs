@@ -134,7 +134,7 @@ namespace Zenlanix.Components.Popups
             _rightButton.OnClickAsObservable(false).Subscribe(_ => HandleLeftButtonClicked()).AddTo(this);
             _playButton.OnClickAsObservable(false).Subscribe(_ => CenterButtonClicked()).AddTo(this);
             _brandManagementDataModel = ServiceLocator.Instance.SaveLibrary
-                .GetSaveDataModel("40a9102b-be8b-4732-a0c9-4ab29c4b4c47") as BrandManagementDataModel;
+                .GetSaveDataModel(SystemGuids.BrandManagement) as BrandManagementDataModel;
             _carouselAnimation = new CarouselAnimationController(_screenCoordinator);
             // Order matters: the carousel-position constants index this list, from left
             // placeholder (0) to right placeholder (4).

@@ -112,8 +112,8 @@ namespace Zenlanix.Components.SessionRightMenu
                 // The menu is left as it is only when the reports page is not active and the
                 // current view id is one of these two. In every other case it collapses to the
                 // minimized width.
-                if (_currentView == "c19b5f03-fa22-471f-994f-a572c3beda8b" ||
-                    _currentView == "73b1d555-a02f-4828-9120-b1b8d1191deb")
+                if (_currentView == SystemGuids.ClubViewGuid ||
+                    _currentView == SystemGuids.TableViewGuid)
                 {
                     return;
                 }

@@ -182,7 +182,7 @@ namespace Zenlanix.Components.SessionRightMenu
             switch (viewKey)
             {
                 case "Canvas-DefaultLayout":
-                    _onViewTypeChangeSubject.OnNext("1613cdf2-eccb-43ad-97e2-3f91f7522683");
+                    _onViewTypeChangeSubject.OnNext(SystemGuids.IsometricViewGuid);
                     _viewController.ShowMinimize();
                     break;
                 case "Canvas-MainMenu":
@@ -190,11 +190,11 @@ namespace Zenlanix.Components.SessionRightMenu
                     HideFromScreen();
                     break;
                 case "TableView":
-                    _onViewTypeChangeSubject.OnNext("73b1d555-a02f-4828-9120-b1b8d1191deb");
+                    _onViewTypeChangeSubject.OnNext(SystemGuids.TableViewGuid);
                     HideFromScreen();
                     break;
                 case "ClubView":
-                    _onViewTypeChangeSubject.OnNext("c19b5f03-fa22-471f-994f-a572c3beda8b");
+                    _onViewTypeChangeSubject.OnNext(SystemGuids.ClubViewGuid);
                     HideFromScreen();
                     break;
                 case "FlightView":
@@ -206,7 +206,7 @@ namespace Zenlanix.Components.SessionRightMenu
                     {
                         _subViewSelectionByTypeMenuSelected.OnNext(MenuButtonType.TopFlightView);
                         _dataAggregator.ResetFlightViewState();
-                        _onViewTypeChangeSubject.OnNext("bce4fe41-833b-4286-b712-3e4ffe5d3ec9");
+                        _onViewTypeChangeSubject.OnNext(SystemGuids.FlightViewString);
                         _viewController.ShowFlightViewMenu();
                     }
                     break;

@@ -63,7 +63,7 @@ namespace Zenlanix.Components.SessionRightMenu
             ToggleExitSplitScreenButton(false);
             // Leaving split screen slides the menu back to x 0 and reports the view deselected
             // with a fixed identifier.
-            EventManager.Instance.InvokeBoolString<OnSelectViewEvent>(false, "1613cdf2-eccb-43ad-97e2-3f91f7522683");
+            EventManager.Instance.InvokeBoolString<OnSelectViewEvent>(false, SystemGuids.IsometricViewGuid);
         }
 
         /// <summary>

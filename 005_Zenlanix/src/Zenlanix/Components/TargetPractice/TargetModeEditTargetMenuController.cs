@@ -174,7 +174,7 @@ namespace Zenlanix.Components.TargetPractice
         {
             // The layout model is looked up by this fixed key. The cast yields null if the model
             // is a different type, and the next line then throws.
-            var layoutConfigData = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("f15e6c8d-c409-41f2-98af-1cc89d271a2b") 
+            var layoutConfigData = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.LayoutConfigDataModelGuid) 
                                    as LayoutConfigDataModel;
             var isShotTreeExpanded = layoutConfigData.shotTreeExpanded;
 

@@ -25,7 +25,7 @@ namespace Zenlanix.PathTree.EventContainers
         /// </summary>
         public void Initialize()
         {
-            var configDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel( "1f179441-2d0d-4cf2-935c-fc76308b49db" ) as ShotTreeConfigDataModel;
+            var configDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel( SystemGuids.ShotTreeConfig ) as ShotTreeConfigDataModel;
             currentParameterSelection = configDataModel.AvgParameter;
         }
 

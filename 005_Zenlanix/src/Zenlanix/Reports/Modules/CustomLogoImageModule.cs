@@ -18,7 +18,7 @@ namespace Zenlanix.Reports.Modules
 		protected override Stream GetImageStream(ModuleDataSource moduleDataSource)
 		{
 			var dataModel = ServiceLocator.Instance.SaveLibrary
-				.GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2") as SettingsDataModel;
+				.GetSaveDataModel(SystemGuids.SettingsDataModelGuid) as SettingsDataModel;
 			PopulateLogo(dataModel);
 			return _sprite.texture.GetMemoryStream(_imageType);
 		}

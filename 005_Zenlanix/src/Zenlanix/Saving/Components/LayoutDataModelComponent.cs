@@ -112,7 +112,7 @@ namespace Zenlanix.Saving.Components
                     //Handle Fitting Scenarios
                     if (ServiceLocator.Instance.AppWorkflowManager.CheckState<Assets.Scripts.Zenlanix.Workflow.WorkflowStates.SignatureFitState>())
                     {
-                        view = _viewLibrary.GetView("1613cdf2-eccb-43ad-97e2-3f91f7522683");
+                        view = _viewLibrary.GetView(SystemGuids.IsometricViewGuid);
                     }
 
                     ActivePanel = layoutDataModel.viewGuids[i];

@@ -42,7 +42,7 @@ namespace Zenlanix.Saving.Components
 
             try
             {
-                var saveDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2");
+                var saveDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.SettingsDataModelGuid);
                 settingsDataModel = saveDataModel as SettingsDataModel;
 
                 // The listener is added before the saved value is applied, so a differing value

@@ -176,7 +176,7 @@ namespace Zenlanix.Tools.DateTiles
 
         private DataTileConfigDataModel GetDatTileConfigModel()
         {
-            return ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("32d9eb4e-337d-4e0c-9ab8-b2b209ae2228") as DataTileConfigDataModel;
+            return ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.DataTileConfig) as DataTileConfigDataModel;
         }
 
         private DataTileConfig GetDataTileConfig()

@@ -86,12 +86,12 @@ namespace Zenlanix.Tools.Repositories
         {
             // The cached subject is used only after a non-null model has been pushed into it.
             // Until then every call reads the saved model again through the facade.
-            return _isoConfigModelSubject.Value != null ? _isoConfigModelSubject.AsObservable() : _serviceFacade.GetSaveDataModel<IsoConfigDataModel>("a9ba63bd-40c9-4bb2-892f-47002222e5e4");
+            return _isoConfigModelSubject.Value != null ? _isoConfigModelSubject.AsObservable() : _serviceFacade.GetSaveDataModel<IsoConfigDataModel>(SystemGuids.IsoConfigGuid);
         }
 
         public IObservable<FlightConfigDataModel> GetFlightConfigModel()
         {
-            return _flightConfigModelSubject.Value != null ? _flightConfigModelSubject.AsObservable() : _serviceFacade.GetSaveDataModel<FlightConfigDataModel>("5fae7443-2a5e-4aca-a3b6-fb39e1fabe6f");
+            return _flightConfigModelSubject.Value != null ? _flightConfigModelSubject.AsObservable() : _serviceFacade.GetSaveDataModel<FlightConfigDataModel>(SystemGuids.FlightConfig);
         }
 
         /// <summary>

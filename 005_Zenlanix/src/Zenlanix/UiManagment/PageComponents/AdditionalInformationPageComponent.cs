@@ -67,7 +67,7 @@ namespace Zenlanix.UiManagment.PageComponents
             this._buttonOption.onClick.AddListener(this.OnClickOption);
             this._buttonSwap.onClick.AddListener(this.OnClickSwap);
 
-            SettingsDataModel settingsData = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2") as SettingsDataModel;
+            SettingsDataModel settingsData = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.SettingsDataModelGuid) as SettingsDataModel;
             // Loads the saved club view right away so the label is correct before any toggle event
             // arrives.
             HandleClubToggleChanged(settingsData.secondDisplayClubViewTypeSelected);

@@ -116,7 +116,7 @@ namespace Zenlanix.UiManagment.PageComponents
             _uiManager.OnShowComponentView("Canvas-DefaultLayout");
             // For these two view GUIDs the reports page component view is left visible; any other
             // view, including the empty default, hides it.
-            if (_viewCache != "c19b5f03-fa22-471f-994f-a572c3beda8b" && _viewCache != "73b1d555-a02f-4828-9120-b1b8d1191deb")
+            if (_viewCache != SystemGuids.ClubViewGuid && _viewCache != SystemGuids.TableViewGuid)
                 _uiManager.OnHideComponentView("ReportsPage");
             EventManager.Instance.Invoke<OnCloseReportsEvent>();
             // StartCoroutine fails on an inactive object, so the delayed close only runs while

@@ -89,7 +89,7 @@ namespace Zenlanix.UiManagment.PageComponents
             _dataTileConfigDataModelComponent = GetComponentInChildren<DataTileConfigDataModelComponent>();
             // This key selects the saved data model for the tile config. The cast returns null if
             // the type differs, and the next line would then throw.
-            _dataTileConfigDataModel = _saveLibrary.GetSaveDataModel("32d9eb4e-337d-4e0c-9ab8-b2b209ae2228") as DataTileConfigDataModel;
+            _dataTileConfigDataModel = _saveLibrary.GetSaveDataModel(SystemGuids.DataTileConfig) as DataTileConfigDataModel;
             _dataTileConfig = _dataTileConfigDataModel.GetConfig() as DataTileConfig;
 
             EventManager.Instance.GetEvent<SetLowerPanelTilesEvent>().simpleEvent += SetPerformanceFittingTiles;

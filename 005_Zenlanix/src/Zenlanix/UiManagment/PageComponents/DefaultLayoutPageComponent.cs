@@ -187,7 +187,7 @@ namespace Zenlanix.UiManagment.PageComponents
 		{
 			// Only the isometric view id re-runs the page display. Every other view id is ignored
 			// here.
-			if ("1613cdf2-eccb-43ad-97e2-3f91f7522683" != guid) return;
+			if (SystemGuids.IsometricViewGuid != guid) return;
 			HandlePageDisplay();
 		}
 
@@ -322,25 +322,25 @@ namespace Zenlanix.UiManagment.PageComponents
 			// isometric view does not open on a hidden scene.
 			_environmentController.ShowHideEnvironment(true);
 			_camerasController.RenderCameras();
-			EventManager.Instance.GetEvent<OnSelectViewEvent>().stringEvent.Invoke("1613cdf2-eccb-43ad-97e2-3f91f7522683");
+			EventManager.Instance.GetEvent<OnSelectViewEvent>().stringEvent.Invoke(SystemGuids.IsometricViewGuid);
 		}
 
 		public void FlightViewButtonHandler()
 		{
 			EventManager.Instance.GetEvent<OnCloseDropDownMenu>().Invoke();
-			EventManager.Instance.GetEvent<OnSelectViewEvent>().stringEvent.Invoke("bce4fe41-833b-4286-b712-3e4ffe5d3ec9");
+			EventManager.Instance.GetEvent<OnSelectViewEvent>().stringEvent.Invoke(SystemGuids.FlightViewString);
 		}
 
 		public void ClubViewButtonHandler()
 		{
 			EventManager.Instance.GetEvent<OnCloseDropDownMenu>().Invoke();
-			EventManager.Instance.GetEvent<OnSelectViewEvent>().stringEvent.Invoke("c19b5f03-fa22-471f-994f-a572c3beda8b");
+			EventManager.Instance.GetEvent<OnSelectViewEvent>().stringEvent.Invoke(SystemGuids.ClubViewGuid);
 		}
 
 		public void TableViewButtonHandler()
 		{
 			EventManager.Instance.GetEvent<OnCloseDropDownMenu>().Invoke();
-			EventManager.Instance.GetEvent<OnSelectViewEvent>().stringEvent.Invoke("73b1d555-a02f-4828-9120-b1b8d1191deb");
+			EventManager.Instance.GetEvent<OnSelectViewEvent>().stringEvent.Invoke(SystemGuids.TableViewGuid);
 		}
 
 		public void OpenPlayerPanelHandler()

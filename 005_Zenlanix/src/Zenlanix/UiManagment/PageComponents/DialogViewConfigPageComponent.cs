@@ -54,22 +54,22 @@ namespace Zenlanix.UiManagment.PageComponents
 		{
 			// Each select button raises OnSelectViewEvent with a fixed view id, the same id
 			// strings the layout page uses.
-			EventManager.Instance.InvokeString<OnSelectViewEvent>("1613cdf2-eccb-43ad-97e2-3f91f7522683");
+			EventManager.Instance.InvokeString<OnSelectViewEvent>(SystemGuids.IsometricViewGuid);
 		}
 
 		public void OnSelectFlightView()
 		{
-			EventManager.Instance.InvokeString<OnSelectViewEvent>("bce4fe41-833b-4286-b712-3e4ffe5d3ec9");
+			EventManager.Instance.InvokeString<OnSelectViewEvent>(SystemGuids.FlightViewString);
 		}
 
 		public void OnSelectClubView()
 		{
-			EventManager.Instance.InvokeString<OnSelectViewEvent>("c19b5f03-fa22-471f-994f-a572c3beda8b");
+			EventManager.Instance.InvokeString<OnSelectViewEvent>(SystemGuids.ClubViewGuid);
 		}
 
 		public void OnSelectTableView()
 		{
-			EventManager.Instance.InvokeString<OnSelectViewEvent>("73b1d555-a02f-4828-9120-b1b8d1191deb");
+			EventManager.Instance.InvokeString<OnSelectViewEvent>(SystemGuids.TableViewGuid);
 		}
 
 		public GameObject GetPage()

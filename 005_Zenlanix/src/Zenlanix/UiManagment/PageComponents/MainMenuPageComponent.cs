@@ -89,7 +89,7 @@ namespace Zenlanix.UiManagment.PageComponents
 
             // The fitting checks below read this model, so they fail if the save library does not
             // return a BrandManagementDataModel for this id.
-            _brandManagementDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("40a9102b-be8b-4732-a0c9-4ab29c4b4c47") as BrandManagementDataModel;
+            _brandManagementDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.BrandManagement) as BrandManagementDataModel;
             
             //IF WE ARE USING THE FIRST TIME USER WORKFLOW USE A DIFFERENT BG IMAGE AND TURN OFF THE BALLS ON THE BG 
             if(FeatureFlagController.UseFirstTimeUserWorkflow)

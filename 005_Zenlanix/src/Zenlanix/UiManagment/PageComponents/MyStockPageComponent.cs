@@ -170,7 +170,7 @@ namespace Zenlanix.UiManagment.PageComponents
             _closeButton.onClick.AddListener(OnClickCloseButton);
             
             _saveLibrary = ServiceLocator.Instance.SaveLibrary;
-            _brandManagmentDataModel = _saveLibrary.GetSaveDataModel("40a9102b-be8b-4732-a0c9-4ab29c4b4c47") as BrandManagementDataModel;
+            _brandManagmentDataModel = _saveLibrary.GetSaveDataModel(SystemGuids.BrandManagement) as BrandManagementDataModel;
             
             // Sort listeners and rows are set up before the scroll listeners are attached.
             SetupOrderButtons();

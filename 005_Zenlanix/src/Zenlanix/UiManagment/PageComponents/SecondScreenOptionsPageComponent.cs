@@ -88,7 +88,7 @@ namespace Zenlanix.UiManagment.PageComponents
             // Cast with as, so a model of another type yields null here and the first settings
             // read later throws.
             _settingsDataModel = ServiceLocator.Instance.SaveLibrary
-                .GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2") as SettingsDataModel;
+                .GetSaveDataModel(SystemGuids.SettingsDataModelGuid) as SettingsDataModel;
             _tempSettingsDataModel = new TempSettingsDataModel();
 
             EventManager.Instance.GetEvent<OnSecondDisplayClubViewScroll>().intEvent += OnHandleClubViewScroll;

@@ -47,25 +47,25 @@ namespace Zenlanix.UiManagment.PageComponents
 
         private void OnRangeButtonClicked()
         {
-            EventManager.Instance.InvokeBoolString<OnSelectViewEvent>(true, "1613cdf2-eccb-43ad-97e2-3f91f7522683");
+            EventManager.Instance.InvokeBoolString<OnSelectViewEvent>(true, SystemGuids.IsometricViewGuid);
             SetupSplitScreenViews();
         }
 
         private void OnFlightButtonClicked()
         {
-            EventManager.Instance.InvokeBoolString<OnSelectViewEvent>(true, "bce4fe41-833b-4286-b712-3e4ffe5d3ec9");
+            EventManager.Instance.InvokeBoolString<OnSelectViewEvent>(true, SystemGuids.FlightViewString);
             SetupSplitScreenViews();
         }
 
         private void OnTableButtonClicked()
         {
-            EventManager.Instance.InvokeBoolString<OnSelectViewEvent>(true, "73b1d555-a02f-4828-9120-b1b8d1191deb");
+            EventManager.Instance.InvokeBoolString<OnSelectViewEvent>(true, SystemGuids.TableViewGuid);
             SetupSplitScreenViews();
         }
 
         private void OnClubButtonClicked()
         {
-            EventManager.Instance.InvokeBoolString<OnSelectViewEvent>(true, "c19b5f03-fa22-471f-994f-a572c3beda8b");
+            EventManager.Instance.InvokeBoolString<OnSelectViewEvent>(true, SystemGuids.ClubViewGuid);
             SetupSplitScreenViews();
         }
 

@@ -124,10 +124,10 @@ namespace Zenlanix.UiManagment.PageComponents
         {
             var id = guid switch
             {
-                "1613cdf2-eccb-43ad-97e2-3f91f7522683" => 0,
-                "bce4fe41-833b-4286-b712-3e4ffe5d3ec9" => 1,
-                "73b1d555-a02f-4828-9120-b1b8d1191deb" => 2,
-                "c19b5f03-fa22-471f-994f-a572c3beda8b" => 3,
+                SystemGuids.IsometricViewGuid => 0,
+                SystemGuids.FlightViewString => 1,
+                SystemGuids.TableViewGuid => 2,
+                SystemGuids.ClubViewGuid => 3,
                 _ => -1
             };
 

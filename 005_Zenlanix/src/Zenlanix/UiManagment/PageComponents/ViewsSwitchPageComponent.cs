@@ -179,28 +179,28 @@ namespace Zenlanix.UiManagment.PageComponents
         /// </summary>
         public void OnSelectIsometricView()
         {
-            EventManager.Instance.InvokeString<OnSelectViewEvent>("1613cdf2-eccb-43ad-97e2-3f91f7522683");
+            EventManager.Instance.InvokeString<OnSelectViewEvent>(SystemGuids.IsometricViewGuid);
             viewIndex = 0;
             SetSelectedView(0);
         }
 
         public void OnSelectFlightView()
         {
-            EventManager.Instance.InvokeString<OnSelectViewEvent>("bce4fe41-833b-4286-b712-3e4ffe5d3ec9");
+            EventManager.Instance.InvokeString<OnSelectViewEvent>(SystemGuids.FlightViewString);
             viewIndex = 1;
             SetSelectedView(1);
         }
 
         public void OnSelectTableView()
         {
-            EventManager.Instance.InvokeString<OnSelectViewEvent>("73b1d555-a02f-4828-9120-b1b8d1191deb");
+            EventManager.Instance.InvokeString<OnSelectViewEvent>(SystemGuids.TableViewGuid);
             viewIndex = 2;
             SetSelectedView(2);
         }
 
         public void OnSelectClubView()
         {
-            EventManager.Instance.InvokeString<OnSelectViewEvent>("c19b5f03-fa22-471f-994f-a572c3beda8b");
+            EventManager.Instance.InvokeString<OnSelectViewEvent>(SystemGuids.ClubViewGuid);
             viewIndex = 3;
             SetSelectedView(3);
         }
@@ -252,21 +252,21 @@ namespace Zenlanix.UiManagment.PageComponents
             switch (view.GetName())
             {
                 case IsometricViewName:
-                case "1613cdf2-eccb-43ad-97e2-3f91f7522683":
+                case SystemGuids.IsometricViewGuid:
                     viewIndex = 0;
                     break;
 
                 case FlightViewName:
-                case "bce4fe41-833b-4286-b712-3e4ffe5d3ec9":
+                case SystemGuids.FlightViewString:
                     viewIndex = 1;
                     break;
 
                 case TableViewName:
-                case "73b1d555-a02f-4828-9120-b1b8d1191deb":
+                case SystemGuids.TableViewGuid:
                     viewIndex = 2;
                     break;
                 case ClubViewName:
-                case "c19b5f03-fa22-471f-994f-a572c3beda8b":
+                case SystemGuids.ClubViewGuid:
                     viewIndex = 3;
                     break;
 

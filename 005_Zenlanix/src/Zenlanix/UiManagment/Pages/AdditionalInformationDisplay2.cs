@@ -44,8 +44,8 @@ namespace Zenlanix.UiManagment.Pages
             base.Initialize();
             // Both data models are looked up by fixed ids and cast; a model of another type yields
             // null and the next line throws.
-            settingsDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2") as SettingsDataModel;
-            dataTileConfigDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("32d9eb4e-337d-4e0c-9ab8-b2b209ae2228") as DataTileConfigDataModel;
+            settingsDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.SettingsDataModelGuid) as SettingsDataModel;
+            dataTileConfigDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.DataTileConfig) as DataTileConfigDataModel;
             // The tile configuration used here is the one stored under the second screen key.
             dataTileConfig = dataTileConfigDataModel.GetConfig("SecondScreen") as DataTileConfig;
 

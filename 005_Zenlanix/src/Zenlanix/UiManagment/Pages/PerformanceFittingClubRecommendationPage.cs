@@ -87,7 +87,7 @@ namespace Zenlanix.UiManagment.Pages
         /// </summary>
         private void UpdatePFEViews(string viewName) 
         {
-            if(viewName == "bce4fe41-833b-4286-b712-3e4ffe5d3ec9")
+            if(viewName == SystemGuids.FlightViewString)
             {
                 ShowFlightViewData();
             }

@@ -156,7 +156,7 @@ namespace Zenlanix.Tools.Components.LeftMenu
         void ViewChangeHandler(string viewGuid)
         {
             //driving range guid.
-            if (viewGuid == "1613cdf2-eccb-43ad-97e2-3f91f7522683")
+            if (viewGuid == SystemGuids.IsometricViewGuid)
             {
                 //dirty state check
                 if (!ServiceLocator.Instance.AppWorkflowManager.CheckState<SignatureFitState>())

@@ -141,7 +141,7 @@ namespace Assets.Scripts.Zenlanix.Workflow.WorkflowStates
             // The data tile config is loaded here and later overwritten by SaveParameters when a
             // cache was set. ActivateState must therefore run before EndPerformanceSession, or
             // _tileConfig is null.
-            _tileConfigDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("32d9eb4e-337d-4e0c-9ab8-b2b209ae2228") as DataTileConfigDataModel;
+            _tileConfigDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.DataTileConfig) as DataTileConfigDataModel;
             _tileConfig = _tileConfigDataModel.GetConfig("") as DataTileConfig;
         }
         
@@ -308,7 +308,7 @@ namespace Assets.Scripts.Zenlanix.Workflow.WorkflowStates
         private void OnSendDataToFSXRecommendationSystem()
         {
             _signatureFitResultsWorkflowController.SetControllerAsUnsubscribed();
-            ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2");
+            ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.SettingsDataModelGuid);
             var shotsAverageData = _gamerTestWorkflowController.GetShotsAverageData();
             ViewDataFactory generator = ServiceLocator.Instance.ViewDataFactory;
             ShotGroup selectedShotGroup = _dataSystemFacade.GetActiveShotGroup();

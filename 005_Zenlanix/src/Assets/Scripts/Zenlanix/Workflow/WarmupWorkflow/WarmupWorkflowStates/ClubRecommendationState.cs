@@ -193,7 +193,7 @@ namespace Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates
         private void SetSideView()
         {
             var flightConfigDataModel = ServiceLocator.Instance.SaveLibrary
-                .GetSaveDataModel("5fae7443-2a5e-4aca-a3b6-fb39e1fabe6f") as FlightConfigDataModel;
+                .GetSaveDataModel(SystemGuids.FlightConfig) as FlightConfigDataModel;
             var flightConfig = flightConfigDataModel.GetFlightConfig(Constants.GroupAndPlayerNames.RightGroup);
             flightConfig.type = FlightViewType.Side;
             ServiceLocator.Instance.SaveLibrary.WriteJson(flightConfigDataModel);

@@ -86,7 +86,7 @@ namespace Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates
 
             // The returned model is cast with as, so if another type is stored here the settings
             // read in HandleOnBallLanding get a null model.
-            _settingsDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2") as SettingsDataModel;
+            _settingsDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.SettingsDataModelGuid) as SettingsDataModel;
             ((SignatureFitState)ServiceLocator.Instance.AppWorkflowManager.GetState()).CreateNewSessionAsync();
 
             eventManager.InvokeBool<OnShowHideDefaultLayoutUI>(false);
@@ -106,7 +106,7 @@ namespace Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates
 
             SetDrivingRangeView();
 
-            _layoutConfigDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("f15e6c8d-c409-41f2-98af-1cc89d271a2b") as LayoutConfigDataModel;
+            _layoutConfigDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.LayoutConfigDataModelGuid) as LayoutConfigDataModel;
             // Only the first splitter entry is moved; an empty SplitterPositions list makes
             // FirstOrDefault return the default value.
             _layoutConfigDataModel.SplitterPositions.FirstOrDefault().y = SplitterPosition;
@@ -161,7 +161,7 @@ namespace Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates
             // switches it to fifteen.
             _isTenShots = true;
             EventManager.Instance.InvokeBool<AllowViewSwappingEvent>(true);
-            EventManager.Instance.InvokeString<OnSelectViewEvent>("1613cdf2-eccb-43ad-97e2-3f91f7522683");
+            EventManager.Instance.InvokeString<OnSelectViewEvent>(SystemGuids.IsometricViewGuid);
         }
 
         private void HandleShot(PerformanceShot shot)
@@ -273,7 +273,7 @@ namespace Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates
 
         private void SetDrivingRangeView()
         {
-            _saveDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("a9ba63bd-40c9-4bb2-892f-47002222e5e4");
+            _saveDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.IsoConfigGuid);
             _isoConfigDataModel = _saveDataModel as IsoConfigDataModel;
             _isoConfig = _isoConfigDataModel.GetIsoConfig(ConfigurationIdentifiers.Instance.IsoConfigDataName);
 

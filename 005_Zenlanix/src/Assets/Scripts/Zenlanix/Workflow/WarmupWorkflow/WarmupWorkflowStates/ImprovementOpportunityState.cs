@@ -63,7 +63,7 @@ namespace Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates
 
         public override void SetUiData(IUiData data)
         {
-            _settingsDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2") as SettingsDataModel;
+            _settingsDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.SettingsDataModelGuid) as SettingsDataModel;
             _dataFactory = ServiceLocator.Instance.ViewDataFactory;
 
             GetFlowData();
@@ -159,7 +159,7 @@ namespace Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates
             
             _tileConfigDataModel =
                 ServiceLocator.Instance.SaveLibrary.
-                    GetSaveDataModel("32d9eb4e-337d-4e0c-9ab8-b2b209ae2228") as
+                    GetSaveDataModel(SystemGuids.DataTileConfig) as
                         DataTileConfigDataModel;
             _tileConfig = _tileConfigDataModel.GetConfig(ConfigurationIdentifiers.Instance.TileConfigName) as
                 DataTileConfig;

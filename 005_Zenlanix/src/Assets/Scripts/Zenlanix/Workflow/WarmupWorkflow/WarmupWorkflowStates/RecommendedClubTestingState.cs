@@ -144,14 +144,14 @@ namespace Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates
             // active in the views.
             _dataSystemFacade.SetActiveShot(null, false);
 
-            _settingsDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2") as SettingsDataModel;
+            _settingsDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.SettingsDataModelGuid) as SettingsDataModel;
 
             _clubs = _recommendationPFEWorkflowController.GetClubTestingModelsShots().Where(x => x.useForTesting).ToList();
             _currentClubIndex = 0;
 
             ServiceLocator.Instance.RecommendedClubStateActionHandler.SetCompareModeForRecommendedClubs(false);
             EventManager.Instance.InvokeBool<AllowViewSwappingEvent>(true);
-            EventManager.Instance.InvokeString<OnSelectViewEvent>("1613cdf2-eccb-43ad-97e2-3f91f7522683");
+            EventManager.Instance.InvokeString<OnSelectViewEvent>(SystemGuids.IsometricViewGuid);
             EventManager.Instance.InvokeBool<LockCameraForSecondDisplayEvent>(false);
 
         }
@@ -213,7 +213,7 @@ namespace Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates
 
         private void SetDrivingRangeView()
         {
-            _saveDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("a9ba63bd-40c9-4bb2-892f-47002222e5e4");
+            _saveDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.IsoConfigGuid);
             _isoConfigDataModel = _saveDataModel as IsoConfigDataModel;
 
             // Changes the stored driving range view config and writes it back with WriteJson. The

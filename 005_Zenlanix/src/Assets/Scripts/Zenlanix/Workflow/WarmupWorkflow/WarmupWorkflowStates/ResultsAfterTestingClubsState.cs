@@ -116,7 +116,7 @@ namespace Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates
             _averageShotsRun++;
             eventManager.InvokeBool<OnSetCompareModeSfe>(false);
             eventManager.InvokeBool<LockCameraForSecondDisplayEvent>(true);
-            eventManager.InvokeString<OnSelectViewEvent>("1613cdf2-eccb-43ad-97e2-3f91f7522683");
+            eventManager.InvokeString<OnSelectViewEvent>(SystemGuids.IsometricViewGuid);
             eventManager.GetEvent<OnChangeViewFromBackView>().InvokeInt((int)IsometricViewType.Back);
 
             (ServiceLocator.Instance.AppWorkflowManager.GetState() as SignatureFitState).CleanupData();

@@ -70,7 +70,7 @@ namespace Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates
             // panel.
             eventManager.GetEvent<DestroyPageEvent>().InvokeType<PotentialPage>();
             eventManager.InvokeBool<AllowViewSwappingEvent>(true);
-            eventManager.InvokeString<OnSelectViewEvent>("bce4fe41-833b-4286-b712-3e4ffe5d3ec9");
+            eventManager.InvokeString<OnSelectViewEvent>(SystemGuids.FlightViewString);
             
             var defaultLayoutPageComponent = _uiManager.GetElement<DefaultLayoutPage>()
                 .GetPageComponent<DefaultLayoutPageComponent>();
@@ -104,7 +104,7 @@ namespace Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates
                 pageComponent.GetOverviewTilePanels());
             
             _layoutConfigDataModel = ServiceLocator.Instance.SaveLibrary
-                .GetSaveDataModel("f15e6c8d-c409-41f2-98af-1cc89d271a2b") as LayoutConfigDataModel;
+                .GetSaveDataModel(SystemGuids.LayoutConfigDataModelGuid) as LayoutConfigDataModel;
 
             // FirstOrDefault on an empty list returns null, so this line throws when no splitter
             // position is saved.
@@ -126,7 +126,7 @@ namespace Assets.Scripts.Zenlanix.Workflow.WarmupWorkflow.WarmupWorkflowStates
         private void SetSideAndTopView(PerformanceFittingSummaryPageComponent pageComponent)
         {
             var flightConfigDataModel = ServiceLocator.Instance.SaveLibrary
-                .GetSaveDataModel("5fae7443-2a5e-4aca-a3b6-fb39e1fabe6f") as FlightConfigDataModel;
+                .GetSaveDataModel(SystemGuids.FlightConfig) as FlightConfigDataModel;
             var eventManager = EventManager.Instance;
             var flightConfig = flightConfigDataModel.GetFlightConfig(Constants.GroupAndPlayerNames.RightGroup);
             flightConfig.type = FlightViewType.SideAndTop;
