@@ -94,7 +94,7 @@ public class ApexGridRenderingSystem : RenderingSystem, IShotAnalysis
         CreateApexGrid(units);
 
         // The grid's initial visibility comes from the saved iso config named by this guid.
-        var isoConfigModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("a9ba63bd-40c9-4bb2-892f-47002222e5e4") as IsoConfigDataModel;
+        var isoConfigModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.IsoConfigGuid) as IsoConfigDataModel;
         var data = isoConfigModel.GetIsoConfig();
         ToggleApex(data.apexGrid);
     }
@@ -216,8 +216,8 @@ public class ApexGridRenderingSystem : RenderingSystem, IShotAnalysis
 
         // Counts include the line on the far edge, e.g. 50 / 10 + 1 = 6; float rounding can drop
         // that last line when height is not an exact multiple.
-        int horizontalLines = (int)((float)height / (float)yCellSize) + 1;
-        int verticalLines = (int)((float)width / (float)zCellSize) + 1;
+        int horizontalLines = (int)(height / yCellSize) + 1;
+        int verticalLines = (int)(width / zCellSize) + 1;
 
         // Resizes the pool to exactly the lines needed, so a unit change that needs fewer lines
         // returns the extras.

@@ -84,7 +84,7 @@ public class CurveRenderingSystem : RenderingSystem, IShotAnalysis
         unitModel.NotifyUnitSystemChange += new UnitDisplaySettings.UnitChange(RespondToUnitChange);
         units = unitModel.GetUnitSystemString(unitModel.SelectedDistanceUnits);
         viewDataFactory = ServiceLocator.Instance.ViewDataFactory;
-        IMongoModel data = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("a9ba63bd-40c9-4bb2-892f-47002222e5e4");
+        IMongoModel data = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.IsoConfigGuid);
         IsoConfig config = (data as IsoConfigDataModel).GetIsoConfig("");
         ShowCurve = config.curve;
     }
@@ -195,9 +195,9 @@ public class CurveRenderingSystem : RenderingSystem, IShotAnalysis
     /// </summary>
     private void HandleLineRendering(LineConfiguration lineConfiguration)
     {
-        Vector3[] temp = lineConfiguration.LineToDisplay;
-        temp[1] = RotateAroundPivot(temp[1], temp[0], new Vector3(0,lineConfiguration.AzimuthAngle, 0));
-        lineConfiguration.LineToDisplay = temp;
+        Vector3[] linePoints = lineConfiguration.LineToDisplay;
+        linePoints[1] = RotateAroundPivot(linePoints[1], linePoints[0], new Vector3(0,lineConfiguration.AzimuthAngle, 0));
+        lineConfiguration.LineToDisplay = linePoints;
         DisplayLine(lineConfiguration.Index + 1, lineConfiguration);
     }
 

@@ -75,8 +75,8 @@ public class DisplaySettingsController : ResettableSetting
 
         for (int i = 1; i < monitorCount + 1; i++)
         {
-            var obj = Instantiate(_screenPrefab, _screenHolder.transform);
-            obj.name = DisplayGameObjectName;
+            var screenObject = Instantiate(_screenPrefab, _screenHolder.transform);
+            screenObject.name = DisplayGameObjectName;
         }
 
         // Called from Awake so the settings model is loaded before OnEnable reads it; Initalize
@@ -213,7 +213,7 @@ public class DisplaySettingsController : ResettableSetting
 
         try
         {
-            _settingsDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2") as SettingsDataModel;
+            _settingsDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.SettingsDataModelGuid) as SettingsDataModel;
             SetTogglesFromSettings();
         }
         catch (Exception e) { Debug.LogError(e); }

@@ -56,8 +56,8 @@ public class EllipseRenderingSystem : RenderingSystem, IShotAnalysis, Zenlanix.T
     /// </summary>
     private GradientAlphaKey[] _selectedAlphaKeys = new GradientAlphaKey[2]
     {
-        new GradientAlphaKey(0.7f, 0f),
-        new GradientAlphaKey(0.7f, 1f)
+        new GradientAlphaKey(SelectedStartAlpha, 0f),
+        new GradientAlphaKey(SelectedEndAlpha, 1f)
     };
 
     [Inject]
@@ -88,14 +88,14 @@ public class EllipseRenderingSystem : RenderingSystem, IShotAnalysis, Zenlanix.T
 
     private void OnEnable()
     {
-        OnShotTaken @event = EventManager.Instance.GetEvent<OnShotTaken>();
+        OnShotTaken shotTakenEvent = EventManager.Instance.GetEvent<OnShotTaken>();
         // Handlers are added here and removed in OnDisable, so a disabled component receives no
         // events and re-enabling does not add duplicates.
-        @event.objectEvent = (Action<object>)Delegate.Combine(@event.objectEvent, new Action<object>(WaitForSpin));
-        OnShotSpinProcessed event2 = EventManager.Instance.GetEvent<OnShotSpinProcessed>();
-        event2.objectEvent = (Action<object>)Delegate.Combine(event2.objectEvent, new Action<object>(HandleSpin));
-        OnToggleTracersEvent event3 = EventManager.Instance.GetEvent<OnToggleTracersEvent>();
-        event3.boolEvent = (Action<bool>)Delegate.Combine(event3.boolEvent, new Action<bool>(HandleCompareMode));
+        shotTakenEvent.objectEvent = (Action<object>)Delegate.Combine(shotTakenEvent.objectEvent, new Action<object>(WaitForSpin));
+        OnShotSpinProcessed spinProcessedEvent = EventManager.Instance.GetEvent<OnShotSpinProcessed>();
+        spinProcessedEvent.objectEvent = (Action<object>)Delegate.Combine(spinProcessedEvent.objectEvent, new Action<object>(HandleSpin));
+        OnToggleTracersEvent toggleTracersEvent = EventManager.Instance.GetEvent<OnToggleTracersEvent>();
+        toggleTracersEvent.boolEvent = (Action<bool>)Delegate.Combine(toggleTracersEvent.boolEvent, new Action<bool>(HandleCompareMode));
     }
 
     private void HandleCompareMode(bool compareMode)
@@ -106,14 +106,14 @@ public class EllipseRenderingSystem : RenderingSystem, IShotAnalysis, Zenlanix.T
 
     private void OnDisable()
     {
-        OnShotTaken @event = EventManager.Instance.GetEvent<OnShotTaken>();
+        OnShotTaken shotTakenEvent = EventManager.Instance.GetEvent<OnShotTaken>();
         // Delegate.Remove matches by target and method, so a new delegate wrapping the same method
         // removes the one added in OnEnable.
-        @event.objectEvent = (Action<object>)Delegate.Remove(@event.objectEvent, new Action<object>(WaitForSpin));
-        OnShotSpinProcessed event2 = EventManager.Instance.GetEvent<OnShotSpinProcessed>();
-        event2.objectEvent = (Action<object>)Delegate.Remove(event2.objectEvent, new Action<object>(HandleSpin));
-        OnToggleTracersEvent event3 = EventManager.Instance.GetEvent<OnToggleTracersEvent>();
-        event3.boolEvent = (Action<bool>)Delegate.Remove(event3.boolEvent, new Action<bool>(HandleCompareMode));
+        shotTakenEvent.objectEvent = (Action<object>)Delegate.Remove(shotTakenEvent.objectEvent, new Action<object>(WaitForSpin));
+        OnShotSpinProcessed spinProcessedEvent = EventManager.Instance.GetEvent<OnShotSpinProcessed>();
+        spinProcessedEvent.objectEvent = (Action<object>)Delegate.Remove(spinProcessedEvent.objectEvent, new Action<object>(HandleSpin));
+        OnToggleTracersEvent toggleTracersEvent = EventManager.Instance.GetEvent<OnToggleTracersEvent>();
+        toggleTracersEvent.boolEvent = (Action<bool>)Delegate.Remove(toggleTracersEvent.boolEvent, new Action<bool>(HandleCompareMode));
     }
 
     public override void HandleComparisonOfShotGroups(ShotGroupDataModel.ShotGroupsForComparison shotGroupsForComparison)
@@ -127,32 +127,30 @@ public class EllipseRenderingSystem : RenderingSystem, IShotAnalysis, Zenlanix.T
     /// </summary>
     public static Matrix<double> GetCovarianceMatrix(Matrix<double> matrix)
     {
-        Vector<double> vector = matrix.ColumnSums() / (double)matrix.RowCount;
-        DenseMatrix denseMatrix = DenseMatrix.OfColumnVectors(matrix.EnumerateColumns().Zip(vector, (Vector<double> col, double avg) => col - avg));
+        Vector<double> columnMeans = matrix.ColumnSums() / (double)matrix.RowCount;
+        DenseMatrix centredMatrix = DenseMatrix.OfColumnVectors(matrix.EnumerateColumns().Zip(columnMeans, (Vector<double> col, double avg) => col - avg));
         // With a single row the divisor becomes 1 instead of 0, so a lone sample yields a zero
         // matrix rather than a division by zero.
-        int num = ((matrix.RowCount == 1) ? 1 : (matrix.RowCount - 1));
-        return denseMatrix.TransposeThisAndMultiply(denseMatrix) / (double)num;
+        int divisor = ((matrix.RowCount == 1) ? 1 : (matrix.RowCount - 1));
+        return centredMatrix.TransposeThisAndMultiply(centredMatrix) / (double)divisor;
     }
 
     private RotatedRect CalculateRotatedRect(float chiSquare, Vector2 mean, Matrix<double> covarianceMatrix)
     {
-        Matrix<double> matrix = covarianceMatrix;
-        Matrix<double> matrix2 = covarianceMatrix;
-        double num = Mathf.Atan2((float)matrix2.At(0, 1), (float)matrix2.At(0, 0));
+        double angle = Mathf.Atan2((float)covarianceMatrix.At(0, 1), (float)covarianceMatrix.At(0, 0));
         // Atan2 returns values in (-π, π]; adding 2π maps the angle into [0, 2π) before it is
         // converted to degrees.
-        if (num < 0.0)
+        if (angle < 0.0)
         {
-            num += System.Math.PI * 2.0;
+            angle += System.Math.PI * 2.0;
         }
-        num = 180.0 * num / System.Math.PI;
-        float x = chiSquare * Mathf.Sqrt((float)matrix.At(0, 0));
-        float y = chiSquare * Mathf.Sqrt((float)matrix.At(1, 0));
+        angle = 180.0 * angle / System.Math.PI;
+        float x = chiSquare * Mathf.Sqrt((float)covarianceMatrix.At(0, 0));
+        float y = chiSquare * Mathf.Sqrt((float)covarianceMatrix.At(1, 0));
         RotatedRect result = default(RotatedRect);
         result.Mean = mean;
         result.Axis = new Vector2(x, y);
-        result.Angle = (float)num;
+        result.Angle = (float)angle;
         Logger.Log($"Mean{result.Mean}, Axis{result.Axis}, Angle{result.Angle}");
         return result;
     }

@@ -46,7 +46,7 @@ public class GeneralSettingsController : ResettableSetting
         {
             // Loads the settings model by its fixed save key; if the stored model is not a
             // SettingsDataModel the cast yields null.
-            SaveDataModel saveDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2");
+            SaveDataModel saveDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.SettingsDataModelGuid);
             settingsDataModel = saveDataModel as SettingsDataModel;
             // Subscribing before setting the toggles means setting isOn fires the handlers and
             // writes the values back.
@@ -161,10 +161,10 @@ public class GeneralSettingsController : ResettableSetting
     private void HandleBrandingImage(object value1, object value2)
     {
         // A value that is not a byte array is stored as null.
-        byte[] tempVal1 = value1 as byte[];
-        byte[] tempVal2 = value2 as byte[];
-        settingsDataModel.imageBranding = tempVal1;
-        settingsDataModel.imageBrandingBanner = tempVal2;
+        byte[] brandImage = value1 as byte[];
+        byte[] bannerImage = value2 as byte[];
+        settingsDataModel.imageBranding = brandImage;
+        settingsDataModel.imageBrandingBanner = bannerImage;
         ServiceLocator.Instance.SaveLibrary.WriteJson(settingsDataModel);
     }
 

@@ -86,9 +86,8 @@ public class PlayerManagementController : ResettableSetting
         {
             // Settings are read from the save library under this fixed key and cast; a failed cast
             // leaves the model null and the toggle untouched.
-            var tDataModel
-                = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2");
-            _settingsDataModel = tDataModel as SettingsDataModel;
+            _settingsDataModel
+                = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.SettingsDataModelGuid) as SettingsDataModel;
             
             SetTogglesFromDataModel();
         }

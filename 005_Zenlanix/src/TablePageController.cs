@@ -70,9 +70,7 @@ public class TablePageController : MonoBehaviour
     {
         // Two column widths are kept back from the usable width, e.g. 1000px gives floor(1000/120)
         // - 2 = 6 columns.
-        var maxValue = Mathf.FloorToInt((Mathf.Ceil(tableRectTransform.rect.width) / columnWidth)) - 2;
-
-        return maxValue;
+        return Mathf.FloorToInt((Mathf.Ceil(tableRectTransform.rect.width) / columnWidth)) - 2;
     }
 
     private void HandleParameterChange(object dataModel)
@@ -112,15 +110,13 @@ public class TablePageController : MonoBehaviour
     {
         // If maxColumns is 0 the float division gives infinity or NaN, and CeilToInt of that is
         // not a valid count.
-        var pages = Mathf.CeilToInt((float)parameterCount / maxColumns);
-        return pages;
+        return Mathf.CeilToInt((float)parameterCount / maxColumns);
     }
 
     private int GetPagesCount()
     {
         // At least one page, so an empty table still counts as page 1.
-        var pages = Mathf.Max(Mathf.CeilToInt((float)parameterCount / maxColumns), 1);
-        return pages;
+        return Mathf.Max(Mathf.CeilToInt((float)parameterCount / maxColumns), 1);
     }
 
     private void CheckActive()

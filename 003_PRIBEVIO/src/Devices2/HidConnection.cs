@@ -33,7 +33,7 @@ namespace Devices2
 		private byte[] readBuffer = new byte[64];
 		private int lastSequence = int.MaxValue;
 
-		internal HidConnection(DeviceInfo ah) : base(ah, 2000)
+		internal HidConnection(DeviceInfo info) : base(info, 2000)
 		{
 			this.age = Device.instanceCount = Device.instanceCount + 1;
 			WriteLog(StringTable.Ha() + this.ToString(false));
@@ -174,13 +174,13 @@ namespace Devices2
 			return GetHidDevice() != null && GetStream() != null && this.isOpen;
 		}
 
-		protected internal override void Send(Message ah)
+		protected internal override void Send(Message message)
 		{
-			Messages messages = ah.TypeFromHeader();
+			Messages messages = message.TypeFromHeader();
 			if (DeviceAPI.logMessages)
 			{
 				if (messages != Messages.PingRequest || DeviceAPI.logDeviceDetails)
-					WriteLog(string.Format(HI(), ah, ToString(false)));
+					WriteLog(string.Format(HI(), message, ToString(false)));
 			}
 
 			try
@@ -190,73 +190,73 @@ namespace Devices2
 				// Wire length is the payload size from the header plus the 6-byte message header.
 				// A message whose wire length fits in 63 bytes goes out as one report; anything
 				// longer is split into 57-byte chunks.
-				uint num = 6 + ah.SizeFromHeader();
-				uint num2 = 1 + num / 57;
-				uint num3;
-				if (num <= 63)
+				uint wireLength = 6 + message.SizeFromHeader();
+				uint estimatedPacketCount = 1 + wireLength / 57;
+				uint packetCount;
+				if (wireLength <= 63)
 				{
-					num3 = 1;
+					packetCount = 1;
 				}
 				else
 				{
-					// Ceiling division by 57. For example, a 100-byte payload gives num = 106, so
-					// num3 = 1 + 105/57 = 2 packets, the first carrying 57 bytes and the second
-					// 49.
-					num3 = 1 + (num - 1) / 57;
+					// Ceiling division by 57. For example, a 100-byte payload gives wireLength = 106,
+					// so packetCount = 1 + 105/57 = 2 packets, the first carrying 57 bytes and the
+					// second 49.
+					packetCount = 1 + (wireLength - 1) / 57;
 				}
-				// num2 is the plain 1 + num/57 estimate. It disagrees with num3 at exact multiples
-				// of 57 and for lengths 58 to 63, so a mismatch is only logged and num3 is the
-				// count actually used.
-				if (num3 != num2)
+				// estimatedPacketCount is the plain 1 + wireLength/57 estimate. It disagrees with
+				// packetCount at exact multiples of 57 and for lengths 58 to 63, so a mismatch is
+				// only logged and packetCount is the count actually used.
+				if (packetCount != estimatedPacketCount)
 				{
-					WriteLog(string.Format(Hi(), num2, num3));
+					WriteLog(string.Format(Hi(), estimatedPacketCount, packetCount));
 				}
-				if (num3 == 1)
+				if (packetCount == 1)
 				{
-					GetStream().Write(BuildReport(ah));
+					GetStream().Write(BuildReport(message));
 					return;
 				}
 
-				byte[] array = ah.Data();
-				byte[] array2 = new byte[64];
+				byte[] messageBytes = message.Data();
+				byte[] report = new byte[64];
 				// Byte 0 of every outgoing report is the report ID 63, which leaves 63 bytes for
 				// the message. Those 63 bytes are a 6-byte packet header (bytes 1 to 6) followed
 				// by up to 57 bytes of data starting at byte 7.
-				array2[0] = 63;
+				report[0] = 63;
 
-				int bytesLeft = 0;
+				int bytesSent = 0;
 				int i = 0;
-				while (i < num3)
+				while (i < packetCount)
 				{
 					// Each packet header carries type 61453 at offset 1 and the packet index at
 					// offset 3. The receiver reads the field at offset 3 as the sequence number.
-					Message.SetField(61453, array2, 1);
-					Message.SetField((uint)i, array2, 3);
-					int num5;
-					if (num - bytesLeft < 57L)
+					Message.SetField(61453, report, 1);
+					Message.SetField((uint)i, report, 3);
+					int chunkLength;
+					if (wireLength - bytesSent < 57L)
 					{
-						num5 = (int)(num - bytesLeft);
+						chunkLength = (int)(wireLength - bytesSent);
 					}
 					else
 					{
-						num5 = 57;
+						chunkLength = 57;
 					}
-					// The copy covers num bytes of ah.Data(), which includes the inner message's
-					// own 6-byte header. The first packet therefore carries the enclosed type and
-					// size that the reader looks for at report offset 7.
-					Buffer.BlockCopy(array, bytesLeft, array2, 7, num5);
-					if (num5 < 57L)
+					// The copy covers wireLength bytes of message.Data(), which includes the inner
+					// message's own 6-byte header. The first packet therefore carries the enclosed
+					// type and size that the reader looks for at report offset 7.
+					Buffer.BlockCopy(messageBytes, bytesSent, report, 7, chunkLength);
+					if (chunkLength < 57L)
 					{
 						// A short final chunk is padded with 254 up to the end of the 64-byte
-						// report. The array is reused for every packet, so without the padding,
+						// report. The report is reused for every packet, so without the padding,
 						// bytes from the previous chunk would be sent again.
-						for (int j = 7 + num5; j < 64; j++)
+						for (int j = 7 + chunkLength; j < 64; j++)
 						{
-							array2[j] = 254;
+							report[j] = 254;
 						}
 					}
-					bytesLeft += num5;
-					GetStream().Write(array2);
+					bytesSent += chunkLength;
+					GetStream().Write(report);
 					i++;
 				}
 			}
@@ -271,11 +271,11 @@ namespace Devices2
 			return;
 		}
 
-		protected override bool Refresh(int ah = 5000)
+		protected override bool Refresh(int timeoutMs = 5000)
 		{
-			if (ah < 2000)
+			if (timeoutMs < 2000)
 			{
-				ah = 2000;
+				timeoutMs = 2000;
 			}
 
 			bool locked = false;
@@ -291,13 +291,13 @@ namespace Devices2
 						WriteLog(string.Format(Hk(), state_, this.ToString(false)));
 						return true;
 					}
-					foreach (DeviceInfo ai in HidConnection.CheckLinkAsync().Result)
+					foreach (DeviceInfo found in HidConnection.FindDevicesAsync().Result)
 					{
-						if (ai.Equals(this.Info))
+						if (found.Equals(this.Info))
 						{
-							SetHidDevice(ai.Aux1 as HidDevice);
-							SetStream(ai.Aux2 as HidStream);
-							WriteLog(HL() + this.ToString(false) + Hl() + ai.ToString(false));
+							SetHidDevice(found.Aux1 as HidDevice);
+							SetStream(found.Aux2 as HidStream);
+							WriteLog(HL() + this.ToString(false) + Hl() + found.ToString(false));
 							return true;
 						}
 					}
@@ -325,27 +325,27 @@ namespace Devices2
 			return false;
 		}
 
-		private void ReadCallback(IAsyncResult ah)
+		private void ReadCallback(IAsyncResult result)
 		{
 			if (!IsTransportOpen() || !ValidStateForIO()) { return; }
 			int counter = 0;
 			try
 			{
 				++counter;
-				var num = GetStream().EndRead(ah);
+				var bytesRead = GetStream().EndRead(result);
 				++counter;
-				if (num <= 0) { return; }
+				if (bytesRead <= 0) { return; }
 				// The report ID byte is dropped, so the message header starts at offset 0 of data,
 				// which is 63 bytes long.
 				var data = StripReportId(readBuffer);
 				++counter;
-				var ai = Message.TypeFromHeader(data, 0);
+				var type = Message.TypeFromHeader(data, 0);
 				++counter;
-				var num2 = (int)Message.SizeFromHeader(data, 0);
+				var sizeField = (int)Message.SizeFromHeader(data, 0);
 				++counter;
 				++counter;
 
-				if (ai == 0)
+				if (type == 0)
 				{
 					++counter;
 					WriteLog(string.Format(HN(), this.Serial, this.ConnectionType), false, false, false, false, false);
@@ -353,35 +353,35 @@ namespace Devices2
 				}
 
 				++counter;
-				if (ai == Messages.MultiPacket)
+				if (type == Messages.MultiPacket)
 				{
 					++counter;
 					// A sequence number that does not follow the previous one discards the partial
 					// buffer. This restarts assembly at the new packet and drops packets that
 					// arrive out of order. lastSequence starts at int.MaxValue, so the very first
 					// packet always resets the buffer.
-					if (num2 != this.lastSequence + 1)
+					if (sizeField != this.lastSequence + 1)
 					{
 						++counter;
 						multiPacketBuffer = new byte[0];
 						++counter;
 					}
-					this.lastSequence = num2;
+					this.lastSequence = sizeField;
 					++counter;
 					this.multiPacketBuffer = concat(this.multiPacketBuffer, data, 6);
 					++counter;
 					// After the reset, the buffer begins with the first packet's data, which is
 					// the enclosed message header. The size is therefore re-read from the
 					// accumulated buffer rather than from the packet header.
-					num2 = (int)Message.SizeFromHeader(this.multiPacketBuffer, 0);
+					sizeField = (int)Message.SizeFromHeader(this.multiPacketBuffer, 0);
 					++counter;
-					if (this.multiPacketBuffer.Length >= 6 + num2)
+					if (this.multiPacketBuffer.Length >= 6 + sizeField)
 					{
 						++counter;
 						// The tail of the last packet carries the 254 padding, so the buffer is
 						// trimmed to exactly the header plus the declared size before it is
 						// parsed.
-						this.multiPacketBuffer = substr(this.multiPacketBuffer, 0, 6 + num2);
+						this.multiPacketBuffer = substr(this.multiPacketBuffer, 0, 6 + sizeField);
 						++counter;
 						var message_1 = new Message(multiPacketBuffer);
 						++counter;
@@ -397,15 +397,15 @@ namespace Devices2
 					++counter;
 					// Single packets are trimmed only when shorter than the 63-byte report body. A
 					// message that exactly fills the body is already the right length.
-					if (6 + num2 < 63)
+					if (6 + sizeField < 63)
 					{
-						data = substr(data, 0, 6 + num2);
+						data = substr(data, 0, 6 + sizeField);
 					}
 					counter += 20;
-					var mesage = new Message(data);
+					var message = new Message(data);
 					++counter;
 
-					MessageEventArgs readStatus = new MessageEventArgs(mesage);
+					MessageEventArgs readStatus = new MessageEventArgs(message);
 					++counter;
 					OnDataReceived(this, readStatus);
 					++counter;
@@ -416,8 +416,8 @@ namespace Devices2
 			}
 
 			// The next read is re-armed after every callback, including parse failures and
-			// zero-type packets. The early returns inside the try (num <= 0 and type 0) skip it,
-			// and reception stops after those.
+			// zero-type packets. The early returns inside the try (bytesRead <= 0 and type 0)
+			// skip it, and reception stops after those.
 			try
 			{
 				GetStream().BeginRead(this.readBuffer, 0, 64, ReadCallback, null);
@@ -429,11 +429,11 @@ namespace Devices2
 			}
 		}
 
-		public static async Task<List<DeviceInfo>> CheckLinkAsync()
+		public static async Task<List<DeviceInfo>> FindDevicesAsync()
 		{
 			if (DeviceAPI.logMessages) { WriteLog("PRIBEVIO_DEV_USB::Devices >>>"); }
 
-			var list = new HidDeviceLoader();
+			var loader = new HidDeviceLoader();
 			List<DeviceInfo> devices = new List<DeviceInfo>();
 
 			foreach (var pid in PIDs)
@@ -441,7 +441,7 @@ namespace Devices2
 				// Wait for OS to recognize device connected, just in case
 				for (int r = 1; r <= 20; r++)
 				{
-					var found = list.GetDevices(VID, pid);
+					var found = loader.GetDevices(VID, pid);
 					await Task.Delay(enumerationDelay).ConfigureAwait(false);
 
 					bool incompleteDev = false;
@@ -459,7 +459,7 @@ namespace Devices2
 					}
 				}
 
-				foreach (HidDevice d in list.GetDevices(VID, pid))
+				foreach (HidDevice d in loader.GetDevices(VID, pid))
 				{
 					try
 					{
@@ -486,8 +486,8 @@ namespace Devices2
 						{
 							// We got a DeviceInfoResponse packet, which has identified the Mint product name.
 
-							GetDeviceInfoResponse2 d1 = new GetDeviceInfoResponse2(readBuffer);
-							DeviceInfo di = d1.ReadDeviceInfo();
+							GetDeviceInfoResponse2 deviceInfoResponse = new GetDeviceInfoResponse2(readBuffer);
+							DeviceInfo di = deviceInfoResponse.ReadDeviceInfo();
 							di.ConnectionType = ConnectionType.USB;
 							di.Aux1 = d;
 							di.Aux2 = stream;
@@ -506,8 +506,8 @@ namespace Devices2
 							if (result == Messages.GetVersionResponse)
 							{
 								// We got a Got a Version Response packet, which has identified the firmware version
-								VersionResponse b = new VersionResponse(readBuffer);
-								VersionData versionData = b.GetVersion();
+								VersionResponse versionResponse = new VersionResponse(readBuffer);
+								VersionData versionData = versionResponse.GetVersion();
 								di.Firmware = versionData.ToString(false);
 								di.FirmwareLong = versionData.ToString(true);
 
@@ -533,25 +533,25 @@ namespace Devices2
 			return devices;
 		}
 
-		internal static bool IsCompleteDevice(HidDevice ah)
+		internal static bool IsCompleteDevice(HidDevice device)
 		{
-			if (ah.Manufacturer == null) return false;
-			if (ah.ProductName == null) return false;
-			if (ah.SerialNumber == null) return false;
+			if (device.Manufacturer == null) return false;
+			if (device.ProductName == null) return false;
+			if (device.SerialNumber == null) return false;
 			return true;
 		}
 
-		private static async Task WriteMintHIDAsync(HidStream ah, Messages ai)
+		private static async Task WriteMintHIDAsync(HidStream stream, Messages type)
 		{
-			Message message = new Message(ai, 0);
+			Message message = new Message(type, 0);
 			var data = BuildReport(message);
-			await ah.WriteAsync(data, 0, data.Length).ConfigureAwait(false);
+			await stream.WriteAsync(data, 0, data.Length).ConfigureAwait(false);
 		}
 
-		private static async Task WriteMintHIDAsync(HidStream ah, Message ai)
+		private static async Task WriteMintHIDAsync(HidStream stream, Message message)
 		{
-			var data = BuildReport(ai);
-			await ah.WriteAsync(data, 0, data.Length).ConfigureAwait(false);
+			var data = BuildReport(message);
+			await stream.WriteAsync(data, 0, data.Length).ConfigureAwait(false);
 		}
 
 		private static async Task<Messages> ReadMintHIDPacketAsync(HidStream hs, Messages expectedMessage, uint numPackets, byte[] readbuffer)
@@ -564,7 +564,7 @@ namespace Devices2
 
 			Messages result = Messages.InvalidMessage;
 
-			uint fileSize = 0;
+			uint sizeField = 0;
 			int dataRead = 0;
 			Messages enclosedType = Messages.InvalidMessage;
 			uint enclosedSize = 0;
@@ -613,14 +613,14 @@ namespace Devices2
 
 					// Offset 1 skips the report ID byte.
 					result = Message.TypeFromHeader(report, 1);
-					fileSize = Message.SizeFromHeader(report, 1);
+					sizeField = Message.SizeFromHeader(report, 1);
 
 					// A valid packet header never declares more than 57 bytes, which is the data
 					// capacity of one report. For multi-packet headers this field is the sequence
 					// number, so more than 58 packets would also be rejected here.
-					if (fileSize > 57)
+					if (sizeField > 57)
 					{
-						WriteLog($"Device.ReadMintHIDPacket type {result} data size is not valid {fileSize}, readCount {readCount}");
+						WriteLog($"Device.ReadMintHIDPacket type {result} data size is not valid {sizeField}, readCount {readCount}");
 						return Messages.InvalidMessage;
 					}
 
@@ -631,10 +631,10 @@ namespace Devices2
 						return result;
 					}
 
-					string dstr = $"{Message.ToString(result)} DataSize {fileSize} PacketRead {readCount}";
+					string dstr = $"{Message.ToString(result)} DataSize {sizeField} PacketRead {readCount}";
 					if (result == Messages.MultiPacket)
 					{
-						if (fileSize == 0)
+						if (sizeField == 0)
 						{
 							// Only the first multi-packet, with sequence 0, carries the enclosed
 							// message header at report offset 7. That header is remembered for the
@@ -647,10 +647,10 @@ namespace Devices2
 							--j;
 						}
 
-						dstr += $"MultiPackheader. EnclosedType {Message.ToString(enclosedType)} FileSize {enclosedSize} Seq {fileSize} ExpectedSeq {numSeenPackets}";
+						dstr += $"MultiPackheader. EnclosedType {Message.ToString(enclosedType)} FileSize {enclosedSize} Seq {sizeField} ExpectedSeq {numSeenPackets}";
 
 						// Payload packet is the one we are waiting for, yay!
-						if (enclosedType == expectedMessage && fileSize == numSeenPackets)
+						if (enclosedType == expectedMessage && sizeField == numSeenPackets)
 						{
 							if (readbuffer.Length < (dataRead + 63))
 							{
@@ -701,40 +701,40 @@ namespace Devices2
 
 		private static byte[] BuildReport(Message message)
 		{
-			int num = message.Data().Length;
-			if (num < 6)
+			int length = message.Data().Length;
+			if (length < 6)
 			{
 				throw new Exception(HO());
 			}
 			// Single reports carry at most 63 message bytes after the report ID. Longer messages
 			// must go through the multi-packet path in Send.
-			if (num > 63)
+			if (length > 63)
 			{
 				throw new Exception(Ho());
 			}
-			byte[] array = new byte[64];
-			array[0] = 63;
-			Buffer.BlockCopy(message.Data(), 0, array, 1, num);
-			return array;
+			byte[] report = new byte[64];
+			report[0] = 63;
+			Buffer.BlockCopy(message.Data(), 0, report, 1, length);
+			return report;
 		}
 
-		private static byte[] StripReportId(byte[] ah)
+		private static byte[] StripReportId(byte[] report)
 		{
-			int num = ah.Length;
+			int length = report.Length;
 			// Only full 64-byte reports are accepted. readBuffer is always allocated at that size.
-			if (num != 64)
+			if (length != 64)
 			{
 				throw new Exception(HP());
 			}
-			int num2 = num - 1;
-			byte[] array = new byte[num2];
-			Buffer.BlockCopy(ah, 1, array, 0, num2);
-			return array;
+			int messageLength = length - 1;
+			byte[] data = new byte[messageLength];
+			Buffer.BlockCopy(report, 1, data, 0, messageLength);
+			return data;
 		}
 
 		/// <summary>
 		/// The HID device and its open stream are kept on Info's Aux1 and Aux2, which is how
-		/// Refresh hands over the handles found by CheckLinkAsync.
+		/// Refresh hands over the handles found by FindDevicesAsync.
 		/// </summary>
 		private HidDevice GetHidDevice() { return this.Info.Aux1 as HidDevice; }
 		private void SetHidDevice(HidDevice hs) { this.Info.Aux1 = hs; }

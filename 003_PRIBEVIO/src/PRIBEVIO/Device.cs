@@ -181,12 +181,12 @@ namespace PRIBEVIO
         /// </summary>
         private volatile bool refreshPending;
         /// <summary>
-        /// ackReceived, awaitingAck, closeRequested, isVersionChecked and rightHanded start true.
+        /// ackReceived, awaitingAck, messageSeen, isVersionChecked and rightHanded start true.
         /// Every other flag starts false.
         /// </summary>
         private volatile bool ackReceived = true;
         private volatile bool awaitingAck = true;
-        private volatile bool closeRequested = true;
+        private volatile bool messageSeen = true;
         private volatile bool isVersionChecked = true;
         private volatile bool rightHanded = true;
         private volatile bool ballAndClubMode;
@@ -577,15 +577,15 @@ namespace PRIBEVIO
 
         #region ALTIMETER_DATA 
         private AltimeterData altimeterData;
-        private AltimeterData altimeterData2 = new AltimeterData();
+        private AltimeterData receivedAltimeterData = new AltimeterData();
         #endregion ALTIMETER_DATA
 
         #region HIT_DATA 
         /// <summary>
-        /// This is a shared zero-length array, kept so an empty payload can be passed without
-        /// allocating a new one.
+        /// Received bytes not yet cut into whole frames. It starts empty; OnDataReceived appends
+        /// each chunk and takes complete frames off its front.
         /// </summary>
-        private byte[] emptyBuffer = new byte[0];
+        private byte[] receiveBuffer = new byte[0];
         private byte[] hostPublicKey;
         private DeviceKeyExchange keyExchange;
         /// <summary>

@@ -31,8 +31,8 @@ namespace PRIBEVIO
                     isInitialized = true;
                     try
                     {
-                        Logger.logr.Append(Localization.t.r().am() + ToString(false) + Localization.t.R().am() + SleepMode_B(mode) + Localization.t.s().am());
-                        var message = new DeviceMessages.b(0, (byte)mode);
+                        Logger.logr.Append(Localization.t.r().am() + ToString(false) + Localization.t.R().am() + SleepModeName(mode) + Localization.t.s().am());
+                        var message = new DeviceMessages.SetSleepModeCommand(0, (byte)mode);
                         var msgtosend = EncryptMessage(message);
                         var resp = SendAndGetResponse(msgtosend, Messages.SetSleepModeResponse, waitEvent);
                         // Error is the result unless a reply arrives and has the expected type.
@@ -41,10 +41,10 @@ namespace PRIBEVIO
                         // but both leave the default result in place.
                         if (resp != null)
                         {
-                            var msg = resp as DeviceMessages.c;
+                            var msg = resp as DeviceMessages.SetSleepModeReply;
                             if (msg != null)
                             {
-                                result = msg.Result_e;
+                                result = msg.Result;
                                 Logger.logr.Append(Localization.t.S().am() + ToString(false) + Localization.t.T().am() + result.ToString() + Localization.t.U().am());
                             }
                             else
@@ -85,7 +85,7 @@ namespace PRIBEVIO
                     try
                     {
                         Logger.logr.Append(Localization.t.V().am() + ToString(false) + Localization.t.W().am() + isPuttingEnabled + Localization.t.X().am());
-                        var msg = new DeviceMessages.f(0, isPuttingEnabled);
+                        var msg = new DeviceMessages.SetPuttingModeCommand(0, isPuttingEnabled);
                         var msgtosend = EncryptMessage(msg);
                         var resp = SendAndGetResponse(msgtosend, Messages.SetPuttingModeResponse, waitEvent);
                         // 0xFFFFFFFF is the no-reply marker, so callers cannot tell it apart from
@@ -93,11 +93,11 @@ namespace PRIBEVIO
                         uint rc = 0xFFFFFFFF;
                         if (resp != null)
                         {
-                            var srfrm = resp as DeviceMessages.g;
-                            if (srfrm != null)
+                            var reply = resp as DeviceMessages.SetPuttingModeReply;
+                            if (reply != null)
                             {
-                                // Only a reply of type DeviceMessages.g replaces the marker.
-                                rc = srfrm.Mode_;
+                                // Only a reply of type DeviceMessages.SetPuttingModeReply replaces the marker.
+                                rc = reply.PuttingMode;
                                 Logger.logr.Append(Localization.t.Y().am() + ToString(false) + Localization.t.Z().am() + rc + Localization.t.aa().am());
                             }
                             else
@@ -138,13 +138,13 @@ namespace PRIBEVIO
                     try
                     {
                         Logger.logr.Append(Localization.t.af().am() + ToString(false) + Localization.t.ag().am() + mode.ToString() + Localization.t.ah().am());
-                        var message = new DeviceMessages.h(0, (byte)mode);
+                        var message = new DeviceMessages.SetTrackModeCommand(0, (byte)mode);
                         var msgtosend = EncryptMessage(message);
                         var resp = SendAndGetResponse(msgtosend, Messages.TrackModeMessageResponse, waitEvent);
                         TrackModeResponse? respResult = null;
                         if (resp != null)
                         {
-                            var msg = resp as DeviceMessages.i;
+                            var msg = resp as DeviceMessages.SetTrackModeReply;
                             if (msg != null)
                             {
                                 respResult = msg.Result();
@@ -197,16 +197,16 @@ namespace PRIBEVIO
                     try
                     {
                         Logger.logr.Append(Localization.t.at().am() + ToString(false));
-                        var message = new DeviceMessages.j(0);
+                        var message = new DeviceMessages.GetTrackModeCommand(0);
                         var msgtosend = EncryptMessage(message);
                         var resp = SendAndGetResponse(msgtosend, Messages.SetTrackModeResponse, waitEvent);
                         // A fresh, empty status is returned when there is no reply or the reply
-                        // has the wrong type. Data is filled in only from a DeviceMessages.k
+                        // has the wrong type. Data is filled in only from a DeviceMessages.TrackingStatusReply
                         // reply.
                         TrackingStatus trackingStatus = new TrackingStatus();
                         if (resp != null)
                         {
-                            var status = resp as DeviceMessages.k;
+                            var status = resp as DeviceMessages.TrackingStatusReply;
                             if (status != null)
                             {
                                 trackingStatus.Data = new TrackingStatus.MessageData()
@@ -317,7 +317,7 @@ namespace PRIBEVIO
                         // written to the log.
                         Logger.logr.Append(Localization.t.aH().am() + ToString(false) + Localization.t.aI().am() + networkInterface.ToString() + Localization.t.aJ().am()
                             + disable + Localization.t.aK().am() + ssid.Length + Localization.t.aL().am());
-                        var message = new DeviceMessages.n(0, (byte)networkInterface, disable, ssid, password, remove);
+                        var message = new DeviceMessages.SetNetworkInfoCommand(0, (byte)networkInterface, disable, ssid, password, remove);
                         var msgtosend = EncryptMessage(message);
                         var resp = SendAndGetResponse(msgtosend, Messages.SetNetworkInfoResponse, waitEvent);
                         // This stays null unless the reply is itself a SetNetworkInfoResponse, so
@@ -451,20 +451,20 @@ namespace PRIBEVIO
                         }
                         // Next, attempt to confirm connection by testing ping
                         int timeout = 250;
-                        // closeRequested is cleared just before the ping. Seeing it set within the
+                        // messageSeen is cleared just before the ping. Seeing it set within the
                         // wait window counts as the ping being answered.
-                        closeRequested = false;
+                        messageSeen = false;
                         Send(new DeviceMessages.PingRequest2());
                         // The ping window is 250 ms in 50 ms steps, so at most 5 sleeps. It ends
                         // early if the link drops or the answer arrives.
-                        while (timeout > 0 && IsStateConnected() && IsTransportOpen() && !closeRequested)
+                        while (timeout > 0 && IsStateConnected() && IsTransportOpen() && !messageSeen)
                         {
                             var i = 250 - timeout;
                             // Slow answers are logged only once at least 100 ms has passed, so
                             // after the second step.
                             if (i >= 100)
                             {
-                                DeviceAPI.WriteLog(string.Format(Localization.StringTable.GetString348(),i, closeRequested), false, false, false, false, false);
+                                DeviceAPI.WriteLog(string.Format(Localization.StringTable.GetString348(),i, messageSeen), false, false, false, false, false);
                             }
 
                             Thread.Sleep(50);
@@ -477,7 +477,7 @@ namespace PRIBEVIO
                         {
                             // The device has gone away (unplugged or something drastic) so let's reset everything
                             DeviceAPI.WriteLog(Localization.StringTable.GetString349() + string.Format(Localization.StringTable.GetString350(),
-                                state_, IsTransportOpen(), closeRequested, ToString(false)), false, false, false, false, false);
+                                state_, IsTransportOpen(), messageSeen, ToString(false)), false, false, false, false, false);
                             StateTransition(Action.Error, Localization.StringTable.GetString351());
                             CloseProtocol();
                             // Closing the protocol may move the state to Closed. That ends the
@@ -486,7 +486,7 @@ namespace PRIBEVIO
                             continue;
                         }
 
-                        if (closeRequested)
+                        if (messageSeen)
                         {
                             if (DeviceAPI.logDeviceDetails) DeviceAPI.WriteLog(Localization.StringTable.GetString352(), false, false, false, false, false);
                             // Normal operation
@@ -504,7 +504,7 @@ namespace PRIBEVIO
                         else
                         {
                             DeviceAPI.WriteLog(string.Format(Localization.StringTable.GetString354(),
-                                state_, IsTransportOpen(), closeRequested, ToString(false)), false, true, true, false, false);
+                                state_, IsTransportOpen(), messageSeen, ToString(false)), false, true, true, false, false);
                             StateTransition(Action.Error, Localization.StringTable.GetString355());
                             CloseProtocol();
                             if (state_ == State.Closed) break;
@@ -514,7 +514,7 @@ namespace PRIBEVIO
                     else if (state_ == State.Connected)
                     {
                         DeviceAPI.WriteLog(Localization.StringTable.GetString356() + string.Format(Localization.StringTable.GetString350(),
-                            state_, IsTransportOpen(), closeRequested, ToString(false)), false, false, false, false, false);
+                            state_, IsTransportOpen(), messageSeen, ToString(false)), false, false, false, false, false);
                         StateTransition(Action.Error, Localization.StringTable.GetString357());
                         CloseProtocol();
                         if (state_ == State.Closed) break;
@@ -524,7 +524,7 @@ namespace PRIBEVIO
                     if (state_ != State.ReFindDevice)
                     {
                         DeviceAPI.WriteLog(Localization.StringTable.GetString358() + string.Format(Localization.StringTable.GetString350(),
-                            state_, IsTransportOpen(), closeRequested, ToString(false)), false, false, false, false, false);
+                            state_, IsTransportOpen(), messageSeen, ToString(false)), false, false, false, false, false);
                         StateTransition(Action.Error, Localization.StringTable.GetString359());
                         break;
                     }
@@ -534,7 +534,7 @@ namespace PRIBEVIO
                         break;
                     }
 
-                    DeviceAPI.WriteLog(string.Format(Localization.StringTable.GetString361(), state_, IsTransportOpen(), closeRequested, ToString(false)), false, false, false, false, false);
+                    DeviceAPI.WriteLog(string.Format(Localization.StringTable.GetString361(), state_, IsTransportOpen(), messageSeen, ToString(false)), false, false, false, false, false);
                     if (Refresh(refreshTimeoutMs))
                     {
                         StateTransition(Action.FoundDevice, Localization.StringTable.GetString362());
@@ -586,15 +586,15 @@ namespace PRIBEVIO
         /// <param name="ar">Event arguments holding the received message</param>
         internal void OnDataReceived(object sender, Devices.MessageEventArgs ar)
         {
-            // Transport chunks do not line up with messages. Bytes are collected in emptyBuffer
+            // Transport chunks do not line up with messages. Bytes are collected in receiveBuffer
             // until at least one whole frame is present.
             var m = ar.GetMessage();
 
             // Add last received bytes to buffer
-            var cbBeg = emptyBuffer.Length;
+            var cbBeg = receiveBuffer.Length;
             var cbAdded = m.Data().Length;
-            emptyBuffer = concat(emptyBuffer, m.Data(), 0);
-            var cbEnd = emptyBuffer.Length;
+            receiveBuffer = concat(receiveBuffer, m.Data(), 0);
+            var cbEnd = receiveBuffer.Length;
 
             // Each frame starts with a 6-byte header that holds the type and payload size. Fewer
             // than 6 bytes cannot be parsed yet, so they stay buffered.
@@ -610,8 +610,8 @@ namespace PRIBEVIO
             // aspect anyway.
             while (cbEnd >= 6)
             {
-                var stid = Message.TypeFromHeader(emptyBuffer, 0);
-                var nsize = Message.SizeFromHeader(emptyBuffer, 0);
+                var stid = Message.TypeFromHeader(receiveBuffer, 0);
+                var nsize = Message.SizeFromHeader(receiveBuffer, 0);
                 // The comparison is done in long, so a huge size read from the header cannot
                 // overflow the sum. A partial frame stays buffered for the next call.
                 if ((long)cbEnd < 6 + (long)nsize)
@@ -634,13 +634,13 @@ namespace PRIBEVIO
                     false;
                 
                 if (show) DeviceAPI.WriteLog(string.Format(Localization.StringTable.GetString270(),
-                    Message.ToString(emptyBuffer), 6 + nsize, cbEnd), false, false, false, false, false);
+                    Message.ToString(receiveBuffer), 6 + nsize, cbEnd), false, false, false, false, false);
 
                 // The frame is cut out and the rest kept. For example, with nsize 10 and 20 bytes
                 // buffered, the first 16 bytes form the message and 4 stay for the next frame.
-                Message mTmp = new Message(substr(emptyBuffer, 0, (int)(6 + nsize)));
+                Message mTmp = new Message(substr(receiveBuffer, 0, (int)(6 + nsize)));
                 cbEnd -= 6 + (int)nsize;
-                emptyBuffer = substr(emptyBuffer, 6 + (int)nsize, cbEnd);
+                receiveBuffer = substr(receiveBuffer, 6 + (int)nsize, cbEnd);
 
                 // The frame has already been removed from the buffer, so skipping it here drops it
                 // for good. Parsing then goes on with the following frame.

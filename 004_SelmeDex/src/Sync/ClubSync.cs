@@ -91,8 +91,8 @@ namespace SelmeDex.Sync
                 // All three lookups start before any await, so they run concurrently. The await
                 // order below does not make them run one after another.
                 Task<string> guidTask = syncService.CheckSessionGuid(SendClubCommand.SessionPrimaryKey);
-                Task<TShotModel> ballGuidTask = syncService.localShots.GetShotByPrimaryKey(SendClubCommand.ShotPrimaryKey);
-                var shot = await ballGuidTask;
+                Task<TShotModel> shotTask = syncService.localShots.GetShotByPrimaryKey(SendClubCommand.ShotPrimaryKey);
+                var shot = await shotTask;
                 var sessionGuid = await guidTask;
                 var auth = await authTask;
 
@@ -148,8 +148,7 @@ namespace SelmeDex.Sync
         {
             // Runs the send on the thread pool under this sync's token. If the token is already
             // cancelled before the task starts, the await throws a cancellation exception.
-            Task SendClubTask = Task.Run(async () => await GetSendClubTask(syncService), CancellationToken.Token);
-            await SendClubTask;          
+            await Task.Run(async () => await GetSendClubTask(syncService), CancellationToken.Token);
         }
 
         /// <summary>

@@ -167,7 +167,7 @@ namespace BrandManagement
             _modelToggles = new List<BrandManagementTypeModelToggle>();
 
             _saveLibrary = ServiceLocator.Instance.SaveLibrary;
-            _brandManagementDataModel = _saveLibrary.GetSaveDataModel("40a9102b-be8b-4732-a0c9-4ab29c4b4c47") as BrandManagementDataModel;
+            _brandManagementDataModel = _saveLibrary.GetSaveDataModel(SystemGuids.BrandManagement) as BrandManagementDataModel;
             if (_brandManagementDataModel.clubsInStock == null)
             {
                 _brandManagementDataModel.clubsInStock = new List<InventoryClubModel>();
@@ -657,7 +657,7 @@ namespace BrandManagement
 
             var flex = new List<string>();
             flex = _questionnaireDataFacade.GetShaftsFlexModel(shaftIdList[selectedShaft]);
-            List<string> convertedFlexes = onvertedFlexes(flex);
+            List<string> convertedFlexes = ConvertFlexes(flex);
 
             _flexDropdown.ClearOptions();
             if (convertedFlexes.Count == 0)
@@ -668,7 +668,7 @@ namespace BrandManagement
             return _flexDropdown.options[_flexDropdown.value].text;
         }
         
-        private List<string> onvertedFlexes(List<string> targetFlexes)
+        private List<string> ConvertFlexes(List<string> targetFlexes)
         {
             var list = new List<string>();
 

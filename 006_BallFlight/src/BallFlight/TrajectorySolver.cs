@@ -7,32 +7,32 @@ namespace BallFlight
     abstract class TrajectorySolver
     {
         /// <summary>Wind and air.</summary>
-        protected SimulationSettings ad;
+        protected SimulationSettings environment;
         private BallProperties ball;
         /// <summary>Apex sample, set while the flight is computed.</summary>
-        protected PRIBEVIO.BallPosition af;
+        protected PRIBEVIO.BallPosition apex;
         /// <summary>Landing sample (first one at or below ground while descending).</summary>
-        protected PRIBEVIO.BallPosition ag;
+        protected PRIBEVIO.BallPosition landing;
         protected PRIBEVIO.BallPosition[] trajectory;
         protected int pointCount;
         protected double minimumHeight;
 
         protected TrajectorySolver(SimulationSettings settings, BallProperties ballProperties)
         {
-            ad = settings ?? new SimulationSettings();
+            environment = settings ?? new SimulationSettings();
             ball = ballProperties ?? BallProperties.CreateForBallType();
         }
 
         /// <summary>The ball being flown.</summary>
-        protected BallProperties D()
+        protected BallProperties Ball()
         {
             return ball;
         }
 
         /// <summary>Air density in kg/m³.</summary>
-        protected double b()
+        protected double AirDensityKilogramsPerCubicMeter()
         {
-            return ad.AirDensity();
+            return environment.AirDensity();
         }
 
         protected abstract double DragCoefficient(double spinFactor, double speed);
@@ -43,8 +43,8 @@ namespace BallFlight
 
         public PRIBEVIO.BallPosition[] Trajectory(PRIBEVIO.BallLaunch launch, int maxPoints, double minY_m)
         {
-            af = null;
-            ag = null;
+            apex = null;
+            landing = null;
             return SimulateLaunch(launch, maxPoints, minY_m);
         }
 
@@ -82,17 +82,17 @@ namespace BallFlight
 
         public PRIBEVIO.BallPosition GetPeakPosition()
         {
-            return af ?? new PRIBEVIO.BallPosition();
+            return apex ?? new PRIBEVIO.BallPosition();
         }
 
         /// <summary>Horizontal distance from the origin to the landing sample, 0 before landing.</summary>
         public double GetCarry()
         {
-            if (ag == null)
+            if (landing == null)
             {
                 return 0;
             }
-            return Math.Sqrt(ag.Z_meters * ag.Z_meters + ag.X_meters * ag.X_meters);
+            return Math.Sqrt(landing.Z_meters * landing.Z_meters + landing.X_meters * landing.X_meters);
         }
     }
 

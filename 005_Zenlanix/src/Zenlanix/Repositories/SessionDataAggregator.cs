@@ -419,7 +419,7 @@ namespace Zenlanix.Repositories
         {
             // Only this view reacts. It re-sends the current compare mode to the flight
             // configuration listeners.
-            if (viewGuid != "bce4fe41-833b-4286-b712-3e4ffe5d3ec9") return;
+            if (viewGuid != SystemGuids.FlightViewString) return;
             EventManager.Instance.InvokeBool<OnFlightConfigChangedEvent>(_onCompareModeToggleSubject.Value);
             EventManager.Instance.Invoke<OnFlightConfigChangedEvent>();
         }
@@ -829,7 +829,7 @@ namespace Zenlanix.Repositories
             });
 
             // The flight configuration is only notified while this view is shown.
-            if (_uiManager.CurrentViewGuid != "bce4fe41-833b-4286-b712-3e4ffe5d3ec9") return;
+            if (_uiManager.CurrentViewGuid != SystemGuids.FlightViewString) return;
             EventManager.Instance.InvokeBool<OnFlightConfigChangedEvent>(isCompareModeOn);
             EventManager.Instance.Invoke<OnFlightConfigChangedEvent>();
         }
@@ -854,7 +854,7 @@ namespace Zenlanix.Repositories
         /// </summary>
         private void RemoveShotGroup(ShotGroup shotGroup)
         {
-            var shotViewModels = GetShotViewModelsForSession(shotGroup.Id);
+            var shotViewModels = GetShotViewModelsForShotGroup(shotGroup.Id);
             if (shotViewModels.Count > 0)
             {
                 shotViewModels.ForEach(shot => { _shotViewModelsById.Remove(shot.Value.Guid); });
@@ -1017,9 +1017,9 @@ namespace Zenlanix.Repositories
         }
 
         /// <summary>
-        /// Despite the name, this matches shots by the Id of their shot group, not of a session.
+        /// Matches shots by the Id of their shot group.
         /// </summary>
-        private List<ShotViewModel> GetShotViewModelsForSession(int shotGroupId)
+        private List<ShotViewModel> GetShotViewModelsForShotGroup(int shotGroupId)
         {
             return _shotViewModelsById.Values.Where(x => x.Value.Value.ShotGroup.Id == shotGroupId).Select(x => x.Value)
                 .ToList();
@@ -1334,7 +1334,7 @@ namespace Zenlanix.Repositories
         private void UpdateShotData(PerformanceShot shot)
         {
             // attempt to update shot
-            var shotVM = GetOrCreateSubjectForShotModel(shot, false);
+            GetOrCreateSubjectForShotModel(shot, false);
         }
 
         /// <summary>
@@ -1581,7 +1581,7 @@ namespace Zenlanix.Repositories
                 && x.Value.Value.ClubName == clubType
                 && x.Value.Value.Tags.SequenceEqual(shotGroup.Tags)).Select(x => x.Value.Value).ToList();
 
-            PerformanceSession activeSession = ((IGenericSessionDataSource) this).GetActiveSession();
+            PerformanceSession activeSession = GetActiveSession();
 
             foreach (ShotGroup activeShotGroup in shotGroupsLoaded)
             {
@@ -1621,7 +1621,7 @@ namespace Zenlanix.Repositories
 
             shotGroupFound = shotGroupsLoaded.FirstOrDefault();
 
-            PerformanceSession activeSession = ((IGenericSessionDataSource) this).GetActiveSession();
+            PerformanceSession activeSession = GetActiveSession();
 
             foreach (ShotGroup activeShotGroup in shotGroupsLoaded)
             {
@@ -1750,7 +1750,7 @@ namespace Zenlanix.Repositories
             _actionHandler.SetActiveShotGroup(null);
             UpdateShotGroupsForComparison();
                 
-            if (_uiManager.CurrentViewGuid != "bce4fe41-833b-4286-b712-3e4ffe5d3ec9") return;
+            if (_uiManager.CurrentViewGuid != SystemGuids.FlightViewString) return;
             EventManager.Instance.InvokeBool<OnFlightConfigChangedEvent>(true);
             EventManager.Instance.Invoke<OnFlightConfigChangedEvent>();
         }

@@ -193,10 +193,10 @@ namespace Zenlanix.ShotTree
             SetBackground(BackgroundImage as Image, isSelected, activated);
         }
 
-        public void OnActivation(bool selected, bool act)
+        public void OnActivation(bool selected, bool activated)
         {
             // if the selection state is false but activated is true, we still want to show the selection.
-            SetBackground(BackgroundImage as Image, selected, act);
+            SetBackground(BackgroundImage as Image, selected, activated);
         }
 
         public void OnCarretPressed(bool isExpanded)
@@ -205,14 +205,12 @@ namespace Zenlanix.ShotTree
             // counts as having no children.
             bool hasChildren = session?.ShotGroups?.Count > 0;
 
-            bool expanded = isExpanded;
-
             // The collapsed caret shows only when there are groups to expand. An expanded caret
             // shows whenever isExpanded is set.
             bool regular = !isExpanded && hasChildren;
 
             CaretExpanded.enabled = isExpanded;
-            SetBackground(CaretExpanded, expanded);
+            SetBackground(CaretExpanded, isExpanded);
             SetBackground(CaretRegular, regular);
 
             if (sessionNavigatorItem != null)

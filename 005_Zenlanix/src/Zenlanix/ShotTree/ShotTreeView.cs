@@ -372,9 +372,9 @@ namespace Zenlanix.ShotTree
 
             // When editOptions is unassigned, edit mode is read as off, but the next line still
             // reads the chosen parameter from it.
-            bool inEUI = editOptions != null ? editOptions.InEditMode : false;
+            bool inEditMode = editOptions != null ? editOptions.InEditMode : false;
             Zenlanix.UnitDisplay.ShotParameter param = editOptions.GetChosenParameter;
-            navItem.Bind(e, inEUI, param);
+            navItem.Bind(e, inEditMode, param);
             
         }
 
@@ -884,12 +884,12 @@ namespace Zenlanix.ShotTree
 
             if (nulls != null)
             {
-               foreach(var null_ in nulls)
+               foreach(var placeholder in nulls)
                {
-                    if((null_ as NullNavigatorItem).GetParentItem().ShotGroup.Shots.Count > 0)
+                    if((placeholder as NullNavigatorItem).GetParentItem().ShotGroup.Shots.Count > 0)
                     {
-                        TreeView.RemoveChild(sessionItem, null_);
-                        sessionItem.ChildItems.Remove(null_);
+                        TreeView.RemoveChild(sessionItem, placeholder);
+                        sessionItem.ChildItems.Remove(placeholder);
                     }
                }
             }
@@ -1078,30 +1078,29 @@ namespace Zenlanix.ShotTree
                             Debugger($"5ca:==: " + StringOfGroupChildren(parent));
                             Debugger($"5cc:==: Tree " + StringOfTreeView());
 
-                            var index2 = index;
-                            var index2Minus = index - 1;
-                            object sib = null;
+                            var previousIndex = index - 1;
+                            object nextItem = null;
                             // After removal, the item at the old index, if there is one, is the
                             // item that followed the marker; it is linked to the item before the
                             // gap, or to the parent itself when the marker was first.
-                            if (index2 != parent.ChildItems.Count)
+                            if (index != parent.ChildItems.Count)
                             {
-                                if (index2 >= 0)
+                                if (index >= 0)
                                 {
-                                    sib = parent.ChildItems[index2];
+                                    nextItem = parent.ChildItems[index];
                                 }
-                                object sib2 = null;
-                                if (index2Minus >= 0)
+                                object previousItem = null;
+                                if (previousIndex >= 0)
                                 {
-                                    sib2 = parent.ChildItems[index2Minus];
+                                    previousItem = parent.ChildItems[previousIndex];
                                 }
                                 else
                                 {
-                                    sib2 = parent;
+                                    previousItem = parent;
                                 }
 
-                                Debugger($"5cb:==: setting prev sibling - sib {{{index2}}} {sib}  to {{{index2Minus}}} {sib2}");
-                                TreeView.SetPrevSibling(sib, sib2);
+                                Debugger($"5cb:==: setting prev sibling - sib {{{index}}} {nextItem}  to {{{previousIndex}}} {previousItem}");
+                                TreeView.SetPrevSibling(nextItem, previousItem);
                             }
 
 
@@ -1144,7 +1143,7 @@ namespace Zenlanix.ShotTree
             Zenlanix.Tools.Logger.Log($"SHOT TREE ERROR: {exception}");
         }
 
-        public void SetInitialSelection(int obj)
+        public void SetInitialSelection(int index)
         {
 
             main(() =>
@@ -1152,7 +1151,7 @@ namespace Zenlanix.ShotTree
                 // The handler is detached so this selection, set on request of the presenter, is
                 // not reported back to it.
                 TreeView.SelectionChanged -= OnSelectionChanged;
-                TreeView.SelectedIndex = obj;
+                TreeView.SelectedIndex = index;
                 TreeView.SelectionChanged += OnSelectionChanged;
             });
 
@@ -1162,12 +1161,12 @@ namespace Zenlanix.ShotTree
         /// Same as SetInitialSelection: the index is applied without reporting back to the
         /// presenter.
         /// </summary>
-        public void SetSelection(int obj)
+        public void SetSelection(int index)
         {
             main(() =>
             {
                 TreeView.SelectionChanged -= OnSelectionChanged;
-                TreeView.SelectedIndex = obj;
+                TreeView.SelectedIndex = index;
                 TreeView.SelectionChanged += OnSelectionChanged;
             });
         }

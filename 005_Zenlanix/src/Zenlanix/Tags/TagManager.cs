@@ -30,7 +30,7 @@ namespace Zenlanix.Tags
         /// Builds a default tab name from the localized "Tab" string, falling back to an empty base
         /// name when no translation is returned, then makes it unique among existing groups.
         /// </summary>
-        private static string TabNameSerialize()
+        private static string UniqueDefaultTabName()
         {
             var tabName = LanguageProcessor.GetString(TabName) ?? "";
 
@@ -108,7 +108,7 @@ namespace Zenlanix.Tags
                 // would keep growing across reloads.
                 ColorIndex = 0;
                 CurrentLibrary = ScriptableObject.CreateInstance<TagLibrary>();
-                _tagCollectionDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("383837a4-15b6-4c40-a349-3cb40a1f7efc") as TagCollectionDataModel;
+                _tagCollectionDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.TagCollection) as TagCollectionDataModel;
                 TagLibrary temporalLibrary = ScriptableObject.CreateInstance<TagLibrary>();
                 // With no saved libraries, CurrentLibrary stays an empty instance with no name or
                 // key, and no General group is built.
@@ -135,7 +135,7 @@ namespace Zenlanix.Tags
         /// <returns>The tag group.</returns>
         public static TagGroup CreateTagGroup(string libraryKey, Color color)
         {
-            return CreateTagGroupNamed(libraryKey, color, TabNameSerialize());
+            return CreateTagGroupNamed(libraryKey, color, UniqueDefaultTabName());
         }
 
         /// <summary>
@@ -254,8 +254,8 @@ namespace Zenlanix.Tags
             _serializedLibrary.groups.Clear();
             for (int i = 0; i < CurrentLibrary.GetTagGroups().Count; i++)
             {
-                string s = JsonUtility.ToJson(CurrentLibrary.GetTagGroups()[i]);
-                _serializedLibrary.groups.Add(s);
+                string groupJson = JsonUtility.ToJson(CurrentLibrary.GetTagGroups()[i]);
+                _serializedLibrary.groups.Add(groupJson);
             }
             _serializedLibrary.name = CurrentLibrary.GetName();
             _serializedLibrary.guid = CurrentLibrary.GetStringKey();

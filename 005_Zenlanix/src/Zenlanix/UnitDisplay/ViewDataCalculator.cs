@@ -240,13 +240,13 @@ namespace Zenlanix.UnitDisplay
                         break;
                     }
 
-                    var clubToTarget = club.AngleOfAttack_DEG;
-                    if (Mathf.Abs(clubToTarget) > 1000)    //  Handle bad data filters out 3K club-speeds
+                    var angleOfAttack = club.AngleOfAttack_DEG;
+                    if (Mathf.Abs(angleOfAttack) > 1000)    //  Handle bad data filters out 3K club-speeds
                     {
                         break;
                     }
 
-                    mainValue = clubToTarget;
+                    mainValue = angleOfAttack;
                     set       = true;
                     break;
                 case ShotParameter.ClubPath:
@@ -333,13 +333,13 @@ namespace Zenlanix.UnitDisplay
                         break;
                     }
 
-                    var gearEffect = club.ClosureRate_DEGS;
-                    if (Mathf.Abs(gearEffect) > 8000)    //  Handle bad data filters out 3K club-speeds
+                    var closureRate = club.ClosureRate_DEGS;
+                    if (Mathf.Abs(closureRate) > 8000)    //  Handle bad data filters out 3K club-speeds
                     {
                         break;
                     }
 
-                    mainValue = gearEffect;
+                    mainValue = closureRate;
                     set       = true;
                     break;
                 case ShotParameter.ImpactLat:
@@ -359,7 +359,7 @@ namespace Zenlanix.UnitDisplay
                         // Face impact is stored in millimetres but returned in metres, so the
                         // distance conversion below can turn it into the chosen unit. Example: 12
                         // mm becomes 0.012.
-                        mainValue = impactHorizontal / 1000f;
+                        mainValue = impactHorizontal / UnitLibrary.MMConversionValue;
                         set       = true;
                     }
                     catch (Exception e)
@@ -380,7 +380,7 @@ namespace Zenlanix.UnitDisplay
                         break;
                     }
 
-                    mainValue = impactVertical / 1000f;
+                    mainValue = impactVertical / UnitLibrary.MMConversionValue;
                     set       = true;
                     break;
 
@@ -482,14 +482,14 @@ namespace Zenlanix.UnitDisplay
                     }
                     else
                     {
-                        var win = shot.ProjectilePositions[shot.ProjectilePositions.Count - 2].y; 
-                        var lose = shot.ProjectilePositions[shot.ProjectilePositions.Count - 1].y; 
-                        var delta = win - lose;
+                        var secondLastHeight = shot.ProjectilePositions[shot.ProjectilePositions.Count - 2].y; 
+                        var lastHeight = shot.ProjectilePositions[shot.ProjectilePositions.Count - 1].y; 
+                        var delta = secondLastHeight - lastHeight;
                         // This is linear interpolation across the last sample step toward height
                         // 0, added as a fraction of the step. Example: heights 0.3 and -0.1 give
                         // 0.3 / 0.4 = 0.75. That value is scaled by the 0.01 s step before
                         // being added to the seconds.
-                        var ratio = win / delta;
+                        var ratio = secondLastHeight / delta;
 
                         mainValue = TIME_INTERVAL_SEC + ratio / 100.0f;
                     }
@@ -510,9 +510,9 @@ namespace Zenlanix.UnitDisplay
             
             // MinValue and MaxValue are treated like NaN and infinity, as sentinels for missing
             // data. Any of them returns (0, false) even when the case had set the value.
-            var NaN = float.IsNaN(mainValue);
-            var Infinity = float.IsInfinity(mainValue);
-            if ((mainValue == float.MinValue) || (mainValue == float.MaxValue) || Infinity || NaN)
+            var isNaN = float.IsNaN(mainValue);
+            var isInfinity = float.IsInfinity(mainValue);
+            if ((mainValue == float.MinValue) || (mainValue == float.MaxValue) || isInfinity || isNaN)
             {
                 return (0f, false);
             }
@@ -966,8 +966,7 @@ namespace Zenlanix.UnitDisplay
             // from where the ball lands, and otherwise from where it stops after rolling.
             var targetPosition = 245 + shot.TargetPosition;
             var targetPos           = new Vector2(430f, targetPosition);
-            var distance = Vector2.Distance(new Vector2(ballPos.x, ballPos.z), targetPos);
-            return distance;
+            return Vector2.Distance(new Vector2(ballPos.x, ballPos.z), targetPos);
         }
     }
 }

@@ -209,11 +209,11 @@ namespace Zenlanix.Workflows
             }
             else
             {
-                var _performanceFittingInformationPage = _uiManager.CreatePage<PerformanceFittingInformationPage>(null);
+                var performanceFittingInformationPage = _uiManager.CreatePage<PerformanceFittingInformationPage>(null);
                 // The selection page is destroyed as soon as the information page opens, and the
                 // callback destroys it again once the questionnaire starts.
                 _uiManager.DestroyPage<PlayerSelectionPage>();
-                _performanceFittingInformationPage.SetActive(true,
+                performanceFittingInformationPage.SetActive(true,
                     //Callback is used to trigger the Questioning phase after it is done showing the long press information
                     new InformationPanelUiData()
                     {
@@ -358,7 +358,6 @@ namespace Zenlanix.Workflows
         {
             // Uses the session data source, not the facade, to read the active session; if that is
             // not set yet, no default group is made and only an error is logged.
-            var dataSystemFacade = _dataSystemFacade;
             var currentSession = _sessionDataSource.GetActiveSession();
 
             if (currentSession == null)
@@ -377,7 +376,7 @@ namespace Zenlanix.Workflows
                 BallType = shotGroupSetupPage.BallType,
                 Club = new Club()
                 {
-                    ClubType = 2,
+                    ClubType = BaseShotGroupType,
                     ClubName = Driver
                 },
                 Ball = new Zenlanix.DataStructures.Ball.Ball()
@@ -387,7 +386,7 @@ namespace Zenlanix.Workflows
                 },
                 Color = shotGroupSetupPage.Color
             };
-            await dataSystemFacade.AddShotGroupToSession(newShotGroup, currentSession);
+            await _dataSystemFacade.AddShotGroupToSession(newShotGroup, currentSession);
         }
 
         /// <summary>

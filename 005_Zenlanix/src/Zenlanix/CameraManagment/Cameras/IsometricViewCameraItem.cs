@@ -371,8 +371,8 @@ namespace Zenlanix.CameraManagment.Cameras
 
             SetBackgroundColorToWhite();
 
-            SaveDataModel isoConfigDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("a9ba63bd-40c9-4bb2-892f-47002222e5e4");
-            _settingsDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2") as SettingsDataModel;
+            SaveDataModel isoConfigDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.IsoConfigGuid);
+            _settingsDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.SettingsDataModelGuid) as SettingsDataModel;
 
             if (isoConfigDataModel != null)
             {
@@ -789,9 +789,9 @@ namespace Zenlanix.CameraManagment.Cameras
 
         private void SetSaveDataModel()
         {
-            SaveDataModel isoConfigDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("a9ba63bd-40c9-4bb2-892f-47002222e5e4");
+            SaveDataModel isoConfigDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.IsoConfigGuid);
 
-            _settingsDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2") as SettingsDataModel;
+            _settingsDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.SettingsDataModelGuid) as SettingsDataModel;
 
             _isoConfigDataModel = isoConfigDataModel as IsoConfigDataModel;
             _isoConfig = _isoConfigDataModel.GetIsoConfig("");
@@ -823,22 +823,22 @@ namespace Zenlanix.CameraManagment.Cameras
             // and 250 or more gives 110. Carries between 175 and 250 fall into the 70 step.
             if (value >= ViewIsometricCarry4)
             {
-                return 110f;
+                return DefaultCarryValue;
             }
             if (value < ViewIsometricCarry1)
             {
-                return 20f;
+                return MinCarryValue;
             }
             if (value < ViewIsometricCarry2)
             {
-                return 35f;
+                return MidCarryValue;
             }
             if (value < ViewIsometricCarry4)
             {
-                return 70f;
+                return MaxCarryValue;
             }
 
-            return 110f;
+            return DefaultCarryValue;
         }
 
         /// <summary>
@@ -1352,7 +1352,7 @@ namespace Zenlanix.CameraManagment.Cameras
             if (_currentViewType == IsometricViewType.Back)
                 position = _sfeComparePosition;
             if (_currentViewType == IsometricViewType.Side)
-                position += new Vector3(50, 0, 0);
+                position += new Vector3(SideViewOffsetX, 0, 0);
 
             _moveTween = _camera.transform.DOMove(position, time);
             _rotateTween = _camera.transform.DORotate(cameraAngle.eulerAngles, time);

@@ -112,7 +112,7 @@ namespace Zenlanix.CameraManagment.Cameras
                 .Subscribe(_ => HandleSessionEnded())
                 .AddTo(_disposables);
 
-            SettingsDataModel settingsDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("4a8bebcb-535a-4e04-a8e9-33dbdee411e2") as SettingsDataModel;
+            SettingsDataModel settingsDataModel = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.SettingsDataModelGuid) as SettingsDataModel;
             _enableChaseForSecondaryDisplay = settingsDataModel.chaseCamSecondaryDisplay;
             
             // These subscriptions go into _disposables, which OnDestroy disposes.
@@ -138,12 +138,12 @@ namespace Zenlanix.CameraManagment.Cameras
             _disposables?.Dispose();
         }
 
-        private void HandleOnHitZoneDataReceived(PRIBEVIO.HitZoneData.PixelPoint obj)
+        private void HandleOnHitZoneDataReceived(PRIBEVIO.HitZoneData.PixelPoint pixelPoint)
         {
             HandleLinePositionForHandedness(_dataSource.LastStatusDeviceModel, _dataSource.IsDeviceRightHanded);
         }
 
-        private void HandleOnDeviceDisconnected(object arg1, System.EventArgs arg2)
+        private void HandleOnDeviceDisconnected(object sender, System.EventArgs args)
         {
             SwapToIdleCamera();
         }

@@ -59,8 +59,8 @@ namespace Zenlanix.Components.FlightView
         private const string SideRenderTextureName = "RTT_FV_Side";
         private const string TopRenderTextureName = "RTT_FV_Top";
 
-        private const string FlightViewGuid = "bce4fe41-833b-4286-b712-3e4ffe5d3ec9";
-        private const string FlightConfigSaveDataModelGuid = "5fae7443-2a5e-4aca-a3b6-fb39e1fabe6f";
+        private const string FlightViewGuid = SystemGuids.FlightViewString;
+        private const string FlightConfigSaveDataModelGuid = SystemGuids.FlightConfig;
         private const int FlightViewToReportsLayer = 15;
 
         private const int SpamDelayMS = 10;
@@ -575,8 +575,7 @@ namespace Zenlanix.Components.FlightView
             var reducedWidth = width - (width * ViewSizeWidth);
             var reducedHeight = height - (height * ViewSizeHeight);
 
-            var vector2 = new Vector2(reducedWidth, reducedHeight);
-            return vector2;
+            return new Vector2(reducedWidth, reducedHeight);
         }
 
         private void RespondToPolarityChange(Zenlanix.UnitDisplay.Polarity polarity)
@@ -599,12 +598,12 @@ namespace Zenlanix.Components.FlightView
             }
         }
 
-        private void HandleSessionUnloaded(PerformanceSession obj)
+        private void HandleSessionUnloaded(PerformanceSession session)
         {
             HandleComparisonOfShotGroups();
         }
 
-        private void HandleSessionLoaded(PerformanceSession obj)
+        private void HandleSessionLoaded(PerformanceSession session)
         {
             HandleComparisonOfShotGroups();
         }
@@ -771,10 +770,10 @@ namespace Zenlanix.Components.FlightView
             }
             // The largest comparison offline value is used when it is nonzero. Otherwise the
             // active shot's offline, converted to yards, sets the label range.
-            var getComparisons = (ServiceLocator.Instance.ComparisonSystem as ComparisonSystem).GetLargestOffline();
-            if (getComparisons != 0)
+            var largestComparisonOffline = (ServiceLocator.Instance.ComparisonSystem as ComparisonSystem).GetLargestOffline();
+            if (largestComparisonOffline != 0)
             {
-                maxOffline = getComparisons;
+                maxOffline = largestComparisonOffline;
             }
             else
             {
@@ -1035,7 +1034,7 @@ namespace Zenlanix.Components.FlightView
         {
             // World units per panel pixel, using the height recorded by Update. Until Update has
             // seen the panel, the current view height is used instead.
-            var getHeightOfOrthoCamera =
+            var worldUnitsPerPixel =
                 (orthographicSize * 2) / (_lastHeightOfPanel > 0 ? _lastHeightOfPanel : GetViewSize().y); // how much world space per pixel on screen
             var activeShot = _dataSystemFacade.GetActiveShot();
 
@@ -1067,14 +1066,14 @@ namespace Zenlanix.Components.FlightView
             if (isSideView)
             {
                 _lineRenderingSystemSide.ReceiveShotsFromFlightView(shotGroupsForComparison,
-                    getHeightOfOrthoCamera);
+                    worldUnitsPerPixel);
                 _ballLandingsSide = new Vector2[shotCount];
                 _sideEndpointCorrectionFactors = new float[shotCount];
             }
             else
             {
                 _lineRenderingSystemTop.ReceiveShotsFromFlightView(shotGroupsForComparison,
-                    getHeightOfOrthoCamera);
+                    worldUnitsPerPixel);
                 _ballLandingsTop = new Vector2[shotCount];
                 _topEndpointCorrectionFactors = new float[shotCount];
             }
@@ -1183,7 +1182,7 @@ namespace Zenlanix.Components.FlightView
         /// </summary>
         private string CorrectTranslation(string inputString)
         {
-            // LanguageProcessor.GetString() is case insensitive. See ticket #208356
+            // LanguageProcessor.GetString() is case insensitive.
             // Therefore we can end up translating strings that we don't intend to.
             // This splits the strings that we don't want translated from the ones that we do, translates the ones we do, and replaces the ones we don't.
             if (string.IsNullOrEmpty(inputString))
@@ -1217,8 +1216,8 @@ namespace Zenlanix.Components.FlightView
             for (int i = 0; i < SideLabelsVerticalCount; i++)
             {
                 float positionX = labelSize * (i + 1);
-                var yearsToMeters = GetRoundedMeasurementLabel(positionX, _unitSystem);
-                var corrected = CorrectTranslation(yearsToMeters);
+                var measurementLabel = GetRoundedMeasurementLabel(positionX, _unitSystem);
+                var corrected = CorrectTranslation(measurementLabel);
 
                 _sideLabelsVertical[i] = corrected;
             }
@@ -1233,9 +1232,9 @@ namespace Zenlanix.Components.FlightView
             for (int i = 0; i < SideLabelsHorizontalCount; i++)
             {
                 float positionY = labelSize * (i + 1);
-                var yearsToMeters = GetRoundedMeasurementLabel(positionY, _unitSystem);
+                var measurementLabel = GetRoundedMeasurementLabel(positionY, _unitSystem);
 
-                var corrected = CorrectTranslation(yearsToMeters);
+                var corrected = CorrectTranslation(measurementLabel);
 
 
                 _sideLabelsHorizontal[i] = corrected;
@@ -1255,9 +1254,9 @@ namespace Zenlanix.Components.FlightView
                         // Yard values -20, -10, 10, 20 are turned into metres, because
                         // GetRoundedMeasurementLabel expects metres.
                         float positionX = (-20 + (i * 10)) / UnitLibrary.YDSConversionValue;
-                        var yearsToMeters = GetRoundedMeasurementLabel(positionX, _unitSystem);
+                        var measurementLabel = GetRoundedMeasurementLabel(positionX, _unitSystem);
 
-                        var corrected = CorrectTranslation(yearsToMeters);
+                        var corrected = CorrectTranslation(measurementLabel);
 
                         // Skipping i == 2 shifts the later labels down by one slot, so
                         // TopLabelsVerticalCount slots hold the five positions minus the centre.
@@ -1282,8 +1281,8 @@ namespace Zenlanix.Components.FlightView
                         var yards = i < 2 ? -maxOffsetLabelYard + ((i + 1) * 10) : maxOffsetLabelYard + ((i - 5) * 10);
                         var step = yards / UnitLibrary.YDSConversionValue;
 
-                        var yearsToMeters = GetRoundedMeasurementLabel(step, _unitSystem);
-                        var corrected = CorrectTranslation(yearsToMeters);
+                        var measurementLabel = GetRoundedMeasurementLabel(step, _unitSystem);
+                        var corrected = CorrectTranslation(measurementLabel);
 
                         _topLabelsVertical[i < 2 ? i : i - 1] = corrected;
                     }
@@ -1309,8 +1308,8 @@ namespace Zenlanix.Components.FlightView
             for (int i = 0; i < TopLabelsHorizontalCount; i++)
             {
                 float positionY = labelSize * (i + 1);
-                var yearsToMeters = GetRoundedMeasurementLabel(positionY, _unitSystem);
-                var corrected = CorrectTranslation(yearsToMeters);
+                var measurementLabel = GetRoundedMeasurementLabel(positionY, _unitSystem);
+                var corrected = CorrectTranslation(measurementLabel);
                 _topLabelsHorizontal[i] = corrected;
             }
         }

@@ -588,7 +588,7 @@ namespace Zenlanix.Components.Popups
             // Nullable ToString yields the enum member name, for example "TotalOffline". It is
             // compared with the string constants to pick the special formats.
             string paraString = _shotParameter.ToString();
-            double valueInt = factory.GetDataInfoFromShot(_currentShot, _shotParameter.Value).GetValue();
+            double rawValue = factory.GetDataInfoFromShot(_currentShot, _shotParameter.Value).GetValue();
             switch (paraString)
             {
                 case Offline:
@@ -596,10 +596,10 @@ namespace Zenlanix.Components.Popups
                     // Offline values are rounded to one decimal, for example 3.46 becomes "3.5".
                     // ImpactConsistency becomes a whole number, and GreensInReg is replaced by a
                     // count over the group.
-                    dataValue = Math.Round(valueInt, 1).ToString();
+                    dataValue = Math.Round(rawValue, 1).ToString();
                     break;
                 case ImpactConsistency:
-                    dataValue = ((int)Math.Round(valueInt)).ToString();
+                    dataValue = ((int)Math.Round(rawValue)).ToString();
                     break;
                 case GreensInRegulation:
                     dataValue = CalculateGreensInRegulation();
@@ -731,19 +731,18 @@ namespace Zenlanix.Components.Popups
                 foreach (var shot in group.Shots)
                 {
                     float targetRadius = shot.TargetRadius;
-                    var val = ServiceLocator.Instance.ViewDataFactory.GetDataInfoFromShot(shot, ShotParameter.DistanceToTarget).GetValue();
+                    var distanceToTarget = ServiceLocator.Instance.ViewDataFactory.GetDataInfoFromShot(shot, ShotParameter.DistanceToTarget).GetValue();
                     if (units == UnitSystem.Imperial)
-                        val *= ImperialMetricConversionValue;
+                        distanceToTarget *= ImperialMetricConversionValue;
 
-                    if (val <= targetRadius)
+                    if (distanceToTarget <= targetRadius)
                     {
                         greensInRegCount++;
                     }
                 }
             }
 
-            var GIRValue = greensInRegCount.ToString();
-            return GIRValue;
+            return greensInRegCount.ToString();
         }
 
         /// <summary>
@@ -753,17 +752,17 @@ namespace Zenlanix.Components.Popups
         /// </summary>
         private bool CheckNormalizationState()
         {
-            var flagOne = CheckTileForNormalization(_shotParameter);
-            var flagTwo = false;
+            var isTileNormalizable = CheckTileForNormalization(_shotParameter);
+            var isGroupNormalized = false;
             if (_currentShot != null)
             {
-                flagTwo = _currentShot.ShotGroup.IsGroupNormalized();
+                isGroupNormalized = _currentShot.ShotGroup.IsGroupNormalized();
             }
             else if (_activeShotGroup != null)
             {
-                flagTwo = _activeShotGroup.IsGroupNormalized();
+                isGroupNormalized = _activeShotGroup.IsGroupNormalized();
             }
-            return flagOne && flagTwo && _isNormalizationToggleEnabled;
+            return isTileNormalizable && isGroupNormalized && _isNormalizationToggleEnabled;
         }
 
         private void SetActiveShotGroup(ShotGroup shotGroup)

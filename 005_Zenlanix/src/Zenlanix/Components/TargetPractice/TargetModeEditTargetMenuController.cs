@@ -174,7 +174,7 @@ namespace Zenlanix.Components.TargetPractice
         {
             // The layout model is looked up by this fixed key. The cast yields null if the model
             // is a different type, and the next line then throws.
-            var layoutConfigData = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("f15e6c8d-c409-41f2-98af-1cc89d271a2b") 
+            var layoutConfigData = ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.LayoutConfigDataModelGuid) 
                                    as LayoutConfigDataModel;
             var isShotTreeExpanded = layoutConfigData.shotTreeExpanded;
 
@@ -273,12 +273,12 @@ namespace Zenlanix.Components.TargetPractice
 
             EventManager.Instance.Invoke<OnTargetModeDistanceSet>();
 
-            var a = ServiceLocator.Instance.TargetModeManager.TargetData;
+            var targetData = ServiceLocator.Instance.TargetModeManager.TargetData;
             _analyticsCoordinator.TrackAnalytics(SegmentAnalytics.AnalyticsCoordinator.TrackingMethod.Track, "Target Added - Pro", new AnalyticsTrackTargetToggledData()
             {
-                distance = (int)a.targetDistance,
-                score_type = a.CarryMode,
-                size = (int)a.targetRadius
+                distance = (int)targetData.targetDistance,
+                score_type = targetData.CarryMode,
+                size = (int)targetData.targetRadius
             });
             // The page is destroyed, not hidden, so OnDisable removes the listeners.
             DeactivateEditTargetMenu();
@@ -490,7 +490,7 @@ namespace Zenlanix.Components.TargetPractice
                 minDistance = (float)Math.Round(minDistance, 1);
             }
 
-            float radius = ((float)maxDistance * percentRadius) / 100;
+            float radius = (maxDistance * percentRadius) / 100;
             radius = (float)Math.Round(radius, 1);
 
             string radiusValues = _staticToggle.isOn == true ? radius.ToString("0") : minDistance.ToString("0") + " - " + radius.ToString("0");
@@ -579,10 +579,10 @@ namespace Zenlanix.Components.TargetPractice
 
         private void SetRandomTargetFlagIcon()
         {
-            var randomFlagValue = _targetDistanceSlider.maxValue - _targetDistanceSlider.minValue;
+            var sliderRange = _targetDistanceSlider.maxValue - _targetDistanceSlider.minValue;
             // The flag goes at the midpoint of the random range, scaled onto a height of 230.
             // Example: range 0–200 and edges 50–100 give 75/200 × 230 = 86.25.
-            var newYPosition = ((_doubleSlider.MaxValue + _doubleSlider.MinValue) / 2 - _targetDistanceSlider.minValue) / randomFlagValue * TargetPositionMaxValue;
+            var newYPosition = ((_doubleSlider.MaxValue + _doubleSlider.MinValue) / 2 - _targetDistanceSlider.minValue) / sliderRange * TargetPositionMaxValue;
             _randomTargetFlag.anchoredPosition = new Vector2(_randomTargetFlag.anchoredPosition.x, newYPosition);
         }
 

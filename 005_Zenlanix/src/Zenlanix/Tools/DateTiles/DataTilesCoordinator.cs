@@ -176,15 +176,14 @@ namespace Zenlanix.Tools.DateTiles
 
         private DataTileConfigDataModel GetDatTileConfigModel()
         {
-            return ServiceLocator.Instance.SaveLibrary.GetSaveDataModel("32d9eb4e-337d-4e0c-9ab8-b2b209ae2228") as DataTileConfigDataModel;
+            return ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.DataTileConfig) as DataTileConfigDataModel;
         }
 
         private DataTileConfig GetDataTileConfig()
         {
             // The config is read from the saved model under the empty key on every call, so the
             // result always reflects the latest write.
-            var isoConfigModel = GetDatTileConfigModel().GetConfig("") as DataTileConfig;
-            return isoConfigModel;
+            return GetDatTileConfigModel().GetConfig("") as DataTileConfig;
         }
 
         /// <summary>

@@ -86,29 +86,29 @@ namespace MiveZa.UI.Reports.TableScreen
         public GameObject AddClubData(ShotGroup group)
         {
             AddDivider(dividerColors[0]);
-            var obj = Instantiate(clubRowPrefab, tableRowParent.transform);
-            var clubRow = obj.GetComponent<TableBaseRow>();
+            var clubRowObject = Instantiate(clubRowPrefab, tableRowParent.transform);
+            var clubRow = clubRowObject.GetComponent<TableBaseRow>();
             if (clubRow != null)
             {
                 clubRow.Initialize(group);
                 clubRow.SetClubValuesFromData(group);
             }
-            obj.transform.SetAsFirstSibling();
+            clubRowObject.transform.SetAsFirstSibling();
 
             AddDivider(dividerColors[0]);
-            return obj;
+            return clubRowObject;
         }
 
         public GameObject AddShotData(PerformanceShot shot, List<ShotParameter> parameters)
         {
-            var obj = Instantiate(shotRowPrefab, tableRowParent);
-            var shotRow = obj.GetComponent<TableBaseRow>();
+            var shotRowObject = Instantiate(shotRowPrefab, tableRowParent);
+            var shotRow = shotRowObject.GetComponent<TableBaseRow>();
             if (null != shotRow)
             {
                 shotRow.m_TheShot = shot;
                 shotRow.SetShotValuesFromData(shot, parameters);
             }
-            return obj;
+            return shotRowObject;
         }
 
         public void AddDivider(Color32 color)
@@ -125,9 +125,9 @@ namespace MiveZa.UI.Reports.TableScreen
         public void AggregateCalculation(ShotGroup shotGroup, List<ShotParameter> parameters)
         {
             AddDivider(dividerColors[0]);
-            var obj = Instantiate(aggRowPrefab, tableRowParent.transform);
-            var aggRow = obj.GetComponent<TableBaseRow>();
-            obj.transform.SetAsFirstSibling();
+            var accuracyRowObject = Instantiate(aggRowPrefab, tableRowParent.transform);
+            var aggRow = accuracyRowObject.GetComponent<TableBaseRow>();
+            accuracyRowObject.transform.SetAsFirstSibling();
             if (null != aggRow)
             {
                 aggRow.Initialize(shotGroup);
@@ -135,9 +135,9 @@ namespace MiveZa.UI.Reports.TableScreen
             }
 
             AddDivider(dividerColors[1]);
-            var obj2 = Instantiate(aggRowPrefab, tableRowParent.transform);
-            aggRow = obj2.GetComponent<TableBaseRow>();
-            obj2.transform.SetAsFirstSibling();
+            var averageRowObject = Instantiate(aggRowPrefab, tableRowParent.transform);
+            aggRow = averageRowObject.GetComponent<TableBaseRow>();
+            averageRowObject.transform.SetAsFirstSibling();
             if (null != aggRow)
             {
                 aggRow.Initialize(shotGroup);
