@@ -59,9 +59,8 @@ namespace PRIBEVIO
                     DeviceAPI.WriteLog(StringTable.GetString812(), false, false, false, false, false);
                 }
 
-                // The queued work sets this source to the response on success, or to null and then
-                // a failure after three failed attempts; TrySetException is then a no-op, so a
-                // total failure surfaces here as a null response, not an exception.
+                // The queued work sets this source to the response on success, or to a failure
+                // after three failed attempts, so a total failure surfaces here as an exception.
                 result = (TResponse)await messageOutSemaphore.Task.ConfigureAwait(false);
 
                 if (DeviceAPI.logWarnings)
@@ -130,18 +129,14 @@ namespace PRIBEVIO
                     repeatCount++;
                 }
 
-                // Completing with null first means the waiting caller resumes with a null result;
-                // the exception set just after never reaches it.
-                completion.TrySetResult(null);
-
                 string text = StringTable.GetString1089();
                 DeviceAPI.WriteLog(text, false, false, false, false, false);
 
                 var error = new Exception(text);
                 completion.TrySetException(error);
 
-                // This exception only faults the task handed to the connection worker; the caller
-                // of SendAsync never sees it.
+                // This exception faults the task handed to the connection worker; the caller of
+                // SendAsync gets the failure through the completion source above.
                 throw error;
             }
 
