@@ -183,6 +183,34 @@ namespace Zenlanix.Tests
             });
         }
 
+        /// <summary>The club report's side view of the club head (made with blank art, one head image per kind) draws the active shot
+        /// of a group that holds only its club's name, as a session stored without the club's record reads back.</summary>
+        [Fact]
+        public void The_club_head_side_view_draws_the_shot_of_a_group_with_only_a_club_name()
+        {
+            _app.Main(() =>
+            {
+                var group = SessionWithShots.Start(Facade, "Side view player", "7i");
+                var view = Host.ScenePlaceholders.Carrying<MiveZa.UI.Reports.ClubScreen.ClubHeadSideView>(new UnityEngine.GameObject("ClubHeadSideView"));
+                try
+                {
+                    Host.ScenePlaceholders.Elements(view, "m_ClubHeadImages", 9);
+                    view.m_ClubHeadImages.ForEach(image => image.AddComponent<UnityEngine.RectTransform>());
+                    _app.Scene.Context.Container.Inject(view, null);
+                    AppScene.Frames(2);
+                    group.Club = null;
+                    SessionWithShots.Feed(Facade, ToolbarShots.Launch(120f, 18f, 5500f));
+                    AppScene.Frames(2);
+                    Assert.Equal(18f, SessionWithShots.Field<float>(view, "m_fCurrBallLaunchAngle"), 1);
+                }
+                finally
+                {
+                    UnityEngine.Object.Destroy(view.gameObject);
+                    SessionWithShots.End();
+                }
+            });
+        }
+
         [Fact]
         public void After_the_sessions_last_group_is_deleted_the_next_shot_goes_to_a_new_group_in_a_colour_of_the_shipped_library()
         {

@@ -322,9 +322,8 @@ namespace MiveZa.UI.Reports.ClubScreen
                 ClearData();
                 return;
             }
-            // Club is dereferenced here before the null check on the next line. So the ClubName
-            // fallback on the next line only matters if Club is present.
-            ClubTypes clubType = (ClubTypes)shotGroup.Club.ClubType;
+            // A group without a Club falls back to the driver type and its own ClubName.
+            ClubTypes clubType = shotGroup.Club != null ? (ClubTypes)shotGroup.Club.ClubType : ClubTypes.DR;
             string clubName = shotGroup.Club == null ? shotGroup.ClubName : shotGroup.Club.ClubName;
             bool isLeftHanded = !ServiceLocator.Instance.UnitDisplaySettings.IsPlayerRightHanded();
 
@@ -337,8 +336,8 @@ namespace MiveZa.UI.Reports.ClubScreen
                 if (usedAsSecondScreenInfo)
                 {
                     ShotGroup group = shot.ShotGroup;
-                    ClubTypes newClubType = (ClubTypes)shot.ShotGroup.Club.ClubType;
-                    string newClubName = group.Club.ClubName;
+                    ClubTypes newClubType = group.Club != null ? (ClubTypes)group.Club.ClubType : ClubTypes.DR;
+                    string newClubName = group.Club == null ? group.ClubName : group.Club.ClubName;
                     SetValuesForShot(shot, isLeftHanded, newClubType, newClubName);
                 }
                 else
