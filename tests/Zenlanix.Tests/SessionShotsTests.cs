@@ -211,6 +211,36 @@ namespace Zenlanix.Tests
             });
         }
 
+        /// <summary>The club head's top view opened on the active shot of a group that has no club (as a group stored without its
+        /// club reads back) takes the group's club name.</summary>
+        [Fact]
+        public void The_club_head_top_view_takes_the_active_shot_of_a_group_with_no_club()
+        {
+            _app.Main(() =>
+            {
+                var group = SessionWithShots.Start(Facade, "Top view player", "Dr");
+                var club = group.Club;
+                var holder = new UnityEngine.GameObject("ClubHeadTopView");
+                try
+                {
+                    SessionWithShots.Feed(Facade, ToolbarShots.Launch(150f, 11f, 2600f));
+                    group.Club = null;
+                    holder.SetActive(false);
+                    var view = Host.ScenePlaceholders.Carrying<MiveZa.UI.Reports.ClubScreen.ClubHeadTopView>(holder);
+                    _app.Scene.Context.Container.Inject(view, null);
+                    holder.SetActive(true);
+                    AppScene.Frames(2);
+                    Assert.Equal(group.ClubName, SessionWithShots.Field<string>(view, "_activeClubName"));
+                }
+                finally
+                {
+                    group.Club = club;
+                    UnityEngine.Object.Destroy(holder);
+                    SessionWithShots.End();
+                }
+            });
+        }
+
         [Fact]
         public void After_the_sessions_last_group_is_deleted_the_next_shot_goes_to_a_new_group_in_a_colour_of_the_shipped_library()
         {

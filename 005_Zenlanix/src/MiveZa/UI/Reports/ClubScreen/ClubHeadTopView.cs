@@ -296,9 +296,9 @@ namespace MiveZa.UI.Reports.ClubScreen
             
             if (shotGroup != null)
             {
-                // Club is dereferenced here before the null check on the next line, so a group
-                // with no club throws.
-                _activeGroupClubType = (ClubType)shotGroup.Club.ClubType;
+                // A group with no club takes the driver's type, as the club screen does, and its
+                // own club name.
+                _activeGroupClubType = (ClubType)(shotGroup.Club?.ClubType ?? (int)ClubType.Driver);
                 _activeClubName = shotGroup.Club == null ? shotGroup.ClubName : shotGroup.Club.ClubName;
                 bool leftHanded = !ServiceLocator.Instance.UnitDisplaySettings.IsPlayerRightHanded();
 
@@ -309,7 +309,7 @@ namespace MiveZa.UI.Reports.ClubScreen
                     if (usedAsSecondScreenInfo)
                     {
                         var topShotGroup = shot.ShotGroup;
-                        var clubType = topShotGroup.Club.ClubType;
+                        var clubType = topShotGroup.Club?.ClubType;
 
                         try
                         {
