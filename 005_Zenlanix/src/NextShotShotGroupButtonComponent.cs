@@ -18,8 +18,8 @@ public class NextShotShotGroupButtonComponent : MonoBehaviour
     }
 
     /// <summary>
-    /// Subscribing in OnEnable can fire before Start creates the view, and the handler calls view
-    /// directly, so a change that early would hit a null view.
+    /// Subscribing in OnEnable can fire before Start creates the view; a change that early is
+    /// skipped, as the view shows the active group when Start creates it.
     /// </summary>
     private void OnEnable()
     {
@@ -50,6 +50,6 @@ public class NextShotShotGroupButtonComponent : MonoBehaviour
     private void HandleOnActiveArgsChanged(PerformanceAppActiveArgs args)
     {
         shotGroup = args.ActiveShotGroup;
-        view.UpdateActiveShotGroup(shotGroup);
+        view?.UpdateActiveShotGroup(shotGroup);
     }
 }

@@ -241,6 +241,29 @@ namespace Zenlanix.Tests
             });
         }
 
+        /// <summary>The next shot's group button, enabled as the data system hands the active state round (another component's
+        /// CallActiveArgs) in the same frame, before its Start: the change is taken without a throw.</summary>
+        [Fact]
+        public void The_next_shot_group_button_takes_an_active_change_that_comes_before_its_start()
+        {
+            _app.Main(() =>
+            {
+                var holder = new UnityEngine.GameObject("NextShotShotGroupButton");
+                holder.SetActive(false);
+                _app.Scene.Context.Container.Inject(Host.ScenePlaceholders.Carrying<NextShotShotGroupButtonComponent>(holder), null);
+                try
+                {
+                    holder.SetActive(true);
+                    Facade.CallActiveArgs();
+                }
+                finally
+                {
+                    UnityEngine.Object.Destroy(holder);
+                    AppScene.Frames(1);
+                }
+            });
+        }
+
         [Fact]
         public void After_the_sessions_last_group_is_deleted_the_next_shot_goes_to_a_new_group_in_a_colour_of_the_shipped_library()
         {
