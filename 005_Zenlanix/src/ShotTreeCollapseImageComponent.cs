@@ -13,14 +13,12 @@ public class ShotTreeCollapseImageComponent: MonoBehaviour
     [SerializeField] private Image imageFullHandle2;
 
     /// <summary>
-    /// The current expansion state is applied first, and then the collapsed look is applied right
-    /// after it, so enabling always ends in the collapsed state.
+    /// The current expansion state is applied on enable, so the handles match the shot tree.
     /// </summary>
     private void OnEnable()
     {
         EventManager.Instance.GetEvent<OnShotTreeResizeEvent>().expansionEvent += RespondToExpansion;
         RespondToExpansion(EventManager.Instance.GetEvent<OnShotTreeResizeEvent>().Expanded, false);
-        RespondToExpansion(false, false);
     }
 
     private void OnDisable()

@@ -264,6 +264,33 @@ namespace Zenlanix.Tests
             });
         }
 
+        /// <summary>The shot tree's handle enabled while the tree is expanded shows the expanded handle, not the collapsed one.</summary>
+        [Fact]
+        public void The_shot_tree_handle_enabled_while_the_tree_is_expanded_shows_it_expanded()
+        {
+            _app.Main(() =>
+            {
+                var resize = Zenlanix.EventSystem.EventManager.Instance.GetEvent<Zenlanix.EventSystem.OnShotTreeResizeEvent>();
+                var expanded = resize.Expanded;
+                var holder = new UnityEngine.GameObject("ShotTreeHandle");
+                holder.SetActive(false);
+                var handle = Host.ScenePlaceholders.Carrying<ShotTreeCollapseImageComponent>(holder);
+                try
+                {
+                    resize.InvokeExpansion(true, false);
+                    holder.SetActive(true);
+                    Assert.False(SessionWithShots.Field<UnityEngine.GameObject>(handle, "objectCollapsedHandle").activeSelf);
+                    Assert.True(handle.GetImage.gameObject.activeSelf);
+                }
+                finally
+                {
+                    UnityEngine.Object.Destroy(holder);
+                    resize.InvokeExpansion(expanded, false);
+                    AppScene.Frames(1);
+                }
+            });
+        }
+
         [Fact]
         public void After_the_sessions_last_group_is_deleted_the_next_shot_goes_to_a_new_group_in_a_colour_of_the_shipped_library()
         {
