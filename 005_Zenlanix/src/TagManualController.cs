@@ -10,12 +10,10 @@ public class TagManualController : MonoBehaviour
         for (var i = 0; i < transform.childCount; i++)
         {
             TagManualInformer currentInformer = transform.GetChild(i).GetComponent<TagManualInformer>();
-            // Children without an informer are skipped, and the selected informer is left
-            // untouched.
-            if (currentInformer != selectedInformer && currentInformer != null)
+            // Children without an informer are skipped.
+            if (currentInformer != null)
             {
-                // This comparison is always false inside this branch, so every other tooltip gets
-                // false passed in.
+                // The selected informer's tooltip is shown, and every other one is hidden.
                 currentInformer.DeactiveManualToolTipBox(currentInformer == selectedInformer);
             }
         }

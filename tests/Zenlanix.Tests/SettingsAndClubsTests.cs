@@ -112,6 +112,30 @@ namespace Zenlanix.Tests
             });
         }
 
+        /// <summary>A tag group's help informer clicked on the settings page's tags subpage opens its tooltip.</summary>
+        [Fact]
+        public void A_tag_groups_help_informer_clicked_opens_its_tooltip()
+        {
+            _app.Main(() =>
+            {
+                var settingsTags = UnityEngine.Object.FindObjectOfType<Zenlanix.Tags.TagLibraryVisualizer>(true);
+                SessionWithShots.Field<UnityEngine.UI.Button>(settingsTags, "_addButton").onClick.Invoke();
+                var tabs = SessionWithShots.Field<UnityEngine.GameObject>(settingsTags, "_groupTabsLayout").transform;
+                var tab = tabs.GetChild(tabs.childCount - 1);
+                try
+                {
+                    var informer = tab.GetComponent<TagManualInformer>();
+                    SessionWithShots.Click(informer);
+                    Assert.True(SessionWithShots.Field<UnityEngine.UI.Image>(informer, "_tooltipBox").enabled);
+                }
+                finally
+                {
+                    Zenlanix.Tags.TagManager.RemoveTagGroup(tab.GetComponent<Zenlanix.Tags.TagGroupComponent>().TagGroup);
+                    AppScene.Frames(1);
+                }
+            });
+        }
+
         /// <summary>A tag group made with the settings page's add-group button takes a tag typed in the clubs-and-tags menu's tags
         /// panel; the tag chosen and applied, the active group carries it and takes the next shot; the next start offers both, and a
         /// second tag library stored beside the current one stays in the file when the library is saved again.</summary>
