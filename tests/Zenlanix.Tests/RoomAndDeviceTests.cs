@@ -81,5 +81,32 @@ namespace Zenlanix.Tests
                 }
             });
         }
+
+        /// <summary>The displays' swap while one of its four cameras is missing (the scene's, as on one display: the second display's
+        /// UI camera) moves no camera and throws nothing.</summary>
+        [Fact]
+        public void The_display_swap_moves_no_camera_while_one_of_its_cameras_is_missing()
+        {
+            _app.Main(() =>
+            {
+                Camera layout1 = null;
+                _app.Scene.Context.Container.Resolve<Zenlanix.CameraManagment.Locator.CameraLocationCoordinator>().GetCamera("CameraDefaultLayout1")
+                    .Subscribe(camera => layout1 = camera).Dispose();
+                var holder = new GameObject("CameraDisplaySwapper");
+                holder.SetActive(false);
+                _app.Scene.Context.Container.Inject(holder.AddComponent<global::Tools.Displays.CameraDisplaySwapper>(), null);
+                holder.SetActive(true);
+                try
+                {
+                    Zenlanix.EventSystem.EventManager.Instance.GetEvent<Zenlanix.EventSystem.OnCameraTargetDisplayChangedEvent>().InvokeBool(false);
+                    Assert.Equal(0, layout1.targetDisplay);
+                }
+                finally
+                {
+                    UnityEngine.Object.Destroy(holder);
+                    AppScene.Frames(1);
+                }
+            });
+        }
     }
 }

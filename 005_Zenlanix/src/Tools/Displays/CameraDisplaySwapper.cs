@@ -17,13 +17,13 @@ namespace Tools.Displays
     public class CameraDisplaySwapper : MonoBehaviour
     {
         private CameraLocationCoordinator _cameraManager;
-        private readonly List<Camera> _cameraList = new List<Camera>();
+        private readonly List<Camera> _cameraList = new List<Camera> { null, null, null, null };
         
         private bool _isDefaultDisplayPosition;
         
         /// <summary>
-        /// These indices match the order cameras were added to _cameraList: layout 1, UI 1, layout
-        /// 2, UI 2.
+        /// Each camera's slot in _cameraList, whatever order the cameras arrive in: layout 1, UI 1,
+        /// layout 2, UI 2.
         /// </summary>
         private const int LayoutCam1 = 0;
         private const int UiCam1 = 1;
@@ -35,12 +35,11 @@ namespace Tools.Displays
         {
             _cameraManager = cameraManager;
 
-            // The list fills in the order the cameras arrive. A null camera is skipped, which
-            // shifts every later index.
-            _cameraManager.GetCamera("CameraDefaultLayout1").Subscribe(OnCameraReceived).AddTo(this);
-            _cameraManager.GetCamera("UICameraDisplay1").Subscribe(OnCameraReceived).AddTo(this);
-            _cameraManager.GetCamera("CameraDefaultLayout2").Subscribe(OnCameraReceived).AddTo(this);
-            _cameraManager.GetCamera("UICameraDisplay2").Subscribe(OnCameraReceived).AddTo(this);
+            // Each camera fills its own slot as it arrives; a removed camera empties it.
+            _cameraManager.GetCamera("CameraDefaultLayout1").Subscribe(cam => OnCameraReceived(LayoutCam1, cam)).AddTo(this);
+            _cameraManager.GetCamera("UICameraDisplay1").Subscribe(cam => OnCameraReceived(UiCam1, cam)).AddTo(this);
+            _cameraManager.GetCamera("CameraDefaultLayout2").Subscribe(cam => OnCameraReceived(LayoutCam2, cam)).AddTo(this);
+            _cameraManager.GetCamera("UICameraDisplay2").Subscribe(cam => OnCameraReceived(UiCam2, cam)).AddTo(this);
         }
 
         private void Awake()
@@ -57,10 +56,12 @@ namespace Tools.Displays
 
         /// <summary>
         /// true puts pair 1 on display 0 and pair 2 on display 1, and false swaps them.
-        /// targetDisplay is zero-based.
+        /// targetDisplay is zero-based. Nothing is moved until all four cameras are there.
         /// </summary>
         private void SwapCameraDisplays(bool isDefaultDisplayLayout)
         {
+            if (_cameraList.Contains(null)) return;
+
             if (isDefaultDisplayLayout)
             {
                 _cameraList[LayoutCam1].targetDisplay = 0;
@@ -77,11 +78,9 @@ namespace Tools.Displays
             }
         }
 
-        private void OnCameraReceived(Camera cam)
+        private void OnCameraReceived(int index, Camera cam)
         {
-            if (cam == null) return;
-            // Only non-null cameras are kept.
-            _cameraList.Add(cam);
+            _cameraList[index] = cam;
         }
     }
 }
