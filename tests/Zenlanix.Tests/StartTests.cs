@@ -5,6 +5,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 using Zenlanix.CameraManagment;
 using Zenlanix.CameraManagment.Cameras;
+using Zenlanix.CameraManagment.Locator;
 
 namespace Zenlanix.Tests
 {
@@ -43,6 +44,35 @@ namespace Zenlanix.Tests
                 // The rendering systems that the isometric overlay and the screenshots inject resolve from the scene.
                 Assert.NotNull(_app.Scene.Context.Container.Resolve<EllipseRenderingSystem>());
                 Assert.NotNull(_app.Scene.Context.Container.Resolve<BallMarkerRenderingSystem>());
+            });
+        }
+
+        [Fact]
+        public void A_UI_camera_the_locator_already_holds_is_taken_as_the_cameras_controller_is_made()
+        {
+            _app.Main(() =>
+            {
+                // The UI camera's data beside the other camera data, and the scene's UI camera registered before the controller is
+                // made: the locator hands it over at once, and it goes under the data's parent.
+                var container = _app.Scene.Context.Container;
+                var data = new UnityEngine.GameObject("UICameraData").AddComponent<Zenlanix.CameraManagment.Data.SimpleCameraData>();
+                data.transform.SetParent(UnityEngine.GameObject.Find("CameraSystemData").transform);
+                data.cameraParent = data.transform;
+                var locator = new CameraLocationCoordinator();
+                var camera = new UnityEngine.GameObject("OG_CameraUI").AddComponent<UnityEngine.Camera>();
+                locator.AddCamera("OG_CameraUI", camera);
+                CamerasController cameras = null;
+                try
+                {
+                    cameras = new CamerasController(container.Resolve<Zenlanix.Repositories.IGenericSessionDataSource>(),
+                        container.Resolve<CameraItemsFactory>(), container.Resolve<CamerasFactory>(), locator);
+                    Assert.Equal(data.transform, camera.transform.parent);
+                }
+                finally
+                {
+                    cameras?.Dispose();
+                    UnityEngine.Object.DestroyImmediate(data.gameObject);
+                }
             });
         }
 

@@ -91,9 +91,6 @@ namespace Zenlanix.CameraManagment
             
             _cameraLocationCoordinator.GetCamera("CameraDefaultLayout2")
                 .Subscribe(OnCameraDefaultLayout2Received).AddTo(_disposables);
-            
-            _cameraLocationCoordinator.GetCamera("OG_CameraUI")
-                .Subscribe(OnOGCameraUIReceived).AddTo(_disposables);
 
             // Scene lookups by path; a missing object leaves its data field null, and
             // SetupBaseCameras then fails on that field.
@@ -117,6 +114,11 @@ namespace Zenlanix.CameraManagment
             
             var hittingViewCamData = GameObject.Find(BasePath + HittingViewCameraDataPath);
             HittingViewCameraData = hittingViewCamData != null ? hittingViewCamData.GetComponent<SimpleCameraData>() : null;
+            
+            // After the lookups: a UI camera the locator already holds arrives at once, and its
+            // handler parents it under UiCameraData.
+            _cameraLocationCoordinator.GetCamera("OG_CameraUI")
+                .Subscribe(OnOGCameraUIReceived).AddTo(_disposables);
             
             // Added here instead of in Subscribe, so other code can request this controller before
             // Initialize; removed in Unsubscribe.
