@@ -140,5 +140,29 @@ namespace Zenlanix.Tests
                 Assert.IsType<WhiteColorTheme>(latest);
             });
         }
+
+        [Fact]
+        public void A_button_reset_with_no_page_takes_its_local_colours()
+        {
+            _app.Main(() =>
+            {
+                var button = new GameObject("Button");
+                try
+                {
+                    button.AddComponent<UnityEngine.UI.Image>();
+                    var component = button.AddComponent<Zenlanix.ColorChangeSystem.Components.ChangeColorComponent>();
+                    component.contentType = Zenlanix.ColorChangeSystem.ContentTypes.confirmButton;
+                    component.Colors = new[] { Color.red, Color.blue };
+                    ServiceLocator.Instance.ColorChangeController.ResetObjectColor(null, button);
+                    // The white theme's colour is the first, any other theme's the second.
+                    Assert.Equal(ServiceLocator.Instance.ColorChangeController.IsDefaultMode() ? Color.red : Color.blue, button.GetComponent<UnityEngine.UI.Image>().color);
+                }
+                finally
+                {
+                    UnityEngine.Object.DestroyImmediate(button);
+                }
+            });
+        }
+
     }
 }

@@ -114,8 +114,8 @@ namespace Zenlanix.ColorChangeSystem
             ContentTypes type = component.GetContentType();
             // Button types fall in the range from the first button kind up to, but not including,
             // the first hovered kind; their highlighted and pressed colours are stored at offsets of
-            // +1000 and +2000.
-            if (type >= ContentTypes.confirmButton && type < ContentTypes.confirmButtonHovered)
+            // +1000 and +2000. With no page, a button too takes the local colours below.
+            if (page != null && type >= ContentTypes.confirmButton && type < ContentTypes.confirmButtonHovered)
             {
                 var colorBlock = new ColorBlock();
                 
