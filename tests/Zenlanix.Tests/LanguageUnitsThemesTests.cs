@@ -164,5 +164,25 @@ namespace Zenlanix.Tests
             });
         }
 
+        [Fact]
+        public void A_theme_colour_is_taken_by_an_element_set_for_hover_colours_that_has_no_button()
+        {
+            _app.Main(() =>
+            {
+                var text = new GameObject("Text");
+                try
+                {
+                    var label = text.AddComponent<TMPro.TextMeshProUGUI>();
+                    var component = text.AddComponent<Zenlanix.ColorChangeSystem.Components.ChangeColorComponent>();
+                    component.switchLocalHoverButtonColors = true;
+                    component.SetColor(Color.green);
+                    Assert.Equal(Color.green, label.color);
+                }
+                finally
+                {
+                    UnityEngine.Object.DestroyImmediate(text);
+                }
+            });
+        }
     }
 }

@@ -229,7 +229,7 @@ public class ChangeColorComponent : MonoBehaviour
                 SetLocalColors();
             }
 
-            if (switchLocalHoverButtonColors)
+            if (switchLocalHoverButtonColors && _button != null)
             {
                 SetButtonColors();
             }
