@@ -70,6 +70,25 @@ namespace Zenlanix.Tests
         }
 
         [Fact]
+        public void A_recorded_shots_upload_record_carries_the_ball_type_of_its_group()
+        {
+            var facade = _app.Scene.Context.Container.Resolve<DataSystem.DataSystemFacade>();
+            _app.Main(() =>
+            {
+                var shot = SessionWithShots.Record(facade, "Upload ball player", "Dr", 150f).ShotGroups.Single().Shots.Single();
+                try
+                {
+                    Assert.NotEqual(0, shot.ShotGroup.BallType);
+                    Assert.Equal(shot.ShotGroup.BallType, new Zenlanix.Networking.Data.PlayShotModel(shot, "session").BallTypeID);
+                }
+                finally
+                {
+                    SessionWithShots.End();
+                }
+            });
+        }
+
+        [Fact]
         public void A_signed_in_player_is_created_with_the_password_stored()
         {
             Register("signed-in", "player-secret");

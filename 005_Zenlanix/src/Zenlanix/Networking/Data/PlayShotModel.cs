@@ -87,9 +87,7 @@ namespace Zenlanix.Networking.Data
             HardwareVersion = CheckData(shot.HardwareVersion);
             ClubName = CheckData(shot.ShotGroup.ClubName);
             ClubTypeID = shot.ShotGroup.Club.ClubType;
-            // BallTypeID is parsed from the bay id, not the ball. An empty bay id gives 0, and a
-            // non-numeric one makes int.Parse throw, which aborts construction.
-            BallTypeID = string.IsNullOrEmpty(shot.BayId) ? 0 : int.Parse(shot.BayId);
+            BallTypeID = shot.ShotGroup.BallType;
             BallName = CheckData(shot.BallName);
             BallSpeed_MS = shot.BallData.BallSpeed_MS;
             Azimuth_DEG = shot.BallData.Azimuth_DEG;
