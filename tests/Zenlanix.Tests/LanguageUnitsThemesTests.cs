@@ -119,6 +119,48 @@ namespace Zenlanix.Tests
         }
 
         [Fact]
+        public void A_recommendation_tiles_carry_and_ball_speed_show_in_the_units_switched_to()
+        {
+            _app.Main(() =>
+            {
+                var units = ServiceLocator.Instance.UnitDisplaySettings;
+                var tiles = new GameObject("Recommendation tiles");
+                TMPro.TMP_Text Tile(Zenlanix.PerformanceFitting.ClubRecommendationParameters parameter, float value)
+                {
+                    var tile = new GameObject(parameter.ToString()).AddComponent<Zenlanix.PerformanceFitting.ClubRecommendationDataTile>();
+                    tile.transform.SetParent(tiles.transform);
+                    var text = tile.gameObject.AddComponent<TMPro.TextMeshProUGUI>();
+                    foreach (var (field, fieldValue) in new[] { ("_value", (object)text), ("_unit", new GameObject("Unit").AddComponent<TMPro.TextMeshProUGUI>()), ("_recommendationParameter", parameter) })
+                        typeof(Zenlanix.PerformanceFitting.ClubRecommendationDataTile).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(tile, fieldValue);
+                    tile.PopulateTile(value);
+                    return text;
+                }
+                try
+                {
+                    // A carry of 100 yd, as the recommendation card hands it in imperial units: 91.4 m once metric.
+                    var carry = Tile(Zenlanix.PerformanceFitting.ClubRecommendationParameters.CarryM, 100f);
+                    Assert.Equal("100.0", carry.text);
+                    units.SetDistanceUnits(UnitSystem.Metric);
+                    units.SetSpeedUnits(UnitSystem.Metric);
+                    Assert.Equal("91.4", carry.text);
+                    // A ball speed of 241.4 km/h, as the card hands it in metric units, shows as it is, and as 150 mph once imperial.
+                    var speed = Tile(Zenlanix.PerformanceFitting.ClubRecommendationParameters.BallSpeedMph, 241.4f);
+                    Assert.Equal("241.4", speed.text);
+                    units.SetDistanceUnits(UnitSystem.Imperial);
+                    units.SetSpeedUnits(UnitSystem.Imperial);
+                    Assert.Equal("100.0", carry.text);
+                    Assert.Equal("150.0", speed.text);
+                }
+                finally
+                {
+                    units.SetDistanceUnits(UnitSystem.Imperial);
+                    units.SetSpeedUnits(UnitSystem.Imperial);
+                    UnityEngine.Object.DestroyImmediate(tiles);
+                }
+            });
+        }
+
+        [Fact]
         public void The_studio_theme_switches_on_and_back()
         {
             _app.Main(() =>

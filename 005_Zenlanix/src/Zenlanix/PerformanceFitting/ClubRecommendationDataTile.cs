@@ -52,7 +52,19 @@ namespace Zenlanix.PerformanceFitting
         /// </summary>
         public void PopulateTile(float value, bool isWholeNumber = false)
         {
+            // Values arrive in the selected units; carry and total are kept in metres and ball
+            // speed in mph, as their parameters name, so a unit change shows them converted.
             _unitValue = value;
+            if ((_recommendationParameter == ClubRecommendationParameters.CarryM || _recommendationParameter == ClubRecommendationParameters.TotalM)
+                && ServiceLocator.Instance.UnitDisplaySettings.SelectedDistanceUnits == UnitSystem.Imperial)
+            {
+                _unitValue = FSXMath.UnitConversion.YDS2M(value);
+            }
+            else if (_recommendationParameter == ClubRecommendationParameters.BallSpeedMph
+                && ServiceLocator.Instance.UnitDisplaySettings.SelectedSpeedUnits == UnitSystem.Metric)
+            {
+                _unitValue = FSXMath.UnitConversion.KPH2MPH(value);
+            }
             SetParameter();
         }
         private void SetParameter()
@@ -60,12 +72,11 @@ namespace Zenlanix.PerformanceFitting
             switch (_recommendationParameter)
             {
                 case ClubRecommendationParameters.CarryM:
-                    // Distances are not converted here; only the label changes, so the value must
-                    // already be in the selected unit.
+                    // Distances are kept in metres and converted to yards for imperial display.
                     if (ServiceLocator.Instance.UnitDisplaySettings.SelectedDistanceUnits == UnitSystem.Imperial)
                     {
                         _unit.text = Yards;
-                        _value.text = _unitValue.ToString(DecimalFormat);
+                        _value.text = FSXMath.UnitConversion.M2YDS(_unitValue).ToString(DecimalFormat);
                         return;
                     }
                     _unit.text = Meters;
@@ -75,7 +86,7 @@ namespace Zenlanix.PerformanceFitting
                     if (ServiceLocator.Instance.UnitDisplaySettings.SelectedDistanceUnits == UnitSystem.Imperial)
                     {
                         _unit.text = Yards;
-                        _value.text = _unitValue.ToString(DecimalFormat);
+                        _value.text = FSXMath.UnitConversion.M2YDS(_unitValue).ToString(DecimalFormat);
                         return;
                     }
                     _unit.text = Meters;
@@ -90,7 +101,7 @@ namespace Zenlanix.PerformanceFitting
                     }
               
                     
-                    // Speed arrives in mph and is converted only for metric display.
+                    // Speed is kept in mph and is converted only for metric display.
                     _unit.text = Kph;
                     var kph = FSXMath.UnitConversion.MPH2KPH(_unitValue);
                     _value.text = kph.ToString(DecimalFormat);
