@@ -10,7 +10,9 @@ using UnityEngine;
 using Zenlanix.DataStructures.Shot;
 using UniRx;
 using Zenlanix.Coordinators;
+using Zenlanix.Reports;
 using Zenlanix.Reports.Components;
+using Zenlanix.Reports.Modules.DataSources;
 using Zenlanix.Repositories;
 using Xunit;
 
@@ -56,6 +58,38 @@ namespace Zenlanix.Tests
                     SessionWithShots.End();
                 }
             });
+        }
+
+        [Fact]
+        public void The_ios_render_builds_its_covers_over_the_reports_own_contents()
+        {
+            _app.Main(() =>
+            {
+                // The shipped session report with a cover module that reads the contents the covers are built over, rendered on
+                // the iOS path.
+                var report = Host.ReportLayouts.Load()[0];
+                var cover = ScriptableObject.CreateInstance<ContentsReader>();
+                typeof(Report).GetField("coverModules", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(report, new List<Zenlanix.Reports.Modules.Module> { cover });
+                byte[] pdf = null;
+                using var rendering = Object.FindObjectOfType<ReportRenderer>(true).RenderForIOS(report, EmptyComparison()).Subscribe(bytes => pdf = bytes);
+                Assert.NotNull(cover.Contents);
+                // The document is compiled five seconds later.
+                CloudAppTests.FramesUntil(() => pdf != null);
+            });
+        }
+
+        // The data source the reports page's controller hands the renderer, over a comparison of no shot groups.
+        private static DataSource EmptyComparison() =>
+            new DataSource(new ShotGroupDataModel.ShotGroupsForComparison { ShotGroups = new List<ShotGroup>() },
+                new SelmeDex.FsxLivePlayer<PerformanceSession, PerformanceShot> { playerName = "Report player" }, null, Vector2.zero, null);
+
+        // A cover module that keeps the contents document its covers are built over.
+        private class ContentsReader : Zenlanix.Reports.Modules.Module
+        {
+            public Xfinium.Pdf.PdfFixedDocument Contents;
+
+            public override void ApplyToDocument(Xfinium.Pdf.PdfDocument document, DataSource dataSource) =>
+                Contents = CoverModuleDataSource.TryCast(dataSource).ContentDocument;
         }
 
         [Fact]

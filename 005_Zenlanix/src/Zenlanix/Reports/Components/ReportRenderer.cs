@@ -177,11 +177,10 @@ namespace Zenlanix.Reports.Components
 
             _moduleDataSource = new Modules.DataSources.ModuleDataSource(dataSource,
                 _report.GetMargins(), screenshotViewController, _sessionDataAggregator);
-            // _fixedContent is read here before the next line assigns it, so this call sees
-            // whatever the field held from an earlier run.
-            _fixedCover = GenerateCover(_report, _moduleDataSource, _fixedContent, defaults);
-
             _fixedContent = GenerateContentDocument(_report, defaults, _moduleDataSource);
+
+            // The content document is built first, as GenerateCover needs it.
+            _fixedCover = GenerateCover(_report, _moduleDataSource, _fixedContent, defaults);
         }
 
 
@@ -552,11 +551,10 @@ namespace Zenlanix.Reports.Components
 
                 _moduleDataSource = new Modules.DataSources.ModuleDataSource(dataSource,
                     _report.GetMargins(), screenshotViewController, _sessionDataAggregator);
-                // _fixedContent is read before it is reassigned below, so covers built here
-                // receive the previous run's content, or null on the first run.
-                _fixedCover = GenerateCover(_report, _moduleDataSource, _fixedContent, defaults);
-
                 _fixedContent = GenerateContentDocument(_report, defaults, _moduleDataSource);
+
+                // The content document is built first, as GenerateCover needs it.
+                _fixedCover = GenerateCover(_report, _moduleDataSource, _fixedContent, defaults);
 
                 // Collects after the memory-heavy flow-to-fixed conversion, before the delayed
                 // compile step.
