@@ -12,6 +12,7 @@ using UniRx;
 using Zenlanix.Coordinators;
 using Zenlanix.Reports;
 using Zenlanix.Reports.Components;
+using Zenlanix.Reports.Modules;
 using Zenlanix.Reports.Modules.DataSources;
 using Zenlanix.Repositories;
 using Xunit;
@@ -75,6 +76,16 @@ namespace Zenlanix.Tests
                 Assert.NotNull(cover.Contents);
                 // The document is compiled five seconds later.
                 CloudAppTests.FramesUntil(() => pdf != null);
+            });
+        }
+
+        [Fact]
+        public void A_cells_background_colour_fills_the_cell_in_the_pdf()
+        {
+            _app.Main(() =>
+            {
+                var cell = new Cell { background = Color.red };
+                Assert.NotNull(cell.GetPdfCell(new ModuleDataSource(EmptyComparison(), new Margins(), null, null)).Background);
             });
         }
 

@@ -42,10 +42,8 @@ namespace Zenlanix.Reports.Modules
             var derivedColorInterpreter = moduleDataSource.ColorDataInterpreter;
             if (derivedColorInterpreter != null)
             {
-                // Falls back to the serialized background when the injected data yields no colour;
-                // alpha is then forced to 0.
+                // Falls back to the serialized background when the injected data yields no colour.
                 Color dynamicColor = derivedColorInterpreter.TryGetColor(injectedBackgroundColorData, background);
-                dynamicColor.a = 0;
                 pdfCell.Background = dynamicColor.GetPdfBrush();
             }
             else

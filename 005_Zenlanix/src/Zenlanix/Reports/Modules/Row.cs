@@ -79,7 +79,7 @@ namespace Zenlanix.Reports.Modules
             var derivedColorInterpreter = moduleDataSource.ColorDataInterpreter;
             if (derivedColorInterpreter != null)
             {
-                // Unlike Cell, the interpreted colour keeps its alpha here.
+                // As in Cell, the interpreted colour keeps its alpha.
                 Color dynamicColor = derivedColorInterpreter.TryGetColor(injectedBackgroundColorData, background);
                 pdfRow.Background = dynamicColor.GetPdfBrush();
             }
