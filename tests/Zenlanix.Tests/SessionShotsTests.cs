@@ -432,5 +432,21 @@ namespace Zenlanix.Tests
                 Assert.Null(Facade.GetActiveSession());
             });
         }
+
+        [Fact]
+        public void A_club_groups_shot_groups_are_tree_items_under_their_sessions_own_item()
+        {
+            _app.Main(() =>
+            {
+                var session = new PerformanceSession();
+                var sessionItem = new Zenlanix.ShotTree.SessionNavigatorItem(session);
+                var club = new ClubGroup { Session = session };
+                club.Combos.Add(new ShotGroup { Session = session });
+
+                var child = (Zenlanix.ShotTree.ShotGroupNavigatorItem)Assert.Single(new Zenlanix.ShotTree.ClubGroupNavigatorItem(club).ChildItems);
+                Assert.Same(sessionItem, child.GetParentItem());
+                Assert.Same(sessionItem, session.NavigatorItem);
+            });
+        }
     }
 }

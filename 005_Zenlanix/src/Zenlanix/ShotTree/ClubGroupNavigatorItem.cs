@@ -74,9 +74,8 @@ namespace Zenlanix.ShotTree
 
         public override List<IChildItem<IGroupItem>> GenerateChildItems(List<ShotGroup> editedOrRemovedItems)
         {
-            // Each shot group gets a fresh SessionNavigatorItem as parent, and that constructor
-            // repoints Session.NavigatorItem to it.
-            return editedOrRemovedItems.Select(club => new ShotGroupNavigatorItem(club, new SessionNavigatorItem(club.Session))).Cast<IChildItem<IGroupItem>>().ToList();
+            // Each shot group gets its session's own SessionNavigatorItem as parent.
+            return editedOrRemovedItems.Select(club => new ShotGroupNavigatorItem(club, club.Session.NavigatorItem as SessionNavigatorItem)).Cast<IChildItem<IGroupItem>>().ToList();
         }
 
         public override string ToString()
