@@ -214,5 +214,35 @@ namespace Zenlanix.Tests
                 }
             });
         }
+
+        [Fact]
+        public void A_selected_settings_tags_edit_button_puts_the_focus_in_its_name_field()
+        {
+            _app.Main(() =>
+            {
+                // A tag chip of the settings page's tag groups, selected, then its edit button pressed; the field's focus goes
+                // through the scene's event system, as the player's does.
+                var events = new UnityEngine.GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
+                var tag = new UnityEngine.GameObject("Settings tag");
+                tag.SetActive(false);
+                var chip = Host.ScenePlaceholders.Carrying<Zenlanix.Tags.SettingsTagComponent>(tag);
+                var field = SessionWithShots.Field<TMPro.TMP_InputField>(chip, "_editTagInputField");
+                // The name field's text, as the chip's prefab holds it.
+                field.textComponent = field.gameObject.AddComponent<TMPro.TextMeshProUGUI>();
+                tag.SetActive(true);
+                try
+                {
+                    SessionWithShots.Field<UnityEngine.UI.Toggle>(chip, "_selectToggle").isOn = true;
+                    SessionWithShots.Field<UnityEngine.UI.Button>(chip, "_editTagButton").onClick.Invoke();
+                    Assert.True(field.isFocused);
+                }
+                finally
+                {
+                    UnityEngine.Object.Destroy(field.gameObject);
+                    UnityEngine.Object.Destroy(chip.gameObject);
+                    UnityEngine.Object.Destroy(events.gameObject);
+                }
+            });
+        }
     }
 }

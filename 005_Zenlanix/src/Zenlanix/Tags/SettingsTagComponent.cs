@@ -113,10 +113,10 @@ namespace Zenlanix.Tags
 
         private void EditTagButtonHandler()
         {
-            // Select is called before the field is enabled again.
-            _editTagInputField.Select();
+            // The field is enabled again before Select, so it takes the focus.
             _editTagInputField.interactable = true;
             _editTagInputField.enabled = true;
+            _editTagInputField.Select();
         }
 
         private void SaveEditChanges(string changedText)
