@@ -183,6 +183,114 @@ namespace Zenlanix.Tests
             });
         }
 
+        /// <summary>The club report's side view of the club head (made with blank art, one head image per kind) draws the active shot
+        /// of a group that holds only its club's name, as a session stored without the club's record reads back.</summary>
+        [Fact]
+        public void The_club_head_side_view_draws_the_shot_of_a_group_with_only_a_club_name()
+        {
+            _app.Main(() =>
+            {
+                var group = SessionWithShots.Start(Facade, "Side view player", "7i");
+                var view = Host.ScenePlaceholders.Carrying<MiveZa.UI.Reports.ClubScreen.ClubHeadSideView>(new UnityEngine.GameObject("ClubHeadSideView"));
+                try
+                {
+                    Host.ScenePlaceholders.Elements(view, "m_ClubHeadImages", 9);
+                    view.m_ClubHeadImages.ForEach(image => image.AddComponent<UnityEngine.RectTransform>());
+                    _app.Scene.Context.Container.Inject(view, null);
+                    AppScene.Frames(2);
+                    group.Club = null;
+                    SessionWithShots.Feed(Facade, ToolbarShots.Launch(120f, 18f, 5500f));
+                    AppScene.Frames(2);
+                    Assert.Equal(18f, SessionWithShots.Field<float>(view, "m_fCurrBallLaunchAngle"), 1);
+                }
+                finally
+                {
+                    UnityEngine.Object.Destroy(view.gameObject);
+                    SessionWithShots.End();
+                }
+            });
+        }
+
+        /// <summary>The club head's top view opened on the active shot of a group that has no club (as a group stored without its
+        /// club reads back) takes the group's club name.</summary>
+        [Fact]
+        public void The_club_head_top_view_takes_the_active_shot_of_a_group_with_no_club()
+        {
+            _app.Main(() =>
+            {
+                var group = SessionWithShots.Start(Facade, "Top view player", "Dr");
+                var club = group.Club;
+                var holder = new UnityEngine.GameObject("ClubHeadTopView");
+                try
+                {
+                    SessionWithShots.Feed(Facade, ToolbarShots.Launch(150f, 11f, 2600f));
+                    group.Club = null;
+                    holder.SetActive(false);
+                    var view = Host.ScenePlaceholders.Carrying<MiveZa.UI.Reports.ClubScreen.ClubHeadTopView>(holder);
+                    _app.Scene.Context.Container.Inject(view, null);
+                    holder.SetActive(true);
+                    AppScene.Frames(2);
+                    Assert.Equal(group.ClubName, SessionWithShots.Field<string>(view, "_activeClubName"));
+                }
+                finally
+                {
+                    group.Club = club;
+                    UnityEngine.Object.Destroy(holder);
+                    SessionWithShots.End();
+                }
+            });
+        }
+
+        /// <summary>The next shot's group button, enabled as the data system hands the active state round (another component's
+        /// CallActiveArgs) in the same frame, before its Start: the change is taken without a throw.</summary>
+        [Fact]
+        public void The_next_shot_group_button_takes_an_active_change_that_comes_before_its_start()
+        {
+            _app.Main(() =>
+            {
+                var holder = new UnityEngine.GameObject("NextShotShotGroupButton");
+                holder.SetActive(false);
+                _app.Scene.Context.Container.Inject(Host.ScenePlaceholders.Carrying<NextShotShotGroupButtonComponent>(holder), null);
+                try
+                {
+                    holder.SetActive(true);
+                    Facade.CallActiveArgs();
+                }
+                finally
+                {
+                    UnityEngine.Object.Destroy(holder);
+                    AppScene.Frames(1);
+                }
+            });
+        }
+
+        /// <summary>The shot tree's handle enabled while the tree is expanded shows the expanded handle, not the collapsed one.</summary>
+        [Fact]
+        public void The_shot_tree_handle_enabled_while_the_tree_is_expanded_shows_it_expanded()
+        {
+            _app.Main(() =>
+            {
+                var resize = Zenlanix.EventSystem.EventManager.Instance.GetEvent<Zenlanix.EventSystem.OnShotTreeResizeEvent>();
+                var expanded = resize.Expanded;
+                var holder = new UnityEngine.GameObject("ShotTreeHandle");
+                holder.SetActive(false);
+                var handle = Host.ScenePlaceholders.Carrying<ShotTreeCollapseImageComponent>(holder);
+                try
+                {
+                    resize.InvokeExpansion(true, false);
+                    holder.SetActive(true);
+                    Assert.False(SessionWithShots.Field<UnityEngine.GameObject>(handle, "objectCollapsedHandle").activeSelf);
+                    Assert.True(handle.GetImage.gameObject.activeSelf);
+                }
+                finally
+                {
+                    UnityEngine.Object.Destroy(holder);
+                    resize.InvokeExpansion(expanded, false);
+                    AppScene.Frames(1);
+                }
+            });
+        }
+
         [Fact]
         public void After_the_sessions_last_group_is_deleted_the_next_shot_goes_to_a_new_group_in_a_colour_of_the_shipped_library()
         {
@@ -322,6 +430,22 @@ namespace Zenlanix.Tests
                 ToolbarShots.Feed(ToolbarShots.Launch(150f, 11f, 2600f));
                 Assert.Empty(group.Shots);
                 Assert.Null(Facade.GetActiveSession());
+            });
+        }
+
+        [Fact]
+        public void A_club_groups_shot_groups_are_tree_items_under_their_sessions_own_item()
+        {
+            _app.Main(() =>
+            {
+                var session = new PerformanceSession();
+                var sessionItem = new Zenlanix.ShotTree.SessionNavigatorItem(session);
+                var club = new ClubGroup { Session = session };
+                club.Combos.Add(new ShotGroup { Session = session });
+
+                var child = (Zenlanix.ShotTree.ShotGroupNavigatorItem)Assert.Single(new Zenlanix.ShotTree.ClubGroupNavigatorItem(club).ChildItems);
+                Assert.Same(sessionItem, child.GetParentItem());
+                Assert.Same(sessionItem, session.NavigatorItem);
             });
         }
     }

@@ -112,6 +112,30 @@ namespace Zenlanix.Tests
             });
         }
 
+        /// <summary>A tag group's help informer clicked on the settings page's tags subpage opens its tooltip.</summary>
+        [Fact]
+        public void A_tag_groups_help_informer_clicked_opens_its_tooltip()
+        {
+            _app.Main(() =>
+            {
+                var settingsTags = UnityEngine.Object.FindObjectOfType<Zenlanix.Tags.TagLibraryVisualizer>(true);
+                SessionWithShots.Field<UnityEngine.UI.Button>(settingsTags, "_addButton").onClick.Invoke();
+                var tabs = SessionWithShots.Field<UnityEngine.GameObject>(settingsTags, "_groupTabsLayout").transform;
+                var tab = tabs.GetChild(tabs.childCount - 1);
+                try
+                {
+                    var informer = tab.GetComponent<TagManualInformer>();
+                    SessionWithShots.Click(informer);
+                    Assert.True(SessionWithShots.Field<UnityEngine.UI.Image>(informer, "_tooltipBox").enabled);
+                }
+                finally
+                {
+                    Zenlanix.Tags.TagManager.RemoveTagGroup(tab.GetComponent<Zenlanix.Tags.TagGroupComponent>().TagGroup);
+                    AppScene.Frames(1);
+                }
+            });
+        }
+
         /// <summary>A tag group made with the settings page's add-group button takes a tag typed in the clubs-and-tags menu's tags
         /// panel; the tag chosen and applied, the active group carries it and takes the next shot; the next start offers both, and a
         /// second tag library stored beside the current one stays in the file when the library is saved again.</summary>
@@ -187,6 +211,36 @@ namespace Zenlanix.Tests
                 {
                     StartWith(running);
                     Zenlanix.Tags.TagManager.SaveLibrary();
+                }
+            });
+        }
+
+        [Fact]
+        public void A_selected_settings_tags_edit_button_puts_the_focus_in_its_name_field()
+        {
+            _app.Main(() =>
+            {
+                // A tag chip of the settings page's tag groups, selected, then its edit button pressed; the field's focus goes
+                // through the scene's event system, as the player's does.
+                var events = new UnityEngine.GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
+                var tag = new UnityEngine.GameObject("Settings tag");
+                tag.SetActive(false);
+                var chip = Host.ScenePlaceholders.Carrying<Zenlanix.Tags.SettingsTagComponent>(tag);
+                var field = SessionWithShots.Field<TMPro.TMP_InputField>(chip, "_editTagInputField");
+                // The name field's text, as the chip's prefab holds it.
+                field.textComponent = field.gameObject.AddComponent<TMPro.TextMeshProUGUI>();
+                tag.SetActive(true);
+                try
+                {
+                    SessionWithShots.Field<UnityEngine.UI.Toggle>(chip, "_selectToggle").isOn = true;
+                    SessionWithShots.Field<UnityEngine.UI.Button>(chip, "_editTagButton").onClick.Invoke();
+                    Assert.True(field.isFocused);
+                }
+                finally
+                {
+                    UnityEngine.Object.Destroy(field.gameObject);
+                    UnityEngine.Object.Destroy(chip.gameObject);
+                    UnityEngine.Object.Destroy(events.gameObject);
                 }
             });
         }
