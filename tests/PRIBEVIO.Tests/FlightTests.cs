@@ -172,5 +172,25 @@ namespace PRIBEVIO.Tests
             Assert.Empty(flight.GetAllPositions(FlightEquation.PathType.WithSpin));
             Assert.True(flight.GetCarry() < drive / 2, "the carry is the new shot's");
         }
+
+        [Fact]
+        public void A_second_background_simulation_gives_its_own_flight_whole()
+        {
+            var wedge = new BallLaunch { ShotNumber = 2, BallSpeedMPH = 70, LaunchAngleDeg = 30, BackSpinRPM = 8000 };
+            BallPosition[] expected = new BallFlight.TrajectorySimulator(null, null).SimulateLaunch(wedge, 2000, 0);
+
+            for (int shot = 0; shot < 20; shot++)
+            {
+                var simulator = new BallFlight.TrajectorySimulator(null, null);
+                simulator.SimulateAsync(Drive(), 2000, 0);
+                simulator.SimulateAsync(wedge, 2000, 0);
+                // The finished run trims the samples to those it wrote.
+                Assert.True(SpinWait.SpinUntil(() => simulator.GetAllPositions().Length < 2000, 10000));
+
+                BallPosition[] points = simulator.GetAllPositions();
+                Assert.Equal(expected.Select(p => p.Z_meters), points.Select(p => p.Z_meters));
+                Assert.Equal(expected.Select(p => p.Y_meters), points.Select(p => p.Y_meters));
+            }
+        }
     }
 }

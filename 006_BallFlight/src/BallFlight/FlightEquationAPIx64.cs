@@ -74,6 +74,12 @@ namespace BallFlight
         /// </summary>
         private volatile int currentIndex = -1;
 
+        /// <summary>
+        /// The thread of the last SimulateAsync. A new simulation waits for it to end, because
+        /// both would share launch, pointCount, trajectory and currentIndex.
+        /// </summary>
+        private System.Threading.Thread backgroundRun;
+
         internal TrajectorySimulator(SimulationSettings settings, BallProperties ball) : base(settings, ball)
         {
         }
@@ -605,6 +611,7 @@ namespace BallFlight
         /// </summary>
         internal override PRIBEVIO.BallPosition[] SimulateLaunch(PRIBEVIO.BallLaunch launch, int pointCount, double minimumHeight)
         {
+            this.backgroundRun?.Join();
             this.minimumHeight = minimumHeight;
             this.pointCount = pointCount;
             this.launch = launch;
@@ -618,11 +625,12 @@ namespace BallFlight
         }
 
         /// <summary>
-        /// Returns at once, and results land in trajectory when the background Run ends. Starting
-        /// another run before then replaces launch, pointCount and trajectory under it.
+        /// Returns once an earlier background run has ended, and results land in trajectory when
+        /// this background Run ends.
         /// </summary>
         public void SimulateAsync(PRIBEVIO.BallLaunch launch, int pointCount, double minimumHeight)
         {
+            this.backgroundRun?.Join();
             this.minimumHeight = minimumHeight;
             this.pointCount = pointCount;
             this.launch = launch;
@@ -631,7 +639,8 @@ namespace BallFlight
             {
                 this.trajectory[i] = new PRIBEVIO.BallPosition();
             }
-            new System.Threading.Thread(new System.Threading.ThreadStart(this.Run)).Start();
+            this.backgroundRun = new System.Threading.Thread(new System.Threading.ThreadStart(this.Run));
+            this.backgroundRun.Start();
         }
     }
 
