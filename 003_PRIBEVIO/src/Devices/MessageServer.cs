@@ -84,9 +84,9 @@ namespace Devices
                 // the loop.
                 foreach (TcpDevice c in remoteClients.ToArray())
                 {
-                    // Clients that are not connected are skipped but stay in the list. Only a
-                    // client whose Send throws is disconnected and removed.
-                    try { if (c.IsConnected()) { c.Send(message); } }
+                    // A client that is no longer connected, or whose Send throws, is disconnected
+                    // and removed.
+                    try { if (c.IsConnected()) { c.Send(message); } else { c.Disconnect(); remoteClients.Remove(c); } }
                     catch { c.Disconnect(); remoteClients.Remove(c); }
                 }
             }
