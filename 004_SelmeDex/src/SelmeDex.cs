@@ -189,7 +189,7 @@ namespace SelmeDex
             {
                 if (people.Count > 0)
                 {
-                    SetActivePlayer(people[0]).ConfigureAwait(false);
+                    SetActivePlayer(people[0]).Wait();
                 }
                 else if (addDefaultPlayer)
                 {
@@ -933,11 +933,12 @@ namespace SelmeDex
         }
 
         /// <summary>
-        /// Also registers an observer for every shot already in the session.
+        /// Also registers an observer for every shot already in the session. While a first
+        /// Initialize has not yet made SyncService, nothing is registered; players does it later.
         /// </summary>
         private void AddSyncObserverForSession(TSessionModel session)
         {
-            SyncService.AddSessionSyncObserver(session.Id, new SyncObserver()
+            SyncService?.AddSessionSyncObserver(session.Id, new SyncObserver()
             {
                 Id = session.Id,
                 Created = (guid) => { OnSessionCreatedSyncCallBack(session, guid); },

@@ -41,6 +41,18 @@ namespace SelmeDex.Tests
         }
 
         [Fact]
+        public async Task AStartWithPlayersButNoneChosenHasTheFirstActiveWhenItReturns()
+        {
+            using var db = new TempDatabase();
+            var dex = db.Open();
+            var ann = await dex.AddPlayer(new Player { playerName = "Ann" }, false);
+
+            var next = await db.Reopen(dex);
+
+            Assert.Equal(ann.ID, next.activeDataManager.ActivePlayer?.ID);
+        }
+
+        [Fact]
         public async Task DefaultNameSkipsNamesInUse()
         {
             using var db = new TempDatabase();
