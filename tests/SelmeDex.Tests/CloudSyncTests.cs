@@ -199,6 +199,26 @@ namespace SelmeDex.Tests
         }
 
         [Fact]
+        public async Task DeletingASentShotTellsTheShotsObserversWhenTheServerDeletedIt()
+        {
+            using var db = new TempDatabase();
+            var dex = db.Open();
+            await SignIn(dex, "hal");
+            var session = await dex.AddSessionToActivePlayerAndSyncPool(new FsxMobileSession());
+            var shot = Shot(60f);
+            await dex.AddShotToSessionForActivePlayerAndSyncPool(session, shot);
+            await dex.SyncService.SyncAsync();
+            var deleted = false;
+            dex.SyncService.shotSyncObservers[shot.Id].Add(new SelmeDex.Sync.SyncObserver { Id = shot.Id, Deleted = () => deleted = true });
+            dex.activeDataManager.ActiveShot = shot;
+
+            await dex.DeleteShotFromActivePlayerSyncPool(shot);
+            await dex.SyncService.SyncAsync();
+
+            Assert.True(deleted);
+        }
+
+        [Fact]
         public async Task ShotForASessionTheServerNoLongerHasIsDroppedNotRetried()
         {
             using var db = new TempDatabase();

@@ -379,14 +379,14 @@ namespace SelmeDex.Sync
             }
         }
 
-        internal void DeleteBallSync(int shotId, int sessionId, int playerForeignKey, string shotGuid)
+        internal void DeleteBallSync(int shotId, int sessionId, int playerForeignKey, string shotGuid, Dictionary<int, List<SyncObserver>> shotSyncObservers)
         {
             // ToList takes a snapshot, so the lookup does not walk the live queue.
             var ballSync = ballSyncs.ToList().FirstOrDefault(b => b.Id == shotId);
             if (ballSync == null)
             {
                 // A shot not yet queued gets a ball entry that carries only the delete command.
-                ballSync = new BallSync<TSessionModel, TShotModel>(shotId, CancellationToken, syncPool, _loggerAction);
+                ballSync = new BallSync<TSessionModel, TShotModel>(shotId, CancellationToken, shotSyncObservers, _loggerAction);
                 ballSync.AddDeleteBallDataCommand(shotId, sessionId, playerForeignKey, shotGuid);
                 ballSyncs.Enqueue(ballSync);
             }

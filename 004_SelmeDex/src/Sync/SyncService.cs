@@ -648,7 +648,7 @@ namespace SelmeDex.Sync
 
 
             // Pending work for this shot is removed and a delete is queued in its place.
-            sessionSync.DeleteBallSync(shot.Id, shot.session.Id, shot.session.PlayerForeignKey, shot.ShotGuid);
+            sessionSync.DeleteBallSync(shot.Id, shot.session.Id, shot.session.PlayerForeignKey, shot.ShotGuid, shotSyncObservers);
             sessionSync.RepopulateLogger(LoggerAction);
             LoggerAction?.Invoke($"Ball Delete Sync Added: {shot.Id}");
 
