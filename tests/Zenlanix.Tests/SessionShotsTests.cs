@@ -241,6 +241,38 @@ namespace Zenlanix.Tests
             });
         }
 
+        /// <summary>The club head's top view opened on an active shot that has no club data shows its face angle as a dash, not as 0°.</summary>
+        [Fact]
+        public void The_club_head_top_view_shows_a_dash_for_the_face_angle_of_a_shot_without_club_data()
+        {
+            _app.Main(() =>
+            {
+                SessionWithShots.Start(Facade, "Top view face player", "Dr");
+                var holder = new UnityEngine.GameObject("ClubHeadTopView");
+                PerformanceShot shot = null;
+                SelmeDex.Models.ClubData clubData = null;
+                try
+                {
+                    SessionWithShots.Feed(Facade, ToolbarShots.Launch(150f, 11f, 2600f));
+                    shot = Facade.GetActiveShot();
+                    clubData = shot.ClubData;
+                    shot.ClubData = null;
+                    holder.SetActive(false);
+                    var view = Host.ScenePlaceholders.Carrying<MiveZa.UI.Reports.ClubScreen.ClubHeadTopView>(holder);
+                    _app.Scene.Context.Container.Inject(view, null);
+                    holder.SetActive(true);
+                    AppScene.Frames(2);
+                    Assert.Equal("-", SessionWithShots.Field<TMPro.TMP_Text>(view, "textClubFaceAngleAmount").text);
+                }
+                finally
+                {
+                    UnityEngine.Object.Destroy(holder);
+                    if (shot != null) shot.ClubData = clubData;
+                    SessionWithShots.End();
+                }
+            });
+        }
+
         /// <summary>The next shot's group button, enabled as the data system hands the active state round (another component's
         /// CallActiveArgs) in the same frame, before its Start: the change is taken without a throw.</summary>
         [Fact]

@@ -1118,8 +1118,8 @@ namespace MiveZa.UI.Reports.ClubScreen
             SetMirrored(bLefty, m_Root);
 
             // Redraws all labels, so callers must set handedness before expecting mirrored text
-            // positions.
-            UpdateView(false, useTiltAxis);
+            // positions. A stored face angle past the placeholder bounds still shows "-".
+            UpdateView(m_fCurrClubFaceAngle <= -100 || m_fCurrClubFaceAngle >= 100, useTiltAxis);
         }
 
         private void SetMirrored(bool lefty, Transform rt)
