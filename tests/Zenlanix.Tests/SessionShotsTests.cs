@@ -273,6 +273,37 @@ namespace Zenlanix.Tests
             });
         }
 
+        /// <summary>With the spin display set to the spin axis, the club head's top view opened on an active shot labels its spin as
+        /// the spin axis.</summary>
+        [Fact]
+        public void The_club_head_top_view_shows_the_spin_axis_of_a_shot_when_the_spin_display_is_the_axis()
+        {
+            _app.Main(() =>
+            {
+                SessionWithShots.Start(Facade, "Top view spin player", "Dr");
+                var settings = ServiceLocator.Instance.UnitDisplaySettings;
+                var display = settings.SelectedSpinDisplay;
+                var holder = new UnityEngine.GameObject("ClubHeadTopView");
+                try
+                {
+                    settings.SetSpinDisplay(SpinDisplay.Total);
+                    SessionWithShots.Feed(Facade, ToolbarShots.Launch(150f, 11f, 2600f, sideSpinRpm: 600f));
+                    holder.SetActive(false);
+                    var view = Host.ScenePlaceholders.Carrying<MiveZa.UI.Reports.ClubScreen.ClubHeadTopView>(holder);
+                    _app.Scene.Context.Container.Inject(view, null);
+                    holder.SetActive(true);
+                    AppScene.Frames(2);
+                    Assert.Equal(LanguageProcessor.GetString("spin axis"), SessionWithShots.Field<TMPro.TMP_Text>(view, "textBallSpinHeader").text);
+                }
+                finally
+                {
+                    settings.SetSpinDisplay(display);
+                    UnityEngine.Object.Destroy(holder);
+                    SessionWithShots.End();
+                }
+            });
+        }
+
         /// <summary>The next shot's group button, enabled as the data system hands the active state round (another component's
         /// CallActiveArgs) in the same frame, before its Start: the change is taken without a throw.</summary>
         [Fact]

@@ -226,7 +226,7 @@ namespace MiveZa.UI.Reports.ClubScreen
             if (direction == _currentHandedness) return;
             
             _currentHandedness = direction;
-            SetLeftHanded(_currentHandedness == ShotDirection.LeftHanded);
+            SetLeftHanded(_currentHandedness == ShotDirection.LeftHanded, _useTiltAxis);
             RotateClubHead(m_fCurrClubFaceAngle);
         }
 
@@ -553,7 +553,7 @@ namespace MiveZa.UI.Reports.ClubScreen
 
             }
             
-            SetLeftHanded(_currentHandedness == ShotDirection.LeftHanded);
+            SetLeftHanded(_currentHandedness == ShotDirection.LeftHanded, _useTiltAxis);
         }
 
         public void ResetValuesForShot(bool isLeftHanded, ClubType clubType, string clubName)
