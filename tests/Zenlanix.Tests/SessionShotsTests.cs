@@ -304,6 +304,33 @@ namespace Zenlanix.Tests
             });
         }
 
+        /// <summary>The club head's top view opened on the shot of the driver chosen in the clubs-and-tags menu shows the driver's head.</summary>
+        [Fact]
+        public void The_club_head_top_view_shows_the_driver_head_for_a_driver_shot()
+        {
+            _app.Main(() =>
+            {
+                SessionWithShots.Start(Facade, "Top view driver player", "7i");
+                SessionWithShots.Select(Facade, "Dr");
+                var holder = new UnityEngine.GameObject("ClubHeadTopView");
+                try
+                {
+                    SessionWithShots.Feed(Facade, ToolbarShots.Launch(150f, 11f, 2600f));
+                    holder.SetActive(false);
+                    var view = Host.ScenePlaceholders.Carrying<MiveZa.UI.Reports.ClubScreen.ClubHeadTopView>(holder);
+                    _app.Scene.Context.Container.Inject(view, null);
+                    holder.SetActive(true);
+                    AppScene.Frames(2);
+                    Assert.Same(SessionWithShots.Field<UnityEngine.RectTransform>(view, "_driver"), SessionWithShots.Field<UnityEngine.RectTransform>(view, "_activeClub"));
+                }
+                finally
+                {
+                    UnityEngine.Object.Destroy(holder);
+                    SessionWithShots.End();
+                }
+            });
+        }
+
         /// <summary>The next shot's group button, enabled as the data system hands the active state round (another component's
         /// CallActiveArgs) in the same frame, before its Start: the change is taken without a throw.</summary>
         [Fact]

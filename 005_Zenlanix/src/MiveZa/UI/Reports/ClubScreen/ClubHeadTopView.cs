@@ -114,7 +114,7 @@ namespace MiveZa.UI.Reports.ClubScreen
         [SerializeField] private bool usedAsSecondScreenInfo;
         
         private RectTransform m_ActiveClubHead;
-        private ClubType m_eCurrClubType = ClubType.Driver;
+        private ClubType? m_eCurrClubType;
         
         private float m_fCurrClubFaceAngle;
         private float m_fCurrClubPathAngle;
@@ -606,8 +606,8 @@ namespace MiveZa.UI.Reports.ClubScreen
 
         public void SetClubType(ClubType clubType, string clubName)
         {
-            // The check uses the type passed in, not the resolved head, so the first call with
-            // Driver does nothing while m_eCurrClubType still holds its initial Driver value.
+            // The check uses the type passed in, not the resolved head; m_eCurrClubType starts
+            // empty, so the first call always activates a head.
             if (m_eCurrClubType == clubType) return;
             if (null == _clubsList) InitializeList();
             
