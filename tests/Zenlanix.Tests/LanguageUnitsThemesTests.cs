@@ -226,5 +226,26 @@ namespace Zenlanix.Tests
                 }
             });
         }
+
+        [Fact]
+        public void A_logo_image_takes_its_theme_colour()
+        {
+            _app.Main(() =>
+            {
+                var logo = new GameObject("Logo");
+                try
+                {
+                    var image = logo.AddComponent<UnityEngine.UI.Image>();
+                    var component = logo.AddComponent<Zenlanix.ColorChangeSystem.Components.ChangeColorComponent>();
+                    component.contentType = Zenlanix.ColorChangeSystem.ContentTypes.belterixLogo;
+                    component.SetColor(Color.green);
+                    Assert.Equal(Color.green, image.color);
+                }
+                finally
+                {
+                    UnityEngine.Object.DestroyImmediate(logo);
+                }
+            });
+        }
     }
 }

@@ -201,8 +201,10 @@ public class ChangeColorComponent : MonoBehaviour
                     }
 
                 }
-                else if ((int)contentType >= TextsBound && (int)contentType < ImageBound)
+                else if ((int)contentType < NormalButtonsBoundLower || (int)contentType >= NormalButtonsBoundUpper)
                 {
+                    // Images and the fallback ranges, as FindObject finds them; selectables take
+                    // their colour block instead.
                     if (image != null)
                     {
                         var colorA = image.color;
