@@ -247,5 +247,34 @@ namespace Zenlanix.Tests
                 }
             });
         }
+
+        [Fact]
+        public void A_sprite_swapping_image_enabled_under_the_current_theme_takes_its_local_colours()
+        {
+            _app.Main(() =>
+            {
+                var icon = new GameObject("Icon");
+                try
+                {
+                    icon.SetActive(false);
+                    var image = icon.AddComponent<UnityEngine.UI.Image>();
+                    var component = icon.AddComponent<Zenlanix.ColorChangeSystem.Components.ChangeColorComponent>();
+                    component.contentType = Zenlanix.ColorChangeSystem.ContentTypes.closeButtonIcon;
+                    var texture = new Texture2D(1, 1);
+                    component.Sprites = new[] { Sprite.Create(texture, new Rect(0, 0, 1, 1), Vector2.zero), Sprite.Create(texture, new Rect(0, 0, 1, 1), Vector2.zero) };
+                    component.SwitchSprites = true;
+                    component.Colors = new[] { Color.red, Color.blue };
+                    component.SwitchLocalColors = true;
+                    icon.SetActive(true);
+                    component.SetColor(Color.green);
+                    // The white theme's colour is the first, any other theme's the second.
+                    Assert.Equal(ServiceLocator.Instance.ColorChangeController.IsDefaultMode() ? Color.red : Color.blue, image.color);
+                }
+                finally
+                {
+                    UnityEngine.Object.DestroyImmediate(icon);
+                }
+            });
+        }
     }
 }

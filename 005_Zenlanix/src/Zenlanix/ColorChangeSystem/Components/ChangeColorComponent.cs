@@ -24,7 +24,8 @@ public class ChangeColorComponent : MonoBehaviour
 
     /// <summary>
     /// Caches the theme type last applied. SetColor skips all work while this still matches the
-    /// active theme.
+    /// active theme, except on a sprite-swapping element, whose OnEnable records it with the sprites
+    /// alone.
     /// </summary>
     public Type CurrentColorTheme { get; set; }
     [SerializeField] private TMP_Text tmpComp;
@@ -180,8 +181,9 @@ public class ChangeColorComponent : MonoBehaviour
     {
         FindObject();
         // historicalSessionText forces a repaint even when the theme is unchanged, because its
-        // text may have been reset since the last pass.
-        if (CurrentColorTheme != ServiceLocator.Instance.ColorChangeController.GetColorTheme().GetType() || historicalSessionText)
+        // text may have been reset since the last pass; SwitchSprites too, because OnEnable's
+        // SetSprites records the theme before the local and hover colours are applied.
+        if (CurrentColorTheme != ServiceLocator.Instance.ColorChangeController.GetColorTheme().GetType() || historicalSessionText || SwitchSprites)
         {
             if (!SwitchSprites)
             {
