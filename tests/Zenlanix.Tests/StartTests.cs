@@ -77,6 +77,21 @@ namespace Zenlanix.Tests
         }
 
         [Fact]
+        public void A_page_registered_by_its_game_object_and_destroyed_by_it_leaves_the_scene()
+        {
+            _app.Main(() =>
+            {
+                var ui = _app.Scene.Context.Container.Resolve<Zenlanix.UiManagment.UiManager>();
+                var page = new UnityEngine.GameObject("Registered page");
+                ui.CreatePage(page);
+                ui.DestroyPage(page);
+                AppScene.Frames(1);
+                Assert.Null(ui.GetElement(page));
+                Assert.True(page == null);
+            });
+        }
+
+        [Fact]
         public void The_host_start_stops_at_the_SDK_licence_check()
         {
             // The host's own start, as `dotnet run --project host` runs it: nothing in it passes the SDK's screen licence

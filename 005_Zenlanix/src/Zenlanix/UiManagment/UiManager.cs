@@ -609,8 +609,8 @@ namespace Zenlanix.UiManagment
         }
 
         /// <summary>
-        /// For a registered page, the page is disposed and unregistered. An unregistered object is
-        /// destroyed directly.
+        /// For a registered page, the page is disposed, unregistered and its GameObject destroyed.
+        /// An unregistered object is destroyed directly.
         /// </summary>
         public void DestroyPage(GameObject page)
         {
@@ -619,6 +619,7 @@ namespace Zenlanix.UiManagment
                 var element = GetElement(page);
                 ((IDisposable) element).Dispose();
                 _uiElements.Remove(GetElement(page));
+                Object.Destroy(page);
             }
             else
             {
