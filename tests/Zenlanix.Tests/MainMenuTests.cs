@@ -135,6 +135,38 @@ namespace Zenlanix.Tests
             });
         }
 
+        /// <summary>A main menu made as the initializer's prefab loader makes one and destroyed: a screen change after it
+        /// (the screen coordinator's own resolution change) no longer lays out the destroyed menu's carousel cards.</summary>
+        [Fact]
+        public void A_destroyed_main_menus_carousel_no_longer_follows_screen_changes()
+        {
+            _app.Main(() =>
+            {
+                var first = Object.FindObjectOfType<MainMenuController>();
+                _app.Scene.Context.Container.Resolve<PrefabLoader>().CreatePrefabWithCoordinator<MainMenuCoordinator>(new MainMenuModel(), first.transform.parent).Subscribe();
+                var next = Object.FindObjectsOfType<MainMenuController>().Single(menu => menu != first);
+                AppScene.Frames(60);
+                var card = SessionWithShots.Field<VisualElement>(next, "_leftCard");
+                Object.Destroy(next.gameObject);
+                AppScene.Frames(1);
+
+                card.style.left = Length.Percent(10);
+                var screens = SessionWithShots.Field<global::Tools.Screens.ScreenCoordinator>(first, "_screenCoordinator");
+                var resolutionChange = typeof(global::Tools.Screens.ScreenCoordinator).GetMethod("OnResolutionChange", BindingFlags.NonPublic | BindingFlags.Instance);
+                try
+                {
+                    resolutionChange.Invoke(screens, new object[] { new Vector2(1280, 720) });
+                    AppScene.Frames(2);
+                    Assert.Equal(Length.Percent(10), card.style.left.value);
+                }
+                finally
+                {
+                    resolutionChange.Invoke(screens, new object[] { new Vector2(Screen.width, Screen.height) });
+                    AppScene.Frames(2);
+                }
+            });
+        }
+
         private static void Press(MainMenuController menu, string button) => SessionWithShots.Field<VisualElement>(menu, button).SendEvent(new ClickEvent());
 
     }

@@ -12,7 +12,7 @@ namespace Zenlanix.Components.Popups
     /// Drives a five-card carousel by index: 0 and 4 are hidden spare cards, 1 to 3 are visible,
     /// and callers must pass at least five elements in that order.
     /// </summary>
-    public class CarouselAnimationController
+    public class CarouselAnimationController : IDisposable
     {
         private const float QuarterSecondTime = 0.25f;
         private const int LeftPlaceholderCardIndex = 0;
@@ -171,6 +171,11 @@ namespace Zenlanix.Components.Popups
             DOTween.To(() => visualElements[CenterCardIndex].transform.scale,
                 x => visualElements[CenterCardIndex].transform.scale = x,
                 _scaleUp, QuarterSecondTime).Play();
+        }
+
+        public void Dispose()
+        {
+            _screenCoordDisposable.Dispose();
         }
     }
 }

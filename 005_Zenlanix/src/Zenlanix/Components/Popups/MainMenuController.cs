@@ -135,7 +135,7 @@ namespace Zenlanix.Components.Popups
             _playButton.OnClickAsObservable(false).Subscribe(_ => CenterButtonClicked()).AddTo(this);
             _brandManagementDataModel = ServiceLocator.Instance.SaveLibrary
                 .GetSaveDataModel(SystemGuids.BrandManagement) as BrandManagementDataModel;
-            _carouselAnimation = new CarouselAnimationController(_screenCoordinator);
+            _carouselAnimation = new CarouselAnimationController(_screenCoordinator).AddTo(this);
             // Order matters: the carousel-position constants index this list, from left
             // placeholder (0) to right placeholder (4).
             _visualElements = new List<VisualElement>
