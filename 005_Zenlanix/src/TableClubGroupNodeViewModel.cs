@@ -38,7 +38,7 @@ public class TableClubGroupNodeViewModel : NodeViewModel
         base(parent, nodeObject, nodeGameObjectFactory)
     {
         // Subscribes to the global table-parameter event so every row follows config changes;
-        // nothing here unsubscribes, so the event keeps this view model alive.
+        // Destroy unsubscribes, so a discarded row is not kept alive by the event.
         var onTableParametersChanged = EventManager.Instance.GetEvent<OnTableParametersChangedEvent>();
         onTableParametersChanged.objectEvent += HandleOnSetTableParameters;
         SetTableParameters(parameters);
@@ -55,6 +55,12 @@ public class TableClubGroupNodeViewModel : NodeViewModel
             _nodeGameObject = _nodeGameObjectFactory.InstantiateNodeGameObject(this, parentViewModel.childContainerTransform);
         }
         _nodeGameObjectFactory.InitializeNodeController(this, _nodeGameObject, parentViewModel.childContainerTransform);
+    }
+
+    public override void Destroy()
+    {
+        EventManager.Instance.GetEvent<OnTableParametersChangedEvent>().objectEvent -= HandleOnSetTableParameters;
+        base.Destroy();
     }
 
     /// <summary>

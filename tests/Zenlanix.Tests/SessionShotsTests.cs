@@ -538,5 +538,49 @@ namespace Zenlanix.Tests
                 Assert.Same(sessionItem, session.NavigatorItem);
             });
         }
+
+        [Fact]
+        public void A_table_row_dropped_as_the_table_is_rebuilt_no_longer_follows_the_table_columns()
+        {
+            _app.Main(() =>
+            {
+                var container = _app.Scene.Context.Container;
+                SessionWithShots.Start(Facade, "Table player", "Dr");
+                // The table's tree, a club group row's controller (and a plain node view) in its factory's row prefab, and the
+                // table view it hands its scrollbar.
+                var holder = new UnityEngine.GameObject("TablePathTree");
+                holder.SetActive(false);
+                var table = Host.ScenePlaceholders.Carrying<TablePathTreeController>(holder);
+                var rows = SessionWithShots.Field<NodeGameObjectFactory>(table, "childNodeGameObjectFactory");
+                var row = SessionWithShots.Field<UnityEngine.GameObject>(rows, "prefabNode");
+                row.AddComponent<Zenlanix.PathTree.ViewModel.NodeComponent>();
+                Host.ScenePlaceholders.Carrying<Zenlanix.PathTree.ViewModel.TableClubGroupNodeController>(row);
+                var view = new UnityEngine.GameObject("TableView");
+                view.SetActive(false);
+                table.SetParentTableView(view.AddComponent<MiveZa.UI.Reports.TableScreen.TableView>());
+                container.Inject(table, null);
+                container.Inject(rows, null);
+                try
+                {
+                    holder.SetActive(true);
+                    AppScene.Frames(2);
+                    var old = (TableClubGroupNodeViewModel)Assert.Single(SessionWithShots.Field<Zenlanix.PathTree.ViewModel.PathTreeViewModel>(table, "tree").Root.Children);
+                    var columns = old.TableParameters;
+                    // The recovery's update rebuilds the table, then a column change is saved.
+                    Zenlanix.EventSystem.EventManager.Instance.Invoke<Zenlanix.EventSystem.OnRecoveryUpdate>();
+                    AppScene.Frames(2);
+                    Assert.DoesNotContain(old, SessionWithShots.Field<Zenlanix.PathTree.ViewModel.PathTreeViewModel>(table, "tree").Root.Children);
+                    var config = (Zenlanix.Saving.TableConfigDataModel)ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.TableConfig);
+                    Zenlanix.EventSystem.EventManager.Instance.InvokeObject<Zenlanix.EventSystem.OnTableParametersChangedEvent>(config);
+                    Assert.Same(columns, old.TableParameters);
+                }
+                finally
+                {
+                    UnityEngine.Object.Destroy(holder);
+                    UnityEngine.Object.Destroy(view);
+                    SessionWithShots.End();
+                }
+            });
+        }
     }
 }

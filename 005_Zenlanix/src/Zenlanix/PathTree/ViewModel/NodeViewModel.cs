@@ -123,7 +123,7 @@ namespace Zenlanix.PathTree.ViewModel
         /// Children go first, so the whole subtree is removed. A node whose Object is null keeps
         /// its GameObjects.
         /// </summary>
-        public void Destroy()
+        public virtual void Destroy()
         {
             DestroyChildren();
 
