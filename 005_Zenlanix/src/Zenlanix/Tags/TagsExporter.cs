@@ -236,7 +236,7 @@ namespace Zenlanix.Tags
                 {
                     // Splitting into at most three parts keeps any further commas inside the
                     // Favorite field, which then fails to parse.
-                    string[] tokens = lines[i].Split(_comma, 3, StringSplitOptions.None);
+                    string[] tokens = SplitRow(lines[i]);
                     // favorite is declared outside the loop, so a row with only two columns takes the
                     // previous row's Favorite value; a row with a single column throws on
                     // tokens[1].
@@ -317,9 +317,9 @@ namespace Zenlanix.Tags
                     for (int j = 0; j < tagGroup.tags.Count; j++)
                     {
                         Tag tag = tagGroup.tags[j];
-                        // Names are written without quoting or escaping, so a comma in a group or
-                        // tag name shifts the columns when the file is imported again.
-                        outputText.Append($"{tagGroup.GetName()},{tag.name},{tag.Favorite}\r\n");
+                        // A name holding a comma or a quote is quoted, so SplitRow reads it back
+                        // whole when the file is imported again.
+                        outputText.Append($"{CsvField(tagGroup.GetName())},{CsvField(tag.name)},{tag.Favorite}\r\n");
                         tagCount++;
                     }
                 }
@@ -348,7 +348,7 @@ namespace Zenlanix.Tags
             {
                 foreach (var tag in tagGroup.tags)
                 {
-                    outputText.Append($"{tagGroup.GetName()},{tag.name},{tag.Favorite}\r\n");
+                    outputText.Append($"{CsvField(tagGroup.GetName())},{CsvField(tag.name)},{tag.Favorite}\r\n");
                 }
             }
 
@@ -359,6 +359,46 @@ namespace Zenlanix.Tags
             File.WriteAllText(filePath, outputText.ToString());
 
             return filePath;
+        }
+
+        /// <summary>
+        /// Quotes a name that holds a comma or a quote and doubles its quotes; any other name is
+        /// written as it is, as files written before read.
+        /// </summary>
+        private static string CsvField(string name)
+        {
+            return name?.IndexOfAny(new[] { ',', '"' }) >= 0 ? $"\"{name.Replace("\"", "\"\"")}\"" : name;
+        }
+
+        /// <summary>
+        /// Splits a row on commas into at most three fields, the last taking the rest of the row;
+        /// a field that starts with a quote runs to its closing quote, a doubled quote inside it
+        /// reading as one, as CsvField writes it.
+        /// </summary>
+        private string[] SplitRow(string line)
+        {
+            var tokens = new System.Collections.Generic.List<string>();
+            var field = new StringBuilder();
+            var quoted = false;
+            for (int i = 0; i < line.Length; i++)
+            {
+                char c = line[i];
+                if (quoted)
+                {
+                    if (c != '"') field.Append(c);
+                    else if (i + 1 < line.Length && line[i + 1] == '"') field.Append(line[++i]);
+                    else quoted = false;
+                }
+                else if (c == '"' && field.Length == 0 && tokens.Count < 2) quoted = true;
+                else if (c == _comma[0][0] && tokens.Count < 2)
+                {
+                    tokens.Add(field.ToString());
+                    field.Clear();
+                }
+                else field.Append(c);
+            }
+            tokens.Add(field.ToString());
+            return tokens.ToArray();
         }
 
         private void ExportConfirmOverwrite(string fileName)
