@@ -1,12 +1,13 @@
 using Zenlanix.EventSystem;
 using Zenlanix.Saving;
 using Zenlanix.UnitDisplay;
+using Assets.Scripts.Zenlanix.Workflow.WorkflowStates;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Floating column selector that follows the column being dragged and offers to remove it; the
-/// paging, parameter-change and drag events all hide it.
+/// Floating column selector that follows the column being dragged and, outside the signature fit,
+/// offers to remove it; the paging, parameter-change and drag events all hide it.
 /// </summary>
 public class TableColumnSelector : MonoBehaviour
 {
@@ -98,5 +99,7 @@ public class TableColumnSelector : MonoBehaviour
     {
         blocker.gameObject.SetActive(true);
         gameObject.SetActive(true);
+        // Columns cannot be removed while the app is in SignatureFitState, as on the column's header.
+        removeButton.gameObject.SetActive(!ServiceLocator.Instance.AppWorkflowManager.CheckState<SignatureFitState>());
     }
 }

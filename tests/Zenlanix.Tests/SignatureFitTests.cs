@@ -154,5 +154,32 @@ namespace Zenlanix.Tests
                 }
             });
         }
+
+        /// <summary>A table column's header clicked during the signature fit shows the column selector over it without its
+        /// remove button, as the header's own remove button is hidden then.</summary>
+        [Fact]
+        public void A_table_header_clicked_during_the_signature_fit_shows_the_column_selector_without_its_remove_button()
+        {
+            _app.Main(() =>
+            {
+                var workflow = ServiceLocator.Instance.AppWorkflowManager;
+                var holder = new GameObject("TableColumnSelector");
+                holder.AddComponent<RectTransform>();
+                var selector = Host.ScenePlaceholders.Carrying<TableColumnSelector>(holder);
+                try
+                {
+                    workflow.SetState<SignatureFitState>();
+                    Zenlanix.EventSystem.EventManager.Instance.GetEvent<Zenlanix.EventSystem.OnTableColumnIndexChangedEvent>().InvokeDragEvent(null, 1, 0);
+                    Assert.True(holder.activeSelf);
+                    Assert.False(SessionWithShots.Field<Button>(selector, "removeButton").gameObject.activeSelf);
+                }
+                finally
+                {
+                    workflow.SetState<AppMenuState>();
+                    UnityEngine.Object.Destroy(holder);
+                    AppScene.Frames(1);
+                }
+            });
+        }
     }
 }
