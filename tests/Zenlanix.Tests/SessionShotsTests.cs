@@ -504,6 +504,34 @@ namespace Zenlanix.Tests
             });
         }
 
+        /// <summary>With player management off, Play on performance analysis starts the session for the player of the stored
+        /// full name, in whatever case it is stored, when the stored username finds none.</summary>
+        [Fact]
+        public void A_session_started_without_player_management_is_for_the_player_of_the_stored_full_name()
+        {
+            _app.Main(() =>
+            {
+                var stored = (UnityEngine.PlayerPrefs.GetString(PlayerPrefsKeys.UsernameKey), UnityEngine.PlayerPrefs.GetString(PlayerPrefsKeys.FullNameKey));
+                SessionWithShots.Wait(Facade.CreatePlayer("Full Name Player"));
+                SessionWithShots.Wait(Facade.CreatePlayer("another player"));
+                UnityEngine.PlayerPrefs.SetString(PlayerPrefsKeys.UsernameKey, "no such account");
+                UnityEngine.PlayerPrefs.SetString(PlayerPrefsKeys.FullNameKey, "Full Name Player");
+                try
+                {
+                    MainMenuButtons.Play("PERFORMANCE ANALYSIS");
+                    CloudAppTests.FramesUntil(() => Facade.GetActiveSession()?.ShotGroups.Count == 1);
+                    Assert.Equal("Full Name Player", Facade.GetActivePlayer().playerName);
+                    Assert.Equal(Facade.GetActivePlayer().ID, Facade.GetActiveSession().PlayerForeignKey);
+                }
+                finally
+                {
+                    UnityEngine.PlayerPrefs.SetString(PlayerPrefsKeys.UsernameKey, stored.Item1);
+                    UnityEngine.PlayerPrefs.SetString(PlayerPrefsKeys.FullNameKey, stored.Item2);
+                    SessionWithShots.End();
+                }
+            });
+        }
+
         [Fact]
         public void The_end_session_dialogs_confirm_ends_the_session_and_shows_the_main_menu()
         {

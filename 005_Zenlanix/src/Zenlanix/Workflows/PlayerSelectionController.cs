@@ -250,14 +250,13 @@ namespace Zenlanix.Workflows
             _ownerUsername = PlayerPrefs.GetString(PlayerPrefsKeys.UsernameKey);
 
             List<FsxLivePlayer<PerformanceSession, PerformanceShot>> allExistingDbPlayers = await _dataSystemFacade.FetchFSXLivePlayersWithoutSessions();
-            FsxLivePlayer<PerformanceSession, PerformanceShot> player = allExistingDbPlayers.Find(x => String.Equals(x.FSXLiveUsername, _ownerUsername, StringComparison.OrdinalIgnoreCase) || String.Equals(x.Info.Email, _ownerUsername, StringComparison.OrdinalIgnoreCase));
+            FsxLivePlayer<PerformanceSession, PerformanceShot> player = allExistingDbPlayers.Find(x => String.Equals(x.FSXLiveUsername, _ownerUsername, StringComparison.OrdinalIgnoreCase) || String.Equals(x.Info?.Email, _ownerUsername, StringComparison.OrdinalIgnoreCase));
 
             //If we fail to find the user by their username, check their Title also (we almost always use the OS username first.. so there will be entries in our DB that use title)
             if (player == null)
             {
-                // Only the player name is upper-cased, so this matches only when the stored full
-                // name is itself upper case.
-                player = allExistingDbPlayers.Find(x => x.playerName?.ToUpper() == _ownerName);
+                // The full name is matched against the player name, ignoring case.
+                player = allExistingDbPlayers.Find(x => String.Equals(x.playerName, _ownerName, StringComparison.OrdinalIgnoreCase));
             }
 
             //If account selection is defaulting to the OS account name, searching here
