@@ -101,6 +101,29 @@ namespace Zenlanix.Tests
             });
         }
 
+        /// <summary>A workflow step's panel, added to the UI manager as the step opens, leaves it as the step closes.</summary>
+        [Fact]
+        public void A_workflow_steps_panel_leaves_the_ui_manager_as_the_step_is_deactivated()
+        {
+            _app.Main(() =>
+            {
+                var ui = _app.Scene.Context.Container.Resolve<UiManager>();
+                var prefab = new GameObject("StepPanel", typeof(Canvas));
+                var panel = ScriptableObject.CreateInstance<Zenlanix.Workflows.Panel>();
+                typeof(Zenlanix.Workflows.Panel).GetField("panel", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(panel, prefab);
+                panel.isAddToUi = true;
+                var step = ScriptableObject.CreateInstance<Zenlanix.Workflows.Step>();
+                typeof(Zenlanix.Workflows.Step).GetField("panels", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(step, new[] { panel });
+                _app.Scene.Context.Container.Inject(step, null);
+                step.OnActivate();
+                var copy = SessionWithShots.Field<List<GameObject>>(step, "spawnedPanels").Single();
+                Assert.NotNull(ui.GetElement(copy));
+                step.OnDeactivate();
+                Assert.Null(ui.GetElement(copy));
+                Object.Destroy(prefab);
+            });
+        }
+
         /// <summary>The EULA page, whose own component opens it at the start while no acceptance is written: its agree button
         /// writes the acceptance and closes the page (for the licensing page), and a main menu started after it, as the
         /// initializer loads one at the next start, shows itself.</summary>

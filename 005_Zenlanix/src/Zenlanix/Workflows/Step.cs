@@ -137,8 +137,8 @@ namespace Zenlanix.Workflows
 		}
 
 		/// <summary>
-		/// Passes each spawned panel back to the UI manager and then destroys it after 0.1 s rather
-		/// than in the same frame.
+		/// Removes each spawned panel from the UI manager (which destroys one it does not hold at
+		/// once) and then destroys it after 0.1 s rather than in the same frame.
 		/// </summary>
 		public void OnDeactivate()
 		{
@@ -149,7 +149,7 @@ namespace Zenlanix.Workflows
 			
 			for (int i = 0; i < spawnedPanels.Count; i++)
 			{
-				_uiManager.CreatePage(spawnedPanels[i]);
+				_uiManager.DestroyPage(spawnedPanels[i]);
 				Destroy(spawnedPanels[i], .1f);
 
 			}
