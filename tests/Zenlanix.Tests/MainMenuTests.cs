@@ -124,6 +124,43 @@ namespace Zenlanix.Tests
             });
         }
 
+        /// <summary>The previous-step event (a workflow panel's cancel) takes a running workflow back one step.</summary>
+        [Fact]
+        public void The_previous_step_event_takes_a_running_workflow_back_one_step()
+        {
+            _app.Main(() =>
+            {
+                const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
+                var steps = new List<Zenlanix.Workflows.Step> { ScriptableObject.CreateInstance<Zenlanix.Workflows.Step>(), ScriptableObject.CreateInstance<Zenlanix.Workflows.Step>() };
+                var branch = ScriptableObject.CreateInstance<Zenlanix.Workflows.Branch>();
+                typeof(Zenlanix.Workflows.Branch).GetField("steps", Private).SetValue(branch, steps);
+                var workflow = ScriptableObject.CreateInstance<Zenlanix.Workflows.Workflow>();
+                typeof(Zenlanix.Workflows.Workflow).GetField("branches", Private).SetValue(workflow, new[] { branch });
+                var key = System.Guid.NewGuid().ToString();
+                typeof(DataModel).GetField("stringKey", Private).SetValue(workflow, key);
+                var library = ScriptableObject.CreateInstance<Zenlanix.Workflows.WorkflowLibrary>();
+                typeof(Zenlanix.Workflows.WorkflowLibrary).GetField("workflows", Private).SetValue(library, new[] { workflow });
+                library.Initialize();
+                var holder = new GameObject("WorkflowController");
+                var controller = Host.ScenePlaceholders.Carrying<Zenlanix.Workflows.WorkflowController>(holder);
+                typeof(Zenlanix.Workflows.WorkflowController).GetField("workflowLibrary", Private).SetValue(controller, library);
+                AppScene.Frames(1);
+                try
+                {
+                    controller.SetSelectedWorkflow(key);
+                    controller.LoadWorkflow();
+                    controller.NextStep();
+                    Zenlanix.EventSystem.EventManager.Instance.Invoke<Zenlanix.EventSystem.OnPreviousStepEvent>();
+                    Assert.Same(steps[0], branch.CurrentStep);
+                }
+                finally
+                {
+                    Object.Destroy(holder);
+                    AppScene.Frames(1);
+                }
+            });
+        }
+
         /// <summary>The EULA page, whose own component opens it at the start while no acceptance is written: its agree button
         /// writes the acceptance and closes the page (for the licensing page), and a main menu started after it, as the
         /// initializer loads one at the next start, shows itself.</summary>

@@ -33,11 +33,14 @@ namespace Zenlanix.Workflows
 		}
 
 		/// <summary>
-		/// Bound to the previous-step event, but it closes the workflow rather than stepping back.
+		/// Bound to the previous-step event; steps the selected workflow back one step.
 		/// </summary>
 		public void PreviousStep()
 		{
-			Close();
+			if (selectedWorkflow)
+			{
+				selectedWorkflow.PreviousStep();
+			}
 		}
 
 		public void SwitchBranch(string key)
