@@ -101,6 +101,66 @@ namespace Zenlanix.Tests
             });
         }
 
+        /// <summary>A workflow step's panel, added to the UI manager as the step opens, leaves it as the step closes.</summary>
+        [Fact]
+        public void A_workflow_steps_panel_leaves_the_ui_manager_as_the_step_is_deactivated()
+        {
+            _app.Main(() =>
+            {
+                var ui = _app.Scene.Context.Container.Resolve<UiManager>();
+                var prefab = new GameObject("StepPanel", typeof(Canvas));
+                var panel = ScriptableObject.CreateInstance<Zenlanix.Workflows.Panel>();
+                typeof(Zenlanix.Workflows.Panel).GetField("panel", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(panel, prefab);
+                panel.isAddToUi = true;
+                var step = ScriptableObject.CreateInstance<Zenlanix.Workflows.Step>();
+                typeof(Zenlanix.Workflows.Step).GetField("panels", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(step, new[] { panel });
+                _app.Scene.Context.Container.Inject(step, null);
+                step.OnActivate();
+                var copy = SessionWithShots.Field<List<GameObject>>(step, "spawnedPanels").Single();
+                Assert.NotNull(ui.GetElement(copy));
+                step.OnDeactivate();
+                Assert.Null(ui.GetElement(copy));
+                Object.Destroy(prefab);
+            });
+        }
+
+        /// <summary>The previous-step event (a workflow panel's cancel) takes a running workflow back one step.</summary>
+        [Fact]
+        public void The_previous_step_event_takes_a_running_workflow_back_one_step()
+        {
+            _app.Main(() =>
+            {
+                const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
+                var steps = new List<Zenlanix.Workflows.Step> { ScriptableObject.CreateInstance<Zenlanix.Workflows.Step>(), ScriptableObject.CreateInstance<Zenlanix.Workflows.Step>() };
+                var branch = ScriptableObject.CreateInstance<Zenlanix.Workflows.Branch>();
+                typeof(Zenlanix.Workflows.Branch).GetField("steps", Private).SetValue(branch, steps);
+                var workflow = ScriptableObject.CreateInstance<Zenlanix.Workflows.Workflow>();
+                typeof(Zenlanix.Workflows.Workflow).GetField("branches", Private).SetValue(workflow, new[] { branch });
+                var key = System.Guid.NewGuid().ToString();
+                typeof(DataModel).GetField("stringKey", Private).SetValue(workflow, key);
+                var library = ScriptableObject.CreateInstance<Zenlanix.Workflows.WorkflowLibrary>();
+                typeof(Zenlanix.Workflows.WorkflowLibrary).GetField("workflows", Private).SetValue(library, new[] { workflow });
+                library.Initialize();
+                var holder = new GameObject("WorkflowController");
+                var controller = Host.ScenePlaceholders.Carrying<Zenlanix.Workflows.WorkflowController>(holder);
+                typeof(Zenlanix.Workflows.WorkflowController).GetField("workflowLibrary", Private).SetValue(controller, library);
+                AppScene.Frames(1);
+                try
+                {
+                    controller.SetSelectedWorkflow(key);
+                    controller.LoadWorkflow();
+                    controller.NextStep();
+                    Zenlanix.EventSystem.EventManager.Instance.Invoke<Zenlanix.EventSystem.OnPreviousStepEvent>();
+                    Assert.Same(steps[0], branch.CurrentStep);
+                }
+                finally
+                {
+                    Object.Destroy(holder);
+                    AppScene.Frames(1);
+                }
+            });
+        }
+
         /// <summary>The EULA page, whose own component opens it at the start while no acceptance is written: its agree button
         /// writes the acceptance and closes the page (for the licensing page), and a main menu started after it, as the
         /// initializer loads one at the next start, shows itself.</summary>
@@ -131,6 +191,38 @@ namespace Zenlanix.Tests
                 {
                     Object.Destroy(next.gameObject);
                     AppScene.Frames(1);
+                }
+            });
+        }
+
+        /// <summary>A main menu made as the initializer's prefab loader makes one and destroyed: a screen change after it
+        /// (the screen coordinator's own resolution change) no longer lays out the destroyed menu's carousel cards.</summary>
+        [Fact]
+        public void A_destroyed_main_menus_carousel_no_longer_follows_screen_changes()
+        {
+            _app.Main(() =>
+            {
+                var first = Object.FindObjectOfType<MainMenuController>();
+                _app.Scene.Context.Container.Resolve<PrefabLoader>().CreatePrefabWithCoordinator<MainMenuCoordinator>(new MainMenuModel(), first.transform.parent).Subscribe();
+                var next = Object.FindObjectsOfType<MainMenuController>().Single(menu => menu != first);
+                AppScene.Frames(60);
+                var card = SessionWithShots.Field<VisualElement>(next, "_leftCard");
+                Object.Destroy(next.gameObject);
+                AppScene.Frames(1);
+
+                card.style.left = Length.Percent(10);
+                var screens = SessionWithShots.Field<global::Tools.Screens.ScreenCoordinator>(first, "_screenCoordinator");
+                var resolutionChange = typeof(global::Tools.Screens.ScreenCoordinator).GetMethod("OnResolutionChange", BindingFlags.NonPublic | BindingFlags.Instance);
+                try
+                {
+                    resolutionChange.Invoke(screens, new object[] { new Vector2(1280, 720) });
+                    AppScene.Frames(2);
+                    Assert.Equal(Length.Percent(10), card.style.left.value);
+                }
+                finally
+                {
+                    resolutionChange.Invoke(screens, new object[] { new Vector2(Screen.width, Screen.height) });
+                    AppScene.Frames(2);
                 }
             });
         }

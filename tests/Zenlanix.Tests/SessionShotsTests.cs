@@ -241,6 +241,96 @@ namespace Zenlanix.Tests
             });
         }
 
+        /// <summary>The club head's top view opened on an active shot that has no club data shows its face angle as a dash, not as 0°.</summary>
+        [Fact]
+        public void The_club_head_top_view_shows_a_dash_for_the_face_angle_of_a_shot_without_club_data()
+        {
+            _app.Main(() =>
+            {
+                SessionWithShots.Start(Facade, "Top view face player", "Dr");
+                var holder = new UnityEngine.GameObject("ClubHeadTopView");
+                PerformanceShot shot = null;
+                SelmeDex.Models.ClubData clubData = null;
+                try
+                {
+                    SessionWithShots.Feed(Facade, ToolbarShots.Launch(150f, 11f, 2600f));
+                    shot = Facade.GetActiveShot();
+                    clubData = shot.ClubData;
+                    shot.ClubData = null;
+                    holder.SetActive(false);
+                    var view = Host.ScenePlaceholders.Carrying<MiveZa.UI.Reports.ClubScreen.ClubHeadTopView>(holder);
+                    _app.Scene.Context.Container.Inject(view, null);
+                    holder.SetActive(true);
+                    AppScene.Frames(2);
+                    Assert.Equal("-", SessionWithShots.Field<TMPro.TMP_Text>(view, "textClubFaceAngleAmount").text);
+                }
+                finally
+                {
+                    UnityEngine.Object.Destroy(holder);
+                    if (shot != null) shot.ClubData = clubData;
+                    SessionWithShots.End();
+                }
+            });
+        }
+
+        /// <summary>With the spin display set to the spin axis, the club head's top view opened on an active shot labels its spin as
+        /// the spin axis.</summary>
+        [Fact]
+        public void The_club_head_top_view_shows_the_spin_axis_of_a_shot_when_the_spin_display_is_the_axis()
+        {
+            _app.Main(() =>
+            {
+                SessionWithShots.Start(Facade, "Top view spin player", "Dr");
+                var settings = ServiceLocator.Instance.UnitDisplaySettings;
+                var display = settings.SelectedSpinDisplay;
+                var holder = new UnityEngine.GameObject("ClubHeadTopView");
+                try
+                {
+                    settings.SetSpinDisplay(SpinDisplay.Total);
+                    SessionWithShots.Feed(Facade, ToolbarShots.Launch(150f, 11f, 2600f, sideSpinRpm: 600f));
+                    holder.SetActive(false);
+                    var view = Host.ScenePlaceholders.Carrying<MiveZa.UI.Reports.ClubScreen.ClubHeadTopView>(holder);
+                    _app.Scene.Context.Container.Inject(view, null);
+                    holder.SetActive(true);
+                    AppScene.Frames(2);
+                    Assert.Equal(LanguageProcessor.GetString("spin axis"), SessionWithShots.Field<TMPro.TMP_Text>(view, "textBallSpinHeader").text);
+                }
+                finally
+                {
+                    settings.SetSpinDisplay(display);
+                    UnityEngine.Object.Destroy(holder);
+                    SessionWithShots.End();
+                }
+            });
+        }
+
+        /// <summary>The club head's top view opened on the shot of the driver chosen in the clubs-and-tags menu shows the driver's head.</summary>
+        [Fact]
+        public void The_club_head_top_view_shows_the_driver_head_for_a_driver_shot()
+        {
+            _app.Main(() =>
+            {
+                SessionWithShots.Start(Facade, "Top view driver player", "7i");
+                SessionWithShots.Select(Facade, "Dr");
+                var holder = new UnityEngine.GameObject("ClubHeadTopView");
+                try
+                {
+                    SessionWithShots.Feed(Facade, ToolbarShots.Launch(150f, 11f, 2600f));
+                    holder.SetActive(false);
+                    var view = Host.ScenePlaceholders.Carrying<MiveZa.UI.Reports.ClubScreen.ClubHeadTopView>(holder);
+                    _app.Scene.Context.Container.Inject(view, null);
+                    holder.SetActive(true);
+                    AppScene.Frames(2);
+                    Assert.Same(SessionWithShots.Field<UnityEngine.RectTransform>(view, "_driver"), SessionWithShots.Field<UnityEngine.RectTransform>(view, "_activeClub"));
+                }
+                finally
+                {
+                    UnityEngine.Object.Destroy(holder);
+                    SessionWithShots.End();
+                }
+            });
+        }
+
         /// <summary>The next shot's group button, enabled as the data system hands the active state round (another component's
         /// CallActiveArgs) in the same frame, before its Start: the change is taken without a throw.</summary>
         [Fact]
@@ -414,6 +504,34 @@ namespace Zenlanix.Tests
             });
         }
 
+        /// <summary>With player management off, Play on performance analysis starts the session for the player of the stored
+        /// full name, in whatever case it is stored, when the stored username finds none.</summary>
+        [Fact]
+        public void A_session_started_without_player_management_is_for_the_player_of_the_stored_full_name()
+        {
+            _app.Main(() =>
+            {
+                var stored = (UnityEngine.PlayerPrefs.GetString(PlayerPrefsKeys.UsernameKey), UnityEngine.PlayerPrefs.GetString(PlayerPrefsKeys.FullNameKey));
+                SessionWithShots.Wait(Facade.CreatePlayer("Full Name Player"));
+                SessionWithShots.Wait(Facade.CreatePlayer("another player"));
+                UnityEngine.PlayerPrefs.SetString(PlayerPrefsKeys.UsernameKey, "no such account");
+                UnityEngine.PlayerPrefs.SetString(PlayerPrefsKeys.FullNameKey, "Full Name Player");
+                try
+                {
+                    MainMenuButtons.Play("PERFORMANCE ANALYSIS");
+                    CloudAppTests.FramesUntil(() => Facade.GetActiveSession()?.ShotGroups.Count == 1);
+                    Assert.Equal("Full Name Player", Facade.GetActivePlayer().playerName);
+                    Assert.Equal(Facade.GetActivePlayer().ID, Facade.GetActiveSession().PlayerForeignKey);
+                }
+                finally
+                {
+                    UnityEngine.PlayerPrefs.SetString(PlayerPrefsKeys.UsernameKey, stored.Item1);
+                    UnityEngine.PlayerPrefs.SetString(PlayerPrefsKeys.FullNameKey, stored.Item2);
+                    SessionWithShots.End();
+                }
+            });
+        }
+
         [Fact]
         public void The_end_session_dialogs_confirm_ends_the_session_and_shows_the_main_menu()
         {
@@ -446,6 +564,50 @@ namespace Zenlanix.Tests
                 var child = (Zenlanix.ShotTree.ShotGroupNavigatorItem)Assert.Single(new Zenlanix.ShotTree.ClubGroupNavigatorItem(club).ChildItems);
                 Assert.Same(sessionItem, child.GetParentItem());
                 Assert.Same(sessionItem, session.NavigatorItem);
+            });
+        }
+
+        [Fact]
+        public void A_table_row_dropped_as_the_table_is_rebuilt_no_longer_follows_the_table_columns()
+        {
+            _app.Main(() =>
+            {
+                var container = _app.Scene.Context.Container;
+                SessionWithShots.Start(Facade, "Table player", "Dr");
+                // The table's tree, a club group row's controller (and a plain node view) in its factory's row prefab, and the
+                // table view it hands its scrollbar.
+                var holder = new UnityEngine.GameObject("TablePathTree");
+                holder.SetActive(false);
+                var table = Host.ScenePlaceholders.Carrying<TablePathTreeController>(holder);
+                var rows = SessionWithShots.Field<NodeGameObjectFactory>(table, "childNodeGameObjectFactory");
+                var row = SessionWithShots.Field<UnityEngine.GameObject>(rows, "prefabNode");
+                row.AddComponent<Zenlanix.PathTree.ViewModel.NodeComponent>();
+                Host.ScenePlaceholders.Carrying<Zenlanix.PathTree.ViewModel.TableClubGroupNodeController>(row);
+                var view = new UnityEngine.GameObject("TableView");
+                view.SetActive(false);
+                table.SetParentTableView(view.AddComponent<MiveZa.UI.Reports.TableScreen.TableView>());
+                container.Inject(table, null);
+                container.Inject(rows, null);
+                try
+                {
+                    holder.SetActive(true);
+                    AppScene.Frames(2);
+                    var old = (TableClubGroupNodeViewModel)Assert.Single(SessionWithShots.Field<Zenlanix.PathTree.ViewModel.PathTreeViewModel>(table, "tree").Root.Children);
+                    var columns = old.TableParameters;
+                    // The recovery's update rebuilds the table, then a column change is saved.
+                    Zenlanix.EventSystem.EventManager.Instance.Invoke<Zenlanix.EventSystem.OnRecoveryUpdate>();
+                    AppScene.Frames(2);
+                    Assert.DoesNotContain(old, SessionWithShots.Field<Zenlanix.PathTree.ViewModel.PathTreeViewModel>(table, "tree").Root.Children);
+                    var config = (Zenlanix.Saving.TableConfigDataModel)ServiceLocator.Instance.SaveLibrary.GetSaveDataModel(SystemGuids.TableConfig);
+                    Zenlanix.EventSystem.EventManager.Instance.InvokeObject<Zenlanix.EventSystem.OnTableParametersChangedEvent>(config);
+                    Assert.Same(columns, old.TableParameters);
+                }
+                finally
+                {
+                    UnityEngine.Object.Destroy(holder);
+                    UnityEngine.Object.Destroy(view);
+                    SessionWithShots.End();
+                }
             });
         }
     }

@@ -114,7 +114,7 @@ namespace MiveZa.UI.Reports.ClubScreen
         [SerializeField] private bool usedAsSecondScreenInfo;
         
         private RectTransform m_ActiveClubHead;
-        private ClubType m_eCurrClubType = ClubType.Driver;
+        private ClubType? m_eCurrClubType;
         
         private float m_fCurrClubFaceAngle;
         private float m_fCurrClubPathAngle;
@@ -226,7 +226,7 @@ namespace MiveZa.UI.Reports.ClubScreen
             if (direction == _currentHandedness) return;
             
             _currentHandedness = direction;
-            SetLeftHanded(_currentHandedness == ShotDirection.LeftHanded);
+            SetLeftHanded(_currentHandedness == ShotDirection.LeftHanded, _useTiltAxis);
             RotateClubHead(m_fCurrClubFaceAngle);
         }
 
@@ -553,7 +553,7 @@ namespace MiveZa.UI.Reports.ClubScreen
 
             }
             
-            SetLeftHanded(_currentHandedness == ShotDirection.LeftHanded);
+            SetLeftHanded(_currentHandedness == ShotDirection.LeftHanded, _useTiltAxis);
         }
 
         public void ResetValuesForShot(bool isLeftHanded, ClubType clubType, string clubName)
@@ -606,8 +606,8 @@ namespace MiveZa.UI.Reports.ClubScreen
 
         public void SetClubType(ClubType clubType, string clubName)
         {
-            // The check uses the type passed in, not the resolved head, so the first call with
-            // Driver does nothing while m_eCurrClubType still holds its initial Driver value.
+            // The check uses the type passed in, not the resolved head; m_eCurrClubType starts
+            // empty, so the first call always activates a head.
             if (m_eCurrClubType == clubType) return;
             if (null == _clubsList) InitializeList();
             
@@ -1118,8 +1118,8 @@ namespace MiveZa.UI.Reports.ClubScreen
             SetMirrored(bLefty, m_Root);
 
             // Redraws all labels, so callers must set handedness before expecting mirrored text
-            // positions.
-            UpdateView(false, useTiltAxis);
+            // positions. A stored face angle past the placeholder bounds still shows "-".
+            UpdateView(m_fCurrClubFaceAngle <= -100 || m_fCurrClubFaceAngle >= 100, useTiltAxis);
         }
 
         private void SetMirrored(bool lefty, Transform rt)
