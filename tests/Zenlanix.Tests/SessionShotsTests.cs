@@ -273,14 +273,15 @@ namespace Zenlanix.Tests
             });
         }
 
-        /// <summary>With the spin display set to the spin axis, the club head's top view opened on an active shot labels its spin as
-        /// the spin axis.</summary>
+        /// <summary>The club head's top view opened on the shot of the driver chosen in the clubs-and-tags menu shows the driver's head,
+        /// and, with the spin display set to the spin axis, labels its spin as the spin axis.</summary>
         [Fact]
-        public void The_club_head_top_view_shows_the_spin_axis_of_a_shot_when_the_spin_display_is_the_axis()
+        public void The_club_head_top_view_shows_the_driver_head_and_the_spin_axis_for_a_driver_shot()
         {
             _app.Main(() =>
             {
-                SessionWithShots.Start(Facade, "Top view spin player", "Dr");
+                SessionWithShots.Start(Facade, "Top view driver player", "7i");
+                SessionWithShots.Select(Facade, "Dr");
                 var settings = ServiceLocator.Instance.UnitDisplaySettings;
                 var display = settings.SelectedSpinDisplay;
                 var holder = new UnityEngine.GameObject("ClubHeadTopView");
@@ -293,38 +294,12 @@ namespace Zenlanix.Tests
                     _app.Scene.Context.Container.Inject(view, null);
                     holder.SetActive(true);
                     AppScene.Frames(2);
+                    Assert.Same(SessionWithShots.Field<UnityEngine.RectTransform>(view, "_driver"), SessionWithShots.Field<UnityEngine.RectTransform>(view, "_activeClub"));
                     Assert.Equal(LanguageProcessor.GetString("spin axis"), SessionWithShots.Field<TMPro.TMP_Text>(view, "textBallSpinHeader").text);
                 }
                 finally
                 {
                     settings.SetSpinDisplay(display);
-                    UnityEngine.Object.Destroy(holder);
-                    SessionWithShots.End();
-                }
-            });
-        }
-
-        /// <summary>The club head's top view opened on the shot of the driver chosen in the clubs-and-tags menu shows the driver's head.</summary>
-        [Fact]
-        public void The_club_head_top_view_shows_the_driver_head_for_a_driver_shot()
-        {
-            _app.Main(() =>
-            {
-                SessionWithShots.Start(Facade, "Top view driver player", "7i");
-                SessionWithShots.Select(Facade, "Dr");
-                var holder = new UnityEngine.GameObject("ClubHeadTopView");
-                try
-                {
-                    SessionWithShots.Feed(Facade, ToolbarShots.Launch(150f, 11f, 2600f));
-                    holder.SetActive(false);
-                    var view = Host.ScenePlaceholders.Carrying<MiveZa.UI.Reports.ClubScreen.ClubHeadTopView>(holder);
-                    _app.Scene.Context.Container.Inject(view, null);
-                    holder.SetActive(true);
-                    AppScene.Frames(2);
-                    Assert.Same(SessionWithShots.Field<UnityEngine.RectTransform>(view, "_driver"), SessionWithShots.Field<UnityEngine.RectTransform>(view, "_activeClub"));
-                }
-                finally
-                {
                     UnityEngine.Object.Destroy(holder);
                     SessionWithShots.End();
                 }
