@@ -443,6 +443,8 @@ namespace SelmeDex
 
                 if (players.Count > 0)
                     await SetActivePlayer(players[0]);
+                else
+                    activeDataManager.ActivePlayer = null;
             }
             await offlineSessionStore.RemoveAllFromPlayer(player);
         }

@@ -64,7 +64,7 @@ namespace SelmeDex.Tests
         }
 
         [Fact]
-        public async Task RemovingTheActivePlayerSelectsTheFirstLeft()
+        public async Task RemovingTheActivePlayerSelectsTheFirstLeftAndNoneOnceNoneIsLeft()
         {
             using var db = new TempDatabase();
             var dex = db.Open();
@@ -74,7 +74,12 @@ namespace SelmeDex.Tests
             await dex.RemovePlayer(bo);
 
             Assert.Equal(ann.ID, dex.activeDataManager.ActivePlayer.ID);
-            Assert.Equal(ann.ID, (await db.Reopen(dex)).activeDataManager.ActivePlayer.ID);
+            var next = await db.Reopen(dex);
+            Assert.Equal(ann.ID, next.activeDataManager.ActivePlayer.ID);
+
+            await next.RemovePlayer(next.activeDataManager.ActivePlayer);
+
+            Assert.Null(next.activeDataManager.ActivePlayer);
         }
     }
 }
