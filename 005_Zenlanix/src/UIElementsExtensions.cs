@@ -788,18 +788,15 @@ public static class UIElementsExtensions
     }
 
     /// <summary>
-    /// StyleLength is a struct passed by value. The scaled value changes only this local copy, so
-    /// the caller's style is not affected.
+    /// StyleLength is a struct, so it is taken by reference and the caller's value is scaled.
     /// </summary>
-    public static void Scale(this StyleLength container, float value)
+    public static void Scale(this ref StyleLength container, float value)
     {
         container.value = container.value.value * value;
     }
 
-    public static void SetScale(this StyleScale container, float value)
+    public static void SetScale(this ref StyleScale container, float value)
     {
-        // This assigns a new value to the by-value parameter only. The element's scale does not
-        // change.
         container = new StyleScale(new Scale(Vector3.one * value));
     }
 
