@@ -273,6 +273,46 @@ namespace Zenlanix.Tests
             });
         }
 
+        /// <summary>The club head's top view opened on a session with no shot yet: left-handed chosen on the left menu before the
+        /// first shot draws that shot left-handed; back to right-handed, an open face turns the head the other way from a closed one.</summary>
+        [Fact]
+        public void The_club_head_top_view_takes_the_handedness_chosen_before_the_first_shot_and_turns_the_head_by_the_face_angle_sign()
+        {
+            _app.Main(() =>
+            {
+                SessionWithShots.Start(Facade, "Top view hand player", "Dr");
+                var holder = new UnityEngine.GameObject("ClubHeadTopView");
+                try
+                {
+                    holder.SetActive(false);
+                    var view = Host.ScenePlaceholders.Carrying<MiveZa.UI.Reports.ClubScreen.ClubHeadTopView>(holder);
+                    _app.Scene.Context.Container.Inject(view, null);
+                    holder.SetActive(true);
+                    AppScene.Frames(2);
+                    SessionWithShots.PressLeftMenu("LeftHandedButtonContainer");
+                    SessionWithShots.Feed(Facade, ToolbarShots.Launch(150f, 11f, 2600f));
+                    AppScene.Frames(2);
+                    Assert.True(SessionWithShots.Field<bool>(view, "m_bLeftHanded"));
+
+                    SessionWithShots.PressLeftMenu("RightHandedButtonContainer");
+                    var shot = Facade.GetActiveShot();
+                    float HeadTurn(float faceDeg)
+                    {
+                        shot.ClubData = new SelmeDex.Models.ClubData { FaceToTarget_DEG = faceDeg };
+                        view.SetValuesForShot(shot, Zenlanix.DataStructures.Club.Club.ClubTypes.Driver, "Dr");
+                        return UnityEngine.Mathf.DeltaAngle(0f, SessionWithShots.Field<UnityEngine.RectTransform>(view, "_activeClub").eulerAngles.z);
+                    }
+                    Assert.Equal(-HeadTurn(-3f), HeadTurn(3f), 3);
+                }
+                finally
+                {
+                    SessionWithShots.PressLeftMenu("RightHandedButtonContainer");
+                    UnityEngine.Object.Destroy(holder);
+                    SessionWithShots.End();
+                }
+            });
+        }
+
         /// <summary>The club head's top view opened on the shot of the driver chosen in the clubs-and-tags menu shows the driver's head,
         /// and, with the spin display set to the spin axis, labels its spin as the spin axis.</summary>
         [Fact]

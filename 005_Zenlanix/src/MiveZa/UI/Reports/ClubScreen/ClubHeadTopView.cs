@@ -219,13 +219,12 @@ namespace MiveZa.UI.Reports.ClubScreen
 
         private void OnHandednessChange(ShotDirection direction)
         {
-            // Handedness changes with no active shot are ignored, and _currentHandedness is left
-            // unchanged for that case.
-            if(_sessionDataSource.GetActiveShot() == null) return;
-            
             if (direction == _currentHandedness) return;
             
             _currentHandedness = direction;
+            // With no active shot nothing is redrawn; the next shot is drawn with this handedness.
+            if(_sessionDataSource.GetActiveShot() == null) return;
+            
             SetLeftHanded(_currentHandedness == ShotDirection.LeftHanded, _useTiltAxis);
             RotateClubHead(m_fCurrClubFaceAngle);
         }
@@ -727,10 +726,10 @@ namespace MiveZa.UI.Reports.ClubScreen
             if (null != _activeClub)
             {
                 Vector3 rot = _activeClub.eulerAngles;
-                // For right-handed players a negative face angle is flipped positive; other
-                // handedness uses the stored signed value. The stored m_fCurrClubFaceAngle is
-                // used, not the argument.
-                rot.z = _currentHandedness == ShotDirection.RightHanded ? m_fCurrClubFaceAngle < 0 ? m_fCurrClubFaceAngle * (-1) : m_fCurrClubFaceAngle : m_fCurrClubFaceAngle;
+                // For right-handed players the face angle's sign is flipped, as the shot lines
+                // drawn beside the head flip it; other handedness uses the stored signed value. The
+                // stored m_fCurrClubFaceAngle is used, not the argument.
+                rot.z = _currentHandedness == ShotDirection.RightHanded ? m_fCurrClubFaceAngle * (-1) : m_fCurrClubFaceAngle;
                 rot = rot.NormalizeEulerAngles();
                 _activeClub.eulerAngles = rot;
                 
